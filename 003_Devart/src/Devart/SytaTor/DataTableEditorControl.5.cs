@@ -1,0 +1,760 @@
+namespace Devart.SytaTor
+{
+    using Devart.Common.Grid;
+    using Devart.SytaTor.Core;
+    using Devart.SytaTor.DataEditor;
+    using Devart.SytaTor.DataExportImport;
+    using Devart.SytaTor.DataExportImport.Export;
+    using Devart.SytaTor.DataExportImport.Settings;
+    using Devart.SytaTor.Resources;
+    using Devart.Shell.Common.Utils;
+    using DevExpress.Utils;
+    using DevExpress.XtraEditors;
+    using DevExpress.XtraGrid;
+    using DevExpress.XtraGrid.Columns;
+    using DevExpress.XtraGrid.Views.Base;
+    using DevExpress.XtraGrid.Views.Base.ViewInfo;
+    using DevExpress.XtraGrid.Views.Card;
+    using DevExpress.XtraGrid.Views.Card.ViewInfo;
+    using DevExpress.XtraGrid.Views.Grid;
+    using DevExpress.XtraGrid.Views.Grid.ViewInfo;
+    using Devart.Shell;
+    using Devart.Shell.Controls;
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Data;
+    using System.Data.Common;
+    using System.Drawing;
+    using System.Globalization;
+    using System.Windows.Forms;
+
+    public partial class DataTableEditorControl : ToolWindowControlWithToolbar, ILobDataProvider, ITextSearchProvider, IDataTableEditor, IDataAwarable, Devart.Shell.IErrorProvider, ICommandTarget, IClipboardUser
+    {
+        private bool isShowErrorMessage;
+        private bool isProcessNavigationButton;
+
+        private DataEditorTableAdapter TableAdapter
+        {
+            get { return this.zAv; }
+        }
+
+        private void InitializeComponent()
+        {
+            this.JP2 = new System.ComponentModel.Container();
+            this.aPC = new DevExpress.XtraBars.BarButtonItem();
+            this.UPm = new DevExpress.XtraBars.BarButtonItem();
+            this.uPV = new DevExpress.XtraBars.BarCheckItem();
+            this.vPH = new DevExpress.XtraBars.BarCheckItem();
+            this.KPD = new DevExpress.XtraBars.BarButtonItem();
+            this.HPO = new DevExpress.XtraBars.BarCheckItem();
+            this.APe = new DevExpress.XtraBars.BarButtonItem();
+            this.DP4 = new DevExpress.XtraBars.BarButtonItem();
+            this.KPS = new DevExpress.XtraBars.BarEditItem();
+            this.FPN = new DevExpress.XtraEditors.Repository.RepositoryItemComboBox();
+            this.GP5 = new DevExpress.XtraBars.BarButtonItem();
+            this.cPL = new DevExpress.XtraBars.BarButtonItem();
+            this.UPa = new DevExpress.XtraBars.BarButtonItem();
+            this.RPK = new DevExpress.XtraBars.BarButtonItem();
+
+            this.FPM = new DevExpress.XtraBars.BarDockControl();
+            this.gPX = new DevExpress.XtraBars.BarDockControl();
+            this.LP7 = new DevExpress.XtraBars.BarDockControl();
+
+            this.tPG = new DataGridControl();
+            this.DP6 = new DevExpress.Utils.ToolTipController();
+            this.yPy = new DataGridView();
+            this.FPd = new Devart.SytaTor.DataCardView();
+
+            this.IP0 = new Devart.Shell.Controls.WaitControl();
+
+            this.aPB = new DevExpress.XtraEditors.LabelControl();
+            this.iPj = new DevExpress.Utils.ToolTipController();
+            ((System.ComponentModel.ISupportInitialize)(this.barManager)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.tPG)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.yPy)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.FPd)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // btStartRefresh
+            // 
+            this.aPC.Id = 0;
+            this.aPC.Name = "btStartRefresh";
+            // 
+            // btStopRefresh
+            // 
+            this.UPm.Id = 1;
+            this.UPm.Name = "btStopRefresh";
+            // 
+            // btExportData
+            // 
+            this.KPD.Id = 6;
+            this.KPD.Name = "btExportData";
+            // 
+            // btPaginalMode
+            // 
+            this.HPO.Id = 7;
+            this.HPO.Name = "btPaginalMode";
+            // 
+            // btFirstPage
+            // 
+            this.APe.Id = 8;
+            this.APe.Name = "btFirstPage";
+            // 
+            // btPrevPage
+            // 
+            this.DP4.Id = 9;
+            this.DP4.Name = "btPrevPage";
+            // 
+            // edPageLength
+            // 
+            this.KPS.Id = 10;
+            this.KPS.Name = "edPageLength";
+            this.KPS.Edit = this.FPN;
+            this.KPS.EditWidth = 64;
+            // 
+            // cbPageLength
+            // 
+            this.FPN.AutoComplete = false;
+            this.FPN.AllowFocused = true;
+            this.FPN.Items.AddRange(new object[] {
+            "10",
+            "100",
+            "1000"});
+            this.FPN.AllowNullInput = DefaultBoolean.False;
+            this.FPN.Validating += new System.ComponentModel.CancelEventHandler(cbPageLength_Validating);
+            // 
+            // btNextPage
+            // 
+            this.GP5.Id = 11;
+            this.GP5.Name = "btNextPage";
+            // 
+            // btLastPage
+            // 
+            this.cPL.Id = 12;
+            this.cPL.Name = "btLastPage";
+            // 
+            // btAutoSearchMode
+            // 
+            this.uPV.Id = 14;
+            this.uPV.Name = "btAutoSearchMode";
+            // 
+            // btShowGroupBox
+            // 
+            this.vPH.Id = 15;
+            this.vPH.Name = "btShowGroupBox";
+            this.vPH.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btShowGroupBox_ItemClick);
+            // 
+            // btGridView
+            // 
+            this.UPa.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Check;
+            this.UPa.GroupIndex = 1;
+            this.UPa.Id = 13;
+            this.UPa.Name = "btGridView";
+            // 
+            // btCardView
+            // 
+            this.RPK.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Check;
+            this.RPK.GroupIndex = 1;
+            this.RPK.Id = 13;
+            this.RPK.Name = "btCardView";
+            // 
+            // barManager
+            // 
+            this.barManager.DockControls.Add(this.FPM);
+            this.barManager.DockControls.Add(this.gPX);
+            this.barManager.DockControls.Add(this.LP7);
+
+            this.barManager.Items.AddRange(new DevExpress.XtraBars.BarItem[] {
+            this.aPC,
+            this.UPm,
+            this.HPO,
+            this.APe,
+            this.DP4,
+            this.KPS,
+            this.GP5,
+            this.cPL,
+            this.UPa,
+            this.RPK,
+            this.uPV,
+            this.vPH});
+            this.barManager.MaxItemId = 15;
+            this.barManager.MenuAnimationType = DevExpress.XtraBars.AnimationType.System;
+            this.barManager.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.BarManager_ItemClick);
+            // 
+            // toolBar
+            // 
+            this.toolBar.Text = "Tool Bar";
+            this.toolBar.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+            new DevExpress.XtraBars.LinkPersistInfo(this.aPC),
+            new DevExpress.XtraBars.LinkPersistInfo(this.UPm),
+            new DevExpress.XtraBars.LinkPersistInfo(this.HPO, true),
+            new DevExpress.XtraBars.LinkPersistInfo(this.APe),
+            new DevExpress.XtraBars.LinkPersistInfo(this.DP4),
+            new DevExpress.XtraBars.LinkPersistInfo(this.KPS),
+            new DevExpress.XtraBars.LinkPersistInfo(this.GP5),
+            new DevExpress.XtraBars.LinkPersistInfo(this.cPL),
+            new DevExpress.XtraBars.LinkPersistInfo(this.UPa, true),
+            new DevExpress.XtraBars.LinkPersistInfo(this.RPK),
+            new DevExpress.XtraBars.LinkPersistInfo(this.vPH, true),
+            new DevExpress.XtraBars.LinkPersistInfo(this.uPV)});
+            // 
+            // tipController
+            // 
+            this.iPj.AutoPopDelay = 2000;
+            this.iPj.ToolTipLocation = DevExpress.Utils.ToolTipLocation.TopCenter;
+            this.iPj.ToolTipType = DevExpress.Utils.ToolTipType.Default;
+            // 
+            // emptyPageLabel
+            // 
+            this.aPB.Appearance.TextOptions.VAlignment = VertAlignment.Center;
+            this.aPB.Appearance.TextOptions.HAlignment = HorzAlignment.Center;
+            this.aPB.Visible = false;
+            this.aPB.AutoSize = true;
+            this.aPB.AutoSizeMode = LabelAutoSizeMode.Vertical;
+            this.aPB.Text = "This page has no records matching the filter criterion";
+            this.aPB.Name = "emptyPageLabel";
+            this.aPB.Font = this.yPy.Appearance.Row.Font;
+            this.DP6.BeforeShow += new DevExpress.Utils.ToolTipControllerBeforeShowEventHandler(this.toolTipController_BeforeShow);
+            // 
+            // dataGrid
+            // 
+            this.tPG.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tPG.Name = "dataGrid";
+            this.tPG.Size = new System.Drawing.Size(150, 127);
+            this.tPG.TabIndex = 4;
+            this.tPG.ToolTipController = this.DP6;
+            this.tPG.UseEmbeddedNavigator = true;
+            this.tPG.Controls.Add(this.aPB);
+            this.tPG.MouseUp += new System.Windows.Forms.MouseEventHandler(this.dataGrid_MouseUp);
+            this.tPG.MouseDown += new System.Windows.Forms.MouseEventHandler(this.dataGrid_MouseDown);
+            this.tPG.KeyDown += new System.Windows.Forms.KeyEventHandler(this.dataGrid_KeyDown);
+            this.tPG.KeyUp += new System.Windows.Forms.KeyEventHandler(this.dataGrid_KeyUp);
+            this.tPG.ViewRegistered += new DevExpress.XtraGrid.ViewOperationEventHandler(this.dataGrid_ViewRegistered);
+            this.tPG.ViewRemoved += new DevExpress.XtraGrid.ViewOperationEventHandler(this.dataGrid_ViewRemoved);
+            // 
+            // dataGridView
+            // 
+            this.yPy.GridControl = this.tPG;
+            this.yPy.Name = "dataGridView";
+            ((ISequentialFetchController)(object)this.yPy.DataController).IsSequentialFetchUsed = true;
+            this.yPy.CellValueChanged += new CellValueChangedEventHandler(this.DataView_CellValueChanged);
+            this.yPy.ColumnFilterChanged += new System.EventHandler(this.dataGridView_ColumnFilterChanged);
+            this.yPy.CustomColumnDisplayText += new DevExpress.XtraGrid.Views.Base.CustomColumnDisplayTextEventHandler(this.dataGridView_CustomColumnDisplayText);
+            this.yPy.SimulateMultiCheck = false;
+            this.yPy.ShowFilterPopupListBox += new DevExpress.XtraGrid.Views.Grid.FilterPopupListBoxEventHandler(this.dataGridView_ShowFilterPopupListBox);
+            this.yPy.OptionsFind.AllowFindPanel = false;
+            // 
+            // dataCardView
+            // 
+            this.FPd.GridControl = this.tPG;
+            this.FPd.Name = "dataCardView";
+            this.FPd.CellValueChanged += new CellValueChangedEventHandler(this.DataView_CellValueChanged);
+            this.FPd.ColumnFilterChanged += new System.EventHandler(this.dataGridView_ColumnFilterChanged);
+            this.FPd.OptionsFind.AllowFindPanel = false;
+            // 
+            // waitControl
+            // 
+            this.IP0.Name = "waitControl";
+            this.IP0.Visible = false;
+            this.IP0.Text = "Fetching data...";
+            // 
+            // refreshTimer
+            // 
+            this.LPw = new System.Windows.Forms.Timer();
+            this.LPw.Interval = 200;
+            this.LPw.Tick += new System.EventHandler(this.refreshTimer_Tick);
+            // 
+            // DataViewControl
+            // 
+            this.BackColor = System.Drawing.SystemColors.ControlDark;
+            this.Controls.Add(this.IP0);
+            this.Controls.Add(this.tPG);
+            this.Controls.Add(this.gPX);
+            this.Controls.Add(this.LP7);
+            this.Controls.Add(this.FPM);
+            this.Name = "DataViewControl";
+            this.JP2.Add(this.iPj);
+            ((System.ComponentModel.ISupportInitialize)(this.barManager)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.tPG)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.yPy)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.FPd)).EndInit();
+            this.ResumeLayout(false);
+        }
+
+        private void InitializeComponentText()
+        {
+            this.IP0.Text = DataEditorRes.DataTableEditorControl_waitControl_Text;
+            this.aPB.Text = DataEditorRes.DataTableEditorControl_emptyPageLabel_Text;
+            this.toolBar.Text = DataEditorRes.DataTableEditorControl_toolBar_Text;
+        }
+        #region IDataEditor Members
+
+        public bool HasSelection()
+        {
+            ColumnView grid = this.GridControl.FocusedView as ColumnView;
+            // A focused valid row counts as a selection even when no rows are selected.
+            return grid != null && (grid.SelectedRowsCount > 0 || this.GridControl.FocusedView.IsValidRowHandle(grid.FocusedRowHandle));
+        }
+
+        private void SetToNull()
+        {
+            SetValue(System.DBNull.Value);
+        }
+
+        public void SetValue(object value)
+        {
+            if (this.GridControl.FocusedView == null)
+            {
+                return;
+            }
+
+            if (this.GridControl.FocusedView.ActiveEditor != null)
+            {
+                this.GridControl.FocusedView.HideEditor();
+            }
+
+            ColumnView baseView = (ColumnView)this.GridControl.FocusedView;
+
+            // Maps row handle to the columns selected in that row, so each row is focused and
+            // committed once, however many of its cells are selected.
+            Dictionary<int, IList<GridColumn>> selection = new Dictionary<int, IList<GridColumn>>();
+            bool sort = false;
+
+            // Card view exposes no multi-cell selection, so only the focused cell of the focused
+            // card is changed.
+            if (CardViewMode)
+            {
+                sort |= this.FPd.FocusedColumn.SortOrder != DevExpress.Data.ColumnSortOrder.None;
+                IList<GridColumn> cols = new List<GridColumn>();
+                cols.Add(this.FPd.FocusedColumn);
+                selection.Add(this.FPd.FocusedRowHandle, cols);
+            }
+            else
+            {
+                foreach (GridCell cell in this.yPy.GetSelectedCells())
+                {
+                    sort |= cell.Column.SortOrder != DevExpress.Data.ColumnSortOrder.None;
+                    IList<GridColumn> cols = null;
+                    if (selection.ContainsKey(cell.RowHandle))
+                    {
+                        cols = selection[cell.RowHandle];
+                    }
+                    else
+                    {
+                        cols = new List<GridColumn>();
+                        selection.Add(cell.RowHandle, cols);
+                    }
+                    cols.Add(cell.Column);
+                }
+            }
+
+            // The focused row is moved to each selected row while values are set; this handle is
+            // restored in the finally block so focus returns where the user left it, even after an
+            // early return or an exception.
+            int savedRowHandle = baseView.FocusedRowHandle;
+            // When any touched column is sorted, sorting is suspended until all values are
+            // written, so rows do not move and invalidate the collected row handles halfway
+            // through the loop.
+            if (sort)
+            {
+                baseView.BeginSort();
+            }
+
+            // Both flags are cleared before the loop; the invalid-row handler can set
+            // isShowErrorMessage, and the loop stops after the first row that reports an error.
+            this.isShowErrorMessage = false;
+            this.isProcessNavigationButton = false;
+
+            // The handler is kept in a local so the same delegate instance can be detached in the
+            // finally block.
+            InvalidRowExceptionEventHandler onInvalidRowException = new InvalidRowExceptionEventHandler(OnInvalidRowException);
+            try
+            {
+                baseView.InvalidRowException += onInvalidRowException;
+                foreach (KeyValuePair<int, IList<GridColumn>> sel in selection)
+                {
+                    baseView.FocusedRowHandle = sel.Key;
+                    foreach (GridColumn col in sel.Value)
+                    {
+                        // A cell is written unless both the new value and the current value are
+                        // null, so setting null over cells that are already null leaves those rows
+                        // unmodified and avoids needless edits.
+                        if (!MiscUtils.IsNull(value) || !MiscUtils.IsNull(baseView.GetRowCellValue(sel.Key, col)))
+                        {
+                            baseView.SetRowCellValue(sel.Key, col, value);
+                        }
+                    }
+
+                    try
+                    {
+                        // A single row is left in edit mode so the user can still cancel; with
+                        // several rows each row is committed before focus moves to the next one.
+                        if (selection.Count > 1)
+                        {
+                            // if there are several rows, we must commit changes
+                            DoButtonClick(DevExpress.XtraEditors.NavigatorButtonType.EndEdit);
+                        }
+                    }
+                    finally
+                    {
+                        this.GridControl.EmbeddedNavigator.Buttons.UpdateButtonsState();
+                    }
+
+                    if (this.isShowErrorMessage)
+                    {
+                        return;
+                    }
+                }
+            }
+            finally
+            {
+                baseView.InvalidRowException -= onInvalidRowException;
+                if (sort)
+                {
+                    baseView.EndSort();
+                }
+                baseView.FocusedRowHandle = savedRowHandle;
+            }
+        }
+        #endregion
+        private void dataGridView_ShowFilterPopupListBox(object sender,
+            DevExpress.XtraGrid.Views.Grid.FilterPopupListBoxEventArgs e)
+        {
+            if (e.Column.ColumnType == typeof(System.Single))
+            {
+                if (e.Column.FilterInfo == null || e.Column.FilterInfo.FilterCriteria == null)
+                {
+                    // Removes every entry but the first for Single columns without an active
+                    // filter, leaving only that first item in the filter list.
+                    for (int i = e.ComboBox.Items.Count - 1; i >= 1; i--)
+                    {
+                        e.ComboBox.Items.RemoveAt(i);
+                    }
+                }
+            }
+        }
+
+        private void dataGridView_CustomColumnDisplayText(object sender,
+          CustomColumnDisplayTextEventArgs e)
+        {
+            if (e.Column == this.dPW && e.ListSourceRowIndex >= 0)
+            {
+                // Row numbers start at 1; in paginal mode they continue from the page offset, e.g.
+                // offset 100 shows the first row as 101.
+                int startRowNum = 1;
+                if (this.PaginalMode)
+                    startRowNum = this.tPG.CurrentPageOffset + 1;
+
+                int rowHandle = this.yPy.GetRowHandle(e.ListSourceRowIndex);
+                // The new-item row has no data row yet, so it is numbered one past the last
+                // existing row.
+                if (this.yPy.IsNewItemRow(rowHandle) || e.ListSourceRowIndex < 0)
+                {
+                    e.DisplayText = (startRowNum + cAp.Rows.Count).ToString(System.Globalization.CultureInfo.CurrentCulture);
+                }
+                else
+                {
+                    e.DisplayText = (startRowNum + rowHandle).ToString(System.Globalization.CultureInfo.CurrentCulture);
+                }
+            }
+        }
+
+        private void toolTipController_BeforeShow(object sender, DevExpress.Utils.ToolTipControllerShowEventArgs e)
+        {
+            e.IconType = DevExpress.Utils.ToolTipIconType.Warning;
+        }
+
+        private void dataGrid_MouseDown(object sender, MouseEventArgs e)
+        {
+            // The left-button press position is kept so a click on a card caption can be told
+            // apart from a drag, which ends at another point.
+            if (e.Button != MouseButtons.Right)
+            {
+                this.Iqr = e.Location;
+            }
+        }
+
+        private void dataGrid_MouseUp(object sender, MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right)
+            {
+                if (this.tPG.CanShowMenu)
+                    OnShowContextMenu(Cursor.Position);
+            }
+            else
+            {
+                BaseHitInfo bhi = this.tPG.FocusedView.CalcHitInfo(e.Location);
+                // The current row is committed only after a cell value has changed, when the user
+                // clicks the empty row indicator or clicks a card caption without moving.
+                if (gqi && bhi != null)
+                {
+                    GridHitInfo ghi = bhi as GridHitInfo;
+                    CardHitInfo chi = bhi as CardHitInfo;
+                    if ((ghi != null && ghi.HitTest == GridHitTest.EmptyRowIndicator)
+                        || (chi != null && chi.HitTest == CardHitTest.CardCaption && this.Iqr == e.Location))
+                    {
+                        this.tPG.FocusedView.PostEditor();
+                        this.tPG.FocusedView.UpdateCurrentRow();
+                    }
+                }
+            }
+        }
+
+        private void dataGrid_KeyDown(object sender, KeyEventArgs e)
+        {
+            switch (e.KeyCode)
+            {
+                case Keys.Insert:
+                    // Plain Insert appends a row, Ctrl+Insert copies and Shift+Insert pastes,
+                    // following the common Windows clipboard shortcuts.
+                    if (e.Control == false && e.Alt == false && e.Shift == false && this.CanAddNewRow)
+                    {
+                        this.DoButtonClick(DevExpress.XtraEditors.NavigatorButtonType.Append);
+                    }
+                    else if (e.Control && e.Alt == false && CanCopy)
+                    {
+                        this.Copy();
+                    }
+                    else if (e.Shift && e.Alt == false && CanPaste)
+                    {
+                        this.Paste();
+                    }
+                    break;
+                case Keys.Delete:
+                    // Ctrl+Delete removes the focused row through the navigator; plain Delete
+                    // removes only fully selected rows, and only in grid view.
+                    if (e.Control == true && e.Alt == false && e.Shift == false && this.CanDeleteRow)
+                    {
+                        this.DoButtonClick(DevExpress.XtraEditors.NavigatorButtonType.Remove);
+                    }
+                    else if (e.Control == false && e.Alt == false && e.Shift == false && this.CanDeleteRow && this.GridControl.MainView == this.yPy)
+                    {
+                        ((DataGridView)this.GridControl.FocusedView).DeleteFullySelectedRows(true);
+                    }
+                    break;
+            }
+        }
+
+        private void dataGrid_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Apps)
+            {
+                // The menu is placed at the left edge of the focused column by summing the widths
+                // of the visible columns before it.
+                int screenX = 0;
+                ColumnView grid = (ColumnView)this.tPG.FocusedView;
+                if (grid.FocusedColumn != null)
+                {
+                    for (int i = 0; i < grid.FocusedColumn.VisibleIndex; i++)
+                    {
+                        screenX += grid.GetVisibleColumn(i).VisibleWidth;
+                    }
+                }
+                OnShowContextMenu(this.tPG.PointToScreen(new Point(screenX, 0)));
+            }
+        }
+
+        private void btShowGroupBox_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            this.yPy.OptionsView.ShowGroupPanel = vPH.Checked;
+            // Passes the inverse of the checked state; keeps the view's own group-panel permission
+            // in step with the toolbar button.
+            this.yPy.SetCanShowGroupPanelPrimitive(!vPH.Checked);
+            UpdateControls();
+        }
+
+        private void cbPageLength_Validating(object sender, CancelEventArgs e)
+        {
+            // An invalid page length cancels validation, keeping focus in the editor until the
+            // text is corrected.
+            e.Cancel = !TrySetPageLength((sender as DevExpress.XtraEditors.BaseEdit).Text, true);
+
+            // Guards against reentry: showing the message box moves focus and can raise Validating
+            // again, which would stack error dialogs.
+            if (e.Cancel && !this.LqN)
+            {
+                this.LqN = true;
+                Devart.Shell.ServiceManager.Messages.ShowError(sender as Control, DataEditorSR.DataViewControl_InvalidPageLength);
+                this.LqN = false;
+            }
+        }
+
+        private void RaiseUnderlyingDataComparisonStatusChanged()
+        {
+            if (this.Tqj != null)
+                this.Tqj(this, System.EventArgs.Empty);
+        }
+
+        private void RaiseDataValueChanged()
+        {
+            if (this.uqG != null)
+                this.uqG(this, new LobDataChangedEventArgs(false));
+        }
+
+        #region ILobDataSource Members
+
+        ILobData ILobDataProvider.CurrentLobData
+        {
+            get
+            {
+                if (this.tPG == null)
+                    return null;
+
+                ColumnView grid = this.tPG.FocusedView as ColumnView;
+                // No LOB value is reported unless a view and a column have focus.
+                if (grid == null || grid.FocusedColumn == null)
+                    return null;
+
+                return this.tPG.CurrentLobValue;
+            }
+        }
+
+        #endregion
+
+        #region EventHandlers
+        private void OnFocusedColumnChanged(object sender, FocusedColumnChangedEventArgs e)
+        {
+            RaiseDataValueChanged();
+        }
+
+        private void OnFocusedRowChanged(object sender, FocusedRowChangedEventArgs e)
+        {
+            RaiseDataValueChanged();
+        }
+
+        private T ReadSetting<T>(string name, T @default)
+        {
+            if (this.MqX == null || !this.MqX.IsOptionSupported(name))
+                return @default;
+
+            object value = this.MqX.GetValue(name);
+            // Cast without conversion; the stored option must already be of type T or an
+            // InvalidCastException is thrown.
+            return (T)value;
+        }
+
+        private void WriteSetting(string name, object value)
+        {
+            // Settings are written only when qq7 is set and the option is supported, so
+            // unsupported names are ignored silently.
+            if (this.qq7 && this.MqX != null && this.MqX.IsOptionSupported(name))
+            {
+                this.MqX.SetValue(name, value);
+            }
+        }
+
+        private void DataView_CellValueChanged(object sender, CellValueChangedEventArgs e)
+        {
+            // Marks that the data was edited, which enables the commit-on-click behaviour in
+            // dataGrid_MouseUp.
+            this.gqi = true;
+            RaiseDataValueChanged();
+        }
+
+        private void dataGrid_ViewRegistered(object sender, DevExpress.XtraGrid.ViewOperationEventArgs e)
+        {
+            if (!(e.View is ColumnView))
+                return;
+
+            ColumnView view = (ColumnView)e.View;
+
+            DataGridView grid = view as DataGridView;
+            DataCardView card = view as DataCardView;
+            if (grid != null)
+            {
+                grid.Helper.BarManager = this.barManager;
+                grid.CustomColumnDisplayText += this.eq2;
+            }
+            else
+            {
+                if (card != null)
+                    card.Helper.BarManager = this.barManager;
+            }
+
+            view.FocusedColumnChanged += this.QqF;
+            view.FocusedRowChanged += this.Fqc;
+            view.SelectionChanged += new DevExpress.Data.SelectionChangedEventHandler(DataView_SelectionChanged);
+            // Every newly registered view, including detail views, takes the control's read-only
+            // state.
+            view.OptionsBehavior.Editable = !ReadOnly;
+
+            if (card != null)
+                card.CustomDrawCardCaption += TqD;
+        }
+
+        private void dataGrid_ViewRemoved(object sender, DevExpress.XtraGrid.ViewOperationEventArgs e)
+        {
+            if (!(e.View is ColumnView))
+                return;
+            ColumnView view = (ColumnView)e.View;
+
+            // Handlers attached on registration are detached here so removed views do not keep
+            // raising events on this control.
+            view.FocusedColumnChanged -= this.QqF;
+            view.FocusedRowChanged -= this.Fqc;
+
+            CardView card = view as CardView;
+            if (card != null)
+                card.CustomDrawCardCaption -= TqD;
+
+            GridView grid = view as GridView;
+            if (grid != null)
+                grid.CustomColumnDisplayText -= this.eq2;
+        }
+
+        private void dataGridView_ColumnFilterChanged(object sender, EventArgs e)
+        {
+            ColumnView grid = (ColumnView)this.tPG.MainView;
+            // The notice is shown only in paginal mode with an active filter and nothing visible,
+            // neither rows nor group rows, on the current page.
+            this.aPB.Visible = this.PaginalMode && !grid.ActiveFilter.IsEmpty && (((BaseView)grid).RowCount + grid.GroupCount == 0);
+        }
+
+        private void dataGridView_CustomMasterRowBound(object sender, CustomMasterRowEventArgs e)
+        {
+            DataGridView grid = this.tPG.FocusedView as DataGridView;
+            if (grid == null)
+                return;
+            DataGridView detail = grid.GetDetailView(e.RowHandle, e.RelationIndex) as DataGridView;
+            // The option value is cast directly to bool, so the option must exist and hold a
+            // boolean.
+            if (detail != null && (bool)Devart.Shell.ServiceManager.Options.GetValue("DataEditor", "BestFitColumns"))
+            {
+                detail.BestFitColumns();
+            }
+        }
+
+        private void dataGridView_MasterRowGetLevelDefaultView(object sender, MasterRowGetLevelDefaultViewEventArgs e)
+        {
+            if (this.HqT)
+            {
+                e.DefaultView = this.FPd;
+            }
+            else
+            {
+                e.DefaultView = this.yPy;
+            }
+        }
+
+        private void BarManager_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            UpdateControls();
+        }
+
+        private void DataView_SelectionChanged(object sender, DevExpress.Data.SelectionChangedEventArgs e)
+        {
+            OnCanCopyChanged();
+        }
+
+        private void refreshTimer_Tick(object sender, EventArgs e)
+        {
+            // One-shot timer: the wait control appears only if fetching lasts past the 200 ms
+            // interval, avoiding a flicker on fast loads.
+            this.LPw.Enabled = false;
+            this.IP0.Visible = true;
+        }
+        #endregion
+    }
+}

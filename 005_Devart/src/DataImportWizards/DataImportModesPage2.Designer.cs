@@ -1,0 +1,312 @@
+using DevExpress.Utils;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
+using Devart.Shell;
+using Devart.Shell.Controls;
+using Devart.Shell.Wizards;
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using static Devart.SytaTor.DataExportImportRes;
+
+namespace DataImportWizards
+{
+	internal partial class DataImportModesPage2 : WizardPage
+	{
+		private CheckEdit rbAppend;
+
+		private LabelControl lbAppend;
+
+		private CheckEdit rbUpdate;
+
+		private LabelControl lbUpdate;
+
+		private CheckEdit rbReplace;
+
+		private LabelControl lbReplace;
+
+		private CheckEdit rbDelete;
+
+		private LabelControl lbDelete;
+
+		private CheckEdit rbRepopulate;
+
+		private LabelControl lbRepopulate;
+
+		private LabelControl lbWarning;
+
+		private LineControl lbSeparator;
+
+		private CheckEdit chkUseSingleTransaction;
+
+		private CheckEdit chkUseBulkInsert;
+
+		private LabelControl lbBulkInsert;
+
+		private TableLayoutPanel tlpMainPanel;
+
+		private void InitializeComponent()
+		{
+			this.rbAppend = new DevExpress.XtraEditors.CheckEdit();
+			this.lbAppend = new DevExpress.XtraEditors.LabelControl();
+			this.rbUpdate = new DevExpress.XtraEditors.CheckEdit();
+			this.lbUpdate = new DevExpress.XtraEditors.LabelControl();
+			this.rbReplace = new DevExpress.XtraEditors.CheckEdit();
+			this.lbReplace = new DevExpress.XtraEditors.LabelControl();
+			this.rbDelete = new DevExpress.XtraEditors.CheckEdit();
+			this.lbDelete = new DevExpress.XtraEditors.LabelControl();
+			this.rbRepopulate = new DevExpress.XtraEditors.CheckEdit();
+			this.lbRepopulate = new DevExpress.XtraEditors.LabelControl();
+			this.lbWarning = new DevExpress.XtraEditors.LabelControl();
+			this.chkUseSingleTransaction = new DevExpress.XtraEditors.CheckEdit();
+			this.chkUseBulkInsert = new DevExpress.XtraEditors.CheckEdit();
+			this.lbSeparator = new Devart.Shell.Controls.LineControl();
+			this.lbBulkInsert = new DevExpress.XtraEditors.LabelControl();
+			this.tlpMainPanel = new System.Windows.Forms.TableLayoutPanel();
+			((System.ComponentModel.ISupportInitialize)(this.rbAppend)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbAppend.Properties)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbUpdate)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbUpdate.Properties)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbReplace)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbReplace.Properties)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbDelete)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbDelete.Properties)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbRepopulate)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbRepopulate.Properties)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.chkUseSingleTransaction)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.chkUseSingleTransaction.Properties)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.chkUseBulkInsert)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.chkUseBulkInsert.Properties)).BeginInit();
+			this.tlpMainPanel.SuspendLayout();
+			base.SuspendLayout();
+			this.rbAppend.Location = new System.Drawing.Point(0, 0);
+			this.rbAppend.Margin = new Padding(0, 0, 0, 4);
+			this.rbAppend.Name = "rbAppend";
+			((RepositoryItemCheckEdit)(object)this.rbAppend.Properties).AutoWidth = true;
+			((RepositoryItemCheckEdit)(object)this.rbAppend.Properties).Caption = "&Append";
+			this.rbAppend.Properties.CheckStyle = (DevExpress.XtraEditors.Controls.CheckStyles)(-1);
+			this.rbAppend.Properties.RadioGroupIndex = 0;
+			this.rbAppend.Size = new System.Drawing.Size(59, 19);
+			this.rbAppend.TabIndex = 0;
+			this.rbAppend.TabStop = false;
+			this.rbAppend.CheckedChanged += new System.EventHandler(OnModeCheckedChanged);
+			this.lbAppend.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
+			this.lbAppend.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
+			this.lbAppend.Location = new System.Drawing.Point(20, 23);
+			this.lbAppend.Margin = new Padding(20, 0, 0, 0);
+			this.lbAppend.Name = "lbAppend";
+			this.lbAppend.Size = new System.Drawing.Size(177, 13);
+			this.lbAppend.TabIndex = 1;
+			this.lbAppend.Text = "Add records to the destination table.";
+			this.rbUpdate.Location = new System.Drawing.Point(0, 52);
+			this.rbUpdate.Margin = new Padding(0, 16, 0, 4);
+			this.rbUpdate.Name = "rbUpdate";
+			((RepositoryItemCheckEdit)(object)this.rbUpdate.Properties).AutoWidth = true;
+			((RepositoryItemCheckEdit)(object)this.rbUpdate.Properties).Caption = "&Update";
+			this.rbUpdate.Properties.CheckStyle = (DevExpress.XtraEditors.Controls.CheckStyles)(-1);
+			this.rbUpdate.Properties.RadioGroupIndex = 0;
+			this.rbUpdate.Size = new System.Drawing.Size(57, 19);
+			this.rbUpdate.TabIndex = 2;
+			this.rbUpdate.TabStop = false;
+			this.rbUpdate.CheckedChanged += new System.EventHandler(OnModeCheckedChanged);
+			this.lbUpdate.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
+			this.lbUpdate.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
+			this.lbUpdate.Location = new System.Drawing.Point(20, 75);
+			this.lbUpdate.Margin = new Padding(20, 0, 0, 0);
+			this.lbUpdate.Name = "lbUpdate";
+			this.lbUpdate.Size = new System.Drawing.Size(377, 13);
+			this.lbUpdate.TabIndex = 3;
+			this.lbUpdate.Text = "Update a record in a destination table with a matching record from the Source.";
+			this.rbReplace.Location = new System.Drawing.Point(0, 104);
+			this.rbReplace.Margin = new Padding(0, 16, 0, 4);
+			this.rbReplace.Name = "rbReplace";
+			((RepositoryItemCheckEdit)(object)this.rbReplace.Properties).AutoWidth = true;
+			((RepositoryItemCheckEdit)(object)this.rbReplace.Properties).Caption = "A&ppend/Update";
+			this.rbReplace.Properties.CheckStyle = (DevExpress.XtraEditors.Controls.CheckStyles)(-1);
+			this.rbReplace.Properties.RadioGroupIndex = 0;
+			this.rbReplace.Size = new System.Drawing.Size(98, 19);
+			this.rbReplace.TabIndex = 4;
+			this.rbReplace.TabStop = false;
+			this.rbReplace.CheckedChanged += new System.EventHandler(OnModeCheckedChanged);
+			this.lbReplace.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
+			this.lbReplace.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
+			this.lbReplace.Location = new System.Drawing.Point(20, 127);
+			this.lbReplace.Margin = new Padding(20, 0, 0, 0);
+			this.lbReplace.Name = "lbReplace";
+			this.lbReplace.Size = new System.Drawing.Size(339, 13);
+			this.lbReplace.TabIndex = 5;
+			this.lbReplace.Text = "If a record exists in the destination table, update it. Otherwise, add it.";
+			this.rbDelete.Location = new System.Drawing.Point(0, 156);
+			this.rbDelete.Margin = new Padding(0, 16, 0, 4);
+			this.rbDelete.Name = "rbDelete";
+			((RepositoryItemCheckEdit)(object)this.rbDelete.Properties).AutoWidth = true;
+			((RepositoryItemCheckEdit)(object)this.rbDelete.Properties).Caption = "&Delete";
+			this.rbDelete.Properties.CheckStyle = (DevExpress.XtraEditors.Controls.CheckStyles)(-1);
+			this.rbDelete.Properties.RadioGroupIndex = 0;
+			this.rbDelete.Size = new System.Drawing.Size(53, 19);
+			this.rbDelete.TabIndex = 6;
+			this.rbDelete.TabStop = false;
+			this.rbDelete.CheckedChanged += new System.EventHandler(OnModeCheckedChanged);
+			this.lbDelete.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
+			this.lbDelete.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
+			this.lbDelete.Location = new System.Drawing.Point(20, 179);
+			this.lbDelete.Margin = new Padding(20, 0, 0, 0);
+			this.lbDelete.Name = "lbDelete";
+			this.lbDelete.Size = new System.Drawing.Size(347, 13);
+			this.lbDelete.TabIndex = 7;
+			this.lbDelete.Text = "Delete records in the destination table that match records in the Source.";
+			this.rbRepopulate.Location = new System.Drawing.Point(0, 208);
+			this.rbRepopulate.Margin = new Padding(0, 16, 0, 4);
+			this.rbRepopulate.Name = "rbRepopulate";
+			((RepositoryItemCheckEdit)(object)this.rbRepopulate.Properties).AutoWidth = true;
+			((RepositoryItemCheckEdit)(object)this.rbRepopulate.Properties).Caption = "&Repopulate";
+			this.rbRepopulate.Properties.CheckStyle = (DevExpress.XtraEditors.Controls.CheckStyles)(-1);
+			this.rbRepopulate.Properties.RadioGroupIndex = 0;
+			this.rbRepopulate.Size = new System.Drawing.Size(77, 19);
+			this.rbRepopulate.TabIndex = 8;
+			this.rbRepopulate.TabStop = false;
+			this.rbRepopulate.CheckedChanged += new System.EventHandler(OnModeCheckedChanged);
+			this.lbRepopulate.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
+			this.lbRepopulate.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
+			this.lbRepopulate.Location = new System.Drawing.Point(20, 231);
+			this.lbRepopulate.Margin = new Padding(20, 0, 0, 16);
+			this.lbRepopulate.Name = "lbRepopulate";
+			this.lbRepopulate.Size = new System.Drawing.Size(339, 13);
+			this.lbRepopulate.TabIndex = 9;
+			this.lbRepopulate.Text = "Delete all records in the destination table, repopulate from the Source.";
+			this.lbWarning.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
+			this.lbWarning.Appearance.ForeColor = Color.Red;
+			this.lbWarning.Appearance.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Near;
+			this.lbWarning.Appearance.TextOptions.VAlignment = DevExpress.Utils.VertAlignment.Center;
+			this.lbWarning.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+			this.lbWarning.ImageAlignToText = DevExpress.XtraEditors.ImageAlignToText.LeftTop;
+			this.lbWarning.Location = new System.Drawing.Point(4, 362);
+			this.lbWarning.Margin = new Padding(4, 16, 0, 0);
+			this.lbWarning.Name = "lbWarning";
+			this.lbWarning.Size = new System.Drawing.Size(516, 13);
+			this.lbWarning.TabIndex = 10;
+			this.lbWarning.Text = "Some of modes are disabled because no key columns have been selected.";
+			this.chkUseSingleTransaction.Location = new System.Drawing.Point(0, 270);
+			this.chkUseSingleTransaction.Margin = new Padding(0, 8, 0, 0);
+			this.chkUseSingleTransaction.Name = "chkUseSingleTransaction";
+			((RepositoryItemCheckEdit)(object)this.chkUseSingleTransaction.Properties).AutoWidth = true;
+			((RepositoryItemCheckEdit)(object)this.chkUseSingleTransaction.Properties).Caption = "Use a single &transaction";
+			this.chkUseSingleTransaction.Size = new System.Drawing.Size(136, 19);
+			this.chkUseSingleTransaction.TabIndex = 34;
+			this.chkUseBulkInsert.Location = new System.Drawing.Point(0, 297);
+			this.chkUseBulkInsert.Margin = new Padding(0, 8, 0, 4);
+			this.chkUseBulkInsert.Name = "chkUseBulkInsert";
+			((RepositoryItemCheckEdit)(object)this.chkUseBulkInsert.Properties).AutoWidth = true;
+			((RepositoryItemCheckEdit)(object)this.chkUseBulkInsert.Properties).Caption = "Use &bulk insert";
+			this.chkUseBulkInsert.Size = new System.Drawing.Size(92, 19);
+			this.chkUseBulkInsert.TabIndex = 35;
+			this.lbSeparator.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
+			this.lbSeparator.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.None;
+			this.lbSeparator.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+			this.lbSeparator.LineLocation = DevExpress.XtraEditors.LineLocation.Bottom;
+			this.lbSeparator.LineVisible = true;
+			this.lbSeparator.Location = new System.Drawing.Point(0, 260);
+			this.lbSeparator.Margin = new Padding(0);
+			this.lbSeparator.MinimumSize = new System.Drawing.Size(0, 2);
+			this.lbSeparator.Name = "lbSeparator";
+			this.lbSeparator.Size = new System.Drawing.Size(520, 2);
+			this.lbSeparator.TabIndex = 33;
+			this.lbBulkInsert.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
+			this.lbBulkInsert.Appearance.TextOptions.WordWrap = DevExpress.Utils.WordWrap.Wrap;
+			this.lbBulkInsert.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+			this.lbBulkInsert.Location = new System.Drawing.Point(20, 320);
+			this.lbBulkInsert.Margin = new Padding(20, 0, 0, 0);
+			this.lbBulkInsert.Name = "lbBulkInsert";
+			this.lbBulkInsert.Size = new System.Drawing.Size(500, 26);
+			this.lbBulkInsert.TabIndex = 36;
+			this.lbBulkInsert.Text = "Usage of this option will reduce the quantity of statements and speed up import, but can affect error handling mechanism.";
+			this.tlpMainPanel.AutoSize = true;
+			this.tlpMainPanel.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+			this.tlpMainPanel.ColumnCount = 1;
+			this.tlpMainPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100f));
+			this.tlpMainPanel.Controls.Add(this.rbAppend, 0, 0);
+			this.tlpMainPanel.Controls.Add(this.lbAppend, 0, 1);
+			this.tlpMainPanel.Controls.Add(this.rbUpdate, 0, 2);
+			this.tlpMainPanel.Controls.Add(this.lbUpdate, 0, 3);
+			this.tlpMainPanel.Controls.Add(this.rbReplace, 0, 4);
+			this.tlpMainPanel.Controls.Add(this.lbReplace, 0, 5);
+			this.tlpMainPanel.Controls.Add(this.rbDelete, 0, 6);
+			this.tlpMainPanel.Controls.Add(this.lbDelete, 0, 7);
+			this.tlpMainPanel.Controls.Add(this.rbRepopulate, 0, 8);
+			this.tlpMainPanel.Controls.Add(this.lbRepopulate, 0, 9);
+			this.tlpMainPanel.Controls.Add(this.lbSeparator, 0, 10);
+			this.tlpMainPanel.Controls.Add(this.chkUseSingleTransaction, 0, 11);
+			this.tlpMainPanel.Controls.Add(this.chkUseBulkInsert, 0, 12);
+			this.tlpMainPanel.Controls.Add(this.lbBulkInsert, 0, 13);
+			this.tlpMainPanel.Controls.Add(this.lbWarning, 0, 14);
+			this.tlpMainPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tlpMainPanel.Location = new System.Drawing.Point(32, 32);
+			this.tlpMainPanel.Margin = new Padding(0);
+			this.tlpMainPanel.Name = "tlpMainPanel";
+			this.tlpMainPanel.RowCount = 14;
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			this.tlpMainPanel.Size = new System.Drawing.Size(520, 403);
+			this.tlpMainPanel.TabIndex = 0;
+			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			base.Controls.Add(this.tlpMainPanel);
+			base.Location = new System.Drawing.Point(0, 0);
+			base.Margin = new Padding(0);
+			base.Name = "DataImportModesPage";
+			base.Padding = new Padding(16);
+			base.Size = new System.Drawing.Size(584, 467);
+			((System.ComponentModel.ISupportInitialize)(this.rbAppend.Properties)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbAppend)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbUpdate.Properties)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbUpdate)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbReplace.Properties)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbReplace)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbDelete.Properties)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbDelete)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbRepopulate.Properties)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.rbRepopulate)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.chkUseSingleTransaction.Properties)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.chkUseSingleTransaction)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.chkUseBulkInsert.Properties)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.chkUseBulkInsert)).EndInit();
+			this.tlpMainPanel.ResumeLayout(false);
+			this.tlpMainPanel.PerformLayout();
+			base.ResumeLayout(false);
+			base.PerformLayout();
+		}
+
+		private void LocalizeComponent()
+		{
+			lbAppend.Text = DataImportModesPage_lbAppend_Text;
+			lbBulkInsert.Text = DataImportModesPage_lbBulkInsert_Text;
+			lbUpdate.Text = DataImportModesPage_lbUpdate_Text;
+			lbReplace.Text = DataImportModesPage_lbReplace_Text;
+			lbDelete.Text = DataImportModesPage_lbDelete_Text;
+			lbRepopulate.Text = DataImportModesPage_lbRepopulate_Text;
+			lbWarning.Text = DataImportModesPage_lbWarning_Text;
+			((RepositoryItemCheckEdit)(object)rbAppend.Properties).Caption = DataImportModesPage_rbAppend_Properties_Caption;
+			((RepositoryItemCheckEdit)(object)rbUpdate.Properties).Caption = DataImportModesPage_rbUpdate_Properties_Caption;
+			((RepositoryItemCheckEdit)(object)rbReplace.Properties).Caption = DataImportModesPage_rbReplace_Properties_Caption;
+			((RepositoryItemCheckEdit)(object)rbDelete.Properties).Caption = DataImportModesPage_rbDelete_Properties_Caption;
+			((RepositoryItemCheckEdit)(object)rbRepopulate.Properties).Caption = DataImportModesPage_rbRepopulate_Properties_Caption;
+			((RepositoryItemCheckEdit)(object)chkUseSingleTransaction.Properties).Caption = DataImportModesPage_chkUseSingleTransaction_Properties_Caption;
+			((RepositoryItemCheckEdit)(object)chkUseBulkInsert.Properties).Caption = DataImportModesPage_chkUseBulkInsert_Properties_Caption;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Devart.SytaTor.DataExport
+{
+	/// <summary>
+	/// Returns the next row's values.
+	/// </summary>
+	internal delegate object[] ExtractRowAction();
+}

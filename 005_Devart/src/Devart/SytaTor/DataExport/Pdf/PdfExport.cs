@@ -1,0 +1,118 @@
+using DataImportWizards;
+using System.Drawing;
+using System.IO;
+using System.Text;
+
+namespace Devart.SytaTor.DataExport.Pdf
+{
+	public class PdfExport : ExportBase<PdfOptions>
+	{
+		private PdfDocumentWriter documentWriter;
+
+		private int rowIndex;
+
+		private StreamWriter writer;
+
+		protected override bool NeedsTextRepresentation
+		{
+			get
+			{
+				return true;
+			}
+		}
+
+		public PdfExport()
+		{
+		}
+
+		/// <summary>
+		/// Writes to the caller's stream. BeginExport keeps this writer and does not open
+		/// Destination as a file.
+		/// </summary>
+		public void Export(Stream stream)
+		{
+			ExportHelpers.ValidateNotNull(stream, "stream");
+			// Without a configured encoding, the system default ANSI code page is used.
+			this.writer = new StreamWriter(stream, (base.Options.Encoding != null) ? base.Options.Encoding : Encoding.Default);
+			base.ExportInternal();
+		}
+
+		protected override void BeginExport()
+		{
+			try
+			{
+				if (this.writer == null || this.writer.BaseStream == null)
+				{
+					this.writer = new StreamWriter((string)base.Destination, false, (base.Options.Encoding != null) ? base.Options.Encoding : Encoding.Default);
+				}
+			}
+			catch
+			{
+				if (this.writer != null)
+				{
+					this.writer.Close();
+				}
+				throw;
+			}
+			// The grid lines always take the border width and colour, so any separate grid
+			// settings are overwritten.
+			base.Options.TableStyle.GridLineHorWidthDots = base.Options.TableStyle.LineWidth;
+			base.Options.TableStyle.GridLineVerWidthDots = base.Options.TableStyle.LineWidth;
+			base.Options.TableStyle.GridLineColor = base.Options.TableStyle.BorderColor;
+			this.rowIndex = 0;
+			try
+			{
+				// The writer is closed if setup fails here, because EndExport might not run to
+				// close it.
+				this.documentWriter = new PdfDocumentWriter(this.writer, base.Options, this, base.CultureInfo);
+				this.AddFonts();
+				this.documentWriter.StartFirstPage();
+			}
+			catch
+			{
+				this.writer.Close();
+				throw;
+			}
+		}
+
+		protected override void EndExport()
+		{
+			if (this.documentWriter != null)
+			{
+				this.documentWriter.FinishDocument();
+			}
+			base.EndExport();
+		}
+
+		protected override void RowExport(object[] values)
+		{
+			// Rows alternate colours starting at 0, so the first data row uses the plain BackColor
+			// and ForeColor.
+			Color backColor = (this.rowIndex % 2 == 0) ? base.Options.TableStyle.BackColor : base.Options.TableStyle.AlternatingBackColor;
+			Color foreColor = (this.rowIndex % 2 == 0) ? base.Options.TableStyle.ForeColor : base.Options.TableStyle.AlternatingForeColor;
+			this.documentWriter.GetCurrentPage().DrawTable(values, this.documentWriter.GetColumnWidths(), false, backColor, foreColor);
+			this.rowIndex++;
+		}
+
+		/// <summary>
+		/// The order fonts are added in sets their indexes in the resources, which the fixed font
+		/// ids in PdfDocumentWriter depend on. The header and footer fonts both come from the
+		/// paragraph font but are added as separate resources.
+		/// </summary>
+		private void AddFonts()
+		{
+			DataImportWizards.PdfFont pageHeaderFont = DataImportWizards.PdfFont.FromFont(base.Options.PageOptions.PageHeader.Font, "PageHeaderFont");
+			DataImportWizards.PdfFont pageFooterFont = DataImportWizards.PdfFont.FromFont(base.Options.PageOptions.PageFooter.Font, "PageFooterFont");
+			DataImportWizards.PdfFont captionFont = DataImportWizards.PdfFont.FromFont(base.Options.TableStyle.HeaderFont, "CaptionFont");
+			DataImportWizards.PdfFont dataFont = DataImportWizards.PdfFont.FromFont(base.Options.TableStyle.Font, "DataFont");
+			DataImportWizards.PdfFont headerFont = DataImportWizards.PdfFont.FromFont(base.Options.Paragraph.Font, "HeaderFont");
+			DataImportWizards.PdfFont footerFont = DataImportWizards.PdfFont.FromFont(base.Options.Paragraph.Font, "FooterFont");
+			this.documentWriter.GetFonts().AddFont(pageHeaderFont);
+			this.documentWriter.GetFonts().AddFont(pageFooterFont);
+			this.documentWriter.GetFonts().AddFont(dataFont);
+			this.documentWriter.GetFonts().AddFont(headerFont);
+			this.documentWriter.GetFonts().AddFont(footerFont);
+			this.documentWriter.GetFonts().AddFont(captionFont);
+		}
+	}
+}

@@ -1,0 +1,486 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Text;
+using Devart.SytaTor.DbObjects;
+using Devart.SytaTor.DbObjects.SqlServer;
+using Devart.SytaTor.SqlServer;
+using Devart.Shell;
+
+namespace Devart.SytaTor.SummaryControllers.SqlServer
+{
+  public static class SqlSummaryControllersRegistrator
+  {
+    /// Регистрация контроллеров для объектов Summary
+    public static void RegisterSummaryControllers(ISummaryWindowService summaryWindowService)
+    {
+      // Инициализируем контроллеры по умолчанию
+      DbSummaryControllersRegistrator.RegisterSummaryControllers(summaryWindowService);
+
+#region Регистрация контроллеров для Sql-провайдера
+
+      //Server
+      summaryWindowService.RegisterController(((IDataConnectionSupport)ServiceManager.GetContainer(Constants.SqlProviderId).Resolve<IDataConnectionSupport>(new object[0])).GetType(), typeof(SqlServerSummaryController));
+      // Collections
+      summaryWindowService.RegisterController(typeof(DbColumnCollection), typeof(DbCollectionSummaryController));
+      // Database
+      summaryWindowService.RegisterController(typeof(SqlDatabase), typeof(DatabaseSummaryController));
+
+      // Tables
+      summaryWindowService.RegisterController(typeof(SqlTable), typeof(TableSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlColumn), typeof(ColumnSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlView), typeof(ViewSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlFunction), typeof(FunctionSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlSynonym), typeof(SynonymSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlProcedure), typeof(ProcedureSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlParameter), typeof(ParameterSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlTrigger), typeof(TriggerSummaryController));
+      // The DDL and DML trigger types are registered on their own, next to SqlTrigger, because the
+      // lookup is by type. TriggerSummaryController covers all three.
+      summaryWindowService.RegisterController(typeof(SqlDdlTrigger), typeof(TriggerSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlDmlTrigger), typeof(TriggerSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlRelationalIndex), typeof(IndexSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlRelationalHashIndex), typeof(IndexSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlColumnstoreIndex), typeof(IndexSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlXmlIndex), typeof(IndexSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlStatistics), typeof(SqlStatisticsSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlSpatialIndex), typeof(IndexSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlForeignKey), typeof(ForeignKeySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlUniqueKey), typeof(UniqueKeySummaryController));
+      // Check and default constraints reuse the foreign key controller, so they are listed with
+      // the same columns as foreign keys.
+      summaryWindowService.RegisterController(typeof(SqlCheckConstraint), typeof(ForeignKeySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlDefaultConstraint), typeof(ForeignKeySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlSequence), typeof(SequenceSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlAssembly), typeof(AssemblySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlRule), typeof(RuleSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlDefault), typeof(DefaultSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlClrType), typeof(ClrTypeSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlUserDataType), typeof(UserDataTypeSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlUserTableType), typeof(SqlUserTypeSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlXmlSchemaCollection), typeof(XmlSchemaCollectionSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlFullTextCatalog), typeof(FullTextCatalogSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlPartitionScheme), typeof(PartitionSchemeSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlPartitionFunction), typeof(PartitionFunctionSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlFullTextStopList), typeof(FullTextStopListSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlSearchPropertyList), typeof(SearchPropertyListSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlAsymmetricKey), typeof(AsymmetricKeySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlSymmetricKey), typeof(SymmetricKeySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlCertificate), typeof(CertificateSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlSchema), typeof(SchemaSummaryController));
+      summaryWindowService.RegisterController(typeof(Devart.SytaTor.Security.Sql.SqlRole), typeof(SqlRoleSummaryController));
+      summaryWindowService.RegisterController(typeof(Devart.SytaTor.Security.Sql.SqlUser), typeof(UserSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlSecurityPolicy), typeof(SecurityPolicySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlColumnMasterKey), typeof(ColumnMasterKeySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlColumnEncryptionKey), typeof(ColumnEncryptionKeySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlMessageType), typeof(MessageTypeSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlContract), typeof(ContractSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlQueue), typeof(QueueSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlService), typeof(ServiceSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlRoute), typeof(RouteSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlRemoteServiceBinding), typeof(RemoteServiceBindingSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlBrokerPriority), typeof(BrokerPrioritySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlEventNotification), typeof(EventNotificationSummaryController));
+      summaryWindowService.RegisterController(typeof(UnknownDbObject), typeof(UnknownDbObjectSummaryController));
+      // The dependency controllers are registered only when the "Dependencies" feature is
+      // available.
+      if (ServiceManager.Features.IsAvailable("Dependencies"))
+      {
+        summaryWindowService.RegisterController(typeof(SqlDependency), typeof(DependencySummaryController));
+        summaryWindowService.RegisterController(typeof(SqlFunctionDependency), typeof(DependencySummaryController));
+      }
+      summaryWindowService.RegisterController(typeof(SqlPlanGuide), typeof(SqlPlanGuideSummaryController));
+
+      #endregion
+
+
+    }
+
+  }
+
+  internal class TriggerSummaryController : DbObjectSummaryController
+  {
+    public TriggerSummaryController()
+    {
+    }
+
+    protected override Guid Provider => Constants.SqlProviderId;
+
+    public override object[] GetDataRow(ISummaryObject c)
+    {
+      return this.CreateDataRow(c).ToArray();
+    }
+
+    /// <summary>
+    /// This method is virtual and returns an ArrayList so that a subclass can append extra cells
+    /// before the row is turned into an array.
+    /// </summary>
+    protected virtual
+    ArrayList CreateDataRow(ISummaryObject c)
+    {
+      SqlTrigger sqlTrigger = (SqlTrigger) c;
+      ArrayList row = 
+      new ArrayList()
+      {
+        (object) sqlTrigger,
+        (object) this.GetImage((ISummaryObject) sqlTrigger),
+        (object) sqlTrigger.Name,
+        (object) sqlTrigger.SchemaName,
+        (object) sqlTrigger.ModifyDate,
+        (object) sqlTrigger.IsEncrypted,
+        (object) sqlTrigger.IsDisabled
+      };
+      // The row must line up cell for cell with the 11 columns in GetPropertySchema. The first
+      // seven come from the list initializer and the last four from the Add calls below.
+      string str;
+      // DDL triggers fire on a list of events, which is joined with ", " into one cell, for
+      // example "CREATE_TABLE, ALTER_TABLE". An empty list gives an empty string. Every other
+      // trigger uses its single Event value.
+      if (sqlTrigger.ObjectType == "DdlTrigger")
+      {
+        StringBuilder sb = new StringBuilder();
+        ((SqlDdlTrigger) sqlTrigger).TriggerEventsList.ForEach((Action<string>) (st =>
+        {
+          if (sb.Length > 0)
+            sb.Append(", ");
+          sb.Append(st);
+        }));
+        str = sb.ToString();
+      }
+      else
+        str = sqlTrigger.Event;
+      // The event cell must stay at index 7, under the Event column.
+      row.Add((object) str);
+      row.Add((object) sqlTrigger.Type);
+      row.Add((object) sqlTrigger.TableName);
+      row.Add((object) sqlTrigger.Database);
+      return row;
+    }
+
+    public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
+    {
+      // The first two columns are the object itself and its 16-pixel icon, and every controller in
+      // this file starts its schema the same way. A column's position must match the position of
+      // its cell in GetDataRow.
+      return (IList<SummaryPropertyColumn>) new List<SummaryPropertyColumn>((IEnumerable<SummaryPropertyColumn>) new SummaryPropertyColumn[11]
+      {
+        new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
+        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
+        new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200),
+        new SummaryPropertyColumn(MsSqlSR.ModifyDate, typeof (DateTime), 70),
+        new SummaryPropertyColumn(MsSqlSR.Encrypted, typeof (bool), 70),
+        new SummaryPropertyColumn(MsSqlSR.Disabled, typeof (bool), 70),
+        new SummaryPropertyColumn(GlossaryRes.Event, typeof (string), 200),
+        new SummaryPropertyColumn(GlossaryRes.Type, typeof (string), 200),
+        new SummaryPropertyColumn(GlossaryRes.Table, typeof (string), 200),
+        new SummaryPropertyColumn(GlossaryRes.Database, typeof (string), 200)
+      });
+    }
+  }
+
+  internal class UserDataTypeSummaryController : DbObjectSummaryController
+  {
+    public UserDataTypeSummaryController()
+    {
+    }
+
+    protected override Guid Provider => Constants.SqlProviderId;
+
+    public override object[] GetDataRow(ISummaryObject c)
+    {
+      SqlUserDataType sqlUserDataType = (SqlUserDataType) c;
+      return (object[]) new ArrayList()
+      {
+        (object) sqlUserDataType,
+        (object) this.GetImage((ISummaryObject) sqlUserDataType),
+        (object) sqlUserDataType.Name,
+        (object) sqlUserDataType.SchemaName,
+        (object) sqlUserDataType.PrincipalName,
+        (object) sqlUserDataType.Nullable,
+        (object) sqlUserDataType.BaseType.GetTypeString(((DbObject) sqlUserDataType).ServerInformation)
+      }.ToArray();
+    }
+
+    public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
+    {
+      return (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[7]
+      {
+        new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
+        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
+        new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200),
+        new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100),
+        new SummaryPropertyColumn(GlossaryRes.AllowNulls, typeof (bool), 70),
+        new SummaryPropertyColumn(GlossaryRes.Type, typeof (string), 100)
+      };
+    }
+  }
+
+  internal class SqlUserTypeSummaryController : DbObjectSummaryController
+  {
+    public SqlUserTypeSummaryController()
+    {
+    }
+
+    protected override Guid Provider => Constants.SqlProviderId;
+
+    public override object[] GetDataRow(ISummaryObject c)
+    {
+      SqlUserTableType sqlUserTableType = (SqlUserTableType) c;
+      return (object[]) new ArrayList()
+      {
+        (object) sqlUserTableType,
+        (object) this.GetImage((ISummaryObject) sqlUserTableType),
+        (object) sqlUserTableType.Name,
+        (object) sqlUserTableType.SchemaName,
+        (object) sqlUserTableType.PrincipalName,
+        (object) sqlUserTableType.ModifyDate
+      }.ToArray();
+    }
+
+    public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
+    {
+      return (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[6]
+      {
+        new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
+        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
+        new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200),
+        new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100),
+        new SummaryPropertyColumn(MsSqlSR.ModifyDate, typeof (DateTime), 70)
+      };
+    }
+  }
+
+  internal class UserSummaryController : DbObjectSummaryController
+  {
+    public UserSummaryController()
+    {
+    }
+
+    protected override Guid Provider => Constants.SqlProviderId;
+
+    public override object[] GetDataRow(ISummaryObject c)
+    {
+      Devart.SytaTor.Security.Sql.SqlUser sqlUser = (Devart.SytaTor.Security.Sql.SqlUser) c;
+      return (object[]) new ArrayList()
+      {
+        (object) sqlUser,
+        (object) this.GetImage((ISummaryObject) sqlUser),
+        (object) sqlUser.Name,
+        (object) sqlUser.LoginName,
+        (object) sqlUser.DefaultSchema
+      }.ToArray();
+    }
+
+    public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
+    {
+      return (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[5]
+      {
+        new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
+        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
+        new SummaryPropertyColumn(MsSqlSR.LoginName, typeof (string), 100),
+        new SummaryPropertyColumn(MsSqlSR.DefaultSchemaName, typeof (string), 100)
+      };
+    }
+
+    public override ISummaryObject GetParent(ISummaryObject c)
+    {
+      // The parent of a user is the Users collection of its database. This assumes the database is
+      // a SqlDatabase; for any other type the "as" cast gives null and reading Users throws.
+      return (ISummaryObject) (((DbObject) (Devart.SytaTor.Security.Sql.SqlUser) c).Database as SqlDatabase).Users;
+    }
+  }
+
+  internal class SynonymSummaryController : DbViewSummaryController
+  {
+    public SynonymSummaryController()
+    {
+    }
+
+    protected override Guid Provider => Constants.SqlProviderId;
+
+    public override object[] GetDataRow(ISummaryObject c)
+    {
+      SqlSynonym sqlSynonym = (SqlSynonym) c;
+      return (object[]) new ArrayList()
+      {
+        (object) sqlSynonym,
+        (object) this.GetImage((ISummaryObject) sqlSynonym),
+        (object) sqlSynonym.Name,
+        (object) sqlSynonym.SchemaName,
+        (object) sqlSynonym.PrincipalName,
+        (object) SytaTorUtils.GetStringResourceByType(sqlSynonym.BaseObjectType, false),
+        (object) sqlSynonym.BaseObjectName,
+        (object) sqlSynonym.CreateDate
+      }.ToArray();
+    }
+
+    public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
+    {
+      return (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[8]
+      {
+        new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
+        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
+        new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200),
+        new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100),
+        new SummaryPropertyColumn(MsSqlSR.BaseObjectType, typeof (string), 100),
+        new SummaryPropertyColumn(MsSqlSR.BaseObjectName, typeof (string), 100),
+        new SummaryPropertyColumn(MsSqlSR.CreateDate, typeof (DateTime), 70)
+      };
+    }
+
+    /// <summary>
+    /// Selecting data from a synonym reads from the object it points to, using its full base object
+    /// name.
+    /// </summary>
+    protected override string GetTableNameForSelect(IDbObject c) => ((IDbSynonym) c).FullBaseObjectName;
+  }
+
+  internal class SymmetricKeySummaryController : Devart.SytaTor.SummaryControllers.DbObjectSummaryController
+  {
+    public SymmetricKeySummaryController()
+    {
+    }
+
+    protected override Guid Provider => Constants.SqlProviderId;
+
+    public override object[] GetDataRow(ISummaryObject c)
+    {
+      SqlSymmetricKey sqlSymmetricKey = (SqlSymmetricKey) c;
+      return (object[]) new ArrayList()
+      {
+        (object) sqlSymmetricKey,
+        (object) this.GetImage((ISummaryObject) sqlSymmetricKey),
+        (object) sqlSymmetricKey.Name,
+        (object) sqlSymmetricKey.PrincipalName,
+        (object) sqlSymmetricKey.CreateDate,
+        (object) sqlSymmetricKey.ModifyDate,
+        (object) sqlSymmetricKey.IsMasterKey,
+        (object) sqlSymmetricKey.EncryptedByMasterKey
+      }.ToArray();
+    }
+
+    public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
+    {
+      return (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[8]
+      {
+        new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
+        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
+        new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100),
+        new SummaryPropertyColumn(MsSqlSR.CreateDate, typeof (DateTime), 70),
+        new SummaryPropertyColumn(MsSqlSR.ModifyDate, typeof (DateTime), 70),
+        new SummaryPropertyColumn(MsSqlSR.IsMasterkey, typeof (string), 100),
+        new SummaryPropertyColumn(MsSqlSR.EncryptedByMasterKey, typeof (string), 100)
+      };
+    }
+  }
+
+  internal class TableSummaryController : DbTableSummaryController
+  {
+    public TableSummaryController()
+    {
+    }
+
+    protected override Guid Provider => Constants.SqlProviderId;
+
+    public override object[] GetDataRow(ISummaryObject c)
+    {
+      SqlTable sqlTable = (SqlTable) c;
+      ArrayList row = new ArrayList();
+      row.Add((object) sqlTable);
+      row.Add((object) this.GetImage((ISummaryObject) sqlTable));
+      row.Add((object) sqlTable.Name);
+      row.Add((object) sqlTable.SchemaName);
+      row.Add((object) sqlTable.PrincipalName);
+      row.Add((object) sqlTable.Partitioned);
+      row.Add((object) sqlTable.CreateDate);
+      row.Add((object) sqlTable.ModifyDate);
+      row.Add((object) sqlTable.Filegroup);
+      // Only servers reporting a version number of at least 10000000 get the last two cells. This
+      // check must match the one in GetPropertySchema, or the row and the column schema differ in
+      // length and the values land under the wrong headers.
+      if (sqlTable.ServerInformation.ServerVersionNumber >= 10000000)
+      {
+        row.Add((object) sqlTable.ChangeTracking);
+        row.Add((object) sqlTable.LockEscalation);
+      }
+      return row.ToArray();
+    }
+
+    public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
+    {
+      IList<SummaryPropertyColumn> propertyColumnList = (IList<SummaryPropertyColumn>) new List<SummaryPropertyColumn>();
+      propertyColumnList.Add(new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)));
+      propertyColumnList.Add(new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/));
+      propertyColumnList.Add(new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200));
+      propertyColumnList.Add(new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200));
+      propertyColumnList.Add(new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100));
+      propertyColumnList.Add(new SummaryPropertyColumn(GlossaryRes.Partitioned, typeof (bool), 70));
+      propertyColumnList.Add(new SummaryPropertyColumn(MsSqlSR.CreateDate, typeof (DateTime), 70));
+      propertyColumnList.Add(new SummaryPropertyColumn(MsSqlSR.ModifyDate, typeof (DateTime), 70));
+      // The schema can be requested for a single table or for a collection of tables, so the
+      // server information comes from whichever of the two the argument is. Any other kind of
+      // object makes the cast throw.
+      IServerInformation serverInformation;
+      if (c is IDbObject)
+        serverInformation = ((IDbObject) c).ServerInformation;
+      else
+        serverInformation = ((IDbObjectCollection) c).ServerInformation;
+      propertyColumnList.Add(new SummaryPropertyColumn(MsSqlSR.Filegroup, typeof (string), 100));
+      // This mirrors the version check in GetDataRow. ChangeTracking and LOCK_ESCALATION are
+      // appended last, so older servers simply get two fewer columns at the end.
+      if (serverInformation.ServerVersionNumber >= 10000000)
+      {
+        propertyColumnList.Add(new SummaryPropertyColumn(MsSqlSR.ChangeTracking, typeof (bool), 100));
+        propertyColumnList.Add(new SummaryPropertyColumn("LOCK_ESCALATION", typeof (string), 100));
+      }
+      return propertyColumnList;
+    }
+
+    public override ISummaryObject GetChild(ISummaryObject c, string childType)
+    {
+      SqlTable sqlTable = (SqlTable) c;
+      // Statistics is answered here because the base controller has no branch for it. Every other
+      // child type is passed on to the base class.
+      return childType == "Statistics" ? (ISummaryObject) sqlTable.Statistics : base.GetChild(c, childType);
+    }
+
+    protected override ISummaryProperties GetProperties(
+      ISummaryObject c,
+      bool previewMode,
+      IAsyncOperation waiter,
+      OnStartInternalOperationHandler execCallback)
+    {
+      SqlTable sqlTable = (SqlTable) c;
+      ISummaryProperties properties = base.GetProperties(c, previewMode, waiter, execCallback);
+      // Drops the base class's single Constraints entry, found by its first cell being the table's
+      // Constraints collection. First throws if the base class returned no such entry.
+      properties.Values.Remove(properties.Values.First<IList>((Func<IList, bool>) (item => item[0] == (object) ((DbTable) sqlTable).Constraints)));
+      // Keys go in at position 1 and the remaining constraints at position 2, right after the
+      // first entry, so the table summary shows them as two separate entries. Each entry is laid
+      // out as collection, image, caption, item count.
+      properties.Values.Insert(1, (IList) new object[4]
+      {
+        (object) sqlTable.Keys,
+        (object) this.GetImage((ISummaryObject) sqlTable.Keys),
+        (object) GlossaryRes.Keys,
+        (object) ((CollectionBase) sqlTable.Keys).Count
+      });
+      properties.Values.Insert(2, (IList) new object[4]
+      {
+        (object) sqlTable.ConstraintsWithoutKeys,
+        (object) this.GetImage((ISummaryObject) sqlTable.ConstraintsWithoutKeys),
+        (object) GlossaryRes.Constraints,
+        (object) ((CollectionBase) sqlTable.ConstraintsWithoutKeys).Count
+      });
+      return properties;
+    }
+  }
+}

@@ -1,0 +1,33 @@
+namespace Devart.SytaTor.SchemaTools
+{
+	/// <summary>
+	/// Final wizard page that shows the export log path.
+	/// </summary>
+	public class SchemaExportFinishPage : Devart.Shell.Wizards.FinishPage
+	{
+		private SchemaExportWizard _wizard;
+
+		public SchemaExportFinishPage(Devart.Shell.IWizard wizard) : base(wizard)
+		{
+			InitializeComponent();
+			_wizard = (SchemaExportWizard)wizard;
+		}
+
+		protected override void LoadStateInternal(bool reload)
+		{
+			base.LoadStateInternal(reload);
+			// The log path comes from the wizard's option group. The open-log button is enabled
+			// only when logging was turned on.
+			Devart.Shell.IOptionGroup optionGroup = (Devart.Shell.IOptionGroup)((Devart.Shell.IPropertyProvider)base.Wizard).GetProperty("OptionGroup");
+			base.LogFilePath = (string)optionGroup.GetValue("LogFileName");
+			base.OpenLogFileButtonEnabled = (bool)optionGroup.GetValue("WriteLog");
+		}
+
+		private void InitializeComponent()
+		{
+			((System.Windows.Forms.Control)this).SuspendLayout();
+			((System.Windows.Forms.Control)this).Name = "SchemaExportFinishPage";
+			((System.Windows.Forms.Control)this).ResumeLayout(false);
+		}
+	}
+}

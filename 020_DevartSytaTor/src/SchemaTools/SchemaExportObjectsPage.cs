@@ -1,0 +1,424 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace Devart.SytaTor.SchemaTools
+{
+	public class SchemaExportObjectsPage : Devart.Shell.Wizards.WizardPage
+	{
+		private DevExpress.XtraEditors.LabelControl lbChoose;
+
+		private DevExpress.XtraEditors.CheckEdit chkStructure;
+
+		private DevExpress.XtraEditors.CheckEdit chkData;
+
+		private DevExpress.XtraEditors.CheckEdit chkAllObjects;
+
+		protected ObjectSelectHierarchyControl objectSelectControl;
+
+		private System.Windows.Forms.Panel pnWarning;
+
+		private System.Windows.Forms.PictureBox pbWarning;
+
+		protected DevExpress.XtraEditors.LabelControl lbWarning;
+
+		private SchemaExportWizard _wizard;
+
+		private Devart.SytaTor.IDataConnectionHierarchy _structureHierarchy;
+
+		private bool _locked;
+
+		private bool _hierarchyRefreshing;
+
+		private bool _selectedObjectsSet;
+
+		private bool _initialized;
+
+		private bool _objectsInvalidated;
+
+		private EventHandler _refreshedHandler;
+
+		private EventHandler<Devart.Shell.NodeEventArgs> _refreshStartedHandler;
+
+		private EventHandler<Devart.Shell.HierarchyAsyncErrorEventArgs> _asyncErrorHandler;
+
+		public SchemaExportObjectsPage(Devart.Shell.IWizard wizard) : base(wizard)
+		{
+			InitializeComponent();
+			InitializeLanguage();
+			_wizard = (SchemaExportWizard)wizard;
+			_refreshStartedHandler = Hierarchy_RefreshStarted;
+			_refreshedHandler = Hierarchy_Refreshed;
+			_asyncErrorHandler = Hierarchy_StartAsyncError;
+			pbWarning.Image = Devart.Shell.ServiceManager.Images.GetImage(22);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			// Stops any refresh and detaches the handlers before disposing the hierarchy, so no
+			// callback reaches a disposed page.
+			StopRefresh(false);
+			if (this._structureHierarchy != null)
+			{
+				((Devart.Shell.IHierarchy)_structureHierarchy).RefreshStarted -= _refreshStartedHandler;
+				((Devart.Shell.IHierarchy)_structureHierarchy).Refreshed -= _refreshedHandler;
+				((Devart.Shell.IHierarchy)_structureHierarchy).AsyncError -= _asyncErrorHandler;
+				Devart.SytaTor.ObjectExtensions.TryDispose(_structureHierarchy);
+				this._structureHierarchy = null;
+			}
+			base.Dispose(disposing);
+		}
+
+		private bool Updating
+		{
+			get
+			{
+				// True while the tree control has its selection locked, while OnHierarchyRefreshed
+				// runs, or while the hierarchy is loading. Buttons stay disabled during any of
+				// these.
+				return _locked || _hierarchyRefreshing || ((Devart.Shell.IHierarchy)_structureHierarchy).IsRefreshing;
+			}
+		}
+
+		public override void SaveState()
+		{
+			base.SaveState();
+			this._wizard.ExportStructure = chkStructure.Checked;
+			this._wizard.ExportData = chkData.Checked;
+			this._wizard.ExportAll = chkAllObjects.CheckState == CheckState.Checked;
+			// A refresh still in progress is stopped with rollback before the selection is read,
+			// so a half-loaded tree is not taken as the selection.
+			if (((Devart.Shell.IHierarchy)this._structureHierarchy).IsRefreshing)
+			{
+				StopRefresh(true);
+			}
+			if (((Devart.Shell.IPropertyProvider)base.Wizard).IsPropertySupported("SelectedObjects"))
+			{
+				System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>> selectedObjects = (System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>>)((Devart.Shell.IPropertyProvider)base.Wizard).GetProperty("SelectedObjects");
+				// Writes the tree's selection back only when the shared dictionary is empty, so
+				// pending preselected objects are kept. Each list is copied so later tree changes
+				// do not alter the saved selection.
+				if (selectedObjects.Count == 0)
+				{
+					System.Collections.Generic.Dictionary<string, System.Collections.Generic.IList<string>> selection = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.IList<string>>();
+					foreach (string key in objectSelectControl.SelectedObjects.Keys)
+					{
+						selection[key] = new System.Collections.Generic.List<string>(objectSelectControl.SelectedObjects[key]);
+					}
+					((Devart.Shell.IPropertyProvider)base.Wizard).SetProperty("SelectedObjects", (object)selection);
+				}
+			}
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			lbChoose.Text = (string)((Devart.Shell.IPropertyProvider)base.Wizard).GetProperty("WizardPropertyChooseContentText");
+		}
+
+		protected override void LoadStateInternal(bool reload)
+		{
+			base.LoadStateInternal(reload);
+			// A plain revisit reuses the loaded tree. Only a forced reload, or a first load that
+			// never completed, rebuilds it.
+			if (!reload && _initialized)
+			{
+				UpdateButtons();
+				return;
+			}
+			this.chkStructure.Checked = this._wizard.ExportStructure;
+			this.chkData.Checked = this._wizard.ExportData;
+			_selectedObjectsSet = false;
+			_objectsInvalidated = false;
+			try
+			{
+				if (this._structureHierarchy != null)
+				{
+					((Devart.Shell.IHierarchy)_structureHierarchy).RefreshStarted -= _refreshStartedHandler;
+					((Devart.Shell.IHierarchy)_structureHierarchy).Refreshed -= _refreshedHandler;
+					((Devart.Shell.IHierarchy)_structureHierarchy).AsyncError -= _asyncErrorHandler;
+					Devart.SytaTor.ObjectExtensions.TryDispose(_structureHierarchy);
+					this._structureHierarchy = null;
+				}
+				this._structureHierarchy = (Devart.SytaTor.IDataConnectionHierarchy)((Devart.Shell.IPropertyProvider)base.Wizard).GetProperty("StructureHierarchy");
+				((Devart.Shell.Wizards.Wizard)_wizard).SetButtonsState(Devart.Shell.WizardButtons.All, false);
+				objectSelectControl.InitializeTree(_structureHierarchy);
+				// Set before the event subscriptions, so a failure after InitializeTree still lets
+				// SelectedObjectsChanged refresh the buttons.
+				_initialized = true;
+				objectSelectControl.DatabaseName = this._wizard.DatabaseName;
+				((Devart.Shell.IHierarchy)_structureHierarchy).RefreshStarted += _refreshStartedHandler;
+				((Devart.Shell.IHierarchy)_structureHierarchy).Refreshed += _refreshedHandler;
+				((Devart.Shell.IHierarchy)_structureHierarchy).AsyncError += _asyncErrorHandler;
+			}
+			catch (System.Exception exception)
+			{
+				// Marks the page for a full reload next time, then re-evaluates the buttons
+				// disabled above so the wizard is not left locked.
+				NextTimeReload();
+				Devart.Shell.ServiceManager.HandleException((object)this, exception);
+				SelectedObjectsChanged();
+			}
+		}
+
+		protected virtual void OnHierarchyRefreshed()
+		{
+			// Guards against re-entry, since clearing and restarting the hierarchy below can raise
+			// Refreshed again while this method is still running.
+			if (_hierarchyRefreshing)
+			{
+				return;
+			}
+			_hierarchyRefreshing = true;
+			try
+			{
+				if (!_selectedObjectsSet)
+				{
+					// For data schemas the first completed refresh only triggers a second one: the
+					// tree is cleared and reloaded once, and _objectsInvalidated keeps this from
+					// repeating, so selection is applied on the second Refreshed.
+					if (!_objectsInvalidated && this._wizard.ConnectionSupport.SchemaType == Devart.SytaTor.SchemaType.Data)
+					{
+						_objectsInvalidated = true;
+						objectSelectControl.ClearObjects();
+						objectSelectControl.SelectFirstNode();
+						((Devart.Shell.IHierarchy)_structureHierarchy).ClearHierarchy();
+						((Devart.Shell.IHierarchy)_structureHierarchy).StartRefresh((Devart.Shell.INode)null);
+						return;
+					}
+					System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>> preselectedObjects = (System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>>)((Devart.Shell.IPropertyProvider)base.Wizard).GetProperty("SelectedObjects");
+					// Preselected objects are applied only while this page is current, and the
+					// dictionary is cleared afterwards so a later refresh does not reapply them
+					// over the user's choices.
+					if (base.Wizard.CurrentPage == this && preselectedObjects.Count > 0)
+					{
+						objectSelectControl.CheckNodes(preselectedObjects);
+						preselectedObjects.Clear();
+					}
+					else if (this._wizard.ExportAll)
+					{
+						objectSelectControl.CheckAllNodes();
+					}
+					_selectedObjectsSet = true;
+				}
+			}
+			finally
+			{
+				_hierarchyRefreshing = false;
+			}
+			UpdateButtons();
+		}
+
+		protected override void UpdateButtons()
+		{
+			((Devart.Shell.Wizards.Wizard)_wizard).SetButtonsState(Devart.Shell.WizardButtons.All, !Updating && _initialized);
+		}
+
+		protected void ShowWarning(bool show)
+		{
+			// Runs only on a real change, so repeated calls do not shift the layout twice.
+			if (pnWarning.Visible != show)
+			{
+				// Shows or hides the warning panel by shrinking or growing the tree and moving the
+				// all-objects box by panel height plus gap. Hiding negates both values. For
+				// example, showing it with the default height takes 22 + 8 = 30 pixels from the
+				// tree.
+				int verticalSpace = 8;
+				int warningHeight = 22;
+				// Russian UI text needs a taller panel, 30 pixels instead of 22.
+				if (string.Compare(Devart.Shell.ServiceManager.Shell.Culture.TwoLetterISOLanguageName, "ru", StringComparison.InvariantCultureIgnoreCase) == 0)
+				{
+					warningHeight = 30;
+				}
+				if (!show)
+				{
+					warningHeight *= -1;
+					verticalSpace *= -1;
+				}
+				((Control)objectSelectControl).Height -= warningHeight + verticalSpace;
+				((Control)chkAllObjects).Top -= warningHeight + verticalSpace;
+				pnWarning.Top = ((Control)chkAllObjects).Bottom + verticalSpace;
+				pnWarning.Height = warningHeight;
+				pnWarning.Visible = show;
+			}
+		}
+
+		private void OnHierarchyRefreshStarted()
+		{
+			UpdateButtons();
+		}
+
+		private void StopRefresh(bool rollback)
+		{
+			objectSelectControl.StopRefresh(rollback);
+		}
+
+		private void SelectedObjectsChanged()
+		{
+			if (_initialized)
+			{
+				UpdateButtons();
+			}
+		}
+
+		private void InitializeComponent()
+		{
+			this.chkAllObjects = new DevExpress.XtraEditors.CheckEdit();
+			this.lbChoose = new DevExpress.XtraEditors.LabelControl();
+			this.chkStructure = new DevExpress.XtraEditors.CheckEdit();
+			this.chkData = new DevExpress.XtraEditors.CheckEdit();
+			this.objectSelectControl = new ObjectSelectHierarchyControl();
+			this.pnWarning = new System.Windows.Forms.Panel();
+			this.pbWarning = new System.Windows.Forms.PictureBox();
+			this.lbWarning = new DevExpress.XtraEditors.LabelControl();
+			this.pnWarning.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)this.pbWarning).BeginInit();
+			((Control)this).SuspendLayout();
+			this.lbChoose.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
+			((Control)this.lbChoose).Location = new System.Drawing.Point(20, 16);
+			((Control)this.lbChoose).Name = "lbChoose";
+			((Control)this.lbChoose).TabIndex = 0;
+			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)this.chkStructure.Properties).AutoWidth = true;
+			((Control)this.chkStructure).Name = "chkStructure";
+			((Control)this.chkStructure).Location = new System.Drawing.Point(50, 40);
+			((Control)this.chkStructure).Text = "S&tructure";
+			((Control)this.chkStructure).TabIndex = 1;
+			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)this.chkData.Properties).AutoWidth = true;
+			((Control)this.chkData).Name = "chkData";
+			((Control)this.chkData).Location = new System.Drawing.Point(50, 65);
+			((Control)this.chkData).Text = "&Data";
+			((Control)this.chkData).TabIndex = 2;
+			((Control)this.objectSelectControl).Name = "objectSelectControl";
+			((Control)this.objectSelectControl).Location = new System.Drawing.Point(20, 100);
+			((Control)this.objectSelectControl).Size = new System.Drawing.Size(450, 130);
+			((Control)this.objectSelectControl).TabIndex = 3;
+			((Control)this.objectSelectControl).Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+			this.objectSelectControl.Lock += new System.EventHandler(Lock_Event);
+			this.objectSelectControl.Unlock += new System.EventHandler(Unlock_Event);
+			this.objectSelectControl.SelectedObjectsChanged += new System.EventHandler(SelectedObjectsChanged_Event);
+			((Control)this.chkAllObjects).Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)this.chkAllObjects.Properties).AutoWidth = true;
+			((Control)this.chkAllObjects).Location = new System.Drawing.Point(20, 238);
+			((Control)this.chkAllObjects).Name = "chkAllObjects";
+			((Control)this.chkAllObjects).TabIndex = 4;
+			this.chkAllObjects.CheckedChanged += new System.EventHandler(chkAllObjects_CheckedChanged);
+			((Control)this.chkAllObjects).Text = "&Include all objects";
+			this.pnWarning.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+			this.pnWarning.Controls.Add(this.lbWarning);
+			this.pnWarning.Controls.Add(this.pbWarning);
+			this.pnWarning.Location = new System.Drawing.Point(20, 238);
+			this.pnWarning.Margin = new System.Windows.Forms.Padding(3, 3, 12, 3);
+			((Control)this.pnWarning).Name = "pnWarning";
+			((Control)this.pnWarning).Size = new System.Drawing.Size(450, 22);
+			((Control)this.pnWarning).BackColor = System.Drawing.SystemColors.Info;
+			((Control)this.pnWarning).TabIndex = 5;
+			((Control)this.pnWarning).Visible = false;
+			this.pbWarning.Location = new System.Drawing.Point(3, 3);
+			((Control)this.pbWarning).Name = "pbWarning";
+			((Control)this.pbWarning).Size = new System.Drawing.Size(16, 16);
+			((Control)this.pbWarning).TabIndex = 0;
+			this.pbWarning.TabStop = false;
+			((Control)this.lbWarning).Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+			((DevExpress.Utils.AppearanceOptions)this.lbWarning.Appearance.Options).UseTextOptions = true;
+			((DevExpress.Utils.AppearanceObject)this.lbWarning.Appearance).TextOptions.WordWrap = DevExpress.Utils.WordWrap.NoWrap;
+			((Control)this.lbWarning).AutoSize = true;
+			this.lbWarning.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+			((Control)this.lbWarning).Location = new System.Drawing.Point(25, 2);
+			((Control)this.lbWarning).Name = "lbWarning";
+			((Control)this.lbWarning).Size = new System.Drawing.Size(391, 17);
+			((Control)this.lbWarning).TabIndex = 1;
+			((Control)this).Name = "SchemaExportObjectsPage";
+			((Control)this).Controls.Add(this.pnWarning);
+			((Control)this).Controls.Add(this.chkAllObjects);
+			((Control)this).Controls.Add(this.chkStructure);
+			((Control)this).Controls.Add(this.chkData);
+			((Control)this).Controls.Add(this.lbChoose);
+			((Control)this).Controls.Add(this.objectSelectControl);
+			((Control)this).Size = new System.Drawing.Size(488, 344);
+			this.pnWarning.ResumeLayout(false);
+			this.pnWarning.PerformLayout();
+			((System.ComponentModel.ISupportInitialize)this.pbWarning).EndInit();
+			((Control)this).ResumeLayout();
+		}
+
+		private void InitializeLanguage()
+		{
+			((Control)this.chkStructure).Text = Devart.SytaTor.SchemaToolsRes.SchemaExportObjectsPage_chkStructure_Text;
+			((Control)this.chkData).Text = Devart.SytaTor.SchemaToolsRes.SchemaExportObjectsPage_chkData_Text;
+			((Control)this.chkAllObjects).Text = Devart.SytaTor.SchemaToolsRes.SchemaExportObjectsPage_chkAllObjects_Text;
+		}
+
+		private void Lock_Event(object sender, System.EventArgs args)
+		{
+			_locked = true;
+		}
+
+		/// <summary>
+		/// Derives the tri-state box from the tree: all nodes checked gives Checked, some gives
+		/// Indeterminate, none gives Unchecked. _locked stays set while this runs, so the resulting
+		/// CheckedChanged does not push the state back into the tree.
+		/// </summary>
+		private void Unlock_Event(object sender, System.EventArgs args)
+		{
+			try
+			{
+				if (objectSelectControl.AllObjectsSelected)
+				{
+					chkAllObjects.CheckState = CheckState.Checked;
+				}
+				else if (objectSelectControl.HasSelectedObjects)
+				{
+					chkAllObjects.CheckState = CheckState.Indeterminate;
+				}
+				else
+				{
+					chkAllObjects.CheckState = CheckState.Unchecked;
+				}
+			}
+			finally
+			{
+				_locked = false;
+			}
+			UpdateButtons();
+		}
+
+		private void Hierarchy_RefreshStarted(object sender, Devart.Shell.NodeEventArgs args)
+		{
+			OnHierarchyRefreshStarted();
+		}
+
+		private void Hierarchy_Refreshed(object sender, System.EventArgs args)
+		{
+			OnHierarchyRefreshed();
+			SelectedObjectsChanged();
+		}
+
+		private void Hierarchy_StartAsyncError(object sender, Devart.Shell.AsyncExceptionEventArgs args)
+		{
+			SelectedObjectsChanged();
+		}
+
+		private void SelectedObjectsChanged_Event(object sender, System.EventArgs args)
+		{
+			UpdateButtons();
+		}
+
+		private void chkAllObjects_CheckedChanged(object sender, System.EventArgs args)
+		{
+			// Ignores changes made while loading or echoed from Unlock_Event. Only a user click
+			// checks or unchecks every node.
+			if (!base.IsLoading && !_locked)
+			{
+				if (chkAllObjects.Checked)
+				{
+					objectSelectControl.CheckAllNodes();
+				}
+				else
+				{
+					objectSelectControl.UncheckAllNodes();
+				}
+				UpdateButtons();
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Devart.Shell.Common.AsyncOperation;
+
+public enum BufferAsyncOperationState
+{
+    None,
+    Running,
+    Completed,
+    Failed
+}

@@ -1,0 +1,3 @@
+namespace Devart.Shell.Common.Comparer;
+
+public delegate int GetHashCode <T>(T obj);

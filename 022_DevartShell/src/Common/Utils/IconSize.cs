@@ -1,0 +1,7 @@
+namespace Devart.Shell.Common.Utils;
+
+public enum IconSize
+{
+    Large,
+    Small
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Devart.Shell.Common.Utils;
+
+[Flags]
+public enum LayoutInfo
+{
+    None = 0,
+    Location = 1,
+    Width = 2,
+    Height = 4,
+    /// <summary>
+    /// Size is Width | Height (6), and Layout adds Location to give 7.
+    /// </summary>
+    Size = Height | Width, // 0x00000006
+    Layout = Size | Location, // 0x00000007
+}

@@ -1,0 +1,8 @@
+namespace Devart.Shell.Common.Utils;
+
+public enum SearchStatus
+{
+    Normal,
+    EndReached,
+    NoMatches
+}

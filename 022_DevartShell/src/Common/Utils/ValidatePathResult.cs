@@ -1,0 +1,15 @@
+namespace Devart.Shell.Common.Utils;
+
+public enum ValidatePathResult
+{
+    /// <summary>
+    /// Done is 0, so any nonzero value is a failure; the others are powers of two and can be
+    /// combined.
+    /// </summary>
+    Done = 0,
+    InvalidFileName = 1,
+    FileAlreadyExist = 2,
+    FolderNotExist = 4,
+    FileNotExist = 8,
+    InvalidFolder = 16
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Devart.Shell.Core.Mvvm
+{
+    public interface IViewModelInfo
+    {
+        Type ModelType { get; }
+
+        object[] ModelConstructorParameters { get; }
+    }
+}

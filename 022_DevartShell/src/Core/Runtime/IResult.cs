@@ -1,0 +1,9 @@
+namespace Devart.Shell.Core.Runtime
+{
+    public interface IResult
+    {
+        Severity Severity { get; }
+
+        string Description { get; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace Devart.Shell.Core.Utils
+{
+    public delegate string GetNameDelegate<T>(T obj);
+}

@@ -1,0 +1,11 @@
+namespace Devart.Shell.Debugger
+{
+    public enum BreakReason
+    {
+        StepComplete,
+        Break,
+        BreakpointHit,
+        Exception,
+        Finished
+    }
+}

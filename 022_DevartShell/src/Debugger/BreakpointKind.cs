@@ -1,0 +1,7 @@
+namespace Devart.Shell.Debugger;
+
+public enum BreakpointKind
+{
+    General,
+    Virtual
+}

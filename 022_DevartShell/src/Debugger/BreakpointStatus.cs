@@ -1,0 +1,8 @@
+namespace Devart.Shell.Debugger;
+
+public enum BreakpointStatus
+{
+    Bound,
+    Pending,
+    Invalid
+}

@@ -1,0 +1,10 @@
+namespace Devart.Shell.Debugger
+{
+    public enum DebugErrorType
+    {
+        Information,
+        General,
+        SoftTermination,
+        Critical
+    }
+}

@@ -1,0 +1,9 @@
+namespace Devart.Shell.Debugger
+{
+    public enum DebugTargetType
+    {
+        Object,
+        Document,
+        File
+    }
+}

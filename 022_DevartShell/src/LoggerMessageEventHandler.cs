@@ -1,0 +1,4 @@
+namespace Devart.Shell
+{
+    public delegate void LoggerMessageEventHandler(object sender, LoggerMessageEventArgs e);
+} 

@@ -1,0 +1,4 @@
+namespace Devart.Shell
+{
+    public delegate void LoggerOperationEventHandler(object sender, LoggerOperationEventArgs e);
+} 

@@ -1,0 +1,4 @@
+namespace Devart.Shell
+{
+    public delegate void LoggerProgressEventHandler(object sender, LoggerProgressEventArgs e);
+} 

@@ -1,0 +1,4 @@
+namespace Devart.Shell
+{
+    public delegate void LoggerSuccessEventHandler(object sender, LoggerSuccessEventArgs e);
+} 

@@ -1,0 +1,4 @@
+namespace Devart.Shell
+{
+    public delegate void LoggerWarningEventHandler(object sender, LoggerWarningEventArgs e);
+} 

@@ -1,0 +1,12 @@
+namespace Devart.Shell;
+
+public enum LookInPlace
+{
+    None = 0,
+    CurrentDocument = 1,
+    CurrentWindow = 2,
+    Selection = 3,
+    AllOpenDocuments = 4,
+    CurrentProject = 5,
+    FilesOnDisk = 6
+}

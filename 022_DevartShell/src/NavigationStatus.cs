@@ -1,0 +1,11 @@
+namespace Devart.Shell;
+
+public enum NavigationStatus
+{
+    Success,
+    Fail,
+    AsyncNavigation,
+    NavigableBusy,
+    FailHandled,
+    NotSupported
+}

@@ -1,0 +1,8 @@
+namespace Devart.Shell;
+
+public enum NodeCheckMode
+{
+    None,
+    Recursive,
+    SingleNode
+}

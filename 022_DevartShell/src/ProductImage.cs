@@ -1,0 +1,8 @@
+namespace Devart.Shell;
+
+public enum ProductImage
+{
+    Icon48,
+    About,
+    LogoBig
+}

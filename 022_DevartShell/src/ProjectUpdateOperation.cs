@@ -1,0 +1,11 @@
+namespace Devart.Shell;
+
+public enum ProjectUpdateOperation
+{
+    None,
+    Clean,
+    Build,
+    Deploy,
+    Update,
+    Synchronize
+}

@@ -1,0 +1,3 @@
+namespace Devart.Shell;
+
+public delegate void ScrollChangesEventHandler(ITextEditor editor, bool vertical);

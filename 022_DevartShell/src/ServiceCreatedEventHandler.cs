@@ -1,0 +1,5 @@
+using System;
+
+namespace Devart.Shell;
+
+public delegate void ServiceCreatedEventHandler(Guid serviceId, object service);

@@ -1,0 +1,9 @@
+namespace Devart.Shell;
+
+public enum StorageType
+{
+    None,
+    Registry,
+    Xml,
+    HashTable
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Devart.Shell;
+
+[Flags]
+public enum TextChangedReason
+{
+    Other = 0,
+    TypeChar = 0x00000001,
+    Delete = 0x00000002,
+    /// <summary>
+    /// Return is 3, which equals TypeChar | Delete, so HasFlag(TypeChar) is also true for Return.
+    /// </summary>
+    Return = 0x00000003,
+    Undo = 0x00000004
+}

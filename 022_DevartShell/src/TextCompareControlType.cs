@@ -1,0 +1,8 @@
+namespace Devart.Shell;
+
+public enum TextCompareControlType
+{
+    None,
+    Source,
+    Target
+}

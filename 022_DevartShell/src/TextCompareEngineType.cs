@@ -1,0 +1,8 @@
+namespace Devart.Shell;
+
+public enum TextCompareEngineType
+{
+    Internal,
+    Araxis,
+    Custom
+}

@@ -1,0 +1,12 @@
+namespace Devart.Shell;
+
+public enum TextEditorType
+{
+    Text,
+    Xml,
+    Code,
+    Hex,
+    CodeForm,
+    Json,
+    Html
+}

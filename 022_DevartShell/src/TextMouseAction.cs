@@ -1,0 +1,11 @@
+namespace Devart.Shell;
+
+public enum TextMouseAction
+{
+    Unknown,
+    MouseDown,
+    MouseUp,
+    MouseMove,
+    MouseClick,
+    MouseDblClick
+}

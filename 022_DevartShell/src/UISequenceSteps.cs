@@ -1,0 +1,17 @@
+using System;
+
+namespace Devart.Shell;
+
+[Flags]
+public enum UISequenceSteps
+{
+    None = 0,
+    /// <summary>
+    /// These are flags with gaps between the bit values, so other bits can be added without
+    /// renumbering.
+    /// </summary>
+    BeforeExecute = 4,
+    Progress = 8,
+    Finish = 64,
+    Restartable = 1024
+}

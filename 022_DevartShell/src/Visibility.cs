@@ -1,0 +1,8 @@
+namespace Devart.Shell;
+
+public enum Visibility
+{
+    Auto,
+    Always,
+    Never
+}

@@ -1,0 +1,8 @@
+namespace Devart.Shell;
+
+public enum WindowVisibility
+{
+    Always,
+    Layout,
+    Never
+}

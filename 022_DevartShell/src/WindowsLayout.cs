@@ -1,0 +1,6 @@
+namespace Devart.Shell;
+
+public enum WindowsLayout
+{
+    Default, Debug
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace Devart.Shell;
+
+/// <summary>
+/// Success and Failure are separate bits, and HasErrors or HasWarnings can be combined with either
+/// result.
+/// </summary>
+[Flags]
+public enum WizardResultState
+{
+    None = 0,
+    Success = 1,
+    Failure = 2,
+    Cancel = 4,
+    BackOut = 8,
+    HasErrors = 16, // 0x00000010
+    HasWarnings = 32, // 0x00000020
+}

@@ -1,0 +1,9 @@
+using System.Data;
+
+namespace DataAccess
+{
+    internal interface IDbInitializer
+    {
+        void Init(IDbConnection connection);
+    }
+}

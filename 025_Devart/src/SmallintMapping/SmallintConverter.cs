@@ -1,0 +1,37 @@
+namespace SmallintMapping {
+using ValueConverters;
+
+using System;
+
+using System.Data.SqlTypes;
+using System.Runtime.CompilerServices;
+
+using Partitions;
+using HHwci14vqpgvTJbRIoX;
+using Devart.SqlBackupReader;
+
+/// <summary>
+/// Two-byte integer read from offset zero.
+/// </summary>
+internal class SmallintConverter : ValueConverter {
+
+[MethodImpl(MethodImplOptions.NoInlining)]
+public override SqlType DataType() {return SqlType.Smallint;}
+
+[MethodImpl(MethodImplOptions.NoInlining)]
+public override Type ClrType()   {return typeof(Int16);}
+
+[MethodImpl(MethodImplOptions.NoInlining)]
+public override Type SqlClrType()   {return typeof(SqlInt16);}
+
+[MethodImpl(MethodImplOptions.NoInlining)]
+protected override object ConvertToSql(PartitionData data, ColumnInfo column)   {
+   // Null partition maps to SqlInt16.Null; otherwise at least two bytes must be present.
+   if(data == null)     return  SqlInt16.Null ;
+   return  new SqlInt16(data.ReadInt16(0)) ; }
+
+[MethodImpl(MethodImplOptions.NoInlining)]
+protected override object ReadValue(PartitionData data, ColumnInfo column)   {
+   // Returns a boxed Int16 read from the first two bytes.
+   return  data.ReadInt16(0) ; } }
+}

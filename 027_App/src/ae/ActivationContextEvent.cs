@@ -1,0 +1,7 @@
+namespace ae
+{
+	internal class ActivationContextEvent : Devart.Shell.CompositePresentationEvent<App.Activation.ActivationContext>
+	{
+		public ActivationContextEvent() {}
+	}
+}
