@@ -53,7 +53,7 @@ namespace ShowScheduling
 					this.RemoveUnnamed(this.shows);
 				}
 			}
-			catch (JsonReaderException e)
+			catch (JsonException e)
 			{
 				// Malformed data starts a fresh, empty record rather than failing the load.
 				this.shows = new List<ShowInfo>();

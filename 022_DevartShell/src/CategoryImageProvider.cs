@@ -226,7 +226,7 @@ namespace Devart.Shell {
       // A shape not listed here yields a blank transparent bitmap.
       if (category.Shape == CategoryShape.Circle)
         DrawCircleShape(g, category.Color);
-      else if (category.Shape == CategoryShape.Square)
+      else if (category.Shape == CategoryShape.Rectangle)
         DrawSquareShape(g, category.Color);
       else if (category.Shape == CategoryShape.Triangle)
         DrawTriangleShape(g, category.Color);

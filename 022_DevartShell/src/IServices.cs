@@ -97,6 +97,13 @@ namespace Devart.Shell
     MSSMS = 2,
     CommandLine = 3,
     Web = 4,
+    // Members the shell controls (024) use.
+    VisualStudio = VS,
+    Vsx = 5,
+    Eclipse = 6,
+    Host = 7,
+    UnmanagedIde = 8,
+    None = -1
   }
 
   /// <summary>

@@ -192,48 +192,7 @@ namespace Devart.Shell
 	}
 	#endregion
 
-	#region CompareState enum
-	/// <summary>
-	/// Состояние блока текста.
-	/// </summary>
-	[PyObject]
-	public enum ComparisonState
-	{
-		/// <summary>
-		/// Без изменений.
-		/// </summary>
-		None,
-		/// <summary>
-		/// Различаются.
-		/// </summary>
-		Modified,
-		/// <summary>
-		/// Вставлено.
-		/// </summary>
-		Inserted,
-		/// <summary>
-		/// Удалено.
-		/// </summary>
-		Deleted
-	}
-	#endregion
-
-	#region TextCompareEngineType enum
-	/// <summary>
-	/// Предопределённые компоненты сравнения.
-	/// </summary>
-	public enum TextCompareEngineType
-	{
-		/// <summary>
-		/// Встроенная компонента сравнения.
-		/// </summary>
-		BuiltIn,
-		/// <summary>
-		/// WinMerge.
-		/// </summary>
-		WinMerge
-	}
-	#endregion
+	// ComparisonState: the fuller copy is in Interfaces.cs; TextCompareEngineType: TextCompareEngineType.cs.
 
 	#region ITextBlock interface
 	/// <summary>

@@ -5,33 +5,7 @@ using System.Windows.Forms;
 
 namespace Devart.Shell
 {
-  /// <summary>
-  /// Window that shows a document in one of its available views.
-  /// </summary>
-  public interface IDocumentWindow : IWindow, ISelectedObjectsContainer
-  {
-    /// <summary>
-    /// Получить документ.
-    /// </summary>
-    IDocument Document { get; }
-
-    /// <summary>
-    /// Получить/установить информацию о текущем виде документа.
-    /// </summary>
-    IDocumentView ActiveView { get; set; }
-    /// <summary>
-    /// Редактировать/показывать документ.
-    /// </summary>
-    bool ReadOnly { get; set; }
-    /// <summary>
-    /// Получить список всех доступных видов документа.
-    /// </summary>
-    DocumentView[] Views { get; }
-    /// <summary>
-    /// Получить/установить признак того, что докмент с диска был изменен.
-    /// </summary>
-    bool DocumentChangeNotified { get; set; }
-  }
+  // IDocumentWindow: the copy callers use (with Dispose, OnDocumentStateChanged, ...) is in Interfaces.cs.
 
   /// <summary>
   /// Dockable tool window with a fixed Guid identifier.

@@ -276,7 +276,10 @@ namespace Devart.Shell
         MruPopup = 6,
         ListPopup = 7,
         FullButtonPopup = 8,
-        ImageDropDown = 9
+        ImageDropDown = 9,
+        // Members the shell controls (024) use.
+        Command = Button,
+        Item = Button
     }
 
     /// <summary>
@@ -296,7 +299,12 @@ namespace Devart.Shell
         Menu = 1,
         Popup = 2,
         ToolBar = 3,
-        PopupList = 4
+        PopupList = 4,
+        // Members the shell controls (024) use.
+        Context = Popup,
+        Toolbar = ToolBar,
+        MenuSubmenu = 5,
+        SubMenu = MenuSubmenu
     }
 
     /// <summary>
@@ -312,7 +320,12 @@ namespace Devart.Shell
         DefaultChecked = 4,
         DynamicText = 8,
         List = 16,
-        DynamicImage = 32
+        DynamicImage = 32,
+        // Members the shell controls (024) use.
+        DefaultLocalBinding = 64,
+        Grayed = 128,
+        GrayedCheckable = 256,
+        ShowAvailabilityOnMenu = 512
     }
 
     /// <summary>
@@ -322,7 +335,12 @@ namespace Devart.Shell
     {
         Handled = 0,
         Unhandled = 1,
-        UnknownGroup = 2
+        UnknownGroup = 2,
+        // Members the shell controls (024) use.
+        Current = 3,
+        Enabled = Handled,
+        Ok = Handled,
+        NotSupported = Unhandled
     }
 
     public enum CommandTargetType
@@ -851,11 +869,7 @@ namespace Devart.Shell
 
     }
 
-    public interface IProductInfo : ICloneable
-    {
-
-
-    }
+    // IProductInfo: the fuller copy is IProductInfo.cs (this one declared no members).
 
     public interface ITracer
     {
@@ -1431,7 +1445,10 @@ namespace Devart.Shell
     {
         None = 0,
         Lookup = 1,
-        LookupF1 = 2
+        LookupF1 = 2,
+        // Members the shell controls (024) use.
+        F1 = LookupF1,
+        RegisterKeyword = Lookup
     }
 
     /// <summary>
@@ -1467,7 +1484,10 @@ namespace Devart.Shell
         FindAll = 2,
         Replace = 4,
         Mark = 8,
-        All = 15
+        All = 15,
+        // Members the shell controls (024) use.
+        MarkAll = Mark,
+        SelectionOnly = 16
     }
 
     /// <summary>
@@ -1492,7 +1512,13 @@ namespace Devart.Shell
         Silent = 2048,
         IncludeSubfolders = 4096,
         KeepOpen = 8192,
-        FileNamesOnly = 16384
+        FileNamesOnly = 16384,
+        // Members the shell controls (024) use.
+        InSelection = SelectionOnly,
+        Reverse = Backward,
+        SearchUp = Backward,
+        WrapAround = Cycled,
+        NoHighlight = 32768
     }
 
     public enum FindReplacePattern

@@ -4,5 +4,9 @@ public enum NodeCheckMode
 {
     None,
     Recursive,
-    SingleNode
+    SingleNode,
+    // Members the shell controls (024) use.
+    NoCheck = None,
+    CheckChildren = Recursive,
+    OnlyCheckOne = SingleNode
 }

@@ -4,5 +4,8 @@ public enum ProductImage
 {
     Icon48,
     About,
-    LogoBig
+    LogoBig,
+    // Members the shell controls (024) use.
+    AboutImage = About,
+    ProductLogo = LogoBig
 }

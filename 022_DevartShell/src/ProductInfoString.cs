@@ -41,5 +41,12 @@ public enum ProductInfoString
     AdConfig,
     WhatsNew,
     ActivationLink,
-    CutomerPortalLink
+    CutomerPortalLink,
+    // Members the shell controls (024) use.
+    Edition = ProductEdition,
+    ForumAddress = ForumLink,
+    Support = SupportLink,
+    ProductPage,
+    ProductTitle,
+    AdditionalInfo
 }

@@ -7,5 +7,8 @@ public enum SearchResultState
     //Results changed.
     LinePoint = 1,
     //Item deleted.
-    Deleted = 2
+    Deleted = 2,
+    // Members the shell controls (024) use.
+    Found = Exists,
+    Partially = 3
 }

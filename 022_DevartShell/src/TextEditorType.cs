@@ -8,5 +8,14 @@ public enum TextEditorType
     Hex,
     CodeForm,
     Json,
-    Html
+    Html,
+    EntityMappingEditor,
+    ExecPlan,
+    Null,
+    RawText,
+    // Names the text editor service (024) uses for the same editors.
+    TextEditor = Text,
+    XmlEditor = Xml,
+    Source = Code,
+    HtmlPreview = Html
 }

@@ -7,5 +7,13 @@ public enum TextMouseAction
     MouseUp,
     MouseMove,
     MouseClick,
-    MouseDblClick
+    MouseDblClick,
+    // Members the shell controls (024) use.
+    ButtonDown = MouseDown,
+    ButtonUp = MouseUp,
+    Down = MouseDown,
+    Up = MouseUp,
+    Move = MouseMove,
+    DblClick = MouseDblClick,
+    DoubleClick = MouseDblClick
 }

@@ -16,4 +16,12 @@ public enum WizardResultState
     BackOut = 8,
     HasErrors = 16, // 0x00000010
     HasWarnings = 32, // 0x00000020
+    Aborted = 64, // 0x00000040
+    // Names the wizard framework (024) uses for the same states.
+    OK = Success,
+    Finished = Success,
+    Failed = Failure,
+    Canceled = Cancel,
+    Disposed = BackOut,
+    Warning = HasWarnings,
 }

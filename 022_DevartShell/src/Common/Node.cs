@@ -94,7 +94,7 @@ namespace Devart.Shell.Common
 		public virtual void OnDelete(bool deleteNodeObject)
 		{
 			// Remove the node
-			if (ParentNode != null && ParentNode.Nodes != null)
+			if (ParentNode != null && ((Node)ParentNode).Nodes != null)
 				((Node)ParentNode).Nodes.Remove(this);
 		}
 

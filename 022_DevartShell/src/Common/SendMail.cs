@@ -2,6 +2,7 @@ namespace Devart.Shell.Common
 {
   using System;
   using System.Runtime.InteropServices;
+  using SetupUtils.Mail;
 
   /// <summary>
   /// Provides static methods to send email.
@@ -40,13 +41,13 @@ namespace Devart.Shell.Common
 
       IntPtr pFiles = IntPtr.Zero;
 
-      from.recipClass = MAPI_ORIG;
-      from.name = mailFromName;
+      from.ulRecipClass = MAPI_ORIG;
+      from.lpszName = mailFromName;
 
-      recipient.recipClass = MAPI_TO;
+      recipient.ulRecipClass = MAPI_TO;
       // The "SMTP:" prefix tells MAPI which address type to use.
-      recipient.address = "SMTP:" + mailToAddr;
-      recipient.name = mailToName;
+      recipient.lpszAddress = "SMTP:" + mailToAddr;
+      recipient.lpszName = mailToName;
 
       // This unmanaged memory is freed after the call whatever the outcome. The catch below
       // guarantees the frees are reached.
@@ -65,8 +66,8 @@ namespace Devart.Shell.Common
         MapiFileDesc file = new MapiFileDesc();
         // uint.MaxValue is the Simple MAPI position -1, which means the attachment isn't placed
         // inside the body text.
-        file.position = uint.MaxValue;
-        file.pathName = mailAttachment;
+        file.nPosition = uint.MaxValue;
+        file.lpszPathName = mailAttachment;
         pFiles = Marshal.AllocHGlobal(Marshal.SizeOf(file));
         Marshal.StructureToPtr(file, pFiles, false);
         message.nFileCount = 1;

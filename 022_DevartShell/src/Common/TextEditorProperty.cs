@@ -49,4 +49,6 @@ public static class TextEditorProperty
     public const string EolSymbol = nameof(EolSymbol);
     public const string HasRightBorderLine = nameof(HasRightBorderLine);
     public const string HighlightCurrentLine = nameof(HighlightCurrentLine);
+    // Members the shell controls (024) use.
+    public const string AllowSplit = nameof(AllowSplit);
 }

@@ -12,5 +12,9 @@ public enum TextElementControls
     /// <summary>
     /// All is 7, the three style bits together; any bit added later must be added here too.
     /// </summary>
-    All = 7
+    All = 7,
+    // Members the shell controls (024) use.
+    Fore = ForeColor,
+    Back = BackColor,
+    FontStyle = FontStyles
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using System.Drawing;
-using Devart.Shell.Debugger.Utils;
 using Devart.Shell.Resources;
 
 namespace Devart.Shell.Debugger
@@ -176,13 +175,13 @@ namespace Devart.Shell.Debugger
   {
     public static bool IsStarted(this IDebuggerService service)
     {
-      return service.Status != DebugStatus.None;
+      return service.Status != DebugStatus.NotStarted;
     }
 
     public static bool IsRunning(this IDebuggerService service)
     {
-      // Started means any status but None; running also excludes Initializing.
-      return service.Status != DebugStatus.None && !(service.Status == DebugStatus.Initializing);
+      // Started means any status but NotStarted; running also excludes Initializing.
+      return service.Status != DebugStatus.NotStarted && !(service.Status == DebugStatus.Initializing);
     }
 
     public static bool IsDebugging(this IDebuggerService service)

@@ -225,9 +225,9 @@ namespace Devart.Shell.IocContainer
 
             // Register handler for container events
             if (setup)
-                this.nativeContainer.RegistrationNotFound += OnMissedRegistration;
+                this.nativeContainer.AddRegistrationNotFoundHandler(OnMissedRegistration);
             else
-                this.nativeContainer.RegistrationNotFound -= OnMissedRegistration;
+                this.nativeContainer.RemoveRegistrationNotFoundHandler(OnMissedRegistration);
         }
 
         private void RegisterCore(Type component, Type service, bool singleton, string serviceName)
@@ -258,14 +258,14 @@ namespace Devart.Shell.IocContainer
         /// WORKS LIKE Activator.CreateInstance
         private IEnumerable<Autofac.Core.Parameter> GetParameters(params object[] args)
         {
-            // Arguments become positional SimpleParameters in the order they are given; null args
+            // Arguments become PositionalParameters in the order they are given; null args
             // gives an empty list.
             List<Autofac.Core.Parameter> result = new List<Autofac.Core.Parameter>();
             if (args != null)
             {
                 for (int i = 0; i < args.Length; i++)
                 {
-                    result.Add(new Autofac.SimpleParameter(args[i]));
+                    result.Add(new Autofac.PositionalParameter(i, args[i]));
                 }
             }
             return result;
@@ -275,7 +275,7 @@ namespace Devart.Shell.IocContainer
         /// Every container in the tree gets this event; each one handles only keys aimed at it, and
         /// stops once another has set Handled.
         /// </summary>
-        private void OnMissedRegistration(object sender, Autofac.Core.Resolving.RegistrationNotFoundEventArgs e)
+        private void OnMissedRegistration(object sender, RegistrationNotFoundEventArgs e)
         {
             // It means that some of modules will handle it
             if (e.Handled)
@@ -528,7 +528,7 @@ namespace Devart.Shell.IocContainer
                 if (IsRoot)
                     return this.NativeContainer.Resolve(serviceType, GetParameters(args));
 
-                result = this.NativeContainer.ResolveOptionalKeyed(serviceType, this.Id, GetParameters(args));
+                result = this.NativeContainer.ResolveOptionalService(new Autofac.Core.KeyedService(this.Id, serviceType), GetParameters(args));
             }
             catch (Autofac.Core.DependencyResolutionException ex)
             {

@@ -99,7 +99,7 @@ namespace Devart.Shell.IocContainer
                 foreach (ComponentRegistrationInfo registration in registeredComponents)
                 {
                     Type component = Type.GetType(registration.Component);
-                    var componentRegistraion = builder.RegisterType(component, container).ExternallyOwned();
+                    var componentRegistraion = builder.RegisterType(component).WithParameter(new Autofac.Core.ResolvedParameter((p, c) => p.ParameterType.IsInstanceOfType(container), (p, c) => container)).ExternallyOwned();
 
                     // Checked after RegisterType, so once a nested call has flagged this container
                     // the loop ends at the next registration.

@@ -32,7 +32,7 @@ namespace jQO2 {
         private ITextEditor ownerTextEditor;
         private ICommandBar commandBar;
         private ICodeSource source;
-        private UkZF noteSink;
+        private TextSourceNotifier noteSink;
         private Timer timerCaret;
         private IDisposable setImagesDeferred;
         private int updateCount;
@@ -95,7 +95,7 @@ namespace jQO2 {
         /// <param name="textEditor"></param>
         public Fkib(ITextEditor textEditor) {
             this.ownerTextEditor = textEditor;
-            Outlining = new DkZz(this);
+            Outlining = new Devart.Shell.EditorCore.internal_Outlining(this);
             IVisualStyleService s = ServiceManager.TryGetService<IVisualStyleService>();
             if (s != null) {
                 this.UpdateColors(s);
@@ -107,7 +107,7 @@ namespace jQO2 {
             // Only the first view of a shared source registers the notifier, so split views do not
             // add a second one.
             if (textEditor != null && this.Source.Edits[0] == this) {
-                noteSink = new UkZF(this);
+                noteSink = new TextSourceNotifier(this);
                 Source.AddNotifier(noteSink);
             }
             if (textEditor != null && ServiceManager.Options != null) {
@@ -1357,7 +1357,7 @@ namespace jQO2 {
         }
 
         protected override IPrinting CreatePrinting() {
-            return new qkTM(this);
+            return new TextEditorPrintFormOptions(this);
         }
 
         #endregion
@@ -1502,7 +1502,7 @@ namespace jQO2 {
 
         #region CustomDrawWave
         private void CustomDrawWave(CustomDrawEventArgs e) {
-            AkgG myMarkers = (AkgG)ParentEditor.Markers;
+            TextMarkerCollection myMarkers = (TextMarkerCollection)ParentEditor.Markers;
             if (myMarkers == null || myMarkers.Count == 0) {
                 return;
             }
@@ -1531,20 +1531,20 @@ namespace jQO2 {
             }
 
             if ((state & DrawState.Text) == DrawState.Text) {
-                // The markers in this collection are cast to xkgA. Any other marker type in the
+                // The markers in this collection are cast to TextMarker. Any other marker type in the
                 // list would throw here.
-                foreach (xkgA marker in textMarkers) {
+                foreach (TextMarker marker in textMarkers) {
                     rect = GetTextSpanRectangle(marker.TextSpan);
                     DrawWaveForRectangle(e, marker, rect);
                     DrawEmpnyMakerUnderline(e, marker, rect);
                 }
             } else if ((state & DrawState.BeyondEol) == DrawState.BeyondEol) {
-                foreach (xkgA marker in textMarkers) {
+                foreach (TextMarker marker in textMarkers) {
                     rect = GetTextSpanRectangle(marker.TextSpan);
                     // The wave is continued past the end of the text only on the last display line
                     // of the marker, and only when the marker reaches beyond that line's length.
                     // The width is one space.
-                    if (marker.Ukgm() == Okgq.Wave && e.DrawInfo.Line == rect.Bottom && rect.Right > DisplayLines[e.DrawInfo.Line].Length) {
+                    if (marker.QWhaleMarkerType == QWhaleMarkerType.WaveLine && e.DrawInfo.Line == rect.Bottom && rect.Right > DisplayLines[e.DrawInfo.Line].Length) {
                         Rectangle rectBeyondEol = new Rectangle(e.Rect.Location, new Size(e.Painter.StringWidth(" "), e.Rect.Height));
                         if (
                             (bool)ServiceManager.Options.GetValue(OptionGroupId, "ShowWhiteSpaces")
@@ -1561,9 +1561,9 @@ namespace jQO2 {
             }
         }
 
-        private void DrawWaveForRectangle(CustomDrawEventArgs e, xkgA marker, Rectangle rect) {
+        private void DrawWaveForRectangle(CustomDrawEventArgs e, TextMarker marker, Rectangle rect) {
             int line = e.DrawInfo.Line;
-            if (marker.Ukgm() != Okgq.Wave || line < rect.Top || line > rect.Bottom) {
+            if (marker.QWhaleMarkerType != QWhaleMarkerType.WaveLine || line < rect.Top || line > rect.Bottom) {
                 return;
             }
             // For a multi-line marker, the rectangle is narrowed to this display line. The first
@@ -1602,7 +1602,7 @@ namespace jQO2 {
             e.Painter.DrawWave(waveRect, GetSquigglyPenColor(marker.MarkerType));
         }
 
-        private void DrawEmpnyMakerUnderline(CustomDrawEventArgs e, xkgA marker, Rectangle rect) {
+        private void DrawEmpnyMakerUnderline(CustomDrawEventArgs e, TextMarker marker, Rectangle rect) {
             if (!marker.TextSpan.IsEmpty) {
                 return;
             }
@@ -2016,7 +2016,7 @@ namespace jQO2 {
             Source.BeginUpdate();
             SortedList<String, ColoredElement> elements = (SortedList<String, ColoredElement>)optionGroup.GetValue("FontColorsOptions");
             try {
-                ykTX texteditor = ownerTextEditor as ykTX;
+                TextEditor texteditor = ownerTextEditor as TextEditor;
 
                 if (Lexer != null) {
                     ILexScheme scheme = Lexer.Scheme;

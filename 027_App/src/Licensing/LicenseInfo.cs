@@ -86,20 +86,20 @@ namespace Licensing
         info.Email = string.Empty;
         info.SubscriptionExpirationDate = null;
         // Each key is optional; a missing key leaves the field at its default value.
-        if (license.__na8cf97897b470c4c59889cac().ContainsKey(LicenseInfo.FirstNameKey))
-          info.FirstName = license.__na8cf97897b470c4c59889cac()[LicenseInfo.FirstNameKey].ToString();
-        if (license.__na8cf97897b470c4c59889cac().ContainsKey(LicenseInfo.LastNameKey))
-          info.LastName = license.__na8cf97897b470c4c59889cac()[LicenseInfo.LastNameKey].ToString();
+        if (license.GetSettings().ContainsKey(LicenseInfo.FirstNameKey))
+          info.FirstName = license.GetSettings()[LicenseInfo.FirstNameKey].ToString();
+        if (license.GetSettings().ContainsKey(LicenseInfo.LastNameKey))
+          info.LastName = license.GetSettings()[LicenseInfo.LastNameKey].ToString();
       }
-      if (license.__na8cf97897b470c4c59889cac().ContainsKey(LicenseInfo.EmailKey))
-        info.Email = license.__na8cf97897b470c4c59889cac()[LicenseInfo.EmailKey].ToString();
-      if (license.__na8cf97897b470c4c59889cac().ContainsKey(LicenseInfo.LicenseKey))
-        info.LicenseNumber = license.__na8cf97897b470c4c59889cac()[LicenseInfo.LicenseKey].ToString();
+      if (license.GetSettings().ContainsKey(LicenseInfo.EmailKey))
+        info.Email = license.GetSettings()[LicenseInfo.EmailKey].ToString();
+      if (license.GetSettings().ContainsKey(LicenseInfo.LicenseKey))
+        info.LicenseNumber = license.GetSettings()[LicenseInfo.LicenseKey].ToString();
       // The date is parsed with the invariant culture so the stored text reads the same on every
       // locale; text that does not parse leaves the date null.
-      if (license.__na8cf97897b470c4c59889cac().ContainsKey(LicenseInfo.ExpirationDateKey))
+      if (license.GetSettings().ContainsKey(LicenseInfo.ExpirationDateKey))
       {
-        string s = license.__na8cf97897b470c4c59889cac()[LicenseInfo.ExpirationDateKey].ToString();
+        string s = license.GetSettings()[LicenseInfo.ExpirationDateKey].ToString();
         DateTime expirationDate;
         if (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out expirationDate))
           info.SubscriptionExpirationDate = new DateTime?(expirationDate.Date);

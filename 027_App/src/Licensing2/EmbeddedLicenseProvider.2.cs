@@ -1,5 +1,6 @@
 namespace Licensing2 {
     using System;
+    using aw;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.IO;

@@ -51,18 +51,18 @@ namespace Licensing2
                             int position = 0;
                             // ReadBlock moves position forward, so the blocks must be read in this
                             // order.
-                            LicenseCache.Block1 = new LicenseBlock(ReadBlock(ref position, data));
-                            LicenseCache.Block2 = new LicenseBlock(ReadBlock(ref position, data));
+                            LicenseCache.Modulus = new LicenseBlock(ReadBlock(ref position, data));
+                            LicenseCache.PublicExponent = new LicenseBlock(ReadBlock(ref position, data));
                             // The last two blocks are always read; blocks 3 to 8 are read only if
                             // at least two bytes remain after them.
                             if (position < data.Length - 1)
                             {
-                                LicenseCache.Block3 = new LicenseBlock(ReadBlock(ref position, data));
-                                LicenseCache.Block4 = new LicenseBlock(ReadBlock(ref position, data));
-                                LicenseCache.Block5 = new LicenseBlock(ReadBlock(ref position, data));
-                                LicenseCache.Block6 = new LicenseBlock(ReadBlock(ref position, data));
-                                LicenseCache.Block7 = new LicenseBlock(ReadBlock(ref position, data));
-                                LicenseCache.Block8 = new LicenseBlock(ReadBlock(ref position, data));
+                                LicenseCache.PrimeP = new LicenseBlock(ReadBlock(ref position, data));
+                                LicenseCache.PrimeQ = new LicenseBlock(ReadBlock(ref position, data));
+                                LicenseCache.ExponentP = new LicenseBlock(ReadBlock(ref position, data));
+                                LicenseCache.ExponentQ = new LicenseBlock(ReadBlock(ref position, data));
+                                LicenseCache.Coefficient = new LicenseBlock(ReadBlock(ref position, data));
+                                LicenseCache.PrivateExponent = new LicenseBlock(ReadBlock(ref position, data));
                             }
                         }
                     }

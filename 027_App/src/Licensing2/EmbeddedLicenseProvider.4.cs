@@ -686,7 +686,7 @@ namespace Licensing2
 						array4 = memoryStream.ToArray();
 						memoryStream.Close();
 						cryptoStream.Close();
-						if (array4 != null && array4.Length == 8 && BytesEqual(array4, array, 0, 0, 8))
+						if (array4 != null && array4.Length == 8 && CompareBytes(array4, array, 0, 0, 8))
 						{
 							lastSeen = DateTime.Now;
 						}
@@ -701,23 +701,23 @@ namespace Licensing2
 			{
 				if ((DateTime.Now - lastSeen).TotalSeconds > (double)timeoutSeconds)
 				{
-					if (HostEnvironment.ProtectionRuntime.GetState().IsRemote)
+					if (HostEnvironment.ProtectionRuntime.GetCurrent().IsDeferred)
 					{
-						HostEnvironment.ProtectionRuntime.GetState().PendingAction = LicenseActions.LicenseAction.ConnectionLost;
+						HostEnvironment.ProtectionRuntime.GetCurrent().PendingAction = LicenseActions.LicenseAction.ConnectionLost;
 					}
 					else
 					{
-						if (HostEnvironment.ProtectionRuntime.GetState().GetSource() == LicenseMode.LicenseSource.HDD)
+						if (HostEnvironment.ProtectionRuntime.GetCurrent().GetSourceKind() == Licensing.Storage.LicenseSourceKind.HDD)
 						{
-							HostEnvironment.ProtectionRuntime.GetState().ApplyToStorage(LicenseActions.LicenseAction.ConnectionLost);
+							HostEnvironment.ProtectionRuntime.GetCurrent().SaveToDisk(LicenseActions.LicenseAction.ConnectionLost);
 						}
-						if (HostEnvironment.ProtectionRuntime.GetState().GetSource() == LicenseMode.LicenseSource.ExternalAssembly)
+						if (HostEnvironment.ProtectionRuntime.GetCurrent().GetSourceKind() == Licensing.Storage.LicenseSourceKind.ExternalAssembly)
 						{
-							HostEnvironment.ProtectionRuntime.GetState().ApplyToAssembly(LicenseActions.LicenseAction.ConnectionLost);
+							HostEnvironment.ProtectionRuntime.GetCurrent().SaveToAssembly(LicenseActions.LicenseAction.ConnectionLost);
 						}
 					}
 					StopPing();
-					HostEnvironment.ProtectionRuntime.Reset();
+					HostEnvironment.ProtectionRuntime.Refresh();
 					ProcessLicense(licenseData);
 				}
 				else
@@ -751,7 +751,7 @@ namespace Licensing2
 							array4 = memoryStream.ToArray();
 							memoryStream.Close();
 							cryptoStream.Close();
-							if (array4 != null && array4.Length == 8 && BytesEqual(array4, array, 0, 0, 8))
+							if (array4 != null && array4.Length == 8 && CompareBytes(array4, array, 0, 0, 8))
 							{
 								lastSeen = DateTime.Now;
 							}
@@ -831,11 +831,11 @@ namespace Licensing2
 
 			private int Revision;
 
-			private ILicenseChannel Channel;
+			private ILicensingPayloadService Channel;
 
 			private LicenseLoader Options;
 
-			private ChannelFactory<ILicenseChannel> Factory;
+			private ChannelFactory<ILicensingPayloadService> Factory;
 
 			internal NetTcpBinding Binding;
 

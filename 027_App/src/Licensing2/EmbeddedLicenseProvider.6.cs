@@ -55,23 +55,23 @@ namespace Licensing2
                         {
                             if ((this.options != null) && this.options.Perpetual)
                             {
-                                HostEnvironment.ProtectionRuntime.GetCurrent().ApplyAction(LicenseActions.LicenseAction.PerpetualExpired);
+                                HostEnvironment.ProtectionRuntime.GetCurrent().SetAction(LicenseActions.LicenseAction.MaintenanceExpired);
                             }
                             else
                             {
-                                HostEnvironment.ProtectionRuntime.GetCurrent().ApplyAction(LicenseActions.LicenseAction.Expired);
+                                HostEnvironment.ProtectionRuntime.GetCurrent().SetAction(LicenseActions.LicenseAction.Expired);
                             }
                             // The expired state is written back only to a disk or
                             // external-assembly source. Other sources are not written here.
-                            if (HostEnvironment.ProtectionRuntime.GetCurrent().GetLicenseSource() == LicenseSourceKind.HDD)
+                            if (HostEnvironment.ProtectionRuntime.GetCurrent().GetSourceKind() == LicenseSourceKind.HDD)
                             {
-                                HostEnvironment.ProtectionRuntime.GetCurrent().StoreOnDisk(HostEnvironment.ProtectionRuntime.GetCurrent().GetLicenseLocation());
+                                HostEnvironment.ProtectionRuntime.GetCurrent().SaveToDisk(HostEnvironment.ProtectionRuntime.GetCurrent().GetAction());
                             }
-                            if (HostEnvironment.ProtectionRuntime.GetCurrent().GetLicenseSource() == LicenseSourceKind.ExternalAssembly)
+                            if (HostEnvironment.ProtectionRuntime.GetCurrent().GetSourceKind() == LicenseSourceKind.ExternalAssembly)
                             {
-                                HostEnvironment.ProtectionRuntime.GetCurrent().StoreInAssembly(HostEnvironment.ProtectionRuntime.GetCurrent().GetLicenseLocation());
+                                HostEnvironment.ProtectionRuntime.GetCurrent().SaveToAssembly(HostEnvironment.ProtectionRuntime.GetCurrent().GetAction());
                             }
-                            this.Bnj2EReya1.Dispose();
+                            this.CheckTimer.Dispose();
                             if (this.options.CheckRegistry)
                             {
                                 // Remaining uses are clamped at zero. For example, Interval 10 and
@@ -112,7 +112,7 @@ namespace Licensing2
                             }
                             // The licence is invalidated only after the expired state has been
                             // stored and the notice shown.
-                            HostEnvironment.ProtectionRuntime.InvalidateLicense();
+                            HostEnvironment.ProtectionRuntime.Shutdown();
                             if (this.options.CheckBios)
                             {
                                 try
@@ -436,6 +436,11 @@ namespace Licensing2
             {
                 byte[] x = StringResolver.ComputeHash(c);
                 return this.VerifyDigest(x, e);
+            }
+
+            public bool VerifyData(byte[] c, byte[] e)
+            {
+                return this.VerifyHash(c, e);
             }
 
             /// <summary>

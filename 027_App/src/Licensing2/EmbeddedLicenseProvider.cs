@@ -6,6 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Web;
 using System.Windows.Forms;
+using aw;
 using Devart.Shell;
 using Newtonsoft.Json;
 

@@ -71,14 +71,14 @@ namespace Compound.Writing
 				byte[] data = value;
 				// Data that fits in the current sector is written at once; anything longer is cut
 				// at sector boundaries.
-				if ((value.Length + stream.SectorOffset) > document.GetHeader().AxS())
+				if ((value.Length + stream.SectorOffset) > document.GetHeader().GetSectorSize())
 				{
 					int length = 0;
 					for (int valueLength = value.Length; valueLength != 0;)
 					{
 						// Only the first piece fills the rest of the current sector; later pieces
 						// take a whole sector each.
-						length = (length == 0) ? document.GetHeader().AxS() - stream.SectorOffset : document.GetHeader().AxS();
+						length = (length == 0) ? document.GetHeader().GetSectorSize() - stream.SectorOffset : document.GetHeader().GetSectorSize();
 						if (length > valueLength)
 						{
 							length = valueLength;
@@ -89,7 +89,7 @@ namespace Compound.Writing
 						srcOffset += length;
 						// A piece that ends exactly at a sector boundary moves the stream to its
 						// next sector, allocating one when the chain has run out.
-						if (length == document.GetHeader().AxS() || length == (document.GetHeader().AxS() - stream.SectorOffset))
+						if (length == document.GetHeader().GetSectorSize() || length == (document.GetHeader().GetSectorSize() - stream.SectorOffset))
 						{
 							stream.SectorOffset = 0;
 							if (stream.CurChainIndex < (stream.SidChain.Count - 1))
@@ -101,9 +101,6 @@ namespace Compound.Writing
 								int sid = this.AllocateSector();
 								stream.SidChain.Add(sid);
 								stream.NextChain();
-								// Length grows by whole sectors, so it counts allocated space
-								// rather than bytes written.
-								stream.Length += document.GetHeader().AxS();
 							}
 						}
 						else
@@ -120,17 +117,19 @@ namespace Compound.Writing
 				    srcOffset += value.Length;
 				}
 			}
+			// Length counts the bytes written, but never less than the zero-filled start.
+			stream.Length = Math.Max(stream.Length, stream.CurChainIndex * document.GetHeader().GetSectorSize() + stream.SectorOffset);
 		}		
 		public void LinkStreamChains()
 		{
-			for (int i = 0; i < document.GetDirectory().Qxi(); i++)
+			for (int i = 0; i < document.GetDirectory().GetCount(); i++)
 			{
-			    OleStream oleStream = document.GetDirectory().fxx(i).GetStream();
+			    OleStream oleStream = document.GetDirectory().GetEntry(i).GetStream();
 				// Empty streams keep their directory start sector and size.
 				if (oleStream.Length != 0)
 				{
-					document.GetDirectory().fxx(i).SetStreamSize(oleStream.Length);
-					document.GetDirectory().fxx(i).SetStartSector(oleStream.SidChain[0]);
+					document.GetDirectory().GetEntry(i).SetStreamSize(oleStream.Length);
+					document.GetDirectory().GetEntry(i).SetStartSector(oleStream.SidChain[0]);
 				}
 				// Entries are appended in the same order the sectors were allocated, so each
 				// appended value lands at the index of the sector it links from.
@@ -150,10 +149,10 @@ namespace Compound.Writing
 		public void WriteDirectory()
 		{
 			int rootStorageSectorId = this.AllocateSector();
-			document.GetHeader().wx7(rootStorageSectorId);
+			document.GetHeader().SetFirstDirectorySector(rootStorageSectorId);
 			// Directory entries take 128 bytes each; with 512-byte sectors, 5 entries need 2
 			// sectors.
-			int num2 = ByteUtil.CountSectors(document.GetDirectory().Qxi() * 128, document.GetHeader().AxS());
+			int num2 = ByteUtil.CountSectors(document.GetDirectory().GetCount() * 128, document.GetHeader().GetSectorSize());
 			for (int j = 0; j < num2; j++)
 			{
 				if (j == (num2 - 1))
@@ -162,15 +161,14 @@ namespace Compound.Writing
 				}
 				else
 				{
-					// The directory sectors are assumed consecutive after the first one, though
-					// only the first is allocated here.
-					document.GetFatTable().GetSectors().Add(rootStorageSectorId + j + 1);
+					// The directory sectors are consecutive after the first one.
+					document.GetFatTable().GetSectors().Add(this.AllocateSector());
 				}
 			}
 			writer.BaseStream.Position = this.GetSectorPosition(rootStorageSectorId);
-			for (int i = 0; i < document.GetDirectory().Qxi(); i++)
+			for (int i = 0; i < document.GetDirectory().GetCount(); i++)
 			{
-				this.WriteDirectoryEntry(document.GetDirectory().fxx(i));
+				this.WriteDirectoryEntry(document.GetDirectory().GetEntry(i));
 			}
 		}
 		public void WriteDirectoryEntry(DirectoryEntry dirEntry)
@@ -204,7 +202,7 @@ namespace Compound.Writing
 				int firstSectorId = this.AllocateSector();
 				for (int i = 0; i < masterSatCount; i++)
 				{
-					document.GetHeader().QUv()[i] = firstSectorId++;
+					document.GetHeader().GetDifat()[i] = firstSectorId++;
 				}
 			}
 			else
@@ -219,7 +217,7 @@ namespace Compound.Writing
 				{
 					if (i < 109)
 					{
-						document.GetHeader().QUv()[i] = firstSectorId++;
+						document.GetHeader().GetDifat()[i] = firstSectorId++;
 					}
 					else if (document.GetFatSectorIds().GetSectors()[i - 109] != CfConstants.EndOfChain)
 					{
@@ -246,7 +244,7 @@ namespace Compound.Writing
 		{
 			// The table is written from the first sector listed in the header onward, assuming its
 			// sectors are consecutive.
-			int sid = document.GetHeader().QUv()[0];
+			int sid = document.GetHeader().GetDifat()[0];
 			writer.BaseStream.Position = this.GetSectorPosition(sid);
 			int count = ByteUtil.CountSectors(document.GetFatTable().GetSectors().Count, 128);
 			count = ByteUtil.CountSectors(document.GetFatTable().GetSectors().Count + count, 128);
@@ -279,7 +277,7 @@ namespace Compound.Writing
 		private long GetSectorPosition(int sid)
 		{
 			// Sector 0 begins right after the 512-byte header.
-			return 512 + (document.GetHeader().AxS() * sid);
+			return 512 + (document.GetHeader().GetSectorSize() * sid);
 		}
 		private int lastSectorId = -1;
 	}

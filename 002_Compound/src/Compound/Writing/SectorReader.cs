@@ -138,7 +138,7 @@ namespace Compound.Writing
                 }
                 else
                 {
-                    return ReadChain(dirEntry.GetStartSector());
+                    return ReadChainLimited(dirEntry.GetStartSector(), dirEntry.GetStreamSize());
                 }
             }
             return null;

@@ -589,10 +589,10 @@ namespace Devart.Shell.Common.Hierarchy
 				{
 					if (recursive)
 					{
-						// Once errorAction is Default, later database errors in the same walk are
+						// Once errorAction is IgnoreAll, later database errors in the same walk are
 						// skipped without asking again. The handler's answer Abort stops the walk;
 						// any other answer leaves an empty branch and continues.
-						if (errorAction != HierarchyErrorAction.Default)
+						if (errorAction != HierarchyErrorAction.IgnoreAll)
 							errorAction = OnAsyncError(createChildrenOperation, ex, true, parentNode);
 
 						if (errorAction == HierarchyErrorAction.Abort)

@@ -4,11 +4,7 @@ using Autofac;
 using Devart;
 using Devart.Shell.Common;
 using Devart.Utils;
-using Devart.Utils.Collections;
 using Devart.Shell;
-using Devart.Tools;
-using Devart.Utils.Json;
-using Devart.VS;
 using DevExpress.XtraTreeList;
 using Devart.Shell.Resources;
 

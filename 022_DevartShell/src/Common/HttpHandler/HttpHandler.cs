@@ -44,7 +44,7 @@ namespace Devart.Shell.Common.HttpHandler {
                     lastProgressUpdated = Environment.TickCount;
                     int progress = e.ProgressPercentage;
                     DownloadProgressEventArgs args = new DownloadProgressEventArgs(userState, progress);
-                    ServiceManager.SyncInvoke.Invoke(DownloadProgress, this, args);
+                    ServiceManager.SyncInvoke.Invoke(DownloadProgress, new object[] { this, args });
                 }
             };
             try {

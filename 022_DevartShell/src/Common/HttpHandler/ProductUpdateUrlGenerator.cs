@@ -53,7 +53,7 @@ namespace Devart.Shell.Common.HttpHandler {
           bool isTrial, System.Globalization.CultureInfo localeInfo) {
             Uri uri = new Uri(string.Format(
               GetUrlPrefix() + "?op={0}&product={1}&beta={2}&ide={3}&edition={4}&trial={5}&lang={6}" + GetPlatform(),
-              (int)HttpOperation.DownloadFile,
+              (int)HttpOperation.GetFile,
               productCode, buildType == BuildType.Beta ? "1" : "0",
               ide, edition, isTrial ? "1" : "0",
               localeInfo.TwoLetterISOLanguageName));
@@ -66,7 +66,7 @@ namespace Devart.Shell.Common.HttpHandler {
             Uri uri = new Uri(string.Format(
               GetUrlPrefix() + "?op={0}&product={1}&beta={2}&ide={3}&edition={4}&trial={5}&lang={6}" + GetPlatform() +
               "&l={7}&p={8}",
-              (int)HttpOperation.DownloadRestrictedFile,
+              (int)HttpOperation.GetRestrictedFile,
               productCode, buildType == BuildType.Beta ? "1" : "0", ide,
               edition, isTrial ? "1" : "0",
               localeInfo.TwoLetterISOLanguageName,

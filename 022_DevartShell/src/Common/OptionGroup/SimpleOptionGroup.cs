@@ -1,6 +1,5 @@
 namespace Devart.Shell.Common.OptionGroup
 {
-    using Devart.Shell.Classes;
     using System;
     using System.Collections;
     using System.Collections.Generic;

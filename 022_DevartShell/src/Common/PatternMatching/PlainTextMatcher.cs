@@ -73,13 +73,13 @@ namespace Devart.Shell.Common.PatternMatching
          * Builds table of prefixes that are matched somewhere in the pattern.
          * For a backward search the table is built on the reversed pattern. */
 
-        public TextFindResult Find(string text)
+        public override TextFindResult Find(string text)
         {
             // A backward scan starts at the last character of the text.
             return Find(text, (_notForward) ? text.Length - 1 : 0);
         }
 
-        public TextFindResult Find(string text, int startat)
+        public override TextFindResult Find(string text, int startat)
         {
             _text = text;
             _foundOffset = (_notForward) ? _FindIndexBackward(startat) : _FindIndexForward(startat);

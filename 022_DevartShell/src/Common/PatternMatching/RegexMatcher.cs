@@ -35,12 +35,12 @@ namespace Devart.Shell.Common.PatternMatching
                        : _currentMatch.Result(_parameters.ReplacePattern);
         }
 
-        public TextFindResult Find(string text)
+        public override TextFindResult Find(string text)
         {
             return Find(text, (_notForward) ? text.Length - 1 : 0);
         }
         
-        public TextFindResult Find(string text, int startat)
+        public override TextFindResult Find(string text, int startat)
         {
             // An empty line or a pattern that failed to compile produces no match rather than an
             // exception.

@@ -3,5 +3,7 @@ namespace Devart.Shell.Common.Utils;
 public enum IconSize
 {
     Large,
-    Small
+    Small,
+    // Members the shell controls (024) use.
+    SmallSize = Small
 }

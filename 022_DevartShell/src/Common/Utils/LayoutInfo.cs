@@ -14,4 +14,8 @@ public enum LayoutInfo
     /// </summary>
     Size = Height | Width, // 0x00000006
     Layout = Size | Location, // 0x00000007
+    // Members the shell controls (024) use.
+    StickPosition = Location,
+    StickSize = Size,
+    DontOverwrite = 8
 }

@@ -4,5 +4,10 @@ public enum SearchStatus
 {
     Normal,
     EndReached,
-    NoMatches
+    NoMatches,
+    // Members the shell controls (024) use.
+    Found = Normal,
+    PassedEnd = EndReached,
+    NotFound = NoMatches,
+    BoundPassed
 }

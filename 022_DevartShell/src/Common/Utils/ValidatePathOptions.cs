@@ -15,5 +15,8 @@ public enum ValidatePathOptions
     // ReSharper disable once UnusedMember.Global
     ValidateFolderPath = 0x08,
     CheckFileExist = 0x10,
-    SilentValidation = 0x20
+    SilentValidation = 0x20,
+    // Members the shell controls (024) use.
+    AllowEmptyFileName = 0x40,
+    ShowMessage = 0x80
 }

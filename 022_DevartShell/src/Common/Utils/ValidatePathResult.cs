@@ -11,5 +11,11 @@ public enum ValidatePathResult
     FileAlreadyExist = 2,
     FolderNotExist = 4,
     FileNotExist = 8,
-    InvalidFolder = 16
+    InvalidFolder = 16,
+    // Members the shell controls (024) use.
+    Success = Done,
+    FileExists = FileAlreadyExist,
+    FileNotExists = FileNotExist,
+    InvalidFileNameChars = InvalidFileName,
+    InvalidFolderNameChars = InvalidFolder
 }

@@ -10,7 +10,7 @@ namespace Devart.Shell {
   /// group.
   /// </summary>
   [OptionPage(Id = "TextGeneral", Order = 0, Category = "TextEditor", Name = "General", Resource=typeof(GlossaryRes))]
-  [TextEditorOptionPageCategoryAttribute]
+  [TextEditorOptionPageCategory]
   class TextEditorGeneralOptions : BaseOptionsControl {
     IOptionGroup optionGroup;
     bool hideNavBarOptions;

@@ -39,7 +39,7 @@ namespace Devart.Shell {
       if (ServiceManager.Shell.IdeType == IdeType.VS) {
         // The group reuses this class's Guid, which matches the module id in the attributes above.
         ServiceManager.Commands.RegisterCommandGroup("TextEditor", typeof(TextEditorModule).GUID);
-        TextEditorCommandsRegister.RegisterCommands();
+        TextEditorUI.SetupUI();
       }
     }
     TextEditorService textEditorService;

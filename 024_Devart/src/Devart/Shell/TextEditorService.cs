@@ -37,13 +37,13 @@ namespace Devart.Shell
 			switch (editorType)
 			{
 				case TextEditorType.TextEditor:
-					editor = new Editors.TextEditorControl();
+					editor = new TextEditor();
 					if (editor.HelpContext != null)
 						editor.HelpContext.Keywords.Add(new HelpKeyword(CommonHelpKeywords.TextEditor, HelpKeywordUsage.F1));
 					editor.SetProperty("PopupMenuBar", ServiceManager.CommandBars["PopupTextEditor"]);
 					return editor;
 				case TextEditorType.XmlEditor:
-					editor = new Editors.XmlEditorControl();
+					editor = new XmlEditor();
 					if (editor.HelpContext != null)
 						editor.HelpContext.Keywords.Add(new HelpKeyword(CommonHelpKeywords.XmlEditor, HelpKeywordUsage.F1));
 					editor.SetProperty("PopupMenuBar", ServiceManager.CommandBars["PopupTextEditor"]);
@@ -55,7 +55,7 @@ namespace Devart.Shell
 					editor.SetProperty("PopupMenuBar", ServiceManager.CommandBars["PopupTextEditor"]);
 					return editor;
 				case TextEditorType.HtmlPreview:
-					editor = new Editors.HtmlPreviewControl();
+					editor = new HtmlEditor();
 					if (editor.HelpContext != null)
 						editor.HelpContext.Keywords.Add(new HelpKeyword(CommonHelpKeywords.CodeEditor, HelpKeywordUsage.F1));
 					editor.SetProperty("PopupMenuBar", ServiceManager.CommandBars["PopupCodeEditor"]);
@@ -287,7 +287,7 @@ namespace Devart.Shell
 									continue;
 								if (pos != 0 && pos >= editor.GetLineLength(line))
 									continue;
-								((Editors.TextEditorControl)editor).Bookmarks.SetBookMark(new System.Drawing.Point(pos, line), Int32.MaxValue);
+								((TextEditor)editor).Bookmarks.SetBookMark(new System.Drawing.Point(pos, line), Int32.MaxValue);
 							}
 						}
 					}
@@ -300,23 +300,23 @@ namespace Devart.Shell
 
 		public bool SaveProjectOptions(XmlTextWriter writer)
 		{
-			// Maps each document to its bookmark collection. Documents without a TextEditorControl
+			// Maps each document to its bookmark collection. Documents without a TextEditor
 			// or without bookmarks are left out.
 			System.Collections.Hashtable docs = new System.Collections.Hashtable();
 			if (ServiceManager.Documents.Count > 0)
 			{
 				foreach (IDocument doc in ServiceManager.Documents)
 				{
-					Editors.TextEditorControl editor = null;
+					TextEditor editor = null;
 
 					IDocumentView view = doc.Views["Text"];
 					if (view != null)
-						editor = view.Control as Editors.TextEditorControl;
+						editor = view.Control as TextEditor;
 					else
 					{
 						view = doc.Views["Code"];
 						if (view != null)
-							editor = view.Control as Editors.TextEditorControl;
+							editor = view.Control as TextEditor;
 					}
 					if (editor != null && editor.Bookmarks.Count > 0)
 						docs.Add(doc, editor.Bookmarks);

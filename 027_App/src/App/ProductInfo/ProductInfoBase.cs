@@ -51,6 +51,16 @@ namespace App.ProductInfo
 		private string iconResourceSuffix;
 		private string aboutImageName;
 		private string activationHelpName;
+		/// <summary>
+		/// The product's version is the version of the assembly that declares it; the title and the
+		/// web site are the common ones until a product or its edition sets its own.
+		/// </summary>
+		public ProductInfoBase()
+		{
+			this.SetVersion(this.GetType().Assembly.GetName().Version);
+			this.productTitle = ProductName;
+			this.SetWebsiteUrl(DevartHomeUrl);
+		}
 		protected string GetEditionDisplayName()
 		{
 			return this.editionDisplayName;

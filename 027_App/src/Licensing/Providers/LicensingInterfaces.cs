@@ -27,6 +27,8 @@ namespace Licensing.Products
     {
         IProductInfo Product { get; }
         string HardwareId { get; }
+        cy.LicenseErrorKind ErrorCode { get; }
+        string ErrorMessage { get; }
     }
 }
 
@@ -60,6 +62,7 @@ namespace Licensing.Models
         int GetUsageCount();
         string HardwareID { get; }
         ILicenseOwner Owner { get; }
+        System.Collections.Generic.IDictionary<string, object> GetSettings();
     }
 }
 
@@ -89,6 +92,8 @@ namespace Licensing.Activation
     internal interface IActivationCapability
     {
         bool CanActivateManually { get; }
+        d.ActivationErrorCode ErrorCode { get; }
+        string ErrorMessage { get; }
     }
 }
 

@@ -306,7 +306,7 @@ namespace Devart.Shell.Common.FindReplace.Engines
         /// <returns>Corresponding core matcher</returns>
         private PmBase _CreateMatcher(bool forwardOnly)
         {
-            if (this.Parameters.PatternType == FindReplacePattern.String)
+            if (this.Parameters.PatternType == FindReplacePattern.Simple)
                 return new PlainTextMatcher(Parameters, forwardOnly);
             else
                 return new RegexMatcher(Parameters, forwardOnly);

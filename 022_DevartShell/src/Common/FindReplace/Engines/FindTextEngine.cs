@@ -96,7 +96,7 @@ namespace Devart.Shell.Common.FindReplace.Engines
         {
             // Both matchers are created forward-only here, so a Backward option has no effect on
             // this engine.
-            if (this.Parameters.PatternType == FindReplacePattern.String)
+            if (this.Parameters.PatternType == FindReplacePattern.Simple)
                 return new PlainTextMatcher(Parameters, true);
             else
                 return new RegexMatcher(Parameters, true);

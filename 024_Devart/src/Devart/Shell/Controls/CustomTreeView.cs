@@ -160,12 +160,12 @@ namespace Devart.Shell.Controls
     
     protected internal override DefaultCollectionVC CreateCollectionVC()
     {
-      return new TreeViewControllers.CustomCollectionVC();
+      return new SkinDefaultCollectionVC();
     }
     
     protected internal override DefaultNodeVC CreateDefaultNodeVC()
     {
-      return new TreeViewControllers.CustomNodeVC();
+      return new SkinDefaultNodeVC();
     }
 
     private void InitializeComponent()

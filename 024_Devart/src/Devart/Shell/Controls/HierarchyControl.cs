@@ -1129,7 +1129,7 @@ namespace Devart.Shell.Controls {
     #endregion
 
     protected internal override Crownwood.DotNetMagic.Controls.DefaultNodeVC CreateDefaultNodeVC() {
-      return new HierarchyDefaultNodeVC();
+      return new NodesController();
     }
 
     protected virtual void OnSelectionChanged() {

@@ -317,10 +317,10 @@ namespace Devart.Shell.TextEditorOptions
 
 	    private void UpdateControlsState(Devart.Shell.Common.TextElement element)
         {
-            cbForeColor.Enabled = (element.EnabledControls & TextEditorOptionControls.ForeColor) != 0;
-            cbBackColor.Enabled = (element.EnabledControls & TextEditorOptionControls.BackColor) != 0;
+            cbForeColor.Enabled = (element.EnabledControls & TextElementControls.ForeColor) != 0;
+            cbBackColor.Enabled = (element.EnabledControls & TextElementControls.BackColor) != 0;
             // Bold and italic are enabled or disabled together by one flag.
-            chkBold.Enabled = chkItalic.Enabled = (element.EnabledControls & TextEditorOptionControls.FontStyle) != 0;
+            chkBold.Enabled = chkItalic.Enabled = (element.EnabledControls & TextElementControls.FontStyle) != 0;
         }
 
         private void cbFontFamily_DrawItem(object sender, ListBoxDrawItemEventArgs e)

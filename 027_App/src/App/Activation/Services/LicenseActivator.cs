@@ -10,7 +10,6 @@ using LicenseFiles;
 using Licensing.Activation;
 using Licensing.Activation.Events;
 using Licensing.Services;
-using Licensing.State;
 using LicensingServices;
 using ShellServices;
 
@@ -122,7 +121,7 @@ namespace App.Activation.Services
 
 		private void SaveLicense(IProductInfo product, byte[] licenseFile)
 		{
-			var licenseFileName = LicenseFileHelper.BuildLicenseFileName(product, LicenseContext2.HardwareID);
+			var licenseFileName = LicenseFileHelper.BuildLicenseFileName(product, Devart.SytaTor.Trial.ProductLicense.HardwareId);
 
 			File.WriteAllBytes(Path.Combine(EnsureLicenseFolderExists(product), licenseFileName), licenseFile);
 		}

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 using Devart.Shell;
 using App.Activation;
+using ActivationContext = App.Activation.ActivationContext;
 using EventAggregation;
 using ShellServices;
 

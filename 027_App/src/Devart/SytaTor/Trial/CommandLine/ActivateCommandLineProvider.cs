@@ -4,7 +4,6 @@ using System.Linq;
 using Devart.Shell;
 using LicenseCore;
 using Licensing.Activation;
-using Licensing.State;
 using ShellServices;
 
 namespace Devart.SytaTor.Trial.CommandLine
@@ -110,7 +109,7 @@ namespace Devart.SytaTor.Trial.CommandLine
 
 		private void OutputResult(IActivationCapability result)
 		{
-			var licenseInfo = LicenseContext2.GetOwner();
+			var licenseInfo = ProductLicense.Owner;
 			if (licenseInfo == null)
 			{
 				output.WriteError(TrialRes.ErrorControl_lbErrorTitle_Text);
@@ -131,7 +130,7 @@ namespace Devart.SytaTor.Trial.CommandLine
 
 		private int ActivationSucceeded(d.ActivationErrorCode result)
 		{
-			var succeeded = LicenseContext2.Licensed && !LicenseContext2.IsEvaluationEnabled();
+			var succeeded = ProductLicense.Licensed && !ProductLicense.EvaluationEnabled;
 			if (!succeeded)
 			{
 				if (result == d.ActivationErrorCode.ConnectionFailed)

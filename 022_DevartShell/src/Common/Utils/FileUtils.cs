@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace Devart.Shell.Common.Utils
+{
+  /// <summary>
+  /// File and folder helpers of the shell.
+  /// </summary>
+  public static class FileUtils
+  {
+    /// <summary>
+    /// baseFileName + extension when no such file exists, otherwise baseFileName + n + extension
+    /// with the smallest n (1, 2, ...) that names no file.
+    /// </summary>
+    public static string GetUniqueFileName(string baseFileName, string extension)
+    {
+      string fileName = baseFileName + extension;
+      for (int i = 1; File.Exists(fileName) || Directory.Exists(fileName); i++)
+        fileName = baseFileName + i.ToString(System.Globalization.CultureInfo.InvariantCulture) + extension;
+      return fileName;
+    }
+
+    /// <summary>
+    /// A name of a file that does not exist yet in the temporary folder, ending with extension.
+    /// </summary>
+    public static string GetUniqueFileNameInTempDirectory(string extension)
+    {
+      return GetUniqueFileName(Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(Path.GetRandomFileName())), extension);
+    }
+
+    /// <summary>
+    /// Encoding of a text file from its byte order mark; without one, the system's default
+    /// (ANSI) encoding.
+    /// </summary>
+    public static Encoding GetFileEncoding(string fileName)
+    {
+      byte[] bom = new byte[4];
+      int read;
+      using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+        read = stream.Read(bom, 0, bom.Length);
+
+      if (read >= 4 && bom[0] == 0xFF && bom[1] == 0xFE && bom[2] == 0 && bom[3] == 0)
+        return Encoding.UTF32;
+      if (read >= 3 && bom[0] == 0xEF && bom[1] == 0xBB && bom[2] == 0xBF)
+        return Encoding.UTF8;
+      if (read >= 2 && bom[0] == 0xFF && bom[1] == 0xFE)
+        return Encoding.Unicode;
+      if (read >= 2 && bom[0] == 0xFE && bom[1] == 0xFF)
+        return Encoding.BigEndianUnicode;
+      return Encoding.Default;
+    }
+
+    public static void ClearReadOnlyAttribute(string fileName)
+    {
+      FileAttributes attributes = File.GetAttributes(fileName);
+      if ((attributes & FileAttributes.ReadOnly) != 0)
+        File.SetAttributes(fileName, attributes & ~FileAttributes.ReadOnly);
+    }
+
+    /// <summary>
+    /// Whether name can be the name of a folder: not empty, not only dots or spaces, and without
+    /// invalid file name characters. When it cannot and throwException is set, a MessageException
+    /// with errorMessage is thrown.
+    /// </summary>
+    public static bool IsDirectoryNameValid(string name, bool throwException, string errorMessage)
+    {
+      bool valid = !string.IsNullOrEmpty(name) && name.Trim(' ', '.').Length > 0
+        && name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
+      if (!valid && throwException)
+        throw new MessageException(errorMessage);
+      return valid;
+    }
+
+    /// <summary>
+    /// Whether the file is an XML file (by its extension), which is opened with the default
+    /// document factory.
+    /// </summary>
+    public static bool IsSytaTorXmlFile(string fileName)
+    {
+      return !string.IsNullOrEmpty(fileName)
+        && string.Equals(Path.GetExtension(fileName), ".xml", StringComparison.OrdinalIgnoreCase);
+    }
+  }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace Devart.Shell.LanguageService
+{
+  /// <summary>
+  /// Parsed source behind a code editor: its text buffer, parse results and colorizer.
+  /// </summary>
+  public interface ICodeSource
+  {
+    /// <summary>Set by the editor when its text changes; the source is parsed again when it is set.</summary>
+    bool IsDirty { get; set; }
+
+    ITextBuffer TextBuffer { get; set; }
+
+    object CodeColorizer { get; }
+
+    IIocContainer Container { get; }
+
+    IList<TextSpan> Contours { get; }
+
+    string GetWord(Point position);
+
+    void Parse();
+
+    event EventHandler Parsed;
+  }
+}

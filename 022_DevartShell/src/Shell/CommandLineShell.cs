@@ -1,0 +1,281 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace Devart.Shell
+{
+  /// <summary>
+  /// Shell of the console program. Start registers the shell and its services, has the product
+  /// validate its licence and the edition register its features, loads the modules and command-line
+  /// providers the features allow, then runs the provider named by the command-line argument and
+  /// returns its exit code (also set as the process exit code).
+  /// </summary>
+  public class CommandLineShell : IShell, IDisposable
+  {
+    private static readonly string[] SpecialArguments =
+    {
+      CommandLineConstants.CmdLineOptionUsage, CommandLineConstants.CmdLineOptionUsageShort, CommandLineConstants.CmdLineOptionArgfile,
+      CommandLineConstants.CmdLineOptionQuietMode, CommandLineConstants.CmdLineOptionQuietModeShort
+    };
+
+    private readonly ShellInitParameters parameters;
+    private readonly FeaturesService features = new FeaturesService();
+    private readonly ConsoleOutput output = new ConsoleOutput();
+    private readonly List<ILogger> loggers = new List<ILogger>();
+    private readonly List<IModule> modules = new List<IModule>();
+    private bool disposed;
+
+    public CommandLineShell(ShellInitParameters parameters)
+    {
+      this.parameters = parameters;
+    }
+
+    public event IdeClosingEventHandler Closing;
+
+    public event EventHandler Unload;
+
+    public IProductInfo ProductInfo => parameters.ProductInfo;
+
+    public IShellInitParameters InitParameters => parameters;
+
+    public string ApplicationName => parameters.ApplicationName ?? ProductInfo.GetString(ProductInfoString.ProductName);
+
+    public IdeType IdeType => IdeType.CommandLine;
+
+    public bool IsX86 => IntPtr.Size == 4;
+
+    public bool IsUICacheFileBroken => false;
+
+    public CultureInfo Culture => ServiceManager.CultureInfo;
+
+    /// <summary>
+    /// Runs the command line and returns the exit code.
+    /// </summary>
+    public int Start()
+    {
+      int exitCode = Run();
+      Environment.ExitCode = exitCode;
+      return exitCode;
+    }
+
+    protected virtual void InitializeFeatures(IFeaturesContainer container)
+    {
+      container.Clear();
+    }
+
+    private int Run()
+    {
+      ServiceManager.RegisterService<IShell>(this);
+      ServiceManager.RegisterService<IFeaturesService>(features);
+      MefService mef = new MefService(GetType().Assembly, ProductInfo.GetType().Assembly);
+      ServiceManager.RegisterService<IMefService>(mef);
+
+      (ProductInfo as ILicenseInfo)?.ValidateLicense(false);
+
+      ILogger logger = new CommandLineLogger();
+      logger.Attach(output);
+      loggers.Add(logger);
+      try
+      {
+        InitializeFeatures(features);
+      }
+      catch (EditionNotRegisterException ex)
+      {
+        output.WriteError(ex.Message);
+        return CommandLineExitCodes.NotSupportedFeature;
+      }
+
+      LoadModules(mef);
+      CommandLineService commandLineService = new CommandLineService(mef, features);
+      ServiceManager.RegisterService<ICommandLineService>(commandLineService);
+
+      ICommandLine commandLine = parameters.CommandLine ?? ParseProcessCommandLine();
+      if (commandLine == null)
+      {
+        WriteHelp(commandLineService);
+        return CommandLineExitCodes.UsageError;
+      }
+      return RunProvider(commandLineService, commandLine);
+    }
+
+    private void LoadModules(IMefService mef)
+    {
+      foreach (MefService.ExportDefinitionInfo export in mef.GetExports<IModule>().OfType<MefService.ExportDefinitionInfo>())
+      {
+        // The shell itself is exported as a module; it is already running.
+        if (!typeof(IModule).IsAssignableFrom(export.PartType) || typeof(CommandLineShell).IsAssignableFrom(export.PartType))
+          continue;
+        if (!features.IsAvailable(export.GetProperty<string>("Feature")))
+          continue;
+        IModule module = (IModule)Activator.CreateInstance(export.PartType, true);
+        module.Attach();
+        modules.Add(module);
+      }
+    }
+
+    /// <summary>
+    /// Parses the process arguments; with /argfile:path the arguments are read from that file.
+    /// Returns null when the line can't be parsed.
+    /// </summary>
+    private ICommandLine ParseProcessCommandLine()
+    {
+      string[] args = Environment.GetCommandLineArgs();
+      string executable = CommandLine.AddQuotes(args[0]);
+      string line = string.Join(" ", args.Select(a => a.Length == 0 ? "\"\"" : CommandLine.AddQuotes(a)));
+      string argFile = CommandLine.GetFilepathWithArgumentLine(line);
+      if (argFile.Length > 0)
+        line = executable + " " + File.ReadAllText(argFile);
+
+      CommandLine commandLine = new CommandLine('/', ':', SpecialArguments);
+      if (!commandLine.Parse(line))
+        return null;
+      parameters.CommandLine = commandLine;
+      return commandLine;
+    }
+
+    private int RunProvider(ICommandLineService service, ICommandLine commandLine)
+    {
+      bool help = commandLine.HasOption(CommandLineConstants.CmdLineOptionUsage) || commandLine.HasOption(CommandLineConstants.CmdLineOptionUsageShort);
+      ICommandLineProvider provider = service.GetCommandLineProvider(commandLine.Argument);
+      if (provider == null)
+      {
+        if (!string.IsNullOrEmpty(commandLine.Argument))
+          output.WriteError(string.Format(CultureInfo.CurrentCulture, "Unknown argument: /{0}", commandLine.Argument));
+        WriteHelp(service);
+        return help && string.IsNullOrEmpty(commandLine.Argument) ? CommandLineExitCodes.Success : CommandLineExitCodes.UsageError;
+      }
+
+      provider.Initialize(output);
+      if (help)
+      {
+        WriteProviderHelp(provider, commandLine.Argument);
+        return CommandLineExitCodes.Success;
+      }
+
+      ConsoleCancelEventHandler cancelHandler = (sender, e) =>
+      {
+        e.Cancel = true;
+        provider.CancelAsync();
+      };
+      Console.CancelKeyPress += cancelHandler;
+      try
+      {
+        provider.ValidateCommamdLine(commandLine);
+        output.StartOperation(provider.OperationDescription);
+        int exitCode = provider.DoWork(commandLine);
+        output.FinishOperation(provider.OperationDescription);
+        return exitCode;
+      }
+      catch (CommandLineUsageException ex)
+      {
+        output.WriteError(ex.Message);
+        WriteProviderHelp(provider, commandLine.Argument);
+        return ex.ExitCode;
+      }
+      catch (CommandLineException ex)
+      {
+        output.WriteError(ex.Message);
+        return ex.ExitCode;
+      }
+      catch (Exception ex) when (ex is OperationCanceledException || ex.InnerException is OperationCanceledException)
+      {
+        return CommandLineExitCodes.CtrlBreak;
+      }
+      catch (Exception ex)
+      {
+        output.WriteError(ex.GetBaseException().Message);
+        return CommandLineExitCodes.UnhandledException;
+      }
+      finally
+      {
+        Console.CancelKeyPress -= cancelHandler;
+      }
+    }
+
+    private void WriteHelp(ICommandLineService service)
+    {
+      Dictionary<string, string> arguments = new Dictionary<string, string>();
+      foreach (string name in service.Arguments.OrderBy(n => n, StringComparer.OrdinalIgnoreCase))
+      {
+        ICommandLineProvider provider = service.GetCommandLineProvider(name);
+        provider.Initialize(output);
+        foreach (KeyValuePair<string, string> pair in provider.GetArgumentsDescription())
+          arguments["/" + pair.Key] = pair.Value;
+      }
+
+      CommandLineOutputFormatter formatter = new CommandLineOutputFormatter();
+      formatter.AppendFormat(CultureInfo.CurrentCulture, "Usage: {0} /<argument> [/<option>[:<value>] ...]", ExecutableName).AppendLine().AppendLine();
+      formatter.AppendLine("Arguments:");
+      formatter.AppendLine(formatter.FormatOptionsDescription(arguments, null));
+      output.WriteMessage(formatter.ToString());
+    }
+
+    private void WriteProviderHelp(ICommandLineProvider provider, string argument)
+    {
+      Dictionary<string, string> options = provider.GetOptionsDescription(argument, CommandLineOutputFormatType.NoFormat)
+        .ToDictionary(pair => "/" + pair.Key, pair => pair.Value);
+
+      CommandLineOutputFormatter formatter = new CommandLineOutputFormatter();
+      formatter.AppendFormat(CultureInfo.CurrentCulture, "Usage: {0} /{1} [/<option>[:<value>] ...]", ExecutableName, argument).AppendLine().AppendLine();
+      formatter.AppendLine("Options:");
+      formatter.AppendLine(formatter.FormatOptionsDescription(options, provider.GetSamples(argument, null, CommandLineOutputFormatType.NoFormat)));
+      output.WriteMessage(formatter.ToString());
+    }
+
+    private string ExecutableName => Path.GetFileName(GetType().Assembly.Location);
+
+    public void Restart()
+    {
+      throw new NotSupportedException();
+    }
+
+    public string GetDirectory(ShellDirectoryType type)
+    {
+      switch (type)
+      {
+        case ShellDirectoryType.ApplicationData:
+          return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), parameters.ConfigFolderName ?? ApplicationName);
+        case ShellDirectoryType.CommonApplicationData:
+          return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), parameters.ConfigFolderName ?? ApplicationName);
+        default:
+          return Path.GetTempPath();
+      }
+    }
+
+    public string GetRegistryRoot()
+    {
+      return parameters.RegistryRoot;
+    }
+
+    public string GetConfigurationSetting(string settingName)
+    {
+      return ConfigurationManager.AppSettings[settingName];
+    }
+
+    /// <summary>
+    /// Detaches the modules, stops the loggers and unloads the services, so another shell can be
+    /// started in the same process.
+    /// </summary>
+    public void Dispose()
+    {
+      if (disposed)
+        return;
+      disposed = true;
+
+      bool cancel = false;
+      Closing?.Invoke(ref cancel);
+      foreach (IModule module in modules)
+        module.Detach();
+      modules.Clear();
+      Unload?.Invoke(this, EventArgs.Empty);
+      foreach (ILogger logger in loggers)
+        logger.Shutdown();
+      loggers.Clear();
+      ServiceManager.UnloadAllServices();
+    }
+  }
+}

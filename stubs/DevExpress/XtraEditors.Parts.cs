@@ -1,0 +1,1074 @@
+// Stand-in for DevExpress WinForms (not served): DevExpress.XtraEditors.Controls, .Repository, .Registrator,
+// .ViewInfo, .Drawing, .Popup and .Mask, written from the project's callers.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Globalization;
+using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.Utils.Drawing;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Drawing;
+using DevExpress.XtraEditors.Registrator;
+using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraEditors.ViewInfo;
+
+namespace DevExpress.Utils
+{
+  public enum FormatType { None, Numeric, DateTime, Custom }
+
+  /// <summary>A format string and type applied to values shown as text.</summary>
+  public class FormatInfo
+  {
+    public string FormatString { get; set; } = string.Empty;
+    public FormatType FormatType { get; set; }
+    public IFormatProvider Format { get; set; }
+
+    public virtual string GetDisplayText(object value)
+    {
+      if (value == null || value is DBNull) return string.Empty;
+      if (!string.IsNullOrEmpty(FormatString) && value is IFormattable f)
+        return FormatString.Contains("{") ? string.Format(Format, FormatString, value) : f.ToString(FormatString, Format);
+      return value.ToString();
+    }
+  }
+}
+
+namespace DevExpress.XtraEditors.Controls
+{
+  public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
+  public enum ButtonPredefines { Glyph = -1, Ellipsis = 0, Combo, DropDown, Close, Right, Left, Up, Down, OK, Plus, Minus, Redo, Undo, Delete, Search, Clear, Separator, SpinUp, SpinDown, SpinLeft, SpinRight }
+  public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
+  public enum CheckStyles { Standard, Radio, UserDefined, Style1, Style2, Style3 }
+  public enum ExceptionMode { Default, ThrowException, DisplayError, Ignore, NoAction }
+  public enum PopupCloseMode { Normal, Cancel, Immediate, ButtonClick, CloseUpKey }
+
+  /// <summary>A button shown inside a button editor.</summary>
+  public class EditorButton
+  {
+    public EditorButton() : this(ButtonPredefines.Ellipsis) { }
+    public EditorButton(ButtonPredefines kind) { Kind = kind; }
+    public EditorButton(ButtonPredefines kind, string caption) { Kind = kind; Caption = caption; }
+
+    public ButtonPredefines Kind { get; set; }
+    public string Caption { get; set; }
+    public bool Visible { get; set; } = true;
+    public bool Enabled { get; set; } = true;
+    public bool IsLeft { get; set; }
+    public Image Image { get; set; }
+    public string ToolTip { get; set; }
+    public object Tag { get; set; }
+    public int Width { get; set; } = -1;
+    public int Index { get; internal set; } = -1;
+    public Keys Shortcut { get; set; }
+    public AppearanceObject Appearance { get; } = new AppearanceObject();
+  }
+
+  public class EditorButtonCollection : Collection<EditorButton>
+  {
+    protected override void OnInserted(EditorButton item) => item.Index = IndexOf(item);
+    public EditorButton VisibleButton(int index)
+    {
+      int i = 0;
+      foreach (EditorButton b in this)
+        if (b.Visible && i++ == index) return b;
+      return null;
+    }
+  }
+
+  /// <summary>A list with add/remove notification used by the editors' item and button collections.</summary>
+  public class Collection<T> : CollectionBase, IEnumerable<T>
+  {
+    public event CollectionChangeEventHandler CollectionChanged;
+
+    public T this[int index] { get => (T)List[index]; set => List[index] = value; }
+    public virtual int Add(T item) => List.Add(item);
+    public void AddRange(T[] items) { foreach (T item in items) Add(item); }
+    public void Insert(int index, T item) => List.Insert(index, item);
+    public void Remove(T item) => List.Remove(item);
+    public bool Contains(T item) => List.Contains(item);
+    public int IndexOf(T item) => List.IndexOf(item);
+
+    protected virtual void OnInserted(T item) { }
+    protected override void OnInsertComplete(int index, object value)
+    {
+      OnInserted((T)value);
+      CollectionChanged?.Invoke(this, new CollectionChangeEventArgs(CollectionChangeAction.Add, value));
+    }
+    protected override void OnRemoveComplete(int index, object value) => CollectionChanged?.Invoke(this, new CollectionChangeEventArgs(CollectionChangeAction.Remove, value));
+    protected override void OnClearComplete() => CollectionChanged?.Invoke(this, new CollectionChangeEventArgs(CollectionChangeAction.Refresh, null));
+
+    IEnumerator<T> IEnumerable<T>.GetEnumerator() { foreach (object o in List) yield return (T)o; }
+  }
+
+  /// <summary>Items of a combo box; any object, shown by its text.</summary>
+  public class ComboBoxItemCollection : CollectionBase
+  {
+    private int updateCount;
+    public event CollectionChangeEventHandler CollectionChanged;
+
+    public object this[int index] { get => List[index]; set => List[index] = value; }
+    public virtual int Add(object item) => List.Add(item);
+    public void AddRange(ICollection items) { BeginUpdate(); try { foreach (object item in items) Add(item); } finally { EndUpdate(); } }
+    public void AddRange(object[] items) => AddRange((ICollection)items);
+    public void Insert(int index, object item) => List.Insert(index, item);
+    public void Remove(object item) => List.Remove(item);
+    public bool Contains(object item) => IndexOf(item) >= 0;
+    public virtual int IndexOf(object item) => List.IndexOf(item);
+    public void BeginUpdate() => updateCount++;
+    public void EndUpdate() { if (--updateCount == 0) RaiseChanged(CollectionChangeAction.Refresh, null); }
+
+    private void RaiseChanged(CollectionChangeAction action, object item)
+    {
+      if (updateCount == 0) CollectionChanged?.Invoke(this, new CollectionChangeEventArgs(action, item));
+    }
+
+    protected override void OnInsertComplete(int index, object value) => RaiseChanged(CollectionChangeAction.Add, value);
+    protected override void OnRemoveComplete(int index, object value) => RaiseChanged(CollectionChangeAction.Remove, value);
+    protected override void OnClearComplete() => RaiseChanged(CollectionChangeAction.Refresh, null);
+  }
+
+  public class ImageComboBoxItem
+  {
+    public ImageComboBoxItem() { }
+    public ImageComboBoxItem(object value) : this(value?.ToString(), value, -1) { }
+    public ImageComboBoxItem(string description, object value) : this(description, value, -1) { }
+    public ImageComboBoxItem(string description, int imageIndex) : this(description, null, imageIndex) { }
+    public ImageComboBoxItem(string description, object value, int imageIndex) { Description = description; Value = value; ImageIndex = imageIndex; }
+
+    public string Description { get; set; }
+    public object Value { get; set; }
+    public int ImageIndex { get; set; } = -1;
+    public override string ToString() => Description ?? Value?.ToString() ?? string.Empty;
+  }
+
+  public class ImageComboBoxItemCollection : ComboBoxItemCollection
+  {
+    public ImageComboBoxItemCollection() { }
+    public ImageComboBoxItemCollection(RepositoryItemImageComboBox properties) { Properties = properties; }
+
+    protected RepositoryItemImageComboBox Properties { get; }
+
+    public new ImageComboBoxItem this[int index] { get => (ImageComboBoxItem)List[index]; set => List[index] = value; }
+    public int Add(ImageComboBoxItem item) => base.Add(item);
+    public void AddRange(ImageComboBoxItem[] items) => base.AddRange(items);
+    public void AddEnum(Type enumType) { foreach (object v in Enum.GetValues(enumType)) Add(new ImageComboBoxItem(v.ToString(), v)); }
+
+    public ImageComboBoxItem GetItem(object value)
+    {
+      foreach (ImageComboBoxItem item in List)
+        if (Equals(item.Value, value)) return item;
+      return null;
+    }
+
+    public override int IndexOf(object item) => item is ImageComboBoxItem ? List.IndexOf(item) : List.IndexOf(GetItem(item));
+  }
+
+  public class CheckedListBoxItem
+  {
+    public CheckedListBoxItem() { }
+    public CheckedListBoxItem(object value) { Value = value; }
+    public CheckedListBoxItem(object value, bool isChecked) { Value = value; CheckState = isChecked ? CheckState.Checked : CheckState.Unchecked; }
+    public object Value { get; set; }
+    public string Description { get; set; }
+    public CheckState CheckState { get; set; }
+    public override string ToString() => Description ?? Value?.ToString() ?? string.Empty;
+  }
+
+  public class ImageListBoxItem
+  {
+    public ImageListBoxItem() { }
+    public ImageListBoxItem(object value) { Value = value; }
+    public ImageListBoxItem(object value, int imageIndex) { Value = value; ImageIndex = imageIndex; }
+    public ImageListBoxItem(string description, int imageIndex, object value) { Description = description; ImageIndex = imageIndex; Value = value; }
+    public object Value { get; set; }
+    public string Description { get; set; }
+    public int ImageIndex { get; set; } = -1;
+    public override string ToString() => Description ?? Value?.ToString() ?? string.Empty;
+  }
+
+  public class ChangingEventArgs : CancelEventArgs
+  {
+    public ChangingEventArgs(object oldValue, object newValue) { OldValue = oldValue; NewValue = newValue; }
+    public object OldValue { get; }
+    public object NewValue { get; set; }
+  }
+
+  public delegate void ChangingEventHandler(object sender, ChangingEventArgs e);
+
+  public class ConvertEditValueEventArgs : EventArgs
+  {
+    public ConvertEditValueEventArgs(object value) { Value = value; }
+    public object Value { get; set; }
+    public bool Handled { get; set; }
+  }
+
+  public delegate void ConvertEditValueEventHandler(object sender, ConvertEditValueEventArgs e);
+
+  public class ButtonPressedEventArgs : EventArgs
+  {
+    public ButtonPressedEventArgs(EditorButton button) { Button = button; }
+    public EditorButton Button { get; }
+  }
+
+  public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);
+
+  public class CloseUpEventArgs : EventArgs
+  {
+    public CloseUpEventArgs(object value) : this(value, true) { }
+    public CloseUpEventArgs(object value, bool acceptValue) { Value = value; AcceptValue = acceptValue; }
+    public object Value { get; set; }
+    public bool AcceptValue { get; set; }
+    public PopupCloseMode CloseMode { get; set; }
+  }
+
+  public delegate void CloseUpEventHandler(object sender, CloseUpEventArgs e);
+
+  public class ClosedEventArgs : EventArgs
+  {
+    public ClosedEventArgs(PopupCloseMode closeMode) { CloseMode = closeMode; }
+    public PopupCloseMode CloseMode { get; }
+  }
+
+  public delegate void ClosedEventHandler(object sender, ClosedEventArgs e);
+
+  public class ItemCheckEventArgs : EventArgs
+  {
+    public ItemCheckEventArgs(int index, CheckState state) { Index = index; State = state; }
+    public int Index { get; }
+    public CheckState State { get; }
+  }
+
+  public delegate void ItemCheckEventHandler(object sender, ItemCheckEventArgs e);
+
+  public class BaseContainerValidateEditorEventArgs : CancelEventArgs
+  {
+    public BaseContainerValidateEditorEventArgs(object value) { Value = value; }
+    public object Value { get; set; }
+    public bool Valid { get => !Cancel; set => Cancel = !value; }
+    public string ErrorText { get; set; }
+  }
+
+  public delegate void BaseContainerValidateEditorEventHandler(object sender, BaseContainerValidateEditorEventArgs e);
+
+  public class InvalidValueExceptionEventArgs : EventArgs
+  {
+    public InvalidValueExceptionEventArgs(string errorText, Exception exception, object value) { ErrorText = errorText; Exception = exception; Value = value; }
+    public string ErrorText { get; set; }
+    public Exception Exception { get; }
+    public object Value { get; }
+    public ExceptionMode ExceptionMode { get; set; }
+    public string WindowCaption { get; set; }
+  }
+
+  public delegate void InvalidValueExceptionEventHandler(object sender, InvalidValueExceptionEventArgs e);
+}
+
+namespace DevExpress.XtraEditors.Registrator
+{
+  /// <summary>Names an editor class together with its repository item, view info and painter types.</summary>
+  public class EditorClassInfo
+  {
+    public EditorClassInfo(string name, Type editorType, Type propertiesType, Type viewInfoType, BaseEditPainter painter, bool designTimeVisible)
+      : this(name, editorType, propertiesType, viewInfoType, painter, designTimeVisible, null, null) { }
+
+    public EditorClassInfo(string name, Type editorType, Type propertiesType, Type viewInfoType, BaseEditPainter painter, bool designTimeVisible, Image image)
+      : this(name, editorType, propertiesType, viewInfoType, painter, designTimeVisible, image, null) { }
+
+    public EditorClassInfo(string name, Type editorType, Type propertiesType, Type viewInfoType, BaseEditPainter painter, bool designTimeVisible, Image image, Type accessibleType)
+    {
+      Name = name; EditorType = editorType; PropertiesType = propertiesType; ViewInfoType = viewInfoType; Painter = painter;
+      DesignTimeVisible = designTimeVisible; Image = image; AccessibleType = accessibleType;
+    }
+
+    public string Name { get; }
+    public Type EditorType { get; }
+    public Type PropertiesType { get; }
+    public Type ViewInfoType { get; }
+    public BaseEditPainter Painter { get; }
+    public bool DesignTimeVisible { get; }
+    public Image Image { get; }
+    public Type AccessibleType { get; }
+
+    public virtual RepositoryItem CreateRepositoryItem() => PropertiesType == null ? null : (RepositoryItem)Activator.CreateInstance(PropertiesType);
+    public virtual BaseEdit CreateEditor() => EditorType == null ? null : Activator.CreateInstance(EditorType) as BaseEdit;
+  }
+
+  public class EditorClassInfoCollection : CollectionBase
+  {
+    public EditorClassInfo this[string name]
+    {
+      get { foreach (EditorClassInfo info in List) if (info.Name == name) return info; return null; }
+    }
+    public int Add(EditorClassInfo info) => List.Add(info);
+    public bool Contains(string name) => this[name] != null;
+  }
+
+  /// <summary>The registry of editor classes by name.</summary>
+  public class EditorRegistrationInfo
+  {
+    public static EditorRegistrationInfo Default { get; } = new EditorRegistrationInfo();
+    public EditorClassInfoCollection Editors { get; } = new EditorClassInfoCollection();
+  }
+}
+
+namespace DevExpress.XtraEditors.Repository
+{
+  /// <summary>The settings of an editor, shared between a standalone editor and in-place cells.</summary>
+  public class RepositoryItem : Component
+  {
+    private int updateCount;
+    private object ownerEdit;
+
+    public RepositoryItem() { }
+
+    public event EventHandler EditValueChanged;
+    public event ChangingEventHandler EditValueChanging;
+    public event ConvertEditValueEventHandler FormatEditValue;
+    public event ConvertEditValueEventHandler ParseEditValue;
+    public event EventHandler PropertiesChanged;
+    public event CustomDisplayTextEventHandler CustomDisplayText;
+
+    protected virtual EditorClassInfo EditorClassInfo => null;
+    public virtual string EditorTypeName => EditorClassInfo?.Name ?? GetType().Name;
+
+    public object OwnerEdit => ownerEdit;
+    internal void SetOwnerEdit(object owner) => ownerEdit = owner;
+
+    public string Name { get; set; }
+    public object Tag { get; set; }
+    public bool ReadOnly { get; set; }
+    public bool Enabled { get; set; } = true;
+    public bool AutoHeight { get; set; } = true;
+    public bool AllowFocused { get; set; } = true;
+    public bool AllowHtmlDraw { get; set; }
+    public BorderStyles BorderStyle { get; set; }
+    public AppearanceObject Appearance { get; } = new AppearanceObject();
+    public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
+    public AppearanceObject AppearanceFocused { get; } = new AppearanceObject();
+    public AppearanceObject AppearanceReadOnly { get; } = new AppearanceObject();
+    public FormatInfo DisplayFormat { get; } = new FormatInfo();
+    public FormatInfo EditFormat { get; } = new FormatInfo();
+    public string NullText { get; set; } = string.Empty;
+    public bool IsLoading => false;
+    public bool IsLockUpdate => updateCount > 0;
+
+    public virtual void BeginUpdate() => updateCount++;
+    public virtual void EndUpdate() { if (--updateCount == 0) OnPropertiesChanged(); }
+    public virtual void CancelUpdate() => updateCount--;
+
+    protected virtual void OnPropertiesChanged() => PropertiesChanged?.Invoke(this, EventArgs.Empty);
+
+    public virtual void Assign(RepositoryItem item)
+    {
+      if (item == null) return;
+      ReadOnly = item.ReadOnly; Enabled = item.Enabled; AutoHeight = item.AutoHeight; BorderStyle = item.BorderStyle;
+      NullText = item.NullText; Appearance.Assign(item.Appearance);
+      DisplayFormat.FormatString = item.DisplayFormat.FormatString; DisplayFormat.FormatType = item.DisplayFormat.FormatType;
+      EditFormat.FormatString = item.EditFormat.FormatString; EditFormat.FormatType = item.EditFormat.FormatType;
+      EditValueChanged += item.EditValueChanged; EditValueChanging += item.EditValueChanging;
+      FormatEditValue += item.FormatEditValue; ParseEditValue += item.ParseEditValue;
+    }
+
+    public virtual string GetDisplayText(object editValue) => GetDisplayText(DisplayFormat, editValue);
+
+    public virtual string GetDisplayText(FormatInfo format, object editValue)
+    {
+      ConvertEditValueEventArgs args = new ConvertEditValueEventArgs(editValue);
+      FormatEditValue?.Invoke(this, args);
+      if (args.Handled) editValue = args.Value;
+      string text = IsNullValue(editValue) ? NullText : format.GetDisplayText(editValue);
+      if (CustomDisplayText == null) return text;
+      CustomDisplayTextEventArgs custom = new CustomDisplayTextEventArgs(editValue, text);
+      CustomDisplayText(OwnerEdit ?? this, custom);
+      return custom.DisplayText;
+    }
+
+    public virtual bool IsNullValue(object editValue) => editValue == null || editValue is DBNull;
+
+    public virtual BaseEditViewInfo CreateViewInfo() =>
+      EditorClassInfo?.ViewInfoType != null ? (BaseEditViewInfo)Activator.CreateInstance(EditorClassInfo.ViewInfoType, this) : new BaseEditViewInfo(this);
+
+    public virtual BaseEditPainter CreatePainter() => EditorClassInfo?.Painter ?? new BaseEditPainter();
+
+    public virtual BaseEdit CreateEditor() => EditorClassInfo?.CreateEditor() ?? CreateDefaultEditor();
+
+    internal virtual BaseEdit CreateDefaultEditor() => new BaseEdit();
+
+    public virtual BaseEditorGroupRowPainter CreateGroupPainter() => new BaseEditorGroupRowPainter();
+
+    protected internal virtual void RaiseParseEditValue(ConvertEditValueEventArgs e) => ParseEditValue?.Invoke(OwnerEdit ?? this, e);
+
+    public virtual RepositoryItem Clone()
+    {
+      RepositoryItem item = (RepositoryItem)Activator.CreateInstance(GetType());
+      item.Assign(this);
+      return item;
+    }
+
+    protected internal virtual void RaiseEditValueChanged(EventArgs e) => EditValueChanged?.Invoke(OwnerEdit ?? this, e);
+    protected internal virtual void RaiseEditValueChanging(ChangingEventArgs e) => EditValueChanging?.Invoke(OwnerEdit ?? this, e);
+  }
+
+  public class RepositoryItemTextEdit : RepositoryItem
+  {
+    internal override BaseEdit CreateDefaultEditor() => new TextEdit();
+    public Mask.MaskProperties Mask { get; } = new Mask.MaskProperties();
+    public int MaxLength { get; set; }
+    public string NullValuePrompt { get; set; }
+    public bool NullValuePromptShowForEmptyValue { get; set; }
+    public bool UseSystemPasswordChar { get; set; }
+    public char PasswordChar { get; set; }
+    public bool HideSelection { get; set; } = true;
+    public CharacterCasing CharacterCasing { get; set; }
+    public bool AutoComplete { get; set; }
+    public event Utils.Menu.BeforeShowMenuEventHandler BeforeShowMenu;
+
+    public override void Assign(RepositoryItem item)
+    {
+      base.Assign(item);
+      if (item is RepositoryItemTextEdit t)
+      {
+        Mask.EditMask = t.Mask.EditMask; Mask.MaskType = t.Mask.MaskType; MaxLength = t.MaxLength;
+        NullValuePrompt = t.NullValuePrompt; UseSystemPasswordChar = t.UseSystemPasswordChar; PasswordChar = t.PasswordChar;
+      }
+    }
+
+    protected internal virtual void RaiseBeforeShowMenu(Utils.Menu.BeforeShowMenuEventArgs e) => BeforeShowMenu?.Invoke(OwnerEdit ?? this, e);
+  }
+
+  public class RepositoryItemMemoEdit : RepositoryItemTextEdit
+  {
+    internal override BaseEdit CreateDefaultEditor() => new MemoEdit();
+    public ScrollBars ScrollBars { get; set; } = ScrollBars.Vertical;
+    public bool AcceptsReturn { get; set; } = true;
+    public bool AcceptsTab { get; set; }
+    public bool WordWrap { get; set; } = true;
+  }
+
+  public class RepositoryItemButtonEdit : RepositoryItemTextEdit
+  {
+    internal override BaseEdit CreateDefaultEditor() => new ButtonEdit();
+    public event ButtonPressedEventHandler ButtonClick;
+    public event ButtonPressedEventHandler ButtonPressed;
+
+    public RepositoryItemButtonEdit() { Buttons.Add(new EditorButton()); }
+
+    public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
+    public BorderStyles ButtonsStyle { get; set; }
+    public TextEditStyles TextEditStyle { get; set; }
+
+    public override void Assign(RepositoryItem item)
+    {
+      base.Assign(item);
+      if (item is RepositoryItemButtonEdit b)
+      {
+        TextEditStyle = b.TextEditStyle; ButtonsStyle = b.ButtonsStyle;
+        Buttons.Clear();
+        foreach (EditorButton button in (IEnumerable<EditorButton>)b.Buttons) Buttons.Add(button);
+        ButtonClick += b.ButtonClick; ButtonPressed += b.ButtonPressed;
+      }
+    }
+
+    protected internal virtual void RaiseButtonClick(ButtonPressedEventArgs e) => ButtonClick?.Invoke(OwnerEdit ?? this, e);
+  }
+
+  public class RepositoryItemPopupBase : RepositoryItemButtonEdit
+  {
+    internal override BaseEdit CreateDefaultEditor() => new PopupBaseEdit();
+    public event CloseUpEventHandler CloseUp;
+    public event EventHandler Popup;
+    public event CancelEventHandler QueryPopUp;
+    public bool ShowPopupCloseButton { get; set; } = true;
+    public Size PopupFormSize { get; set; }
+    public Size PopupFormMinSize { get; set; }
+    public bool CloseOnOuterMouseClick { get; set; } = true;
+    public bool UseFadeInEffect { get; set; }
+    public bool UseFadeOutEffect { get; set; }
+
+    protected internal virtual void RaiseCloseUp(CloseUpEventArgs e) => CloseUp?.Invoke(OwnerEdit ?? this, e);
+    protected internal virtual void RaisePopup(EventArgs e) => Popup?.Invoke(OwnerEdit ?? this, e);
+    protected internal virtual void RaiseQueryPopUp(CancelEventArgs e) => QueryPopUp?.Invoke(OwnerEdit ?? this, e);
+  }
+
+  public class RepositoryItemComboBox : RepositoryItemPopupBase
+  {
+    internal override BaseEdit CreateDefaultEditor() => new ComboBoxEdit();
+    public event EventHandler SelectedIndexChanged;
+
+    public RepositoryItemComboBox() { Buttons[0].Kind = ButtonPredefines.Combo; }
+
+    public virtual ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
+    public int DropDownRows { get; set; } = 7;
+    public bool Sorted { get; set; }
+    public bool ImmediatePopup { get; set; }
+
+    public override void Assign(RepositoryItem item)
+    {
+      base.Assign(item);
+      if (item is RepositoryItemComboBox c && !ReferenceEquals(c.Items, Items))
+      {
+        Items.Clear();
+        foreach (object o in c.Items) Items.Add(o);
+      }
+    }
+
+    protected internal virtual void RaiseSelectedIndexChanged(EventArgs e) => SelectedIndexChanged?.Invoke(OwnerEdit ?? this, e);
+  }
+
+  public class RepositoryItemImageComboBox : RepositoryItemComboBox
+  {
+    internal override BaseEdit CreateDefaultEditor() => new ImageComboBoxEdit();
+    private ImageComboBoxItemCollection items;
+
+    public RepositoryItemImageComboBox() { }
+
+    protected virtual ImageComboBoxItemCollection CreateItemCollection() => new ImageComboBoxItemCollection(this);
+
+    public new ImageComboBoxItemCollection Items => items ?? (items = CreateItemCollection());
+    public object SmallImages { get; set; }
+    public object LargeImages { get; set; }
+    public HorzAlignment GlyphAlignment { get; set; }
+
+    public override string GetDisplayText(FormatInfo format, object editValue)
+    {
+      ImageComboBoxItem item = Items.GetItem(editValue);
+      return item != null ? item.Description ?? string.Empty : base.GetDisplayText(format, editValue);
+    }
+
+    public override void Assign(RepositoryItem item)
+    {
+      base.Assign(item);
+      if (item is RepositoryItemImageComboBox c && !ReferenceEquals(c.Items, Items))
+      {
+        Items.Clear();
+        foreach (object o in c.Items) Items.Add(o);
+        SmallImages = c.SmallImages; LargeImages = c.LargeImages;
+      }
+    }
+  }
+
+  public class RepositoryItemLookUpEdit : RepositoryItemPopupBase
+  {
+    internal override BaseEdit CreateDefaultEditor() => new LookUpEdit();
+    public object DataSource { get; set; }
+    public string DisplayMember { get; set; }
+    public string ValueMember { get; set; }
+  }
+
+  public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
+  {
+    internal override BaseEdit CreateDefaultEditor() => new PopupContainerEdit();
+    public PopupContainerControl PopupControl { get; set; }
+    public bool PopupSizeable { get; set; } = true;
+    public bool ShowPopupShadow { get; set; } = true;
+  }
+
+  public class RepositoryItemDateEdit : RepositoryItemPopupBase
+  {
+    internal override BaseEdit CreateDefaultEditor() => new DateEdit();
+    public DateTime MinValue { get; set; } = DateTime.MinValue;
+    public DateTime MaxValue { get; set; } = DateTime.MaxValue;
+    public DateTime NullDate { get; set; } = DateTime.MinValue;
+    public DateTime? NullDateValue => NullDate;
+
+    public override bool IsNullValue(object editValue) => base.IsNullValue(editValue) || (editValue is DateTime d && d == NullDate);
+  }
+
+  public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
+  {
+    internal override BaseEdit CreateDefaultEditor() => new TimeEdit();
+    public bool IsFloatValue { get; set; }
+  }
+
+  public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
+  {
+    internal override BaseEdit CreateDefaultEditor() => new SpinEdit();
+    public decimal MinValue { get; set; }
+    public decimal MaxValue { get; set; }
+    public decimal Increment { get; set; } = 1m;
+    public bool IsFloatValue { get; set; } = true;
+  }
+
+  public class RepositoryItemCheckEdit : RepositoryItem
+  {
+    internal override BaseEdit CreateDefaultEditor() => new CheckEdit();
+    public event EventHandler CheckedChanged;
+
+    public string Caption { get; set; }
+    public CheckStyles CheckStyle { get; set; }
+    public bool AllowGrayed { get; set; }
+    public object ValueChecked { get; set; } = true;
+    public object ValueUnchecked { get; set; } = false;
+    public object ValueGrayed { get; set; }
+    public int RadioGroupIndex { get; set; } = -1;
+    public HorzAlignment GlyphAlignment { get; set; }
+    public Image PictureChecked { get; set; }
+    public Image PictureUnchecked { get; set; }
+    public Image PictureGrayed { get; set; }
+    public bool FullFocusRect { get; set; }
+
+    public virtual CheckState GetStateByValue(object value)
+    {
+      if (Equals(value, ValueChecked)) return CheckState.Checked;
+      if (Equals(value, ValueUnchecked)) return CheckState.Unchecked;
+      if (AllowGrayed && Equals(value, ValueGrayed)) return CheckState.Indeterminate;
+      if (value is bool b) return b ? CheckState.Checked : CheckState.Unchecked;
+      return AllowGrayed ? CheckState.Indeterminate : CheckState.Unchecked;
+    }
+
+    public virtual object GetValueByState(CheckState state) =>
+      state == CheckState.Checked ? ValueChecked : state == CheckState.Unchecked ? ValueUnchecked : ValueGrayed;
+
+    public override string GetDisplayText(FormatInfo format, object editValue) => Caption ?? string.Empty;
+
+    public override void Assign(RepositoryItem item)
+    {
+      base.Assign(item);
+      if (item is RepositoryItemCheckEdit c)
+      {
+        Caption = c.Caption; CheckStyle = c.CheckStyle; AllowGrayed = c.AllowGrayed;
+        ValueChecked = c.ValueChecked; ValueUnchecked = c.ValueUnchecked; ValueGrayed = c.ValueGrayed; GlyphAlignment = c.GlyphAlignment;
+        CheckedChanged += c.CheckedChanged;
+      }
+    }
+
+    protected internal virtual void RaiseCheckedChanged(EventArgs e) => CheckedChanged?.Invoke(OwnerEdit ?? this, e);
+  }
+
+  public class RepositoryItemProgressBar : RepositoryItem
+  {
+    public int Minimum { get; set; }
+    public int Maximum { get; set; } = 100;
+    public int Step { get; set; } = 10;
+    public bool ShowTitle { get; set; }
+  }
+
+  /// <summary>Repository items kept by name for in-place editing.</summary>
+  public class RepositoryItemCollection : CollectionBase
+  {
+    public RepositoryItem this[int index] => (RepositoryItem)List[index];
+    public int Add(RepositoryItem item) => List.Add(item);
+    public void AddRange(RepositoryItem[] items) { foreach (RepositoryItem i in items) Add(i); }
+    public void Remove(RepositoryItem item) => List.Remove(item);
+    public bool Contains(RepositoryItem item) => List.Contains(item);
+  }
+
+  public class PersistentRepository : Component
+  {
+    public PersistentRepository() { }
+    public PersistentRepository(IContainer container) { container?.Add(this); }
+    public RepositoryItemCollection Items { get; } = new RepositoryItemCollection();
+  }
+}
+
+namespace DevExpress.XtraEditors.ViewInfo
+{
+  /// <summary>The computed layout of a control.</summary>
+  public class BaseStyleControlViewInfo
+  {
+    public BaseStyleControlViewInfo(Control owner) { OwnerControl = owner; }
+
+    public Control OwnerControl { get; }
+    public Rectangle Bounds { get; set; }
+    public Rectangle ClientRect { get; set; }
+    public Rectangle ContentRect { get; set; }
+    public ObjectState State { get; set; }
+    public AppearanceObject PaintAppearance { get; } = new AppearanceObject();
+    public bool IsReady { get; set; }
+
+    public virtual void CalcViewInfo(Graphics g)
+    {
+      Bounds = OwnerControl.ClientRectangle;
+      ClientRect = ContentRect = Bounds;
+      IsReady = true;
+    }
+
+    public virtual void UpdateBoundValues() { }
+  }
+
+  public class LabelControlViewInfo : BaseStyleControlViewInfo
+  {
+    public LabelControlViewInfo(LabelControl owner) : base(owner) { }
+    public new LabelControl OwnerControl => (LabelControl)base.OwnerControl;
+    public Rectangle TextRect { get; set; }
+    public Rectangle ImageBounds { get; set; }
+    protected Utils.Text.StringInfo StringInfo => new Utils.Text.StringInfo(OwnerControl.Text, TextRect);
+  }
+
+  public class SimpleButtonViewInfo : BaseStyleControlViewInfo
+  {
+    public SimpleButtonViewInfo(SimpleButton owner) : base(owner) { }
+    public new SimpleButton OwnerControl => (SimpleButton)base.OwnerControl;
+    public Rectangle CaptionRect { get; set; }
+    public Rectangle GlyphRect { get; set; }
+  }
+
+  public class BaseListBoxViewInfo : BaseStyleControlViewInfo
+  {
+    public BaseListBoxViewInfo(BaseListBoxControl owner) : base(owner) { }
+    public new BaseListBoxControl OwnerControl => (BaseListBoxControl)base.OwnerControl;
+    protected virtual BaseListBoxItemPainter CreateItemPainter() => new ListBoxItemPainter();
+    public BaseListBoxItemPainter ItemPainter => CreateItemPainter();
+    public virtual int CalcBestColumnWidth()
+    {
+      int width = 0;
+      using (Graphics g = OwnerControl.CreateGraphics())
+        for (int i = 0; i < OwnerControl.Items.Count; i++)
+          width = Math.Max(width, (int)Math.Ceiling(g.MeasureString(OwnerControl.GetItemText(i), OwnerControl.Font).Width));
+      return width;
+    }
+  }
+
+  public class ImageListBoxViewInfo : BaseListBoxViewInfo
+  {
+    public ImageListBoxViewInfo(BaseImageListBoxControl owner) : base(owner) { }
+    public int FullImageWidth => 20;
+  }
+
+  /// <summary>The computed layout of an editor or an in-place cell.</summary>
+  public class BaseEditViewInfo : ObjectInfoArgs
+  {
+    public BaseEditViewInfo(RepositoryItem item) { Item = item; }
+
+    public RepositoryItem Item { get; }
+    public object EditValue { get; set; }
+    public string DisplayText { get; set; }
+    public Rectangle ClientRect { get; set; }
+    public Rectangle ContentRect { get; set; }
+    public AppearanceObject PaintAppearance { get; } = new AppearanceObject();
+    public bool Focused { get; set; }
+    public bool AllowDrawFocusRect { get; set; }
+    public BorderStyles BorderStyle { get; set; }
+    public virtual bool AllowMaskBox => true;
+    public virtual TextGlyphDrawModeEnum GlyphDrawMode => TextGlyphDrawModeEnum.TextGlyph;
+    public Control OwnerEdit => Item?.OwnerEdit as Control;
+
+    public virtual void CalcViewInfo(Graphics g)
+    {
+      ClientRect = ContentRect = Bounds;
+      DisplayText = Item?.GetDisplayText(EditValue);
+    }
+
+    public virtual void CalcViewInfo(Graphics g, MouseButtons buttons, Point mousePosition, Rectangle bounds)
+    {
+      Bounds = bounds;
+      CalcViewInfo(g);
+    }
+  }
+
+  public class TextEditViewInfo : BaseEditViewInfo
+  {
+    public TextEditViewInfo(RepositoryItem item) : base(item) { }
+    public new RepositoryItemTextEdit Item => (RepositoryItemTextEdit)base.Item;
+    public Rectangle MaskBoxRect { get; set; }
+  }
+
+  public class ButtonEditViewInfo : TextEditViewInfo
+  {
+    public ButtonEditViewInfo(RepositoryItem item) : base(item) { }
+    public new RepositoryItemButtonEdit Item => (RepositoryItemButtonEdit)base.Item;
+    public List<EditorButtonObjectInfoArgs> ButtonInfoList { get; } = new List<EditorButtonObjectInfoArgs>();
+    protected virtual void CalcButtonsBounds() { }
+  }
+
+  public class PopupBaseEditViewInfo : ButtonEditViewInfo
+  {
+    public PopupBaseEditViewInfo(RepositoryItem item) : base(item) { }
+  }
+
+  public class ComboBoxViewInfo : PopupBaseEditViewInfo
+  {
+    public ComboBoxViewInfo(RepositoryItem item) : base(item) { }
+  }
+
+  public class ImageComboBoxEditViewInfo : ComboBoxViewInfo
+  {
+    public ImageComboBoxEditViewInfo(RepositoryItem item) : base(item) { }
+    public new RepositoryItemImageComboBox Item => (RepositoryItemImageComboBox)base.Item;
+    public int ImageIndex { get; set; } = -1;
+    public Rectangle ImageRect { get; set; }
+    public object Images => Item.SmallImages;
+
+    public override void CalcViewInfo(Graphics g)
+    {
+      base.CalcViewInfo(g);
+      ImageIndex = Item.Items.GetItem(EditValue)?.ImageIndex ?? -1;
+    }
+  }
+
+  public class DateEditViewInfo : PopupBaseEditViewInfo
+  {
+    public DateEditViewInfo(RepositoryItem item) : base(item) { }
+  }
+
+  public class CheckEditViewInfo : BaseEditViewInfo
+  {
+    public CheckEditViewInfo(RepositoryItem item) : base(item) { }
+    public new RepositoryItemCheckEdit Item => (RepositoryItemCheckEdit)base.Item;
+    public CheckState CheckState => Item.GetStateByValue(EditValue);
+    public Rectangle CheckRect { get; set; }
+    public Rectangle CaptionRect { get; set; }
+    public BaseCheckObjectInfoArgs CheckInfo { get; } = new BaseCheckObjectInfoArgs();
+
+    public override void CalcViewInfo(Graphics g)
+    {
+      base.CalcViewInfo(g);
+      int size = Math.Min(13, Bounds.Height);
+      CheckRect = new Rectangle(Bounds.X + 2, Bounds.Y + (Bounds.Height - size) / 2, size, size);
+      CaptionRect = new Rectangle(CheckRect.Right + 3, Bounds.Y, Math.Max(0, Bounds.Right - CheckRect.Right - 3), Bounds.Height);
+      CheckInfo.Bounds = CheckRect;
+      CheckInfo.GlyphRect = CheckRect;
+      CheckInfo.CaptionRect = CaptionRect;
+      CheckInfo.CheckState = CheckState;
+      CheckInfo.State = State;
+    }
+  }
+
+  public enum TextGlyphDrawModeEnum { Text, Glyph, TextGlyph }
+}
+
+namespace DevExpress.Utils.Drawing
+{
+  public enum TextGlyphDrawModeEnum { Text, Glyph, TextGlyph }
+
+  public class BaseCheckObjectInfoArgs : StyleObjectInfoArgs
+  {
+    public CheckState CheckState { get; set; }
+    public Rectangle GlyphRect { get; set; }
+    public Rectangle CaptionRect { get; set; }
+    public string Caption { get; set; }
+  }
+}
+
+namespace DevExpress.XtraEditors.Drawing
+{
+  /// <summary>What an editor painter draws with.</summary>
+  public class ControlGraphicsInfoArgs : GraphicsInfoArgs
+  {
+    public ControlGraphicsInfoArgs(BaseEditViewInfo viewInfo, GraphicsCache cache, Rectangle bounds) : base(cache, bounds) { ViewInfo = viewInfo; }
+    public BaseEditViewInfo ViewInfo { get; }
+  }
+
+  public class GraphicsInfoArgs : ObjectInfoArgs
+  {
+    public GraphicsInfoArgs(GraphicsCache cache, Rectangle bounds) : base(cache, bounds, ObjectState.Normal) { }
+  }
+
+  /// <summary>Draws an editor from its view info.</summary>
+  public class BaseEditPainter
+  {
+    public virtual void Draw(ControlGraphicsInfoArgs info)
+    {
+      DrawBorder(info);
+      DrawContent(info);
+    }
+
+    protected virtual void DrawBorder(ControlGraphicsInfoArgs info) { }
+
+    protected virtual void DrawContent(ControlGraphicsInfoArgs info) => DrawText(info);
+
+    protected virtual void DrawText(ControlGraphicsInfoArgs info)
+    {
+      BaseEditViewInfo vi = info.ViewInfo;
+      if (!string.IsNullOrEmpty(vi.DisplayText))
+        vi.PaintAppearance.DrawString(info.Cache, vi.DisplayText, vi.ContentRect);
+    }
+  }
+
+  public class TextEditPainter : BaseEditPainter { }
+  public class ButtonEditPainter : TextEditPainter { }
+  public class PopupBaseEditPainter : ButtonEditPainter { }
+  public class ComboBoxPainter : PopupBaseEditPainter { }
+
+  public class ImageComboBoxEditPainter : ComboBoxPainter
+  {
+    protected override void DrawContent(ControlGraphicsInfoArgs info)
+    {
+      if (info.ViewInfo is ImageComboBoxEditViewInfo vi && vi.Images is ImageCollection images && vi.ImageIndex >= 0 && vi.ImageIndex < images.Count)
+        info.Graphics.DrawImage(images[vi.ImageIndex], vi.ContentRect.Location);
+      base.DrawContent(info);
+    }
+  }
+
+  public class DateEditPainter : PopupBaseEditPainter { }
+
+  public class CheckEditPainter : BaseEditPainter
+  {
+    protected override void DrawContent(ControlGraphicsInfoArgs info)
+    {
+      DrawCheck(info);
+      CheckEditViewInfo vi = (CheckEditViewInfo)info.ViewInfo;
+      if (!string.IsNullOrEmpty(vi.Item.Caption))
+        vi.PaintAppearance.DrawString(info.Cache, vi.Item.Caption, vi.CaptionRect);
+    }
+
+    protected virtual void DrawCheck(ControlGraphicsInfoArgs info)
+    {
+      CheckEditViewInfo vi = (CheckEditViewInfo)info.ViewInfo;
+      ButtonState state = vi.CheckState == CheckState.Checked ? ButtonState.Checked : vi.CheckState == CheckState.Indeterminate ? ButtonState.Checked | ButtonState.Inactive : ButtonState.Normal;
+      if (!vi.CheckRect.IsEmpty)
+        ControlPaint.DrawCheckBox(info.Graphics, vi.CheckRect, state);
+    }
+  }
+
+  public class EditorButtonObjectInfoArgs : StyleObjectInfoArgs
+  {
+    public EditorButtonObjectInfoArgs(EditorButton button, AppearanceObject appearance) { Button = button; if (appearance != null) Appearance.Assign(appearance); }
+    public EditorButton Button { get; }
+  }
+
+  public class EditorButtonPainter : ObjectPainter
+  {
+    public override void DrawObject(ObjectInfoArgs e)
+    {
+      DrawButton(e);
+    }
+
+    protected virtual void DrawButton(ObjectInfoArgs e)
+    {
+      ButtonState state = e.State == ObjectState.Pressed ? ButtonState.Pushed : e.State == ObjectState.Disabled ? ButtonState.Inactive : ButtonState.Normal;
+      ControlPaint.DrawButton(e.Graphics, e.Bounds, state);
+      if (e is EditorButtonObjectInfoArgs b && !string.IsNullOrEmpty(b.Button.Caption))
+        TextRenderer.DrawText(e.Graphics, b.Button.Caption, b.Appearance.Font, e.Bounds, SystemColors.ControlText);
+    }
+  }
+
+  public class SkinEditorButtonPainter : EditorButtonPainter
+  {
+    public SkinEditorButtonPainter(object provider) { }
+  }
+
+  public class ListBoxItemObjectInfoArgs : StyleObjectInfoArgs
+  {
+    public ListBoxItemObjectInfoArgs(BaseListBoxViewInfo viewInfo, object item, int index, Rectangle bounds) { ViewInfo = viewInfo; ItemInfo = item; Index = index; Bounds = bounds; }
+    public BaseListBoxViewInfo ViewInfo { get; }
+    public object ItemInfo { get; }
+    public int Index { get; }
+  }
+
+  public class BaseListBoxItemPainter : ObjectPainter
+  {
+    public override void DrawObject(ObjectInfoArgs e)
+    {
+      DrawItemBar((ListBoxItemObjectInfoArgs)e);
+      DrawItemText((ListBoxItemObjectInfoArgs)e);
+    }
+
+    protected virtual void DrawItemBar(ListBoxItemObjectInfoArgs e) =>
+      e.Graphics.FillRectangle((e.State & ObjectState.Selected) != 0 ? SystemBrushes.Highlight : SystemBrushes.Window, e.Bounds);
+
+    protected virtual void DrawItemText(ListBoxItemObjectInfoArgs e) =>
+      TextRenderer.DrawText(e.Graphics, e.ItemInfo?.ToString(), e.Appearance.Font, e.Bounds,
+        (e.State & ObjectState.Selected) != 0 ? SystemColors.HighlightText : SystemColors.WindowText, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+  }
+
+  public class ListBoxItemPainter : BaseListBoxItemPainter { }
+}
+
+namespace DevExpress.XtraEditors.Popup
+{
+  /// <summary>The drop-down window of a popup editor.</summary>
+  public class PopupBaseForm : Form
+  {
+    public PopupBaseForm(PopupBaseEdit ownerEdit)
+    {
+      OwnerEdit = ownerEdit;
+      FormBorderStyle = FormBorderStyle.None;
+      ShowInTaskbar = false;
+      StartPosition = FormStartPosition.Manual;
+    }
+
+    public PopupBaseEdit OwnerEdit { get; }
+    public RepositoryItemPopupBase Properties => OwnerEdit.Properties;
+    public virtual object ResultValue { get; protected set; }
+
+    public virtual void ShowPopupForm()
+    {
+      if (OwnerEdit != null) Location = OwnerEdit.PointToScreen(new Point(0, OwnerEdit.Height));
+      Show();
+    }
+
+    public virtual void HidePopupForm() => Hide();
+    protected virtual Size CalcFormSizeCore() => Size;
+    protected virtual void UpdateControlPositionsCore() { }
+    public virtual void ResetState() { }
+    public virtual void ClosePopup(PopupCloseMode closeMode) => HidePopupForm();
+  }
+
+  public class PopupContainerForm : PopupBaseForm
+  {
+    public PopupContainerForm(PopupContainerEdit ownerEdit) : base(ownerEdit) { }
+    public new PopupContainerEdit OwnerEdit => (PopupContainerEdit)base.OwnerEdit;
+  }
+
+  public class PopupDateEditForm : PopupBaseForm
+  {
+    public PopupDateEditForm(DateEdit ownerEdit) : base(ownerEdit) { }
+    public new DateEdit OwnerEdit => (DateEdit)base.OwnerEdit;
+  }
+}
+
+namespace DevExpress.XtraEditors.Mask
+{
+  public enum MaskType { None, DateTime, DateTimeAdvancingCaret, Numeric, RegEx, Regular, Simple, Custom }
+
+  public class MaskProperties
+  {
+    public string EditMask { get; set; } = string.Empty;
+    public MaskType MaskType { get; set; }
+    public bool UseMaskAsDisplayFormat { get; set; }
+    public bool IgnoreMaskBlank { get; set; } = true;
+    public CultureInfo Culture { get; set; }
+    public bool BeepOnError { get; set; }
+    public bool SaveLiteral { get; set; } = true;
+  }
+}
+
+namespace DevExpress.XtraEditors.Filtering
+{
+  public class FilterColumn
+  {
+    public FilterColumn(string fieldName, string caption, Type columnType) { FieldName = fieldName; ColumnCaption = caption; ColumnType = columnType; }
+    public string FieldName { get; }
+    public string ColumnCaption { get; }
+    public Type ColumnType { get; }
+    public RepositoryItem ColumnEditor { get; set; }
+    public override string ToString() => ColumnCaption;
+  }
+
+  public class FilterColumnCollection : List<FilterColumn> { }
+
+  /// <summary>A dialog listing the filterable columns; a field and a value make the filter.</summary>
+  public class FilterBuilder : Form
+  {
+    public FilterBuilder(FilterColumnCollection columns, FilterColumn defaultColumn)
+    {
+      Columns = columns;
+      ComboBox fields = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
+      fields.Items.AddRange(columns.ToArray());
+      fields.SelectedItem = defaultColumn;
+      Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+      Controls.AddRange(new Control[] { fields, ok });
+      AcceptButton = ok;
+      StartPosition = FormStartPosition.CenterParent;
+      Text = "Filter Editor";
+    }
+
+    public FilterColumnCollection Columns { get; }
+  }
+}
+
+namespace DevExpress.XtraEditors.Drawing
+{
+  /// <summary>Draws a grid group row for the column's editor.</summary>
+  public class BaseEditorGroupRowPainter
+  {
+    public virtual void DrawGroupRow(ObjectInfoArgs e, string text) =>
+      TextRenderer.DrawText(e.Graphics, text, Control.DefaultFont, e.Bounds, SystemColors.ControlText, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+  }
+
+  public class ImageComboBoxEditorGroupRowPainter : BaseEditorGroupRowPainter { }
+}

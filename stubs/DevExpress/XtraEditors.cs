@@ -1,0 +1,760 @@
+// Stand-in for DevExpress WinForms (not served): DevExpress.XtraEditors (editors and controls), written from the
+// project's callers. Controls derive from the nearest WinForms control so that screens open under Mono.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.LookAndFeel;
+using DevExpress.Utils;
+using DevExpress.Utils.Menu;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Registrator;
+using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraEditors.ViewInfo;
+using DevExpress.XtraEditors.Popup;
+using DevExpress.XtraEditors.Mask;
+using DevExpress.Data.Mask;
+
+namespace DevExpress.XtraEditors
+{
+  public enum LabelAutoSizeMode { Default, None, Horizontal, Vertical }
+  public enum LineLocation { Default, Top, Center, Bottom, Left, Right }
+  public enum LineOrientation { Default, Horizontal, Vertical }
+  public enum ImageLocation { Default, TopCenter, TopLeft, TopRight, MiddleCenter, MiddleLeft, MiddleRight, BottomCenter, BottomLeft, BottomRight }
+  public enum DropDownArrowStyle { Default, Hide, Show, SplitButton }
+  public enum LabelControlImageAlignment { Default, MiddleLeft, MiddleCenter, MiddleRight }
+  public enum ProgressViewStyle { Broken, Solid }
+
+  /// <summary>
+  /// The base of every editor: keeps the edit value and the repository item (Properties). Editors that show
+  /// text or a check box host the matching WinForms control.
+  /// </summary>
+  public class BaseEdit : Control, IDXMenuSupport
+  {
+    private object editValue;
+    private RepositoryItem properties;
+    private bool settingValue;
+
+    public BaseEdit() { }
+
+    public event EventHandler EditValueChanged;
+    public event ChangingEventHandler EditValueChanging;
+
+    public event CustomDisplayTextEventHandler CustomDisplayText
+    {
+      add => Properties.CustomDisplayText += value;
+      remove => Properties.CustomDisplayText -= value;
+    }
+
+    protected virtual EditorClassInfo EditorClassInfo => null;
+    public virtual string EditorTypeName => EditorClassInfo?.Name ?? GetType().Name;
+
+    public RepositoryItem Properties => properties ?? (properties = CreateProperties());
+
+    private RepositoryItem CreateProperties()
+    {
+      RepositoryItem item = EditorClassInfo?.CreateRepositoryItem() ?? CreateDefaultProperties();
+      item.SetOwnerEdit(this);
+      return item;
+    }
+
+    internal virtual RepositoryItem CreateDefaultProperties() => new RepositoryItem();
+
+    /// <summary>The value; setting it raises EditValueChanging (which may cancel) and EditValueChanged.</summary>
+    public virtual object EditValue
+    {
+      get => editValue;
+      set
+      {
+        if (Equals(editValue, value)) return;
+        ChangingEventArgs args = new ChangingEventArgs(editValue, value);
+        OnEditValueChanging(args);
+        if (args.Cancel) return;
+        editValue = args.NewValue;
+        settingValue = true;
+        try { UpdateDisplay(); } finally { settingValue = false; }
+        OnEditValueChanged();
+      }
+    }
+
+    /// <summary>True while EditValue pushes its value into the hosted control.</summary>
+    internal bool SettingValue => settingValue;
+
+    /// <summary>Stores a value that came from the hosted control without pushing it back.</summary>
+    internal void SetValueFromControl(object value)
+    {
+      if (settingValue || Equals(editValue, value)) return;
+      ChangingEventArgs args = new ChangingEventArgs(editValue, value);
+      OnEditValueChanging(args);
+      if (args.Cancel) { settingValue = true; try { UpdateDisplay(); } finally { settingValue = false; } return; }
+      editValue = args.NewValue;
+      IsModified = true;
+      OnEditValueChanged();
+    }
+
+    internal virtual void UpdateDisplay() => Invalidate();
+
+    protected virtual void OnEditValueChanging(ChangingEventArgs e)
+    {
+      EditValueChanging?.Invoke(this, e);
+      if (!e.Cancel) Properties.RaiseEditValueChanging(e);
+    }
+
+    protected virtual void OnEditValueChanged()
+    {
+      EditValueChanged?.Invoke(this, EventArgs.Empty);
+      Properties.RaiseEditValueChanged(EventArgs.Empty);
+    }
+
+    public override string Text
+    {
+      get => Properties.GetDisplayText(EditValue);
+      set => EditValue = value;
+    }
+
+    public virtual bool IsModified { get; set; }
+    public virtual string ErrorText { get; set; }
+    public bool ReadOnly { get => Properties.ReadOnly; set => Properties.ReadOnly = value; }
+    public virtual IDXMenuManager MenuManager { get; set; }
+    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+    public BorderStyles BorderStyle { get => Properties.BorderStyle; set => Properties.BorderStyle = value; }
+    public ToolTipController ToolTipController { get; set; }
+    public string ToolTip { get; set; }
+    public bool InplaceType { get; set; }
+    public DXPopupMenu Menu { get; } = new DXPopupMenu();
+    DXPopupMenu IDXMenuSupport.Menu => Menu;
+
+    public virtual bool DoValidate() => true;
+
+    public virtual void SendKey(object message, KeyEventArgs e) => OnKeyDown(e);
+
+    public virtual void Reset() => EditValue = null;
+
+    /// <summary>Re-raises the hosted control's input events as this editor's own.</summary>
+    internal void HostControl(Control inner)
+    {
+      inner.Dock = DockStyle.Fill;
+      inner.KeyDown += (s, e) => OnKeyDown(e);
+      inner.KeyUp += (s, e) => OnKeyUp(e);
+      inner.KeyPress += (s, e) => OnKeyPress(e);
+      inner.MouseDown += (s, e) => OnMouseDown(e);
+      inner.MouseUp += (s, e) => OnMouseUp(e);
+      inner.Click += (s, e) => OnClick(e);
+      inner.DoubleClick += (s, e) => OnDoubleClick(e);
+      inner.Enter += (s, e) => OnEnter(e);
+      inner.Leave += (s, e) => OnLeave(e);
+      inner.Validating += (s, e) => OnValidating(e);
+      Controls.Add(inner);
+    }
+
+    protected override void OnGotFocus(EventArgs e)
+    {
+      base.OnGotFocus(e);
+      if (Controls.Count > 0) Controls[0].Focus();
+    }
+  }
+
+  /// <summary>A text editor; the text is shown in a hosted WinForms TextBox (MaskBox).</summary>
+  public class TextEdit : BaseEdit
+  {
+    private readonly TextBox maskBox = new TextBox { BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle };
+
+    public TextEdit()
+    {
+      HostControl(maskBox);
+      maskBox.TextChanged += (s, e) => { if (!SettingValue) SetValueFromControl(ParseText(maskBox.Text)); OnTextChanged(e); };
+      Size = new Size(100, 20);
+    }
+
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemTextEdit();
+
+    public new RepositoryItemTextEdit Properties => (RepositoryItemTextEdit)base.Properties;
+
+    public TextBox MaskBox => maskBox;
+
+    /// <summary>Typed text becomes the edit value through the ParseEditValue event, else as the string.</summary>
+    internal object ParseText(string text)
+    {
+      ConvertEditValueEventArgs args = new ConvertEditValueEventArgs(text);
+      Properties.RaiseParseEditValue(args);
+      return args.Handled ? ExtractParsedValue(args) : text;
+    }
+
+    protected virtual object ExtractParsedValue(ConvertEditValueEventArgs e) => e.Value;
+
+    internal override void UpdateDisplay()
+    {
+      maskBox.Text = Properties.GetDisplayText(EditValue);
+      maskBox.ReadOnly = Properties.ReadOnly;
+      maskBox.MaxLength = Properties.MaxLength > 0 ? Properties.MaxLength : 32767;
+      maskBox.UseSystemPasswordChar = Properties.UseSystemPasswordChar;
+      if (Properties.PasswordChar != '\0') maskBox.PasswordChar = Properties.PasswordChar;
+    }
+
+    public override string Text
+    {
+      get => maskBox.Text;
+      set => EditValue = value;
+    }
+
+    protected virtual MaskManager CreateMaskManager(MaskProperties mask) => null;
+
+    public int SelectionStart { get => maskBox.SelectionStart; set => maskBox.SelectionStart = value; }
+    public int SelectionLength { get => maskBox.SelectionLength; set => maskBox.SelectionLength = value; }
+    public string SelectedText { get => maskBox.SelectedText; set => maskBox.SelectedText = value; }
+    public void SelectAll() => maskBox.SelectAll();
+    public void Select(int start, int length) => maskBox.Select(start, length);
+    public void DeselectAll() => maskBox.DeselectAll();
+    public void Copy() => maskBox.Copy();
+    public void Cut() => maskBox.Cut();
+    public void Paste() => maskBox.Paste();
+    public void Undo() => maskBox.Undo();
+    public bool CanUndo => maskBox.CanUndo;
+    public void ScrollToCaret() => maskBox.ScrollToCaret();
+  }
+
+  public class ButtonEdit : TextEdit
+  {
+    public event ButtonPressedEventHandler ButtonClick;
+    public event ButtonPressedEventHandler ButtonPressed;
+
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemButtonEdit();
+    public new RepositoryItemButtonEdit Properties => (RepositoryItemButtonEdit)base.Properties;
+
+    /// <summary>Presses a button: raises ButtonPressed and ButtonClick here and on the repository item.</summary>
+    public void PerformClick(EditorButton button)
+    {
+      OnPressButton(new Drawing.EditorButtonObjectInfoArgs(button, null));
+      ButtonPressedEventArgs args = new ButtonPressedEventArgs(button);
+      ButtonPressed?.Invoke(this, args);
+      ButtonClick?.Invoke(this, args);
+      Properties.RaiseButtonClick(args);
+    }
+
+    protected virtual void OnPressButton(Drawing.EditorButtonObjectInfoArgs buttonInfo) { }
+  }
+
+  /// <summary>An editor with a drop-down form.</summary>
+  public class PopupBaseEdit : ButtonEdit
+  {
+    private PopupBaseForm popupForm;
+
+    public event EventHandler Popup;
+    public event CancelEventHandler QueryPopUp;
+    public event CloseUpEventHandler CloseUp;
+    public event ClosedEventHandler Closed;
+
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemPopupBase();
+    public new RepositoryItemPopupBase Properties => (RepositoryItemPopupBase)base.Properties;
+
+    public bool IsPopupOpen => popupForm != null && popupForm.Visible;
+    public PopupBaseForm PopupForm => popupForm;
+
+    protected virtual PopupBaseForm CreatePopupForm() => null;
+
+    public virtual void ShowPopup()
+    {
+      CancelEventArgs args = new CancelEventArgs();
+      QueryPopUp?.Invoke(this, args);
+      Properties.RaiseQueryPopUp(args);
+      if (args.Cancel) return;
+      if (popupForm == null) popupForm = CreatePopupForm();
+      popupForm?.ShowPopupForm();
+      Popup?.Invoke(this, EventArgs.Empty);
+      Properties.RaisePopup(EventArgs.Empty);
+    }
+
+    public virtual void ClosePopup() => ClosePopup(PopupCloseMode.Normal);
+
+    protected void ClosePopup(PopupCloseMode mode)
+    {
+      if (popupForm == null) return;
+      object value = popupForm.ResultValue;
+      popupForm.HidePopupForm();
+      CloseUpEventArgs args = new CloseUpEventArgs(value, mode == PopupCloseMode.Normal) { CloseMode = mode };
+      CloseUp?.Invoke(this, args);
+      Properties.RaiseCloseUp(args);
+      if (args.AcceptValue) EditValue = args.Value;
+      Closed?.Invoke(this, new ClosedEventArgs(mode));
+    }
+
+    public void CancelPopup() => ClosePopup(PopupCloseMode.Cancel);
+  }
+
+  public class ComboBoxEdit : PopupBaseEdit
+  {
+    public event EventHandler SelectedIndexChanged;
+    public event EventHandler SelectedValueChanged;
+
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemComboBox();
+    public new RepositoryItemComboBox Properties => (RepositoryItemComboBox)base.Properties;
+
+    public virtual int SelectedIndex
+    {
+      get => Properties.Items.IndexOf(EditValue);
+      set => EditValue = value >= 0 && value < Properties.Items.Count ? Properties.Items[value] : null;
+    }
+
+    public virtual object SelectedItem
+    {
+      get => SelectedIndex >= 0 ? Properties.Items[SelectedIndex] : null;
+      set => EditValue = value;
+    }
+
+    /// <summary>The drop-down lists the items; picking one sets the value.</summary>
+    public override void ShowPopup()
+    {
+      base.ShowPopup();
+      if (PopupForm != null || Properties.Items.Count == 0) return;
+      ContextMenuStrip strip = new ContextMenuStrip();
+      for (int i = 0; i < Properties.Items.Count; i++)
+      {
+        int index = i;
+        strip.Items.Add(Properties.Items[i]?.ToString(), null, (s, e) => SelectedIndex = index);
+      }
+      strip.Show(this, new Point(0, Height));
+    }
+
+    protected override void OnEditValueChanged()
+    {
+      base.OnEditValueChanged();
+      SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
+      SelectedValueChanged?.Invoke(this, EventArgs.Empty);
+      Properties.RaiseSelectedIndexChanged(EventArgs.Empty);
+    }
+  }
+
+  public class ImageComboBoxEdit : ComboBoxEdit
+  {
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemImageComboBox();
+    public new RepositoryItemImageComboBox Properties => (RepositoryItemImageComboBox)base.Properties;
+
+    public override int SelectedIndex
+    {
+      get => Properties.Items.IndexOf(Properties.Items.GetItem(EditValue));
+      set => EditValue = value >= 0 && value < Properties.Items.Count ? Properties.Items[value].Value : null;
+    }
+
+    public override object SelectedItem
+    {
+      get => Properties.Items.GetItem(EditValue);
+      set => EditValue = value is ImageComboBoxItem item ? item.Value : value;
+    }
+  }
+
+  public class MemoEdit : TextEdit
+  {
+    public MemoEdit()
+    {
+      MaskBox.Multiline = true;
+      MaskBox.AcceptsReturn = true;
+      MaskBox.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+      Size = new Size(100, 96);
+    }
+
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemMemoEdit();
+    public new RepositoryItemMemoEdit Properties => (RepositoryItemMemoEdit)base.Properties;
+
+    public string[] Lines { get => MaskBox.Lines; set => EditValue = string.Join(Environment.NewLine, value); }
+
+    internal override void UpdateDisplay()
+    {
+      base.UpdateDisplay();
+      MaskBox.WordWrap = Properties.WordWrap;
+      MaskBox.AcceptsTab = Properties.AcceptsTab;
+      MaskBox.ScrollBars = Properties.ScrollBars;
+    }
+  }
+
+  public class SpinEdit : ButtonEdit
+  {
+    public event EventHandler ValueChanged;
+
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemSpinEdit();
+    public new RepositoryItemSpinEdit Properties => (RepositoryItemSpinEdit)base.Properties;
+
+    /// <summary>The number; typed text that is not a number leaves it unchanged.</summary>
+    public decimal Value
+    {
+      get
+      {
+        object v = EditValue;
+        if (v is string s) return decimal.TryParse(s, out decimal d) ? d : 0m;
+        return v == null || v is DBNull ? 0m : Convert.ToDecimal(v);
+      }
+      set
+      {
+        if (Properties.MaxValue > Properties.MinValue) value = Math.Max(Properties.MinValue, Math.Min(Properties.MaxValue, value));
+        EditValue = value;
+      }
+    }
+
+    protected override void OnEditValueChanged()
+    {
+      base.OnEditValueChanged();
+      ValueChanged?.Invoke(this, EventArgs.Empty);
+    }
+  }
+
+  public class DateEdit : PopupBaseEdit
+  {
+    public event EventHandler DateTimeChanged;
+
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemDateEdit();
+    public new RepositoryItemDateEdit Properties => (RepositoryItemDateEdit)base.Properties;
+
+    public DateTime DateTime
+    {
+      get => EditValue is DateTime d ? d : DateTime.MinValue;
+      set => EditValue = value;
+    }
+
+    protected override PopupBaseForm CreatePopupForm() => new PopupDateEditForm(this);
+
+    protected override void OnEditValueChanged()
+    {
+      base.OnEditValueChanged();
+      DateTimeChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    protected virtual void UpdateMaskBoxDisplayText() => MaskBox.Text = Properties.GetDisplayText(EditValue);
+
+    internal override void UpdateDisplay() => UpdateMaskBoxDisplayText();
+  }
+
+  public class TimeEdit : ButtonEdit
+  {
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemTimeEdit();
+    public new RepositoryItemTimeEdit Properties => (RepositoryItemTimeEdit)base.Properties;
+
+    public DateTime Time
+    {
+      get => EditValue is DateTime d ? d : DateTime.MinValue;
+      set => EditValue = value;
+    }
+  }
+
+  public class PopupContainerEdit : PopupBaseEdit
+  {
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemPopupContainerEdit();
+    public new RepositoryItemPopupContainerEdit Properties => (RepositoryItemPopupContainerEdit)base.Properties;
+
+    protected override PopupBaseForm CreatePopupForm() => Properties.PopupControl == null ? null : new PopupContainerForm(this);
+  }
+
+  public class LookUpEdit : PopupBaseEdit
+  {
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemLookUpEdit();
+    public new RepositoryItemLookUpEdit Properties => (RepositoryItemLookUpEdit)base.Properties;
+  }
+
+  public class ColorEdit : PopupBaseEdit
+  {
+    public event EventHandler ColorChanged;
+
+    public Color Color
+    {
+      get => EditValue is Color c ? c : Color.Empty;
+      set => EditValue = value;
+    }
+
+    protected override void OnEditValueChanged()
+    {
+      base.OnEditValueChanged();
+      ColorChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>Picks the colour in the WinForms colour dialog.</summary>
+    public override void ShowPopup()
+    {
+      using (ColorDialog dialog = new ColorDialog { Color = Color })
+        if (dialog.ShowDialog(this) == DialogResult.OK) Color = dialog.Color;
+    }
+  }
+
+  /// <summary>A check editor; the box is a hosted WinForms CheckBox.</summary>
+  public class CheckEdit : BaseEdit
+  {
+    private readonly CheckBox checkBox = new CheckBox();
+
+    public CheckEdit()
+    {
+      HostControl(checkBox);
+      checkBox.CheckStateChanged += (s, e) =>
+      {
+        if (SettingValue) return;
+        SetValueFromControl(Properties.GetValueByState(checkBox.CheckState));
+        if (checkBox.CheckState != Properties.GetStateByValue(EditValue)) checkBox.CheckState = Properties.GetStateByValue(EditValue);
+      };
+      Size = new Size(75, 19);
+    }
+
+    public event EventHandler CheckedChanged;
+    public event EventHandler CheckStateChanged;
+
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemCheckEdit();
+    public new RepositoryItemCheckEdit Properties => (RepositoryItemCheckEdit)base.Properties;
+
+    public override object EditValue
+    {
+      get => base.EditValue ?? Properties.ValueUnchecked;
+      set => base.EditValue = value;
+    }
+
+    internal override void UpdateDisplay()
+    {
+      checkBox.CheckState = Properties.GetStateByValue(EditValue);
+      checkBox.Text = Properties.Caption;
+      checkBox.Enabled = !Properties.ReadOnly;
+    }
+
+    public override string Text
+    {
+      get => Properties.Caption;
+      set { Properties.Caption = value; checkBox.Text = value; }
+    }
+
+    public CheckState CheckState
+    {
+      get => Properties.GetStateByValue(EditValue);
+      set => EditValue = Properties.GetValueByState(value);
+    }
+
+    public bool Checked
+    {
+      get => CheckState == CheckState.Checked;
+      set => CheckState = value ? CheckState.Checked : CheckState.Unchecked;
+    }
+
+    public void Toggle() => Checked = !Checked;
+
+    protected override void OnEditValueChanged()
+    {
+      base.OnEditValueChanged();
+      CheckedChanged?.Invoke(this, EventArgs.Empty);
+      CheckStateChanged?.Invoke(this, EventArgs.Empty);
+      Properties.RaiseCheckedChanged(EventArgs.Empty);
+    }
+  }
+
+  /// <summary>A text label on a WinForms Label.</summary>
+  public class LabelControl : Label
+  {
+    private LabelAutoSizeMode autoSizeMode = LabelAutoSizeMode.Default;
+
+    public LabelControl() { }
+
+    public event HyperlinkClickEventHandler HyperlinkClick;
+
+    public AppearanceObject Appearance { get; } = new AppearanceObject();
+    public LabelAutoSizeMode AutoSizeMode
+    {
+      get => autoSizeMode;
+      set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Default || value == LabelAutoSizeMode.Horizontal; }
+    }
+    public LineLocation LineLocation { get; set; }
+    public LineOrientation LineOrientation { get; set; }
+    public bool LineVisible { get; set; }
+    public bool AllowHtmlString { get; set; }
+    public Image ImageOptionsImage { get => Image; set => Image = value; }
+    public new LabelControlImageAlignment ImageAlign { get; set; }
+    public ToolTipController ToolTipController { get; set; }
+    public string ToolTip { get; set; }
+    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+
+    protected virtual BaseStyleControlViewInfo CreateViewInfo() => new LabelControlViewInfo(this);
+
+    protected virtual void OnHyperlinkClick(HyperlinkClickEventArgs e) => HyperlinkClick?.Invoke(this, e);
+  }
+
+  /// <summary>A button on a WinForms Button.</summary>
+  public class SimpleButton : Button
+  {
+    public SimpleButton() { }
+
+    public AppearanceObject Appearance { get; } = new AppearanceObject();
+    public ImageLocation ImageLocation { get; set; }
+    public ImageList ImageList2 { get => ImageList; set => ImageList = value; }
+    public bool AllowFocus { get => GetStyle(ControlStyles.Selectable); set => SetStyle(ControlStyles.Selectable, value); }
+    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+    public ToolTipController ToolTipController { get; set; }
+    public string ToolTip { get; set; }
+    public BorderStyles ButtonStyle { get; set; }
+
+    protected virtual BaseStyleControlViewInfo CreateViewInfo() => new SimpleButtonViewInfo(this);
+  }
+
+  public class DropDownButton : SimpleButton
+  {
+    public DropDownArrowStyle DropDownArrowStyle { get; set; }
+    public IDXDropDownControl DropDownControl { get; set; }
+    public event EventHandler ArrowButtonClick;
+
+    protected override void OnClick(EventArgs e)
+    {
+      base.OnClick(e);
+      if (DropDownArrowStyle != DropDownArrowStyle.SplitButton)
+        DropDownControl?.Show(this, new Point(0, Height));
+      else
+        ArrowButtonClick?.Invoke(this, EventArgs.Empty);
+    }
+  }
+
+  public interface IDXDropDownControl
+  {
+    void Show(Control owner, Point location);
+  }
+
+  /// <summary>A panel on a WinForms Panel.</summary>
+  public class PanelControl : Panel
+  {
+    public AppearanceObject Appearance { get; } = new AppearanceObject();
+    public new BorderStyles BorderStyle { get; set; }
+    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+  }
+
+  /// <summary>A captioned group on a WinForms GroupBox.</summary>
+  public class GroupControl : GroupBox
+  {
+    public AppearanceObject Appearance { get; } = new AppearanceObject();
+    public AppearanceObject AppearanceCaption { get; } = new AppearanceObject();
+    public BorderStyles BorderStyle { get; set; }
+    public bool ShowCaption { get; set; } = true;
+    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+  }
+
+  public class XtraForm : Form
+  {
+    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+    public AppearanceObject Appearance { get; } = new AppearanceObject();
+    public DefaultBoolean AllowFormSkin { get; set; }
+    protected Utils.FormShadow.FormShadow FormShadow { get; private set; }
+    protected virtual void InitFormShadow() => FormShadow = new Utils.FormShadow.FormShadow { Form = this };
+    protected virtual Skins.XtraForm.FormPainter CreateFormBorderPainter() => new Skins.XtraForm.FormPainter(this, LookAndFeel);
+  }
+
+  public class XtraUserControl : UserControl
+  {
+    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+    public AppearanceObject Appearance { get; } = new AppearanceObject();
+  }
+
+  public class SplitContainerControl : SplitContainer
+  {
+    public Control Panel1Control => Panel1;
+    public bool Horizontal
+    {
+      get => Orientation == Orientation.Vertical;
+      set => Orientation = value ? Orientation.Vertical : Orientation.Horizontal;
+    }
+    public int SplitterPosition { get => SplitterDistance; set => SplitterDistance = value; }
+  }
+
+  public class ProgressBarControl : ProgressBar
+  {
+    public RepositoryItemProgressBar Properties { get; } = new RepositoryItemProgressBar();
+    public int Position { get => Value; set => Value = Math.Max(Minimum, Math.Min(Maximum, value)); }
+    public void Increment(int step) => Position += step;
+  }
+
+  public class MarqueeProgressBarControl : ProgressBarControl
+  {
+    public MarqueeProgressBarControl() { Style = ProgressBarStyle.Marquee; }
+  }
+
+  public class PopupContainerControl : Panel
+  {
+    public PopupContainerEdit OwnerEdit { get; set; }
+  }
+
+  public class ListBoxDrawItemEventArgs : EventArgs
+  {
+    public ListBoxDrawItemEventArgs(Utils.Drawing.GraphicsCache cache, AppearanceObject appearance, Rectangle bounds, object item, int index, DrawItemState state)
+    { Cache = cache; Appearance = appearance; Bounds = bounds; Item = item; Index = index; State = state; }
+    public Utils.Drawing.GraphicsCache Cache { get; }
+    public Graphics Graphics => Cache.Graphics;
+    public AppearanceObject Appearance { get; }
+    public Rectangle Bounds { get; }
+    public object Item { get; }
+    public int Index { get; }
+    public DrawItemState State { get; }
+    public bool Handled { get; set; }
+  }
+
+  public delegate void ListBoxDrawItemEventHandler(object sender, ListBoxDrawItemEventArgs e);
+
+  /// <summary>A list on a WinForms ListBox.</summary>
+  public class BaseListBoxControl : ListBox
+  {
+    public BaseListBoxControl() { DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed; }
+
+    public new event ListBoxDrawItemEventHandler DrawItem;
+
+    public AppearanceObject Appearance { get; } = new AppearanceObject();
+    public new BorderStyles BorderStyle { get; set; }
+    public bool HotTrackItems { get; set; }
+    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+    public ToolTipController ToolTipController { get; set; }
+
+    protected virtual BaseStyleControlViewInfo CreateViewInfo() => new BaseListBoxViewInfo(this);
+
+    public object GetItem(int index) => index >= 0 && index < Items.Count ? Items[index] : null;
+    public virtual string GetItemText(int index) => GetItemText(GetItem(index));
+    public int IndexFromPoint(Point p) => base.IndexFromPoint(p);
+    public Rectangle GetItemRectangle(int index) => base.GetItemRectangle(index);
+
+    protected override void OnDrawItem(DrawItemEventArgs e)
+    {
+      if (e.Index < 0) { base.OnDrawItem(e); return; }
+      using (Utils.Drawing.GraphicsCache cache = new Utils.Drawing.GraphicsCache(e.Graphics))
+      {
+        ListBoxDrawItemEventArgs args = new ListBoxDrawItemEventArgs(cache, Appearance, e.Bounds, Items[e.Index], e.Index, e.State);
+        DrawItem?.Invoke(this, args);
+        if (args.Handled) return;
+        e.DrawBackground();
+        TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+        e.DrawFocusRectangle();
+      }
+    }
+  }
+
+  public class ListBoxControl : BaseListBoxControl { }
+
+  public class BaseImageListBoxControl : BaseListBoxControl
+  {
+    public object ImageList { get; set; }
+  }
+
+  public class ImageListBoxControl : BaseImageListBoxControl { }
+
+  public class CheckedListBoxControl : BaseListBoxControl
+  {
+    public event Controls.ItemCheckEventHandler ItemCheck;
+    public CheckState GetItemCheckState(int index) => Items[index] is CheckedListBoxItem item ? item.CheckState : CheckState.Unchecked;
+    public bool GetItemChecked(int index) => GetItemCheckState(index) == CheckState.Checked;
+    public void SetItemChecked(int index, bool value) => SetItemCheckState(index, value ? CheckState.Checked : CheckState.Unchecked);
+
+    public void SetItemCheckState(int index, CheckState state)
+    {
+      if (!(Items[index] is CheckedListBoxItem item)) Items[index] = item = new CheckedListBoxItem(Items[index]);
+      item.CheckState = state;
+      ItemCheck?.Invoke(this, new Controls.ItemCheckEventArgs(index, state));
+      Invalidate();
+    }
+  }
+
+  public class ScrollBarBase : System.Windows.Forms.VScrollBar { }
+
+  public class VScrollBar : System.Windows.Forms.VScrollBar { }
+  public class HScrollBar : System.Windows.Forms.HScrollBar { }
+
+  public static class XtraMessageBox
+  {
+    public static DialogResult Show(string text) => MessageBox.Show(text);
+    public static DialogResult Show(string text, string caption) => MessageBox.Show(text, caption);
+    public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(text, caption, buttons, icon);
+    public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(owner, text, caption, buttons, icon);
+  }
+}

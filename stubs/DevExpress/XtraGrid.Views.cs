@@ -1,0 +1,741 @@
+// Stand-in for DevExpress WinForms (not served): DevExpress.XtraGrid grid, card, layout, tile and explorer views,
+// hit information, menus and localization, written from the project's callers.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using DevExpress.Data;
+using DevExpress.Utils;
+using DevExpress.Utils.Drawing;
+using DevExpress.Utils.Menu;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraEditors.ViewInfo;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Localization;
+using DevExpress.XtraGrid.Menu;
+using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Base.Handler;
+using DevExpress.XtraGrid.Views.Base.ViewInfo;
+using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraGrid.Views.Grid.ViewInfo;
+
+namespace DevExpress.XtraGrid.Localization
+{
+  public enum GridStringId
+  {
+    MenuGroupBy, MenuFooterSortSum, MenuColumnColumnCustomization, MenuColumnHide, MenuColumnSortAscending, MenuColumnSortDescending,
+    MenuColumnClearSorting, MenuColumnBestFit, MenuColumnBestFitAllColumns, MenuColumnFilterEditor
+  }
+
+  /// <summary>The English text of the grid's own strings.</summary>
+  public class GridLocalizer
+  {
+    public static GridLocalizer Active { get; set; } = new GridLocalizer();
+
+    public virtual string GetLocalizedString(GridStringId id)
+    {
+      switch (id)
+      {
+        case GridStringId.MenuGroupBy: return "Group By This Column";
+        case GridStringId.MenuFooterSortSum: return "Sum";
+        case GridStringId.MenuColumnColumnCustomization: return "Column Chooser";
+        case GridStringId.MenuColumnHide: return "Hide This Column";
+        case GridStringId.MenuColumnSortAscending: return "Sort Ascending";
+        case GridStringId.MenuColumnSortDescending: return "Sort Descending";
+        case GridStringId.MenuColumnClearSorting: return "Clear Sorting";
+        case GridStringId.MenuColumnBestFit: return "Best Fit";
+        case GridStringId.MenuColumnBestFitAllColumns: return "Best Fit (all columns)";
+        default: return "Filter Editor...";
+      }
+    }
+  }
+}
+
+namespace DevExpress.XtraGrid.Menu
+{
+  /// <summary>The context menu a grid view offers for a column, row or group panel.</summary>
+  public class GridViewMenu : DXPopupMenu
+  {
+    public GridViewMenu(GridView view) { View = view; }
+    public GridView View { get; }
+
+    protected DXMenuItem CreateMenuItem(GridStringId id, EventHandler click) =>
+      new DXMenuItem(GridLocalizer.Active.GetLocalizedString(id), click) { Tag = id };
+  }
+
+  /// <summary>The column header menu: sorting, best fit, hiding and the column chooser.</summary>
+  public class GridViewColumnMenu : GridViewMenu
+  {
+    public GridViewColumnMenu(GridView view, GridColumn column) : base(view)
+    {
+      Column = column;
+      Items.Add(CreateMenuItem(GridStringId.MenuColumnSortAscending, (s, e) => column.SortOrder = ColumnSortOrder.Ascending));
+      Items.Add(CreateMenuItem(GridStringId.MenuColumnSortDescending, (s, e) => column.SortOrder = ColumnSortOrder.Descending));
+      Items.Add(CreateMenuItem(GridStringId.MenuColumnClearSorting, (s, e) => column.SortOrder = ColumnSortOrder.None));
+      Items.Add(CreateMenuItem(GridStringId.MenuColumnHide, (s, e) => column.Visible = false));
+      Items.Add(CreateMenuItem(GridStringId.MenuColumnColumnCustomization, (s, e) => view.ColumnsCustomization(Point.Empty)));
+      Items.Add(CreateMenuItem(GridStringId.MenuColumnBestFit, (s, e) => column.BestFit()));
+      Items.Add(CreateMenuItem(GridStringId.MenuColumnBestFitAllColumns, (s, e) => view.BestFitColumns()));
+    }
+
+    public GridColumn Column { get; }
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.Grid
+{
+  public enum GridMenuType { User, Summary, Column, Group, Row }
+  public enum GridState { Normal, Editing, EditingField, ColumnDragging, ColumnSizing, Selection, Scrolling }
+  public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
+  public enum ShowFilterPanelMode { Default, ShowAlways, Never }
+  public enum GridMultiSelectMode { RowSelect, CellSelect, CheckBoxRowSelect }
+  public enum EditorShowMode { Default, MouseDown, MouseUp, Click, MouseDownFocused }
+  public enum NewItemRowPosition { None, Top, Bottom }
+
+  public class GridOptionsView
+  {
+    public bool ShowColumnHeaders { get; set; } = true;
+    public bool ShowIndicator { get; set; } = true;
+    public bool ShowVerticalLines { get; set; } = true;
+    public DefaultBoolean ShowVertLines { get; set; }
+    public DefaultBoolean ShowHorzLines { get; set; }
+    public bool ShowGroupPanel { get; set; } = true;
+    public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
+    public bool ShowAutoFilterRow { get; set; }
+    public ShowButtonModeEnum ShowButtonMode { get; set; }
+    public bool RowAutoHeight { get; set; }
+    public bool ColumnAutoWidth { get; set; } = true;
+    public bool ShowDetailButtons { get; set; } = true;
+    public bool ShowFooter { get; set; }
+    public bool EnableAppearanceEvenRow { get; set; }
+    public bool EnableAppearanceOddRow { get; set; }
+    public DrawFocusRectStyle FocusRectStyle { get; set; } = DrawFocusRectStyle.CellFocus;
+    public NewItemRowPosition NewItemRowPosition { get; set; }
+  }
+
+  public class GridOptionsBehavior
+  {
+    public bool Editable { get; set; } = true;
+    public bool ReadOnly { get; set; }
+    public bool AutoSelectAllInEditor { get; set; } = true;
+    public EditorShowMode EditorShowMode { get; set; }
+    public bool ImmediateUpdateRowPosition { get; set; } = true;
+    public bool AllowIncrementalSearch { get; set; }
+    public bool AutoPopulateColumns { get; set; } = true;
+    public bool FocusLeaveOnTab { get; set; }
+  }
+
+  public class GridOptionsSelection
+  {
+    public bool MultiSelect { get; set; }
+    public GridMultiSelectMode MultiSelectMode { get; set; }
+    public bool EnableAppearanceFocusedCell { get; set; } = true;
+    public bool EnableAppearanceFocusedRow { get; set; } = true;
+    public bool EnableAppearanceHideSelection { get; set; } = true;
+    public bool UseIndicatorForSelection { get; set; } = true;
+    public bool InvertSelection { get; set; }
+  }
+
+  public class GridOptionsMenu
+  {
+    public bool EnableColumnMenu { get; set; } = true;
+    public bool EnableGroupPanelMenu { get; set; } = true;
+    public bool EnableFooterMenu { get; set; } = true;
+  }
+
+  public class GridOptionsCustomization
+  {
+    public bool AllowGroup { get; set; } = true;
+    public bool AllowSort { get; set; } = true;
+    public bool AllowFilter { get; set; } = true;
+    public bool AllowColumnMoving { get; set; } = true;
+    public bool AllowColumnResizing { get; set; } = true;
+  }
+
+  public class GridOptionsNavigation
+  {
+    public bool UseTabKey { get; set; } = true;
+    public bool EnterMoveNextColumn { get; set; }
+  }
+
+  public class GridOptionsFind
+  {
+    public bool HighlightFindResults { get; set; } = true;
+    public string FindFilterColumns { get; set; } = "*";
+    public bool AlwaysVisible { get; set; }
+  }
+
+  public class GridOptionsHint
+  {
+    public bool ShowCellHints { get; set; } = true;
+    public bool ShowColumnHeaderHints { get; set; } = true;
+  }
+
+  public class GridViewAppearances
+  {
+    public AppearanceObject Row { get; } = new AppearanceObject();
+    public AppearanceObject FocusedRow { get; } = new AppearanceObject();
+    public AppearanceObject FocusedCell { get; } = new AppearanceObject();
+    public AppearanceObject SelectedRow { get; } = new AppearanceObject();
+    public AppearanceObject HideSelectionRow { get; } = new AppearanceObject();
+    public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
+    public AppearanceObject Empty { get; } = new AppearanceObject();
+    public AppearanceObject EvenRow { get; } = new AppearanceObject();
+    public AppearanceObject OddRow { get; } = new AppearanceObject();
+    public AppearanceObject GroupRow { get; } = new AppearanceObject();
+  }
+
+  public class RowCellClickEventArgs : MouseEventArgs
+  {
+    public RowCellClickEventArgs(DXMouseEventArgs e, int rowHandle, GridColumn column) : base(e.Button, e.Clicks, e.X, e.Y, e.Delta) { RowHandle = rowHandle; Column = column; }
+    public int RowHandle { get; }
+    public GridColumn Column { get; }
+    public object CellValue { get; set; }
+    public bool Handled { get; set; }
+  }
+
+  public delegate void RowCellClickEventHandler(object sender, RowCellClickEventArgs e);
+
+  public class RowStyleEventArgs : EventArgs
+  {
+    public RowStyleEventArgs(int rowHandle, AppearanceObject appearance) { RowHandle = rowHandle; Appearance = appearance; }
+    public int RowHandle { get; }
+    public AppearanceObject Appearance { get; }
+    public bool HighPriority { get; set; }
+  }
+
+  public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
+
+  public class RowCellStyleEventArgs : RowStyleEventArgs
+  {
+    public RowCellStyleEventArgs(int rowHandle, GridColumn column, AppearanceObject appearance) : base(rowHandle, appearance) { Column = column; }
+    public GridColumn Column { get; }
+  }
+
+  public delegate void RowCellStyleEventHandler(object sender, RowCellStyleEventArgs e);
+
+  public class PopupMenuShowingEventArgs : EventArgs
+  {
+    public PopupMenuShowingEventArgs(GridMenuType menuType, GridViewMenu menu, GridHitInfo hitInfo) { MenuType = menuType; Menu = menu; HitInfo = hitInfo; }
+    public GridMenuType MenuType { get; }
+    public GridViewMenu Menu { get; set; }
+    public GridHitInfo HitInfo { get; }
+    public Point Point => HitInfo?.HitPoint ?? Point.Empty;
+    public bool Allow { get; set; } = true;
+  }
+
+  public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
+
+  public class GroupCaptionCustomDrawEventArgs : RowObjectCustomDrawEventArgs
+  {
+    public GroupCaptionCustomDrawEventArgs(GraphicsCache cache, int rowHandle, ObjectPainter painter, ObjectInfoArgs info, AppearanceObject appearance) : base(cache, rowHandle, painter, info, appearance) { }
+    public string GroupText { get; set; }
+  }
+
+  /// <summary>Rows and columns as a table.</summary>
+  public partial class GridView : ColumnView
+  {
+    private GridState state;
+
+    public GridView() { }
+    public GridView(GridControl grid) { SetGridControl(grid); }
+
+    public event RowCellClickEventHandler RowCellClick;
+    public event RowCellCustomDrawEventHandler CustomDrawCell;
+    public event RowObjectCustomDrawEventHandler CustomDrawGroupRow;
+    public event ColumnHeaderCustomDrawEventHandler CustomDrawColumnHeader;
+    public event RowStyleEventHandler RowStyle;
+    public event RowCellStyleEventHandler RowCellStyle;
+    public event PopupMenuShowingEventHandler PopupMenuShowing;
+    public event EventHandler ShowCustomizationForm;
+    public event EventHandler HideCustomizationForm;
+    public event EventHandler TopRowChanged;
+
+    protected override string ViewName => "GridView";
+    public GridOptionsView OptionsView { get; } = new GridOptionsView();
+    public GridOptionsBehavior OptionsBehavior { get; } = new GridOptionsBehavior();
+    public GridOptionsSelection OptionsSelection { get; } = new GridOptionsSelection();
+    public GridOptionsMenu OptionsMenu { get; } = new GridOptionsMenu();
+    public GridOptionsCustomization OptionsCustomization { get; } = new GridOptionsCustomization();
+    public GridOptionsNavigation OptionsNavigation { get; } = new GridOptionsNavigation();
+    public GridOptionsFind OptionsFind { get; } = new GridOptionsFind();
+    public GridOptionsHint OptionsHint { get; } = new GridOptionsHint();
+    public GridViewAppearances Appearance { get; } = new GridViewAppearances();
+    public new GridViewInfo ViewInfo => (GridViewInfo)base.ViewInfo;
+    public GridState State { get => ActiveEditor != null ? GridState.Editing : state; protected set => state = value; }
+    public override bool IsMultiSelect => OptionsSelection.MultiSelect;
+    public bool IsCellSelect => OptionsSelection.MultiSelect && OptionsSelection.MultiSelectMode == GridMultiSelectMode.CellSelect;
+    public int GroupCount => Columns.Count(c => c.GroupIndex >= 0);
+    public int RowHeight { get; set; } = -1;
+    public int TopRowIndex
+    {
+      get => GridControl?.FirstDisplayedScrollingRowIndex ?? 0;
+      set { if (GridControl != null && value >= 0 && value < GridControl.RowCount) { GridControl.FirstDisplayedScrollingRowIndex = value; TopRowChanged?.Invoke(this, EventArgs.Empty); } }
+    }
+    protected virtual bool CanShowHint => OptionsHint.ShowCellHints;
+
+    public virtual int GetRowLevel(int rowHandle) => 0;
+    public virtual int GetChildRowCount(int rowHandle) => 0;
+    public virtual int GetParentRowHandle(int rowHandle) => GridControl.InvalidRowHandle;
+    public bool GetRowExpanded(int rowHandle) => false;
+    public void ExpandAllGroups() { }
+    public void CollapseAllGroups() { }
+    public void MoveFirst() => FocusedRowHandle = RowCount > 0 ? 0 : GridControl.InvalidRowHandle;
+    public void MoveLast() => FocusedRowHandle = RowCount - 1;
+    public void MoveNext() { if (FocusedRowHandle + 1 < RowCount) FocusedRowHandle++; }
+    public void MovePrev() { if (FocusedRowHandle > 0) FocusedRowHandle--; }
+    public void MakeRowVisible(int rowHandle) { if (GridControl != null && rowHandle >= 0 && rowHandle < GridControl.RowCount && !GridControl.Rows[rowHandle].Displayed) GridControl.FirstDisplayedScrollingRowIndex = rowHandle; }
+    public void FocusInvalidRow() => FocusedRowHandle = GridControl.InvalidRowHandle;
+    public void InvalidateColumnHeader(GridColumn column) => GridControl?.Invalidate();
+    public void InvalidateRowCell(int rowHandle, GridColumn column) => InvalidateRow(rowHandle);
+
+    public virtual int GetColumnMinWidth(GridColumn column) => column.MinWidth;
+    public virtual int GetColumnMaxWidth(GridColumn column) => column.MaxWidth > 0 ? column.MaxWidth : int.MaxValue;
+
+    public GridHitInfo CalcHitInfo(Point pt) => ViewInfo.CalcHitInfo(pt);
+    public GridHitInfo CalcHitInfo(int x, int y) => CalcHitInfo(new Point(x, y));
+
+    public GridCellInfo GetCellInfo(int rowHandle, GridColumn column) => ViewInfo.GetGridCellInfo(rowHandle, column);
+    public GridCellInfo GetCellInfo(GridHitInfo hitInfo) => ViewInfo.GetGridCellInfo(hitInfo);
+
+    public virtual void ColumnsCustomization() => ColumnsCustomization(Point.Empty);
+    public virtual void ColumnsCustomization(Point showPoint) => RaiseShowCustomizationForm(EventArgs.Empty);
+    public void DestroyCustomization() => HideCustomizationForm?.Invoke(this, EventArgs.Empty);
+    protected virtual void RaiseShowCustomizationForm(EventArgs e) => ShowCustomizationForm?.Invoke(this, e);
+
+    protected virtual void RaiseRowCellClick(RowCellClickEventArgs e) => RowCellClick?.Invoke(this, e);
+    protected virtual void RaisePopupMenuShowing(PopupMenuShowingEventArgs e) => PopupMenuShowing?.Invoke(this, e);
+    protected internal virtual void RaiseCustomDrawCell(RowCellCustomDrawEventArgs e) => CustomDrawCell?.Invoke(this, e);
+    protected internal virtual void RaiseCustomDrawColumnHeader(ColumnHeaderCustomDrawEventArgs e) => CustomDrawColumnHeader?.Invoke(this, e);
+    protected internal virtual void RaiseCustomDrawGroupRow(RowObjectCustomDrawEventArgs e) => CustomDrawGroupRow?.Invoke(this, e);
+    protected internal virtual void RaiseRowStyle(RowStyleEventArgs e) => RowStyle?.Invoke(this, e);
+
+    internal void OnRowCellClick(DXMouseEventArgs e, int rowHandle, GridColumn column) =>
+      RaiseRowCellClick(new RowCellClickEventArgs(e, rowHandle, column) { CellValue = GetRowCellValue(rowHandle, column) });
+
+    /// <summary>Shows the column header menu, or the row menu, after PopupMenuShowing lets it.</summary>
+    public void ShowGridMenu(GridHitInfo hitInfo)
+    {
+      GridMenuType type = hitInfo.InColumn ? GridMenuType.Column : hitInfo.InRow ? GridMenuType.Row : GridMenuType.User;
+      GridViewMenu menu = hitInfo.InColumn && OptionsMenu.EnableColumnMenu ? new GridViewColumnMenu(this, hitInfo.Column) : null;
+      PopupMenuShowingEventArgs args = new PopupMenuShowingEventArgs(type, menu, hitInfo);
+      RaisePopupMenuShowing(args);
+      if (args.Allow && args.Menu != null && GridControl != null)
+        args.Menu.CreateStrip().Show(GridControl, hitInfo.HitPoint);
+    }
+
+    internal void DoMouseSortColumnInternal(GridColumn column, Keys key) => DoMouseSortColumn(column, key);
+    protected virtual void OnBeforeMouseSortColumn() { }
+
+    /// <summary>A header click cycles None, Ascending, Descending; without Shift the other columns stop sorting.</summary>
+    protected virtual void DoMouseSortColumn(GridColumn column, Keys key)
+    {
+      ColumnSortOrder next = column.SortOrder == ColumnSortOrder.Ascending ? ColumnSortOrder.Descending : ColumnSortOrder.Ascending;
+      BeginUpdate();
+      try
+      {
+        if ((key & Keys.Shift) == 0) foreach (GridColumn c in Columns) if (c != column) c.SortOrder = ColumnSortOrder.None;
+        column.SortOrder = next;
+      }
+      finally { EndUpdate(); }
+    }
+
+    public virtual void ShowEditorByKeyPress(KeyPressEventArgs e)
+    {
+      ShowEditor();
+      if (ActiveEditor is TextEdit edit && !char.IsControl(e.KeyChar)) { edit.EditValue = e.KeyChar.ToString(); edit.SelectionStart = 1; }
+    }
+
+    public void SelectCell(int rowHandle, GridColumn column) => SelectRow(rowHandle);
+    public void UnselectCell(int rowHandle, GridColumn column) => UnselectRow(rowHandle);
+    public bool IsCellSelected(int rowHandle, GridColumn column) => IsRowSelected(rowHandle);
+    public GridCell[] GetSelectedCells() => GetSelectedRows().SelectMany(r => VisibleColumns.Select(c => new GridCell(r, c))).ToArray();
+    public void SelectFocusedCell() { if (IsValidRowHandle(FocusedRowHandle)) SelectCell(FocusedRowHandle, FocusedColumn); }
+    protected virtual void SelectFocusedCellCore(KeyEventArgs e) { if (!e.Shift) ClearSelection(); SelectFocusedCell(); }
+
+    /// <summary>Copies the selected rows as tab-separated text, headers first.</summary>
+    public void CopyToClipboard()
+    {
+      StringBuilder sb = new StringBuilder();
+      GetHeadersText(sb);
+      foreach (int row in GetSelectedRows().DefaultIfEmpty(FocusedRowHandle).Where(IsValidRowHandle))
+        sb.AppendLine(string.Join("\t", VisibleColumns.Select(c => GetRowCellDisplayText(row, c))));
+      if (sb.Length > 0) Clipboard.SetText(sb.ToString());
+    }
+
+    protected virtual void GetHeadersText(StringBuilder sb) => sb.AppendLine(string.Join("\t", VisibleColumns.Select(c => c.GetCaption())));
+  }
+
+  public class GridCell
+  {
+    public GridCell(int rowHandle, GridColumn column) { RowHandle = rowHandle; Column = column; }
+    public int RowHandle { get; }
+    public GridColumn Column { get; }
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
+{
+  public enum GridHitTest { None, Column, ColumnEdge, RowCell, Row, RowIndicator, RowDetailIndicator, RowGroupCaption, RowPreview, EmptyRow, GroupPanel, GroupPanelColumn, FilterPanel, FilterPanelCustomizeButton, Footer, ColumnButton }
+
+  /// <summary>What lies under a point of the grid.</summary>
+  public partial class GridHitInfo
+  {
+    public GridHitTest HitTest { get; set; }
+    public Point HitPoint { get; set; }
+    public int RowHandle { get; set; } = GridControl.InvalidRowHandle;
+    public GridColumn Column { get; set; }
+    public GridView View { get; set; }
+    public bool InRow => HitTest == GridHitTest.Row || HitTest == GridHitTest.RowCell || HitTest == GridHitTest.RowIndicator;
+    public bool InRowCell => HitTest == GridHitTest.RowCell;
+    public bool InColumn => HitTest == GridHitTest.Column;
+    public bool InColumnPanel => HitTest == GridHitTest.Column || HitTest == GridHitTest.ColumnEdge;
+    public bool InGroupPanel => HitTest == GridHitTest.GroupPanel || HitTest == GridHitTest.GroupPanelColumn;
+    public bool InGroupColumn => HitTest == GridHitTest.GroupPanelColumn;
+    public bool InFilterPanel => HitTest == GridHitTest.FilterPanel || HitTest == GridHitTest.FilterPanelCustomizeButton;
+    public bool IsValid => View != null;
+  }
+
+  public partial class GridColumnInfoArgs : StyleObjectInfoArgs
+  {
+    public GridColumnInfoArgs(GridColumn column) { Column = column; }
+    public GridColumn Column { get; }
+    public string Caption => Column?.GetCaption();
+  }
+
+  /// <summary>A row as the grid lays it out.</summary>
+  public class GridRowInfo : ObjectInfoArgs
+  {
+    public GridRowInfo() { }
+    public GridRowInfo(int rowHandle) { RowHandle = rowHandle; }
+    public int RowHandle { get; set; }
+    public int RowLineHeight { get; set; } = 20;
+  }
+
+  public class GridDataRowInfo : GridRowInfo
+  {
+    public GridDataRowInfo(GridViewInfo viewInfo, int rowHandle, int level) : base(rowHandle) { ViewInfo = viewInfo; Level = level; Cells = new GridCellInfoCollection(this); }
+    public GridViewInfo ViewInfo { get; }
+    public int Level { get; }
+    public GridCellInfoCollection Cells { get; }
+  }
+
+  public class GridCellInfoCollection
+  {
+    private readonly GridDataRowInfo row;
+    internal GridCellInfoCollection(GridDataRowInfo row) { this.row = row; }
+    public GridCellInfo this[GridColumn column] => row.ViewInfo.GetGridCellInfo(row.RowHandle, column);
+  }
+
+  public class GridGroupRowInfo : GridRowInfo
+  {
+    public GridGroupRowInfo(int rowHandle) : base(rowHandle) { }
+    public string GroupText { get; set; }
+    public GridColumn Column { get; set; }
+    public Rectangle CaptionRect { get; set; }
+  }
+
+  public class GridRowInfoCollection : List<GridRowInfo>
+  {
+    public GridRowInfo FindRow(int rowHandle) => this.FirstOrDefault(r => r.RowHandle == rowHandle);
+  }
+
+  /// <summary>A cell as the grid shows it.</summary>
+  public class GridCellInfo
+  {
+    public GridCellInfo() { }
+    public GridCellInfo(GridColumnInfoArgs columnInfo, GridRowInfo rowInfo, Rectangle bounds) { ColumnInfo = columnInfo; RowInfo = rowInfo; Bounds = bounds; CellValueRect = bounds; }
+    public GridColumnInfoArgs ColumnInfo { get; set; }
+    public GridRowInfo RowInfo { get; set; }
+    public GridColumn Column => ColumnInfo?.Column;
+    public int RowHandle => RowInfo?.RowHandle ?? GridControl.InvalidRowHandle;
+    public Rectangle Bounds { get; set; }
+    public Rectangle CellValueRect { get; set; }
+    public BaseEditViewInfo ViewInfo { get; set; }
+    public RepositoryItem Editor => ViewInfo?.Item ?? Column?.RealColumnEdit;
+    public AppearanceObject Appearance { get; set; } = new AppearanceObject();
+    public GridCellInfo MergedCell { get; set; }
+    public bool IsDataCell => RowHandle >= 0;
+  }
+
+  /// <summary>Maps grid points to rows and columns through the shown DataGridView.</summary>
+  public partial class GridViewInfo : BaseViewInfo
+  {
+    public GridViewInfo(GridView view) : base(view) { }
+    public new GridView View => (GridView)base.View;
+    public int ColumnRowHeight => View.GridControl?.ColumnHeadersHeight ?? 0;
+
+    public GridHitInfo CalcHitInfo(Point pt)
+    {
+      GridHitInfo info = new GridHitInfo { HitPoint = pt, View = View };
+      GridControl grid = View.GridControl;
+      if (grid == null || grid.MainView != View) return info;
+      DataGridView.HitTestInfo hit = grid.HitTest(pt.X, pt.Y);
+      GridColumn column = hit.ColumnIndex >= 0 ? grid.Columns[hit.ColumnIndex].Tag as GridColumn : null;
+      info.Column = column;
+      switch (hit.Type)
+      {
+        case DataGridViewHitTestType.ColumnHeader: info.HitTest = GridHitTest.Column; break;
+        case DataGridViewHitTestType.Cell: info.HitTest = GridHitTest.RowCell; info.RowHandle = hit.RowIndex; break;
+        case DataGridViewHitTestType.RowHeader: info.HitTest = GridHitTest.RowIndicator; info.RowHandle = hit.RowIndex; break;
+        default: info.HitTest = GridHitTest.EmptyRow; break;
+      }
+      return info;
+    }
+
+    public GridCellInfo GetGridCellInfo(int rowHandle, GridColumn column)
+    {
+      GridControl grid = View.GridControl;
+      if (grid == null || column == null || rowHandle < 0 || rowHandle >= grid.RowCount) return null;
+      int index = -1;
+      for (int i = 0; i < grid.Columns.Count; i++) if (grid.Columns[i].Tag == column) index = i;
+      if (index < 0) return null;
+      Rectangle bounds = grid.GetCellDisplayRectangle(index, rowHandle, false);
+      GridCellInfo cell = new GridCellInfo(new GridColumnInfoArgs(column), new GridRowInfo(rowHandle), bounds) { ViewInfo = column.RealColumnEdit.CreateViewInfo() };
+      cell.ViewInfo.EditValue = View.GetRowCellValue(rowHandle, column);
+      cell.ViewInfo.Bounds = bounds;
+      return cell;
+    }
+
+    public GridCellInfo GetGridCellInfo(GridHitInfo hit) => GetGridCellInfo(hit.RowHandle, hit.Column);
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.Grid.Handler
+{
+  /// <summary>Keyboard handling of a grid view: Enter and F2 open the editor, Escape closes it.</summary>
+  public class GridHandler : BaseViewHandler
+  {
+    public GridHandler(GridView view) : base(view) { }
+    public new GridView View => (GridView)base.View;
+
+    protected override void OnKeyDown(KeyEventArgs e)
+    {
+      base.OnKeyDown(e);
+      if (e.Handled) return;
+      if (e.KeyCode == Keys.F2 || e.KeyCode == Keys.Enter && View.ActiveEditor == null) { View.ShowEditor(); e.Handled = View.ActiveEditor != null; }
+      else if (e.KeyCode == Keys.Escape && View.ActiveEditor != null) { View.HideEditor(); e.Handled = true; }
+      else if (e.KeyCode == Keys.Enter) { View.CloseEditor(); e.Handled = true; }
+    }
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.Card
+{
+  public class CardOptionsView
+  {
+    public bool ShowQuickCustomizeButton { get; set; } = true;
+    public bool ShowLines { get; set; } = true;
+    public bool ShowHorzScrollBar { get; set; } = true;
+    public bool ShowFocusedFrame { get; set; } = true;
+    public bool ShowEmptyFields { get; set; } = true;
+    public bool ShowCardExpandButton { get; set; } = true;
+    public bool ShowCardCaption { get; set; } = true;
+  }
+
+  public class CardOptionsBehavior
+  {
+    public bool FieldAutoHeight { get; set; }
+    public bool AutoHorzWidth { get; set; }
+    public bool AutoFocusNewCard { get; set; }
+    public bool AllowExpandCollapse { get; set; } = true;
+    public bool Editable { get; set; } = true;
+  }
+
+  /// <summary>Rows as cards of caption/value fields; shown by the grid as rows.</summary>
+  public partial class CardView : ColumnView
+  {
+    public CardView() { }
+    protected override string ViewName => "CardView";
+    public CardOptionsView OptionsView { get; } = new CardOptionsView();
+    public CardOptionsBehavior OptionsBehavior { get; } = new CardOptionsBehavior();
+    public Grid.GridOptionsSelection OptionsSelection { get; } = new Grid.GridOptionsSelection();
+    public string CardCaptionFormat { get; set; }
+    public int CardWidth { get; set; } = 200;
+    public int MaximumCardColumns { get; set; } = -1;
+
+    public Card.ViewInfo.CardHitInfo CalcHitInfo(Point pt)
+    {
+      Card.ViewInfo.CardHitInfo info = new Card.ViewInfo.CardHitInfo { HitPoint = pt };
+      if (GridControl == null) return info;
+      DataGridView.HitTestInfo hit = GridControl.HitTest(pt.X, pt.Y);
+      if (hit.Type == DataGridViewHitTestType.Cell)
+      {
+        info.HitTest = Card.ViewInfo.CardHitTest.FieldValue;
+        info.RowHandle = hit.RowIndex;
+        info.Column = GridControl.Columns[hit.ColumnIndex].Tag as GridColumn;
+      }
+      return info;
+    }
+
+    protected virtual void DoMouseSortColumn(GridColumn column, Keys key) =>
+      column.SortOrder = column.SortOrder == ColumnSortOrder.Ascending ? ColumnSortOrder.Descending : ColumnSortOrder.Ascending;
+
+    protected virtual CardQuickCustomizationForm CreateCardQuickCustomizationForm() => new CardQuickCustomizationForm(this);
+
+    public void ShowQuickCustomization()
+    {
+      using (CardQuickCustomizationForm form = CreateCardQuickCustomizationForm()) form.ShowDialog(GridControl);
+    }
+  }
+
+  /// <summary>Lets the user pick the shown fields and the sort field of a card view.</summary>
+  public class CardQuickCustomizationForm : Form
+  {
+    private readonly CheckedListBox fields = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true };
+
+    public CardQuickCustomizationForm(CardView view)
+    {
+      View = view;
+      FormBorderStyle = FormBorderStyle.SizableToolWindow;
+      StartPosition = FormStartPosition.CenterParent;
+      foreach (GridColumn c in view.Columns) fields.Items.Add(c, c.Visible);
+      fields.ItemCheck += (s, e) => ((GridColumn)fields.Items[e.Index]).Visible = e.NewValue == CheckState.Checked;
+      Controls.Add(fields);
+      SortEdit = CreateRepositoryItem();
+    }
+
+    public CardView View { get; }
+    protected RepositoryItemPopupBase SortEdit { get; }
+    protected virtual RepositoryItemPopupBase CreateRepositoryItem() => new RepositoryItemComboBox();
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.Card.ViewInfo
+{
+  public enum CardHitTest { None, Card, CardCaption, Field, FieldCaption, FieldValue, FieldPopupActionArea, CardExpandButton }
+
+  public class CardHitInfo
+  {
+    public CardHitTest HitTest { get; set; }
+    public Point HitPoint { get; set; }
+    public int RowHandle { get; set; } = GridControl.InvalidRowHandle;
+    public GridColumn Column { get; set; }
+    public bool InCard => HitTest != CardHitTest.None;
+    public bool InField => HitTest == CardHitTest.Field || HitTest == CardHitTest.FieldCaption || HitTest == CardHitTest.FieldValue;
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.Layout
+{
+  /// <summary>Rows as laid-out cards; shown by the grid as rows.</summary>
+  public class LayoutView : ColumnView
+  {
+    protected override string ViewName => "LayoutView";
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.Layout.Handler
+{
+  public class LayoutViewHandler : BaseViewHandler
+  {
+    public LayoutViewHandler(LayoutView view) : base(view) { }
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.Tile
+{
+  public class TileView : ColumnView
+  {
+    protected override string ViewName => "TileView";
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.WinExplorer
+{
+  public enum WinExplorerViewStyle { Default, ExtraLarge, Large, Medium, Small, Tiles, List, Content }
+
+  public class WinExplorerViewColumns
+  {
+    public GridColumn TextColumn { get; set; }
+    public GridColumn DescriptionColumn { get; set; }
+    public GridColumn GroupColumn { get; set; }
+    public GridColumn SmallImageColumn { get; set; }
+    public GridColumn MediumImageColumn { get; set; }
+    public GridColumn LargeImageColumn { get; set; }
+    public GridColumn CheckBoxColumn { get; set; }
+  }
+
+  public class WinExplorerViewOptionsView
+  {
+    public WinExplorerViewStyle Style { get; set; }
+    public bool ShowCheckBoxes { get; set; }
+    public bool ShowExpandCollapseButtons { get; set; }
+    public bool DrawCheckedItemsAsSelected { get; set; }
+  }
+
+  /// <summary>Rows as icons with text, like a file explorer; shown by the grid as rows.</summary>
+  public partial class WinExplorerView : ColumnView
+  {
+    protected override string ViewName => "WinExplorerView";
+    public WinExplorerViewColumns ColumnSet { get; } = new WinExplorerViewColumns();
+    public WinExplorerViewOptionsView OptionsView { get; } = new WinExplorerViewOptionsView();
+    public Grid.GridOptionsSelection OptionsSelection { get; } = new Grid.GridOptionsSelection();
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.WinExplorer.ViewInfo
+{
+  public class WinExplorerViewInfo : BaseViewInfo
+  {
+    public WinExplorerViewInfo(WinExplorerView view) : base(view) { }
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.BandedGrid
+{
+  public class GridBand
+  {
+    public string Caption { get; set; }
+    public bool Visible { get; set; } = true;
+    public List<BandedGridColumn> Columns { get; } = new List<BandedGridColumn>();
+  }
+
+  public class BandedGridColumn : GridColumn { }
+
+  public class BandedGridView : GridView
+  {
+    protected override string ViewName => "BandedGridView";
+    public List<GridBand> Bands { get; } = new List<GridBand>();
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.BandedGrid.Handler
+{
+  public class BandedGridHandler : Grid.Handler.GridHandler
+  {
+    public BandedGridHandler(BandedGridView view) : base(view) { }
+  }
+}
+
+namespace DevExpress.XtraGrid.Scrolling
+{
+  /// <summary>The grid's vertical scroll bar.</summary>
+  public class VCrkScrollBar : System.Windows.Forms.VScrollBar { }
+}
+
+namespace DevExpress.XtraGrid.Blending
+{
+  public class XtraGridBlending : Component
+  {
+    public GridControl GridControl { get; set; }
+    public bool Enabled { get; set; }
+  }
+}
+
+namespace DevExpress.XtraGrid.Repository
+{
+  public class RepositoryItemGridLookUpEdit : RepositoryItemPopupBase
+  {
+    public GridView View { get; } = new GridView();
+    public object DataSource { get; set; }
+    public string DisplayMember { get; set; }
+    public string ValueMember { get; set; }
+  }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using System.Linq;
+using Devart.SytaTor.CompoundFile;
+using Xunit;
+
+public class CompoundDocumentTests
+{
+	[Fact]
+	public void WrittenStreamsReadBackByteForByte()
+	{
+		var random = new Random(1);
+		byte[] small = new byte[100], head = new byte[300], tail = new byte[4900];
+		random.NextBytes(small); random.NextBytes(head); random.NextBytes(tail);
+
+		var file = new MemoryStream();
+		var writer = new CompoundDocument();
+		writer.CreateDocfile(file);
+		writer.CreateStream("Small").Write(small);
+		OleStream large = writer.CreateStream("Large");
+		large.Write(head);   // fits in the first sector
+		large.Write(tail);   // runs over the 4096-byte cutoff into newly allocated sectors
+		writer.WriteDocFile();
+
+		using (var reader = new CompoundDocument())
+		{
+			reader.OpenDocfile(new MemoryStream(file.ToArray()));
+			Assert.Equal(new[] { "Small", "Large" }, reader.GetDirectories());
+			Assert.Equal(head.Concat(tail).ToArray(), reader.GetDirectoryData("Large"));
+			// The writer keeps every stream out of the mini stream by padding it with zeros up to
+			// the 4096-byte cutoff.
+			Assert.Equal(small.Concat(new byte[4096 - 100]).ToArray(), reader.GetDirectoryData("Small"));
+		}
+	}
+}
