@@ -49,7 +49,9 @@ namespace Devart.Shell
       {
         // One column short of the buffer, so the rule line and its newline don't wrap into an
         // extra blank row. An 80-column buffer gives 79 '=' characters.
-        console_width = System.Console.BufferWidth - 1;
+        // Mono reports a zero width when the output is redirected; the default width is kept then.
+        if (System.Console.BufferWidth > 0)
+          console_width = System.Console.BufferWidth - 1;
       }
       catch (Exception ex)
       {

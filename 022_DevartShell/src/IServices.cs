@@ -103,7 +103,10 @@ namespace Devart.Shell
     Eclipse = 6,
     Host = 7,
     UnmanagedIde = 8,
-    None = -1
+    None = -1,
+    // Members the program (027) uses.
+    Ssms = MSSMS,
+    Console = CommandLine
   }
 
   /// <summary>

@@ -325,7 +325,9 @@ namespace Devart.Shell
         DefaultLocalBinding = 64,
         Grayed = 128,
         GrayedCheckable = 256,
-        ShowAvailabilityOnMenu = 512
+        ShowAvailabilityOnMenu = 512,
+        // Member the program (027) uses.
+        RadioCheck = 1024
     }
 
     /// <summary>
@@ -340,7 +342,9 @@ namespace Devart.Shell
         Current = 3,
         Enabled = Handled,
         Ok = Handled,
-        NotSupported = Unhandled
+        NotSupported = Unhandled,
+        // Member the program (027) uses.
+        Default = Handled
     }
 
     public enum CommandTargetType
@@ -790,6 +794,8 @@ namespace Devart.Shell
 
         IList<ICommandLineOption> Attributes { get; }
     }
+    // Services are keyed by their interface GUID; Mono gives interfaces without [Guid] an empty one.
+    [Guid("866FBD24-5418-4253-AB23-D7054B49A9A5")]
     public interface ICommandLineService
     {
         IEnumerable<string> Arguments { get; }
@@ -1518,7 +1524,9 @@ namespace Devart.Shell
         Reverse = Backward,
         SearchUp = Backward,
         WrapAround = Cycled,
-        NoHighlight = 32768
+        NoHighlight = 32768,
+        // Members the shell controls (024) use.
+        Text = 65536
     }
 
     public enum FindReplacePattern

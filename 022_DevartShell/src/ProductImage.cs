@@ -7,5 +7,8 @@ public enum ProductImage
     LogoBig,
     // Members the shell controls (024) use.
     AboutImage = About,
-    ProductLogo = LogoBig
+    ProductLogo = LogoBig,
+    // Members the program (027) uses; numbered after all members above.
+    Logo = 100,
+    Banner
 }

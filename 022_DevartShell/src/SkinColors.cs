@@ -53,5 +53,10 @@ public enum SkinColors
     Text,
     TranslucentBackground,
     WindowBack,
-    WindowBorder
+    WindowBorder,
+    // Members the program (027) uses.
+    ReportPrimaryColor,
+    ImageViewerPrimaryColor,
+    CalendarPrimaryColor,
+    VersionControlPrimaryColor
 }

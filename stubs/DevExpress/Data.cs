@@ -98,7 +98,7 @@ namespace DevExpress.Data
   /// Rows of a list source (IList, IListSource or DataTable) with filtering and sorting. A row handle is the
   /// index of a visible row.
   /// </summary>
-  public class DataController
+  public partial class DataController
   {
     private object dataSource;
     private IList list;

@@ -159,6 +159,10 @@ namespace DevExpress.Utils
     public Color ForeColor { get; set; } = Color.Empty;
     public Color BorderColor { get; set; } = Color.Empty;
     public Image Image { get; set; }
+    public int ImageIndex { get; set; } = -1;
+    public object ImageList { get; set; }
+    public FontStyle FontStyleDelta { get; set; }
+    public HorzAlignment HAlignment { get => TextOptions.HAlignment; set => TextOptions.HAlignment = value; }
     public Font Font { get => font ?? DefaultFont; set { font = value; Options.UseFont = value != null; Changed?.Invoke(this, EventArgs.Empty); } }
     public AppearanceOptions Options { get; } = new AppearanceOptions();
     public TextOptions TextOptions { get; } = new TextOptions();
@@ -205,6 +209,7 @@ namespace DevExpress.Utils
       cache.Graphics.DrawString(text, font, brush, bounds, format);
 
     public void FillRectangle(Drawing.GraphicsCache cache, Rectangle bounds) => cache.Graphics.FillRectangle(GetBackBrush(cache), bounds);
+    public void DrawBackground(Drawing.GraphicsCache cache, Rectangle bounds) => FillRectangle(cache, bounds);
 
     public SizeF CalcTextSize(Graphics g, string text, int width) => g.MeasureString(text ?? string.Empty, Font, width);
 
@@ -358,7 +363,7 @@ namespace DevExpress.Utils.Drawing
     public GraphicsCache Cache { get; set; }
     public Graphics Graphics { get => Cache?.Graphics; set => Cache = value == null ? null : new GraphicsCache(value); }
     public Rectangle Bounds { get; set; }
-    public ObjectState State { get; set; }
+    public virtual ObjectState State { get; set; }
     public bool RightToLeft { get; set; }
 
     public virtual void OffsetContent(int x, int y) => Bounds = new Rectangle(Bounds.X + x, Bounds.Y + y, Bounds.Width, Bounds.Height);

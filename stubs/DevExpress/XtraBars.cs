@@ -33,6 +33,8 @@ namespace DevExpress.XtraBars
   {
     public BarShortcut() { }
     public BarShortcut(Keys key) { Key = key; }
+    public BarShortcut(Keys key1, Keys key2) { Key = key1; SecondKey = key2; }
+    public Keys SecondKey { get; }
     public Keys Key { get; }
   }
 
@@ -342,11 +344,19 @@ namespace DevExpress.XtraBars
     }
 
     public void ShowPopupMenu(DXPopupMenu menu, Control control, Point pos) => menu.CreateStrip().Show(control, pos);
+
+    /// <summary>Shows the popup menu when the control is right-clicked.</summary>
+    public void SetPopupContextMenu(Control control, PopupMenu menu)
+    {
+      control.MouseUp += (s, e) => { if (e.Button == MouseButtons.Right) menu.ShowPopup(control.PointToScreen(e.Location)); };
+    }
   }
 
   /// <summary>A context menu of bar items; shown as a WinForms ContextMenuStrip.</summary>
-  public class PopupMenu : Component, ISupportInitialize
+  public class PopupMenu : Component, ISupportInitialize, XtraEditors.IDXDropDownControl
   {
+    void XtraEditors.IDXDropDownControl.Show(Control owner, Point location) => ShowPopup(owner.PointToScreen(location));
+
     private BarManager manager;
 
     public PopupMenu() { }

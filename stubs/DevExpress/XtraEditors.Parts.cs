@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
@@ -39,7 +40,7 @@ namespace DevExpress.Utils
 namespace DevExpress.XtraEditors.Controls
 {
   public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
-  public enum ButtonPredefines { Glyph = -1, Ellipsis = 0, Combo, DropDown, Close, Right, Left, Up, Down, OK, Plus, Minus, Redo, Undo, Delete, Search, Clear, Separator, SpinUp, SpinDown, SpinLeft, SpinRight }
+  public enum ButtonPredefines { Glyph = -1, Ellipsis = 0, ComboBoxDropDown = 100, ComboBoxUp = 101, Combo, DropDown, Close, Right, Left, Up, Down, OK, Plus, Minus, Redo, Undo, Delete, Search, Clear, Separator, SpinUp, SpinDown, SpinLeft, SpinRight }
   public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
   public enum CheckStyles { Standard, Radio, UserDefined, Style1, Style2, Style3 }
   public enum ExceptionMode { Default, ThrowException, DisplayError, Ignore, NoAction }
@@ -64,6 +65,12 @@ namespace DevExpress.XtraEditors.Controls
     public int Index { get; internal set; } = -1;
     public Keys Shortcut { get; set; }
     public AppearanceObject Appearance { get; } = new AppearanceObject();
+    public EditorButtonImageOptions ImageOptions { get; } = new EditorButtonImageOptions();
+  }
+
+  public class EditorButtonImageOptions
+  {
+    public Image Image { get; set; }
   }
 
   public class EditorButtonCollection : Collection<EditorButton>
@@ -144,8 +151,10 @@ namespace DevExpress.XtraEditors.Controls
     public override string ToString() => Description ?? Value?.ToString() ?? string.Empty;
   }
 
-  public class ImageComboBoxItemCollection : ComboBoxItemCollection
+  public class ImageComboBoxItemCollection : ComboBoxItemCollection, IEnumerable<ImageComboBoxItem>
   {
+    IEnumerator<ImageComboBoxItem> IEnumerable<ImageComboBoxItem>.GetEnumerator() { foreach (object o in List) yield return (ImageComboBoxItem)o; }
+
     public ImageComboBoxItemCollection() { }
     public ImageComboBoxItemCollection(RepositoryItemImageComboBox properties) { Properties = properties; }
 
@@ -185,7 +194,7 @@ namespace DevExpress.XtraEditors.Controls
     public ImageListBoxItem(string description, int imageIndex, object value) { Description = description; ImageIndex = imageIndex; Value = value; }
     public object Value { get; set; }
     public string Description { get; set; }
-    public int ImageIndex { get; set; } = -1;
+    public virtual int ImageIndex { get; set; } = -1;
     public override string ToString() => Description ?? Value?.ToString() ?? string.Empty;
   }
 
@@ -320,7 +329,7 @@ namespace DevExpress.XtraEditors.Repository
   public class RepositoryItem : Component
   {
     private int updateCount;
-    private object ownerEdit;
+    private BaseEdit ownerEdit;
 
     public RepositoryItem() { }
 
@@ -334,8 +343,12 @@ namespace DevExpress.XtraEditors.Repository
     protected virtual EditorClassInfo EditorClassInfo => null;
     public virtual string EditorTypeName => EditorClassInfo?.Name ?? GetType().Name;
 
-    public object OwnerEdit => ownerEdit;
-    internal void SetOwnerEdit(object owner) => ownerEdit = owner;
+    public BaseEdit OwnerEdit => ownerEdit;
+    internal void SetOwnerEdit(BaseEdit owner) => ownerEdit = owner;
+    public LookAndFeel.UserLookAndFeel LookAndFeel => ownerEdit?.LookAndFeel;
+    public virtual bool IsNeededKey(Keys keyData) => false;
+    public virtual HorzAlignment DefaultAlignment => HorzAlignment.Near;
+    protected virtual bool IsUseDisplayFormat => true;
 
     public string Name { get; set; }
     public object Tag { get; set; }
@@ -343,7 +356,7 @@ namespace DevExpress.XtraEditors.Repository
     public bool Enabled { get; set; } = true;
     public bool AutoHeight { get; set; } = true;
     public bool AllowFocused { get; set; } = true;
-    public bool AllowHtmlDraw { get; set; }
+    public DefaultBoolean AllowHtmlDraw { get; set; }
     public BorderStyles BorderStyle { get; set; }
     public AppearanceObject Appearance { get; } = new AppearanceObject();
     public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
@@ -379,17 +392,19 @@ namespace DevExpress.XtraEditors.Repository
       ConvertEditValueEventArgs args = new ConvertEditValueEventArgs(editValue);
       FormatEditValue?.Invoke(this, args);
       if (args.Handled) editValue = args.Value;
-      string text = IsNullValue(editValue) ? NullText : format.GetDisplayText(editValue);
+      string text = IsNullValue(editValue) ? NullText : (IsUseDisplayFormat ? format : EditFormat).GetDisplayText(editValue);
       if (CustomDisplayText == null) return text;
       CustomDisplayTextEventArgs custom = new CustomDisplayTextEventArgs(editValue, text);
-      CustomDisplayText(OwnerEdit ?? this, custom);
+      CustomDisplayText(OwnerEdit ?? (object)this, custom);
       return custom.DisplayText;
     }
 
-    public virtual bool IsNullValue(object editValue) => editValue == null || editValue is DBNull;
+    protected internal virtual bool IsNullValue(object editValue) => editValue == null || editValue is DBNull;
 
     public virtual BaseEditViewInfo CreateViewInfo() =>
-      EditorClassInfo?.ViewInfoType != null ? (BaseEditViewInfo)Activator.CreateInstance(EditorClassInfo.ViewInfoType, this) : new BaseEditViewInfo(this);
+      EditorClassInfo?.ViewInfoType != null ? (BaseEditViewInfo)Activator.CreateInstance(EditorClassInfo.ViewInfoType, this) : CreateDefaultViewInfo();
+
+    internal virtual BaseEditViewInfo CreateDefaultViewInfo() => new BaseEditViewInfo(this);
 
     public virtual BaseEditPainter CreatePainter() => EditorClassInfo?.Painter ?? new BaseEditPainter();
 
@@ -399,7 +414,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public virtual BaseEditorGroupRowPainter CreateGroupPainter() => new BaseEditorGroupRowPainter();
 
-    protected internal virtual void RaiseParseEditValue(ConvertEditValueEventArgs e) => ParseEditValue?.Invoke(OwnerEdit ?? this, e);
+    protected internal virtual void RaiseParseEditValue(ConvertEditValueEventArgs e) => ParseEditValue?.Invoke(OwnerEdit ?? (object)this, e);
 
     public virtual RepositoryItem Clone()
     {
@@ -408,14 +423,18 @@ namespace DevExpress.XtraEditors.Repository
       return item;
     }
 
-    protected internal virtual void RaiseEditValueChanged(EventArgs e) => EditValueChanged?.Invoke(OwnerEdit ?? this, e);
-    protected internal virtual void RaiseEditValueChanging(ChangingEventArgs e) => EditValueChanging?.Invoke(OwnerEdit ?? this, e);
+    protected internal virtual void RaiseEditValueChanged(EventArgs e) => EditValueChanged?.Invoke(OwnerEdit ?? (object)this, e);
+    protected internal virtual void RaiseEditValueChanging(ChangingEventArgs e) => EditValueChanging?.Invoke(OwnerEdit ?? (object)this, e);
   }
 
   public class RepositoryItemTextEdit : RepositoryItem
   {
+    internal override BaseEditViewInfo CreateDefaultViewInfo() => new TextEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new TextEdit();
-    public Mask.MaskProperties Mask { get; } = new Mask.MaskProperties();
+    private Mask.MaskProperties mask;
+    public Mask.MaskProperties Mask => mask ?? (mask = CreateMaskProperties());
+    protected virtual Mask.MaskProperties CreateMaskProperties() => new Mask.MaskProperties();
+    public string EditMask { get => Mask.EditMask; set => Mask.EditMask = value; }
     public int MaxLength { get; set; }
     public string NullValuePrompt { get; set; }
     public bool NullValuePromptShowForEmptyValue { get; set; }
@@ -436,7 +455,7 @@ namespace DevExpress.XtraEditors.Repository
       }
     }
 
-    protected internal virtual void RaiseBeforeShowMenu(Utils.Menu.BeforeShowMenuEventArgs e) => BeforeShowMenu?.Invoke(OwnerEdit ?? this, e);
+    protected internal virtual void RaiseBeforeShowMenu(Utils.Menu.BeforeShowMenuEventArgs e) => BeforeShowMenu?.Invoke(OwnerEdit ?? (object)this, e);
   }
 
   public class RepositoryItemMemoEdit : RepositoryItemTextEdit
@@ -450,6 +469,7 @@ namespace DevExpress.XtraEditors.Repository
 
   public class RepositoryItemButtonEdit : RepositoryItemTextEdit
   {
+    internal override BaseEditViewInfo CreateDefaultViewInfo() => new ButtonEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new ButtonEdit();
     public event ButtonPressedEventHandler ButtonClick;
     public event ButtonPressedEventHandler ButtonPressed;
@@ -458,7 +478,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
     public BorderStyles ButtonsStyle { get; set; }
-    public TextEditStyles TextEditStyle { get; set; }
+    public virtual TextEditStyles TextEditStyle { get; set; }
 
     public override void Assign(RepositoryItem item)
     {
@@ -472,11 +492,12 @@ namespace DevExpress.XtraEditors.Repository
       }
     }
 
-    protected internal virtual void RaiseButtonClick(ButtonPressedEventArgs e) => ButtonClick?.Invoke(OwnerEdit ?? this, e);
+    protected internal virtual void RaiseButtonClick(ButtonPressedEventArgs e) => ButtonClick?.Invoke(OwnerEdit ?? (object)this, e);
   }
 
   public class RepositoryItemPopupBase : RepositoryItemButtonEdit
   {
+    internal override BaseEditViewInfo CreateDefaultViewInfo() => new PopupBaseEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new PopupBaseEdit();
     public event CloseUpEventHandler CloseUp;
     public event EventHandler Popup;
@@ -488,19 +509,23 @@ namespace DevExpress.XtraEditors.Repository
     public bool UseFadeInEffect { get; set; }
     public bool UseFadeOutEffect { get; set; }
 
-    protected internal virtual void RaiseCloseUp(CloseUpEventArgs e) => CloseUp?.Invoke(OwnerEdit ?? this, e);
-    protected internal virtual void RaisePopup(EventArgs e) => Popup?.Invoke(OwnerEdit ?? this, e);
-    protected internal virtual void RaiseQueryPopUp(CancelEventArgs e) => QueryPopUp?.Invoke(OwnerEdit ?? this, e);
+    protected internal virtual void RaiseCloseUp(CloseUpEventArgs e) => CloseUp?.Invoke(OwnerEdit ?? (object)this, e);
+    protected internal virtual void RaisePopup(EventArgs e) => Popup?.Invoke(OwnerEdit ?? (object)this, e);
+    protected internal virtual void RaiseQueryPopUp(CancelEventArgs e) => QueryPopUp?.Invoke(OwnerEdit ?? (object)this, e);
   }
 
   public class RepositoryItemComboBox : RepositoryItemPopupBase
   {
+    internal override BaseEditViewInfo CreateDefaultViewInfo() => new ComboBoxViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new ComboBoxEdit();
     public event EventHandler SelectedIndexChanged;
 
     public RepositoryItemComboBox() { Buttons[0].Kind = ButtonPredefines.Combo; }
 
-    public virtual ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
+    private ComboBoxItemCollection items;
+    public ComboBoxItemCollection Items => items ?? (items = CreateItemCollection());
+    protected virtual ComboBoxItemCollection CreateItemCollection() => new ComboBoxItemCollection();
+    public new ComboBoxEdit OwnerEdit => base.OwnerEdit as ComboBoxEdit;
     public int DropDownRows { get; set; } = 7;
     public bool Sorted { get; set; }
     public bool ImmediatePopup { get; set; }
@@ -515,19 +540,19 @@ namespace DevExpress.XtraEditors.Repository
       }
     }
 
-    protected internal virtual void RaiseSelectedIndexChanged(EventArgs e) => SelectedIndexChanged?.Invoke(OwnerEdit ?? this, e);
+    protected internal virtual void RaiseSelectedIndexChanged(EventArgs e) => SelectedIndexChanged?.Invoke(OwnerEdit ?? (object)this, e);
   }
 
   public class RepositoryItemImageComboBox : RepositoryItemComboBox
   {
+    internal override BaseEditViewInfo CreateDefaultViewInfo() => new ImageComboBoxEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new ImageComboBoxEdit();
-    private ImageComboBoxItemCollection items;
-
     public RepositoryItemImageComboBox() { }
 
-    protected virtual ImageComboBoxItemCollection CreateItemCollection() => new ImageComboBoxItemCollection(this);
+    protected override ComboBoxItemCollection CreateItemCollection() => new ImageComboBoxItemCollection(this);
 
-    public new ImageComboBoxItemCollection Items => items ?? (items = CreateItemCollection());
+    public new ImageComboBoxItemCollection Items => (ImageComboBoxItemCollection)base.Items;
+    public new ImageComboBoxEdit OwnerEdit => base.OwnerEdit as ImageComboBoxEdit;
     public object SmallImages { get; set; }
     public object LargeImages { get; set; }
     public HorzAlignment GlyphAlignment { get; set; }
@@ -561,20 +586,29 @@ namespace DevExpress.XtraEditors.Repository
   public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
   {
     internal override BaseEdit CreateDefaultEditor() => new PopupContainerEdit();
-    public PopupContainerControl PopupControl { get; set; }
+    public virtual PopupContainerControl PopupControl { get; set; }
     public bool PopupSizeable { get; set; } = true;
     public bool ShowPopupShadow { get; set; } = true;
   }
 
   public class RepositoryItemDateEdit : RepositoryItemPopupBase
   {
+    internal override BaseEditViewInfo CreateDefaultViewInfo() => new DateEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new DateEdit();
     public DateTime MinValue { get; set; } = DateTime.MinValue;
     public DateTime MaxValue { get; set; } = DateTime.MaxValue;
     public DateTime NullDate { get; set; } = DateTime.MinValue;
     public DateTime? NullDateValue => NullDate;
 
-    public override bool IsNullValue(object editValue) => base.IsNullValue(editValue) || (editValue is DateTime d && d == NullDate);
+    protected internal override bool IsNullValue(object editValue) => base.IsNullValue(editValue) || (editValue is DateTime d && d == NullDate);
+
+    /// <summary>The value as a date: a DateTime as it is, text parsed in the current culture, else NullDate.</summary>
+    protected virtual DateTime ConvertToDateTime(object val)
+    {
+      if (val is DateTime d) return d;
+      if (val is DateTimeOffset o) return o.DateTime;
+      return val is string s && DateTime.TryParse(s, out DateTime parsed) ? parsed : NullDate;
+    }
   }
 
   public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
@@ -594,6 +628,7 @@ namespace DevExpress.XtraEditors.Repository
 
   public class RepositoryItemCheckEdit : RepositoryItem
   {
+    internal override BaseEditViewInfo CreateDefaultViewInfo() => new CheckEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new CheckEdit();
     public event EventHandler CheckedChanged;
 
@@ -609,14 +644,17 @@ namespace DevExpress.XtraEditors.Repository
     public Image PictureUnchecked { get; set; }
     public Image PictureGrayed { get; set; }
     public bool FullFocusRect { get; set; }
+    public bool AutoWidth { get; set; }
 
-    public virtual CheckState GetStateByValue(object value)
+    public CheckState GetStateByValue(object value) => GetStateByValue(value, AllowGrayed);
+
+    protected virtual CheckState GetStateByValue(object value, bool allowGrayed)
     {
       if (Equals(value, ValueChecked)) return CheckState.Checked;
       if (Equals(value, ValueUnchecked)) return CheckState.Unchecked;
-      if (AllowGrayed && Equals(value, ValueGrayed)) return CheckState.Indeterminate;
+      if (allowGrayed && Equals(value, ValueGrayed)) return CheckState.Indeterminate;
       if (value is bool b) return b ? CheckState.Checked : CheckState.Unchecked;
-      return AllowGrayed ? CheckState.Indeterminate : CheckState.Unchecked;
+      return allowGrayed ? CheckState.Indeterminate : CheckState.Unchecked;
     }
 
     public virtual object GetValueByState(CheckState state) =>
@@ -635,7 +673,7 @@ namespace DevExpress.XtraEditors.Repository
       }
     }
 
-    protected internal virtual void RaiseCheckedChanged(EventArgs e) => CheckedChanged?.Invoke(OwnerEdit ?? this, e);
+    protected internal virtual void RaiseCheckedChanged(EventArgs e) => CheckedChanged?.Invoke(OwnerEdit ?? (object)this, e);
   }
 
   public class RepositoryItemProgressBar : RepositoryItem
@@ -695,6 +733,14 @@ namespace DevExpress.XtraEditors.ViewInfo
     public new LabelControl OwnerControl => (LabelControl)base.OwnerControl;
     public Rectangle TextRect { get; set; }
     public Rectangle ImageBounds { get; set; }
+    protected virtual void CalcContentRect(Rectangle r) => ContentRect = TextRect = r;
+
+    public override void CalcViewInfo(Graphics g)
+    {
+      base.CalcViewInfo(g);
+      CalcContentRect(ClientRect);
+    }
+
     protected Utils.Text.StringInfo StringInfo => new Utils.Text.StringInfo(OwnerControl.Text, TextRect);
   }
 
@@ -704,6 +750,14 @@ namespace DevExpress.XtraEditors.ViewInfo
     public new SimpleButton OwnerControl => (SimpleButton)base.OwnerControl;
     public Rectangle CaptionRect { get; set; }
     public Rectangle GlyphRect { get; set; }
+    private int maxTextWidth;
+    protected void SetMaxTextWidth(int width) => maxTextWidth = width;
+    internal int MaxTextWidth => maxTextWidth;
+  }
+
+  public class EditorButtonHotInfo
+  {
+    public object HitObject { get; set; }
   }
 
   public class BaseListBoxViewInfo : BaseStyleControlViewInfo
@@ -744,12 +798,30 @@ namespace DevExpress.XtraEditors.ViewInfo
     public BorderStyles BorderStyle { get; set; }
     public virtual bool AllowMaskBox => true;
     public virtual TextGlyphDrawModeEnum GlyphDrawMode => TextGlyphDrawModeEnum.TextGlyph;
+    public FormatInfo Format { get; } = new FormatInfo();
+    public string MatchedString { get; set; }
+    public bool MatchedStringUseContains { get; set; }
+    public virtual bool Enabled { get; set; } = true;
+    public virtual bool ShowErrorIcon => !string.IsNullOrEmpty((OwnerEdit as BaseEdit)?.ErrorText);
+    public virtual bool AllowAnimation => true;
+    public LookAndFeel.UserLookAndFeel ActiveLookAndFeel => Item?.LookAndFeel ?? DevExpress.LookAndFeel.UserLookAndFeel.Default;
+    public void SetDisplayText(string text) => DisplayText = text;
+    protected virtual string GetDisplayText() => Item?.GetDisplayText(string.IsNullOrEmpty(Format.FormatString) ? Item.DisplayFormat : Format, EditValue);
+    protected virtual void OnBeginPaint() { }
+    internal void BeginPaint() => OnBeginPaint();
+
+    /// <summary>The size the display text needs in the paint font.</summary>
+    public virtual Size CalcBestFit(Graphics g)
+    {
+      SizeF size = (g ?? Graphics.FromHwnd(IntPtr.Zero)).MeasureString(DisplayText ?? string.Empty, PaintAppearance.Font);
+      return new Size((int)Math.Ceiling(size.Width) + 4, (int)Math.Ceiling(size.Height) + 2);
+    }
     public Control OwnerEdit => Item?.OwnerEdit as Control;
 
     public virtual void CalcViewInfo(Graphics g)
     {
       ClientRect = ContentRect = Bounds;
-      DisplayText = Item?.GetDisplayText(EditValue);
+      DisplayText = GetDisplayText();
     }
 
     public virtual void CalcViewInfo(Graphics g, MouseButtons buttons, Point mousePosition, Rectangle bounds)
@@ -771,7 +843,29 @@ namespace DevExpress.XtraEditors.ViewInfo
     public ButtonEditViewInfo(RepositoryItem item) : base(item) { }
     public new RepositoryItemButtonEdit Item => (RepositoryItemButtonEdit)base.Item;
     public List<EditorButtonObjectInfoArgs> ButtonInfoList { get; } = new List<EditorButtonObjectInfoArgs>();
-    protected virtual void CalcButtonsBounds() { }
+    public EditorButtonHotInfo HotInfo { get; } = new EditorButtonHotInfo();
+
+    /// <summary>Lays the visible buttons out from the right edge, each as wide as the editor is high.</summary>
+    protected virtual void CalcButtonsBounds()
+    {
+      ButtonInfoList.Clear();
+      int right = Bounds.Right;
+      foreach (EditorButton button in (IEnumerable<EditorButton>)Item.Buttons)
+      {
+        if (!button.Visible) continue;
+        int width = button.Width > 0 ? button.Width : Bounds.Height;
+        right -= width;
+        ButtonInfoList.Add(new EditorButtonObjectInfoArgs(button, button.Appearance) { Bounds = new Rectangle(right, Bounds.Y, width, Bounds.Height) });
+      }
+    }
+
+    public override void CalcViewInfo(Graphics g)
+    {
+      base.CalcViewInfo(g);
+      CalcButtonsBounds();
+    }
+
+    public EditorButtonObjectInfoArgs ButtonInfoByPoint(Point p) => ButtonInfoList.FirstOrDefault(b => b.Bounds.Contains(p));
   }
 
   public class PopupBaseEditViewInfo : ButtonEditViewInfo
@@ -809,6 +903,14 @@ namespace DevExpress.XtraEditors.ViewInfo
     public CheckEditViewInfo(RepositoryItem item) : base(item) { }
     public new RepositoryItemCheckEdit Item => (RepositoryItemCheckEdit)base.Item;
     public CheckState CheckState => Item.GetStateByValue(EditValue);
+    public bool RefreshDisplayText { get; set; }
+
+    /// <summary>Takes the value from the owning editor again.</summary>
+    public void UpdateEditValue()
+    {
+      if (Item.OwnerEdit != null) EditValue = Item.OwnerEdit.EditValue;
+      if (RefreshDisplayText) { DisplayText = GetDisplayText(); RefreshDisplayText = false; }
+    }
     public Rectangle CheckRect { get; set; }
     public Rectangle CaptionRect { get; set; }
     public BaseCheckObjectInfoArgs CheckInfo { get; } = new BaseCheckObjectInfoArgs();
@@ -827,7 +929,6 @@ namespace DevExpress.XtraEditors.ViewInfo
     }
   }
 
-  public enum TextGlyphDrawModeEnum { Text, Glyph, TextGlyph }
 }
 
 namespace DevExpress.Utils.Drawing
@@ -943,7 +1044,9 @@ namespace DevExpress.XtraEditors.Drawing
 
   public class ListBoxItemObjectInfoArgs : StyleObjectInfoArgs
   {
-    public ListBoxItemObjectInfoArgs(BaseListBoxViewInfo viewInfo, object item, int index, Rectangle bounds) { ViewInfo = viewInfo; ItemInfo = item; Index = index; Bounds = bounds; }
+    public ListBoxItemObjectInfoArgs(BaseListBoxViewInfo viewInfo, object item, int index, Rectangle bounds) { ViewInfo = viewInfo; ItemInfo = item; Index = index; Bounds = bounds; TextRect = bounds; }
+    public DrawItemState ItemState { get; set; }
+    public Rectangle TextRect { get; set; }
     public BaseListBoxViewInfo ViewInfo { get; }
     public object ItemInfo { get; }
     public int Index { get; }
@@ -973,6 +1076,7 @@ namespace DevExpress.XtraEditors.Popup
   /// <summary>The drop-down window of a popup editor.</summary>
   public class PopupBaseForm : Form
   {
+    protected virtual void SetupButtons() { }
     public PopupBaseForm(PopupBaseEdit ownerEdit)
     {
       OwnerEdit = ownerEdit;
@@ -994,7 +1098,7 @@ namespace DevExpress.XtraEditors.Popup
     public virtual void HidePopupForm() => Hide();
     protected virtual Size CalcFormSizeCore() => Size;
     protected virtual void UpdateControlPositionsCore() { }
-    public virtual void ResetState() { }
+    protected virtual void ResetState() { }
     public virtual void ClosePopup(PopupCloseMode closeMode) => HidePopupForm();
   }
 
@@ -1064,10 +1168,25 @@ namespace DevExpress.XtraEditors.Filtering
 namespace DevExpress.XtraEditors.Drawing
 {
   /// <summary>Draws a grid group row for the column's editor.</summary>
-  public class BaseEditorGroupRowPainter
+  public class EditorGroupRowArgs : StyleObjectInfoArgs
   {
-    public virtual void DrawGroupRow(ObjectInfoArgs e, string text) =>
-      TextRenderer.DrawText(e.Graphics, text, Control.DefaultFont, e.Bounds, SystemColors.ControlText, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+    public EditorGroupRowArgs(object editValue, string displayText) { EditValue = editValue; DisplayText = displayText; }
+    public object EditValue { get; }
+    public string DisplayText { get; set; }
+    public RepositoryItem Properties { get; set; }
+    public Color ForeColor => Appearance.ForeColor.IsEmpty ? SystemColors.ControlText : Appearance.ForeColor;
+  }
+
+  public class BaseEditorGroupRowPainter : ObjectPainter
+  {
+    public override void DrawObject(ObjectInfoArgs e)
+    {
+      if (e is EditorGroupRowArgs args)
+        args.Appearance.DrawString(args.Cache, args.DisplayText, args.Bounds, args.Cache.GetSolidBrush(args.ForeColor));
+    }
+
+    protected Size CalcTextSize(ObjectInfoArgs e, string text, int maxWidth) =>
+      Size.Ceiling(e.Graphics.MeasureString(text ?? string.Empty, (e as StyleObjectInfoArgs)?.Appearance.Font ?? Control.DefaultFont, maxWidth > 0 ? maxWidth : int.MaxValue));
   }
 
   public class ImageComboBoxEditorGroupRowPainter : BaseEditorGroupRowPainter { }

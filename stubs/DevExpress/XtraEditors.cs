@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
@@ -128,7 +129,28 @@ namespace DevExpress.XtraEditors
 
     public virtual bool DoValidate() => true;
 
-    public virtual void SendKey(object message, KeyEventArgs e) => OnKeyDown(e);
+    public bool EnterMoveNextControl { get; set; }
+    public Image ErrorIcon { get; set; }
+    public ErrorIconAlignment ErrorIconAlignment { get; set; } = ErrorIconAlignment.MiddleRight;
+    public bool UseOptimizedRendering { get; set; }
+
+    private BaseEditViewInfo viewInfo;
+    public BaseEditViewInfo ViewInfo => viewInfo ?? (viewInfo = Properties.CreateViewInfo());
+
+    protected virtual void OnPropertiesChanged() => Invalidate();
+
+    /// <summary>Passes a key to the editor as if it was typed into it.</summary>
+    public virtual void SendKey(object message, KeyEventArgs e) => SendKey(e);
+    public void SendKey(KeyEventArgs e) { OnKeyDown(e); if (EnterMoveNextControl && e.KeyCode == Keys.Enter && !e.Handled) Parent?.SelectNextControl(this, true, true, true, true); }
+    public void SendKeyUp(KeyEventArgs e) => OnKeyUp(e);
+    public void SendMouse(MouseEventArgs e) => OnMouseDown(e);
+    public void SendMouseUp(Point location, MouseButtons buttons) => OnMouseUp(new MouseEventArgs(buttons, 1, location.X, location.Y, 0));
+
+    protected override void OnKeyDown(KeyEventArgs e)
+    {
+      base.OnKeyDown(e);
+      if (EnterMoveNextControl && e.KeyCode == Keys.Enter && !e.Handled) { Parent?.SelectNextControl(this, true, true, true, true); e.Handled = true; }
+    }
 
     public virtual void Reset() => EditValue = null;
 
@@ -174,6 +196,21 @@ namespace DevExpress.XtraEditors
 
     public TextBox MaskBox => maskBox;
 
+    /// <summary>The view info, with the mask box where the hosted TextBox is.</summary>
+    public new TextEditViewInfo ViewInfo
+    {
+      get
+      {
+        TextEditViewInfo vi = base.ViewInfo as TextEditViewInfo;
+        if (vi == null) return null;
+        vi.Bounds = ClientRectangle;
+        vi.EditValue = EditValue;
+        vi.CalcViewInfo(null);
+        vi.MaskBoxRect = maskBox.Bounds;
+        return vi;
+      }
+    }
+
     /// <summary>Typed text becomes the edit value through the ParseEditValue event, else as the string.</summary>
     internal object ParseText(string text)
     {
@@ -199,7 +236,10 @@ namespace DevExpress.XtraEditors
       set => EditValue = value;
     }
 
-    protected virtual MaskManager CreateMaskManager(MaskProperties mask) => null;
+    protected virtual MaskManager CreateMaskManager(MaskProperties mask) => BaseCreateMaskManager(mask);
+    protected virtual MaskManager BaseCreateMaskManager(MaskProperties mask) =>
+      mask.MaskType == MaskType.DateTime || mask.MaskType == MaskType.DateTimeAdvancingCaret
+        ? new DateTimeMaskManagerCore(mask.EditMask, false, mask.Culture ?? System.Globalization.CultureInfo.CurrentCulture, true) : null;
 
     public int SelectionStart { get => maskBox.SelectionStart; set => maskBox.SelectionStart = value; }
     public int SelectionLength { get => maskBox.SelectionLength; set => maskBox.SelectionLength = value; }
@@ -234,6 +274,15 @@ namespace DevExpress.XtraEditors
     }
 
     protected virtual void OnPressButton(Drawing.EditorButtonObjectInfoArgs buttonInfo) { }
+
+    /// <summary>Clicks the button at the point, or the first visible button when none is there.</summary>
+    public void DoButtonClickAtPoint(Point p)
+    {
+      ButtonEditViewInfo vi = ViewInfo as ButtonEditViewInfo;
+      if (vi != null) { vi.Bounds = ClientRectangle; vi.CalcViewInfo(null); }
+      EditorButton button = vi?.ButtonInfoByPoint(p)?.Button ?? Properties.Buttons.VisibleButton(0);
+      if (button != null) PerformClick(button);
+    }
   }
 
   /// <summary>An editor with a drop-down form.</summary>
@@ -253,6 +302,9 @@ namespace DevExpress.XtraEditors
     public PopupBaseForm PopupForm => popupForm;
 
     protected virtual PopupBaseForm CreatePopupForm() => null;
+    protected virtual bool AllowPopupTabOut => true;
+    protected virtual void OnPopupShown() { }
+    protected virtual Size CalcPopupFormSize() => popupForm?.Size ?? new Size(Width, 200);
 
     public virtual void ShowPopup()
     {
@@ -261,7 +313,12 @@ namespace DevExpress.XtraEditors
       Properties.RaiseQueryPopUp(args);
       if (args.Cancel) return;
       if (popupForm == null) popupForm = CreatePopupForm();
-      popupForm?.ShowPopupForm();
+      if (popupForm != null)
+      {
+        popupForm.Size = CalcPopupFormSize();
+        popupForm.ShowPopupForm();
+        OnPopupShown();
+      }
       Popup?.Invoke(this, EventArgs.Empty);
       Properties.RaisePopup(EventArgs.Empty);
     }
@@ -287,6 +344,7 @@ namespace DevExpress.XtraEditors
   {
     public event EventHandler SelectedIndexChanged;
     public event EventHandler SelectedValueChanged;
+    public event ListBoxDrawItemEventHandler DrawItem;
 
     internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemComboBox();
     public new RepositoryItemComboBox Properties => (RepositoryItemComboBox)base.Properties;
@@ -303,18 +361,21 @@ namespace DevExpress.XtraEditors
       set => EditValue = value;
     }
 
+    internal virtual int ItemHeightForPopup => Font.Height + 2;
+
     /// <summary>The drop-down lists the items; picking one sets the value.</summary>
     public override void ShowPopup()
     {
       base.ShowPopup();
       if (PopupForm != null || Properties.Items.Count == 0) return;
-      ContextMenuStrip strip = new ContextMenuStrip();
-      for (int i = 0; i < Properties.Items.Count; i++)
-      {
-        int index = i;
-        strip.Items.Add(Properties.Items[i]?.ToString(), null, (s, e) => SelectedIndex = index);
-      }
-      strip.Show(this, new Point(0, Height));
+      ListBoxControl list = new ListBoxControl { IntegralHeight = false, Width = Width, Height = Math.Min(Properties.DropDownRows, Properties.Items.Count) * ItemHeightForPopup + 4 };
+      foreach (object item in Properties.Items) list.Items.Add(item);
+      list.SelectedIndex = SelectedIndex;
+      ToolStripDropDown dropDown = new ToolStripDropDown { Padding = Padding.Empty };
+      list.DrawItem += (s, e) => DrawItem?.Invoke(this, e);
+      list.Click += (s, e) => { SelectedIndex = list.SelectedIndex; dropDown.Close(); };
+      dropDown.Items.Add(new ToolStripControlHost(list) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, Size = list.Size });
+      dropDown.Show(this, new Point(0, Height));
     }
 
     protected override void OnEditValueChanged()
@@ -330,6 +391,8 @@ namespace DevExpress.XtraEditors
   {
     internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemImageComboBox();
     public new RepositoryItemImageComboBox Properties => (RepositoryItemImageComboBox)base.Properties;
+
+    internal override int ItemHeightForPopup => 18;
 
     public override int SelectedIndex
     {
@@ -516,7 +579,18 @@ namespace DevExpress.XtraEditors
       set { Properties.Caption = value; checkBox.Text = value; }
     }
 
-    public CheckState CheckState
+    /// <summary>The view info with the current value.</summary>
+    public new CheckEditViewInfo ViewInfo
+    {
+      get
+      {
+        CheckEditViewInfo vi = base.ViewInfo as CheckEditViewInfo;
+        if (vi != null && !vi.RefreshDisplayText) { vi.Bounds = ClientRectangle; vi.EditValue = EditValue; vi.CalcViewInfo(null); }
+        return vi;
+      }
+    }
+
+    public virtual CheckState CheckState
     {
       get => Properties.GetStateByValue(EditValue);
       set => EditValue = Properties.GetValueByState(value);
@@ -528,7 +602,7 @@ namespace DevExpress.XtraEditors
       set => CheckState = value ? CheckState.Checked : CheckState.Unchecked;
     }
 
-    public void Toggle() => Checked = !Checked;
+    public virtual void Toggle() => Checked = !Checked;
 
     protected override void OnEditValueChanged()
     {
@@ -564,7 +638,13 @@ namespace DevExpress.XtraEditors
     public string ToolTip { get; set; }
     public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
 
+    public ImageAlignToText ImageAlignToText { get; set; }
+
+    private BaseStyleControlViewInfo viewInfo;
+    protected BaseStyleControlViewInfo ViewInfo => viewInfo ?? (viewInfo = CreateViewInfo());
     protected virtual BaseStyleControlViewInfo CreateViewInfo() => new LabelControlViewInfo(this);
+
+    protected virtual void OnLookAndFeelChanged(object sender, EventArgs e) => Invalidate();
 
     protected virtual void OnHyperlinkClick(HyperlinkClickEventArgs e) => HyperlinkClick?.Invoke(this, e);
   }
@@ -583,8 +663,23 @@ namespace DevExpress.XtraEditors
     public string ToolTip { get; set; }
     public BorderStyles ButtonStyle { get; set; }
 
+    private BaseStyleControlViewInfo viewInfo;
+    protected BaseStyleControlViewInfo ViewInfo => viewInfo ?? (viewInfo = CreateViewInfo());
     protected virtual BaseStyleControlViewInfo CreateViewInfo() => new SimpleButtonViewInfo(this);
+
+    protected virtual void OnLookAndFeelChanged(object sender, EventArgs e) => Invalidate();
+
+    /// <summary>The size that shows the whole caption and image.</summary>
+    public virtual Size CalcBestSize()
+    {
+      int maxWidth = (ViewInfo as SimpleButtonViewInfo)?.MaxTextWidth ?? 0;
+      return GetPreferredSize(new Size(maxWidth > 0 ? maxWidth : 0, 0));
+    }
+
+    public virtual Size CalcBestSize(int maxWidth) => GetPreferredSize(new Size(maxWidth, 0));
   }
+
+  public enum ImageAlignToText { None, LeftTop, LeftCenter, LeftBottom, RightTop, RightCenter, RightBottom, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
 
   public class DropDownButton : SimpleButton
   {
@@ -644,6 +739,8 @@ namespace DevExpress.XtraEditors
   public class SplitContainerControl : SplitContainer
   {
     public Control Panel1Control => Panel1;
+    public SplitContainerControl() { SplitterMoved += (s, e) => OnSplitterPositionChanged(); }
+    protected virtual void OnSplitterPositionChanged() { }
     public bool Horizontal
     {
       get => Orientation == Orientation.Vertical;
@@ -685,36 +782,132 @@ namespace DevExpress.XtraEditors
 
   public delegate void ListBoxDrawItemEventHandler(object sender, ListBoxDrawItemEventArgs e);
 
+  /// <summary>The items of a list box control, with update batching.</summary>
+  public class ListBoxItemCollection : IList
+  {
+    private readonly BaseListBoxControl owner;
+    internal ListBoxItemCollection(BaseListBoxControl owner) { this.owner = owner; }
+    private ListBox.ObjectCollection Inner => owner.InnerItems;
+
+    public object this[int index] { get => Inner[index]; set => Inner[index] = value; }
+    public int Count => Inner.Count;
+    public bool IsReadOnly => false;
+    public bool IsFixedSize => false;
+    public object SyncRoot => this;
+    public bool IsSynchronized => false;
+    public int Add(object item) => Inner.Add(item);
+    public void AddRange(object[] items) => Inner.AddRange(items);
+    public void Clear() => Inner.Clear();
+    public bool Contains(object item) => Inner.Contains(item);
+    public int IndexOf(object item) => Inner.IndexOf(item);
+    public void Insert(int index, object item) => Inner.Insert(index, item);
+    public void Remove(object item) => Inner.Remove(item);
+    public void RemoveAt(int index) => Inner.RemoveAt(index);
+    public void CopyTo(Array array, int index) => ((ICollection)Inner).CopyTo(array, index);
+    public IEnumerator GetEnumerator() => Inner.GetEnumerator();
+    public void BeginUpdate() => owner.BeginUpdate();
+    public void EndUpdate() => owner.EndUpdate();
+  }
+
+  /// <summary>Filters the items of a list box by criteria over their Text (and Value) properties.</summary>
+  public class ListBoxDataAdapter
+  {
+    private readonly BaseListBoxControl owner;
+    private List<object> all;
+    private object filterCriteria;
+
+    internal ListBoxDataAdapter(BaseListBoxControl owner) { this.owner = owner; }
+
+    /// <summary>A CriteriaOperator, or null or the empty string for no filter.</summary>
+    public object FilterCriteria
+    {
+      get => filterCriteria;
+      set
+      {
+        filterCriteria = value;
+        if (all == null) all = owner.InnerItems.Cast<object>().ToList();
+        Data.Filtering.CriteriaOperator criteria = value as Data.Filtering.CriteriaOperator;
+        owner.BeginUpdate();
+        try
+        {
+          owner.InnerItems.Clear();
+          foreach (object item in all)
+            if (ReferenceEquals(criteria, null) || criteria.Fit(name => name == "Text" ? owner.GetItemText(item) : TypeDescriptor.GetProperties(item).Find(name, true)?.GetValue(item)))
+              owner.InnerItems.Add(item);
+        }
+        finally { owner.EndUpdate(); }
+        if (ReferenceEquals(criteria, null)) all = null;
+      }
+    }
+  }
+
   /// <summary>A list on a WinForms ListBox.</summary>
   public class BaseListBoxControl : ListBox
   {
+    private ListBoxItemCollection items;
+    private ListBoxDataAdapter dataAdapter;
+    private int updateCount;
+
     public BaseListBoxControl() { DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed; }
 
     public new event ListBoxDrawItemEventHandler DrawItem;
 
+    internal ObjectCollection InnerItems => base.Items;
+    public new ListBoxItemCollection Items => items ?? (items = new ListBoxItemCollection(this));
+    protected ListBoxDataAdapter DataAdapter => dataAdapter ?? (dataAdapter = new ListBoxDataAdapter(this));
     public AppearanceObject Appearance { get; } = new AppearanceObject();
-    public new BorderStyles BorderStyle { get; set; }
     public bool HotTrackItems { get; set; }
     public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
     public ToolTipController ToolTipController { get; set; }
+    public SortOrder SortOrder { get => Sorted ? SortOrder.Ascending : SortOrder.None; set => Sorted = value != SortOrder.None; }
+    public new SelectedItemCollection SelectedItems => new SelectedItemCollection(this);
+
+    public class SelectedItemCollection : ICollection
+    {
+      private readonly BaseListBoxControl owner;
+      public SelectedItemCollection(BaseListBoxControl owner) { this.owner = owner; }
+      public int Count => ((ListBox)owner).SelectedItems.Count;
+      public object this[int index] => ((ListBox)owner).SelectedItems[index];
+      public object SyncRoot => this;
+      public bool IsSynchronized => false;
+      public void CopyTo(Array array, int index) => ((ICollection)((ListBox)owner).SelectedItems).CopyTo(array, index);
+      public IEnumerator GetEnumerator() => ((ListBox)owner).SelectedItems.GetEnumerator();
+    }
 
     protected virtual BaseStyleControlViewInfo CreateViewInfo() => new BaseListBoxViewInfo(this);
 
-    public object GetItem(int index) => index >= 0 && index < Items.Count ? Items[index] : null;
+    public new virtual void BeginUpdate() { updateCount++; base.BeginUpdate(); }
+    public new virtual void EndUpdate() { if (updateCount > 0) updateCount--; base.EndUpdate(); }
+    protected bool IsUpdating => updateCount > 0;
+
+    public object GetItem(int index) => index >= 0 && index < InnerItems.Count ? InnerItems[index] : null;
     public virtual string GetItemText(int index) => GetItemText(GetItem(index));
-    public int IndexFromPoint(Point p) => base.IndexFromPoint(p);
-    public Rectangle GetItemRectangle(int index) => base.GetItemRectangle(index);
+    public object GetItemValue(int index) => GetDataSourceValue(index, ValueMember);
+
+    /// <summary>The member's value of the item (the item itself without a member).</summary>
+    protected virtual object GetDataSourceValue(int index, string dataMember)
+    {
+      object item = GetItem(index);
+      if (item == null || string.IsNullOrEmpty(dataMember)) return item is Controls.ImageListBoxItem li ? li.Value : item;
+      return TypeDescriptor.GetProperties(item).Find(dataMember, true)?.GetValue(item);
+    }
+
+    protected virtual void RaiseSelectedIndexChanged() => base.OnSelectedIndexChanged(EventArgs.Empty);
+    protected override void OnSelectedIndexChanged(EventArgs e) => RaiseSelectedIndexChanged();
+
+    protected virtual void OnMouseWheelCore(MouseEventArgs e) => base.OnMouseWheel(e);
+    protected override void OnMouseWheel(MouseEventArgs e) => OnMouseWheelCore(e);
 
     protected override void OnDrawItem(DrawItemEventArgs e)
     {
       if (e.Index < 0) { base.OnDrawItem(e); return; }
       using (Utils.Drawing.GraphicsCache cache = new Utils.Drawing.GraphicsCache(e.Graphics))
       {
-        ListBoxDrawItemEventArgs args = new ListBoxDrawItemEventArgs(cache, Appearance, e.Bounds, Items[e.Index], e.Index, e.State);
+        ListBoxDrawItemEventArgs args = new ListBoxDrawItemEventArgs(cache, Appearance, e.Bounds, InnerItems[e.Index], e.Index, e.State);
         DrawItem?.Invoke(this, args);
         if (args.Handled) return;
         e.DrawBackground();
-        TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+        TextRenderer.DrawText(e.Graphics, GetItemText(InnerItems[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
         e.DrawFocusRectangle();
       }
     }
@@ -729,19 +922,21 @@ namespace DevExpress.XtraEditors
 
   public class ImageListBoxControl : BaseImageListBoxControl { }
 
-  public class CheckedListBoxControl : BaseListBoxControl
+  /// <summary>A list of check boxes on a WinForms CheckedListBox.</summary>
+  public class CheckedListBoxControl : CheckedListBox
   {
-    public event Controls.ItemCheckEventHandler ItemCheck;
-    public CheckState GetItemCheckState(int index) => Items[index] is CheckedListBoxItem item ? item.CheckState : CheckState.Unchecked;
-    public bool GetItemChecked(int index) => GetItemCheckState(index) == CheckState.Checked;
-    public void SetItemChecked(int index, bool value) => SetItemCheckState(index, value ? CheckState.Checked : CheckState.Unchecked);
+    public CheckedListBoxControl() { CheckOnClick = true; }
 
-    public void SetItemCheckState(int index, CheckState state)
+    public new event Controls.ItemCheckEventHandler ItemCheck;
+
+    public AppearanceObject Appearance { get; } = new AppearanceObject();
+    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+    public SortOrder SortOrder { get => Sorted ? SortOrder.Ascending : SortOrder.None; set => Sorted = value != SortOrder.None; }
+
+    protected override void OnItemCheck(System.Windows.Forms.ItemCheckEventArgs e)
     {
-      if (!(Items[index] is CheckedListBoxItem item)) Items[index] = item = new CheckedListBoxItem(Items[index]);
-      item.CheckState = state;
-      ItemCheck?.Invoke(this, new Controls.ItemCheckEventArgs(index, state));
-      Invalidate();
+      base.OnItemCheck(e);
+      ItemCheck?.Invoke(this, new Controls.ItemCheckEventArgs(e.Index, e.NewValue));
     }
   }
 

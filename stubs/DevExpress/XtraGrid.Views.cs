@@ -93,16 +93,14 @@ namespace DevExpress.XtraGrid.Views.Grid
   public enum GridMenuType { User, Summary, Column, Group, Row }
   public enum GridState { Normal, Editing, EditingField, ColumnDragging, ColumnSizing, Selection, Scrolling }
   public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
-  public enum ShowFilterPanelMode { Default, ShowAlways, Never }
   public enum GridMultiSelectMode { RowSelect, CellSelect, CheckBoxRowSelect }
-  public enum EditorShowMode { Default, MouseDown, MouseUp, Click, MouseDownFocused }
   public enum NewItemRowPosition { None, Top, Bottom }
 
   public class GridOptionsView
   {
     public bool ShowColumnHeaders { get; set; } = true;
     public bool ShowIndicator { get; set; } = true;
-    public bool ShowVerticalLines { get; set; } = true;
+    public DefaultBoolean ShowVerticalLines { get; set; }
     public DefaultBoolean ShowVertLines { get; set; }
     public DefaultBoolean ShowHorzLines { get; set; }
     public bool ShowGroupPanel { get; set; } = true;
@@ -119,27 +117,11 @@ namespace DevExpress.XtraGrid.Views.Grid
     public NewItemRowPosition NewItemRowPosition { get; set; }
   }
 
-  public class GridOptionsBehavior
-  {
-    public bool Editable { get; set; } = true;
-    public bool ReadOnly { get; set; }
-    public bool AutoSelectAllInEditor { get; set; } = true;
-    public EditorShowMode EditorShowMode { get; set; }
-    public bool ImmediateUpdateRowPosition { get; set; } = true;
-    public bool AllowIncrementalSearch { get; set; }
-    public bool AutoPopulateColumns { get; set; } = true;
-    public bool FocusLeaveOnTab { get; set; }
-  }
+  public class GridOptionsBehavior : ColumnViewOptionsBehavior { }
 
-  public class GridOptionsSelection
+  public class GridOptionsSelection : ColumnViewOptionsSelection
   {
-    public bool MultiSelect { get; set; }
     public GridMultiSelectMode MultiSelectMode { get; set; }
-    public bool EnableAppearanceFocusedCell { get; set; } = true;
-    public bool EnableAppearanceFocusedRow { get; set; } = true;
-    public bool EnableAppearanceHideSelection { get; set; } = true;
-    public bool UseIndicatorForSelection { get; set; } = true;
-    public bool InvertSelection { get; set; }
   }
 
   public class GridOptionsMenu
@@ -191,13 +173,12 @@ namespace DevExpress.XtraGrid.Views.Grid
     public AppearanceObject GroupRow { get; } = new AppearanceObject();
   }
 
-  public class RowCellClickEventArgs : MouseEventArgs
+  public class RowCellClickEventArgs : DXMouseEventArgs
   {
     public RowCellClickEventArgs(DXMouseEventArgs e, int rowHandle, GridColumn column) : base(e.Button, e.Clicks, e.X, e.Y, e.Delta) { RowHandle = rowHandle; Column = column; }
     public int RowHandle { get; }
     public GridColumn Column { get; }
     public object CellValue { get; set; }
-    public bool Handled { get; set; }
   }
 
   public delegate void RowCellClickEventHandler(object sender, RowCellClickEventArgs e);
@@ -259,8 +240,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     protected override string ViewName => "GridView";
     public GridOptionsView OptionsView { get; } = new GridOptionsView();
-    public GridOptionsBehavior OptionsBehavior { get; } = new GridOptionsBehavior();
-    public GridOptionsSelection OptionsSelection { get; } = new GridOptionsSelection();
     public GridOptionsMenu OptionsMenu { get; } = new GridOptionsMenu();
     public GridOptionsCustomization OptionsCustomization { get; } = new GridOptionsCustomization();
     public GridOptionsNavigation OptionsNavigation { get; } = new GridOptionsNavigation();
@@ -269,7 +248,6 @@ namespace DevExpress.XtraGrid.Views.Grid
     public GridViewAppearances Appearance { get; } = new GridViewAppearances();
     public new GridViewInfo ViewInfo => (GridViewInfo)base.ViewInfo;
     public GridState State { get => ActiveEditor != null ? GridState.Editing : state; protected set => state = value; }
-    public override bool IsMultiSelect => OptionsSelection.MultiSelect;
     public bool IsCellSelect => OptionsSelection.MultiSelect && OptionsSelection.MultiSelectMode == GridMultiSelectMode.CellSelect;
     public int GroupCount => Columns.Count(c => c.GroupIndex >= 0);
     public int RowHeight { get; set; } = -1;
@@ -298,7 +276,8 @@ namespace DevExpress.XtraGrid.Views.Grid
     public virtual int GetColumnMinWidth(GridColumn column) => column.MinWidth;
     public virtual int GetColumnMaxWidth(GridColumn column) => column.MaxWidth > 0 ? column.MaxWidth : int.MaxValue;
 
-    public GridHitInfo CalcHitInfo(Point pt) => ViewInfo.CalcHitInfo(pt);
+    public new GridHitInfo CalcHitInfo(Point pt) => ViewInfo.CalcHitInfo(pt);
+    protected override Base.ViewInfo.BaseHitInfo CalcHitInfoCore(Point pt) => CalcHitInfo(pt);
     public GridHitInfo CalcHitInfo(int x, int y) => CalcHitInfo(new Point(x, y));
 
     public GridCellInfo GetCellInfo(int rowHandle, GridColumn column) => ViewInfo.GetGridCellInfo(rowHandle, column);
@@ -385,7 +364,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
   public enum GridHitTest { None, Column, ColumnEdge, RowCell, Row, RowIndicator, RowDetailIndicator, RowGroupCaption, RowPreview, EmptyRow, GroupPanel, GroupPanelColumn, FilterPanel, FilterPanelCustomizeButton, Footer, ColumnButton }
 
   /// <summary>What lies under a point of the grid.</summary>
-  public partial class GridHitInfo
+  public partial class GridHitInfo : Base.ViewInfo.BaseHitInfo
   {
     public GridHitTest HitTest { get; set; }
     public Point HitPoint { get; set; }
@@ -402,11 +381,19 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
     public bool IsValid => View != null;
   }
 
+  public class GridColumnInfo
+  {
+    public int StartRow { get; set; }
+    public int RowCount { get; set; } = 1;
+  }
+
   public partial class GridColumnInfoArgs : StyleObjectInfoArgs
   {
     public GridColumnInfoArgs(GridColumn column) { Column = column; }
     public GridColumn Column { get; }
     public string Caption => Column?.GetCaption();
+    public Rectangle CaptionRect { get; set; }
+    public GridColumnInfo Info { get; } = new GridColumnInfo();
   }
 
   /// <summary>A row as the grid lays it out.</summary>
@@ -416,6 +403,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
     public GridRowInfo(int rowHandle) { RowHandle = rowHandle; }
     public int RowHandle { get; set; }
     public int RowLineHeight { get; set; } = 20;
+    public int VisibleIndex { get; set; } = -1;
   }
 
   public class GridDataRowInfo : GridRowInfo
@@ -528,6 +516,7 @@ namespace DevExpress.XtraGrid.Views.Grid.Handler
 
 namespace DevExpress.XtraGrid.Views.Card
 {
+  using DevExpress.XtraGrid.Views.Base;
   public class CardOptionsView
   {
     public bool ShowQuickCustomizeButton { get; set; } = true;
@@ -537,15 +526,15 @@ namespace DevExpress.XtraGrid.Views.Card
     public bool ShowEmptyFields { get; set; } = true;
     public bool ShowCardExpandButton { get; set; } = true;
     public bool ShowCardCaption { get; set; } = true;
+    public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
   }
 
-  public class CardOptionsBehavior
+  public class CardOptionsBehavior : ColumnViewOptionsBehavior
   {
     public bool FieldAutoHeight { get; set; }
     public bool AutoHorzWidth { get; set; }
     public bool AutoFocusNewCard { get; set; }
     public bool AllowExpandCollapse { get; set; } = true;
-    public bool Editable { get; set; } = true;
   }
 
   /// <summary>Rows as cards of caption/value fields; shown by the grid as rows.</summary>
@@ -554,13 +543,15 @@ namespace DevExpress.XtraGrid.Views.Card
     public CardView() { }
     protected override string ViewName => "CardView";
     public CardOptionsView OptionsView { get; } = new CardOptionsView();
-    public CardOptionsBehavior OptionsBehavior { get; } = new CardOptionsBehavior();
-    public Grid.GridOptionsSelection OptionsSelection { get; } = new Grid.GridOptionsSelection();
+    public new CardOptionsBehavior OptionsBehavior => (CardOptionsBehavior)base.OptionsBehavior;
+    protected override ColumnViewOptionsBehavior CreateOptionsBehavior() => new CardOptionsBehavior();
     public string CardCaptionFormat { get; set; }
     public int CardWidth { get; set; } = 200;
     public int MaximumCardColumns { get; set; } = -1;
 
-    public Card.ViewInfo.CardHitInfo CalcHitInfo(Point pt)
+    protected override Base.ViewInfo.BaseHitInfo CalcHitInfoCore(Point pt) => CalcHitInfo(pt);
+
+    public new Card.ViewInfo.CardHitInfo CalcHitInfo(Point pt)
     {
       Card.ViewInfo.CardHitInfo info = new Card.ViewInfo.CardHitInfo { HitPoint = pt };
       if (GridControl == null) return info;
@@ -611,7 +602,7 @@ namespace DevExpress.XtraGrid.Views.Card.ViewInfo
 {
   public enum CardHitTest { None, Card, CardCaption, Field, FieldCaption, FieldValue, FieldPopupActionArea, CardExpandButton }
 
-  public class CardHitInfo
+  public class CardHitInfo : Base.ViewInfo.BaseHitInfo
   {
     public CardHitTest HitTest { get; set; }
     public Point HitPoint { get; set; }
@@ -676,7 +667,6 @@ namespace DevExpress.XtraGrid.Views.WinExplorer
     protected override string ViewName => "WinExplorerView";
     public WinExplorerViewColumns ColumnSet { get; } = new WinExplorerViewColumns();
     public WinExplorerViewOptionsView OptionsView { get; } = new WinExplorerViewOptionsView();
-    public Grid.GridOptionsSelection OptionsSelection { get; } = new Grid.GridOptionsSelection();
   }
 }
 

@@ -739,10 +739,8 @@ namespace DevExpress.XtraGrid.Views.Base
     public List<GridColumn> SortedColumns => Columns.Where(c => c.SortOrder != ColumnSortOrder.None).OrderBy(c => c.SortIndex).ToList();
     public override bool IsEmpty => RowCount == 0;
     public virtual int RowCount => dataController.VisibleRowCount;
-    public int DataRowCount => dataController.VisibleRowCount;
-    public int SelectedRowsCount => selectedRows.Count;
-    public bool OptionsSelectionMultiSelect { get; set; }
-    public virtual bool IsMultiSelect => OptionsSelectionMultiSelect;
+    public int SelectedRowsCount => dataController.Selection.Count;
+    public virtual bool IsMultiSelect => OptionsSelection.MultiSelect;
     public RepositoryItem DefaultEdit { get; set; }
 
     public string ActiveFilterString
@@ -841,6 +839,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public void SetRowCellValue(int rowHandle, string fieldName, object value) => SetRowCellValue(rowHandle, Columns.ColumnByFieldName(fieldName), value);
     public void SetFocusedRowCellValue(GridColumn column, object value) => SetRowCellValue(FocusedRowHandle, column, value);
+    public void SetFocusedRowCellValue(string fieldName, object value) => SetRowCellValue(FocusedRowHandle, fieldName, value);
 
     internal RepositoryItem GetDefaultColumnEdit(GridColumn column)
     {
@@ -922,7 +921,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public virtual void InvalidateRow(int rowHandle) => GridControl?.InvalidateRow(rowHandle >= 0 && rowHandle < (GridControl?.RowCount ?? 0) ? rowHandle : 0);
 
-    public virtual void ShowEditor()
+    internal void ShowEditorCore()
     {
       CancelEventArgs args = new CancelEventArgs();
       ShowingEditor?.Invoke(this, args);

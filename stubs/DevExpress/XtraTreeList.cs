@@ -23,6 +23,9 @@ namespace DevExpress.XtraTreeList
   public enum TreeListState { Regular, NodePressed, Editing, ColumnDragging, ColumnSizing, IncrementalSearch, Design }
   public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowOnlyInEditor }
   public enum LineStyle { None, Percent50, Solid, Dark, Light, Wide, Large }
+  public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
+
+  public delegate void NodeEventHandler(object sender, NodeEventArgs e);
 
   public class NodeEventArgs : EventArgs
   {
@@ -100,6 +103,7 @@ namespace DevExpress.XtraTreeList
     public bool ShowRoot { get; set; } = true;
     public bool ShowButtons { get; set; } = true;
     public bool ShowCheckBoxes { get; set; }
+    public DrawFocusRectStyle FocusRectStyle { get; set; } = DrawFocusRectStyle.CellFocus;
   }
 
   public class TreeListOptionsBehavior
@@ -140,6 +144,7 @@ namespace DevExpress.XtraTreeList
     public event GetStateImageEventHandler GetStateImage;
     public event BeforeExpandEventHandler BeforeExpand;
     public event FocusedNodeChangedEventHandler FocusedNodeChanged;
+    public event NodeEventHandler AfterFocusNode;
     public event CellValueChangedEventHandler CellValueChanged;
     public event CustomDrawNodeCellEventHandler CustomDrawNodeCell;
 
@@ -171,6 +176,7 @@ namespace DevExpress.XtraTreeList
         focusedNode = value;
         if (value?.ViewNode != null && SelectedNode != value.ViewNode) SelectedNode = value.ViewNode;
         FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs(old, value));
+        AfterFocusNode?.Invoke(this, new NodeEventArgs(value));
       }
     }
 
@@ -227,6 +233,8 @@ namespace DevExpress.XtraTreeList
     }
 
     public TreeListNode AppendNode(object nodeData, int parentNodeId) => AppendNode(nodeData, FindNodeByID(parentNodeId));
+    public TreeListNode AppendNode(object nodeData, int parentNodeId, object tag) => AppendNode(nodeData, FindNodeByID(parentNodeId), tag);
+    public void SetFocusedNode(TreeListNode node) => FocusedNode = node;
 
     public TreeListNode FindNodeByID(int id)
     {
@@ -279,7 +287,7 @@ namespace DevExpress.XtraTreeList
       if (node.ViewNode == null) return;
       TreeListColumn first = VisibleColumns.FirstOrDefault();
       object value = first != null ? node.GetValue(first) : node.GetValueCore(0);
-      node.ViewNode.Text = value?.ToString() ?? string.Empty;
+      node.ViewNode.Text = node.GetDisplayText(first != null ? (object)first : 0);
       node.ViewNode.Checked = node.CheckState == CheckState.Checked;
       GetStateImageEventArgs args = new GetStateImageEventArgs(node);
       GetStateImage?.Invoke(this, args);
@@ -383,7 +391,7 @@ namespace DevExpress.XtraTreeList.Nodes
     public int StateImageIndex { get; set; } = -1;
     public int ImageIndex { get; set; } = -1;
     public bool Focused => TreeList?.FocusedNode == this;
-    public bool Selected => Focused;
+    public bool Selected { get => Focused; set { if (value && TreeList != null) TreeList.FocusedNode = this; } }
     public bool Visible { get; set; } = true;
     public int Index => Owner?.IndexOf(this) ?? -1;
     internal TreeNode ViewNode { get; set; }
@@ -418,7 +426,7 @@ namespace DevExpress.XtraTreeList.Nodes
       TreeList?.OnNodeValueChanged(this, columnId as TreeListColumn ?? (index >= 0 && TreeList != null && index < TreeList.Columns.Count ? TreeList.Columns[index] : null), value);
     }
 
-    public string GetDisplayText(object columnId) => GetValue(columnId)?.ToString() ?? string.Empty;
+    public virtual string GetDisplayText(object columnId) => GetValue(columnId)?.ToString() ?? string.Empty;
 
     internal object GetValueCore(int index) => values.TryGetValue(index, out object v) ? v : null;
     internal void SetValueCore(int index, object value) => values[index] = value;

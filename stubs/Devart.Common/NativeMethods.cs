@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace Devart.Common
 {
-  public static class NativeMethods
+  public static partial class NativeMethods
   {
     [StructLayout(LayoutKind.Sequential)]
     public struct ICONINFO

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 
 namespace Devart.Common
 {
-  public static class UnsafeNativeMethods
+  public static partial class UnsafeNativeMethods
   {
     private static readonly bool IsWindows = Environment.OSVersion.Platform == PlatformID.Win32NT;
 

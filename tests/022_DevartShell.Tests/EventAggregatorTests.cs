@@ -34,13 +34,10 @@ namespace Devart.Shell.Tests
       numbers.Publish(4);
       Assert.Equal(new[] { 1, 2 }, all);
       Assert.Equal(new[] { 2, 4 }, even);
-    }
 
-    [Fact]
-    public void SenderFilterSeesThePublisher()
-    {
+      // The sender variant publishes (sender, payload); its filter sees the sender.
       var received = new List<string>();
-      var named = new EventAggregator().GetEvent<NamedEvent>();
+      var named = aggregator.GetEvent<NamedEvent>();
       object wanted = new object();
       named.Subscribe(received.Add, ThreadOption.PublisherThread, true, (sender, payload) => sender == wanted);
 

@@ -34,6 +34,18 @@ namespace Devart.Shell.Common
       return BlackColor.Replace(xaml, value);
     }
 
+    /// <summary>
+    /// Renders the XAML at its own size.
+    /// </summary>
+    public static Image Load(string xaml, bool adjustColors)
+    {
+      if (string.IsNullOrEmpty(xaml))
+        return null;
+      FrameworkElement element = LoadFrameworkElement(xaml);
+      element.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
+      return Load(xaml, (int)Math.Ceiling(element.DesiredSize.Width), (int)Math.Ceiling(element.DesiredSize.Height), adjustColors);
+    }
+
     public static Image Load(string xaml, int width, int height, bool adjustColors)
     {
       return Load(xaml, width, height, Color.Empty, Color.Empty, adjustColors);

@@ -34,7 +34,9 @@ namespace Licensing2
       }
       if (allowExceptions)
       {
-        throw new LicenseException(type, instance);
+        // LicenseException(type, instance) reads instance's type, so a type validated without an
+        // instance (LicenseManager.Validate(type)) gets the type-only exception.
+        throw instance == null ? new LicenseException(type) : new LicenseException(type, instance);
       }
       return null;
     }

@@ -3,17 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 
 namespace Devart.Shell.Common.AsyncOperation {
-	/// <summary>
-	/// Represents buffered asyn operation state
-	/// </summary>
-	public enum BufferAsyncOperationState {
-		/// <summary>Operation works asynhroniously</summary>
-		Running,
-		/// <summary>Operation finished and deinitialize internal state</summary>
-		Completed,
-		/// <summary>Operation is failed</summary>
-		Failed
-	}
+	// BufferAsyncOperationState: the fuller copy (with None) is BufferAsyncOperationState.cs.
 
 	/// <summary>
 	/// Represents asynchromous operation which peforms record buffer processing

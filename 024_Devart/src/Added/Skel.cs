@@ -1,3 +1,0 @@
-namespace Devart.Shell.Controls { public interface ICheckable {} public class LoadingCircle : System.Windows.Forms.Control {} public interface IWaitContainer {} public enum FilterModes { StartsWith } 
- public class HierarchyNavigationHistoryItem {} public class HierarchyNavigationTimer : System.Windows.Forms.Timer { public HierarchyNavigationTimer(System.ComponentModel.IContainer c) : base(c) {} } public class HierarchyUnfoldingEventArgs : System.EventArgs {} public class EditorValueException : System.Exception {} }
-namespace Devart.Shell { public class FindReplaceUtils {} public class FindTextHexEngine {} public static class XmlHelper {} }
