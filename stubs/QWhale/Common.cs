@@ -1,17 +1,56 @@
-// Stand-in for the QWhale syntax editor (not served): Common, written from the project's callers.
+// Stand-in for the QWhale syntax editor (not served): QWhale.Common, written from the project's callers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Windows.Forms;
 
 namespace QWhale.Common
 {
-  public interface IRange { }
-  public interface INotifier { }
-  public interface IStringList { }
-  public interface IControl { }
-  public interface INavigate { }
-  public enum EditBorderStyle { }
-  public class KeyList  { }
+  public enum EditBorderStyle { None, FixedSingle, Fixed3D, System }
+
+  /// <summary>A text range from StartPoint to EndPoint (X = column, Y = line).</summary>
+  public interface IRange
+  {
+    Point StartPoint { get; set; }
+    Point EndPoint { get; set; }
+  }
+
+  /// <summary>A plain text range.</summary>
+  public class Range : IRange
+  {
+    public Range() { }
+    public Range(Point startPoint, Point endPoint) { StartPoint = startPoint; EndPoint = endPoint; }
+    public Range(int startX, int startY, int endX, int endY) : this(new Point(startX, startY), new Point(endX, endY)) { }
+    public Point StartPoint { get; set; }
+    public Point EndPoint { get; set; }
+    public bool IsEmpty => StartPoint == EndPoint;
+  }
+
+  public interface INotifier
+  {
+    void AddNotifier(object sender);
+    void RemoveNotifier(object sender);
+    void Notify();
+  }
+
+  public interface IStringList
+  {
+    int Count { get; }
+    string this[int index] { get; set; }
+    string Text { get; set; }
+  }
+
+  public interface IControl
+  {
+    IntPtr Handle { get; }
+    bool Focused { get; }
+  }
+
+  public interface INavigate
+  {
+    Point Position { get; set; }
+  }
+
+  /// <summary>A sorted list of keys.</summary>
+  public class KeyList<TKey, TValue> : SortedList<TKey, TValue> { }
 }

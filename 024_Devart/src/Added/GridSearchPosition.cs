@@ -15,6 +15,13 @@ namespace jQO2
       GkSY = column;
     }
 
+    /// <summary>Copies the other position into this one (the path is copied, not shared).</summary>
+    public void QkSh(ukSI other)
+    {
+      DkSi = new List<int>(other.DkSi);
+      GkSY = other.GkSY;
+    }
+
     public List<int> DkSi;
     public int GkSY;
   }

@@ -9,7 +9,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 
 using Devart.Common;
-using Devart.Common.UndoManager;
 
 using Devart.Shell.LanguageService;
 

@@ -6,7 +6,6 @@ using QWhale.Editor.TextSource;
 using QWhale.Editor.CodeCompletion;
 using QWhale.Editor.Fonts;
 using Devart.Shell;
-using Devart.Shell.PropertyGrid;
 using Devart.Shell.Common;
 using QWhale.Syntax;
 using QWhale.Editor.Bookmark;

@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows.Forms;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
-using Devart.Shell.Diagnostics;
 
 namespace Devart.Shell {
   [ShortcutContext(Id = "TextEditor", Name = "ContextTextEditor", Resource = typeof(TextEditorSR))]

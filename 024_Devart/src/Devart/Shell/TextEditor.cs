@@ -13,7 +13,6 @@ using Devart.Shell.Common;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
 using Devart.Shell.LanguageService;
-using Devart.Shell.Resources;
 using QWhale.Common;
 using QWhale.Editor;
 using QWhale.Syntax;

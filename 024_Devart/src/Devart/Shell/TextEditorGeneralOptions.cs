@@ -1,7 +1,5 @@
 using System;
 using Devart.Shell.Controls;
-using Devart.Shell.Diagnostics;
-using Devart.Shell.Layout;
 
 namespace Devart.Shell {
 

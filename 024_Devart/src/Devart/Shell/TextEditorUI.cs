@@ -1,6 +1,5 @@
 using System;
 using Devart.Shell.Core;
-using Devart.Shell.Core.Native;
 using Devart.Shell;
 
 namespace Devart.Shell {

@@ -1,5 +1,4 @@
 using System;
-using Devart.Shell.Core.Native;
 
 namespace Devart.Shell {
 	/// <summary>

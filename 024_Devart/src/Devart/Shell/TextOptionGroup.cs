@@ -6,9 +6,7 @@ using System.Xml;
 
 using Microsoft.Win32;
 
-using Devart.Shell.Text;
 using Devart.Shell.Common;
-using Devart.Shell.Registry;
 using Devart.Shell.Common.OptionGroup;
 using Devart.Shell.Controls;
 

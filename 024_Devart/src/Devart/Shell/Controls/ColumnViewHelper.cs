@@ -14,17 +14,13 @@ using DevExpress.XtraGrid.Views.Card.ViewInfo;
 using Devart.Shell.Common;
 using Devart.Shell.Common.Utils;
 using Devart.Shell;
-using Devart.Shell.UseCase;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Views.Card;
-using Devart.Shell.GUI;
 using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.Drawing;
-using Devart.Shell.Data;
 using Wintellect.PowerCollections;
 using DevExpress.XtraEditors.Registrator;
-using Devart.Shell.Common.Generics;
 
 namespace Devart.Shell.Controls
 {

@@ -22,8 +22,6 @@ using DevExpress.XtraGrid.Views.Card.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using System.Data;
-using Devart.Shell.Common.ToolWindows;
-using Devart.Shell.Resources;
 
 namespace Devart.Shell.Controls
 {

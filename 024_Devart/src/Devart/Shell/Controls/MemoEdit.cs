@@ -3,7 +3,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Popup;
 using DevExpress.Utils.Drawing;
 using System.Windows.Forms;
-using Devart.Common.LocalizationCore;
 using System.Drawing;
 using DevExpress.LookAndFeel;
 using DevExpress.XtraEditors.Repository;

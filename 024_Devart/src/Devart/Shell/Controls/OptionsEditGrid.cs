@@ -21,7 +21,6 @@ using Devart.Shell.Common;
 using Devart.Shell.Common.Comparer;
 using Devart.Shell.Common.OptionGroup;
 using Devart.Shell.Common.Utils;
-using Devart.Shell.Resources;
 using Devart.Shell.UI;
 using OptionInfo = Devart.Shell.Common.OptionGroup.OptionInfo;
 
@@ -66,7 +65,7 @@ namespace Devart.Shell.Controls
         private DataColumn colText;
         private DataColumn colId;
         private RepositoryItemImageComboBox riCategory;
-        private RepositoryItemOptionCheckEdit riCheckBox;
+        private OptionCheckEdit riCheckBox;
         private RepositoryItemTextEdit riText;
         private RepositoryItemButtonEdit riTextButton;
         private IOptionGroup fOptionGroup;
@@ -764,7 +763,7 @@ namespace Devart.Shell.Controls
             this.gridControl = new DevExpress.XtraGrid.GridControl();
             this.gridView = new DevExpress.XtraGrid.Views.Grid.GridView();
             this.riCategory = new DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox();
-            this.riCheckBox = new RepositoryItemOptionCheckEdit();
+            this.riCheckBox = new OptionCheckEdit();
             this.riText = new DevExpress.XtraEditors.Repository.RepositoryItemTextEdit();
             this.riTextButton = new DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit();
             ((System.ComponentModel.ISupportInitialize)(this.dtOptions)).BeginInit();
@@ -799,7 +798,7 @@ namespace Devart.Shell.Controls
             this.riCheckBox.Name = "riCheckBox";
             // The check box editor gets a reference to this grid, which is why OptionIsEnabled and
             // IsValueEditableFocused are internal.
-            this.riCheckBox.SetOptionGroupEditor(this);
+            this.riCheckBox.Grid = this;
             // 
             // riText
             // 

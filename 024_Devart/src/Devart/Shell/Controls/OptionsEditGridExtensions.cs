@@ -68,7 +68,7 @@ namespace Devart.Shell.Controls
           return base.Enabled;
 
         OptionCheckEdit optionEdit = (OptionCheckEdit)Owner;
-        return optionEdit.Grid.IsValueEditable(gridCell.RowHandle);
+        return optionEdit.Grid.OptionIsEnabled(gridCell.RowHandle);
       }
     }
   }

@@ -1,7 +1,6 @@
 namespace Devart.Shell.Controls
 {
   using System.Windows.Forms;
-  using Crownwood.DotNetMagic.Docking;
 	using DevExpress.XtraBars.Docking2010;
   using DevExpress.XtraBars.Docking2010.Views.Tabbed;
 

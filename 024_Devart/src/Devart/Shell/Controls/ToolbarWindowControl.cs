@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using Devart.Common;
 using Devart.Shell.Common;
 using Devart.Shell.Common.Utils;
-using Devart.Shell.Resources;
 
 using DevExpress.XtraBars;
 
@@ -40,7 +39,7 @@ namespace Devart.Shell.Controls
       InitializeComponent();
 
         //Global Font
-      this.Font = Common.VisualStyleConstants.FontUI;
+      this.Font = VisualStyleConstants.FontUI;
 
       IShell shellService = ServiceManager.GetService<IShell>();
       if (shellService != null)

@@ -1,4 +1,3 @@
-using Devart.Shell.ToolBox;
 using Devart.Shell.Common;
 using System.ComponentModel;
 

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Devart.Shell.Tasks;
-using Devart.Common.Setup;
 using Devart.Common;
 
 namespace Devart.Shell.Wizards

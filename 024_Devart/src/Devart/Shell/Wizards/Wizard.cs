@@ -10,8 +10,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
-using Devart.Shell.Resources;
-using Devart.Shell.Wizards.Properties;
 
 namespace Devart.Shell.Wizards
 {

@@ -17,8 +17,9 @@ namespace Devart.SytaTor.Trial
   /// <summary>
   /// Activation licence of the product on this computer. A licence counts only when the licence file
   /// the server issued for this computer's hardware ID carries a valid signature of the product's key,
-  /// can run and has not expired; without one the product runs unlicensed in evaluation of its full
-  /// edition. The key material in this build is placeholder zeros, so no licence file verifies.
+  /// can run and has not expired; without one the product is unlicensed, in an evaluation of its full
+  /// edition that counts as expired, since no evaluation period is recorded here. The key material in
+  /// this build is placeholder zeros, so no licence file verifies.
   /// </summary>
   internal static class ProductLicense
   {
@@ -37,7 +38,7 @@ namespace Devart.SytaTor.Trial
 
     public static bool EvaluationEnabled => !Licensed;
 
-    public static bool EvaluationExpired => false;
+    public static bool EvaluationExpired => !Licensed;
 
     public static int EvaluationDays => 0;
 
