@@ -8,5 +8,7 @@ public enum LookInPlace
     Selection = 3,
     AllOpenDocuments = 4,
     CurrentProject = 5,
-    FilesOnDisk = 6
+    FilesOnDisk = 6,
+    // Members the shell controls (024) use.
+    SelectedText = 7
 }

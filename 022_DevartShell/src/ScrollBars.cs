@@ -25,4 +25,14 @@ public enum ScrollBars
     /// </summary>
     VerticalForced = 0x00000018,
     VerticalLeft = 0x00000020,
+    // Members the shell controls (024) use.
+    Horizontal = 0x00000040,
+    Vertical = 0x00000080,
+    ForceHorizontal = 0x00000100,
+    ForceVertical = 0x00000200,
+    Auto = 0x00000400,
+    Rectangular = 0x00000800,
+    Manual = 0x00001000,
+    ShowScrollBlock = 0x00002000,
+    Left = VerticalLeft
 }

@@ -96,6 +96,8 @@ namespace Devart.Shell
         /// Vs2013Blue
         /// </summary>
         [StringResource(typeof(ShellSR), "SkinVs2013Blue")]
-        Vs2013Blue
+        Vs2013Blue,
+        // Member the shell controls (024) use: styles from this one on are drawn without view borders.
+        IntelliJVs2015
     }
 }

@@ -87,7 +87,7 @@ namespace DevExpress.Skins
     public SkinPaddingEdges SizingMargins { get; } = new SkinPaddingEdges();
   }
 
-  public class SkinColors
+  public class SkinColorTable
   {
     private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
     public Color this[string name]
@@ -113,7 +113,7 @@ namespace DevExpress.Skins
     public SkinImage Glyph { get; } = new SkinImage();
     public SkinPaddingEdges ContentMargins { get; } = new SkinPaddingEdges();
     public Color Color { get; set; } = System.Drawing.SystemColors.Control;
-    public SkinColors Properties { get; } = new SkinColors();
+    public SkinColorTable Properties { get; } = new SkinColorTable();
   }
 
   /// <summary>A set of named elements and colours.</summary>
@@ -124,8 +124,8 @@ namespace DevExpress.Skins
     public Skin(string name) { Name = name; }
 
     public string Name { get; }
-    public SkinColors Colors { get; } = new SkinColors();
-    public SkinColors Properties { get; } = new SkinColors();
+    public SkinColorTable Colors { get; } = new SkinColorTable();
+    public SkinColorTable Properties { get; } = new SkinColorTable();
 
     public SkinElement this[string name]
     {

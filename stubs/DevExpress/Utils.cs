@@ -5,10 +5,20 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
+  /// <summary>The screen scale: the system DPI over 96.</summary>
+  public static class ScaleUtils
+  {
+    public static SizeF ScaleFactor
+    {
+      get { using (Graphics g = Graphics.FromHwnd(IntPtr.Zero)) return new SizeF(g.DpiX / 96f, g.DpiY / 96f); }
+    }
+  }
+
   public static class Guard
   {
     public static void ArgumentNotNull(object value, string name)
@@ -34,7 +44,7 @@ namespace DevExpress.Utils
     public int Count => images.Count;
     public Image this[int index] => images[index];
     public Image this[string key] { get { int i = IndexOfKey(key); return i < 0 ? null : images[i]; } }
-    public string[] Keys => keys.ToArray();
+    public List<string> Keys => keys.ToList();
 
     public int Add(Image image) => Add(image, null);
 
@@ -274,7 +284,12 @@ namespace DevExpress.Utils
 
     public void SetToolTip(Control control, string text) => toolTip.SetToolTip(control, text);
 
-    public void ShowHint(string text, Point location) => toolTip.Show(text, Form.ActiveForm ?? (IWin32Window)new NativeWindow(), Form.ActiveForm != null ? Form.ActiveForm.PointToClient(location) : location);
+    /// <summary>Shows the text at the screen location, over the active form (nothing when no form is active).</summary>
+    public void ShowHint(string text, Point location)
+    {
+      Form form = Form.ActiveForm;
+      if (form != null) toolTip.Show(text, form, form.PointToClient(location));
+    }
 
     public void ShowHint(ToolTipControlInfo info, Point location) => ShowHint(info.Text, location);
 
@@ -289,11 +304,6 @@ namespace DevExpress.Utils
     }
   }
 
-  [AttributeUsage(AttributeTargets.All)]
-  public class DXCategoryAttribute : CategoryAttribute
-  {
-    public DXCategoryAttribute(string category) : base(category) { }
-  }
 }
 
 namespace DevExpress.Utils.Design
@@ -399,6 +409,14 @@ namespace DevExpress.Utils.Drawing
       try { return painter.GetObjectClientRectangle(e); } finally { e.Cache = old; }
     }
 
+    /// <summary>Lays the object out: its bounds become at least its minimum size.</summary>
+    public static Rectangle CalcObjectBounds(Graphics g, ObjectPainter painter, ObjectInfoArgs e)
+    {
+      Rectangle min = CalcObjectMinBounds(g, painter, e);
+      if (e.Bounds.Width < min.Width || e.Bounds.Height < min.Height) e.Bounds = new Rectangle(e.Bounds.Location, new Size(Math.Max(e.Bounds.Width, min.Width), Math.Max(e.Bounds.Height, min.Height)));
+      return e.Bounds;
+    }
+
     public static Rectangle CalcObjectMinBounds(Graphics g, ObjectPainter painter, ObjectInfoArgs e)
     {
       GraphicsCache old = e.Cache;
@@ -408,4 +426,24 @@ namespace DevExpress.Utils.Drawing
   }
 
   public class StyleObjectPainter : ObjectPainter { }
+
+  /// <summary>Draws a check box from BaseCheckObjectInfoArgs.</summary>
+  public class CheckObjectPainter : ObjectPainter
+  {
+    public override Rectangle CalcObjectMinBounds(ObjectInfoArgs e) => new Rectangle(e.Bounds.Location, new Size(13, 13));
+
+    public override void DrawObject(ObjectInfoArgs e)
+    {
+      BaseCheckObjectInfoArgs info = e as BaseCheckObjectInfoArgs;
+      ButtonState state = info?.CheckState == CheckState.Checked ? ButtonState.Checked : info?.CheckState == CheckState.Indeterminate ? ButtonState.Checked | ButtonState.Inactive : ButtonState.Normal;
+      if ((e.State & ObjectState.Disabled) != 0) state |= ButtonState.Inactive;
+      Rectangle r = info != null && !info.GlyphRect.IsEmpty ? info.GlyphRect : CalcObjectMinBounds(e);
+      ControlPaint.DrawCheckBox(e.Graphics, r, state | ButtonState.Flat);
+    }
+  }
+
+  public static class CheckPainterHelper
+  {
+    public static CheckObjectPainter GetPainter(LookAndFeel.UserLookAndFeel lookAndFeel) => new CheckObjectPainter();
+  }
 }

@@ -422,6 +422,13 @@ namespace DevExpress.XtraBars.Styles
     public virtual string Name { get; }
   }
 
+  /// <summary>A skin-based paint style of the bars, under its own name.</summary>
+  public class SkinBarManagerPaintStyle : BarManagerPaintStyle
+  {
+    public SkinBarManagerPaintStyle(BarManagerPaintStyleCollection collection, string name) : base(name) { Collection = collection; }
+    public BarManagerPaintStyleCollection Collection { get; }
+  }
+
   public class BarManagerPaintStyleCollection : List<BarManagerPaintStyle>
   {
     public BarManagerPaintStyle this[string name] => this.FirstOrDefault(s => s.Name == name);

@@ -44,7 +44,6 @@ namespace DevExpress.XtraEditors.Controls
   public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
   public enum CheckStyles { Standard, Radio, UserDefined, Style1, Style2, Style3 }
   public enum ExceptionMode { Default, ThrowException, DisplayError, Ignore, NoAction }
-  public enum PopupCloseMode { Normal, Cancel, Immediate, ButtonClick, CloseUpKey }
 
   /// <summary>A button shown inside a button editor.</summary>
   public class EditorButton
@@ -73,7 +72,7 @@ namespace DevExpress.XtraEditors.Controls
     public Image Image { get; set; }
   }
 
-  public class EditorButtonCollection : Collection<EditorButton>
+  public class EditorButtonCollection : NotifyingCollection<EditorButton>
   {
     protected override void OnInserted(EditorButton item) => item.Index = IndexOf(item);
     public EditorButton VisibleButton(int index)
@@ -86,7 +85,7 @@ namespace DevExpress.XtraEditors.Controls
   }
 
   /// <summary>A list with add/remove notification used by the editors' item and button collections.</summary>
-  public class Collection<T> : CollectionBase, IEnumerable<T>
+  public class NotifyingCollection<T> : CollectionBase, IEnumerable<T>
   {
     public event CollectionChangeEventHandler CollectionChanged;
 
@@ -137,6 +136,14 @@ namespace DevExpress.XtraEditors.Controls
     protected override void OnClearComplete() => RaiseChanged(CollectionChangeAction.Refresh, null);
   }
 
+  public enum StringId
+  {
+    TextEditMenuUndo, TextEditMenuCut, TextEditMenuCopy, TextEditMenuPaste, TextEditMenuDelete, TextEditMenuSelectAll,
+    OK, Cancel, PictureEditMenuCut, PictureEditMenuCopy, PictureEditMenuPaste, PictureEditMenuDelete
+  }
+
+
+
   public class ImageComboBoxItem
   {
     public ImageComboBoxItem() { }
@@ -159,6 +166,23 @@ namespace DevExpress.XtraEditors.Controls
     public ImageComboBoxItemCollection(RepositoryItemImageComboBox properties) { Properties = properties; }
 
     protected RepositoryItemImageComboBox Properties { get; }
+
+    /// <summary>Each item's value mapped to the item.</summary>
+    protected Hashtable ValueIndexes { get; } = new Hashtable();
+
+    protected override void OnInsertComplete(int index, object value)
+    {
+      if (value is ImageComboBoxItem item && item.Value != null && !ValueIndexes.ContainsKey(item.Value)) ValueIndexes[item.Value] = item;
+      base.OnInsertComplete(index, value);
+    }
+
+    protected override void OnRemoveComplete(int index, object value)
+    {
+      if (value is ImageComboBoxItem item && item.Value != null && ValueIndexes[item.Value] == value) ValueIndexes.Remove(item.Value);
+      base.OnRemoveComplete(index, value);
+    }
+
+    protected override void OnClearComplete() { ValueIndexes.Clear(); base.OnClearComplete(); }
 
     public new ImageComboBoxItem this[int index] { get => (ImageComboBoxItem)List[index]; set => List[index] = value; }
     public int Add(ImageComboBoxItem item) => base.Add(item);
@@ -230,15 +254,15 @@ namespace DevExpress.XtraEditors.Controls
     public CloseUpEventArgs(object value, bool acceptValue) { Value = value; AcceptValue = acceptValue; }
     public object Value { get; set; }
     public bool AcceptValue { get; set; }
-    public PopupCloseMode CloseMode { get; set; }
+    public XtraEditors.PopupCloseMode CloseMode { get; set; }
   }
 
   public delegate void CloseUpEventHandler(object sender, CloseUpEventArgs e);
 
   public class ClosedEventArgs : EventArgs
   {
-    public ClosedEventArgs(PopupCloseMode closeMode) { CloseMode = closeMode; }
-    public PopupCloseMode CloseMode { get; }
+    public ClosedEventArgs(XtraEditors.PopupCloseMode closeMode) { CloseMode = closeMode; }
+    public XtraEditors.PopupCloseMode CloseMode { get; }
   }
 
   public delegate void ClosedEventHandler(object sender, ClosedEventArgs e);
@@ -286,6 +310,11 @@ namespace DevExpress.XtraEditors.Registrator
     public EditorClassInfo(string name, Type editorType, Type propertiesType, Type viewInfoType, BaseEditPainter painter, bool designTimeVisible, Image image)
       : this(name, editorType, propertiesType, viewInfoType, painter, designTimeVisible, image, null) { }
 
+    public EditorClassInfo(string name, Type editorType, Type propertiesType, Type viewInfoType, BaseEditPainter painter, bool designTimeVisible, int imageIndex, Type accessibleType)
+      : this(name, editorType, propertiesType, viewInfoType, painter, designTimeVisible, (Image)null, accessibleType) { ImageIndex = imageIndex; }
+
+    public int ImageIndex { get; } = -1;
+
     public EditorClassInfo(string name, Type editorType, Type propertiesType, Type viewInfoType, BaseEditPainter painter, bool designTimeVisible, Image image, Type accessibleType)
     {
       Name = name; EditorType = editorType; PropertiesType = propertiesType; ViewInfoType = viewInfoType; Painter = painter;
@@ -313,6 +342,20 @@ namespace DevExpress.XtraEditors.Registrator
     }
     public int Add(EditorClassInfo info) => List.Add(info);
     public bool Contains(string name) => this[name] != null;
+  }
+
+  /// <summary>The index of each built-in editor's toolbox image.</summary>
+  public static class EditImageIndexes
+  {
+    public const int TextEdit = 0, ButtonEdit = 1, ComboBoxEdit = 2, ImageComboBoxEdit = 3, CheckEdit = 4, DateEdit = 5, TimeEdit = 6, SpinEdit = 7, MemoEdit = 8, PopupContainerEdit = 9;
+  }
+
+  /// <summary>Names the static method that registers a user editor.</summary>
+  [AttributeUsage(AttributeTargets.Class)]
+  public class UserRepositoryItemAttribute : Attribute
+  {
+    public UserRepositoryItemAttribute(string registerMethodName) { RegisterMethodName = registerMethodName; }
+    public string RegisterMethodName { get; }
   }
 
   /// <summary>The registry of editor classes by name.</summary>
@@ -344,6 +387,8 @@ namespace DevExpress.XtraEditors.Repository
     public virtual string EditorTypeName => EditorClassInfo?.Name ?? GetType().Name;
 
     public BaseEdit OwnerEdit => ownerEdit;
+    protected object GetEventSender() => (object)ownerEdit ?? this;
+    protected virtual void OnLookAndFeelChanged(object sender, EventArgs e) => OnPropertiesChanged();
     internal void SetOwnerEdit(BaseEdit owner) => ownerEdit = owner;
     public LookAndFeel.UserLookAndFeel LookAndFeel => ownerEdit?.LookAndFeel;
     public virtual bool IsNeededKey(Keys keyData) => false;
@@ -478,7 +523,9 @@ namespace DevExpress.XtraEditors.Repository
 
     public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
     public BorderStyles ButtonsStyle { get; set; }
-    public virtual TextEditStyles TextEditStyle { get; set; }
+    protected TextEditStyles fTextEditStyle;
+    public virtual TextEditStyles TextEditStyle { get => fTextEditStyle; set { fTextEditStyle = value; OnTextEditStyleChanged(); } }
+    protected virtual void OnTextEditStyleChanged() => OnPropertiesChanged();
 
     public override void Assign(RepositoryItem item)
     {
@@ -508,6 +555,7 @@ namespace DevExpress.XtraEditors.Repository
     public bool CloseOnOuterMouseClick { get; set; } = true;
     public bool UseFadeInEffect { get; set; }
     public bool UseFadeOutEffect { get; set; }
+    public DefaultBoolean AllowDropDownWhenReadOnly { get; set; }
 
     protected internal virtual void RaiseCloseUp(CloseUpEventArgs e) => CloseUp?.Invoke(OwnerEdit ?? (object)this, e);
     protected internal virtual void RaisePopup(EventArgs e) => Popup?.Invoke(OwnerEdit ?? (object)this, e);
@@ -727,13 +775,45 @@ namespace DevExpress.XtraEditors.ViewInfo
     public virtual void UpdateBoundValues() { }
   }
 
+  /// <summary>What a label painter draws: the text bounds and the line segments.</summary>
+  public class LabelObjectInfoArgs : StyleObjectInfoArgs
+  {
+    public Point[] Line1 { get; } = new Point[2];
+    public Point[] Line2 { get; } = new Point[2];
+    public Rectangle TextRect { get; set; }
+
+    public void Assign(LabelControlViewInfo viewInfo)
+    {
+      Bounds = viewInfo.Bounds;
+      TextRect = viewInfo.TextRect;
+      viewInfo.Line1.CopyTo(Line1, 0);
+      viewInfo.Line2.CopyTo(Line2, 0);
+    }
+  }
+
   public class LabelControlViewInfo : BaseStyleControlViewInfo
   {
-    public LabelControlViewInfo(LabelControl owner) : base(owner) { }
-    public new LabelControl OwnerControl => (LabelControl)base.OwnerControl;
+    public LabelControlViewInfo(BaseStyleControl owner) : base((Control)owner) { }
     public Rectangle TextRect { get; set; }
     public Rectangle ImageBounds { get; set; }
-    protected virtual void CalcContentRect(Rectangle r) => ContentRect = TextRect = r;
+    public new LabelControl OwnerControl => (LabelControl)base.OwnerControl;
+    public Point[] Line1 { get; } = new Point[2];
+    public Point[] Line2 { get; } = new Point[2];
+    public Rectangle PaddedRect => Rectangle.FromLTRB(ClientRect.Left + OwnerControl.Padding.Left, ClientRect.Top + OwnerControl.Padding.Top, ClientRect.Right - OwnerControl.Padding.Right, ClientRect.Bottom - OwnerControl.Padding.Bottom);
+    public bool EmptyLabel => string.IsNullOrEmpty(OwnerControl.Text);
+    public LabelObjectInfoArgs LabelInfoArgs { get; } = new LabelObjectInfoArgs();
+
+    /// <summary>The text area, and the line beside the text: left of it and right of it, at mid height.</summary>
+    protected virtual void CalcContentRect(Rectangle r)
+    {
+      ContentRect = TextRect = r;
+      int y = r.Top + r.Height / 2;
+      int textWidth = EmptyLabel ? 0 : TextRenderer.MeasureText(OwnerControl.Text, OwnerControl.Font).Width;
+      Line1[0] = new Point(PaddedRect.Left + textWidth + (textWidth > 0 ? 4 : 0), y);
+      Line1[1] = new Point(PaddedRect.Right, y);
+      Line2[0] = Line2[1] = Point.Empty;
+      LabelInfoArgs.Assign(this);
+    }
 
     public override void CalcViewInfo(Graphics g)
     {
@@ -766,6 +846,10 @@ namespace DevExpress.XtraEditors.ViewInfo
     public new BaseListBoxControl OwnerControl => (BaseListBoxControl)base.OwnerControl;
     protected virtual BaseListBoxItemPainter CreateItemPainter() => new ListBoxItemPainter();
     public BaseListBoxItemPainter ItemPainter => CreateItemPainter();
+
+    /// <summary>The item's layout: its bounds and text area in the list.</summary>
+    public ListBoxItemObjectInfoArgs GetItemByIndex(int index) =>
+      index < 0 || index >= OwnerControl.Items.Count ? null : new ListBoxItemObjectInfoArgs(this, OwnerControl.GetItem(index), index, OwnerControl.GetItemRectangle(index));
     public virtual int CalcBestColumnWidth()
     {
       int width = 0;
@@ -799,6 +883,8 @@ namespace DevExpress.XtraEditors.ViewInfo
     public virtual bool AllowMaskBox => true;
     public virtual TextGlyphDrawModeEnum GlyphDrawMode => TextGlyphDrawModeEnum.TextGlyph;
     public FormatInfo Format { get; } = new FormatInfo();
+    public RepositoryItem Owner => Item;
+    public object Tag { get; set; }
     public string MatchedString { get; set; }
     public bool MatchedStringUseContains { get; set; }
     public virtual bool Enabled { get; set; } = true;
@@ -868,6 +954,11 @@ namespace DevExpress.XtraEditors.ViewInfo
     public EditorButtonObjectInfoArgs ButtonInfoByPoint(Point p) => ButtonInfoList.FirstOrDefault(b => b.Bounds.Contains(p));
   }
 
+  public class BaseSpinEditViewInfo : ButtonEditViewInfo
+  {
+    public BaseSpinEditViewInfo(RepositoryItem item) : base(item) { }
+  }
+
   public class PopupBaseEditViewInfo : ButtonEditViewInfo
   {
     public PopupBaseEditViewInfo(RepositoryItem item) : base(item) { }
@@ -934,6 +1025,11 @@ namespace DevExpress.XtraEditors.ViewInfo
 namespace DevExpress.Utils.Drawing
 {
   public enum TextGlyphDrawModeEnum { Text, Glyph, TextGlyph }
+
+  public class CheckObjectInfoArgs : BaseCheckObjectInfoArgs
+  {
+    public CheckObjectInfoArgs(AppearanceObject appearance) { if (appearance != null) Appearance.Assign(appearance); }
+  }
 
   public class BaseCheckObjectInfoArgs : StyleObjectInfoArgs
   {
@@ -1073,6 +1169,8 @@ namespace DevExpress.XtraEditors.Drawing
 
 namespace DevExpress.XtraEditors.Popup
 {
+  public enum BlobCloseButtonStyle { None, Caption, Glyph }
+
   /// <summary>The drop-down window of a popup editor.</summary>
   public class PopupBaseForm : Form
   {
@@ -1088,9 +1186,16 @@ namespace DevExpress.XtraEditors.Popup
     public PopupBaseEdit OwnerEdit { get; }
     public RepositoryItemPopupBase Properties => OwnerEdit.Properties;
     public virtual object ResultValue { get; protected set; }
+    protected virtual Size CalcFormSize() => CalcFormSizeCore();
+
+    public object OldEditValue { get; private set; }
+
+    /// <summary>The popup's layout: its client area.</summary>
+    public BaseStyleControlViewInfo ViewInfo { get { BaseStyleControlViewInfo vi = new BaseStyleControlViewInfo(this); vi.CalcViewInfo(null); return vi; } }
 
     public virtual void ShowPopupForm()
     {
+      OldEditValue = OwnerEdit?.EditValue;
       if (OwnerEdit != null) Location = OwnerEdit.PointToScreen(new Point(0, OwnerEdit.Height));
       Show();
     }
@@ -1099,19 +1204,89 @@ namespace DevExpress.XtraEditors.Popup
     protected virtual Size CalcFormSizeCore() => Size;
     protected virtual void UpdateControlPositionsCore() { }
     protected virtual void ResetState() { }
-    public virtual void ClosePopup(PopupCloseMode closeMode) => HidePopupForm();
+    public virtual void ClosePopup(XtraEditors.PopupCloseMode closeMode) => HidePopupForm();
   }
 
+  /// <summary>Shows the edit's popup control with OK (when fShowOkButton) and Close buttons under it.</summary>
   public class PopupContainerForm : PopupBaseForm
   {
-    public PopupContainerForm(PopupContainerEdit ownerEdit) : base(ownerEdit) { }
+    protected bool fShowOkButton;
+    protected BlobCloseButtonStyle fCloseButtonStyle = BlobCloseButtonStyle.Caption;
+    private readonly FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
+
+    public PopupContainerForm(PopupContainerEdit ownerEdit) : base(ownerEdit)
+    {
+      OkButton = new Button { Text = "OK", AutoSize = true };
+      CloseButton = new Button { Text = "Cancel", AutoSize = true };
+      OkButton.Click += (s, e) => OwnerEdit.ClosePopup();
+      CloseButton.Click += (s, e) => OwnerEdit.CancelPopup();
+      buttons.Controls.AddRange(new Control[] { CloseButton, OkButton });
+      Controls.Add(buttons);
+      if (PopupControl != null) { PopupControl.Dock = DockStyle.Fill; Controls.Add(PopupControl); PopupControl.BringToFront(); }
+    }
+
     public new PopupContainerEdit OwnerEdit => (PopupContainerEdit)base.OwnerEdit;
+    public PopupContainerControl PopupControl => OwnerEdit?.Properties.PopupControl;
+    protected Button OkButton { get; }
+    protected Button CloseButton { get; }
+
+    public override void ShowPopupForm()
+    {
+      SetupButtons();
+      base.ShowPopupForm();
+    }
+
+    protected override void SetupButtons()
+    {
+      OkButton.Visible = fShowOkButton;
+      CloseButton.Visible = fCloseButtonStyle != BlobCloseButtonStyle.None;
+      if (fCloseButtonStyle == BlobCloseButtonStyle.Glyph) CloseButton.Text = "×";
+    }
+  }
+
+  /// <summary>A month calendar in the date popup.</summary>
+  public class DateEditCalendar : MonthCalendar
+  {
+    public DateEditCalendar() { MaxSelectionCount = 1; }
+    public DateTime DateTime { get => SelectionStart; set => SetDate(value < MinDate ? MinDate : value > MaxDate ? MaxDate : value); }
+
+    /// <summary>Shows the editor's value (or the given one when the editor has none).</summary>
+    public void ResetState(object editValue, object value) { if (editValue is DateTime d) DateTime = d; else if (value is DateTime v) DateTime = v; }
+    public Size CalcBestSize() => PreferredSize;
   }
 
   public class PopupDateEditForm : PopupBaseForm
   {
-    public PopupDateEditForm(DateEdit ownerEdit) : base(ownerEdit) { }
+    public PopupDateEditForm(DateEdit ownerEdit) : base(ownerEdit)
+    {
+      Calendar = new DateEditCalendar();
+      Calendar.DateSelected += (s, e) => { ResultValue = Calendar.DateTime; OwnerEdit.ClosePopup(); };
+      Controls.Add(Calendar);
+      ClientSize = Calendar.PreferredSize;
+    }
+
     public new DateEdit OwnerEdit => (DateEdit)base.OwnerEdit;
+    protected DateEditCalendar Calendar { get; }
+
+    public override void ShowPopupForm()
+    {
+      Calendar.ResetState(OwnerEdit.EditValue, DateTime.Today);
+      ResultValue = OwnerEdit.EditValue;
+      base.ShowPopupForm();
+    }
+  }
+
+  /// <summary>The item list of an image combo box.</summary>
+  public class PopupImageComboBoxEditListBoxForm : PopupBaseForm
+  {
+    private readonly ImageListBoxControl list = new ImageListBoxControl { Dock = DockStyle.Fill };
+
+    public PopupImageComboBoxEditListBoxForm(ImageComboBoxEdit ownerEdit) : base(ownerEdit)
+    {
+      foreach (object item in ownerEdit.Properties.Items) list.Items.Add(item);
+      list.Click += (s, e) => { ResultValue = (list.SelectedItem as ImageComboBoxItem)?.Value; OwnerEdit.ClosePopup(); };
+      Controls.Add(list);
+    }
   }
 }
 
@@ -1189,5 +1364,28 @@ namespace DevExpress.XtraEditors.Drawing
       Size.Ceiling(e.Graphics.MeasureString(text ?? string.Empty, (e as StyleObjectInfoArgs)?.Appearance.Font ?? Control.DefaultFont, maxWidth > 0 ? maxWidth : int.MaxValue));
   }
 
-  public class ImageComboBoxEditorGroupRowPainter : BaseEditorGroupRowPainter { }
+  /// <summary>Draws a group row of an image combo column: the item's image beside its text.</summary>
+  public class ImageComboBoxEditorGroupRowPainter : BaseEditorGroupRowPainter
+  {
+    protected ImageComboBoxItem GetItem(EditorGroupRowArgs e) => (e.Properties as RepositoryItemImageComboBox)?.Items.GetItem(e.EditValue);
+    protected object GetImages(ObjectInfoArgs e) => ((e as EditorGroupRowArgs)?.Properties as RepositoryItemImageComboBox)?.SmallImages;
+
+    protected Size GetImageSize(EditorGroupRowArgs e, ImageComboBoxItem item)
+    {
+      if (item == null || item.ImageIndex < 0) return Size.Empty;
+      object images = GetImages(e);
+      return images is ImageCollection ic ? ic.ImageSize : images is ImageList il ? il.ImageSize : Size.Empty;
+    }
+
+    /// <summary>Splits the row text into the item's text and what follows it (such as the row count).</summary>
+    protected void ParseText(EditorGroupRowArgs e, out string displayText, out string otherText)
+    {
+      string text = e.DisplayText ?? string.Empty;
+      string itemText = GetItem(e)?.Description ?? string.Empty;
+      int index = itemText.Length > 0 ? text.IndexOf(itemText, StringComparison.Ordinal) : -1;
+      if (index < 0) { displayText = text; otherText = string.Empty; return; }
+      displayText = text.Substring(0, index + itemText.Length);
+      otherText = text.Substring(index + itemText.Length).TrimStart();
+    }
+  }
 }

@@ -20,9 +20,43 @@ using DevExpress.Data.Mask;
 
 namespace DevExpress.XtraEditors
 {
+  [AttributeUsage(AttributeTargets.All)]
+  public class DXCategoryAttribute : CategoryAttribute
+  {
+    public DXCategoryAttribute(string category) : base(category) { }
+  }
+
+  /// <summary>The controls whose look comes from a style: labels and buttons.</summary>
+  public interface BaseStyleControl
+  {
+    AppearanceObject Appearance { get; }
+  }
+
+  public class GroupObjectInfoArgs : Utils.Drawing.StyleObjectInfoArgs
+  {
+    public string Caption { get; set; }
+    public Rectangle TextBounds { get; set; }
+    public Rectangle CaptionBounds { get; set; }
+  }
+
+  public class GroupCaptionCustomDrawEventArgs : EventArgs
+  {
+    public GroupCaptionCustomDrawEventArgs(Utils.Drawing.GraphicsCache cache, GroupObjectInfoArgs info) { Cache = cache; Info = info; }
+    public Utils.Drawing.GraphicsCache Cache { get; }
+    public Graphics Graphics => Cache.Graphics;
+    public GroupObjectInfoArgs Info { get; }
+    public bool Handled { get; set; }
+  }
+
+  public delegate void GroupCaptionCustomDrawEventHandler(object sender, GroupCaptionCustomDrawEventArgs e);
+
+  public enum PopupCloseMode { Normal, Cancel, Immediate, ButtonClick, CloseUpKey }
+  public enum InplaceType { Standalone, Grid, Bars, Layout, TreeList }
+  public enum FormBorderEffect { Default, None, Shadow, Glow }
+
   public enum LabelAutoSizeMode { Default, None, Horizontal, Vertical }
   public enum LineLocation { Default, Top, Center, Bottom, Left, Right }
-  public enum LineOrientation { Default, Horizontal, Vertical }
+  public enum LabelLineOrientation { Default, Horizontal, Vertical }
   public enum ImageLocation { Default, TopCenter, TopLeft, TopRight, MiddleCenter, MiddleLeft, MiddleRight, BottomCenter, BottomLeft, BottomRight }
   public enum DropDownArrowStyle { Default, Hide, Show, SplitButton }
   public enum LabelControlImageAlignment { Default, MiddleLeft, MiddleCenter, MiddleRight }
@@ -32,8 +66,13 @@ namespace DevExpress.XtraEditors
   /// The base of every editor: keeps the edit value and the repository item (Properties). Editors that show
   /// text or a check box host the matching WinForms control.
   /// </summary>
-  public class BaseEdit : Control, IDXMenuSupport
+  public class BaseEdit : Control, IDXMenuSupport, ISupportInitialize
   {
+    private int initCount;
+    public bool IsLoading => initCount > 0;
+    public virtual void BeginInit() => initCount++;
+    public virtual void EndInit() { if (initCount > 0) initCount--; }
+
     private object editValue;
     private RepositoryItem properties;
     private bool settingValue;
@@ -63,6 +102,14 @@ namespace DevExpress.XtraEditors
 
     internal virtual RepositoryItem CreateDefaultProperties() => new RepositoryItem();
 
+    private int editValueChangedLock;
+
+    /// <summary>The value before the last change.</summary>
+    public object OldEditValue { get; private set; }
+
+    protected void LockEditValueChanged() => editValueChangedLock++;
+    protected void UnLockEditValueChanged() { if (editValueChangedLock > 0) editValueChangedLock--; }
+
     /// <summary>The value; setting it raises EditValueChanging (which may cancel) and EditValueChanged.</summary>
     public virtual object EditValue
     {
@@ -73,6 +120,7 @@ namespace DevExpress.XtraEditors
         ChangingEventArgs args = new ChangingEventArgs(editValue, value);
         OnEditValueChanging(args);
         if (args.Cancel) return;
+        OldEditValue = editValue;
         editValue = args.NewValue;
         settingValue = true;
         try { UpdateDisplay(); } finally { settingValue = false; }
@@ -90,6 +138,7 @@ namespace DevExpress.XtraEditors
       ChangingEventArgs args = new ChangingEventArgs(editValue, value);
       OnEditValueChanging(args);
       if (args.Cancel) { settingValue = true; try { UpdateDisplay(); } finally { settingValue = false; } return; }
+      OldEditValue = editValue;
       editValue = args.NewValue;
       IsModified = true;
       OnEditValueChanged();
@@ -105,6 +154,7 @@ namespace DevExpress.XtraEditors
 
     protected virtual void OnEditValueChanged()
     {
+      if (editValueChangedLock > 0) return;
       EditValueChanged?.Invoke(this, EventArgs.Empty);
       Properties.RaiseEditValueChanged(EventArgs.Empty);
     }
@@ -123,7 +173,7 @@ namespace DevExpress.XtraEditors
     public BorderStyles BorderStyle { get => Properties.BorderStyle; set => Properties.BorderStyle = value; }
     public ToolTipController ToolTipController { get; set; }
     public string ToolTip { get; set; }
-    public bool InplaceType { get; set; }
+    public InplaceType InplaceType { get; set; }
     public DXPopupMenu Menu { get; } = new DXPopupMenu();
     DXPopupMenu IDXMenuSupport.Menu => Menu;
 
@@ -178,10 +228,23 @@ namespace DevExpress.XtraEditors
     }
   }
 
+  /// <summary>The TextBox of a text editor.</summary>
+  public class MaskBox : TextBox
+  {
+    public object EditValue { get; private set; }
+
+    /// <summary>Shows the display text for a value (without raising the editor's value change).</summary>
+    public void SetEditValue(object value, string displayText, bool raiseChanged)
+    {
+      EditValue = value;
+      Text = displayText ?? string.Empty;
+    }
+  }
+
   /// <summary>A text editor; the text is shown in a hosted WinForms TextBox (MaskBox).</summary>
   public class TextEdit : BaseEdit
   {
-    private readonly TextBox maskBox = new TextBox { BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle };
+    private readonly MaskBox maskBox = new MaskBox { BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle };
 
     public TextEdit()
     {
@@ -194,7 +257,7 @@ namespace DevExpress.XtraEditors
 
     public new RepositoryItemTextEdit Properties => (RepositoryItemTextEdit)base.Properties;
 
-    public TextBox MaskBox => maskBox;
+    public MaskBox MaskBox => maskBox;
 
     /// <summary>The view info, with the mask box where the hosted TextBox is.</summary>
     public new TextEditViewInfo ViewInfo
@@ -614,7 +677,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>A text label on a WinForms Label.</summary>
-  public class LabelControl : Label
+  public class LabelControl : Label, BaseStyleControl
   {
     private LabelAutoSizeMode autoSizeMode = LabelAutoSizeMode.Default;
 
@@ -629,8 +692,23 @@ namespace DevExpress.XtraEditors
       set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Default || value == LabelAutoSizeMode.Horizontal; }
     }
     public LineLocation LineLocation { get; set; }
-    public LineOrientation LineOrientation { get; set; }
+    public LabelLineOrientation LineOrientation { get; set; }
     public bool LineVisible { get; set; }
+    public System.Drawing.Drawing2D.DashStyle LineStyle { get; set; } = System.Drawing.Drawing2D.DashStyle.Solid;
+    public Color LineColor { get; set; } = SystemColors.ControlDark;
+
+    /// <summary>Draws the line through the view info's two segments when LineVisible.</summary>
+    protected override void OnPaint(PaintEventArgs e)
+    {
+      base.OnPaint(e);
+      if (!LineVisible || !(ViewInfo is LabelControlViewInfo vi)) return;
+      vi.CalcViewInfo(e.Graphics);
+      using (Pen pen = new Pen(LineColor) { DashStyle = LineStyle })
+      {
+        if (vi.Line1[0] != vi.Line1[1]) e.Graphics.DrawLine(pen, vi.Line1[0], vi.Line1[1]);
+        if (vi.Line2[0] != vi.Line2[1]) e.Graphics.DrawLine(pen, vi.Line2[0], vi.Line2[1]);
+      }
+    }
     public bool AllowHtmlString { get; set; }
     public Image ImageOptionsImage { get => Image; set => Image = value; }
     public new LabelControlImageAlignment ImageAlign { get; set; }
@@ -639,6 +717,10 @@ namespace DevExpress.XtraEditors
     public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
 
     public ImageAlignToText ImageAlignToText { get; set; }
+
+    /// <summary>A size in pixels at 96 DPI scaled to the screen's DPI.</summary>
+    protected int ScaleInteger(int value) { using (Graphics g = CreateGraphics()) return (int)Math.Round(value * g.DpiX / 96f); }
+    public int IndentBetweenImageAndText { get; set; } = 3;
 
     private BaseStyleControlViewInfo viewInfo;
     protected BaseStyleControlViewInfo ViewInfo => viewInfo ?? (viewInfo = CreateViewInfo());
@@ -650,7 +732,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>A button on a WinForms Button.</summary>
-  public class SimpleButton : Button
+  public class SimpleButton : Button, BaseStyleControl
   {
     public SimpleButton() { }
 
@@ -662,6 +744,11 @@ namespace DevExpress.XtraEditors
     public ToolTipController ToolTipController { get; set; }
     public string ToolTip { get; set; }
     public BorderStyles ButtonStyle { get; set; }
+    public ButtonImageOptions ImageOptions => imageOptions ?? (imageOptions = new ButtonImageOptions(this));
+
+    /// <summary>A size in pixels at 96 DPI scaled to the screen's DPI.</summary>
+    protected int ScaleInteger(int value) { using (Graphics g = CreateGraphics()) return (int)Math.Round(value * g.DpiX / 96f); }
+    private ButtonImageOptions imageOptions;
 
     private BaseStyleControlViewInfo viewInfo;
     protected BaseStyleControlViewInfo ViewInfo => viewInfo ?? (viewInfo = CreateViewInfo());
@@ -697,6 +784,16 @@ namespace DevExpress.XtraEditors
     }
   }
 
+  /// <summary>The image of a button: shown by the WinForms button.</summary>
+  public class ButtonImageOptions
+  {
+    private readonly ButtonBase owner;
+    internal ButtonImageOptions(ButtonBase owner) { this.owner = owner; }
+    public Image Image { get => owner.Image; set => owner.Image = value; }
+    public ImageList ImageList { get => owner.ImageList; set => owner.ImageList = value; }
+    public int ImageIndex { get => owner.ImageIndex; set => owner.ImageIndex = value; }
+  }
+
   public interface IDXDropDownControl
   {
     void Show(Control owner, Point location);
@@ -713,6 +810,28 @@ namespace DevExpress.XtraEditors
   /// <summary>A captioned group on a WinForms GroupBox.</summary>
   public class GroupControl : GroupBox
   {
+    public event GroupCaptionCustomDrawEventHandler CustomDrawCaption;
+
+    /// <summary>Handlers of CustomDrawCaption may change the caption text and its bounds; a changed caption is drawn over the built-in one.</summary>
+    protected override void OnPaint(PaintEventArgs e)
+    {
+      base.OnPaint(e);
+      if (CustomDrawCaption == null) return;
+      Size textSize = TextRenderer.MeasureText(Text ?? string.Empty, Font);
+      Rectangle textBounds = new Rectangle(8, 0, textSize.Width, textSize.Height);
+      using (Utils.Drawing.GraphicsCache cache = new Utils.Drawing.GraphicsCache(e))
+      {
+        GroupObjectInfoArgs info = new GroupObjectInfoArgs { Cache = cache, Caption = Text, TextBounds = textBounds, CaptionBounds = new Rectangle(0, 0, Width, textSize.Height) };
+        info.Appearance.ForeColor = ForeColor;
+        GroupCaptionCustomDrawEventArgs args = new GroupCaptionCustomDrawEventArgs(cache, info);
+        CustomDrawCaption(this, args);
+        if (args.Handled || info.Caption == Text) return;
+        using (Brush back = new SolidBrush(BackColor)) e.Graphics.FillRectangle(back, textBounds);
+        if (!string.IsNullOrEmpty(info.Caption))
+          TextRenderer.DrawText(e.Graphics, info.Caption, Font, info.TextBounds, info.Appearance.ForeColor.IsEmpty ? ForeColor : info.Appearance.ForeColor);
+      }
+    }
+
     public AppearanceObject Appearance { get; } = new AppearanceObject();
     public AppearanceObject AppearanceCaption { get; } = new AppearanceObject();
     public BorderStyles BorderStyle { get; set; }
@@ -725,6 +844,7 @@ namespace DevExpress.XtraEditors
     public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
     public AppearanceObject Appearance { get; } = new AppearanceObject();
     public DefaultBoolean AllowFormSkin { get; set; }
+    public FormBorderEffect FormBorderEffect { get; set; }
     protected Utils.FormShadow.FormShadow FormShadow { get; private set; }
     protected virtual void InitFormShadow() => FormShadow = new Utils.FormShadow.FormShadow { Form = this };
     protected virtual Skins.XtraForm.FormPainter CreateFormBorderPainter() => new Skins.XtraForm.FormPainter(this, LookAndFeel);
@@ -874,13 +994,53 @@ namespace DevExpress.XtraEditors
       public IEnumerator GetEnumerator() => ((ListBox)owner).SelectedItems.GetEnumerator();
     }
 
+    private BaseStyleControlViewInfo viewInfo;
+    protected BaseListBoxViewInfo ViewInfo => (BaseListBoxViewInfo)(viewInfo ?? (viewInfo = CreateViewInfo()));
     protected virtual BaseStyleControlViewInfo CreateViewInfo() => new BaseListBoxViewInfo(this);
+
+    /// <summary>The list's scroll events (from the mouse wheel and the keyboard).</summary>
+    public class ListBoxScrollInfo
+    {
+      public event ScrollEventHandler VScroll_Scroll;
+      public event ScrollEventHandler HScroll_Scroll;
+      internal void RaiseV(ScrollEventArgs e) => VScroll_Scroll?.Invoke(this, e);
+      internal void RaiseH(ScrollEventArgs e) => HScroll_Scroll?.Invoke(this, e);
+    }
+
+    protected ListBoxScrollInfo ScrollInfo { get; } = new ListBoxScrollInfo();
+    private int lastTopIndex;
+
+    protected override void OnPaint(PaintEventArgs e)
+    {
+      base.OnPaint(e);
+      if (TopIndex != lastTopIndex) { ScrollInfo.RaiseV(new ScrollEventArgs(ScrollEventType.ThumbPosition, lastTopIndex, TopIndex)); lastTopIndex = TopIndex; }
+    }
+
+    /// <summary>Selects every item (multi-selection lists only).</summary>
+    public void SelectAll()
+    {
+      if (SelectionMode == System.Windows.Forms.SelectionMode.One || SelectionMode == System.Windows.Forms.SelectionMode.None) return;
+      BeginUpdate();
+      try { for (int i = 0; i < InnerItems.Count; i++) SetSelected(i, true); } finally { EndUpdate(); }
+    }
 
     public new virtual void BeginUpdate() { updateCount++; base.BeginUpdate(); }
     public new virtual void EndUpdate() { if (updateCount > 0) updateCount--; base.EndUpdate(); }
     protected bool IsUpdating => updateCount > 0;
 
     public object GetItem(int index) => index >= 0 && index < InnerItems.Count ? InnerItems[index] : null;
+    public int ItemCount => InnerItems.Count;
+    public new List<int> SelectedIndices => base.SelectedIndices.Cast<int>().ToList();
+    public void UnSelectAll() => ClearSelected();
+
+    /// <summary>Scrolls so that the item is shown.</summary>
+    public void MakeItemVisible(int index)
+    {
+      if (index < 0 || index >= InnerItems.Count) return;
+      int visible = Math.Max(1, ClientSize.Height / Math.Max(1, ItemHeight));
+      if (index < TopIndex) TopIndex = index;
+      else if (index >= TopIndex + visible) TopIndex = index - visible + 1;
+    }
     public virtual string GetItemText(int index) => GetItemText(GetItem(index));
     public object GetItemValue(int index) => GetDataSourceValue(index, ValueMember);
 
@@ -895,7 +1055,12 @@ namespace DevExpress.XtraEditors
     protected virtual void RaiseSelectedIndexChanged() => base.OnSelectedIndexChanged(EventArgs.Empty);
     protected override void OnSelectedIndexChanged(EventArgs e) => RaiseSelectedIndexChanged();
 
-    protected virtual void OnMouseWheelCore(MouseEventArgs e) => base.OnMouseWheel(e);
+    protected virtual void OnMouseWheelCore(MouseEventArgs e)
+    {
+      int before = TopIndex;
+      base.OnMouseWheel(e);
+      if (TopIndex != before) { ScrollInfo.RaiseV(new ScrollEventArgs(ScrollEventType.ThumbPosition, before, TopIndex)); lastTopIndex = TopIndex; }
+    }
     protected override void OnMouseWheel(MouseEventArgs e) => OnMouseWheelCore(e);
 
     protected override void OnDrawItem(DrawItemEventArgs e)
@@ -918,6 +1083,7 @@ namespace DevExpress.XtraEditors
   public class BaseImageListBoxControl : BaseListBoxControl
   {
     public object ImageList { get; set; }
+    public string ImageIndexMember { get; set; }
   }
 
   public class ImageListBoxControl : BaseImageListBoxControl { }
@@ -925,7 +1091,16 @@ namespace DevExpress.XtraEditors
   /// <summary>A list of check boxes on a WinForms CheckedListBox.</summary>
   public class CheckedListBoxControl : CheckedListBox
   {
+    private CheckedListBoxItemCollection items;
+
     public CheckedListBoxControl() { CheckOnClick = true; }
+
+    /// <summary>The items, each a CheckedListBoxItem around a value.</summary>
+    public new CheckedListBoxItemCollection Items => items ?? (items = new CheckedListBoxItemCollection(this));
+    internal ObjectCollection InnerItems => base.Items;
+
+    /// <summary>The values of the checked items.</summary>
+    public new ArrayList CheckedItems => new ArrayList(base.CheckedItems.Cast<object>().Select(i => i is CheckedListBoxItem c ? c.Value : i).ToList());
 
     public new event Controls.ItemCheckEventHandler ItemCheck;
 
@@ -940,10 +1115,59 @@ namespace DevExpress.XtraEditors
     }
   }
 
-  public class ScrollBarBase : System.Windows.Forms.VScrollBar { }
+  /// <summary>A scroll bar: a hosted WinForms scroll bar of the orientation, with its range and value.</summary>
+  public class CheckedListBoxItemCollection : IEnumerable
+  {
+    private readonly CheckedListBoxControl owner;
+    internal CheckedListBoxItemCollection(CheckedListBoxControl owner) { this.owner = owner; }
 
-  public class VScrollBar : System.Windows.Forms.VScrollBar { }
-  public class HScrollBar : System.Windows.Forms.HScrollBar { }
+    public int Count => owner.InnerItems.Count;
+    public CheckedListBoxItem this[int index] => (CheckedListBoxItem)owner.InnerItems[index];
+    public int Add(object value) => Add(value, false);
+    public int Add(object value, bool isChecked) => owner.InnerItems.Add(value as CheckedListBoxItem ?? new CheckedListBoxItem(value), isChecked);
+    public void Clear() => owner.InnerItems.Clear();
+    public void RemoveAt(int index) => owner.InnerItems.RemoveAt(index);
+    public void Remove(object value) { int i = IndexOf(value); if (i >= 0) RemoveAt(i); }
+    public void Insert(int index, object value) => owner.InnerItems.Insert(index, value as CheckedListBoxItem ?? new CheckedListBoxItem(value));
+
+    /// <summary>The index of the item with the value (or of the item itself).</summary>
+    public int IndexOf(object value)
+    {
+      for (int i = 0; i < Count; i++) if (Equals(this[i], value) || Equals(this[i].Value, value)) return i;
+      return -1;
+    }
+
+    public IEnumerator GetEnumerator() => owner.InnerItems.GetEnumerator();
+  }
+
+  public class ScrollBarBase : Control
+  {
+    private readonly ScrollBar inner;
+
+    protected ScrollBarBase(bool vertical)
+    {
+      inner = vertical ? (ScrollBar)new System.Windows.Forms.VScrollBar() : new System.Windows.Forms.HScrollBar();
+      inner.Dock = DockStyle.Fill;
+      inner.Scroll += (s, e) => OnScroll(e);
+      inner.ValueChanged += (s, e) => ValueChanged?.Invoke(this, EventArgs.Empty);
+      Controls.Add(inner);
+      Size = vertical ? new Size(SystemInformation.VerticalScrollBarWidth, 100) : new Size(100, SystemInformation.HorizontalScrollBarHeight);
+    }
+
+    public event ScrollEventHandler Scroll;
+    public event EventHandler ValueChanged;
+
+    public int Minimum { get => inner.Minimum; set => inner.Minimum = value; }
+    public int Maximum { get => inner.Maximum; set => inner.Maximum = value; }
+    public int Value { get => inner.Value; set => inner.Value = Math.Max(inner.Minimum, Math.Min(inner.Maximum, value)); }
+    public int SmallChange { get => inner.SmallChange; set => inner.SmallChange = value; }
+    public int LargeChange { get => inner.LargeChange; set => inner.LargeChange = value; }
+
+    protected virtual void OnScroll(ScrollEventArgs e) => Scroll?.Invoke(this, e);
+  }
+
+  public class VScrollBar : ScrollBarBase { public VScrollBar() : base(true) { } }
+  public class HScrollBar : ScrollBarBase { public HScrollBar() : base(false) { } }
 
   public static class XtraMessageBox
   {

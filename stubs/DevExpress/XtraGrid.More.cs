@@ -119,8 +119,17 @@ namespace DevExpress.XtraGrid
     public List<BaseView> Views { get; } = new List<BaseView>();
   }
 
+  /// <summary>Dragging of columns and rows inside the grid.</summary>
+  public class GridDragController
+  {
+    public bool IsDragging { get; internal set; }
+    public object DragObject { get; internal set; }
+    public void CancelDrag() { IsDragging = false; DragObject = null; }
+  }
+
   public partial class GridControl
   {
+    public GridDragController DragController { get; } = new GridDragController();
     private ControlNavigator embeddedNavigator;
     public ControlNavigator EmbeddedNavigator => embeddedNavigator ?? (embeddedNavigator = new ControlNavigator(this));
     public ViewRepository ViewRepository { get; } = new ViewRepository();
@@ -142,6 +151,7 @@ namespace DevExpress.XtraGrid.Views.Base
   public enum ShowFilterPanelMode { Default, ShowAlways, Never }
   public enum SynchronizationMode { None, Full, Visual, Data, FocusedPropery, Presentation }
   public enum RowVisibleState { Hidden, Visible, Partially }
+  public enum ScrollVisibility { Never, Always, Auto }
 
   public delegate void RowObjectEventHandler(object sender, RowObjectEventArgs e);
 
@@ -187,6 +197,19 @@ namespace DevExpress.XtraGrid.Views.Base
     private ColumnViewOptionsBehavior optionsBehavior;
 
     public event RowObjectEventHandler RowUpdated;
+    private int synchronizationLock;
+
+    protected static Keys ModifierKeys => Control.ModifierKeys;
+    protected static MouseButtons MouseButtons => Control.MouseButtons;
+    protected bool CanSynchronized => synchronizationLock == 0 && GridControl != null;
+    public ScrollVisibility VertScrollVisibility { get; set; } = ScrollVisibility.Auto;
+    public ScrollVisibility HorzScrollVisibility { get; set; } = ScrollVisibility.Auto;
+    public System.Data.DataRow GetDataRow(int rowHandle) => (GetRow(rowHandle) as System.Data.DataRowView)?.Row;
+    protected void BeginSynchronization() => synchronizationLock++;
+    protected void EndSynchronization() { if (synchronizationLock > 0) synchronizationLock--; }
+    protected virtual void OnViewPropertiesChanged(SynchronizationMode mode) => LayoutChanged();
+    protected virtual void EndDataUpdateCore(bool sortOnly) { DataController.RefreshData(); EndUpdate(); }
+    protected virtual void OnBeforeMouseSortColumn() { }
 
     public ColumnViewOptionsSelection OptionsSelection => optionsSelection ?? (optionsSelection = CreateOptionsSelection());
     public ColumnViewOptionsBehavior OptionsBehavior => optionsBehavior ?? (optionsBehavior = CreateOptionsBehavior());
@@ -267,7 +290,6 @@ namespace DevExpress.XtraGrid.Views.Grid
   public partial class GridView
   {
     private readonly Dictionary<int, BaseView> expandedDetails = new Dictionary<int, BaseView>();
-    private int synchronizationLock;
     private string findFilterText = string.Empty;
     private string incrementalText = string.Empty;
 
@@ -283,9 +305,16 @@ namespace DevExpress.XtraGrid.Views.Grid
     public int GroupRowHeight { get; set; } = -1;
     public object DataSource => DataController.DataSource;
     public bool CanShowEditor => Editable && FocusedColumn != null && FocusedColumn.OptionsColumn.AllowEdit;
-    protected bool CanSynchronized => synchronizationLock == 0 && GridControl != null;
     protected bool CanCalculateLayout => GridControl != null && GridControl.IsHandleCreated;
     public GridViewInfo GetViewInfo() => ViewInfo;
+
+    /// <summary>Opens the editor of the focused cell again when none is open.</summary>
+    public void RestoreEditor() { if (ActiveEditor == null) ShowEditor(); }
+
+    /// <summary>Posts and closes the editor and gives the focus back to the grid.</summary>
+    public void CloseEditAndFocus() { CloseEditor(); GridControl?.Focus(); }
+    public GridCell EditingCell => ActiveEditor != null && FocusedColumn != null ? new GridCell(FocusedRowHandle, FocusedColumn) : null;
+    protected bool IsDefaultState => State == GridState.Normal;
 
     public int ColumnPanelRowHeight
     {
@@ -311,7 +340,6 @@ namespace DevExpress.XtraGrid.Views.Grid
     public void ClearGrouping() { BeginUpdate(); try { foreach (GridColumn c in Columns) c.GroupIndex = -1; } finally { EndUpdate(); } EndGrouping?.Invoke(this, EventArgs.Empty); }
     public int GetChildRowHandle(int rowHandle, int childIndex) => GridControl.InvalidRowHandle;
     public int GetDataRowHandleByGroupRowHandle(int rowHandle) => rowHandle;
-    public DataRow GetDataRow(int rowHandle) => (GetRow(rowHandle) as DataRowView)?.Row;
     public DataRow GetFocusedDataRow() => GetDataRow(FocusedRowHandle);
     public string GetIncrementalText() => incrementalText;
     public void StopIncrementalSearch() => incrementalText = string.Empty;
@@ -349,11 +377,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public BaseView GetDetailView(int rowHandle, int relationIndex) => expandedDetails.TryGetValue(rowHandle, out BaseView view) ? view : null;
 
-    protected void BeginSynchronization() => synchronizationLock++;
-    protected void EndSynchronization() { if (synchronizationLock > 0) synchronizationLock--; }
-    protected virtual void OnViewPropertiesChanged(SynchronizationMode mode) => LayoutChanged();
     protected void CheckLoaded() => GridControl?.ForceInitialize();
-    protected virtual void EndDataUpdateCore(bool sortOnly) { DataController.RefreshData(); EndUpdate(); }
 
     protected virtual bool CanResizeColumn(GridColumn column) => column.Visible && column.OptionsColumn.AllowSize && !column.OptionsColumn.FixedWidth;
     protected virtual int GetColumnIndent(GridColumn column) => 0;
@@ -455,6 +479,7 @@ namespace DevExpress.XtraGrid.Views.Card
 {
   public partial class CardView
   {
+    public void InvalidateCard(int rowHandle) => InvalidateRow(rowHandle);
     public event RowCellCustomDrawEventHandler CustomDrawCardFieldValue;
     protected internal virtual void RaiseCustomDrawCardFieldValue(RowCellCustomDrawEventArgs e) => CustomDrawCardFieldValue?.Invoke(this, e);
   }

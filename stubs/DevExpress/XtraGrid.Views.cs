@@ -351,6 +351,12 @@ namespace DevExpress.XtraGrid.Views.Grid
     protected virtual void GetHeadersText(StringBuilder sb) => sb.AppendLine(string.Join("\t", VisibleColumns.Select(c => c.GetCaption())));
   }
 
+  public class EditFormValidateEditorEventArgs : XtraEditors.Controls.BaseContainerValidateEditorEventArgs
+  {
+    public EditFormValidateEditorEventArgs(GridColumn column, object value) : base(value) { Column = column; }
+    public GridColumn Column { get; }
+  }
+
   public class GridCell
   {
     public GridCell(int rowHandle, GridColumn column) { RowHandle = rowHandle; Column = column; }
@@ -502,6 +508,10 @@ namespace DevExpress.XtraGrid.Views.Grid.Handler
   {
     public GridHandler(GridView view) : base(view) { }
     public new GridView View => (GridView)base.View;
+    protected GridHitInfo DownPointHitInfo { get; set; }
+
+    /// <summary>Shows the grid menu for the place the mouse went down on.</summary>
+    protected void DoCheckShowMenu() { if (DownPointHitInfo != null) View.ShowGridMenu(DownPointHitInfo); }
 
     protected override void OnKeyDown(KeyEventArgs e)
     {
@@ -540,7 +550,9 @@ namespace DevExpress.XtraGrid.Views.Card
   /// <summary>Rows as cards of caption/value fields; shown by the grid as rows.</summary>
   public partial class CardView : ColumnView
   {
-    public CardView() { }
+    private readonly Card.ViewInfo.CardViewInfo fViewInfo;
+
+    public CardView() { fViewInfo = new Card.ViewInfo.CardViewInfo(this); }
     protected override string ViewName => "CardView";
     public CardOptionsView OptionsView { get; } = new CardOptionsView();
     public new CardOptionsBehavior OptionsBehavior => (CardOptionsBehavior)base.OptionsBehavior;
@@ -600,6 +612,46 @@ namespace DevExpress.XtraGrid.Views.Card
 
 namespace DevExpress.XtraGrid.Views.Card.ViewInfo
 {
+  /// <summary>A field of a card as shown.</summary>
+  public class CardFieldInfo
+  {
+    public GridColumn Column { get; set; }
+    public XtraEditors.ViewInfo.BaseEditViewInfo EditViewInfo { get; set; }
+    public Rectangle Bounds { get; set; }
+  }
+
+  /// <summary>A card as shown: the row it stands for and its bounds in the grid.</summary>
+  public class CardInfo
+  {
+    public CardInfo(int rowHandle, Rectangle clientBounds) { RowHandle = rowHandle; ClientBounds = clientBounds; }
+    public int RowHandle { get; }
+    public Rectangle ClientBounds { get; }
+  }
+
+  public class CardInfoCollection : List<CardInfo>
+  {
+    public CardInfo CardInfoByRow(int rowHandle) => this.FirstOrDefault(c => c.RowHandle == rowHandle);
+  }
+
+  /// <summary>The shown cards: one per displayed grid row.</summary>
+  public class CardViewInfo : Base.ViewInfo.BaseViewInfo
+  {
+    public CardViewInfo(CardView view) : base(view) { }
+
+    public CardInfoCollection Cards
+    {
+      get
+      {
+        CardInfoCollection cards = new CardInfoCollection();
+        GridControl grid = View.GridControl;
+        if (grid == null) return cards;
+        foreach (DataGridViewRow row in grid.Rows)
+          if (row.Displayed) cards.Add(new CardInfo(row.Index, grid.GetRowDisplayRectangle(row.Index, false)));
+        return cards;
+      }
+    }
+  }
+
   public enum CardHitTest { None, Card, CardCaption, Field, FieldCaption, FieldValue, FieldPopupActionArea, CardExpandButton }
 
   public class CardHitInfo : Base.ViewInfo.BaseHitInfo

@@ -32,6 +32,14 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.XtraGrid
 {
+  public class ViewOperationEventArgs : EventArgs
+  {
+    public ViewOperationEventArgs(BaseView view) { View = view; }
+    public BaseView View { get; }
+  }
+
+  public delegate void ViewOperationEventHandler(object sender, ViewOperationEventArgs e);
+
   public enum ColumnFilterMode { Value, DisplayText }
   public enum ColumnSortMode { Default, Value, DisplayText, Custom }
 
@@ -247,7 +255,7 @@ namespace DevExpress.XtraEditors.Container
       if (!editors.TryGetValue(item, out BaseEdit editor))
       {
         editor = item.CreateEditor();
-        editor.InplaceType = true;
+        editor.InplaceType = InplaceType.Grid;
         editor.Properties.Assign(item);
         editor.MenuManager = MenuManager;
         editors[item] = editor;
@@ -451,13 +459,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
   public class AppearanceObjectEx : AppearanceObject { }
 
-  public class ViewOperationEventArgs : EventArgs
-  {
-    public ViewOperationEventArgs(BaseView view) { View = view; }
-    public BaseView View { get; }
-  }
-
-  public delegate void ViewOperationEventHandler(object sender, ViewOperationEventArgs e);
 
   public class CustomDrawEventArgs : EventArgs
   {
@@ -485,7 +486,7 @@ namespace DevExpress.XtraGrid.Views.Base
     public GridColumn Column { get; }
     public object CellValue { get; }
     public string DisplayText { get; set; }
-    public GridCellInfo Cell { get; set; }
+    public object Cell { get; set; }
   }
 
   public delegate void RowCellCustomDrawEventHandler(object sender, RowCellCustomDrawEventArgs e);
@@ -498,14 +499,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
   public delegate void RowObjectCustomDrawEventHandler(object sender, RowObjectCustomDrawEventArgs e);
 
-  public class ColumnHeaderCustomDrawEventArgs : CustomDrawObjectEventArgs
-  {
-    public ColumnHeaderCustomDrawEventArgs(GraphicsCache cache, GridColumn column, ObjectPainter painter, GridColumnInfoArgs info) : base(cache, painter, info, info.Appearance) { Column = column; }
-    public GridColumn Column { get; }
-    public new GridColumnInfoArgs Info => (GridColumnInfoArgs)base.Info;
-  }
-
-  public delegate void ColumnHeaderCustomDrawEventHandler(object sender, ColumnHeaderCustomDrawEventArgs e);
 
   public class RowObjectEventArgs : EventArgs
   {
@@ -580,16 +573,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
   public delegate void FocusedColumnChangedEventHandler(object sender, FocusedColumnChangedEventArgs e);
 
-  public class CustomRowCellEditEventArgs : EventArgs
-  {
-    public CustomRowCellEditEventArgs(int rowHandle, GridColumn column) : this(rowHandle, column, null) { }
-    public CustomRowCellEditEventArgs(int rowHandle, GridColumn column, RepositoryItem repositoryItem) { RowHandle = rowHandle; Column = column; RepositoryItem = repositoryItem; }
-    public int RowHandle { get; }
-    public GridColumn Column { get; }
-    public RepositoryItem RepositoryItem { get; set; }
-  }
-
-  public delegate void CustomRowCellEditEventHandler(object sender, CustomRowCellEditEventArgs e);
 
   public class ValidateRowEventArgs : RowObjectEventArgs
   {
@@ -1103,4 +1086,27 @@ namespace DevExpress.XtraGrid.Filter
     public Data.Filtering.CriteriaOperator Criteria =>
       string.IsNullOrEmpty(value.Text) || Column == null ? null : new Data.Filtering.BinaryOperator(Column.FieldName, (object)value.Text, (Data.Filtering.BinaryOperatorType)operators.SelectedItem);
   }
+}
+
+namespace DevExpress.XtraGrid.Views.Grid
+{
+  public class ColumnHeaderCustomDrawEventArgs : CustomDrawObjectEventArgs
+  {
+    public ColumnHeaderCustomDrawEventArgs(GraphicsCache cache, GridColumn column, ObjectPainter painter, GridColumnInfoArgs info) : base(cache, painter, info, info.Appearance) { Column = column; }
+    public GridColumn Column { get; }
+    public new GridColumnInfoArgs Info => (GridColumnInfoArgs)base.Info;
+  }
+
+  public delegate void ColumnHeaderCustomDrawEventHandler(object sender, ColumnHeaderCustomDrawEventArgs e);
+
+  public class CustomRowCellEditEventArgs : EventArgs
+  {
+    public CustomRowCellEditEventArgs(int rowHandle, GridColumn column) : this(rowHandle, column, null) { }
+    public CustomRowCellEditEventArgs(int rowHandle, GridColumn column, RepositoryItem repositoryItem) { RowHandle = rowHandle; Column = column; RepositoryItem = repositoryItem; }
+    public int RowHandle { get; }
+    public GridColumn Column { get; }
+    public RepositoryItem RepositoryItem { get; set; }
+  }
+
+  public delegate void CustomRowCellEditEventHandler(object sender, CustomRowCellEditEventArgs e);
 }

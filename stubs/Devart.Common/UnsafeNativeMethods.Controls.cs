@@ -54,7 +54,7 @@ namespace Devart.Common
     public static bool IsWindowUnicode(IntPtr hWnd) { return IsWindows ? User.IsWindowUnicode(hWnd) : true; }
     public static bool ShowWindow(IntPtr hWnd, int cmd) { return IsWindows && User.ShowWindow(hWnd, cmd); }
     public static bool DestroyCaret() { return IsWindows && User.DestroyCaret(); }
-    public static short GetKeyState(int key) { return IsWindows ? User.GetKeyState(key) : (short)0; }
+    public static ushort GetKeyState(int key) { return IsWindows ? (ushort)User.GetKeyState(key) : (ushort)0; }
 
     public static int GetWindowThreadProcessId(IntPtr hWnd, out int processId)
     {

@@ -26,24 +26,10 @@ namespace QWhale.Common
     public bool IsEmpty => StartPoint == EndPoint;
   }
 
+  /// <summary>Receives the change notifications of a text source.</summary>
   public interface INotifier
   {
-    void AddNotifier(object sender);
-    void RemoveNotifier(object sender);
-    void Notify();
-  }
-
-  public interface IStringList
-  {
-    int Count { get; }
-    string this[int index] { get; set; }
-    string Text { get; set; }
-  }
-
-  public interface IControl
-  {
-    IntPtr Handle { get; }
-    bool Focused { get; }
+    void Notification(object sender, EventArgs e);
   }
 
   public interface INavigate
@@ -51,6 +37,4 @@ namespace QWhale.Common
     Point Position { get; set; }
   }
 
-  /// <summary>A sorted list of keys.</summary>
-  public class KeyList<TKey, TValue> : SortedList<TKey, TValue> { }
 }

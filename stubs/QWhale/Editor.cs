@@ -15,23 +15,67 @@ using QWhale.Editor.TextSource;
 namespace QWhale.Editor
 {
   public enum SelectionType { None, Stream, Block }
-  [Flags] public enum SelectionOptions { None = 0, DisableSelection = 1, DisableDragging = 2, SelectBeyondEol = 4, UseColors = 8, HideSelection = 16, SmartFormat = 32, WordSelect = 64, DrawBorder = 128, SelectLineOnDblClick = 256, OverwriteBlocks = 512, PersistentBlocks = 1024 }
-  [Flags] public enum NavigateOptions { None = 0, BeyondEol = 1, BeyondEof = 2, DownAtLineEnd = 4, UpAtLineBegin = 8, MoveOnRightButton = 16, KeepCaretPos = 32, NextLineOnTab = 64 }
-  [Flags] public enum ScrollingOptions { None = 0, AllowSplitHorz = 1, AllowSplitVert = 2, ShowScrollHint = 4, SmoothScroll = 8, UseScrollDelta = 16, SystemScrollbars = 32, FlatScrollbars = 64, VerticalScrollBarWhenNeeded = 128, HorizontalScrollBarWhenNeeded = 256 }
+  public enum AllowedSelectionMode { Stream, Block, All }
+  [Flags] public enum SearchOptions { None = 0, CaseSensitive = 1, WholeWordsOnly = 2, BackwardSearch = 4, RegularExpressions = 8, EntireScope = 16, SelectionOnly = 32 }
+
+  public interface IControl
+  {
+    IntPtr Handle { get; }
+    bool Focused { get; }
+    void Invalidate();
+  }
+  [Flags] public enum SelectionOptions { None = 0, DeselectOnDblClick = 2048, Editable = 4096, UseInertialSelection = 8192, DisableSelection = 1, DisableDragging = 2, SelectBeyondEol = 4, UseColors = 8, HideSelection = 16, SmartFormat = 32, WordSelect = 64, DrawBorder = 128, SelectLineOnDblClick = 256, OverwriteBlocks = 512, PersistentBlocks = 1024 }
+  [Flags] public enum NavigateOptions { None = 0, KeepCaret = 128, BeyondEol = 1, BeyondEof = 2, DownAtLineEnd = 4, UpAtLineBegin = 8, MoveOnRightButton = 16, KeepCaretPos = 32, NextLineOnTab = 64 }
+  [Flags] public enum ScrollingOptions { None = 0, LeftVerticalScroll = 512, AllowSplitHorz = 1, AllowSplitVert = 2, ShowScrollHint = 4, SmoothScroll = 8, UseScrollDelta = 16, SystemScrollbars = 32, FlatScrollbars = 64, VerticalScrollBarWhenNeeded = 128, HorizontalScrollBarWhenNeeded = 256 }
   [Flags] public enum GutterOptions { None = 0, PaintLineNumbers = 1, PaintLinesOnGutter = 2, PaintBookMarks = 4, PaintLineModificators = 8, PaintCodeOutlines = 16 }
   [Flags] public enum OutlineOptions { None = 0, DrawOnGutter = 1, DrawLines = 2, DrawButtons = 4, ShowHints = 8 }
-  [Flags] public enum LineStyleOptions { None = 0, HideCursor = 1, BeyondEol = 2, InvertColors = 4 }
+  [Flags] public enum LineStyleOptions { None = 0, DottedMarker = 8, LineOnEmptyMarker = 16, HideCursor = 1, BeyondEol = 2, InvertColors = 4 }
   [Flags] public enum PrintOptions { None = 0, LineNumbers = 1, PageNumbers = 2, PrintSelection = 4, UseColors = 8, UseHeader = 16, UseSyntax = 32, WordWrap = 64, DisplayProgress = 128 }
   [Flags] public enum DrawState { None = 0, Text = 1, WhiteSpace = 2, BeyondEol = 4, Control = 8, LineHighlight = 16, Selection = 32 }
   public enum DrawStage { Before, After }
   public enum HitTest { None, Text, Gutter, Margin, BeyondEol, BeyondEof, OutlineButton, LineNumber }
   public enum PopupCloseMode { Normal, Cancel, Immediate }
+  public enum SelectionState { None, Select, SelectWord, SelectLine, Drag }
+  [Flags] public enum IndentOptions { None = 0, AutoIndent = 1, SmartIndent = 2, JumpToIndent = 4, UseIndentGuides = 8 }
+  [Flags] public enum SeparatorOptions { None = 0, HighlightCurrentLine = 1, SeparateLines = 2, SeparateContent = 4, SeparateWrapLines = 8 }
+  [Flags] public enum BracesOptions { None = 0, Highlight = 1, HighlightBounds = 2, TempHighlight = 4 }
 
-  public struct HitTestInfo
+  /// <summary>How the current line and line separators are drawn.</summary>
+  public class LineSeparator
   {
-    public HitTest HitTest;
-    public int Line;
-    public int Pos;
+    public SeparatorOptions Options { get; set; }
+    public Color LineColor { get; set; } = SystemColors.ControlDark;
+    public Color HighlightBackColor { get; set; } = Color.Empty;
+    public Color HighlightForeColor { get; set; } = Color.Empty;
+  }
+
+  /// <summary>How matching braces are highlighted.</summary>
+  public class Braces
+  {
+    public BracesOptions BracesOptions { get; set; } = BracesOptions.Highlight;
+    public Color BackColor { get; set; } = Color.Empty;
+    public Color ForeColor { get; set; } = Color.Empty;
+    public FontStyle FontStyle { get; set; } = FontStyle.Bold;
+    public char[] OpenBraces { get; set; } = { '(', '[', '{' };
+    public char[] ClosingBraces { get; set; } = { ')', ']', '}' };
+    public Point[] HighlightedBraces { get; private set; } = new Point[0];
+    public void HighlightBraces(Point open, Point close) => HighlightedBraces = new[] { open, close };
+    public void UnhighlightBraces() => HighlightedBraces = new Point[0];
+  }
+
+  public class HitTestInfo
+  {
+    public HitTest HitTest { get; set; }
+    public int Line { get; set; }
+    public int Pos { get; set; }
+  }
+
+  /// <summary>What is being drawn: the line, its first char and the text.</summary>
+  public class DrawInfo
+  {
+    public int Line { get; set; }
+    public int Char { get; set; }
+    public string Text { get; set; } = string.Empty;
   }
 
   public class NotifyEventArgs : EventArgs
@@ -47,14 +91,15 @@ namespace QWhale.Editor
 
   public class PositionChangedEventArgs : EventArgs
   {
+    public PositionChangedEventArgs() { }
     public PositionChangedEventArgs(UpdateReason reason, int deltaX, int deltaY) { Reason = reason; DeltaX = deltaX; DeltaY = deltaY; }
-    public UpdateReason Reason { get; }
-    public int DeltaX { get; }
-    public int DeltaY { get; }
+    public UpdateReason Reason { get; set; }
+    public int DeltaX { get; set; }
+    public int DeltaY { get; set; }
   }
 
   public delegate void ScrollChangesEventHandler(object sender, EventArgs e);
-  public delegate void StyleModifierDelegate(ref Color foreColor, ref Color backColor, ref FontStyle fontStyle);
+  public delegate void StyleModifierDelegate(int line, int state, ref int prevState);
 
   /// <summary>Draws on the editor.</summary>
   public interface IPainter
@@ -69,23 +114,42 @@ namespace QWhale.Editor
     void FillRectangle(Rectangle rect);
     void TextOut(string text, int length, Rectangle rect);
     int StringWidth(string text);
-    int CharWidth { get; }
+    int StringWidth(string text, int start, int length);
+    int CharWidth(char c, int count);
+    int FontHeight { get; }
+    int FontWidth { get; }
     void DrawWave(Rectangle rect, Color color);
+    void DrawPolygon(Point[] points, Color color);
+    void Clear(Color color);
+    void Clear();
+    void BeginPaint(Graphics graphics);
+    void EndPaint();
   }
 
   /// <summary>A painter on a GDI+ Graphics.</summary>
   public class GdiPainter : IPainter
   {
-    private readonly Func<Graphics> graphics;
+    private readonly Func<Graphics> defaultGraphics;
     private readonly Control owner;
+    private Graphics current;
 
-    public GdiPainter(Control owner, Func<Graphics> graphics) { this.owner = owner; this.graphics = graphics; }
+    public GdiPainter(Control owner, Func<Graphics> graphics) { this.owner = owner; defaultGraphics = graphics; }
+
+    private Graphics graphics() => current ?? defaultGraphics();
+    public void BeginPaint(Graphics g) => current = g;
+    public void EndPaint() => current = null;
+    public void Clear(Color color) => graphics().Clear(color);
+    /// <summary>Drops what the painter keeps between paints (the graphics of the current paint).</summary>
+    public void Clear() => current = null;
+    public void DrawPolygon(Point[] points, Color color) { using (Pen p = new Pen(color)) graphics().DrawPolygon(p, points); }
+    public int FontHeight => owner.Font.Height;
+    public int FontWidth => CharWidth('W', 1);
+    public int CharWidth(char c, int count) => count * TextRenderer.MeasureText(c == '\0' ? "W" : c.ToString(), owner.Font, Size.Empty, TextFormatFlags.NoPadding).Width;
 
     public Color ForeColor { get; set; } = SystemColors.WindowText;
     public Color BackColor { get; set; } = SystemColors.Window;
     public Font Font { get => owner.Font; set => owner.Font = value; }
     public int LineHeight => owner.Font.Height;
-    public int CharWidth => TextRenderer.MeasureText("W", owner.Font, Size.Empty, TextFormatFlags.NoPadding).Width;
 
     public void DrawLine(int x1, int y1, int x2, int y2) { using (Pen p = new Pen(ForeColor)) graphics().DrawLine(p, x1, y1, x2, y2); }
 
@@ -97,6 +161,14 @@ namespace QWhale.Editor
     public void ExcludeClipRect(Rectangle rect) => graphics().ExcludeClip(rect);
     public void FillRectangle(Rectangle rect) { using (Brush b = new SolidBrush(BackColor)) graphics().FillRectangle(b, rect); }
     public void TextOut(string text, int length, Rectangle rect) => TextRenderer.DrawText(graphics(), length >= 0 && length < text.Length ? text.Substring(0, length) : text, Font, rect, ForeColor);
+    public int StringWidth(string text, int start, int length)
+    {
+      text = text ?? string.Empty;
+      start = Math.Max(0, Math.Min(start, text.Length));
+      length = Math.Max(0, Math.Min(length, text.Length - start));
+      return StringWidth(text.Substring(start, length));
+    }
+
     public int StringWidth(string text) => TextRenderer.MeasureText(text ?? string.Empty, Font, Size.Empty, TextFormatFlags.NoPadding).Width;
 
     public void DrawWave(Rectangle rect, Color color)
@@ -117,7 +189,7 @@ namespace QWhale.Editor
     public Rectangle Rect { get; set; }
     public DrawStage DrawStage { get; }
     public DrawState DrawState { get; }
-    public object DrawInfo { get; set; }
+    public DrawInfo DrawInfo { get; set; } = new DrawInfo();
     public bool Handled { get; set; }
   }
 
@@ -126,37 +198,32 @@ namespace QWhale.Editor
   public static class EditConsts
   {
     public const string DefaultDelimiters = " \t.,;:!?()[]{}<>+-*/=&|^%~\"'`@#$\\";
-    public const string DefaultCodeCompletionChars = ".";
-    public const int DefaultCollasedImageWidth = 16;
-    public const int DefaultCompletionStartDelay = 300;
-    public const int DefaultWrapImageIndex = 2;
-    public const char EofSymbol = '¶';
-    public const char EolSymbol = '¶';
+    public static string DefaultCodeCompletionChars = ".";
+    public static int DefaultCollasedImageWidth = 16;
+    public static int DefaultCompletionStartDelay = 300;
+    public static int DefaultWrapImageIndex = 2;
+    public static char EofSymbol = '¶';
+    public static char EolSymbol = '¶';
     public const char WordWrapSymbol = '↵';
-    public const SelectionOptions DefaultSelectionOptions = SelectionOptions.DrawBorder;
+    public static SelectionOptions DefaultSelectionOptions = SelectionOptions.DrawBorder | SelectionOptions.UseInertialSelection;
   }
 
+  /// <summary>A line style applied to a range of the text.</summary>
   public interface ILineStyle
   {
     int StyleIndex { get; set; }
     int Line { get; set; }
     int Pos { get; set; }
-    Range Range { get; }
+    Range Range { get; set; }
   }
 
-  public class LineStyle : ILineStyle
-  {
-    public int StyleIndex { get; set; }
-    public int Line { get; set; }
-    public int Pos { get; set; }
-    public Range Range => new Range(Pos, Line, Pos, Line);
-  }
-
+  /// <summary>A named look for marked lines.</summary>
   public interface IEditLineStyle
   {
     string Name { get; set; }
     Color BackColor { get; set; }
     Color ForeColor { get; set; }
+    Color PenColor { get; set; }
     LineStyleOptions Options { get; set; }
     int ImageIndex { get; set; }
   }
@@ -166,38 +233,48 @@ namespace QWhale.Editor
     public string Name { get; set; }
     public Color BackColor { get; set; }
     public Color ForeColor { get; set; }
+    public Color PenColor { get; set; }
     public LineStyleOptions Options { get; set; }
     public int ImageIndex { get; set; } = -1;
   }
 
-  /// <summary>The named line styles and where they are applied.</summary>
-  public interface ILineStyles : IList<IEditLineStyle>
+  /// <summary>The line styles an editor knows, by name.</summary>
+  public interface IEditLineStyles : IList<IEditLineStyle>
   {
     int IndexOfName(string name);
-    int AddLineStyle();
-    IList<ILineStyle> Styles { get; }
-    void ToggleLineStyle(int line, int styleIndex);
-    void RemoveLineStyle(int line, int styleIndex);
+    int AddLineStyle(string name, Color foreColor, Color backColor, Color penColor, int imageIndex, LineStyleOptions options);
+  }
+
+  public class EditLineStyles : List<IEditLineStyle>, IEditLineStyles
+  {
+    public int IndexOfName(string name) => FindIndex(s => s.Name == name);
+
+    public int AddLineStyle(string name, Color foreColor, Color backColor, Color penColor, int imageIndex, LineStyleOptions options)
+    {
+      Add(new EditLineStyle { Name = name, ForeColor = foreColor, BackColor = backColor, PenColor = penColor, ImageIndex = imageIndex, Options = options });
+      return Count - 1;
+    }
+  }
+
+  /// <summary>The line styles applied to ranges of a text source.</summary>
+  public interface ILineStyles : IList<ILineStyle>
+  {
+    ILineStyle SetLineStyle(Range range, int priority, int styleIndex);
+    void RemoveLineStyle(int line);
     ILineStyle GetLineStyle(int line);
   }
 
-  public class LineStyles : List<IEditLineStyle>, ILineStyles
+  public class SourceLineStyles : List<ILineStyle>, ILineStyles
   {
-    public IList<ILineStyle> Styles { get; } = new List<ILineStyle>();
-    public int IndexOfName(string name) => FindIndex(s => s.Name == name);
-    public int AddLineStyle() { Add(new EditLineStyle()); return Count - 1; }
-    public ILineStyle GetLineStyle(int line) => Styles.FirstOrDefault(s => s.Line == line);
-
-    public void ToggleLineStyle(int line, int styleIndex)
+    /// <summary>Applies the style to the range; returns the applied style (a BookMark over the range).</summary>
+    public ILineStyle SetLineStyle(Range range, int priority, int styleIndex)
     {
-      ILineStyle existing = Styles.FirstOrDefault(s => s.Line == line && s.StyleIndex == styleIndex);
-      if (existing != null) Styles.Remove(existing);
-      else Styles.Add(new LineStyle { Line = line, StyleIndex = styleIndex });
+      BookMark style = new BookMark(range, priority, styleIndex);
+      Add(style);
+      return style;
     }
 
-    public void RemoveLineStyle(int line, int styleIndex)
-    {
-      foreach (ILineStyle s in Styles.Where(s => s.Line == line && (styleIndex < 0 || s.StyleIndex == styleIndex)).ToList()) Styles.Remove(s);
-    }
+    public void RemoveLineStyle(int line) { foreach (ILineStyle s in this.Where(s => s.Line == line).ToList()) Remove(s); }
+    public ILineStyle GetLineStyle(int line) => this.FirstOrDefault(s => s.Range.StartPoint.Y <= line && s.Range.EndPoint.Y >= line);
   }
 }

@@ -28,6 +28,8 @@ namespace QWhale.Editor.TextSource
 
   public enum UndoOperation { None, InsertChar, DeleteChar, InsertBlock, DeleteBlock, BreakLine, UnbreakLine, MultilineBlock, Compound, EndCompound }
 
+  [Flags] public enum ItemState { None = 0, SyntaxReady = 1, Selected = 2, Focus = 4, Modified = 8 }
+
   [Flags] public enum UndoFlag { None = 0, MainUndo = 1, FakeEdit = 2 }
 
   [Flags] public enum UndoOptions { None = 0, AllowUndo = 1, GroupPrint = 2, SaveInGroups = 4, CombineCaretOperation = 8, Enable = 16, Active = 32, CombinePredicate = 64 }
@@ -37,7 +39,7 @@ namespace QWhale.Editor.TextSource
   {
     string String { get; set; }
     short[] TextData { get; set; }
-    int State { get; set; }
+    ItemState State { get; set; }
     int LexState { get; set; }
     int PrevLexState { get; set; }
   }
@@ -45,6 +47,7 @@ namespace QWhale.Editor.TextSource
   public class StringItem : IStringItem
   {
     private string text;
+    protected short[] textData;
 
     public StringItem() : this(string.Empty) { }
     public StringItem(string s) { text = s ?? string.Empty; }
@@ -55,22 +58,20 @@ namespace QWhale.Editor.TextSource
       set { if (text == value) return; text = value ?? string.Empty; OnStringChanged(); }
     }
 
-    public short[] TextData { get; set; }
-    public int State { get; set; }
+    public short[] TextData { get => textData; set => textData = value; }
+    public ItemState State { get; set; }
     public int LexState { get; set; }
     public int PrevLexState { get; set; }
 
-    protected virtual void OnStringChanged() => TextData = null;
+    protected virtual void OnStringChanged() => textData = null;
     public override string ToString() => String;
   }
 
   /// <summary>The lines of a text source.</summary>
-  public interface ITextStrings : IStringList, IEnumerable<string>
+  public interface ITextStrings : Syntax.IStringList, IList<string>
   {
-    void Add(string item);
-    void Insert(int index, string item);
-    void RemoveAt(int index);
-    void Clear();
+    new int Count { get; }
+    new string this[int index] { get; set; }
     IStringItem GetItem(int index);
     void Assign(ITextStrings source);
     bool LoadFile(string fileName);
@@ -79,20 +80,38 @@ namespace QWhale.Editor.TextSource
     void SaveFile(string fileName, Encoding encoding);
     int TabPosToPos(string s, int pos);
     int PosToTabPos(string s, int pos);
-    string Delimiters { get; set; }
+    char[] Delimiters { get; set; }
+    int[] TabStops { get; set; }
+    bool UseSpaces { get; set; }
+    bool IsDelimiter(char c);
   }
 
   /// <summary>The lines as a list of string items; changing them tells the owning text source.</summary>
-  public class TextStrings : ITextStrings
+  public class TextStrings : ITextStrings, Syntax.IImport, Syntax.IStringItemProvider, ITabulation
   {
-    private readonly List<IStringItem> items = new List<IStringItem>();
+    protected readonly List<IStringItem> list = new List<IStringItem>();
+    private List<IStringItem> items => list;
 
     public TextStrings() { }
     public TextStrings(ITextSource owner) { Owner = owner; }
 
-    public ITextSource Owner { get; }
-    public string Delimiters { get; set; } = EditConsts.DefaultDelimiters;
-    public int TabSize { get; set; } = 4;
+    public ITextSource Owner { get; set; }
+    public ITextSource Source => Owner;
+    private int updateCount;
+    public int BeginUpdate() => Owner?.BeginUpdate() ?? ++updateCount;
+    public int EndUpdate() => Owner?.EndUpdate() ?? (updateCount > 0 ? --updateCount : 0);
+    public char[] Delimiters { get; set; } = EditConsts.DefaultDelimiters.ToCharArray();
+    public int[] TabStops { get; set; } = { 4 };
+    public bool UseSpaces { get; set; }
+    public int TabSize => TabStops != null && TabStops.Length > 0 && TabStops[0] > 0 ? TabStops[0] : 4;
+    public bool IsDelimiter(char c) => char.IsWhiteSpace(c) || (Delimiters != null && Array.IndexOf(Delimiters, c) >= 0);
+    public bool IsReadOnly => false;
+    public bool Contains(string item) => items.Any(i => i.String == item);
+    public int IndexOf(string item) => items.FindIndex(i => i.String == item);
+    public bool Remove(string item) { int i = IndexOf(item); if (i < 0) return false; RemoveAt(i); return true; }
+    public void CopyTo(string[] array, int index) => items.Select(i => i.String).ToList().CopyTo(array, index);
+    public void LoadStream(TextReader reader) => Text = reader.ReadToEnd();
+    IStringItem Syntax.IStringItemProvider.GetItem(int index) => GetItem(index);
     public int Count => items.Count;
 
     public string this[int index]
@@ -220,13 +239,14 @@ namespace QWhale.Editor.TextSource
     public UndoFlag UndoFlag { get; set; }
     public int UpdateCount { get; set; }
     public int CompoundGroupId { get; set; }
+    public string DataTextName { get; set; }
     public Point Position { get; set; }
     internal string TextBefore { get; set; }
   }
 
-  public interface IUndoList : IList<UndoData> { }
+  public interface IUndoList : IList<IUndoData> { }
 
-  public class UndoList : List<UndoData>, IUndoList { }
+  public class UndoList : List<IUndoData>, IUndoList { }
 
   public interface IUndo
   {
@@ -234,6 +254,8 @@ namespace QWhale.Editor.TextSource
     bool CanRedo { get; }
     void Undo();
     void Redo();
+    UndoOptions UndoOptions { get; set; }
+    event UndoEventHandler UndoEvent;
   }
 
   public class UndoEventArgs : EventArgs
@@ -247,10 +269,10 @@ namespace QWhale.Editor.TextSource
 
   public interface ITextNotify
   {
-    void Notification(object sender, EventArgs e);
+    NotifyState State { get; set; }
   }
 
-  public interface IBookMark
+  public interface IBookMark : Editor.ILineStyle
   {
     int Line { get; set; }
     int Pos { get; set; }
@@ -259,24 +281,35 @@ namespace QWhale.Editor.TextSource
   }
 
   /// <summary>A marked place in the text.</summary>
+  /// <summary>A marked place or range in the text; also how a line style is applied to a range.</summary>
   public class BookMark : IBookMark
   {
+    public delegate void BookMarkChangedEventHandler(BookMark bookMark);
+
+    private Range range;
+
     public BookMark() { }
-    public BookMark(int line, int pos, int index) { Line = line; Pos = pos; Index = index; }
+    public BookMark(int line, int pos, int index) { range = new Range(pos, line, pos, line); Index = index; }
+    public BookMark(Range range, int index, int styleIndex) { this.range = range; Index = index; StyleIndex = styleIndex; }
 
-    public event EventHandler RangeChanged;
-    public event EventHandler BookMarkDeleted;
+    public event BookMarkChangedEventHandler RangeChanged;
+    public event BookMarkChangedEventHandler BookMarkDeleted;
 
-    public int Line { get; set; }
-    public int Pos { get; set; }
+    public int Line { get => Range.StartPoint.Y; set => Range = new Range(Pos, value, Range.EndPoint.X, Math.Max(value, Range.EndPoint.Y)); }
+    public int Pos { get => Range.StartPoint.X; set => Range = new Range(new Point(value, Line), Range.EndPoint); }
     public int Index { get; set; }
+    public int StyleIndex { get; set; }
     public string Name { get; set; }
     public string ToolTip { get; set; }
     public int ImageIndex { get; set; }
-    public Range Range => new Range(Pos, Line, Pos, Line);
 
-    public void MoveTo(int line, int pos) { Line = line; Pos = pos; RangeChanged?.Invoke(this, EventArgs.Empty); }
-    internal void RaiseDeleted() => BookMarkDeleted?.Invoke(this, EventArgs.Empty);
+    public Range Range
+    {
+      get => range ?? (range = new Range());
+      set { range = value; RangeChanged?.Invoke(this); }
+    }
+
+    internal void RaiseDeleted() => BookMarkDeleted?.Invoke(this);
   }
 
   public interface IBookMarks : IList<IBookMark>
@@ -284,6 +317,12 @@ namespace QWhale.Editor.TextSource
     IBookMark FindBookMark(int index);
     void SetBookMark(Point position, int index);
     void ToggleBookMark(Point position, int index);
+    void ToggleBookMark(IBookMark bookMark);
+    void ClearAllUnnumberedBookmarks();
+    IList<IBookMark> GetBookMarks(int line);
+    int GetBookMarks(Point start, Point end, IList<IBookMark> list);
+    bool GotoNextBookMark();
+    bool GotoPrevBookMark();
     void ClearBookMark(int index);
     void ClearAllBookMarks();
     int NextBookMark();
@@ -319,20 +358,66 @@ namespace QWhale.Editor.TextSource
       (b as BookMark)?.RaiseDeleted();
     }
 
-    public void ClearAllBookMarks() { foreach (IBookMark b in ToList()) (b as BookMark)?.RaiseDeleted(); Clear(); }
+    public void ClearAllBookMarks() { foreach (IBookMark b in this.ToList()) (b as BookMark)?.RaiseDeleted(); Clear(); }
 
     public int NextBookMark() => Count == 0 ? 0 : this.Max(b => b.Index) + 1;
+
+    public void ToggleBookMark(IBookMark bookMark)
+    {
+      IBookMark existing = this.FirstOrDefault(b => b.Line == bookMark.Line && b.Pos == bookMark.Pos);
+      if (existing != null) { Remove(existing); (existing as BookMark)?.RaiseDeleted(); }
+      else Add(bookMark);
+      owner?.Notify(NotifyState.BookMarkChanged, bookMark.Line, bookMark.Line);
+    }
+
+    /// <summary>Removes the bookmarks that carry no number (Index below 0 or above 9).</summary>
+    public void ClearAllUnnumberedBookmarks()
+    {
+      foreach (IBookMark b in this.Where(b => b.Index < 0 || b.Index > 9).ToList()) { Remove(b); (b as BookMark)?.RaiseDeleted(); }
+    }
+
+    public IList<IBookMark> GetBookMarks(int line) => this.Where(b => b.Line == line).ToList();
+
+    /// <summary>Adds the bookmarks from start to end (inclusive) to the list; returns how many.</summary>
+    public int GetBookMarks(Point start, Point end, IList<IBookMark> list)
+    {
+      int count = 0;
+      foreach (IBookMark b in this)
+      {
+        bool afterStart = b.Line > start.Y || b.Line == start.Y && b.Pos >= start.X;
+        bool beforeEnd = b.Line < end.Y || b.Line == end.Y && b.Pos <= end.X;
+        if (afterStart && beforeEnd) { list.Add(b); count++; }
+      }
+      return count;
+    }
+
+    /// <summary>Moves the caret to the first bookmark after (or before) it, wrapping around.</summary>
+    public bool GotoNextBookMark() => Goto(true);
+    public bool GotoPrevBookMark() => Goto(false);
+
+    private bool Goto(bool forward)
+    {
+      if (Count == 0 || owner == null) return false;
+      Point p = owner.Position;
+      List<IBookMark> sorted = this.OrderBy(b => b.Line).ThenBy(b => b.Pos).ToList();
+      IBookMark target = forward
+        ? sorted.FirstOrDefault(b => b.Line > p.Y || b.Line == p.Y && b.Pos > p.X) ?? sorted.First()
+        : sorted.LastOrDefault(b => b.Line < p.Y || b.Line == p.Y && b.Pos < p.X) ?? sorted.Last();
+      owner.MoveTo(target.Pos, target.Line);
+      return true;
+    }
   }
 
   public interface ITabulation
   {
     int[] TabStops { get; set; }
     bool UseSpaces { get; set; }
+    int TabPosToPos(string s, int pos);
   }
 
   public interface IColorizableStringItems
   {
-    short[] GetColorData(int index);
+    void Invalidate(IList<int> lineNumbers);
   }
 
   public delegate void NotifyEventHandler(object sender, NotifyEventArgs e);
@@ -341,7 +426,7 @@ namespace QWhale.Editor.TextSource
   /// The text of one document shared by its editors: lines, position, undo and redo, bookmarks and line styles.
   /// Changes are reported through Notify to every editor showing it.
   /// </summary>
-  public interface ITextSource : IUndo
+  public interface ITextSource : IUndo, ITextNotify, INavigate
   {
     ITextStrings Lines { get; }
     string Text { get; set; }
@@ -353,9 +438,21 @@ namespace QWhale.Editor.TextSource
     IList<ISyntaxEdit> Edits { get; }
     ISyntaxEdit ActiveEdit { get; set; }
     IBookMarks BookMarks { get; }
-    ILineStyles LineStyles { get; }
-    UndoOptions UndoOptions { get; set; }
+    Editor.ILineStyles LineStyles { get; }
     IUndoList UndoList { get; }
+    bool Overwrite { get; set; }
+    int BeginUpdate();
+    void LinesChanged(int first, int last);
+    void AddNotifier(INotifier notifier);
+    void RemoveNotifier(INotifier notifier);
+    void DisablePositionUpdate();
+    void EnablePositionUpdate();
+    void MoveTo(int x, int y);
+    bool Insert(string text);
+    bool InsertBlock(string text);
+    bool DeleteLeft(int count);
+    bool DeleteRight(int count);
+    bool NewLine();
     IUndoList RedoList { get; }
     Syntax.Lexer.ILexer Lexer { get; set; }
     int BeginUpdate(UpdateReason reason);
@@ -366,7 +463,6 @@ namespace QWhale.Editor.TextSource
     Point AbsolutePositionToTextPoint(int position);
     int TextPointToAbsolutePosition(Point position);
     event NotifyEventHandler SourceStateChanged;
-    event EventHandler LinesChanged;
   }
 
   public class TextSource : Component, ITextSource
@@ -382,7 +478,9 @@ namespace QWhale.Editor.TextSource
     public TextSource(IContainer container) : this() { container?.Add(this); }
 
     public event NotifyEventHandler SourceStateChanged;
-    public event EventHandler LinesChanged;
+    public event UndoEventHandler UndoEvent;
+    private readonly List<INotifier> notifiers = new List<INotifier>();
+    private int positionUpdateLock;
 
     public ITextStrings Lines => lines ?? (lines = CreateTextStrings(this));
     public virtual ITextStrings CreateTextStrings(ITextSource source) => new TextStrings(source);
@@ -402,7 +500,7 @@ namespace QWhale.Editor.TextSource
     public Point Position
     {
       get => position;
-      set { if (position == value) return; position = value; Notify(NotifyState.PositionChanged, value.Y, value.Y); }
+      set { if (position == value || positionUpdateLock > 0) return; position = value; Notify(NotifyState.PositionChanged, value.Y, value.Y); }
     }
 
     public bool ReadOnly { get; set; }
@@ -413,7 +511,8 @@ namespace QWhale.Editor.TextSource
     public ISyntaxEdit ActiveEdit { get; set; }
     public IBookMarks BookMarks => bookMarks ?? (bookMarks = new BookMarks(this));
     private IBookMarks bookMarks;
-    public ILineStyles LineStyles { get; } = new LineStyles();
+    public Editor.ILineStyles LineStyles { get; } = new Editor.SourceLineStyles();
+    public bool Overwrite { get; set; }
     public UndoOptions UndoOptions { get; set; } = UndoOptions.AllowUndo | UndoOptions.GroupPrint;
     public IUndoList UndoList { get; } = new UndoList();
     public IUndoList RedoList { get; } = new UndoList();
@@ -421,11 +520,107 @@ namespace QWhale.Editor.TextSource
     public bool CanUndo => UndoList.Count > 0;
     public bool CanRedo => RedoList.Count > 0;
 
-    public int BeginUpdate(UpdateReason reason) => ++updateCount;
+    /// <summary>Why the current update runs (the reason given to BeginUpdate).</summary>
+    protected UpdateReason reason;
+    private int groupLevel;
+    private UndoData group;
+
+    public int BeginUpdate() => ++updateCount;
+    public int BeginUpdate(UpdateReason reason) { this.reason = reason; return ++updateCount; }
+
+    /// <summary>Starts recording the following edits as one undo step with the name.</summary>
+    public void BeginGroupOperation(string name)
+    {
+      if (groupLevel++ == 0) group = new UndoData(UndoOperation.Compound, null) { TextBefore = Lines.Text, Reason = UpdateReason.Other, DataTextName = name };
+    }
+
+    /// <summary>Ends the group: its edits undo together.</summary>
+    public void EndGroupOperation()
+    {
+      if (groupLevel == 0 || --groupLevel > 0) return;
+      UndoData finished = group;
+      group = null;
+      if (finished.TextBefore != Lines.Text) { finished.Data = Lines.Text; AddUndo(finished); }
+    }
+
+    public void AddNotifier(INotifier notifier) { if (!notifiers.Contains(notifier)) notifiers.Add(notifier); }
+    public void RemoveNotifier(INotifier notifier) => notifiers.Remove(notifier);
+    public void DisablePositionUpdate() => positionUpdateLock++;
+    public void EnablePositionUpdate() { if (positionUpdateLock > 0) positionUpdateLock--; }
+    public void MoveTo(int x, int y) => Position = new Point(x, y);
+    public void LinesChanged(int first, int last) => Notify(NotifyState.BlockChanged, first, last);
+
+    /// <summary>Inserts text at Position (line breaks split the line) and moves Position after it.</summary>
+    public bool Insert(string text)
+    {
+      if (ReadOnly || text == null) return false;
+      Point p = position;
+      while (Lines.Count <= p.Y) Lines.Add(string.Empty);
+      string line = Lines[p.Y];
+      int x = Math.Min(p.X, line.Length);
+      if (Overwrite && !text.Contains("\n") && x < line.Length) line = line.Remove(x, Math.Min(text.Length, line.Length - x));
+      string before = Lines.Text;
+      string[] parts = TextStrings.SplitLines(text);
+      BeginUpdate(UpdateReason.Insert);
+      try
+      {
+        if (parts.Length <= 1) { Lines[p.Y] = line.Insert(x, text); Position = new Point(x + text.Length, p.Y); }
+        else
+        {
+          string tail = line.Substring(x);
+          Lines[p.Y] = line.Substring(0, x) + parts[0];
+          for (int i = 1; i < parts.Length; i++) Lines.Insert(p.Y + i, parts[i] + (i == parts.Length - 1 ? tail : string.Empty));
+          Position = new Point(parts[parts.Length - 1].Length, p.Y + parts.Length - 1);
+        }
+        RecordEdit(before, Lines.Text);
+        NotifyNotifiers(new Editor.PositionChangedEventArgs(UpdateReason.Insert, text.Length, parts.Length - 1));
+      }
+      finally { EndUpdate(); }
+      return true;
+    }
+
+    public bool InsertBlock(string text) => Insert(text);
+    public bool NewLine() => Insert(Environment.NewLine);
+
+    /// <summary>Deletes count chars before Position (joining lines at a line start).</summary>
+    public bool DeleteLeft(int count)
+    {
+      if (ReadOnly) return false;
+      string before = Lines.Text;
+      for (int i = 0; i < count; i++)
+      {
+        Point p = position;
+        if (p.X > 0 && p.Y < Lines.Count) { Lines[p.Y] = Lines[p.Y].Remove(Math.Min(p.X, Lines[p.Y].Length) - 1, 1); position = new Point(p.X - 1, p.Y); }
+        else if (p.Y > 0 && p.Y < Lines.Count) { int x = Lines[p.Y - 1].Length; Lines[p.Y - 1] += Lines[p.Y]; Lines.RemoveAt(p.Y); position = new Point(x, p.Y - 1); }
+        else return false;
+      }
+      RecordEdit(before, Lines.Text);
+      return true;
+    }
+
+    /// <summary>Deletes count chars after Position (joining the next line at a line end).</summary>
+    public bool DeleteRight(int count)
+    {
+      if (ReadOnly) return false;
+      string before = Lines.Text;
+      for (int i = 0; i < count; i++)
+      {
+        Point p = position;
+        if (p.Y >= Lines.Count) return false;
+        if (p.X < Lines[p.Y].Length) Lines[p.Y] = Lines[p.Y].Remove(p.X, 1);
+        else if (p.Y + 1 < Lines.Count) { Lines[p.Y] += Lines[p.Y + 1]; Lines.RemoveAt(p.Y + 1); }
+        else return false;
+      }
+      RecordEdit(before, Lines.Text);
+      return true;
+    }
+
+    private void NotifyNotifiers(EventArgs e) { foreach (INotifier n in notifiers.ToList()) n.Notification(this, e); }
 
     public int EndUpdate()
     {
-      if (updateCount > 0 && --updateCount == 0 && pendingState != NotifyState.None)
+      if (updateCount > 0 && --updateCount == 0) reason = UpdateReason.None;
+      if (updateCount == 0 && pendingState != NotifyState.None)
       {
         NotifyState state = pendingState;
         pendingState = NotifyState.None;
@@ -434,7 +629,9 @@ namespace QWhale.Editor.TextSource
       return updateCount;
     }
 
-    public void EndFmtTimer() { }
+    /// <summary>Ends a pending formatting pass; true when one was pending.</summary>
+    public bool EndFmtTimer() { bool pending = fmtPending; fmtPending = false; return pending; }
+    private bool fmtPending;
 
     /// <summary>Tells the editors of a change, or keeps it for EndUpdate while updating.</summary>
     public void Notify(NotifyState state, int first, int last)
@@ -455,7 +652,8 @@ namespace QWhale.Editor.TextSource
     internal void OnLinesChanged(int first, int last)
     {
       modified = true;
-      LinesChanged?.Invoke(this, EventArgs.Empty);
+      fmtPending = true;
+      NotifyNotifiers(EventArgs.Empty);
       Notify(NotifyState.Edit | NotifyState.CountChanged | NotifyState.Modified, first, last);
     }
 
@@ -464,7 +662,11 @@ namespace QWhale.Editor.TextSource
     internal void AddUndo(UndoData data)
     {
       if (undoing || (UndoOptions & UndoOptions.AllowUndo) == 0) return;
+      if (group != null && data != group) return;
       data.Position = position;
+      UndoEventArgs args = new UndoEventArgs(data);
+      UndoEvent?.Invoke(this, args);
+      if (args.Handled) return;
       UndoList.Add(data);
       RedoList.Clear();
     }
@@ -478,7 +680,7 @@ namespace QWhale.Editor.TextSource
     public void Undo()
     {
       if (!CanUndo) return;
-      UndoData data = UndoList[UndoList.Count - 1];
+      UndoData data = (UndoData)UndoList[UndoList.Count - 1];
       UndoList.RemoveAt(UndoList.Count - 1);
       undoing = true;
       try { Lines.Text = data.TextBefore ?? string.Empty; } finally { undoing = false; }
@@ -489,7 +691,7 @@ namespace QWhale.Editor.TextSource
     public void Redo()
     {
       if (!CanRedo) return;
-      UndoData data = RedoList[RedoList.Count - 1];
+      UndoData data = (UndoData)RedoList[RedoList.Count - 1];
       RedoList.RemoveAt(RedoList.Count - 1);
       undoing = true;
       try { Lines.Text = data.DataText ?? string.Empty; } finally { undoing = false; }

@@ -20,6 +20,9 @@ namespace Devart.Shell.LanguageService
 
     IList<TextSpan> Contours { get; }
 
+    /// <summary>Option bits of the source; bit 32 turns the contour drawing on (text editor, 024).</summary>
+    int Options { get; }
+
     string GetWord(Point position);
 
     void Parse();

@@ -113,6 +113,8 @@ namespace Devart.Shell
           continue;
         IModule module = (IModule)Activator.CreateInstance(export.PartType, true);
         module.Attach();
+        // Setup registers the module's services (e.g. the text editor service).
+        module.Setup();
         modules.Add(module);
       }
     }

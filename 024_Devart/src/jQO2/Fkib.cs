@@ -309,6 +309,12 @@ namespace jQO2 {
             get { return markerTypeTable; }
         }
 
+        /// <summary>
+        /// Set by the text editor when its host sets AllowOutlining explicitly. Nothing in this
+        /// class reads it.
+        /// </summary>
+        internal bool SuppressOutlining { get; set; }
+
         internal bool ShowContours {
             // Contours need both the local switch and bit 32 of the code source options.
             get { return showContours && source != null && ((int)source.Options & 32) != 0; }
@@ -649,7 +655,7 @@ namespace jQO2 {
         /// Keeps track of contents where search results have been previously marked.
         /// </summary>
         public virtual void TrackResults(IList<ISearchResult> results) {
-            noteSink.jkZc(results);
+            noteSink.SetResults(results);
         }
 
         /// <summary>
@@ -2023,13 +2029,13 @@ namespace jQO2 {
                     for (int i = 0; i < scheme.Styles.Count; i++) {
                         if (elements.ContainsKey(scheme.Styles[i].Name)) {
                             TextElement element = (TextElement)elements[scheme.Styles[i].Name];
-                            if ((element.EnabledControls & ElementProperties.ForeColor) == ElementProperties.ForeColor) {
+                            if ((element.EnabledControls & TextElementControls.ForeColor) == TextElementControls.ForeColor) {
                                 scheme.Styles[i].ForeColor = element.ForeColor != Color.Transparent ? element.ForeColor : Color.Empty;
                             }
-                            if ((element.EnabledControls & ElementProperties.Font) == ElementProperties.Font) {
+                            if ((element.EnabledControls & TextElementControls.FontStyles) == TextElementControls.FontStyles) {
                                 scheme.Styles[i].FontStyle = element.FontStyle;
                             }
-                            if ((element.EnabledControls & ElementProperties.BackColor) == ElementProperties.BackColor) {
+                            if ((element.EnabledControls & TextElementControls.BackColor) == TextElementControls.BackColor) {
                                 scheme.Styles[i].BackColor = element.BackColor != Color.Transparent ? element.BackColor : Color.Empty;
                             }
                         }
@@ -2059,9 +2065,9 @@ namespace jQO2 {
                     }
                 }
 
-                // Editors that override a property through pkT7 keep their own setting for it. The
+                // Editors that override a property through IsPropertyCustomized keep their own setting for it. The
                 // shared option value is applied only where there is no override.
-                if (texteditor == null || !texteditor.pkT7("WordWrap")) {
+                if (texteditor == null || !texteditor.IsPropertyCustomized("WordWrap")) {
                     WordWrap = (bool)optionGroup.GetValue("WordWrap");
                     if (WordWrap) {
                         Scrolling.WindowOriginX = 0;
@@ -2078,7 +2084,7 @@ namespace jQO2 {
                     texteditor.HideNavigationBarIfEmpty = (bool)optionGroup.GetValue("HideNavigationBarIfEmpty");
                 }
                 
-                if (texteditor == null || !texteditor.pkT7("Font")) {
+                if (texteditor == null || !texteditor.IsPropertyCustomized("Font")) {
                     TextElement codeElement = (TextElement)elements["Code"];
                     this.ForeColor = codeElement.ForeColor;
                     // The FPU state is reset before Font is created, as the same call does in
@@ -2090,10 +2096,10 @@ namespace jQO2 {
                     this.BackColor = codeElement.BackColor != Color.Transparent ? codeElement.BackColor : ownerBackColor;
                 }
 
-                if (texteditor == null || !texteditor.pkT7("ShowLineNumbers")) {
+                if (texteditor == null || !texteditor.IsPropertyCustomized("ShowLineNumbers")) {
                     ShowLineNumbers = (bool)optionGroup.GetValue("ShowLineNumbers");
                 }
-                if (texteditor == null || !texteditor.pkT7("ViewWhiteSpaces")) {
+                if (texteditor == null || !texteditor.IsPropertyCustomized("ViewWhiteSpaces")) {
                     WhiteSpace.Visible = (bool)optionGroup.GetValue("ShowWhiteSpaces");
                 }
                 // Once ShowGutter has been called, gutter visibility is no longer taken from the
@@ -2107,7 +2113,7 @@ namespace jQO2 {
                 bool bracketMatching = (bool)optionGroup.GetValue("BracketMatching");
                 this.ShowBracketHighlighting(bracketMatching);
                 Lines.UseSpaces = !(bool)optionGroup.GetValue("KeepTabs");
-                if (texteditor == null || !texteditor.pkT7("HighlightCurrentLine"))
+                if (texteditor == null || !texteditor.IsPropertyCustomized("HighlightCurrentLine"))
                 {
                     HighlightCurrentLine((bool)optionGroup.GetValue("HighlightCurrentLine"), elements);
                 }
@@ -2277,7 +2283,7 @@ namespace jQO2 {
         #endregion //InitEdit
         #region InitImages
         private void InitImages() {
-            Gutter.Images = ServiceManager.Images.Images;
+            Gutter.Images = ServiceManager.Images.Images.Images as ImageList;
             this.Gutter.BookMarkImageIndex = ServiceManager.Images.GetImageIndex(200);
             // Standart text styles
             LineStyles.AddLineStyle(TextMarkerType.Other.ToString()                                  , Color.Empty, Color.Empty                       , Color.Empty                       , -1, LineStyleOptions.None);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace Devart.Shell.Common.Utils
@@ -80,6 +82,51 @@ namespace Devart.Shell.Common.Utils
     {
       return !string.IsNullOrEmpty(fileName)
         && string.Equals(Path.GetExtension(fileName), ".xml", StringComparison.OrdinalIgnoreCase);
+    }
+
+    // Members the shell controls (024) use.
+
+    /// <summary>The printable characters a file name (or, with forFolder, a path) cannot hold, separated by spaces.</summary>
+    public static string GetInvalidCharsString(bool forFolder)
+    {
+      char[] chars = forFolder ? Path.GetInvalidPathChars() : Path.GetInvalidFileNameChars();
+      return string.Join(" ", chars.Where(c => c >= ' ').Select(c => c.ToString()).ToArray());
+    }
+
+    /// <summary>The encodings the system knows, sorted by display name when sorted is set.</summary>
+    public static List<EncodingInfo> GetSystemEncodings(bool sorted)
+    {
+      List<EncodingInfo> result = new List<EncodingInfo>(Encoding.GetEncodings());
+      if (sorted)
+        result.Sort((a, b) => string.Compare(a.DisplayName, b.DisplayName, StringComparison.CurrentCulture));
+      return result;
+    }
+
+    /// <summary>
+    /// Checks a file path for a save or open dialog: a relative name is put under defaultDirectory
+    /// when one is given; invalid characters, a missing folder (with ValidateFolderPath) and a
+    /// missing file (with CheckFileExist) are reported; an existing file gives FileExists.
+    /// </summary>
+    public static ValidatePathResult ValidatePath(ref string fileName, string defaultDirectory, ValidatePathOptions options, System.Windows.Forms.IWin32Window owner)
+    {
+      if (string.IsNullOrEmpty(fileName))
+        return (options & ValidatePathOptions.AllowEmptyFileName) != 0 ? ValidatePathResult.Success : ValidatePathResult.InvalidFileName;
+      string name = Path.GetFileName(fileName);
+      string folder = fileName.Substring(0, fileName.Length - name.Length);
+      if (name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+        return ValidatePathResult.InvalidFileNameChars;
+      if (folder.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
+        return ValidatePathResult.InvalidFolderNameChars;
+      if (!Path.IsPathRooted(fileName) && !string.IsNullOrEmpty(defaultDirectory))
+        fileName = Path.Combine(defaultDirectory, fileName);
+      string directory = Path.GetDirectoryName(fileName);
+      if ((options & ValidatePathOptions.ValidateFolderPath) != 0 && !string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
+        return ValidatePathResult.FolderNotExist;
+      if (File.Exists(fileName))
+        return ValidatePathResult.FileExists;
+      if ((options & ValidatePathOptions.CheckFileExist) != 0)
+        return ValidatePathResult.FileNotExists;
+      return ValidatePathResult.Success;
     }
   }
 }

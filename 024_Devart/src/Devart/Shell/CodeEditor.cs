@@ -42,10 +42,10 @@ namespace Devart.Shell {
       navigateToCombos = true;
 
       syntaxEdit.Gutter.Visible = false;
-      syntaxEdit.AllowBreakpoints = true;
+      syntaxEdit.HighlightBreakpoints = true;
 
       foreach (ISyntaxEdit edit in syntaxEdit.Source.Edits) {
-        ((CustomSyntaxEdit)edit).IsContoursEnabled = true;
+        ((CustomSyntaxEdit)edit).ShowContours = true;
       }
 
       RegisterCommandHandlers(
@@ -120,7 +120,7 @@ namespace Devart.Shell {
     public override object GetProperty(string propertyName) {
       // DrawStatementContours
       if (propertyName == "DrawStatementContours") {
-        return syntaxEdit.IsContoursEnabled;
+        return syntaxEdit.ShowContours;
       }
 
       return base.GetProperty(propertyName);
@@ -146,7 +146,7 @@ namespace Devart.Shell {
       // DrawStatementContours
       if (propertyName == "DrawStatementContours") {
         foreach (ISyntaxEdit edit in syntaxEdit.Source.Edits) {
-          ((CustomSyntaxEdit)edit).IsContoursEnabled = (bool)value;
+          ((CustomSyntaxEdit)edit).ShowContours = (bool)value;
         }
       }
       else {
@@ -460,7 +460,7 @@ namespace Devart.Shell {
           source = value;
           if (source != null) {
             source.TextBuffer = new CodeEditorBuffer(this);
-            syntaxEdit.CodeSource = source;
+            syntaxEdit.SetCodeSource(source);
             if (helpContext != null) {
               IHelpContextProvider provider = source as IHelpContextProvider;
               if (provider != null && provider.HelpContext != null)
@@ -564,7 +564,7 @@ namespace Devart.Shell {
         // With no selection, the caret line is selected so that the whole line is commented.
         // Everything runs in one compound action, so it can be undone in one step.
         if (edit.Selection.IsEmpty) {
-          edit.SelectLine();
+          edit.SelectCurrentLine();
         }
 
         if (comment) {
@@ -573,7 +573,7 @@ namespace Devart.Shell {
           edit.Selection.UncommentSelection();
         }
 
-        edit.AdjustSelection();
+        edit.ExtendSelectionToLines();
       } finally {
         FinishCompoundAction();
       }

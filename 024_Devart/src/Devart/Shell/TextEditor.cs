@@ -213,7 +213,7 @@ namespace Devart.Shell {
       get { return symbolColorizerDelegate; }
       set {
         symbolColorizerDelegate = value;
-        syntaxEdit.EnableModifyMarkersOnTheFly = value != null;
+        syntaxEdit.CustomColoring = value != null;
       }
     }
 
@@ -359,7 +359,7 @@ namespace Devart.Shell {
             UpdateScrollBarsAppearance();
             break;
           case TextEditorProperty.GutterVisible:
-            edit.SetShowGutter((bool)value);
+            edit.ShowGutter((bool)value);
             break;
           case TextEditorProperty.HoldCaret:
             if ((bool)value)
@@ -369,9 +369,9 @@ namespace Devart.Shell {
             break;
           case TextEditorProperty.NavigateBeyondEol:
             if ((bool)value)
-              edit.SetNavigateOptions(edit.NavigateOptions | NavigateOptions.BeyondEol);
+              edit.NavigateOptions = edit.NavigateOptions | NavigateOptions.BeyondEol;
             else
-              edit.SetNavigateOptions(edit.NavigateOptions & ~NavigateOptions.BeyondEol);
+              edit.NavigateOptions = edit.NavigateOptions & ~NavigateOptions.BeyondEol;
             break;
           case TextEditorProperty.SelectWordEnabled:
             if ((bool)value)
@@ -381,7 +381,7 @@ namespace Devart.Shell {
             break;
           case TextEditorProperty.WordWrap:
             if (value != null) {
-              edit.SetWordWrap((bool)value);
+              edit.UpdateWordWrapOption((bool)value);
               if (!customizedProperties.Contains(TextEditorProperty.WordWrap))
                 customizedProperties.Add(TextEditorProperty.WordWrap);
             } else
@@ -418,7 +418,7 @@ namespace Devart.Shell {
           case TextEditorProperty.Inplaced:
             inplaced = (bool)value;
             useStatusBar = !inplaced;
-            syntaxEdit.ApplyOptions();
+            syntaxEdit.UpdateOptions();
             break;
           // The split handlers and options are only toggled when the value changes, so handlers
           // are never subscribed twice. The constructor sets this to true.
@@ -457,7 +457,7 @@ namespace Devart.Shell {
             break;
           case TextEditorProperty.HighlightCurrentLine:
             if (value != null) {
-              edit.SetHighlightCurrentLine((bool)value, null);
+              edit.HighlightCurrentLine((bool)value, null);
               if (!customizedProperties.Contains(TextEditorProperty.HighlightCurrentLine))
                 customizedProperties.Add(TextEditorProperty.HighlightCurrentLine);
             } else
@@ -919,7 +919,7 @@ namespace Devart.Shell {
         syntaxEdit_HandleCreated(editor, EventArgs.Empty);
       editor.KeyDown += syntaxEdit_KeyDown;
       editor.KeyUp += syntaxEdit_KeyUp;
-      editor.KeyboardInputChanged += syntaxEdit_KeyboardInputChanged;
+      editor.KeyAction += syntaxEdit_KeyboardInputChanged;
       editor.KeyPressing += editor_KeyPressing;
       editor.DragDrop += syntaxEdit_DragDrop;
       editor.DragOver += syntaxEdit_DragOver;
@@ -1801,7 +1801,7 @@ namespace Devart.Shell {
         else
           syntaxEdit.Selection.UnIndent();
         if (!syntaxEdit.Selection.IsEmpty)
-          syntaxEdit.AdjustSelection();
+          syntaxEdit.ExtendSelectionToLines();
       }
       finally {
         FinishCompoundAction();
@@ -1878,15 +1878,15 @@ namespace Devart.Shell {
     }
 
     void IncrementFontSize_Invoke(ICommand command, ref CommandStatus status, object instance) {
-      syntaxEdit.CheckFontChange(1);
+      syntaxEdit.ModifyFontSize(1);
     }
 
     void DecrementFontSize_Invoke(ICommand command, ref CommandStatus status, object instance) {
-      syntaxEdit.CheckFontChange(-1);
+      syntaxEdit.ModifyFontSize(-1);
     }
 
     void SetDefaultFontSize_Invoke(ICommand command, ref CommandStatus status, object instance) {
-      syntaxEdit.CheckFontChange(0);
+      syntaxEdit.ModifyFontSize(0);
     }
     #endregion
     #endregion
@@ -2182,7 +2182,7 @@ namespace Devart.Shell {
     #endregion
 
     public System.Drawing.Bitmap GetScreenshot() {
-      return syntaxEdit.GetScreenshot();
+      return syntaxEdit.CreateSnapshot();
     }
     event KeyEventHandler ITextEditor.KeyUp {
       add {

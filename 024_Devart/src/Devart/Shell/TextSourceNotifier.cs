@@ -119,7 +119,7 @@ namespace Devart.Shell
 				return;
 			if((((ITextNotify)this.edit.Source).State & NotifyState.PositionChanged) != 0)
             {
-				this.edit.ResetSearch();
+				this.edit.OnEditSelectionChanged();
 			}
 
 			PositionChangedEventArgs args = e as PositionChangedEventArgs;

@@ -482,7 +482,7 @@ namespace Devart.Shell.Controls
       this.tvCategories.Size = new System.Drawing.Size(140, 372);
       this.tvCategories.TabIndex = 3;
       this.tvCategories.Visible = false;
-      this.tvCategories.AfterFocusNode += new NodeEventHandler(this.tvCategories_AfterFocusNode);
+      this.tvCategories.AfterFocusNode += new DevExpress.XtraTreeList.NodeEventHandler(this.tvCategories_AfterFocusNode);
       this.treeListColumn.FieldName = "treeListColumn";
       this.treeListColumn.Name = "treeListColumn";
       this.treeListColumn.Visible = true;
@@ -585,7 +585,7 @@ namespace Devart.Shell.Controls
       }
     }
 
-    private void tvCategories_AfterFocusNode(object sender, NodeEventArgs e)
+    private void tvCategories_AfterFocusNode(object sender, DevExpress.XtraTreeList.NodeEventArgs e)
     {
       RefreshItems();
       // The items have just been replaced, so the description and subscribers are brought up to

@@ -42,7 +42,7 @@ namespace Devart.Shell.Controls
 			this.view = view;
       // Borderless views are used only when a visual style is set and its kind is at or above
       // IntelliJVs2015; otherwise, and when no style is set, the default border is restored.
-      if (ServiceManager.VisualStyle != null && ServiceManager.VisualStyle.Style >= VisualStyle.VisualStyleKind.IntelliJVs2015)
+      if (ServiceManager.VisualStyle != null && ServiceManager.VisualStyle.Style >= VisualStyle.IntelliJVs2015)
       {
         view.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
       }
@@ -258,7 +258,7 @@ namespace Devart.Shell.Controls
 		{
 			CustomGridControl grid = view.GridControl as CustomGridControl;
 
-			if (grid == null || grid.CurrentFindString == null) return;
+			if (grid == null || grid.CurrentMatch == null) return;
 
       if (view.FocusedColumn == e.Column && e.RowHandle == view.FocusedRowHandle)
       {
@@ -266,7 +266,7 @@ namespace Devart.Shell.Controls
         // A cell is either a grid cell or a card field. Card fields keep the editor view info on
         // CardFieldInfo.
         BaseEditViewInfo vi = (cell == null) ? (e.Cell as CardFieldInfo).EditViewInfo : cell.ViewInfo;
-        vi.MatchedString = grid.CurrentFindString;
+        vi.MatchedString = grid.CurrentMatch;
         vi.MatchedStringUseContains = true;
       }
 
@@ -277,13 +277,13 @@ namespace Devart.Shell.Controls
 		void view_FocusedColumnChanged(object sender, FocusedColumnChangedEventArgs e)
 		{
 			CustomGridControl grid = view.GridControl as CustomGridControl;
-			if (grid != null) grid.CurrentFindString = null;
+			if (grid != null) grid.CurrentMatch = null;
 		}
 
 		void view_FocusedRowChanged(object sender, FocusedRowChangedEventArgs e)
 		{
 			CustomGridControl grid = view.GridControl as CustomGridControl;
-			if (grid != null) grid.CurrentFindString = null;
+			if (grid != null) grid.CurrentMatch = null;
 		}
 
 	}

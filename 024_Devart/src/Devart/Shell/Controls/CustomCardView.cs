@@ -149,13 +149,13 @@ namespace Devart.Shell.Controls
     protected override bool IsAllowHighlightFind(GridColumn column)
     {
       // The && operands bind before ||, so the base highlight rule still applies to every column.
-      return column == this.FocusedColumn && GetFindOptions() && ((CustomGridControl)(this.GridControl)).CurrentFindString != null || base.IsAllowHighlightFind(column);
+      return column == this.FocusedColumn && GetFindOptions() && ((CustomGridControl)(this.GridControl)).CurrentMatch != null || base.IsAllowHighlightFind(column);
     }
 
     protected override string GetFindMatchedText(string column, string displayText)
     {
-      if (this.FocusedColumn.FieldName == column && GetFindOptions() && ((CustomGridControl)(this.GridControl)).CurrentFindString != null)
-        return ((CustomGridControl)(this.GridControl)).CurrentFindString;
+      if (this.FocusedColumn.FieldName == column && GetFindOptions() && ((CustomGridControl)(this.GridControl)).CurrentMatch != null)
+        return ((CustomGridControl)(this.GridControl)).CurrentMatch;
       return base.GetFindMatchedText(column, displayText);
     }
 

@@ -142,7 +142,7 @@ namespace Devart.Shell.Controls {
       InitializeComponent();
       if (ServiceManager.Images != null) {
         imageRepository_ = ServiceManager.Images;
-        ImageList = imageRepository_.Images;
+        ImageList = imageRepository_.Images.Images as ImageList;
       }
       ExtendToRight = true;
       onNodeAddedE_ = new EventHandler<NodeAddedEventArgs>(HierarchyNodeMoved);
@@ -1247,7 +1247,7 @@ namespace Devart.Shell.Controls {
         DoHierarchyError(e);
       }
       refreshTextOpTimer_.Stop();
-      if (showHierarchyExceptionMessage && !e.OperationWasAbortedByUser) {
+      if (showHierarchyExceptionMessage && !e.AbortedByUser) {
         ServiceManager.HandleException(this, e.Exception);
       } else {
         Tracer.WriteException(e.Exception);
@@ -2952,7 +2952,7 @@ namespace Devart.Shell.Controls {
           return;
         }
         if (currentDropNode.ParentHierarchy is IHierarchyDropTarget) {
-          ((IHierarchyDropTarget)currentDropNode.ParentHierarchy).DragEnter(e.Data, e.KeyState, currentDropNode, ref effect);
+          ((IHierarchyDropTarget)currentDropNode.ParentHierarchy).DragEnter(e.Data, e.KeyState, currentDropNode, out effect);
         }
       }
       e.Effect = effect;
@@ -2979,7 +2979,7 @@ namespace Devart.Shell.Controls {
           if (base.SelectedNode != treeNode) {
             base.SelectedNode = treeNode;
           }
-          ((IHierarchyDropTarget)currentDropNode.ParentHierarchy).DragOver(e.Data, e.KeyState, currentDropNode, ref effect);
+          ((IHierarchyDropTarget)currentDropNode.ParentHierarchy).DragOver(e.Data, e.KeyState, currentDropNode, out effect);
         }
       }
       e.Effect = effect;
@@ -3011,7 +3011,7 @@ namespace Devart.Shell.Controls {
           IHierarchyDropTarget dropTarget = (IHierarchyDropTarget)(treeNode.Tag as INode).ParentHierarchy;
           INode prevNodeObject = (prevNode == null) ? null : (INode)prevNode.Tag;
           INode parentNodeObject = (parentNode == null) ? null : (INode)parentNode.Tag;
-          dropTarget.Drop(e.Data, e.KeyState, parentNodeObject, prevNodeObject, ref effect);
+          dropTarget.Drop(e.Data, e.KeyState, parentNodeObject, prevNodeObject, out effect);
         }
       }
       e.Effect = effect;

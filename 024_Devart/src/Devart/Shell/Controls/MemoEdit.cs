@@ -36,7 +36,7 @@ namespace Devart.Shell.Controls
             // The 200-pixel minimum width keeps both buttons visible. Height is not limited.
             MinimumSize = new Size(200, 0);
 
-            ((MemoPopupEdit)ownerEdit).FindMemoEdit().TextChanged += new EventHandler(memoEdit_TextChanged);
+            ((MemoPopupEdit)ownerEdit).MemoEdit.TextChanged += new EventHandler(memoEdit_TextChanged);
         }
 
         public override object ResultValue

@@ -178,7 +178,7 @@ namespace Devart.Shell.Controls
     /// </summary>
     public GridView GridView
     {
-      get { return grid.GridView; }
+      get { return grid.View; }
     }
 
     private void InitComponent()

@@ -387,7 +387,7 @@ namespace Devart.Shell.Wizards
 				// Measures the text wrapped to the box's client width. A vertical scroll bar
 				// appears only when the text is at least as tall as the visible area.
 				int textHeight = (int)Math.Ceiling(g.MeasureString(meResultText.Text, meResultText.Font, meResultText.ClientSize.Width).Height);
-				meResultText.Properties.ScrollBars = (textHeight < meResultText.ClientSize.Height) ? ScrollBars.None : ScrollBars.Vertical;
+				meResultText.Properties.ScrollBars = (textHeight < meResultText.ClientSize.Height) ? System.Windows.Forms.ScrollBars.None : System.Windows.Forms.ScrollBars.Vertical;
 			}
 		}
 

@@ -205,8 +205,8 @@ namespace Devart.Shell.Wizards
 		/// </summary>
 		public bool NavigationPanelEnabled
 		{
-			get { return wizardForm.NavigationPanelEnabled; }
-			set { wizardForm.NavigationPanelEnabled = value; }
+			get { return wizardForm.lbxPages_Enabled; }
+			set { wizardForm.lbxPages_Enabled = value; }
 		}
 
 		/// <summary>

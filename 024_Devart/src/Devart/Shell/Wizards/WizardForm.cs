@@ -721,15 +721,15 @@ namespace Devart.Shell.Wizards
 			{
 				wizard.ButtonsChange += OnButtonsChange;
 				wizard.ExecutionDone += OnExecutionDone;
-				wizard.UpdateStepsState += OnUpdateStepsState;
-				wizard.NavigatePage += OnNavigatePage;
+				wizard.SequenceChanged += OnUpdateStepsState;
+				wizard.NavigationRequested += OnNavigatePage;
 			}
 			else
 			{
 				wizard.ButtonsChange -= OnButtonsChange;
 				wizard.ExecutionDone -= OnExecutionDone;
-				wizard.UpdateStepsState -= OnUpdateStepsState;
-				wizard.NavigatePage -= OnNavigatePage;
+				wizard.SequenceChanged -= OnUpdateStepsState;
+				wizard.NavigationRequested -= OnNavigatePage;
 			}
 		}
 		private void UpdateButtonText()

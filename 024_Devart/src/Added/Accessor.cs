@@ -1,0 +1,40 @@
+using System;
+using System.Reflection;
+
+namespace Devart.Shell.Common.Utils
+{
+  /// <summary>Reaches members of library types that are not public, by name.</summary>
+  public static class Accessor
+  {
+    private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+    private const BindingFlags AnyStatic = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+    /// <summary>Calls the instance method of that name (in the object's class or a base class); a missing method is skipped.</summary>
+    public static void InvokeVoid(object target, string methodName, object[] args)
+    {
+      for (Type type = target.GetType(); type != null; type = type.BaseType)
+      {
+        MethodInfo method = type.GetMethod(methodName, AnyInstance | BindingFlags.DeclaredOnly, null, Array.ConvertAll(args, a => a.GetType()), null);
+        if (method != null)
+        {
+          method.Invoke(target, args);
+          return;
+        }
+      }
+    }
+
+    /// <summary>Sets the static field or property of that name; a missing member is skipped.</summary>
+    public static void Set(Type type, string memberName, object value)
+    {
+      FieldInfo field = type.GetField(memberName, AnyStatic);
+      if (field != null)
+      {
+        field.SetValue(null, value);
+        return;
+      }
+      PropertyInfo property = type.GetProperty(memberName, AnyStatic);
+      if (property != null && property.CanWrite)
+        property.SetValue(null, value, null);
+    }
+  }
+}

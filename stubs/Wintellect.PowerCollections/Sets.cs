@@ -1,0 +1,51 @@
+// Stand-in for Wintellect.PowerCollections (not served): Set<T>, OrderedSet<T> and the Algorithms
+// helper that the shell controls (024) use, written from those callers.
+using System;
+using System.Collections.Generic;
+
+namespace Wintellect.PowerCollections
+{
+  /// <summary>An unordered set.</summary>
+  public class Set<T> : HashSet<T>
+  {
+    public void AddMany(IEnumerable<T> items)
+    {
+      foreach (T item in items)
+        Add(item);
+    }
+
+    public void ForEach(Action<T> action)
+    {
+      foreach (T item in this)
+        action(item);
+    }
+  }
+
+  /// <summary>A set kept in the order of its comparer.</summary>
+  public class OrderedSet<T> : SortedSet<T>
+  {
+    public OrderedSet(IComparer<T> comparer) : base(comparer)
+    {
+    }
+
+    public new bool Add(T item)
+    {
+      return base.Add(item);
+    }
+
+    public T[] ToArray()
+    {
+      T[] result = new T[Count];
+      CopyTo(result);
+      return result;
+    }
+  }
+
+  public static class Algorithms
+  {
+    public static IComparer<T> GetComparerFromComparison<T>(Comparison<T> comparison)
+    {
+      return Comparer<T>.Create(comparison);
+    }
+  }
+}

@@ -1,0 +1,55 @@
+using System.Windows.Forms;
+using Xunit;
+
+namespace Devart.Shell.Tests
+{
+  public class TextEditorTests
+  {
+    [Fact]
+    public void ShellLoadsTextEditorModuleWhoseServiceCreatesEachEditor()
+    {
+      // The command-line shell finds the module with MEF among the program's assemblies and loads it.
+      var commandLine = new CommandLine('/', ':');
+      Assert.True(commandLine.Parse("test.exe"));
+      var shell = new CommandLineShell(new ShellInitParameters(new Fake<IProductInfo>().Instance) { CommandLine = commandLine });
+      shell.Start();
+      // Services of the UI shell that the editors use.
+      ServiceManager.RegisterService<ICommandBarService>(new Fake<ICommandBarService>().Instance);
+      ServiceManager.RegisterService<IImageRepository, Devart.Shell.Common.ImageRepository.ImageRepository>();
+      var text = new TextOptionGroup();
+      var options = new Fake<IOptionService> { Answer = (name, args) =>
+        name == "GetValue" ? text.GetValue((string)args[1]) : name == "GetOptionGroup" || name == "StartEditGroup" ? text : null };
+      ServiceManager.RegisterService<IOptionService>(options.Instance);
+
+      ITextEditorService service = ServiceManager.TextEditors;
+      Assert.IsType<TextEditorService>(service);
+      foreach (TextEditorType type in new[] { TextEditorType.TextEditor, TextEditorType.XmlEditor, TextEditorType.EntityMappingEditor,
+        TextEditorType.HtmlPreview, TextEditorType.ExecPlan, TextEditorType.Null, TextEditorType.RawText })
+      {
+        var editor = (ITextEditor)service.CreateEditor(type);
+        using ((Control)editor)
+        {
+          editor.Text = "first line\nsecond <b>line</b>";
+          Assert.Equal("first line\nsecond <b>line</b>", editor.Text.Replace("\r\n", "\n"));
+        }
+      }
+    }
+
+    [Fact]
+    public void HexFormatterShowsAddressHexBytesAndText()
+    {
+      var formatter = new HexFormatter();
+      string text = null;
+      formatter.DataFormatDone += (s, e) => text = formatter.FormattedText;
+      byte[] data = new byte[17];
+      for (int i = 0; i < 16; i++) data[i] = (byte)('A' + i);
+      data[16] = 7; // a control character is shown as '.'
+
+      formatter.Format(data);
+
+      string row1 = "00  41 42 43 44 45 46 47 48  49 4A 4B 4C 4D 4E 4F 50  ABCDEFGHIJKLMNOP" + System.Environment.NewLine;
+      string row2 = "10  07".PadRight(4 + 50) + ".";
+      Assert.Equal(row1 + row2, text);
+    }
+  }
+}
