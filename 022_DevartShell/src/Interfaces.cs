@@ -1716,6 +1716,8 @@ namespace Devart.Shell
 
     #region Analytics
 
+    // The service ID: Mono gives every interface without a Guid attribute the empty GUID.
+    [System.Runtime.InteropServices.Guid("E9ABE625-6FEB-4933-B4A0-1B0282289C5A")]
     public interface IAnalyticsService
     {
         /// <summary>

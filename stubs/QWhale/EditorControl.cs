@@ -159,7 +159,7 @@ namespace QWhale.Editor
     protected bool incrSearchFlag;
     public string IncrementalSearchString { get; private set; } = string.Empty;
     public bool InIncrementalSearch { get; private set; }
-    public object CodeCompletionHint { get; set; }
+    public object CodeCompletionHint { get; set; } = new CodeCompletion.CodeCompletionHintWindow();
 
     public void StartIncrementalSearch() => StartIncrementalSearch(false);
 

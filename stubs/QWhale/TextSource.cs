@@ -125,8 +125,15 @@ namespace QWhale.Editor.TextSource
       get => string.Join(Environment.NewLine, items.Select(i => i.String));
       set
       {
-        items.Clear();
-        foreach (string line in SplitLines(value)) items.Add(CreateStringItem(line));
+        // Through the virtual Clear and Add, so a derived list that keeps its text elsewhere sees
+        // the new lines; a line Clear leaves (an empty document's) is overwritten.
+        Clear();
+        string[] lines = SplitLines(value);
+        for (int i = 0; i < lines.Length; i++)
+        {
+          if (i < items.Count) this[i] = lines[i];
+          else Add(lines[i]);
+        }
         Changed(0, int.MaxValue);
       }
     }
@@ -137,7 +144,12 @@ namespace QWhale.Editor.TextSource
 
     public IStringItem GetItem(int index) => items[index];
 
-    public virtual void Add(string item) => AddData(item, null);
+    public virtual void Add(string item)
+    {
+      // Not through AddData: a derived list that keeps its text elsewhere overrides both.
+      items.Add(CreateStringItem(item));
+      Changed(items.Count - 1, items.Count - 1);
+    }
 
     protected virtual int AddData(string value, short[] colorData)
     {
@@ -651,6 +663,8 @@ namespace QWhale.Editor.TextSource
 
     internal void OnLinesChanged(int first, int last)
     {
+      // The lines being created (by CreateTextStrings) report their first line before they are kept.
+      if (lines == null) return;
       modified = true;
       fmtPending = true;
       NotifyNotifiers(EventArgs.Empty);

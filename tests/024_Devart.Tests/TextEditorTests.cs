@@ -16,7 +16,10 @@ namespace Devart.Shell.Tests
       // Services of the UI shell that the editors use.
       ServiceManager.RegisterService<ICommandBarService>(new Fake<ICommandBarService>().Instance);
       ServiceManager.RegisterService<IImageRepository, Devart.Shell.Common.ImageRepository.ImageRepository>();
+      ServiceManager.RegisterService<IGlobalsService>(new Fake<IGlobalsService>().Instance);
+      ServiceManager.RegisterService<IVisualStyleService>(new Fake<IVisualStyleService>().Instance);
       var text = new TextOptionGroup();
+      text.SetDefaults();
       var options = new Fake<IOptionService> { Answer = (name, args) =>
         name == "GetValue" ? text.GetValue((string)args[1]) : name == "GetOptionGroup" || name == "StartEditGroup" ? text : null };
       ServiceManager.RegisterService<IOptionService>(options.Instance);

@@ -38,6 +38,8 @@ namespace Devart.Shell.Tests
       }
 
       protected override void DoExecuteInternal() { Executed++; }
+
+      protected override bool CanShowPage(bool forward, string currentPageId, string candidateId) { return true; }
     }
 
     [Fact]

@@ -52,7 +52,19 @@ namespace Devart.Shell
           continue;
         try
         {
-          foreach (ComposablePartDefinition part in new AssemblyCatalog(assembly).Parts.ToList())
+          ComposablePartCatalog catalog;
+          try
+          {
+            catalog = new AssemblyCatalog(assembly);
+            catalog.Parts.ToList();
+          }
+          catch (ReflectionTypeLoadException ex)
+          {
+            // Some types of the assembly can't be loaded here (e.g. WPF interop under Mono): the
+            // exports of the types that load are still found.
+            catalog = new TypeCatalog(ex.Types.Where(t => t != null));
+          }
+          foreach (ComposablePartDefinition part in catalog.Parts.ToList())
           {
             Type partType = ReflectionModelServices.GetPartType(part).Value;
             foreach (ExportDefinition export in part.ExportDefinitions)

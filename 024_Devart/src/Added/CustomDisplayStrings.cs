@@ -5,12 +5,18 @@ namespace Devart.Shell
 {
   /// <summary>
   /// The display lines of the text editor's syntax edit (Fkib.CreateDisplayStrings): the syntax
-  /// edit's own display lines over the given lines.
+  /// edit's own display lines over the given lines, laid out again when word wrap changes.
   /// </summary>
-  internal class CustomDisplayStrings : DisplayStrings
+  internal class CustomDisplayStrings : DisplayStrings, IWordWrap
   {
     public CustomDisplayStrings(ISyntaxEdit owner, ITextStrings lines) : base(owner, lines)
     {
+    }
+
+    /// <summary>Lays the lines out again after the word-wrap option changed.</summary>
+    public void UpdateWordWrap()
+    {
+      UpdateNeeded();
     }
   }
 }

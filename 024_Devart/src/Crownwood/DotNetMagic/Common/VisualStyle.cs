@@ -39,6 +39,10 @@ namespace Crownwood.DotNetMagic.Common
     /// <summary>
     /// IDE enhanced
     /// </summary>
-    IDE
+    IDE,
+    /// <summary>
+    /// Media Player Blue (a variant of the Office 2007 styles)
+    /// </summary>
+    MediaPlayerBlue
 	}
 }

@@ -1,0 +1,24 @@
+// Stand-in for DevExpress WinForms (not served): members the shell controls (024) call that the rest of
+// this stand-in lacks, written from those callers: the record navigator contract of the grid.
+namespace DevExpress.XtraEditors
+{
+  /// <summary>A control a record navigator moves in.</summary>
+  public interface INavigatableControl
+  {
+    int RecordCount { get; }
+    int Position { get; }
+  }
+}
+
+namespace DevExpress.XtraGrid
+{
+  public partial class GridControl : DevExpress.XtraEditors.INavigatableControl
+  {
+    /// <summary>The view the navigator moves in: the focused view, else the main view.</summary>
+    protected Views.Base.ColumnView NavView => (FocusedView ?? MainView) as Views.Base.ColumnView;
+
+    int DevExpress.XtraEditors.INavigatableControl.RecordCount => NavView == null ? 0 : NavView.RowCount;
+
+    int DevExpress.XtraEditors.INavigatableControl.Position => NavView == null ? 0 : System.Math.Max(NavView.FocusedRowHandle, 0);
+  }
+}
