@@ -17,8 +17,6 @@ public enum TextChangedReason
     Default = Other,
     Insert = 0x00000008,
     Paste = 0x00000010,
-    Replace = 0x00000020,
     User = 0x00000040,
-    Non_User = 0x00000080,
-    NotValid = 0x00000100
+    Non_User = 0x00000080
 }

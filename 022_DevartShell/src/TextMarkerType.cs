@@ -61,8 +61,6 @@ public enum TextMarkerType
     SearchSelectionTxt,
     SemanticError,
     SquiggleMarker,
-    TaggedError,
-    TaggedWarning,
     TextMarker,
     UserErrorText,
     UserErrorWave,

@@ -11,9 +11,6 @@ public enum TextMouseAction
     // Members the shell controls (024) use.
     ButtonDown = MouseDown,
     ButtonUp = MouseUp,
-    Down = MouseDown,
-    Up = MouseUp,
     Move = MouseMove,
-    DblClick = MouseDblClick,
     DoubleClick = MouseDblClick
 }

@@ -12,9 +12,7 @@ using System.Text.RegularExpressions;
 namespace DevExpress.Data
 {
   public enum ColumnSortOrder { None, Ascending, Descending }
-  public enum UnboundColumnType { Bound, Integer, Decimal, DateTime, String, Boolean, Object }
-  public enum ColumnGroupInterval { Default, Value, Date, DateMonth, DateYear, DateRange, Alphabetical, DisplayText }
-  public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
+  public enum UnboundColumnType { Bound, Integer, DateTime, String, Boolean, Object }
 
   public class SelectionChangedEventArgs : EventArgs
   {
@@ -47,9 +45,6 @@ namespace DevExpress.Data
   {
     public int Handle { get; set; }
     public int Level { get; set; }
-    public int ChildControllerRow { get; set; }
-    public int ChildControllerRowCount { get; set; }
-    public object GroupValue { get; set; }
   }
 
   public class GroupRowInfoCollection : List<GroupRowInfo> { }
@@ -125,8 +120,6 @@ namespace DevExpress.Data
     public List<KeyValuePair<string, ColumnSortOrder>> SortInfo { get; } = new List<KeyValuePair<string, ColumnSortOrder>>();
     public int LockUpdate => lockUpdate;
     public bool IsReady => list != null;
-    public bool IsUpdateLocked => lockUpdate > 0;
-    public IList ListSource => list;
     public int ListSourceRowCount => list?.Count ?? 0;
     public int VisibleListSourceRowCount => FilterHelper.VisibleListSourceRows.VisibleRowCount;
     public int VisibleRowCount => VisibleListSourceRowCount;
@@ -241,10 +234,9 @@ namespace DevExpress.Data
 
 namespace DevExpress.Data.Filtering
 {
-  public enum BinaryOperatorType { Equal, NotEqual, Greater, Less, LessOrEqual, GreaterOrEqual, Like }
+  public enum BinaryOperatorType { Equal, NotEqual, Greater, Less, LessOrEqual, Like }
   public enum FunctionOperatorType { Contains, StartsWith, EndsWith, IsNullOrEmpty, Upper, Lower }
   public enum GroupOperatorType { And, Or }
-  public enum UnaryOperatorType { Not, IsNull }
 
   /// <summary>A filter expression that tests a row through a value getter.</summary>
   public abstract class CriteriaOperator
@@ -350,20 +342,6 @@ namespace DevExpress.Data.Filtering
     public override string ToString() => string.Join(OperatorType == GroupOperatorType.And ? " And " : " Or ", Operands.Select(o => "(" + o + ")"));
   }
 
-  public class UnaryOperator : CriteriaOperator
-  {
-    public UnaryOperator(UnaryOperatorType type, CriteriaOperator operand) { OperatorType = type; Operand = operand; }
-    public UnaryOperatorType OperatorType { get; }
-    public CriteriaOperator Operand { get; }
-
-    internal override object Evaluate(Func<string, object> getValue)
-    {
-      object v = Operand.Evaluate(getValue);
-      return OperatorType == UnaryOperatorType.IsNull ? v == null || v is DBNull : !(v is bool b && b);
-    }
-
-    public override string ToString() => OperatorType == UnaryOperatorType.IsNull ? "IsNull(" + Operand + ")" : "Not (" + Operand + ")";
-  }
 }
 
 namespace DevExpress.Data.Mask
@@ -380,7 +358,6 @@ namespace DevExpress.Data.Mask
     public abstract void SetInitialEditValue(object initialEditValue);
     public abstract string GetCurrentEditText();
     public abstract string GetCurrentDisplayText();
-    public virtual bool IsEditValueAssigned => GetCurrentEditValue() != null;
 
     protected void RaiseEditTextChanged() => EditTextChanged?.Invoke(this, EventArgs.Empty);
   }
@@ -582,8 +559,6 @@ namespace DevExpress.Data.Mask
       this.allowNull = allowNull;
     }
 
-    public DateTimeMaskFormatInfo FormatInfo => fFormatInfo;
-
     public override object GetCurrentEditValue() => value.HasValue ? (object)value.Value : (allowNull ? null : (object)DateTime.Today);
 
     public override void SetInitialEditValue(object initialEditValue)
@@ -595,14 +570,5 @@ namespace DevExpress.Data.Mask
     public override string GetCurrentEditText() => value.HasValue ? fFormatInfo.Format(value.Value) : string.Empty;
     public override string GetCurrentDisplayText() => GetCurrentEditText();
 
-    /// <summary>Applies a number to the element at the index (counting all elements).</summary>
-    public void SetElementValue(int elementIndex, int number)
-    {
-      if (fFormatInfo[elementIndex] is DateTimeMaskFormatElementEditable editable)
-      {
-        value = editable.ApplyElement(number, value ?? DateTime.Today);
-        RaiseEditTextChanged();
-      }
-    }
   }
 }

@@ -34,26 +34,12 @@ namespace DevExpress.LookAndFeel
     public string SkinName { get => skinName ?? Source?.SkinName ?? "DevExpress Style"; set { skinName = value; OnStyleChanged(); } }
     public string ActiveSkinName => SkinName;
     public LookAndFeelStyle Style { get => style ?? Source?.Style ?? LookAndFeelStyle.Skin; set { style = value; OnStyleChanged(); } }
-    public LookAndFeelStyle ActiveStyle => Style;
-
-    public void SetSkinStyle(string name) { UseDefaultLookAndFeel = false; SkinName = name; Style = LookAndFeelStyle.Skin; }
-
-    public void Assign(UserLookAndFeel source)
-    {
-      skinName = source.skinName; style = source.style; UseDefaultLookAndFeel = source.UseDefaultLookAndFeel; OnStyleChanged();
-    }
 
     protected virtual void OnStyleChanged() => StyleChanged?.Invoke(this, EventArgs.Empty);
 
     string Skins.ISkinProvider.SkinName => SkinName;
   }
 
-  public class DefaultLookAndFeel : Component
-  {
-    public DefaultLookAndFeel() { }
-    public DefaultLookAndFeel(IContainer container) { container?.Add(this); }
-    public UserLookAndFeel LookAndFeel => UserLookAndFeel.Default;
-  }
 }
 
 namespace DevExpress.Skins
@@ -110,7 +96,6 @@ namespace DevExpress.Skins
     public string ElementName { get; }
     public Size MinSize { get; }
     public SkinImage Image { get; } = new SkinImage();
-    public SkinImage Glyph { get; } = new SkinImage();
     public SkinPaddingEdges ContentMargins { get; } = new SkinPaddingEdges();
     public Color Color { get; set; } = System.Drawing.SystemColors.Control;
     public SkinColorTable Properties { get; } = new SkinColorTable();
@@ -155,47 +140,37 @@ namespace DevExpress.Skins
     public const string ControlText = "ControlText";
     public const string Window = "Window";
     public const string WindowText = "WindowText";
-    public const string DisabledText = "GrayText";
     public const string Highlight = "Highlight";
     public const string HighlightText = "HighlightText";
     public const string InfoText = "InfoText";
     public const string Info = "Info";
-    public const string HotTrackedColor = "HotTrack";
   }
 
   public static class CommonSkins
   {
-    public const string SkinButton = "Button";
-    public const string SkinGroupPanel = "GroupPanel";
-    public const string SkinLabelLine = "LabelLine";
     public static Skin GetSkin(ISkinProvider provider) => SkinStore.Get("Common", provider);
   }
 
   public static class EditorsSkins
   {
     public const string SkinCheckBox = "CheckBox";
-    public const string SkinRadioButton = "RadioButton";
-    public const string SkinEditorButton = "EditorButton";
     public static Skin GetSkin(ISkinProvider provider) => SkinStore.Get("Editors", provider);
   }
 
   public static class GridSkins
   {
     public const string SkinPlusMinus = "PlusMinus";
-    public const string SkinHeader = "Header";
     public static Skin GetSkin(ISkinProvider provider) => SkinStore.Get("Grid", provider);
   }
 
   public static class TabSkins
   {
     public const string SkinTabPane = "TabPane";
-    public const string SkinTabHeader = "TabHeader";
     public static Skin GetSkin(ISkinProvider provider) => SkinStore.Get("Tab", provider);
   }
 
   public static class SkinManager
   {
-    public static void EnableFormSkins() => AllowFormSkins = true;
     public static bool AllowFormSkins { get; private set; }
   }
 
@@ -207,7 +182,6 @@ namespace DevExpress.Skins
 
     public SkinElement Element { get; set; }
     public int ImageIndex { get; set; } = -1;
-    public int GlyphIndex { get; set; } = -1;
     public AppearanceObject BackAppearance { get; set; }
   }
 
@@ -348,7 +322,6 @@ namespace DevExpress.Utils.Menu
 
   public interface IDXMenuManager
   {
-    void ShowPopupMenu(DXPopupMenu menu, Control control, Point pos);
   }
 
   public interface IDXMenuSupport
@@ -361,7 +334,6 @@ namespace DevExpress.Utils.Menu
     public BeforeShowMenuEventArgs(DXPopupMenu menu) { Menu = menu; }
     public DXPopupMenu Menu { get; }
     public Point Location { get; set; }
-    public bool RestoreMenu { get; set; }
   }
 
   public delegate void BeforeShowMenuEventHandler(object sender, BeforeShowMenuEventArgs e);
@@ -374,8 +346,6 @@ namespace DevExpress.Utils.FormShadow
   {
     public Form Form { get; set; }
     public bool AllowResizeViaShadows { get; set; }
-    public Color ActiveColor { get; set; }
-    public Color InactiveColor { get; set; }
     public bool IsVisible { get; set; }
   }
 }

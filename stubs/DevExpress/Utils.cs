@@ -32,8 +32,7 @@ namespace DevExpress.Utils
   public enum HorzAlignment { Default, Near, Center, Far }
   public enum VertAlignment { Default, Top, Center, Bottom }
   public enum WordWrap { Default, NoWrap, Wrap }
-  public enum Trimming { Default, None, Character, Word, EllipsisCharacter, EllipsisWord, EllipsisPath }
-  public enum HKeyPrefix { Default, None, Show, Hide }
+  public enum Trimming { Default, None, Character, Word, EllipsisCharacter }
 
   /// <summary>Images of one size, each with an optional key.</summary>
   public class ImageCollectionImages : IEnumerable<Image>
@@ -94,7 +93,6 @@ namespace DevExpress.Utils
     public int Count => images.Count;
     public Image this[int index] => images[index];
     public Color TransparentColor { get; set; } = Color.Transparent;
-    public object ImageStream { get; set; }
 
     public Size ImageSize
     {
@@ -137,8 +135,6 @@ namespace DevExpress.Utils
     public bool UseBackColor { get; set; }
     public bool UseForeColor { get; set; }
     public bool UseTextOptions { get; set; }
-    public bool UseBorderColor { get; set; }
-    public bool UseImage { get; set; }
   }
 
   public class TextOptions
@@ -147,7 +143,6 @@ namespace DevExpress.Utils
     public VertAlignment VAlignment { get; set; }
     public WordWrap WordWrap { get; set; }
     public Trimming Trimming { get; set; }
-    public HKeyPrefix HotkeyPrefix { get; set; }
   }
 
   /// <summary>Colours, font and text layout of one painted element.</summary>
@@ -230,7 +225,6 @@ namespace DevExpress.Utils
   {
     public string Link { get; set; }
     public string Text { get; set; }
-    public MouseEventArgs MouseArgs { get; set; }
   }
 
   public delegate void HyperlinkClickEventHandler(object sender, HyperlinkClickEventArgs e);
@@ -240,8 +234,6 @@ namespace DevExpress.Utils
     public DXMouseEventArgs(MouseButtons buttons, int clicks, int x, int y, int delta) : base(buttons, clicks, x, y, delta) { }
     public bool Handled { get; set; }
 
-    public static DXMouseEventArgs GetMouseArgs(MouseEventArgs e) =>
-      e as DXMouseEventArgs ?? new DXMouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta);
   }
 
   public class ToolTipControlInfo
@@ -268,8 +260,6 @@ namespace DevExpress.Utils
   /// <summary>Shows tool tips for the controls that use it, over a WinForms ToolTip.</summary>
   public class ToolTipController : Component
   {
-    private static ToolTipController defaultController;
-    public static ToolTipController DefaultController => defaultController ?? (defaultController = new ToolTipController());
 
     private readonly ToolTip toolTip = new ToolTip();
 
@@ -277,25 +267,6 @@ namespace DevExpress.Utils
     public ToolTipController(IContainer container) { container?.Add(this); }
 
     public event ToolTipControllerGetActiveObjectInfoEventHandler GetActiveObjectInfo;
-
-    public bool AllowHtmlText { get; set; }
-    public int InitialDelay { get => toolTip.InitialDelay; set => toolTip.InitialDelay = value; }
-    public int AutoPopDelay { get => toolTip.AutoPopDelay; set => toolTip.AutoPopDelay = value; }
-
-    public void SetToolTip(Control control, string text) => toolTip.SetToolTip(control, text);
-
-    /// <summary>Shows the text at the screen location, over the active form (nothing when no form is active).</summary>
-    public void ShowHint(string text, Point location)
-    {
-      Form form = Form.ActiveForm;
-      if (form != null) toolTip.Show(text, form, form.PointToClient(location));
-    }
-
-    public void ShowHint(ToolTipControlInfo info, Point location) => ShowHint(info.Text, location);
-
-    public void HideHint() { if (Form.ActiveForm != null) toolTip.Hide(Form.ActiveForm); }
-
-    protected internal virtual void OnGetActiveObjectInfo(ToolTipControllerGetActiveObjectInfoEventArgs e) => GetActiveObjectInfo?.Invoke(this, e);
 
     protected override void Dispose(bool disposing)
     {
@@ -306,9 +277,9 @@ namespace DevExpress.Utils
 
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.Utils.Design
 {
-  [AttributeUsage(AttributeTargets.All)]
   public class SmartTagSearchNestedPropertiesAttribute : Attribute { }
 }
 
@@ -336,19 +307,9 @@ namespace DevExpress.Utils.Drawing
       return brush;
     }
 
-    public Pen GetPen(Color color)
-    {
-      if (!pens.TryGetValue(color, out Pen pen))
-        pens[color] = pen = new Pen(color);
-      return pen;
-    }
-
-    public Pen GetPen(Color color, int width) => new Pen(color, width);
-
     public void FillRectangle(Brush brush, Rectangle rect) => Graphics.FillRectangle(brush, rect);
     public void FillRectangle(Color color, Rectangle rect) => Graphics.FillRectangle(GetSolidBrush(color), rect);
     public void DrawRectangle(Pen pen, Rectangle rect) => Graphics.DrawRectangle(pen, rect);
-    public void DrawLine(Pen pen, Point p1, Point p2) => Graphics.DrawLine(pen, p1, p2);
     public void DrawImage(Image image, Rectangle rect) => Graphics.DrawImage(image, rect);
     public void DrawImage(Image image, Point point) => Graphics.DrawImage(image, point);
     public void DrawString(string text, Font font, Brush brush, Rectangle rect, StringFormat format) => Graphics.DrawString(text, font, brush, rect, format);
@@ -376,7 +337,6 @@ namespace DevExpress.Utils.Drawing
     public virtual ObjectState State { get; set; }
     public bool RightToLeft { get; set; }
 
-    public virtual void OffsetContent(int x, int y) => Bounds = new Rectangle(Bounds.X + x, Bounds.Y + y, Bounds.Width, Bounds.Height);
   }
 
   public class StyleObjectInfoArgs : ObjectInfoArgs
@@ -384,7 +344,6 @@ namespace DevExpress.Utils.Drawing
     public StyleObjectInfoArgs() { }
     public StyleObjectInfoArgs(GraphicsCache cache) : base(cache) { }
     public AppearanceObject Appearance { get; set; } = new AppearanceObject();
-    public Color BackAppearanceColor => Appearance.BackColor;
   }
 
   /// <summary>Draws one kind of element.</summary>
@@ -393,7 +352,6 @@ namespace DevExpress.Utils.Drawing
     public virtual void DrawObject(ObjectInfoArgs e) { }
     public virtual Rectangle GetObjectClientRectangle(ObjectInfoArgs e) => e.Bounds;
     public virtual Rectangle CalcObjectMinBounds(ObjectInfoArgs e) => new Rectangle(e.Bounds.Location, Size.Empty);
-    public virtual Rectangle CalcBoundsByClientRectangle(ObjectInfoArgs e, Rectangle client) => client;
 
     public static void DrawObject(GraphicsCache cache, ObjectPainter painter, ObjectInfoArgs e)
     {
@@ -424,8 +382,6 @@ namespace DevExpress.Utils.Drawing
       try { return painter.CalcObjectMinBounds(e); } finally { e.Cache = old; }
     }
   }
-
-  public class StyleObjectPainter : ObjectPainter { }
 
   /// <summary>Draws a check box from BaseCheckObjectInfoArgs.</summary>
   public class CheckObjectPainter : ObjectPainter

@@ -13,12 +13,11 @@ using DevExpress.Utils.Menu;
 
 namespace DevExpress.XtraBars
 {
-  public enum BarItemVisibility { Always, Never, OnlyInCustomizing, OnlyInRuntime }
-  public enum BarButtonStyle { Default, Check, DropDown, CheckDropDown }
+  public enum BarItemVisibility { Always, Never }
+  public enum BarButtonStyle { Default, Check, DropDown }
   public enum BarDockStyle { None, Left, Top, Right, Bottom, Standalone }
   [Flags] public enum BarCanDockStyle { None = 0, Floating = 1, Left = 2, Top = 4, Right = 8, Bottom = 16, Standalone = 32, All = 63 }
-  public enum AnimationType { Default, System, None, Fade, Slide, Unfold, Random }
-  public enum BarItemPaintStyle { Standard, Caption, CaptionGlyph, CaptionInMenu }
+  public enum AnimationType { Default, System, None }
 
   public class ItemClickEventArgs : EventArgs
   {
@@ -63,9 +62,6 @@ namespace DevExpress.XtraBars
     public string Hint { get; set; }
     public int ImageIndex { get; set; } = -1;
     public Image Glyph { get; set; }
-    public Image LargeGlyph { get; set; }
-    public BarShortcut ItemShortcut { get; set; }
-    public BarItemPaintStyle PaintStyle { get; set; }
     public List<BarItemLink> Links { get; } = new List<BarItemLink>();
     public string Caption { get => caption; set { caption = value ?? string.Empty; OnChanged(); } }
     public bool Enabled { get => enabled; set { enabled = value; OnChanged(); } }
@@ -97,8 +93,6 @@ namespace DevExpress.XtraBars
     public event ItemClickEventHandler DownChanged;
 
     public BarButtonStyle ButtonStyle { get; set; }
-    public PopupMenu DropDownControl { get; set; }
-    public bool ActAsDropDown { get; set; }
 
     public bool Down
     {
@@ -135,14 +129,6 @@ namespace DevExpress.XtraBars
     }
   }
 
-  public class BarStaticItem : BarItem { }
-
-  public class BarSubItem : BarItem
-  {
-    public List<LinkPersistInfo> LinksPersistInfo { get; } = new List<LinkPersistInfo>();
-    public BarItemLink AddItem(BarItem item) { BarItemLink link = new BarItemLink(item); item.Links.Add(link); LinksPersistInfo.Add(new LinkPersistInfo(item)); return link; }
-  }
-
   public class BarItemLink
   {
     public BarItemLink(BarItem item) { Item = item; }
@@ -177,7 +163,6 @@ namespace DevExpress.XtraBars
     public bool DisableCustomization { get; set; }
     public bool DrawDragBorder { get; set; } = true;
     public bool UseWholeRow { get; set; }
-    public bool MultiLine { get; set; }
   }
 
   /// <summary>A toolbar: its item links shown in a WinForms ToolStrip.</summary>
@@ -210,8 +195,6 @@ namespace DevExpress.XtraBars
       strip.Items.Add(CreateToolStripItem(link));
       return link;
     }
-
-    public void AddItems(BarItem[] items) { foreach (BarItem item in items) AddItem(item); }
 
     public void LinksPersistInfoApply()
     {
@@ -283,7 +266,6 @@ namespace DevExpress.XtraBars
 
     public BarManagerProperties PropertiesBar { get; } = new BarManagerProperties();
     public Styles.BarManagerPaintStyleCollection PaintStyles { get; } = new Styles.BarManagerPaintStyleCollection();
-    public LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new LookAndFeel.UserLookAndFeel();
     public virtual string PaintStyleName { get => paintStyleName; set => paintStyleName = value; }
 
     protected virtual void RegisterPaintStyles() => PaintStyles.Add(new Styles.BarManagerPaintStyle("Skin"));
@@ -306,7 +288,6 @@ namespace DevExpress.XtraBars
     public BarItems Items { get; } = new BarItems();
     public BarDockControls DockControls { get; } = new BarDockControls();
     public object Images { get; set; }
-    public object LargeImages { get; set; }
     public BarAndDockingController Controller { get; set; }
     public bool AllowQuickCustomization { get; set; } = true;
     public bool AllowCustomization { get; set; } = true;
@@ -314,7 +295,6 @@ namespace DevExpress.XtraBars
     public int MaxItemId { get; set; }
     public AnimationType MenuAnimationType { get; set; }
     public bool ShowScreenTipsInToolbars { get; set; }
-    public Bar MainMenu { get; set; }
     public Bar StatusBar { get; set; }
 
     public Control Form
@@ -342,8 +322,6 @@ namespace DevExpress.XtraBars
       }
       foreach (BarDockControl dock in DockControls) if (dock.Parent == null) form.Controls.Add(dock);
     }
-
-    public void ShowPopupMenu(DXPopupMenu menu, Control control, Point pos) => menu.CreateStrip().Show(control, pos);
 
     /// <summary>Shows the popup menu when the control is right-clicked.</summary>
     public void SetPopupContextMenu(Control control, PopupMenu menu)
@@ -382,9 +360,6 @@ namespace DevExpress.XtraBars
       return link;
     }
 
-    public void AddItems(BarItem[] items) { foreach (BarItem item in items) AddItem(item); }
-    public void ClearLinks() { foreach (BarItemLink link in ItemLinks) link.Item.Links.Remove(link); ItemLinks.Clear(); }
-
     public void ShowPopup(Point screenPoint)
     {
       foreach (LinkPersistInfo info in LinksPersistInfo) AddItem(info.Item).BeginGroup = info.BeginGroup;
@@ -406,8 +381,6 @@ namespace DevExpress.XtraBars
       Popup?.Invoke(this, EventArgs.Empty);
       strip.Show(screenPoint);
     }
-
-    public void HidePopup() => Visible = false;
 
     public void BeginInit() { }
     public void EndInit() { }
@@ -435,20 +408,16 @@ namespace DevExpress.XtraBars.Styles
   }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraBars.Ribbon
 {
-  public class RibbonControl : Control { }
+  public class RibbonControl { }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraBars.Docking
 {
-  public enum DockingStyle { Float, Top, Bottom, Left, Right, Fill }
-
-  /// <summary>A dock panel; a WinForms panel docked to its side.</summary>
-  public class DockPanel : Panel
-  {
-    public DockingStyle DockingStyle { get; set; }
-  }
+  public class DockPanel { }
 }
 
 namespace DevExpress.XtraBars.Docking2010
@@ -476,13 +445,7 @@ namespace DevExpress.XtraBars.Docking2010
     public DocumentManager() { RegisterViews(); }
     public DocumentManager(IContainer container) : this() { container?.Add(this); }
 
-    public event Views.DocumentEventHandler DocumentActivate;
-
-    public Control ContainerControl { get; set; }
-    public Form MdiParent { get; set; }
     public Views.BaseView View { get; set; }
-    public List<Views.BaseView> ViewCollection { get; } = new List<Views.BaseView>();
-    public BarManager MenuManager { get; set; }
     public ContainerControlManagementStrategy Strategy => strategy ?? (strategy = CreateControlManagementStrategy());
 
     protected virtual int lockPatchActiveChildren { get => patchCount; set => patchCount = value; }
@@ -493,22 +456,6 @@ namespace DevExpress.XtraBars.Docking2010
 
     protected virtual ContainerControlManagementStrategy CreateControlManagementStrategy() => new ContainerControlManagementStrategy(this);
 
-    /// <summary>The registrator for a view: the registered type's Register factory bound to the view.</summary>
-    public Views.BaseRegistrator GetRegistrator(Views.BaseView view)
-    {
-      if (!registrators.TryGetValue(view.Type, out Type type)) return null;
-      Views.BaseRegistrator empty = (Views.BaseRegistrator)Activator.CreateInstance(type);
-      return empty.CreateFor(view);
-    }
-
-    public void ActivateDocument(Control control)
-    {
-      lockPatchActiveChildren++;
-      try { Strategy.Activate(control); }
-      finally { lockPatchActiveChildren--; }
-      DocumentActivate?.Invoke(this, new Views.DocumentEventArgs(View?.Documents.FirstOrDefault(d => d.Control == control)));
-    }
-
     public void BeginInit() { }
     public void EndInit() { }
   }
@@ -516,7 +463,7 @@ namespace DevExpress.XtraBars.Docking2010
 
 namespace DevExpress.XtraBars.Docking2010.Views
 {
-  public enum ViewType { Tabbed, NativeMdi, WindowsUI, Widget }
+  public enum ViewType { Tabbed, NativeMdi }
 
   /// <summary>A control shown as a document.</summary>
   public class BaseDocument
@@ -538,7 +485,6 @@ namespace DevExpress.XtraBars.Docking2010.Views
   public abstract class BaseView : Component
   {
     public abstract ViewType Type { get; }
-    public DocumentManager Manager { get; set; }
     public List<BaseDocument> Documents { get; } = new List<BaseDocument>();
   }
 
@@ -559,7 +505,6 @@ namespace DevExpress.XtraBars.Docking2010.Views
     public BaseView View { get; }
     public abstract BaseViewInfo CreateViewInfo();
     protected abstract Create Register();
-    internal BaseRegistrator CreateFor(BaseView view) => Register()(view);
   }
 }
 
@@ -570,13 +515,11 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
   public class DocumentGroup
   {
     public List<Document> Items { get; } = new List<Document>();
-    public string TabPaintStyleName { get; set; }
   }
 
   public interface IDocumentGroupInfo
   {
     DocumentGroup Group { get; }
-    string PaintStyleName { get; }
   }
 
   /// <summary>How a document group draws its tabs.</summary>
@@ -585,7 +528,6 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
     public DocumentGroupInfo(TabbedView view, DocumentGroup group) { View = view; Group = group; }
     public TabbedView View { get; }
     public DocumentGroup Group { get; }
-    public string PaintStyleName => GetTabPaintStyleName(Group.TabPaintStyleName ?? "Skin");
     protected virtual string GetTabPaintStyleName(string style) => string.IsNullOrEmpty(style) ? "Skin" : style;
   }
 
@@ -593,7 +535,6 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
   public class TabbedView : BaseView
   {
     public override ViewType Type => ViewType.Tabbed;
-    public List<DocumentGroup> DocumentGroups { get; } = new List<DocumentGroup>();
   }
 
   public class TabbedViewInfo : BaseViewInfo
@@ -621,10 +562,8 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
   }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraBars.Docking2010.Views.NativeMdi
 {
-  public class NativeMdiView : BaseView
-  {
-    public override ViewType Type => ViewType.NativeMdi;
-  }
+  public class NativeMdiView { }
 }

@@ -39,11 +39,11 @@ namespace DevExpress.Utils
 
 namespace DevExpress.XtraEditors.Controls
 {
-  public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
+  public enum BorderStyles { Default, NoBorder, Simple, Flat, UltraFlat, Style3D, Office2003 }
   public enum ButtonPredefines { Glyph = -1, Ellipsis = 0, ComboBoxDropDown = 100, ComboBoxUp = 101, Combo, DropDown, Close, Right, Left, Up, Down, OK, Plus, Minus, Redo, Undo, Delete, Search, Clear, Separator, SpinUp, SpinDown, SpinLeft, SpinRight }
   public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
-  public enum CheckStyles { Standard, Radio, UserDefined, Style1, Style2, Style3 }
-  public enum ExceptionMode { Default, ThrowException, DisplayError, Ignore, NoAction }
+  public enum CheckStyles { Standard, Radio }
+  public enum ExceptionMode { Default, Ignore }
 
   /// <summary>A button shown inside a button editor.</summary>
   public class EditorButton
@@ -142,8 +142,6 @@ namespace DevExpress.XtraEditors.Controls
     OK, Cancel, PictureEditMenuCut, PictureEditMenuCopy, PictureEditMenuPaste, PictureEditMenuDelete
   }
 
-
-
   public class ImageComboBoxItem
   {
     public ImageComboBoxItem() { }
@@ -187,7 +185,6 @@ namespace DevExpress.XtraEditors.Controls
     public new ImageComboBoxItem this[int index] { get => (ImageComboBoxItem)List[index]; set => List[index] = value; }
     public int Add(ImageComboBoxItem item) => base.Add(item);
     public void AddRange(ImageComboBoxItem[] items) => base.AddRange(items);
-    public void AddEnum(Type enumType) { foreach (object v in Enum.GetValues(enumType)) Add(new ImageComboBoxItem(v.ToString(), v)); }
 
     public ImageComboBoxItem GetItem(object value)
     {
@@ -292,8 +289,6 @@ namespace DevExpress.XtraEditors.Controls
     public string ErrorText { get; set; }
     public Exception Exception { get; }
     public object Value { get; }
-    public ExceptionMode ExceptionMode { get; set; }
-    public string WindowCaption { get; set; }
   }
 
   public delegate void InvalidValueExceptionEventHandler(object sender, InvalidValueExceptionEventArgs e);
@@ -347,7 +342,7 @@ namespace DevExpress.XtraEditors.Registrator
   /// <summary>The index of each built-in editor's toolbox image.</summary>
   public static class EditImageIndexes
   {
-    public const int TextEdit = 0, ButtonEdit = 1, ComboBoxEdit = 2, ImageComboBoxEdit = 3, CheckEdit = 4, DateEdit = 5, TimeEdit = 6, SpinEdit = 7, MemoEdit = 8, PopupContainerEdit = 9;
+    public const int TextEdit = 0, ComboBoxEdit = 2, ImageComboBoxEdit = 3, MemoEdit = 8;
   }
 
   /// <summary>Names the static method that registers a user editor.</summary>
@@ -404,18 +399,12 @@ namespace DevExpress.XtraEditors.Repository
     public DefaultBoolean AllowHtmlDraw { get; set; }
     public BorderStyles BorderStyle { get; set; }
     public AppearanceObject Appearance { get; } = new AppearanceObject();
-    public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
-    public AppearanceObject AppearanceFocused { get; } = new AppearanceObject();
-    public AppearanceObject AppearanceReadOnly { get; } = new AppearanceObject();
     public FormatInfo DisplayFormat { get; } = new FormatInfo();
     public FormatInfo EditFormat { get; } = new FormatInfo();
     public string NullText { get; set; } = string.Empty;
-    public bool IsLoading => false;
-    public bool IsLockUpdate => updateCount > 0;
 
     public virtual void BeginUpdate() => updateCount++;
     public virtual void EndUpdate() { if (--updateCount == 0) OnPropertiesChanged(); }
-    public virtual void CancelUpdate() => updateCount--;
 
     protected virtual void OnPropertiesChanged() => PropertiesChanged?.Invoke(this, EventArgs.Empty);
 
@@ -451,8 +440,6 @@ namespace DevExpress.XtraEditors.Repository
 
     internal virtual BaseEditViewInfo CreateDefaultViewInfo() => new BaseEditViewInfo(this);
 
-    public virtual BaseEditPainter CreatePainter() => EditorClassInfo?.Painter ?? new BaseEditPainter();
-
     public virtual BaseEdit CreateEditor() => EditorClassInfo?.CreateEditor() ?? CreateDefaultEditor();
 
     internal virtual BaseEdit CreateDefaultEditor() => new BaseEdit();
@@ -486,7 +473,6 @@ namespace DevExpress.XtraEditors.Repository
     public bool UseSystemPasswordChar { get; set; }
     public char PasswordChar { get; set; }
     public bool HideSelection { get; set; } = true;
-    public CharacterCasing CharacterCasing { get; set; }
     public bool AutoComplete { get; set; }
     public event Utils.Menu.BeforeShowMenuEventHandler BeforeShowMenu;
 
@@ -500,7 +486,6 @@ namespace DevExpress.XtraEditors.Repository
       }
     }
 
-    protected internal virtual void RaiseBeforeShowMenu(Utils.Menu.BeforeShowMenuEventArgs e) => BeforeShowMenu?.Invoke(OwnerEdit ?? (object)this, e);
   }
 
   public class RepositoryItemMemoEdit : RepositoryItemTextEdit
@@ -551,10 +536,7 @@ namespace DevExpress.XtraEditors.Repository
     public event CancelEventHandler QueryPopUp;
     public bool ShowPopupCloseButton { get; set; } = true;
     public Size PopupFormSize { get; set; }
-    public Size PopupFormMinSize { get; set; }
     public bool CloseOnOuterMouseClick { get; set; } = true;
-    public bool UseFadeInEffect { get; set; }
-    public bool UseFadeOutEffect { get; set; }
     public DefaultBoolean AllowDropDownWhenReadOnly { get; set; }
 
     protected internal virtual void RaiseCloseUp(CloseUpEventArgs e) => CloseUp?.Invoke(OwnerEdit ?? (object)this, e);
@@ -575,8 +557,6 @@ namespace DevExpress.XtraEditors.Repository
     protected virtual ComboBoxItemCollection CreateItemCollection() => new ComboBoxItemCollection();
     public new ComboBoxEdit OwnerEdit => base.OwnerEdit as ComboBoxEdit;
     public int DropDownRows { get; set; } = 7;
-    public bool Sorted { get; set; }
-    public bool ImmediatePopup { get; set; }
 
     public override void Assign(RepositoryItem item)
     {
@@ -603,7 +583,6 @@ namespace DevExpress.XtraEditors.Repository
     public new ImageComboBoxEdit OwnerEdit => base.OwnerEdit as ImageComboBoxEdit;
     public object SmallImages { get; set; }
     public object LargeImages { get; set; }
-    public HorzAlignment GlyphAlignment { get; set; }
 
     public override string GetDisplayText(FormatInfo format, object editValue)
     {
@@ -626,27 +605,20 @@ namespace DevExpress.XtraEditors.Repository
   public class RepositoryItemLookUpEdit : RepositoryItemPopupBase
   {
     internal override BaseEdit CreateDefaultEditor() => new LookUpEdit();
-    public object DataSource { get; set; }
-    public string DisplayMember { get; set; }
-    public string ValueMember { get; set; }
   }
 
   public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
   {
     internal override BaseEdit CreateDefaultEditor() => new PopupContainerEdit();
     public virtual PopupContainerControl PopupControl { get; set; }
-    public bool PopupSizeable { get; set; } = true;
-    public bool ShowPopupShadow { get; set; } = true;
   }
 
   public class RepositoryItemDateEdit : RepositoryItemPopupBase
   {
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new DateEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new DateEdit();
-    public DateTime MinValue { get; set; } = DateTime.MinValue;
     public DateTime MaxValue { get; set; } = DateTime.MaxValue;
     public DateTime NullDate { get; set; } = DateTime.MinValue;
-    public DateTime? NullDateValue => NullDate;
 
     protected internal override bool IsNullValue(object editValue) => base.IsNullValue(editValue) || (editValue is DateTime d && d == NullDate);
 
@@ -662,7 +634,6 @@ namespace DevExpress.XtraEditors.Repository
   public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
   {
     internal override BaseEdit CreateDefaultEditor() => new TimeEdit();
-    public bool IsFloatValue { get; set; }
   }
 
   public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
@@ -686,12 +657,7 @@ namespace DevExpress.XtraEditors.Repository
     public object ValueChecked { get; set; } = true;
     public object ValueUnchecked { get; set; } = false;
     public object ValueGrayed { get; set; }
-    public int RadioGroupIndex { get; set; } = -1;
     public HorzAlignment GlyphAlignment { get; set; }
-    public Image PictureChecked { get; set; }
-    public Image PictureUnchecked { get; set; }
-    public Image PictureGrayed { get; set; }
-    public bool FullFocusRect { get; set; }
     public bool AutoWidth { get; set; }
 
     public CheckState GetStateByValue(object value) => GetStateByValue(value, AllowGrayed);
@@ -728,26 +694,8 @@ namespace DevExpress.XtraEditors.Repository
   {
     public int Minimum { get; set; }
     public int Maximum { get; set; } = 100;
-    public int Step { get; set; } = 10;
-    public bool ShowTitle { get; set; }
   }
 
-  /// <summary>Repository items kept by name for in-place editing.</summary>
-  public class RepositoryItemCollection : CollectionBase
-  {
-    public RepositoryItem this[int index] => (RepositoryItem)List[index];
-    public int Add(RepositoryItem item) => List.Add(item);
-    public void AddRange(RepositoryItem[] items) { foreach (RepositoryItem i in items) Add(i); }
-    public void Remove(RepositoryItem item) => List.Remove(item);
-    public bool Contains(RepositoryItem item) => List.Contains(item);
-  }
-
-  public class PersistentRepository : Component
-  {
-    public PersistentRepository() { }
-    public PersistentRepository(IContainer container) { container?.Add(this); }
-    public RepositoryItemCollection Items { get; } = new RepositoryItemCollection();
-  }
 }
 
 namespace DevExpress.XtraEditors.ViewInfo
@@ -762,7 +710,6 @@ namespace DevExpress.XtraEditors.ViewInfo
     public Rectangle ClientRect { get; set; }
     public Rectangle ContentRect { get; set; }
     public ObjectState State { get; set; }
-    public AppearanceObject PaintAppearance { get; } = new AppearanceObject();
     public bool IsReady { get; set; }
 
     public virtual void CalcViewInfo(Graphics g)
@@ -772,7 +719,6 @@ namespace DevExpress.XtraEditors.ViewInfo
       IsReady = true;
     }
 
-    public virtual void UpdateBoundValues() { }
   }
 
   /// <summary>What a label painter draws: the text bounds and the line segments.</summary>
@@ -795,7 +741,6 @@ namespace DevExpress.XtraEditors.ViewInfo
   {
     public LabelControlViewInfo(BaseStyleControl owner) : base((Control)owner) { }
     public Rectangle TextRect { get; set; }
-    public Rectangle ImageBounds { get; set; }
     public new LabelControl OwnerControl => (LabelControl)base.OwnerControl;
     public Point[] Line1 { get; } = new Point[2];
     public Point[] Line2 { get; } = new Point[2];
@@ -827,9 +772,6 @@ namespace DevExpress.XtraEditors.ViewInfo
   public class SimpleButtonViewInfo : BaseStyleControlViewInfo
   {
     public SimpleButtonViewInfo(SimpleButton owner) : base(owner) { }
-    public new SimpleButton OwnerControl => (SimpleButton)base.OwnerControl;
-    public Rectangle CaptionRect { get; set; }
-    public Rectangle GlyphRect { get; set; }
     private int maxTextWidth;
     protected void SetMaxTextWidth(int width) => maxTextWidth = width;
     internal int MaxTextWidth => maxTextWidth;
@@ -845,7 +787,6 @@ namespace DevExpress.XtraEditors.ViewInfo
     public BaseListBoxViewInfo(BaseListBoxControl owner) : base(owner) { }
     public new BaseListBoxControl OwnerControl => (BaseListBoxControl)base.OwnerControl;
     protected virtual BaseListBoxItemPainter CreateItemPainter() => new ListBoxItemPainter();
-    public BaseListBoxItemPainter ItemPainter => CreateItemPainter();
 
     /// <summary>The item's layout: its bounds and text area in the list.</summary>
     public ListBoxItemObjectInfoArgs GetItemByIndex(int index) =>
@@ -877,9 +818,6 @@ namespace DevExpress.XtraEditors.ViewInfo
     public Rectangle ClientRect { get; set; }
     public Rectangle ContentRect { get; set; }
     public AppearanceObject PaintAppearance { get; } = new AppearanceObject();
-    public bool Focused { get; set; }
-    public bool AllowDrawFocusRect { get; set; }
-    public BorderStyles BorderStyle { get; set; }
     public virtual bool AllowMaskBox => true;
     public virtual TextGlyphDrawModeEnum GlyphDrawMode => TextGlyphDrawModeEnum.TextGlyph;
     public FormatInfo Format { get; } = new FormatInfo();
@@ -894,7 +832,6 @@ namespace DevExpress.XtraEditors.ViewInfo
     public void SetDisplayText(string text) => DisplayText = text;
     protected virtual string GetDisplayText() => Item?.GetDisplayText(string.IsNullOrEmpty(Format.FormatString) ? Item.DisplayFormat : Format, EditValue);
     protected virtual void OnBeginPaint() { }
-    internal void BeginPaint() => OnBeginPaint();
 
     /// <summary>The size the display text needs in the paint font.</summary>
     public virtual Size CalcBestFit(Graphics g)
@@ -910,11 +847,6 @@ namespace DevExpress.XtraEditors.ViewInfo
       DisplayText = GetDisplayText();
     }
 
-    public virtual void CalcViewInfo(Graphics g, MouseButtons buttons, Point mousePosition, Rectangle bounds)
-    {
-      Bounds = bounds;
-      CalcViewInfo(g);
-    }
   }
 
   public class TextEditViewInfo : BaseEditViewInfo
@@ -974,7 +906,6 @@ namespace DevExpress.XtraEditors.ViewInfo
     public ImageComboBoxEditViewInfo(RepositoryItem item) : base(item) { }
     public new RepositoryItemImageComboBox Item => (RepositoryItemImageComboBox)base.Item;
     public int ImageIndex { get; set; } = -1;
-    public Rectangle ImageRect { get; set; }
     public object Images => Item.SmallImages;
 
     public override void CalcViewInfo(Graphics g)
@@ -1090,8 +1021,6 @@ namespace DevExpress.XtraEditors.Drawing
     }
   }
 
-  public class DateEditPainter : PopupBaseEditPainter { }
-
   public class CheckEditPainter : BaseEditPainter
   {
     protected override void DrawContent(ControlGraphicsInfoArgs info)
@@ -1186,7 +1115,6 @@ namespace DevExpress.XtraEditors.Popup
     public PopupBaseEdit OwnerEdit { get; }
     public RepositoryItemPopupBase Properties => OwnerEdit.Properties;
     public virtual object ResultValue { get; protected set; }
-    protected virtual Size CalcFormSize() => CalcFormSizeCore();
 
     public object OldEditValue { get; private set; }
 
@@ -1204,7 +1132,6 @@ namespace DevExpress.XtraEditors.Popup
     protected virtual Size CalcFormSizeCore() => Size;
     protected virtual void UpdateControlPositionsCore() { }
     protected virtual void ResetState() { }
-    public virtual void ClosePopup(XtraEditors.PopupCloseMode closeMode) => HidePopupForm();
   }
 
   /// <summary>Shows the edit's popup control with OK (when fShowOkButton) and Close buttons under it.</summary>
@@ -1299,10 +1226,7 @@ namespace DevExpress.XtraEditors.Mask
     public string EditMask { get; set; } = string.Empty;
     public MaskType MaskType { get; set; }
     public bool UseMaskAsDisplayFormat { get; set; }
-    public bool IgnoreMaskBlank { get; set; } = true;
     public CultureInfo Culture { get; set; }
-    public bool BeepOnError { get; set; }
-    public bool SaveLiteral { get; set; } = true;
   }
 }
 
@@ -1314,7 +1238,6 @@ namespace DevExpress.XtraEditors.Filtering
     public string FieldName { get; }
     public string ColumnCaption { get; }
     public Type ColumnType { get; }
-    public RepositoryItem ColumnEditor { get; set; }
     public override string ToString() => ColumnCaption;
   }
 

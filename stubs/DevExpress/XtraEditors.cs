@@ -50,17 +50,15 @@ namespace DevExpress.XtraEditors
 
   public delegate void GroupCaptionCustomDrawEventHandler(object sender, GroupCaptionCustomDrawEventArgs e);
 
-  public enum PopupCloseMode { Normal, Cancel, Immediate, ButtonClick, CloseUpKey }
+  public enum PopupCloseMode { Normal, Cancel, Immediate, ButtonClick }
   public enum InplaceType { Standalone, Grid, Bars, Layout, TreeList }
-  public enum FormBorderEffect { Default, None, Shadow, Glow }
+  public enum FormBorderEffect { Default, None, Glow }
 
   public enum LabelAutoSizeMode { Default, None, Horizontal, Vertical }
   public enum LineLocation { Default, Top, Center, Bottom, Left, Right }
   public enum LabelLineOrientation { Default, Horizontal, Vertical }
-  public enum ImageLocation { Default, TopCenter, TopLeft, TopRight, MiddleCenter, MiddleLeft, MiddleRight, BottomCenter, BottomLeft, BottomRight }
+  public enum ImageLocation { Default, TopCenter, TopLeft, TopRight, MiddleCenter, MiddleRight, BottomCenter, BottomLeft, BottomRight }
   public enum DropDownArrowStyle { Default, Hide, Show, SplitButton }
-  public enum LabelControlImageAlignment { Default, MiddleLeft, MiddleCenter, MiddleRight }
-  public enum ProgressViewStyle { Broken, Solid }
 
   /// <summary>
   /// The base of every editor: keeps the edit value and the repository item (Properties). Editors that show
@@ -171,13 +169,10 @@ namespace DevExpress.XtraEditors
     public virtual IDXMenuManager MenuManager { get; set; }
     public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
     public BorderStyles BorderStyle { get => Properties.BorderStyle; set => Properties.BorderStyle = value; }
-    public ToolTipController ToolTipController { get; set; }
     public string ToolTip { get; set; }
     public InplaceType InplaceType { get; set; }
     public DXPopupMenu Menu { get; } = new DXPopupMenu();
     DXPopupMenu IDXMenuSupport.Menu => Menu;
-
-    public virtual bool DoValidate() => true;
 
     public bool EnterMoveNextControl { get; set; }
     public Image ErrorIcon { get; set; }
@@ -189,8 +184,6 @@ namespace DevExpress.XtraEditors
 
     protected virtual void OnPropertiesChanged() => Invalidate();
 
-    /// <summary>Passes a key to the editor as if it was typed into it.</summary>
-    public virtual void SendKey(object message, KeyEventArgs e) => SendKey(e);
     public void SendKey(KeyEventArgs e) { OnKeyDown(e); if (EnterMoveNextControl && e.KeyCode == Keys.Enter && !e.Handled) Parent?.SelectNextControl(this, true, true, true, true); }
     public void SendKeyUp(KeyEventArgs e) => OnKeyUp(e);
     public void SendMouse(MouseEventArgs e) => OnMouseDown(e);
@@ -309,13 +302,11 @@ namespace DevExpress.XtraEditors
     public string SelectedText { get => maskBox.SelectedText; set => maskBox.SelectedText = value; }
     public void SelectAll() => maskBox.SelectAll();
     public void Select(int start, int length) => maskBox.Select(start, length);
-    public void DeselectAll() => maskBox.DeselectAll();
     public void Copy() => maskBox.Copy();
     public void Cut() => maskBox.Cut();
     public void Paste() => maskBox.Paste();
     public void Undo() => maskBox.Undo();
     public bool CanUndo => maskBox.CanUndo;
-    public void ScrollToCaret() => maskBox.ScrollToCaret();
   }
 
   public class ButtonEdit : TextEdit
@@ -710,11 +701,7 @@ namespace DevExpress.XtraEditors
       }
     }
     public bool AllowHtmlString { get; set; }
-    public Image ImageOptionsImage { get => Image; set => Image = value; }
-    public new LabelControlImageAlignment ImageAlign { get; set; }
-    public ToolTipController ToolTipController { get; set; }
     public string ToolTip { get; set; }
-    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
 
     public ImageAlignToText ImageAlignToText { get; set; }
 
@@ -728,7 +715,6 @@ namespace DevExpress.XtraEditors
 
     protected virtual void OnLookAndFeelChanged(object sender, EventArgs e) => Invalidate();
 
-    protected virtual void OnHyperlinkClick(HyperlinkClickEventArgs e) => HyperlinkClick?.Invoke(this, e);
   }
 
   /// <summary>A button on a WinForms Button.</summary>
@@ -737,13 +723,7 @@ namespace DevExpress.XtraEditors
     public SimpleButton() { }
 
     public AppearanceObject Appearance { get; } = new AppearanceObject();
-    public ImageLocation ImageLocation { get; set; }
-    public ImageList ImageList2 { get => ImageList; set => ImageList = value; }
-    public bool AllowFocus { get => GetStyle(ControlStyles.Selectable); set => SetStyle(ControlStyles.Selectable, value); }
-    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-    public ToolTipController ToolTipController { get; set; }
     public string ToolTip { get; set; }
-    public BorderStyles ButtonStyle { get; set; }
     public ButtonImageOptions ImageOptions => imageOptions ?? (imageOptions = new ButtonImageOptions(this));
 
     /// <summary>A size in pixels at 96 DPI scaled to the screen's DPI.</summary>
@@ -766,7 +746,7 @@ namespace DevExpress.XtraEditors
     public virtual Size CalcBestSize(int maxWidth) => GetPreferredSize(new Size(maxWidth, 0));
   }
 
-  public enum ImageAlignToText { None, LeftTop, LeftCenter, LeftBottom, RightTop, RightCenter, RightBottom, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
+  public enum ImageAlignToText { None, LeftTop, LeftCenter, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
 
   public class DropDownButton : SimpleButton
   {
@@ -804,7 +784,6 @@ namespace DevExpress.XtraEditors
   {
     public AppearanceObject Appearance { get; } = new AppearanceObject();
     public new BorderStyles BorderStyle { get; set; }
-    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
   }
 
   /// <summary>A captioned group on a WinForms GroupBox.</summary>
@@ -833,17 +812,13 @@ namespace DevExpress.XtraEditors
     }
 
     public AppearanceObject Appearance { get; } = new AppearanceObject();
-    public AppearanceObject AppearanceCaption { get; } = new AppearanceObject();
-    public BorderStyles BorderStyle { get; set; }
     public bool ShowCaption { get; set; } = true;
-    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
   }
 
   public class XtraForm : Form
   {
     public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
     public AppearanceObject Appearance { get; } = new AppearanceObject();
-    public DefaultBoolean AllowFormSkin { get; set; }
     public FormBorderEffect FormBorderEffect { get; set; }
     protected Utils.FormShadow.FormShadow FormShadow { get; private set; }
     protected virtual void InitFormShadow() => FormShadow = new Utils.FormShadow.FormShadow { Form = this };
@@ -852,13 +827,11 @@ namespace DevExpress.XtraEditors
 
   public class XtraUserControl : UserControl
   {
-    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
     public AppearanceObject Appearance { get; } = new AppearanceObject();
   }
 
   public class SplitContainerControl : SplitContainer
   {
-    public Control Panel1Control => Panel1;
     public SplitContainerControl() { SplitterMoved += (s, e) => OnSplitterPositionChanged(); }
     protected virtual void OnSplitterPositionChanged() { }
     public bool Horizontal
@@ -874,11 +847,6 @@ namespace DevExpress.XtraEditors
     public RepositoryItemProgressBar Properties { get; } = new RepositoryItemProgressBar();
     public int Position { get => Value; set => Value = Math.Max(Minimum, Math.Min(Maximum, value)); }
     public void Increment(int step) => Position += step;
-  }
-
-  public class MarqueeProgressBarControl : ProgressBarControl
-  {
-    public MarqueeProgressBarControl() { Style = ProgressBarStyle.Marquee; }
   }
 
   public class PopupContainerControl : Panel
@@ -976,9 +944,6 @@ namespace DevExpress.XtraEditors
     public new ListBoxItemCollection Items => items ?? (items = new ListBoxItemCollection(this));
     protected ListBoxDataAdapter DataAdapter => dataAdapter ?? (dataAdapter = new ListBoxDataAdapter(this));
     public AppearanceObject Appearance { get; } = new AppearanceObject();
-    public bool HotTrackItems { get; set; }
-    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-    public ToolTipController ToolTipController { get; set; }
     public SortOrder SortOrder { get => Sorted ? SortOrder.Ascending : SortOrder.None; set => Sorted = value != SortOrder.None; }
     public new SelectedItemCollection SelectedItems => new SelectedItemCollection(this);
 
@@ -1004,7 +969,6 @@ namespace DevExpress.XtraEditors
       public event ScrollEventHandler VScroll_Scroll;
       public event ScrollEventHandler HScroll_Scroll;
       internal void RaiseV(ScrollEventArgs e) => VScroll_Scroll?.Invoke(this, e);
-      internal void RaiseH(ScrollEventArgs e) => HScroll_Scroll?.Invoke(this, e);
     }
 
     protected ListBoxScrollInfo ScrollInfo { get; } = new ListBoxScrollInfo();
@@ -1026,7 +990,6 @@ namespace DevExpress.XtraEditors
 
     public new virtual void BeginUpdate() { updateCount++; base.BeginUpdate(); }
     public new virtual void EndUpdate() { if (updateCount > 0) updateCount--; base.EndUpdate(); }
-    protected bool IsUpdating => updateCount > 0;
 
     public object GetItem(int index) => index >= 0 && index < InnerItems.Count ? InnerItems[index] : null;
     public int ItemCount => InnerItems.Count;
@@ -1042,7 +1005,6 @@ namespace DevExpress.XtraEditors
       else if (index >= TopIndex + visible) TopIndex = index - visible + 1;
     }
     public virtual string GetItemText(int index) => GetItemText(GetItem(index));
-    public object GetItemValue(int index) => GetDataSourceValue(index, ValueMember);
 
     /// <summary>The member's value of the item (the item itself without a member).</summary>
     protected virtual object GetDataSourceValue(int index, string dataMember)
@@ -1105,7 +1067,6 @@ namespace DevExpress.XtraEditors
     public new event Controls.ItemCheckEventHandler ItemCheck;
 
     public AppearanceObject Appearance { get; } = new AppearanceObject();
-    public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
     public SortOrder SortOrder { get => Sorted ? SortOrder.Ascending : SortOrder.None; set => Sorted = value != SortOrder.None; }
 
     protected override void OnItemCheck(System.Windows.Forms.ItemCheckEventArgs e)
@@ -1160,8 +1121,6 @@ namespace DevExpress.XtraEditors
     public int Minimum { get => inner.Minimum; set => inner.Minimum = value; }
     public int Maximum { get => inner.Maximum; set => inner.Maximum = value; }
     public int Value { get => inner.Value; set => inner.Value = Math.Max(inner.Minimum, Math.Min(inner.Maximum, value)); }
-    public int SmallChange { get => inner.SmallChange; set => inner.SmallChange = value; }
-    public int LargeChange { get => inner.LargeChange; set => inner.LargeChange = value; }
 
     protected virtual void OnScroll(ScrollEventArgs e) => Scroll?.Invoke(this, e);
   }
@@ -1169,11 +1128,4 @@ namespace DevExpress.XtraEditors
   public class VScrollBar : ScrollBarBase { public VScrollBar() : base(true) { } }
   public class HScrollBar : ScrollBarBase { public HScrollBar() : base(false) { } }
 
-  public static class XtraMessageBox
-  {
-    public static DialogResult Show(string text) => MessageBox.Show(text);
-    public static DialogResult Show(string text, string caption) => MessageBox.Show(text, caption);
-    public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(text, caption, buttons, icon);
-    public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(owner, text, caption, buttons, icon);
-  }
 }

@@ -42,11 +42,6 @@ namespace DevExpress.Utils.Drawing
       return Graphics = g;
     }
 
-    public void ReleaseGraphics()
-    {
-      if (bitmap != null) { Graphics.Dispose(); bitmap.Dispose(); bitmap = null; }
-      Graphics = null;
-    }
   }
 }
 
@@ -58,7 +53,6 @@ namespace DevExpress.Data
     private readonly HashSet<int> rows = new HashSet<int>();
     public int Count => rows.Count;
     public bool Select(int rowHandle) => rows.Add(rowHandle);
-    public bool Unselect(int rowHandle) => rows.Remove(rowHandle);
     public bool IsSelected(int rowHandle) => rows.Contains(rowHandle);
     public void Clear() => rows.Clear();
     public int[] GetSelectedRows() => rows.OrderBy(r => r).ToArray();
@@ -149,7 +143,7 @@ namespace DevExpress.XtraGrid.Columns
 namespace DevExpress.XtraGrid.Views.Base
 {
   public enum ShowFilterPanelMode { Default, ShowAlways, Never }
-  public enum SynchronizationMode { None, Full, Visual, Data, FocusedPropery, Presentation }
+  public enum SynchronizationMode { None, Visual, Data, FocusedPropery, Presentation }
   public enum RowVisibleState { Hidden, Visible, Partially }
   public enum ScrollVisibility { Never, Always, Auto }
 
@@ -162,11 +156,7 @@ namespace DevExpress.XtraGrid.Views.Base
     public bool AutoSelectAllInEditor { get; set; } = true;
     public EditorShowMode EditorShowMode { get; set; }
     public bool ImmediateUpdateRowPosition { get; set; } = true;
-    public bool AllowIncrementalSearch { get; set; }
-    public bool AutoPopulateColumns { get; set; } = true;
-    public bool FocusLeaveOnTab { get; set; }
     public DefaultBoolean AllowDeleteRows { get; set; }
-    public DefaultBoolean AllowAddRows { get; set; }
   }
 
   public class ColumnViewOptionsSelection
@@ -188,7 +178,6 @@ namespace DevExpress.XtraGrid.Views.Base
     public ViewRepository ViewRepository => GridControl?.ViewRepository ?? new ViewRepository();
     public DevExpress.XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
     public virtual void ShowEditor() { }
-    protected void RaiseRowCountChanged() => RowCountChanged?.Invoke(this, EventArgs.Empty);
   }
 
   public partial class ColumnView
@@ -203,7 +192,6 @@ namespace DevExpress.XtraGrid.Views.Base
     protected static MouseButtons MouseButtons => Control.MouseButtons;
     protected bool CanSynchronized => synchronizationLock == 0 && GridControl != null;
     public ScrollVisibility VertScrollVisibility { get; set; } = ScrollVisibility.Auto;
-    public ScrollVisibility HorzScrollVisibility { get; set; } = ScrollVisibility.Auto;
     public System.Data.DataRow GetDataRow(int rowHandle) => (GetRow(rowHandle) as System.Data.DataRowView)?.Row;
     protected void BeginSynchronization() => synchronizationLock++;
     protected void EndSynchronization() { if (synchronizationLock > 0) synchronizationLock--; }
@@ -232,12 +220,8 @@ namespace DevExpress.XtraGrid.Views.Base
       ActiveFilterCriteria = filters.Length == 0 ? null : filters.Length == 1 ? filters[0] : new GroupOperator(GroupOperatorType.And, filters);
     }
 
-    protected void RaiseRowUpdated(RowObjectEventArgs e) => RowUpdated?.Invoke(this, e);
-
     public override void ShowEditor() => ShowEditorCore();
   }
-
-  public class CustomColumnSortEventArgsEx { }
 
   public partial class CustomColumnSortEventArgs
   {
@@ -273,8 +257,6 @@ namespace DevExpress.XtraGrid.Views.Grid
   public class GridViewPaintAppearances
   {
     public AppearanceObject Row { get; } = new AppearanceObject();
-    public AppearanceObject GroupRow { get; } = new AppearanceObject();
-    public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
   }
 
   public class MasterRowInfo
@@ -481,7 +463,6 @@ namespace DevExpress.XtraGrid.Views.Card
   {
     public void InvalidateCard(int rowHandle) => InvalidateRow(rowHandle);
     public event RowCellCustomDrawEventHandler CustomDrawCardFieldValue;
-    protected internal virtual void RaiseCustomDrawCardFieldValue(RowCellCustomDrawEventArgs e) => CustomDrawCardFieldValue?.Invoke(this, e);
   }
 }
 

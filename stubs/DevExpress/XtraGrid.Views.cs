@@ -93,7 +93,7 @@ namespace DevExpress.XtraGrid.Views.Grid
   public enum GridMenuType { User, Summary, Column, Group, Row }
   public enum GridState { Normal, Editing, EditingField, ColumnDragging, ColumnSizing, Selection, Scrolling }
   public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
-  public enum GridMultiSelectMode { RowSelect, CellSelect, CheckBoxRowSelect }
+  public enum GridMultiSelectMode { RowSelect, CellSelect }
   public enum NewItemRowPosition { None, Top, Bottom }
 
   public class GridOptionsView
@@ -101,20 +101,13 @@ namespace DevExpress.XtraGrid.Views.Grid
     public bool ShowColumnHeaders { get; set; } = true;
     public bool ShowIndicator { get; set; } = true;
     public DefaultBoolean ShowVerticalLines { get; set; }
-    public DefaultBoolean ShowVertLines { get; set; }
-    public DefaultBoolean ShowHorzLines { get; set; }
     public bool ShowGroupPanel { get; set; } = true;
     public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
     public bool ShowAutoFilterRow { get; set; }
     public ShowButtonModeEnum ShowButtonMode { get; set; }
     public bool RowAutoHeight { get; set; }
-    public bool ColumnAutoWidth { get; set; } = true;
     public bool ShowDetailButtons { get; set; } = true;
-    public bool ShowFooter { get; set; }
-    public bool EnableAppearanceEvenRow { get; set; }
-    public bool EnableAppearanceOddRow { get; set; }
     public DrawFocusRectStyle FocusRectStyle { get; set; } = DrawFocusRectStyle.CellFocus;
-    public NewItemRowPosition NewItemRowPosition { get; set; }
   }
 
   public class GridOptionsBehavior : ColumnViewOptionsBehavior { }
@@ -127,50 +120,32 @@ namespace DevExpress.XtraGrid.Views.Grid
   public class GridOptionsMenu
   {
     public bool EnableColumnMenu { get; set; } = true;
-    public bool EnableGroupPanelMenu { get; set; } = true;
-    public bool EnableFooterMenu { get; set; } = true;
   }
 
   public class GridOptionsCustomization
   {
     public bool AllowGroup { get; set; } = true;
-    public bool AllowSort { get; set; } = true;
-    public bool AllowFilter { get; set; } = true;
-    public bool AllowColumnMoving { get; set; } = true;
-    public bool AllowColumnResizing { get; set; } = true;
   }
 
   public class GridOptionsNavigation
   {
     public bool UseTabKey { get; set; } = true;
-    public bool EnterMoveNextColumn { get; set; }
   }
 
   public class GridOptionsFind
   {
     public bool HighlightFindResults { get; set; } = true;
     public string FindFilterColumns { get; set; } = "*";
-    public bool AlwaysVisible { get; set; }
   }
 
   public class GridOptionsHint
   {
     public bool ShowCellHints { get; set; } = true;
-    public bool ShowColumnHeaderHints { get; set; } = true;
   }
 
   public class GridViewAppearances
   {
-    public AppearanceObject Row { get; } = new AppearanceObject();
-    public AppearanceObject FocusedRow { get; } = new AppearanceObject();
-    public AppearanceObject FocusedCell { get; } = new AppearanceObject();
-    public AppearanceObject SelectedRow { get; } = new AppearanceObject();
-    public AppearanceObject HideSelectionRow { get; } = new AppearanceObject();
-    public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
     public AppearanceObject Empty { get; } = new AppearanceObject();
-    public AppearanceObject EvenRow { get; } = new AppearanceObject();
-    public AppearanceObject OddRow { get; } = new AppearanceObject();
-    public AppearanceObject GroupRow { get; } = new AppearanceObject();
   }
 
   public class RowCellClickEventArgs : DXMouseEventArgs
@@ -178,7 +153,6 @@ namespace DevExpress.XtraGrid.Views.Grid
     public RowCellClickEventArgs(DXMouseEventArgs e, int rowHandle, GridColumn column) : base(e.Button, e.Clicks, e.X, e.Y, e.Delta) { RowHandle = rowHandle; Column = column; }
     public int RowHandle { get; }
     public GridColumn Column { get; }
-    public object CellValue { get; set; }
   }
 
   public delegate void RowCellClickEventHandler(object sender, RowCellClickEventArgs e);
@@ -188,18 +162,9 @@ namespace DevExpress.XtraGrid.Views.Grid
     public RowStyleEventArgs(int rowHandle, AppearanceObject appearance) { RowHandle = rowHandle; Appearance = appearance; }
     public int RowHandle { get; }
     public AppearanceObject Appearance { get; }
-    public bool HighPriority { get; set; }
   }
 
   public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
-
-  public class RowCellStyleEventArgs : RowStyleEventArgs
-  {
-    public RowCellStyleEventArgs(int rowHandle, GridColumn column, AppearanceObject appearance) : base(rowHandle, appearance) { Column = column; }
-    public GridColumn Column { get; }
-  }
-
-  public delegate void RowCellStyleEventHandler(object sender, RowCellStyleEventArgs e);
 
   public class PopupMenuShowingEventArgs : EventArgs
   {
@@ -212,12 +177,6 @@ namespace DevExpress.XtraGrid.Views.Grid
   }
 
   public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
-
-  public class GroupCaptionCustomDrawEventArgs : RowObjectCustomDrawEventArgs
-  {
-    public GroupCaptionCustomDrawEventArgs(GraphicsCache cache, int rowHandle, ObjectPainter painter, ObjectInfoArgs info, AppearanceObject appearance) : base(cache, rowHandle, painter, info, appearance) { }
-    public string GroupText { get; set; }
-  }
 
   /// <summary>Rows and columns as a table.</summary>
   public partial class GridView : ColumnView
@@ -232,10 +191,8 @@ namespace DevExpress.XtraGrid.Views.Grid
     public event RowObjectCustomDrawEventHandler CustomDrawGroupRow;
     public event ColumnHeaderCustomDrawEventHandler CustomDrawColumnHeader;
     public event RowStyleEventHandler RowStyle;
-    public event RowCellStyleEventHandler RowCellStyle;
     public event PopupMenuShowingEventHandler PopupMenuShowing;
     public event EventHandler ShowCustomizationForm;
-    public event EventHandler HideCustomizationForm;
     public event EventHandler TopRowChanged;
 
     protected override string ViewName => "GridView";
@@ -261,17 +218,9 @@ namespace DevExpress.XtraGrid.Views.Grid
     public virtual int GetRowLevel(int rowHandle) => 0;
     public virtual int GetChildRowCount(int rowHandle) => 0;
     public virtual int GetParentRowHandle(int rowHandle) => GridControl.InvalidRowHandle;
-    public bool GetRowExpanded(int rowHandle) => false;
     public void ExpandAllGroups() { }
-    public void CollapseAllGroups() { }
-    public void MoveFirst() => FocusedRowHandle = RowCount > 0 ? 0 : GridControl.InvalidRowHandle;
-    public void MoveLast() => FocusedRowHandle = RowCount - 1;
     public void MoveNext() { if (FocusedRowHandle + 1 < RowCount) FocusedRowHandle++; }
-    public void MovePrev() { if (FocusedRowHandle > 0) FocusedRowHandle--; }
-    public void MakeRowVisible(int rowHandle) { if (GridControl != null && rowHandle >= 0 && rowHandle < GridControl.RowCount && !GridControl.Rows[rowHandle].Displayed) GridControl.FirstDisplayedScrollingRowIndex = rowHandle; }
-    public void FocusInvalidRow() => FocusedRowHandle = GridControl.InvalidRowHandle;
     public void InvalidateColumnHeader(GridColumn column) => GridControl?.Invalidate();
-    public void InvalidateRowCell(int rowHandle, GridColumn column) => InvalidateRow(rowHandle);
 
     public virtual int GetColumnMinWidth(GridColumn column) => column.MinWidth;
     public virtual int GetColumnMaxWidth(GridColumn column) => column.MaxWidth > 0 ? column.MaxWidth : int.MaxValue;
@@ -280,23 +229,13 @@ namespace DevExpress.XtraGrid.Views.Grid
     protected override Base.ViewInfo.BaseHitInfo CalcHitInfoCore(Point pt) => CalcHitInfo(pt);
     public GridHitInfo CalcHitInfo(int x, int y) => CalcHitInfo(new Point(x, y));
 
-    public GridCellInfo GetCellInfo(int rowHandle, GridColumn column) => ViewInfo.GetGridCellInfo(rowHandle, column);
     public GridCellInfo GetCellInfo(GridHitInfo hitInfo) => ViewInfo.GetGridCellInfo(hitInfo);
 
-    public virtual void ColumnsCustomization() => ColumnsCustomization(Point.Empty);
     public virtual void ColumnsCustomization(Point showPoint) => RaiseShowCustomizationForm(EventArgs.Empty);
-    public void DestroyCustomization() => HideCustomizationForm?.Invoke(this, EventArgs.Empty);
     protected virtual void RaiseShowCustomizationForm(EventArgs e) => ShowCustomizationForm?.Invoke(this, e);
 
     protected virtual void RaiseRowCellClick(RowCellClickEventArgs e) => RowCellClick?.Invoke(this, e);
     protected virtual void RaisePopupMenuShowing(PopupMenuShowingEventArgs e) => PopupMenuShowing?.Invoke(this, e);
-    protected internal virtual void RaiseCustomDrawCell(RowCellCustomDrawEventArgs e) => CustomDrawCell?.Invoke(this, e);
-    protected internal virtual void RaiseCustomDrawColumnHeader(ColumnHeaderCustomDrawEventArgs e) => CustomDrawColumnHeader?.Invoke(this, e);
-    protected internal virtual void RaiseCustomDrawGroupRow(RowObjectCustomDrawEventArgs e) => CustomDrawGroupRow?.Invoke(this, e);
-    protected internal virtual void RaiseRowStyle(RowStyleEventArgs e) => RowStyle?.Invoke(this, e);
-
-    internal void OnRowCellClick(DXMouseEventArgs e, int rowHandle, GridColumn column) =>
-      RaiseRowCellClick(new RowCellClickEventArgs(e, rowHandle, column) { CellValue = GetRowCellValue(rowHandle, column) });
 
     /// <summary>Shows the column header menu, or the row menu, after PopupMenuShowing lets it.</summary>
     public void ShowGridMenu(GridHitInfo hitInfo)
@@ -332,21 +271,10 @@ namespace DevExpress.XtraGrid.Views.Grid
     }
 
     public void SelectCell(int rowHandle, GridColumn column) => SelectRow(rowHandle);
-    public void UnselectCell(int rowHandle, GridColumn column) => UnselectRow(rowHandle);
     public bool IsCellSelected(int rowHandle, GridColumn column) => IsRowSelected(rowHandle);
     public GridCell[] GetSelectedCells() => GetSelectedRows().SelectMany(r => VisibleColumns.Select(c => new GridCell(r, c))).ToArray();
     public void SelectFocusedCell() { if (IsValidRowHandle(FocusedRowHandle)) SelectCell(FocusedRowHandle, FocusedColumn); }
     protected virtual void SelectFocusedCellCore(KeyEventArgs e) { if (!e.Shift) ClearSelection(); SelectFocusedCell(); }
-
-    /// <summary>Copies the selected rows as tab-separated text, headers first.</summary>
-    public void CopyToClipboard()
-    {
-      StringBuilder sb = new StringBuilder();
-      GetHeadersText(sb);
-      foreach (int row in GetSelectedRows().DefaultIfEmpty(FocusedRowHandle).Where(IsValidRowHandle))
-        sb.AppendLine(string.Join("\t", VisibleColumns.Select(c => GetRowCellDisplayText(row, c))));
-      if (sb.Length > 0) Clipboard.SetText(sb.ToString());
-    }
 
     protected virtual void GetHeadersText(StringBuilder sb) => sb.AppendLine(string.Join("\t", VisibleColumns.Select(c => c.GetCaption())));
   }
@@ -367,7 +295,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 {
-  public enum GridHitTest { None, Column, ColumnEdge, RowCell, Row, RowIndicator, RowDetailIndicator, RowGroupCaption, RowPreview, EmptyRow, GroupPanel, GroupPanelColumn, FilterPanel, FilterPanelCustomizeButton, Footer, ColumnButton }
+  public enum GridHitTest { None, Column, ColumnEdge, RowCell, Row, RowIndicator, RowDetailIndicator, RowGroupCaption, RowPreview, EmptyRow, GroupPanel, GroupPanelColumn, FilterPanel, FilterPanelCustomizeButton, Footer }
 
   /// <summary>What lies under a point of the grid.</summary>
   public partial class GridHitInfo : Base.ViewInfo.BaseHitInfo
@@ -432,7 +360,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
     public GridGroupRowInfo(int rowHandle) : base(rowHandle) { }
     public string GroupText { get; set; }
     public GridColumn Column { get; set; }
-    public Rectangle CaptionRect { get; set; }
   }
 
   public class GridRowInfoCollection : List<GridRowInfo>
@@ -532,7 +459,6 @@ namespace DevExpress.XtraGrid.Views.Card
     public bool ShowQuickCustomizeButton { get; set; } = true;
     public bool ShowLines { get; set; } = true;
     public bool ShowHorzScrollBar { get; set; } = true;
-    public bool ShowFocusedFrame { get; set; } = true;
     public bool ShowEmptyFields { get; set; } = true;
     public bool ShowCardExpandButton { get; set; } = true;
     public bool ShowCardCaption { get; set; } = true;
@@ -558,8 +484,6 @@ namespace DevExpress.XtraGrid.Views.Card
     public new CardOptionsBehavior OptionsBehavior => (CardOptionsBehavior)base.OptionsBehavior;
     protected override ColumnViewOptionsBehavior CreateOptionsBehavior() => new CardOptionsBehavior();
     public string CardCaptionFormat { get; set; }
-    public int CardWidth { get; set; } = 200;
-    public int MaximumCardColumns { get; set; } = -1;
 
     protected override Base.ViewInfo.BaseHitInfo CalcHitInfoCore(Point pt) => CalcHitInfo(pt);
 
@@ -652,7 +576,7 @@ namespace DevExpress.XtraGrid.Views.Card.ViewInfo
     }
   }
 
-  public enum CardHitTest { None, Card, CardCaption, Field, FieldCaption, FieldValue, FieldPopupActionArea, CardExpandButton }
+  public enum CardHitTest { None, Card, CardCaption, Field, FieldCaption, FieldValue, FieldPopupActionArea }
 
   public class CardHitInfo : Base.ViewInfo.BaseHitInfo
   {
@@ -660,100 +584,60 @@ namespace DevExpress.XtraGrid.Views.Card.ViewInfo
     public Point HitPoint { get; set; }
     public int RowHandle { get; set; } = GridControl.InvalidRowHandle;
     public GridColumn Column { get; set; }
-    public bool InCard => HitTest != CardHitTest.None;
     public bool InField => HitTest == CardHitTest.Field || HitTest == CardHitTest.FieldCaption || HitTest == CardHitTest.FieldValue;
   }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraGrid.Views.Layout
 {
-  /// <summary>Rows as laid-out cards; shown by the grid as rows.</summary>
-  public class LayoutView : ColumnView
-  {
-    protected override string ViewName => "LayoutView";
-  }
+  public class LayoutView { }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraGrid.Views.Layout.Handler
 {
-  public class LayoutViewHandler : BaseViewHandler
-  {
-    public LayoutViewHandler(LayoutView view) : base(view) { }
-  }
+  public class LayoutViewHandler { }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraGrid.Views.Tile
 {
-  public class TileView : ColumnView
-  {
-    protected override string ViewName => "TileView";
-  }
+  public class TileView { }
 }
 
 namespace DevExpress.XtraGrid.Views.WinExplorer
 {
-  public enum WinExplorerViewStyle { Default, ExtraLarge, Large, Medium, Small, Tiles, List, Content }
-
-  public class WinExplorerViewColumns
-  {
-    public GridColumn TextColumn { get; set; }
-    public GridColumn DescriptionColumn { get; set; }
-    public GridColumn GroupColumn { get; set; }
-    public GridColumn SmallImageColumn { get; set; }
-    public GridColumn MediumImageColumn { get; set; }
-    public GridColumn LargeImageColumn { get; set; }
-    public GridColumn CheckBoxColumn { get; set; }
-  }
+  public enum WinExplorerViewStyle { Default, Large, Medium, Small, List, Content }
 
   public class WinExplorerViewOptionsView
   {
     public WinExplorerViewStyle Style { get; set; }
-    public bool ShowCheckBoxes { get; set; }
-    public bool ShowExpandCollapseButtons { get; set; }
-    public bool DrawCheckedItemsAsSelected { get; set; }
   }
 
   /// <summary>Rows as icons with text, like a file explorer; shown by the grid as rows.</summary>
   public partial class WinExplorerView : ColumnView
   {
     protected override string ViewName => "WinExplorerView";
-    public WinExplorerViewColumns ColumnSet { get; } = new WinExplorerViewColumns();
-    public WinExplorerViewOptionsView OptionsView { get; } = new WinExplorerViewOptionsView();
   }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraGrid.Views.WinExplorer.ViewInfo
 {
-  public class WinExplorerViewInfo : BaseViewInfo
-  {
-    public WinExplorerViewInfo(WinExplorerView view) : base(view) { }
-  }
+  public class WinExplorerViewInfo { }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraGrid.Views.BandedGrid
 {
-  public class GridBand
-  {
-    public string Caption { get; set; }
-    public bool Visible { get; set; } = true;
-    public List<BandedGridColumn> Columns { get; } = new List<BandedGridColumn>();
-  }
-
-  public class BandedGridColumn : GridColumn { }
-
-  public class BandedGridView : GridView
-  {
-    protected override string ViewName => "BandedGridView";
-    public List<GridBand> Bands { get; } = new List<GridBand>();
-  }
+  public class BandedGridView { }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraGrid.Views.BandedGrid.Handler
 {
-  public class BandedGridHandler : Grid.Handler.GridHandler
-  {
-    public BandedGridHandler(BandedGridView view) : base(view) { }
-  }
+  public class BandedGridHandler { }
 }
 
 namespace DevExpress.XtraGrid.Scrolling
@@ -762,22 +646,14 @@ namespace DevExpress.XtraGrid.Scrolling
   public class VCrkScrollBar : System.Windows.Forms.VScrollBar { }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraGrid.Blending
 {
-  public class XtraGridBlending : Component
-  {
-    public GridControl GridControl { get; set; }
-    public bool Enabled { get; set; }
-  }
+  public class XtraGridBlending { }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraGrid.Repository
 {
-  public class RepositoryItemGridLookUpEdit : RepositoryItemPopupBase
-  {
-    public GridView View { get; } = new GridView();
-    public object DataSource { get; set; }
-    public string DisplayMember { get; set; }
-    public string ValueMember { get; set; }
-  }
+  public class RepositoryItemGridLookUpEdit { }
 }

@@ -48,7 +48,6 @@ namespace DevExpress.XtraGrid
   {
     public const int InvalidRowHandle = int.MinValue + 1;
     public const int NewItemRowHandle = int.MinValue + 2;
-    public const int AutoFilterRowHandle = int.MinValue + 3;
 
     private BaseView mainView;
     private object dataSource;
@@ -71,20 +70,15 @@ namespace DevExpress.XtraGrid
     public event ViewOperationEventHandler ViewRemoved;
 
     public ViewCollection Views { get; } = new ViewCollection();
-    public ViewCollection ViewCollection => Views;
-    public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
     public EditorContainerHelper EditorHelper => editorHelper ?? (editorHelper = CreateHelper());
     private EditorContainerHelper editorHelper;
     public InfoCollection AvailableViews => availableViews;
     public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
     public ToolTipController ToolTipController { get; set; }
     public IDXMenuManager MenuManager { get; set; }
-    public bool UseEmbeddedNavigator { get; set; }
     public bool UseDisabledStatePainter { get; set; } = true;
     public GridLevelTree LevelTree { get; } = new GridLevelTree();
     public BaseView FocusedView { get; set; }
-    public BaseView DefaultView => MainView;
-    public bool IsUpdateLocked => updateCount > 0;
 
     public BaseView MainView
     {
@@ -296,28 +290,24 @@ namespace DevExpress.XtraGrid.Columns
 {
   using DevExpress.XtraGrid;
   public enum FixedStyle { None, Left, Right }
-  public enum ColumnFilterType { None, Custom, Value, AutoFilter }
+  public enum ColumnFilterType { None, Custom, Value }
 
   public class OptionsColumn
   {
     public bool AllowEdit { get; set; } = true;
     public bool AllowFocus { get; set; } = true;
     public DefaultBoolean AllowSort { get; set; } = DefaultBoolean.Default;
-    public bool AllowMove { get; set; } = true;
     public bool AllowSize { get; set; } = true;
-    public bool AllowGroup { get; set; } = true;
     public bool ReadOnly { get; set; }
     public bool ShowCaption { get; set; } = true;
     public bool ShowInCustomizationForm { get; set; } = true;
     public bool FixedWidth { get; set; }
-    public bool ShowInExpressionEditor { get; set; } = true;
   }
 
   public class OptionsColumnFilter
   {
     public bool AllowFilter { get; set; } = true;
     public bool AllowAutoFilter { get; set; } = true;
-    public bool AllowFilterModeChanging { get; set; } = true;
   }
 
   public class ColumnFilterInfo
@@ -358,7 +348,6 @@ namespace DevExpress.XtraGrid.Columns
     public RepositoryItem RealColumnEdit => ColumnEdit ?? (View?.GetDefaultColumnEdit(this));
     public FormatInfo DisplayFormat { get; } = new FormatInfo();
     public AppearanceObjectEx AppearanceCell { get; } = new AppearanceObjectEx();
-    public AppearanceObjectEx AppearanceHeader { get; } = new AppearanceObjectEx();
     public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
     public OptionsColumnFilter OptionsFilter { get; } = new OptionsColumnFilter();
     private ColumnFilterInfo filterInfo = new ColumnFilterInfo();
@@ -366,7 +355,6 @@ namespace DevExpress.XtraGrid.Columns
     public ColumnFilterMode FilterMode { get; set; }
     public ColumnSortMode SortMode { get; set; }
     public int SortIndex { get; set; } = -1;
-    public FixedStyle Fixed { get; set; }
     public int MinWidth { get; set; } = 20;
     public int MaxWidth { get; set; }
     public ShowButtonModeEnum ShowButtonMode { get; set; }
@@ -403,7 +391,6 @@ namespace DevExpress.XtraGrid.Columns
     }
 
     public string GetCaption() => string.IsNullOrEmpty(Caption) ? FieldName : Caption;
-    public string GetTextCaption() => GetCaption();
     public void BestFit() { if (View != null) Width = View.CalcColumnBestWidth(this); }
     public override string ToString() => GetCaption();
   }
@@ -423,13 +410,11 @@ namespace DevExpress.XtraGrid.Columns
     public int Add(GridColumn column) => List.Add(column);
     public GridColumn AddField(string fieldName) { GridColumn c = new GridColumn { FieldName = fieldName, Caption = fieldName }; Add(c); return c; }
     public GridColumn AddVisible(string fieldName) { GridColumn c = AddField(fieldName); c.Visible = true; return c; }
-    public GridColumn AddVisible(string fieldName, string caption) { GridColumn c = AddVisible(fieldName); c.Caption = caption; return c; }
     public void AddRange(GridColumn[] columns) { foreach (GridColumn c in columns) Add(c); }
     public void Remove(GridColumn column) => List.Remove(column);
     public bool Contains(GridColumn column) => List.Contains(column);
     public int IndexOf(GridColumn column) => List.IndexOf(column);
     public GridColumn ColumnByFieldName(string fieldName) => this.FirstOrDefault(c => c.FieldName == fieldName);
-    public GridColumn ColumnByName(string name) => this.FirstOrDefault(c => c.Name == name);
 
     protected override void OnInsertComplete(int index, object value)
     {
@@ -450,7 +435,6 @@ namespace DevExpress.XtraGrid.Columns
     public new IEnumerator<GridColumn> GetEnumerator() { foreach (object o in List) yield return (GridColumn)o; }
   }
 
-  public class GridColumnReadOnlyCollection : List<GridColumn> { }
 }
 
 namespace DevExpress.XtraGrid.Views.Base
@@ -458,7 +442,6 @@ namespace DevExpress.XtraGrid.Views.Base
   public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowOnlyInEditor, ShowForFocusedCell }
 
   public class AppearanceObjectEx : AppearanceObject { }
-
 
   public class CustomDrawEventArgs : EventArgs
   {
@@ -475,7 +458,6 @@ namespace DevExpress.XtraGrid.Views.Base
     public CustomDrawObjectEventArgs(GraphicsCache cache, ObjectPainter painter, ObjectInfoArgs info, AppearanceObject appearance) : base(cache, info.Bounds, appearance) { Painter = painter; Info = info; }
     public ObjectPainter Painter { get; }
     public ObjectInfoArgs Info { get; }
-    public void DefaultDraw() { if (!Handled) { ObjectPainter.DrawObject(Cache, Painter, Info); Handled = true; } }
   }
 
   public class RowCellCustomDrawEventArgs : CustomDrawEventArgs
@@ -499,7 +481,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
   public delegate void RowObjectCustomDrawEventHandler(object sender, RowObjectCustomDrawEventArgs e);
 
-
   public class RowObjectEventArgs : EventArgs
   {
     public RowObjectEventArgs(int rowHandle, object row) { RowHandle = rowHandle; Row = row; }
@@ -513,7 +494,6 @@ namespace DevExpress.XtraGrid.Views.Base
     { ListSourceRowIndex = listSourceRowIndex; GroupRowHandle = groupRowHandle; Column = column; Value = value; DisplayText = displayText; }
     public int ListSourceRowIndex { get; }
     public int GroupRowHandle { get; }
-    public bool IsForGroupRow => GroupRowHandle < 0 && GroupRowHandle != GridControl.InvalidRowHandle;
     public GridColumn Column { get; }
     public object Value { get; }
     public string DisplayText { get; set; }
@@ -528,8 +508,6 @@ namespace DevExpress.XtraGrid.Views.Base
     public object Value1 { get; }
     public object Value2 { get; }
     public ColumnSortOrder SortOrder { get; }
-    public int ListSourceRowIndex1 { get; set; }
-    public int ListSourceRowIndex2 { get; set; }
     public int Result { get; set; }
     public bool Handled { get; set; }
   }
@@ -573,7 +551,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
   public delegate void FocusedColumnChangedEventHandler(object sender, FocusedColumnChangedEventArgs e);
 
-
   public class ValidateRowEventArgs : RowObjectEventArgs
   {
     public ValidateRowEventArgs(int rowHandle, object row) : base(rowHandle, row) { }
@@ -593,17 +570,13 @@ namespace DevExpress.XtraGrid.Views.Base
     protected BaseView() { }
 
     public event EventHandler Layout;
-    public event EventHandler DataSourceChanged;
     public event KeyEventHandler KeyDown;
     public event KeyEventHandler KeyUp;
-    public event KeyPressEventHandler KeyPress;
     public event MouseEventHandler MouseDown;
     public event MouseEventHandler MouseUp;
     public event MouseEventHandler MouseMove;
     public event EventHandler Click;
     public event EventHandler DoubleClick;
-    public event EventHandler GotFocus;
-    public event EventHandler LostFocus;
 
     public GridControl GridControl { get => gridControl; set => SetGridControl(value); }
     private GridControl gridControl;
@@ -615,12 +588,9 @@ namespace DevExpress.XtraGrid.Views.Base
     public virtual BaseEdit ActiveEditor { get; protected set; }
     public bool IsLockUpdate => updateCount > 0;
     public virtual bool IsEmpty => true;
-    public bool IsFocusedView => GridControl != null && GridControl.FocusedView == this;
     protected virtual string ViewName => "BaseView";
-    public string BaseInfoName => ViewName;
 
     public BaseViewInfo ViewInfo => viewInfo ?? (viewInfo = GetRegistrator().CreateViewInfo(this));
-    public BaseViewHandler Handler => handler ?? (handler = CreateHandler());
 
     protected virtual BaseViewHandler CreateHandler() => GetRegistrator().CreateHandler(this);
 
@@ -640,8 +610,6 @@ namespace DevExpress.XtraGrid.Views.Base
       if (updateCount > 0 && --updateCount == 0) EndUpdateCore(false);
     }
 
-    public virtual void CancelUpdate() { if (updateCount > 0) updateCount--; }
-
     protected virtual void EndUpdateCore(bool synchronized) => LayoutChanged();
 
     public void BeginDataUpdate() { BeginUpdate(); }
@@ -658,18 +626,7 @@ namespace DevExpress.XtraGrid.Views.Base
     public virtual void Focus() { GridControl?.Focus(); }
     public virtual void RefreshData() { }
 
-    protected virtual void OnDataSourceChanged() => DataSourceChanged?.Invoke(this, EventArgs.Empty);
-
     internal void RaiseKeyDown(KeyEventArgs e) => KeyDown?.Invoke(this, e);
-    internal void RaiseKeyUp(KeyEventArgs e) => KeyUp?.Invoke(this, e);
-    internal void RaiseKeyPress(KeyPressEventArgs e) => KeyPress?.Invoke(this, e);
-    internal void RaiseMouseDown(MouseEventArgs e) => MouseDown?.Invoke(this, e);
-    internal void RaiseMouseUp(MouseEventArgs e) => MouseUp?.Invoke(this, e);
-    internal void RaiseMouseMove(MouseEventArgs e) => MouseMove?.Invoke(this, e);
-    internal void RaiseClick(EventArgs e) => Click?.Invoke(this, e);
-    internal void RaiseDoubleClick(EventArgs e) => DoubleClick?.Invoke(this, e);
-    internal void RaiseGotFocus(EventArgs e) => GotFocus?.Invoke(this, e);
-    internal void RaiseLostFocus(EventArgs e) => LostFocus?.Invoke(this, e);
 
     protected virtual ViewDrawArgs CreateDrawArgs(DXPaintEventArgs e, GraphicsCache cache) => new ViewDrawArgs(cache, ViewInfo, ViewInfo.Bounds);
 
@@ -757,8 +714,6 @@ namespace DevExpress.XtraGrid.Views.Base
       LayoutChanged();
     }
 
-    public void ClearColumnsFilter() => ActiveFilterCriteria = null;
-
     public int FocusedRowHandle
     {
       get => focusedRowHandle;
@@ -792,24 +747,18 @@ namespace DevExpress.XtraGrid.Views.Base
       }
     }
 
-    public object FocusedValue => GetRowCellValue(FocusedRowHandle, FocusedColumn);
-
     public bool IsValidRowHandle(int rowHandle) => dataController.IsValidControllerRowHandle(rowHandle);
     public bool IsDataRow(int rowHandle) => IsValidRowHandle(rowHandle);
     public virtual bool IsGroupRow(int rowHandle) => false;
-    public bool IsNewItemRow(int rowHandle) => rowHandle == GridControl.NewItemRowHandle;
     public int GetDataSourceRowIndex(int rowHandle) => dataController.GetListSourceRowIndex(rowHandle);
     public int GetRowHandle(int listSourceRowIndex) => dataController.GetControllerRow(listSourceRowIndex);
     public object GetRow(int rowHandle) => dataController.GetRow(rowHandle);
     public object GetFocusedRow() => GetRow(FocusedRowHandle);
-    public int GetVisibleIndex(int rowHandle) => rowHandle;
     public int GetVisibleRowHandle(int visibleIndex) => visibleIndex;
 
     public object GetRowCellValue(int rowHandle, GridColumn column) => column == null ? null : dataController.GetRowValue(rowHandle, column.FieldName);
     public object GetRowCellValue(int rowHandle, string fieldName) => dataController.GetRowValue(rowHandle, fieldName);
-    public object GetFocusedRowCellValue(GridColumn column) => GetRowCellValue(FocusedRowHandle, column);
     public object GetFocusedRowCellValue(string fieldName) => GetRowCellValue(FocusedRowHandle, fieldName);
-    public object GetListSourceRowCellValue(int listSourceRowIndex, GridColumn column) => dataController.GetListSourceRowValue(listSourceRowIndex, column.FieldName);
 
     public void SetRowCellValue(int rowHandle, GridColumn column, object value)
     {
@@ -821,7 +770,6 @@ namespace DevExpress.XtraGrid.Views.Base
     }
 
     public void SetRowCellValue(int rowHandle, string fieldName, object value) => SetRowCellValue(rowHandle, Columns.ColumnByFieldName(fieldName), value);
-    public void SetFocusedRowCellValue(GridColumn column, object value) => SetRowCellValue(FocusedRowHandle, column, value);
     public void SetFocusedRowCellValue(string fieldName, object value) => SetRowCellValue(FocusedRowHandle, fieldName, value);
 
     internal RepositoryItem GetDefaultColumnEdit(GridColumn column)
@@ -832,17 +780,12 @@ namespace DevExpress.XtraGrid.Views.Base
       return column.ColumnType == typeof(bool) ? (RepositoryItem)new RepositoryItemCheckEdit() : new RepositoryItemTextEdit();
     }
 
-    public RepositoryItem GetRowCellRepositoryItem(int rowHandle, GridColumn column) => column.RealColumnEdit;
-
     public string GetRowCellDisplayText(int rowHandle, GridColumn column)
     {
       if (column == null) return string.Empty;
       RepositoryItem item = column.RealColumnEdit;
       return GetRowCellDisplayTextCore(rowHandle, column, item.CreateViewInfo(), GetRowCellValue(rowHandle, column), false);
     }
-
-    public string GetRowCellDisplayText(int rowHandle, string fieldName) => GetRowCellDisplayText(rowHandle, Columns.ColumnByFieldName(fieldName));
-    public string GetFocusedRowCellDisplayText(GridColumn column) => GetRowCellDisplayText(FocusedRowHandle, column);
 
     protected virtual string GetRowCellDisplayTextCore(int rowHandle, GridColumn column, BaseEditViewInfo bev, object value, bool forGroupRow)
     {
@@ -888,10 +831,7 @@ namespace DevExpress.XtraGrid.Views.Base
       finally { EndUpdate(); }
     }
 
-    public GridColumn GetColumnByFieldName(string fieldName) => Columns.ColumnByFieldName(fieldName);
-
     public virtual void SelectRow(int rowHandle) { if (dataController.Selection.Select(rowHandle)) OnSelectionChanged(new SelectionChangedEventArgs(CollectionChangeAction.Add, rowHandle)); }
-    public virtual void UnselectRow(int rowHandle) { if (dataController.Selection.Unselect(rowHandle)) OnSelectionChanged(new SelectionChangedEventArgs(CollectionChangeAction.Remove, rowHandle)); }
     public bool IsRowSelected(int rowHandle) => dataController.Selection.IsSelected(rowHandle);
     public int[] GetSelectedRows() => dataController.Selection.GetSelectedRows();
     public virtual void ClearSelection() { if (dataController.Selection.Count == 0) return; dataController.Selection.Clear(); OnSelectionChanged(new SelectionChangedEventArgs()); }
@@ -971,20 +911,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
     protected virtual FilterCustomDialog CreateCustomFilterDialog(GridColumn column) => new FilterCustomDialog(column);
 
-    public virtual void ShowFilterEditor(GridColumn defaultColumn)
-    {
-      FilterColumnCollection columns = new FilterColumnCollection();
-      foreach (GridColumn c in Columns) if (c.OptionsFilter.AllowFilter) columns.Add(new FilterColumn(c.FieldName, c.GetCaption(), c.ColumnType));
-      using (Form form = CreateFilterBuilderDialog(columns, columns.FirstOrDefault(f => f.FieldName == defaultColumn?.FieldName)))
-        form.ShowDialog(GridControl);
-    }
-
-    public void ShowCustomFilterDialog(GridColumn column)
-    {
-      using (FilterCustomDialog dialog = CreateCustomFilterDialog(column))
-        if (dialog.ShowDialog(GridControl) == DialogResult.OK) ActiveFilterCriteria = dialog.Criteria;
-    }
-
     protected virtual bool IsAllowHighlightFind(GridColumn column) => true;
     protected virtual string GetFindMatchedText(string column, string displayText) => string.Empty;
 
@@ -1016,7 +942,6 @@ namespace DevExpress.XtraGrid.Views.Base.ViewInfo
     public BaseViewInfo(BaseView view) { View = view; }
     public BaseView View { get; }
     public Rectangle Bounds => View.GridControl?.ClientRectangle ?? Rectangle.Empty;
-    public Rectangle ViewRects => Bounds;
     public bool IsReady => View.GridControl != null;
   }
 }
@@ -1036,9 +961,6 @@ namespace DevExpress.XtraGrid.Views.Base.Handler
     }
 
     protected virtual void OnKeyDown(KeyEventArgs e) => View.RaiseKeyDown(e);
-    protected virtual void OnKeyUp(KeyEventArgs e) => View.RaiseKeyUp(e);
-    protected virtual bool OnMouseDown(MouseEventArgs e) { View.RaiseMouseDown(e); return false; }
-    protected virtual bool OnMouseUp(MouseEventArgs e) { View.RaiseMouseUp(e); return false; }
   }
 }
 
@@ -1053,10 +975,6 @@ namespace DevExpress.XtraGrid.Drawing
     public Rectangle Bounds { get; }
   }
 
-  public class GridViewDrawArgs : ViewDrawArgs
-  {
-    public GridViewDrawArgs(GraphicsCache cache, GridViewInfo viewInfo, Rectangle bounds) : base(cache, viewInfo, bounds) { }
-  }
 }
 
 namespace DevExpress.XtraGrid.Filter
@@ -1083,8 +1001,6 @@ namespace DevExpress.XtraGrid.Filter
 
     public GridColumn Column { get; }
 
-    public Data.Filtering.CriteriaOperator Criteria =>
-      string.IsNullOrEmpty(value.Text) || Column == null ? null : new Data.Filtering.BinaryOperator(Column.FieldName, (object)value.Text, (Data.Filtering.BinaryOperatorType)operators.SelectedItem);
   }
 }
 

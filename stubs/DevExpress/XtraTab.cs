@@ -17,7 +17,6 @@ namespace DevExpress.XtraTab
   public interface IXtraTab
   {
     Control OwnerControl { get; }
-    string PaintStyleName { get; }
     Rectangle Bounds { get; }
   }
 
@@ -36,10 +35,7 @@ namespace DevExpress.XtraTab
     public XtraTabPage() { }
     public XtraTabPage(string text) : base(text) { }
 
-    public bool PageVisible { get; set; } = true;
-    public bool PageEnabled { get => Enabled; set => Enabled = value; }
     public Image Image { get; set; }
-    public string Tooltip { get => ToolTipText; set => ToolTipText = value; }
 
     /// <summary>The width of the page's tab header, 0 when the page is not in a tab control.</summary>
     public int TabPageWidth
@@ -64,10 +60,7 @@ namespace DevExpress.XtraTab
     public event TabPageChangedEventHandler SelectedPageChanged;
 
     public new XtraTabPage SelectedTabPage { get => SelectedTab as XtraTabPage; set => SelectedTab = value; }
-    public XtraTabPage SelectedTabPageIndexPage => SelectedTabPage;
-    public int SelectedTabPageIndex { get => SelectedIndex; set => SelectedIndex = value; }
     public string PaintStyleName { get; set; } = "Default";
-    public LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new LookAndFeel.UserLookAndFeel();
     public Control OwnerControl => this;
 
     /// <summary>False hides the tab headers: the tabs are drawn one pixel high.</summary>
@@ -101,12 +94,10 @@ namespace DevExpress.XtraTab
   }
 }
 
+// Marker type: the project imports this namespace but names nothing in it.
 namespace DevExpress.XtraTab.Localization
 {
-  public class XtraTabLocalizer
-  {
-    public static XtraTabLocalizer Active { get; set; } = new XtraTabLocalizer();
-  }
+  public class XtraTabLocalizer { }
 }
 
 namespace DevExpress.XtraTab.ViewInfo
@@ -146,7 +137,6 @@ namespace DevExpress.XtraTab.ViewInfo
     public IXtraTab TabControl { get; }
     public GraphicsInfo GraphicsInfo { get; } = new GraphicsInfo();
     public Rectangle PageBounds => (TabControl.OwnerControl as System.Windows.Forms.TabControl)?.DisplayRectangle ?? TabControl.Bounds;
-    public Rectangle PageClientBounds => CalcPageClientBounds();
     public bool AllowInactiveState { get; set; }
     public bool IsActive => TabControl.OwnerControl.ContainsFocus;
 

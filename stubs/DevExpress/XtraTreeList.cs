@@ -19,10 +19,10 @@ using DevExpress.XtraTreeList.ViewInfo;
 
 namespace DevExpress.XtraTreeList
 {
-  public enum NodeChangeTypeEnum { Add, Remove, Expanded, Tag, CheckedState, ImageIndex, SelectImageIndex, StateImageIndex, HasChildren, Value, User1, User2, User3 }
+  public enum NodeChangeTypeEnum { Add, Remove, Expanded, Tag, CheckedState, ImageIndex, StateImageIndex, HasChildren, Value, User1, User2, User3 }
   public enum TreeListState { Regular, NodePressed, Editing, ColumnDragging, ColumnSizing, IncrementalSearch, Design }
   public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowOnlyInEditor }
-  public enum LineStyle { None, Percent50, Solid, Dark, Light, Wide, Large }
+  public enum LineStyle { None, Percent50, Solid, Dark, Light, Large }
   public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
 
   public delegate void NodeEventHandler(object sender, NodeEventArgs e);
@@ -100,9 +100,6 @@ namespace DevExpress.XtraTreeList
     public bool ShowHorzLines { get; set; } = true;
     public bool ShowVertLines { get; set; } = true;
     public bool ShowIndicator { get; set; } = true;
-    public bool ShowRoot { get; set; } = true;
-    public bool ShowButtons { get; set; } = true;
-    public bool ShowCheckBoxes { get; set; }
     public DrawFocusRectStyle FocusRectStyle { get; set; } = DrawFocusRectStyle.CellFocus;
   }
 
@@ -110,7 +107,6 @@ namespace DevExpress.XtraTreeList
   {
     public bool Editable { get; set; } = true;
     public bool AutoSelectAllInEditor { get; set; } = true;
-    public bool AllowIncrementalSearch { get; set; }
   }
 
   public class TreeListOptionsSelection
@@ -158,7 +154,6 @@ namespace DevExpress.XtraTreeList
     public LineStyle TreeLineStyle { get => ShowLines ? LineStyle.Percent50 : LineStyle.None; set => ShowLines = value != LineStyle.None; }
     public object StateImageList { get => StateImageList2; set { StateImageList2 = value; if (value is ImageList il) base.ImageList = il; } }
     private object StateImageList2;
-    public new object SelectImageList { get; set; }
     public BaseEdit ActiveEditor { get; private set; }
     public TreeListViewInfo ViewInfo => new TreeListViewInfo(this);
     public List<TreeListNode> Selection => focusedNode == null ? new List<TreeListNode>() : new List<TreeListNode> { focusedNode };
@@ -232,7 +227,6 @@ namespace DevExpress.XtraTreeList
       return node;
     }
 
-    public TreeListNode AppendNode(object nodeData, int parentNodeId) => AppendNode(nodeData, FindNodeByID(parentNodeId));
     public TreeListNode AppendNode(object nodeData, int parentNodeId, object tag) => AppendNode(nodeData, FindNodeByID(parentNodeId), tag);
     public void SetFocusedNode(TreeListNode node) => FocusedNode = node;
 
@@ -243,7 +237,6 @@ namespace DevExpress.XtraTreeList
     }
 
     public void DeleteNode(TreeListNode node) => node?.Owner.Remove(node);
-    public void ClearNodes() => nodes.Clear();
 
     protected virtual TreeListNode CreateNode(int nodeID, TreeListNodes owner, object tag)
     {
@@ -305,15 +298,11 @@ namespace DevExpress.XtraTreeList
 
     public void PostEditor() { }
     public void CloseEditor() => ActiveEditor = null;
-    public void ShowEditor() { }
 
     public void ExpandToRoot(TreeListNode node)
     {
       for (TreeListNode n = node?.ParentNode; n != null; n = n.ParentNode) n.Expanded = true;
     }
-
-    public void ExpandAll() { foreach (TreeListNode n in VisibleNodes().ToList()) n.ExpandAll(); }
-    public void CollapseAll() { foreach (TreeListNode n in nodes) n.CollapseAll(); }
 
     protected override void OnBeforeExpand(TreeViewCancelEventArgs e)
     {
@@ -448,8 +437,6 @@ namespace DevExpress.XtraTreeList.Nodes
     public TreeListNode ParentNode { get; }
     public int Count => list.Count;
     public TreeListNode this[int index] => list[index];
-    public TreeListNode FirstNode => list.FirstOrDefault();
-    public TreeListNode LastNode => list.LastOrDefault();
 
     public TreeListNode Add(object nodeData) => TreeList?.AppendNode(nodeData, ParentNode);
 
@@ -485,16 +472,11 @@ namespace DevExpress.XtraTreeList.Columns
     public int VisibleIndex { get; set; }
     public bool Visible { get => visible; set => visible = value; }
     public RepositoryItem ColumnEdit { get; set; }
-    public Columns.TreeListOptionsColumn OptionsColumn { get; } = new Columns.TreeListOptionsColumn();
-    public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
   }
 
   public class TreeListOptionsColumn
   {
-    public bool AllowEdit { get; set; } = true;
-    public bool AllowSort { get; set; } = true;
     public bool ReadOnly { get; set; }
-    public bool ShowInCustomizationForm { get; set; } = true;
   }
 
   public class TreeListColumnCollection : CollectionBase, IEnumerable<TreeListColumn>
@@ -505,7 +487,6 @@ namespace DevExpress.XtraTreeList.Columns
     public TreeListColumn Add() { TreeListColumn c = new TreeListColumn(); Add(c); return c; }
     public int Add(TreeListColumn column) { column.TreeList = treeList; if (column.VisibleIndex == 0) column.VisibleIndex = Count; return List.Add(column); }
     public void AddRange(TreeListColumn[] columns) { foreach (TreeListColumn c in columns) Add(c); }
-    public TreeListColumn AddField(string fieldName) { TreeListColumn c = new TreeListColumn { FieldName = fieldName, Caption = fieldName }; Add(c); return c; }
     public int IndexOf(TreeListColumn column) => List.IndexOf(column);
     public TreeListColumn ColumnByFieldName(string fieldName) => this.FirstOrDefault(c => c.FieldName == fieldName);
     public new IEnumerator<TreeListColumn> GetEnumerator() { foreach (object o in List) yield return (TreeListColumn)o; }

@@ -224,7 +224,6 @@ namespace Crownwood.DotNetMagic.Controls
     }
 
     internal void SetExpandedFromView(bool value) { expanded = value; }
-    internal void SetCheckFromView(CheckState value) { checkState = value; }
 
     public void Dispose()
     {

@@ -16,7 +16,6 @@ namespace Crownwood.DotNetMagic.Controls
     private CheckStates checkStates;
     private bool syncing;
     protected VScrollBar _vBar = new VScrollBar();
-    private DefaultCollectionVC collectionVC;
     private DefaultNodeVC nodeVC;
 
     public TreeControl()
@@ -385,8 +384,6 @@ namespace Crownwood.DotNetMagic.Controls
     protected internal virtual DefaultNodeVC CreateDefaultNodeVC() { return new DefaultNodeVC(); }
 
     public DefaultNodeVC DefaultNodeController { get { return nodeVC ?? (nodeVC = CreateDefaultNodeVC()); } }
-
-    public DefaultCollectionVC DefaultCollectionController { get { return collectionVC ?? (collectionVC = CreateCollectionVC()); } }
 
     protected override void OnLayout(LayoutEventArgs levent)
     {

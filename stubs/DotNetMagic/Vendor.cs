@@ -35,29 +35,13 @@ namespace Crownwood.DotNetMagic.Win32
 
 namespace Crownwood.DotNetMagic.Common
 {
-  /// <summary>Colours of the Office 2007 styles.</summary>
+  /// <summary>Colours of the Office 2007 styles: plain system colours in this stand-in, the same for each style.</summary>
   internal static class Office2007ColorTable
   {
     /// <summary>The colour of a drop indicator under the mouse.</summary>
-    public static Color IndicatorsActive(VisualStyle style)
-    {
-      switch (style)
-      {
-        case VisualStyle.Office2007Silver: return Color.FromArgb(111, 119, 131);
-        case VisualStyle.Office2007Black: return Color.FromArgb(68, 68, 68);
-        default: return Color.FromArgb(59, 105, 169);
-      }
-    }
+    public static Color IndicatorsActive(VisualStyle style) => SystemColors.Highlight;
 
     /// <summary>The colour of the other drop indicators.</summary>
-    public static Color IndicatorsInactive(VisualStyle style)
-    {
-      switch (style)
-      {
-        case VisualStyle.Office2007Silver: return Color.FromArgb(208, 212, 221);
-        case VisualStyle.Office2007Black: return Color.FromArgb(155, 155, 155);
-        default: return Color.FromArgb(191, 219, 255);
-      }
-    }
+    public static Color IndicatorsInactive(VisualStyle style) => SystemColors.ControlLight;
   }
 }

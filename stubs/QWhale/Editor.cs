@@ -21,7 +21,6 @@ namespace QWhale.Editor
   public interface IControl
   {
     IntPtr Handle { get; }
-    bool Focused { get; }
     void Invalidate();
   }
   [Flags] public enum SelectionOptions { None = 0, DeselectOnDblClick = 2048, Editable = 4096, UseInertialSelection = 8192, DisableSelection = 1, DisableDragging = 2, SelectBeyondEol = 4, UseColors = 8, HideSelection = 16, SmartFormat = 32, WordSelect = 64, DrawBorder = 128, SelectLineOnDblClick = 256, OverwriteBlocks = 512, PersistentBlocks = 1024 }
@@ -33,9 +32,9 @@ namespace QWhale.Editor
   [Flags] public enum PrintOptions { None = 0, LineNumbers = 1, PageNumbers = 2, PrintSelection = 4, UseColors = 8, UseHeader = 16, UseSyntax = 32, WordWrap = 64, DisplayProgress = 128 }
   [Flags] public enum DrawState { None = 0, Text = 1, WhiteSpace = 2, BeyondEol = 4, Control = 8, LineHighlight = 16, Selection = 32 }
   public enum DrawStage { Before, After }
-  public enum HitTest { None, Text, Gutter, Margin, BeyondEol, BeyondEof, OutlineButton, LineNumber }
+  public enum HitTest { None, Text, Gutter, Margin, BeyondEol, BeyondEof }
   public enum PopupCloseMode { Normal, Cancel, Immediate }
-  public enum SelectionState { None, Select, SelectWord, SelectLine, Drag }
+  public enum SelectionState { None, Select, SelectWord, SelectLine }
   [Flags] public enum IndentOptions { None = 0, AutoIndent = 1, SmartIndent = 2, JumpToIndent = 4, UseIndentGuides = 8 }
   [Flags] public enum SeparatorOptions { None = 0, HighlightCurrentLine = 1, SeparateLines = 2, SeparateContent = 4, SeparateWrapLines = 8 }
   [Flags] public enum BracesOptions { None = 0, Highlight = 1, HighlightBounds = 2, TempHighlight = 4 }
@@ -46,7 +45,6 @@ namespace QWhale.Editor
     public SeparatorOptions Options { get; set; }
     public Color LineColor { get; set; } = SystemColors.ControlDark;
     public Color HighlightBackColor { get; set; } = Color.Empty;
-    public Color HighlightForeColor { get; set; } = Color.Empty;
   }
 
   /// <summary>How matching braces are highlighted.</summary>
@@ -56,10 +54,7 @@ namespace QWhale.Editor
     public Color BackColor { get; set; } = Color.Empty;
     public Color ForeColor { get; set; } = Color.Empty;
     public FontStyle FontStyle { get; set; } = FontStyle.Bold;
-    public char[] OpenBraces { get; set; } = { '(', '[', '{' };
-    public char[] ClosingBraces { get; set; } = { ')', ']', '}' };
     public Point[] HighlightedBraces { get; private set; } = new Point[0];
-    public void HighlightBraces(Point open, Point close) => HighlightedBraces = new[] { open, close };
     public void UnhighlightBraces() => HighlightedBraces = new Point[0];
   }
 
@@ -211,9 +206,7 @@ namespace QWhale.Editor
   /// <summary>A line style applied to a range of the text.</summary>
   public interface ILineStyle
   {
-    int StyleIndex { get; set; }
     int Line { get; set; }
-    int Pos { get; set; }
     Range Range { get; set; }
   }
 
@@ -261,7 +254,6 @@ namespace QWhale.Editor
   {
     ILineStyle SetLineStyle(Range range, int priority, int styleIndex);
     void RemoveLineStyle(int line);
-    ILineStyle GetLineStyle(int line);
   }
 
   public class SourceLineStyles : List<ILineStyle>, ILineStyles
@@ -275,6 +267,5 @@ namespace QWhale.Editor
     }
 
     public void RemoveLineStyle(int line) { foreach (ILineStyle s in this.Where(s => s.Line == line).ToList()) Remove(s); }
-    public ILineStyle GetLineStyle(int line) => this.FirstOrDefault(s => s.Range.StartPoint.Y <= line && s.Range.EndPoint.Y >= line);
   }
 }

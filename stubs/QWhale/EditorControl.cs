@@ -20,14 +20,12 @@ namespace QWhale.Editor
     ITextStrings Lines { get; }
     Selection Selection { get; }
     IOutlining Outlining { get; }
-    IScrolling Scrolling { get; }
     IGutter Gutter { get; }
     DisplayStrings DisplayLines { get; }
     Syntax.Lexer.ILexer Lexer { get; set; }
     bool ReadOnly { get; set; }
     string Text { get; set; }
     WhiteSpace WhiteSpace { get; }
-    void ProcessShiftTab();
     bool ProcessShiftTab(Point position);
     event NotifyEvent SourceStateChanged;
   }
@@ -37,9 +35,6 @@ namespace QWhale.Editor
   {
     public bool Visible { get; set; }
     public char EolSymbol { get; set; } = EditConsts.EolSymbol;
-    public char EofSymbol { get; set; } = EditConsts.EofSymbol;
-    public char TabSymbol { get; set; } = '→';
-    public char SpaceSymbol { get; set; } = '·';
     public Color SymbolColor { get; set; } = Color.Gray;
   }
 
@@ -80,7 +75,6 @@ namespace QWhale.Editor
     public Color BorderColor { get; set; } = SystemColors.ControlDark;
     public bool ShowLineNumbers { get; set; }
     public bool DoubleBuffer { get => DoubleBuffered; set => DoubleBuffered = value; }
-    public bool IsUpdating => updateCount > 0;
 
     public virtual int BeginUpdate() => ++updateCount;
     public virtual int EndUpdate() { if (updateCount > 0) updateCount--; if (updateCount == 0) Invalidate(); return updateCount; }
@@ -118,7 +112,6 @@ namespace QWhale.Editor
     public SyntaxEdit(IContainer container) : this() { container?.Add(this); }
 
     public event NotifyEvent SourceStateChanged;
-    public event EventHandler SelectionChanged2;
 
     public ITextSource Source
     {
@@ -175,7 +168,6 @@ namespace QWhale.Editor
 
     protected virtual void OnOutlineChanged(bool update) { if (update) Invalidate(); }
     public void MoveFileBegin() => Position = Point.Empty;
-    public void MoveFileEnd() => Position = new Point(Lines.Count == 0 ? 0 : Lines[Lines.Count - 1].Length, Math.Max(0, Lines.Count - 1));
     public void UpdateCaret() => ScrollToCaret();
     public void UpdateWordWrap() => DisplayLines.UpdateNeeded();
     public Point DisplayToScreen(int x, int y) => TextToScreen(new Point(x, y));
@@ -189,12 +181,10 @@ namespace QWhale.Editor
       Select(Math.Min(a, b), Math.Abs(b - a));
       SelectedText = (text ?? string.Empty).Replace("\r\n", "\n");
     }
-    public IBookMarks BookMarks => Source.BookMarks;
     public Syntax.Lexer.ILexer Lexer { get => Source.Lexer; set => Source.Lexer = value; }
     public new bool ReadOnly { get => base.ReadOnly || Source.ReadOnly; set => base.ReadOnly = value; }
     public new bool Modified { get => Source.Modified; set => Source.Modified = value; }
     public NavigateOptions NavigateOptions { get; set; }
-    public SelectionOptions SelectionOptions { get => Selection.Options; set => Selection.Options = value; }
     public bool AllowOutlining { get => Outlining.AllowOutlining; set => Outlining.AllowOutlining = value; }
     public bool HighlightCurrentLine { get; set; }
     public SyntaxEdit HorzSplitEdit { get; private set; }
@@ -232,7 +222,6 @@ namespace QWhale.Editor
       return edit;
     }
 
-    protected virtual void OnCustomDraw(CustomDrawEventArgs e) => CustomDraw?.Invoke(this, e);
     protected virtual void OnGutterClick(EventArgs e) => GutterClick?.Invoke(this, e);
 
     protected override void OnMouseDown(MouseEventArgs e)
@@ -372,7 +361,6 @@ namespace QWhale.Editor
       return Lines.Count == 0 ? Point.Empty : new Point(Lines[Lines.Count - 1].Length, Lines.Count - 1);
     }
 
-    public void MoveTo(Point position) => Position = position;
     public void MoveToLine(int line) => Position = new Point(0, line);
     public void MakeVisible(Point position) { Position = position; ScrollToCaret(); }
     public void MakeVisible(Point position, bool centerLine) => MakeVisible(position);
@@ -382,8 +370,6 @@ namespace QWhale.Editor
       get => Source == null ? base.Text : Source.Text;
       set { if (Source == null) base.Text = value; else Source.Text = value ?? string.Empty; }
     }
-
-    public string[] LinesArray => Lines.ToArray();
 
     /// <summary>Shows the source's text in the RichTextBox.</summary>
     private void CopySourceToControl()
@@ -550,7 +536,6 @@ namespace QWhale.Editor
       return true;
     }
 
-    public bool CanUndo2 => Source.CanUndo;
     public new void Undo() => Source.Undo();
     public new void Redo() => Source.Redo();
 
@@ -558,13 +543,6 @@ namespace QWhale.Editor
     public Point ScreenToText(Point point) => ScreenToText(point.X, point.Y);
     public Point TextToScreen(Point position) => GetPositionFromCharIndex(PointToIndex(position));
     public Point TextToScreen(int x, int y) => TextToScreen(new Point(x, y));
-
-    public HitTestInfo GetHitTest(Point point)
-    {
-      HitTestInfo hit = new HitTestInfo();
-      GetHitTest(point.X, point.Y, hit);
-      return hit;
-    }
 
     /// <summary>Fills the hit information for a point of the control.</summary>
     public void GetHitTest(int x, int y, HitTestInfo hit)
@@ -649,7 +627,6 @@ namespace QWhale.Editor
     }
 
     public bool StartSelection() { Owner.Select(Owner.SelectionStart, 0); return true; }
-    public void UpdateSelStart() { }
     public void UpdateSelStart(bool changed) { if (changed) RaiseSelectionChanged(); }
     public bool IsPosInSelection(Point position) { int i = Owner.PointToIndex(position); return i >= Owner.SelectionStart && i < Owner.SelectionStart + Owner.SelectionLength; }
 
@@ -802,19 +779,11 @@ namespace QWhale.Editor
     bool AllowOutlining { get; set; }
     OutlineOptions OutlineOptions { get; set; }
     Color OutlineColor { get; set; }
-    IList<Syntax.IOutlineRange> Ranges { get; }
-    void SetOutlineRanges(IList<IRange> ranges);
-    void SetOutlineRanges(IList<IRange> ranges, bool preserveVisible);
     void Collapse(int index);
     void Expand(int index);
-    void FullCollapse();
-    void FullExpand();
-    void FullCollapse(IList<IRange> ranges);
-    void FullExpand(IList<IRange> ranges);
     bool IsCollapsed(int index);
     bool IsVisible(int index);
     Syntax.IOutlineRange GetOutlineRange(int index);
-    Syntax.IOutlineRange GetOutlineRange(Point position);
     int CollapsedCount { get; }
     int GetOutlineRanges(IList<IRange> ranges);
     void ToggleOutlining();
@@ -846,8 +815,6 @@ namespace QWhale.Editor
     public bool AllowOutlining { get; set; }
     public OutlineOptions OutlineOptions { get; set; } = OutlineOptions.DrawOnGutter | OutlineOptions.DrawLines | OutlineOptions.DrawButtons;
     public Color OutlineColor { get; set; } = Color.Gray;
-    public IList<Syntax.IOutlineRange> Ranges => ranges;
-    IList<Syntax.IOutlineRange> IOutlining.Ranges => ranges;
     public int CollapsedCount => ranges.Count(r => !r.Visible);
     public int GetOutlineRanges(IList<IRange> list) { foreach (Syntax.IOutlineRange r in ranges) list.Add(r); return ranges.Count; }
 
@@ -920,8 +887,7 @@ namespace QWhale.Editor
     int EndUpdate();
     void EnableUpdate();
     void DisableUpdate();
-    void ScrollByPixels(int x, int y);
-    void UpdateFlat();
+    bool ScrollByPixels { get; }
     event EventHandler VerticalScroll;
     event EventHandler HorizontalScroll;
   }
@@ -996,7 +962,8 @@ namespace QWhale.Editor
     public int EndUpdate() { if (updateCount > 0 && --updateCount == 0) UpdateScroll(); return updateCount; }
     public void EnableUpdate() => EndUpdate();
     public void DisableUpdate() => BeginUpdate();
-    public void ScrollByPixels(int x, int y) => WindowOriginY += y / Math.Max(1, Owner.Font.Height);
+    /// <summary>False: this stand-in scrolls by whole lines.</summary>
+    public bool ScrollByPixels => false;
     public virtual void UpdateFlat() => Owner.Invalidate();
     protected virtual IScrollingButton CreateSplitterButton(bool isVertical) => new SplitterButton(new ScrollingButton { Width = 8, Height = 8 });
 
@@ -1044,7 +1011,6 @@ namespace QWhale.Editor
     public Rectangle Rect => new Rectangle(0, 0, DisplayWidth, owner.ClientSize.Height);
     public bool DrawLineBookmarks { get; set; }
     public int BookMarkImageIndex { get; set; } = 11;
-    internal void RaiseClick() => Click?.Invoke(this, EventArgs.Empty);
   }
 
   /// <summary>The lines as shown (with word wrap) — here the text lines themselves.</summary>
@@ -1066,7 +1032,6 @@ namespace QWhale.Editor
     public int BeginUpdate() => ++updateCount;
     public int EndUpdate() { if (updateCount > 0) updateCount--; return updateCount; }
     public Point DisplayPointToPoint(Point point) => point;
-    public Point PointToDisplayPoint(Point point) => point;
     public Point DisplayPointToPoint(int x, int y) => new Point(x, y);
     public Point PointToDisplayPoint(int x, int y) => new Point(x, y);
     public string this[int index] => Owner.Lines[index];
@@ -1091,11 +1056,6 @@ namespace QWhale.Editor
     }
   }
 
-  public interface ICodeCompletionHint
-  {
-    Control PopupControl { get; }
-  }
-
   public interface IPrinting
   {
     PrintOptions Options { get; set; }
@@ -1103,16 +1063,12 @@ namespace QWhale.Editor
     PageHeader Header { get; set; }
     PageHeader Footer { get; set; }
     void Print();
-    void PrintPreview();
-    bool ExecutePrintDialog();
     DialogResult ExecutePrintDialog(IWin32Window owner);
   }
 
   public class PageHeader
   {
-    public string LeftText { get; set; }
     public string CenterText { get; set; }
-    public string RightText { get; set; }
     public bool Visible { get; set; } = true;
     public Font Font { get; set; }
   }
@@ -1142,13 +1098,6 @@ namespace QWhale.Editor
       try { PrintDocument.Print(); }
       finally { (PrintDocument as EditorPrintDocument)?.Deinitialize(); }
     }
-
-    public void PrintPreview()
-    {
-      using (PrintPreviewDialog dialog = new PrintPreviewDialog { Document = PrintDocument }) dialog.ShowDialog();
-    }
-
-    public bool ExecutePrintDialog() => ExecutePrintDialog(null) == DialogResult.OK;
 
     public DialogResult ExecutePrintDialog(IWin32Window owner)
     {

@@ -123,28 +123,12 @@ namespace QWhale.Syntax
 
   public interface ISyntaxParser : Lexer.ILexer
   {
-    SyntaxTree SyntaxTree { get; }
-    void ReparseText();
   }
 
   /// <summary>An XML parser: each element a node.</summary>
   public class XmlParser : Lexer.Lexer, ISyntaxParser
   {
     public SyntaxTree SyntaxTree { get; private set; } = new SyntaxTree(new SyntaxNode());
-
-    public void ReparseText()
-    {
-      SyntaxNode root = new SyntaxNode { Name = "#document" };
-      if (Strings != null)
-        try
-        {
-          System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-          doc.LoadXml(Strings.Text);
-          Add(root, doc.DocumentElement);
-        }
-        catch (System.Xml.XmlException) { }
-      SyntaxTree = new SyntaxTree(root);
-    }
 
     private static void Add(SyntaxNode parent, System.Xml.XmlNode node)
     {
@@ -165,7 +149,6 @@ namespace QWhale.Syntax.Lexer
     string FileName { get; set; }
     IStringList Strings { get; set; }
     int ParseText(int state, string text);
-    void ResetDefaultState();
   }
 
   public class Lexer : ILexer
@@ -174,7 +157,6 @@ namespace QWhale.Syntax.Lexer
     public string FileName { get; set; }
     public IStringList Strings { get; set; }
     public virtual int ParseText(int state, string text) => state;
-    public virtual void ResetDefaultState() { }
   }
 }
 

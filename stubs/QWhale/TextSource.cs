@@ -72,14 +72,11 @@ namespace QWhale.Editor.TextSource
   {
     new int Count { get; }
     new string this[int index] { get; set; }
-    IStringItem GetItem(int index);
-    void Assign(ITextStrings source);
     bool LoadFile(string fileName);
     bool LoadFile(string fileName, Encoding encoding);
     void SaveFile(string fileName);
     void SaveFile(string fileName, Encoding encoding);
     int TabPosToPos(string s, int pos);
-    int PosToTabPos(string s, int pos);
     char[] Delimiters { get; set; }
     int[] TabStops { get; set; }
     bool UseSpaces { get; set; }
@@ -206,14 +203,6 @@ namespace QWhale.Editor.TextSource
       }
     }
 
-    /// <summary>The column after expanding tabs up to pos.</summary>
-    public int PosToTabPos(string s, int pos)
-    {
-      int col = 0;
-      for (int i = 0; i < pos && i < s.Length; i++) col = s[i] == '\t' ? (col / TabSize + 1) * TabSize : col + 1;
-      return col + Math.Max(0, pos - s.Length);
-    }
-
     /// <summary>The char index shown at a tab-expanded column.</summary>
     public int TabPosToPos(string s, int pos)
     {
@@ -326,18 +315,13 @@ namespace QWhale.Editor.TextSource
 
   public interface IBookMarks : IList<IBookMark>
   {
-    IBookMark FindBookMark(int index);
     void SetBookMark(Point position, int index);
-    void ToggleBookMark(Point position, int index);
     void ToggleBookMark(IBookMark bookMark);
     void ClearAllUnnumberedBookmarks();
-    IList<IBookMark> GetBookMarks(int line);
     int GetBookMarks(Point start, Point end, IList<IBookMark> list);
     bool GotoNextBookMark();
     bool GotoPrevBookMark();
-    void ClearBookMark(int index);
     void ClearAllBookMarks();
-    int NextBookMark();
   }
 
   /// <summary>The bookmarks of a text source.</summary>
@@ -355,13 +339,6 @@ namespace QWhale.Editor.TextSource
       owner?.Notify(NotifyState.BookMarkChanged, position.Y, position.Y);
     }
 
-    public void ToggleBookMark(Point position, int index)
-    {
-      IBookMark existing = this.FirstOrDefault(b => b.Line == position.Y);
-      if (existing != null) { Remove(existing); (existing as BookMark)?.RaiseDeleted(); owner?.Notify(NotifyState.BookMarkChanged, position.Y, position.Y); }
-      else SetBookMark(position, index);
-    }
-
     public void ClearBookMark(int index)
     {
       IBookMark b = FindBookMark(index);
@@ -371,8 +348,6 @@ namespace QWhale.Editor.TextSource
     }
 
     public void ClearAllBookMarks() { foreach (IBookMark b in this.ToList()) (b as BookMark)?.RaiseDeleted(); Clear(); }
-
-    public int NextBookMark() => Count == 0 ? 0 : this.Max(b => b.Index) + 1;
 
     public void ToggleBookMark(IBookMark bookMark)
     {
@@ -387,8 +362,6 @@ namespace QWhale.Editor.TextSource
     {
       foreach (IBookMark b in this.Where(b => b.Index < 0 || b.Index > 9).ToList()) { Remove(b); (b as BookMark)?.RaiseDeleted(); }
     }
-
-    public IList<IBookMark> GetBookMarks(int line) => this.Where(b => b.Line == line).ToList();
 
     /// <summary>Adds the bookmarks from start to end (inclusive) to the list; returns how many.</summary>
     public int GetBookMarks(Point start, Point end, IList<IBookMark> list)
@@ -422,14 +395,10 @@ namespace QWhale.Editor.TextSource
 
   public interface ITabulation
   {
-    int[] TabStops { get; set; }
-    bool UseSpaces { get; set; }
-    int TabPosToPos(string s, int pos);
   }
 
   public interface IColorizableStringItems
   {
-    void Invalidate(IList<int> lineNumbers);
   }
 
   public delegate void NotifyEventHandler(object sender, NotifyEventArgs e);
@@ -474,7 +443,6 @@ namespace QWhale.Editor.TextSource
     void ParseString(int index);
     Point AbsolutePositionToTextPoint(int position);
     int TextPointToAbsolutePosition(Point position);
-    event NotifyEventHandler SourceStateChanged;
   }
 
   public class TextSource : Component, ITextSource

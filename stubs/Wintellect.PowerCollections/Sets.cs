@@ -28,11 +28,6 @@ namespace Wintellect.PowerCollections
     {
     }
 
-    public new bool Add(T item)
-    {
-      return base.Add(item);
-    }
-
     public T[] ToArray()
     {
       T[] result = new T[Count];

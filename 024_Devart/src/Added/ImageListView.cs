@@ -17,7 +17,6 @@ namespace Devart.Shell.Controls
       LargeImage = largeImage;
       Tooltip = tooltip;
       GroupName = groupName;
-      GroupOrder = groupOrder;
       Info = info;
     }
 
@@ -26,7 +25,6 @@ namespace Devart.Shell.Controls
     public Image LargeImage { get; private set; }
     public string Tooltip { get; private set; }
     public string GroupName { get; private set; }
-    public int GroupOrder { get; private set; }
     public ItemInfo Info { get; private set; }
 
     public override string ToString() { return Text; }

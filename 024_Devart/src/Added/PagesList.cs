@@ -22,19 +22,16 @@ namespace Devart.Shell.Wizards
 
     public event PageSelectedHandler PageSelected;
 
-    public Color LineColor { get; private set; }
-    public bool ShowLines { get; private set; }
-    public bool ShowImages { get; private set; }
-    public bool ShowStepNumbers { get; private set; }
-
     public void SetSelectionColor(Color color) { SelectedItemBackgroundColor = color; }
     public void SetItemTextColor(Color color) { TextColor = color; }
     public void SetItemSelectedTextColor(Color color) { SelectedTextColor = color; }
-    public void SetLineColor(Color color) { LineColor = color; }
-    public void SetShowLines(bool value) { ShowLines = value; }
-    public void SetShowImages(bool value) { ShowImages = value; }
-    public void SetShowStepNumbers(bool value) { ShowStepNumbers = value; }
     public void SetHotTrack(bool value) { UseHandCursor = value; }
+
+    // WizardListBox draws no connecting lines, images or step numbers: these settings change nothing in it.
+    public void SetLineColor(Color color) { }
+    public void SetShowLines(bool value) { }
+    public void SetShowImages(bool value) { }
+    public void SetShowStepNumbers(bool value) { }
 
     public bool IsStepsChanged(IList<WizardPageInfo> steps) { return NeedToUpdate(steps); }
 

@@ -12,13 +12,9 @@ namespace DevExpress.XtraEditors
 
 namespace DevExpress.XtraGrid
 {
-  public partial class GridControl : DevExpress.XtraEditors.INavigatableControl
+  public partial class GridControl
   {
     /// <summary>The view the navigator moves in: the focused view, else the main view.</summary>
     protected Views.Base.ColumnView NavView => (FocusedView ?? MainView) as Views.Base.ColumnView;
-
-    int DevExpress.XtraEditors.INavigatableControl.RecordCount => NavView == null ? 0 : NavView.RowCount;
-
-    int DevExpress.XtraEditors.INavigatableControl.Position => NavView == null ? 0 : System.Math.Max(NavView.FocusedRowHandle, 0);
   }
 }
