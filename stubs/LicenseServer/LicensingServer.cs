@@ -11,7 +11,7 @@ namespace Devart.LicensingService
     /// <summary>
     /// Fault code of every refusal.
     /// </summary>
-    public const string RefusalCode = "InvalidLicenseNumber";
+    private const string RefusalCode = "InvalidLicenseNumber";
 
     public byte[] GetProductLicense(string activationKey, string hardwareId, string product, string edition, Version version)
     {

@@ -54,6 +54,16 @@ namespace aw
       return StringResolver.GetString(id);
     }
 
+    internal static byte[] ComputeHash(byte[] data)
+    {
+      return StringResolver.Hash(data);
+    }
+
+    internal static SymmetricAlgorithm CreateCipher()
+    {
+      return StringResolver.CreateCipher();
+    }
+
     internal static SymmetricAlgorithm CreateSymmetricAlgorithm()
     {
       return StringResolver.CreateCipher();
