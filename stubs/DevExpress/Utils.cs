@@ -288,7 +288,7 @@ namespace DevExpress.Utils.Drawing
   public enum ObjectState { Normal = 0, Hot = 1, Pressed = 2, Disabled = 4, Selected = 8 }
 
   /// <summary>A Graphics with cached brushes and pens.</summary>
-  public class GraphicsCache : IDisposable
+  public partial class GraphicsCache : IDisposable
   {
     private readonly Dictionary<Color, SolidBrush> brushes = new Dictionary<Color, SolidBrush>();
     private readonly Dictionary<Color, Pen> pens = new Dictionary<Color, Pen>();

@@ -364,7 +364,7 @@ namespace DevExpress.XtraEditors.Registrator
 namespace DevExpress.XtraEditors.Repository
 {
   /// <summary>The settings of an editor, shared between a standalone editor and in-place cells.</summary>
-  public class RepositoryItem : Component
+  public partial class RepositoryItem : Component
   {
     private int updateCount;
     private BaseEdit ownerEdit;

@@ -1,36 +1,48 @@
-// Stand-in for the vendor's licence server (a remote WCF service that can't be had). It holds no
-// licences and knows no keys, so it refuses every request the way the server refuses an unknown
-// licence number: with a SOAP fault whose code names the reason. It makes no network call.
+// Stand-in for the vendor's licence server (a remote WCF service that can't be had): a WCF service
+// started on this machine. It holds no licences and knows no keys: whatever is asked, it answers with
+// the SOAP fault the server gives for an unknown licence number.
 using System;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 
 namespace Devart.LicensingService
 {
-  public sealed class LicensingServer
+  [ServiceContract]
+  public interface ILicensingServer
+  {
+    [OperationContract(Action = "*", ReplyAction = "*")]
+    Message Handle(Message request);
+  }
+
+  [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+  public sealed class LicensingServer : ILicensingServer
   {
     /// <summary>
-    /// Fault code of every refusal.
+    /// Refuses the request.
     /// </summary>
-    private const string RefusalCode = "InvalidLicenseNumber";
-
-    public byte[] GetProductLicense(string activationKey, string hardwareId, string product, string edition, Version version)
+    public Message Handle(Message request)
     {
-      throw Refuse();
+      MessageFault fault = MessageFault.CreateFault(new FaultCode("InvalidLicenseNumber"), new FaultReason("The licence server refused the request."));
+      return Message.CreateMessage(request.Version, fault, null);
+    }
+  }
+
+  /// <summary>
+  /// Serves the stand-in on an address of this machine until disposed.
+  /// </summary>
+  public sealed class LicensingServerHost : IDisposable
+  {
+    private readonly ServiceHost host = new ServiceHost(new LicensingServer());
+
+    public LicensingServerHost(Uri address)
+    {
+      this.host.AddServiceEndpoint(typeof(ILicensingServer), new BasicHttpBinding(), address);
+      this.host.Open();
     }
 
-    public void DeactivateProductLicense(string licenseNumber, string hardwareId, string product, Version version)
+    public void Dispose()
     {
-      throw Refuse();
-    }
-
-    public int GetProductLicenseStatus(string licenseNumber, string hardwareId, string product, Version version)
-    {
-      throw Refuse();
-    }
-
-    private static FaultException Refuse()
-    {
-      return new FaultException(new FaultReason("The licence server refused the request."), new FaultCode(RefusalCode));
+      this.host.Close();
     }
   }
 }

@@ -1,10 +1,12 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
 using System.IO;
 using System.Reflection;
 using App.Bootstrap;
 using App.Launcher;
 using App.Products;
+using Devart.LicensingService;
 using Devart.Shell;
 using Xunit;
 
@@ -34,14 +36,19 @@ namespace App.Tests
         Assert.Equal((CommandLineExitCodes.UsageError, true), Run("/nosuch", "/deactivate"));
         Assert.Equal((CommandLineExitCodes.UsageError, true), Run("/activate", "/key"));
 
-        // The licence server stand-in refuses the key; the provider reports activation failed.
-        Assert.Equal((CommandLineExitCodes.Failed, true), Run("/activate /key:X", "The licence key is not valid."));
+        // The program's client asks the licence server stand-in at the configured address; it refuses.
+        string url = ConfigurationManager.OpenExeConfiguration(typeof(Program).Assembly.Location).AppSettings.Settings["activationService"].Value;
+        using (new LicensingServerHost(new Uri(url)))
+        {
+          // The refusal's code (InvalidLicenseNumber) gives the provider's message.
+          Assert.Equal((CommandLineExitCodes.Failed, true), Run("/activate /key:X", "The licence key is not valid."));
 
-        // With a licence on this computer, deactivation asks the server, which refuses.
-        string licenses = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Fabrikam", "Licenses");
-        Directory.CreateDirectory(licenses);
-        File.WriteAllBytes(Path.Combine(licenses, "_1_0_0000-0000-0000-0000-0000-0000.lic"), new byte[1]);
-        Assert.Equal((CommandLineExitCodes.Failed, true), Run("/deactivate", "The licence server refused the request."));
+          // With a licence on this computer, deactivation asks the server; the refusal's reason is shown.
+          string licenses = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Fabrikam", "Licenses");
+          Directory.CreateDirectory(licenses);
+          File.WriteAllBytes(Path.Combine(licenses, "_1_0_0000-0000-0000-0000-0000-0000.lic"), new byte[1]);
+          Assert.Equal((CommandLineExitCodes.Failed, true), Run("/deactivate", "The licence server refused the request."));
+        }
       }
       finally
       {

@@ -5,6 +5,7 @@ namespace ActivationUI
     using DevExpress.XtraEditors;
     using Devart.Shell.Controls;
     using Devart.SytaTor;
+    using Devart.SytaTor.Trial;
     using System.Windows.Forms;
     using ShellServices;
 

@@ -34,12 +34,12 @@ namespace LicensingClient
 
 		public ProductLicenses.ProductLicense2 GetProductLicense(string product, string edition, string licenseNumber, string hardwareId, Version version)
 		{
-			return Channel.GetProductLicense(product, edition, licenseNumber, hardwareId, version);
+			return Channel.GetProductLicense(licenseNumber, hardwareId, product, edition, version);
 		}
 
 		public Task<ProductLicenses.ProductLicense2> GetProductLicenseAsync(string product, string edition, string licenseNumber, string hardwareId, Version version)
 		{
-			return Channel.GetProductLicenseAsync(product, edition, licenseNumber, hardwareId, version);
+			return Channel.GetProductLicenseAsync(licenseNumber, hardwareId, product, edition, version);
 		}
 
 		public ProductLicenses.ProductLicense2 GetProductLicenseByRequest(ActivationRequests2.ActivationRequest request)

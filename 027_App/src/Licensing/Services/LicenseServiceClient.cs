@@ -1,51 +1,66 @@
 using System;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
 using System.Threading;
+using DeactivationRequests;
 using Devart.LicensingService;
 using Devart.Shell;
 using LicenseActivation;
+using LicenseRequests;
+using LicensingClient;
 
 namespace Licensing.Services
 {
   /// <summary>
-  /// Client of the licence server. The server can't be had; its stand-in (stubs/LicenseServer)
-  /// refuses every request. A refusal (a SOAP fault) becomes a LicenseException carrying the fault
-  /// code as its ErrorCode.
+  /// Client of the licence server: calls it through LicensingServiceClient at the address the
+  /// licensing settings give. A refusal (a SOAP fault) becomes a LicenseException carrying the
+  /// fault code as its ErrorCode; a failed connection becomes one carrying the cause.
   /// </summary>
   internal class LicenseServiceClient
   {
-    private readonly LicensingServer server = new LicensingServer();
-
     /// <summary>
     /// Asks the server for the licence of the product bound to this computer's hardware ID.
     /// </summary>
     public byte[] GetProductLicense(LicenseManager2 settings, string activationKey, IProductInfo product, CancellationToken cancellationToken)
     {
       cancellationToken.ThrowIfCancellationRequested();
-      return Call(() => server.GetProductLicense(activationKey, Devart.SytaTor.Trial.ProductLicense.HardwareId, product.GetString(ProductInfoString.ProductCode),
-        product.GetString(ProductInfoString.Edition), product.Version));
+      return Call(settings, client => client.GetProductLicense(product.GetString(ProductInfoString.ProductCode), product.GetString(ProductInfoString.Edition),
+        activationKey, Devart.SytaTor.Trial.ProductLicense.HardwareId, product.Version).LicenseData);
     }
 
     public void DeactivateLicense(LicenseManager2 settings, IProductInfo product, string licenseNumber, string hardwareId, string licenseGuid, CancellationToken cancellationToken)
     {
       cancellationToken.ThrowIfCancellationRequested();
-      Call(() =>
+      Call(settings, client =>
       {
-        server.DeactivateProductLicense(licenseNumber, hardwareId, product.GetString(ProductInfoString.ProductCode), product.Version);
+        client.DeactivateProductLicense(new LicenseDeactivationRequest { LicenseNumber = licenseNumber, HardwareId = hardwareId });
         return 0;
       });
     }
 
     public LisenseStatus GetLicenseStatus(LicenseManager2 settings, IProductInfo product, string licenseNumber, string hardwareId)
     {
-      return (LisenseStatus)Call(() => server.GetProductLicenseStatus(licenseNumber, hardwareId, product.GetString(ProductInfoString.ProductCode), product.Version));
+      return Call(settings, client => client.GetProductLicenseStatus(new LicenseStatusRequest
+      {
+        Product = product.GetString(ProductInfoString.ProductCode),
+        Edition = product.GetString(ProductInfoString.Edition),
+        LicenseNumber = licenseNumber,
+        HardwareId = hardwareId,
+        Version = product.Version
+      }));
     }
 
-    private static T Call<T>(Func<T> request)
+    private static T Call<T>(LicenseManager2 settings, Func<LicensingServiceClient, T> request)
     {
+      EndpointAddress address = new EndpointAddress(settings.GetServiceUrl());
+      Binding binding = address.Uri.Scheme == Uri.UriSchemeHttps ? new BasicHttpBinding(BasicHttpSecurityMode.Transport) : new BasicHttpBinding();
+      LicensingServiceClient client = new LicensingServiceClient(new ServiceEndpoint(ContractDescription.GetContract(typeof(DevartLicensing)), binding, address));
       try
       {
-        return request();
+        T result = request(client);
+        client.Close();
+        return result;
       }
       catch (FaultException ex)
       {
@@ -54,6 +69,11 @@ namespace Licensing.Services
       catch (CommunicationException ex)
       {
         throw new br.LicenseException(ex);
+      }
+      finally
+      {
+        if (client.State != CommunicationState.Closed)
+          client.Abort();
       }
     }
   }
