@@ -3,15 +3,15 @@ using System;
 namespace Devart.Shell
 {
   /// <summary>
-  /// Subscription of <see cref="CompositePresentationEventWithSender{TPayload}"/>: published with
-  /// (sender, payload); the filter sees both, the action gets the payload.
+  /// What both subscriptions share: the weak or strong references to the action and the filter,
+  /// the token, and how the action is invoked. TFilter is the filter's delegate type.
   /// </summary>
-  public class EventSubscription<TPayload> : IEventSubscription
+  public abstract class EventSubscriptionBase<TPayload, TFilter> : IEventSubscription where TFilter : class
   {
     private readonly IDelegateReference actionReference;
     private readonly IDelegateReference filterReference;
 
-    public EventSubscription(IDelegateReference actionReference, IDelegateReference filterReference)
+    protected EventSubscriptionBase(IDelegateReference actionReference, IDelegateReference filterReference)
     {
       if (actionReference == null)
       {
@@ -32,9 +32,9 @@ namespace Devart.Shell
       get { return (Action<TPayload>)this.actionReference.Target; }
     }
 
-    public Func<object, TPayload, bool> Filter
+    public TFilter Filter
     {
-      get { return (Func<object, TPayload, bool>)this.filterReference.Target; }
+      get { return (TFilter)(object)this.filterReference.Target; }
     }
 
     public SubscriptionToken SubscriptionToken { get; set; }
@@ -50,7 +50,7 @@ namespace Devart.Shell
     public virtual Action<object[]> GetExecutionStrategy()
     {
       Action<TPayload> action = this.Action;
-      Func<object, TPayload, bool> filter = this.Filter;
+      TFilter filter = this.Filter;
       if (action == null || filter == null)
       {
         return null;
@@ -58,18 +58,21 @@ namespace Devart.Shell
 
       return arguments =>
       {
-        object sender = arguments != null && arguments.Length > 0 ? arguments[0] : null;
-        TPayload payload = default(TPayload);
-        if (arguments != null && arguments.Length > 1 && arguments[1] != null)
-        {
-          payload = (TPayload)arguments[1];
-        }
-
-        if (filter(sender, payload))
+        if (this.Accepts(filter, arguments, out TPayload payload))
         {
           this.InvokeAction(action, payload);
         }
       };
+    }
+
+    /// <summary>
+    /// Reads the payload from the published arguments and asks the filter.
+    /// </summary>
+    protected abstract bool Accepts(TFilter filter, object[] arguments, out TPayload payload);
+
+    protected static TPayload PayloadAt(object[] arguments, int index)
+    {
+      return arguments != null && arguments.Length > index && arguments[index] != null ? (TPayload)arguments[index] : default(TPayload);
     }
 
     /// <summary>
@@ -82,74 +85,39 @@ namespace Devart.Shell
   }
 
   /// <summary>
+  /// Subscription of <see cref="CompositePresentationEventWithSender{TPayload}"/>: published with
+  /// (sender, payload); the filter sees both, the action gets the payload.
+  /// </summary>
+  public class EventSubscription<TPayload> : EventSubscriptionBase<TPayload, Func<object, TPayload, bool>>
+  {
+    public EventSubscription(IDelegateReference actionReference, IDelegateReference filterReference)
+      : base(actionReference, filterReference)
+    {
+    }
+
+    protected override bool Accepts(Func<object, TPayload, bool> filter, object[] arguments, out TPayload payload)
+    {
+      object sender = arguments != null && arguments.Length > 0 ? arguments[0] : null;
+      payload = PayloadAt(arguments, 1);
+      return filter(sender, payload);
+    }
+  }
+
+  /// <summary>
   /// Subscription of <see cref="CompositePresentationEvent{TPayload}"/>: published with the payload
   /// only; the filter and the action both get the payload.
   /// </summary>
-  public class PresentationEventSubscription<TPayload> : IEventSubscription
+  public class PresentationEventSubscription<TPayload> : EventSubscriptionBase<TPayload, Predicate<TPayload>>
   {
-    private readonly IDelegateReference actionReference;
-    private readonly IDelegateReference filterReference;
-
     public PresentationEventSubscription(IDelegateReference actionReference, IDelegateReference filterReference)
+      : base(actionReference, filterReference)
     {
-      if (actionReference == null)
-      {
-        throw new ArgumentNullException("actionReference");
-      }
-
-      if (filterReference == null)
-      {
-        throw new ArgumentNullException("filterReference");
-      }
-
-      this.actionReference = actionReference;
-      this.filterReference = filterReference;
     }
 
-    public Action<TPayload> Action
+    protected override bool Accepts(Predicate<TPayload> filter, object[] arguments, out TPayload payload)
     {
-      get { return (Action<TPayload>)this.actionReference.Target; }
-    }
-
-    public Predicate<TPayload> Filter
-    {
-      get { return (Predicate<TPayload>)this.filterReference.Target; }
-    }
-
-    public SubscriptionToken SubscriptionToken { get; set; }
-
-    public Delegate GetAction()
-    {
-      return this.Action;
-    }
-
-    public virtual Action<object[]> GetExecutionStrategy()
-    {
-      Action<TPayload> action = this.Action;
-      Predicate<TPayload> filter = this.Filter;
-      if (action == null || filter == null)
-      {
-        return null;
-      }
-
-      return arguments =>
-      {
-        TPayload payload = default(TPayload);
-        if (arguments != null && arguments.Length > 0 && arguments[0] != null)
-        {
-          payload = (TPayload)arguments[0];
-        }
-
-        if (filter(payload))
-        {
-          this.InvokeAction(action, payload);
-        }
-      };
-    }
-
-    public virtual void InvokeAction(Action<TPayload> action, TPayload payload)
-    {
-      action(payload);
+      payload = PayloadAt(arguments, 0);
+      return filter(payload);
     }
   }
 }
