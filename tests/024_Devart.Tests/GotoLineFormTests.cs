@@ -9,8 +9,8 @@ namespace Devart.Shell.Tests
     [Fact]
     public void GotoLineFormWarnsOnEmptyEntryAndReturnsTheLineTyped()
     {
-      var messages = new Fake<IMessageService>();
-      ServiceManager.RegisterService<IMessageService>(messages.Instance);
+      // The program's shell has no window: its messages go to its output.
+      using (var shell = new ProgramShell())
       using (var form = new GotoLineForm { LinesNumber = 100 })
       {
         Control lineNumber = form.Controls.Find("tbLineNumber", true).Single();
@@ -30,7 +30,7 @@ namespace Devart.Shell.Tests
 
         Assert.Equal(DialogResult.OK, form.ShowDialog());
         Assert.True(stayedOpen);
-        Assert.Equal(new[] { "ShowWarning" }, messages.Calls.Where(c => c == "ShowWarning"));
+        Assert.Contains(TextEditorSR.GotoLineForm_EmptyTextWarning, shell.Output);
         Assert.Equal(41, form.CurrentLine);
       }
     }

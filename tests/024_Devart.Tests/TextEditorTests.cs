@@ -8,32 +8,23 @@ namespace Devart.Shell.Tests
     [Fact]
     public void ShellLoadsTextEditorModuleWhoseServiceCreatesEachEditor()
     {
-      // The command-line shell finds the module with MEF among the program's assemblies and loads it.
-      var commandLine = new CommandLine('/', ':');
-      Assert.True(commandLine.Parse("test.exe"));
-      var shell = new CommandLineShell(new ShellInitParameters(new Fake<IProductInfo>().Instance) { CommandLine = commandLine });
-      shell.Start();
-      // Services of the UI shell that the editors use.
-      ServiceManager.RegisterService<ICommandBarService>(new Fake<ICommandBarService>().Instance);
-      ServiceManager.RegisterService<IImageRepository, Devart.Shell.Common.ImageRepository.ImageRepository>();
-      ServiceManager.RegisterService<IGlobalsService>(new Fake<IGlobalsService>().Instance);
-      ServiceManager.RegisterService<IVisualStyleService>(new Fake<IVisualStyleService>().Instance);
-      var text = new TextOptionGroup();
-      text.SetDefaults();
-      var options = new Fake<IOptionService> { Answer = (name, args) =>
-        name == "GetValue" ? text.GetValue((string)args[1]) : name == "GetOptionGroup" || name == "StartEditGroup" ? text : null };
-      ServiceManager.RegisterService<IOptionService>(options.Instance);
-
-      ITextEditorService service = ServiceManager.TextEditors;
-      Assert.IsType<TextEditorService>(service);
-      foreach (TextEditorType type in new[] { TextEditorType.TextEditor, TextEditorType.XmlEditor, TextEditorType.EntityMappingEditor,
-        TextEditorType.HtmlPreview, TextEditorType.ExecPlan, TextEditorType.Null, TextEditorType.RawText })
+      // The program's shell finds the module with MEF among the program's assemblies and loads it; the editors
+      // use its services, and the host's command bars.
+      using (new ProgramShell())
       {
-        var editor = (ITextEditor)service.CreateEditor(type);
-        using ((Control)editor)
+        ServiceManager.RegisterService<ICommandBarService>(new Fake<ICommandBarService>().Instance);
+
+        ITextEditorService service = ServiceManager.TextEditors;
+        Assert.IsType<TextEditorService>(service);
+        foreach (TextEditorType type in new[] { TextEditorType.TextEditor, TextEditorType.XmlEditor, TextEditorType.EntityMappingEditor,
+          TextEditorType.HtmlPreview, TextEditorType.ExecPlan, TextEditorType.Null, TextEditorType.RawText })
         {
-          editor.Text = "first line\nsecond <b>line</b>";
-          Assert.Equal("first line\nsecond <b>line</b>", editor.Text.Replace("\r\n", "\n"));
+          var editor = (ITextEditor)service.CreateEditor(type);
+          using ((Control)editor)
+          {
+            editor.Text = "first line\nsecond <b>line</b>";
+            Assert.Equal("first line\nsecond <b>line</b>", editor.Text.Replace("\r\n", "\n"));
+          }
         }
       }
     }

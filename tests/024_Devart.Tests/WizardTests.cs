@@ -45,38 +45,42 @@ namespace Devart.Shell.Tests
     [Fact]
     public async Task WizardMovesNextBackAndFinishesAndStaysWhereThePageRefusesToLeave()
     {
-      var wizard = new ThreePageWizard();
-      wizard.Start();
-      await wizard.NextPage();
-      Assert.Equal("first", wizard.PageId);
-      await wizard.NextPage();
-      Assert.Equal("second", wizard.PageId);
-      wizard.PrevPage();
-      Assert.Equal("first", wizard.PageId);
-      await wizard.NextPage();
-
-      Page.Refuse = true;
-      try
+      // The wizard uses the services of the program's shell.
+      using (new ProgramShell())
       {
-        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => wizard.NextPage());
+        var wizard = new ThreePageWizard();
+        wizard.Start();
+        await wizard.NextPage();
+        Assert.Equal("first", wizard.PageId);
+        await wizard.NextPage();
         Assert.Equal("second", wizard.PageId);
-      }
-      finally
-      {
-        Page.Refuse = false;
-      }
+        wizard.PrevPage();
+        Assert.Equal("first", wizard.PageId);
+        await wizard.NextPage();
 
-      await wizard.NextPage();
-      Assert.Equal("last", wizard.PageId);
-      Assert.Equal(UISequenceSteps.FinalPage, wizard.Steps);
-      WizardExecutionDoneEventArgs done = null;
-      wizard.ExecutionDone += (s, e) => done = e;
-      Assert.True(wizard.PrepareToExecute());
-      wizard.DoExecute();
-      Assert.Equal(1, wizard.Executed);
-      Assert.NotNull(done);
-      Assert.Null(done.Exception);
-      Assert.False(wizard.Aborted);
+        Page.Refuse = true;
+        try
+        {
+          await Assert.ThrowsAnyAsync<OperationCanceledException>(() => wizard.NextPage());
+          Assert.Equal("second", wizard.PageId);
+        }
+        finally
+        {
+          Page.Refuse = false;
+        }
+
+        await wizard.NextPage();
+        Assert.Equal("last", wizard.PageId);
+        Assert.Equal(UISequenceSteps.FinalPage, wizard.Steps);
+        WizardExecutionDoneEventArgs done = null;
+        wizard.ExecutionDone += (s, e) => done = e;
+        Assert.True(wizard.PrepareToExecute());
+        wizard.DoExecute();
+        Assert.Equal(1, wizard.Executed);
+        Assert.NotNull(done);
+        Assert.Null(done.Exception);
+        Assert.False(wizard.Aborted);
+      }
     }
   }
 }

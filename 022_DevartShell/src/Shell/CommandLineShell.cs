@@ -73,6 +73,7 @@ namespace Devart.Shell
       ServiceManager.RegisterService<IFeaturesService>(features);
       MefService mef = new MefService(GetType().Assembly, ProductInfo.GetType().Assembly);
       ServiceManager.RegisterService<IMefService>(mef);
+      RegisterServices();
 
       (ProductInfo as ILicenseInfo)?.ValidateLicense(false);
 
@@ -100,6 +101,27 @@ namespace Devart.Shell
         return CommandLineExitCodes.UsageError;
       }
       return RunProvider(commandLineService, commandLine);
+    }
+
+    /// <summary>
+    /// The shell's own services, new for each start and loaded when first asked for. This shell has no window,
+    /// so messages go to its output.
+    /// </summary>
+    private void RegisterServices()
+    {
+      ServiceManager.RegisterService<IOptionService>(new OptionService());
+      ServiceManager.RegisterService<IMessageService>(new MessageService(output));
+      ServiceManager.RegisterService<IGlobalsService>(new GlobalsService());
+      ServiceManager.RegisterService<IVisualStyleService>(new VisualStyleService());
+      ServiceManager.RegisterService<ICommandService>(new CommandService());
+      ServiceManager.RegisterService<IOutputService>(new OutputService());
+      ServiceManager.RegisterService<IWaitService>(new WaitService());
+      ServiceManager.RegisterService<IEventsService>(new EventsService());
+      ServiceManager.RegisterService<IErrorReportService>(new ErrorReportService());
+      ServiceManager.RegisterService<IStatusBarService>(new StatusBarService());
+      ServiceManager.RegisterService<IAsyncOperationService>(new AsyncOperationService());
+      ServiceManager.RegisterService<IAnalyticsService>(new AnalyticsService());
+      ServiceManager.RegisterService<IImageRepository>(new Common.ImageRepository.ImageRepository());
     }
 
     private void LoadModules(IMefService mef)

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using Devart.Shell.Common;
+
+namespace Devart.Shell
+{
+  /// <summary>
+  /// The commands that the modules add, found by name and group and run through the given targets, then
+  /// through the handlers registered on the service itself.
+  /// </summary>
+  public sealed class CommandService : CommandTargetHelper, ICommandService
+  {
+    private readonly Dictionary<string, ICommand> commands = new Dictionary<string, ICommand>(StringComparer.OrdinalIgnoreCase);
+    private readonly Dictionary<string, Guid> groups = new Dictionary<string, Guid>(StringComparer.OrdinalIgnoreCase);
+
+    public ICommand AddCommand(string commandName, string commandGroup, string category, string displayText, string toolTipText, int imageId, CommandBehaviour behavior)
+    {
+      Command command = new Command(commandName, commandGroup, category, behavior)
+      {
+        Text = displayText, ToolTip = toolTipText, ImageId = imageId, Enabled = (behavior & CommandBehaviour.DefaultDisabled) == 0
+      };
+      commands[Key(commandName, commandGroup)] = command;
+      return command;
+    }
+
+    public ICommand FindCommand(string commandName, string commandGroup)
+    {
+      return commands.TryGetValue(Key(commandName, commandGroup), out ICommand command) ? command : null;
+    }
+
+    public bool RemoveCommand(ICommand command) => commands.Remove(Key(command.Name, command.Group));
+
+    public void RegisterCommandGroup(string commandGroup, Guid moduleId) => groups[commandGroup] = moduleId;
+
+    public CommandStatus InvokeCommand(string commandName, string commandGroup, object instance)
+    {
+      ICommand command = FindCommand(commandName, commandGroup);
+      return command == null ? Unknown(commandGroup) : InvokeCommand(command, instance, null);
+    }
+
+    public CommandStatus UpdateCommand(string commandName, string commandGroup, object instance)
+    {
+      ICommand command = FindCommand(commandName, commandGroup);
+      return command == null ? Unknown(commandGroup) : UpdateCommand(command, instance, null);
+    }
+
+    public CommandStatus InvokeCommand(ICommand command, object instance, IEnumerable<ICommandTarget> commandTargetChain)
+    {
+      return Route(commandTargetChain, target => target.InvokeCommand(command, instance));
+    }
+
+    public CommandStatus UpdateCommand(ICommand command, object instance, IEnumerable<ICommandTarget> commandTargetChain)
+    {
+      return Route(commandTargetChain, target => target.UpdateCommand(command, instance));
+    }
+
+    /// <summary>
+    /// The first target that handles the command answers; the service's own handlers come last.
+    /// </summary>
+    private CommandStatus Route(IEnumerable<ICommandTarget> chain, Func<ICommandTarget, CommandStatus> call)
+    {
+      foreach (ICommandTarget target in (chain ?? Enumerable.Empty<ICommandTarget>()).Where(t => t != null && t != this))
+      {
+        CommandStatus status = call(target);
+        if (status != CommandStatus.Unhandled && status != CommandStatus.UnknownGroup)
+          return status;
+      }
+      return call(this);
+    }
+
+    private CommandStatus Unknown(string commandGroup) => groups.ContainsKey(commandGroup) ? CommandStatus.Unhandled : CommandStatus.UnknownGroup;
+
+    private static string Key(string commandName, string commandGroup) => commandGroup + "\n" + commandName;
+
+    private sealed class Command : ICommand
+    {
+      public Command(string name, string group, string category, CommandBehaviour behaviour)
+      {
+        Name = name;
+        Group = group;
+        Category = category;
+        Behaviour = behaviour;
+        Visible = true;
+      }
+
+      public string Name { get; }
+
+      public string Text { get; set; }
+
+      public string ToolTip { get; set; }
+
+      public string Category { get; }
+
+      public string Group { get; }
+
+      public bool Enabled { get; set; }
+
+      public bool Checked { get; set; }
+
+      public bool Latched { get; set; }
+
+      public bool Visible { get; set; }
+
+      public int ImageId { get; set; }
+
+      public Image Image => ImageId < 0 ? null : ServiceManager.TryGetService<IImageRepository>()?.GetImage(ImageId);
+
+      public CommandBehaviour Behaviour { get; }
+
+      public IList<ICommandBarControl> Controls { get; } = new List<ICommandBarControl>();
+    }
+  }
+}

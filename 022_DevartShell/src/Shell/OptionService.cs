@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+
+namespace Devart.Shell
+{
+  /// <summary>
+  /// The shell's options: the groups that [OptionGroup] classes export, found with MEF as the modules are and
+  /// kept where their feature is available. A group starts with its defaults and the values stored for it in
+  /// the user's settings folder (the group's own XML serialisation); a value set, or an edit copy applied, is
+  /// stored again and raises OptionsChanged.
+  /// </summary>
+  public sealed class OptionService : IOptionService
+  {
+    private readonly Dictionary<string, Type> groupTypes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+    private readonly Dictionary<string, IOptionGroup> groups = new Dictionary<string, IOptionGroup>(StringComparer.OrdinalIgnoreCase);
+    private readonly Dictionary<string, IOptionGroup> editCopies = new Dictionary<string, IOptionGroup>(StringComparer.OrdinalIgnoreCase);
+
+    public event EventHandler<OptionsChangedEventArgs> OptionsChanged;
+
+    public void Load()
+    {
+      foreach (MefService.ExportDefinitionInfo export in ServiceManager.GetService<IMefService>().GetExports<IOptionGroup>().OfType<MefService.ExportDefinitionInfo>())
+      {
+        string name = export.GetProperty<string>("Name");
+        if (name == null || !ServiceManager.Features.IsAvailable(export.GetProperty<string>("Feature")))
+          continue;
+        // Where two classes export one group (the program's wrapper of a library's group), the one whose
+        // assembly references the other's is kept.
+        if (!groupTypes.TryGetValue(name, out Type known) || export.PartType.Assembly.GetReferencedAssemblies().Any(a => a.FullName == known.Assembly.FullName))
+          groupTypes[name] = export.PartType;
+      }
+    }
+
+    public void Unload()
+    {
+      groupTypes.Clear();
+      groups.Clear();
+      editCopies.Clear();
+    }
+
+    public IOptionGroup GetOptionGroup(string groupId)
+    {
+      if (groups.TryGetValue(groupId, out IOptionGroup group))
+        return group;
+      if (!groupTypes.TryGetValue(groupId, out Type type))
+        throw new ArgumentException(string.Format("Unknown option group: {0}.", groupId), nameof(groupId));
+      group = (IOptionGroup)Activator.CreateInstance(type, true);
+      group.SetDefaults();
+      string path = GetFilePath(groupId);
+      if (File.Exists(path))
+      {
+        using (XmlReader reader = XmlReader.Create(path, new XmlReaderSettings { IgnoreWhitespace = true }))
+        {
+          // The group reads its values from the first one on.
+          reader.MoveToContent();
+          reader.ReadStartElement();
+          group.Load(reader);
+        }
+      }
+      groups[groupId] = group;
+      return group;
+    }
+
+    public object GetValue(string groupId, string optionName) => GetOptionGroup(groupId).GetValue(optionName);
+
+    public object GetDefaultValue(string groupId, string optionName) => GetOptionGroup(groupId).GetDefaultValue(optionName);
+
+    public void SetValue(string groupId, string optionName, object value)
+    {
+      IOptionGroup group = GetOptionGroup(groupId);
+      group.SetValue(optionName, value);
+      Changed(groupId, group);
+    }
+
+    public IOptionGroup StartEditGroup(string groupId)
+    {
+      IOptionGroup copy = (IOptionGroup)GetOptionGroup(groupId).Clone();
+      editCopies[groupId] = copy;
+      return copy;
+    }
+
+    /// <summary>
+    /// Applies the edit copy to the group, or drops it; true when values were applied.
+    /// </summary>
+    public bool FinishEditGroup(string groupId, bool applyChanges)
+    {
+      if (!editCopies.TryGetValue(groupId, out IOptionGroup copy))
+        return false;
+      editCopies.Remove(groupId);
+      if (!applyChanges)
+        return false;
+      IOptionGroup group = GetOptionGroup(groupId);
+      copy.CopyTo(group);
+      Changed(groupId, group);
+      return true;
+    }
+
+    public bool EditOptions(object window, string navigateTo, IOptionGroup optionGroup, bool showIconInForm)
+    {
+      throw new NotSupportedException("This shell has no options dialog.");
+    }
+
+    public bool EditOptions(string navigateTo, IOptionGroup optionGroup, bool showIconInForm) => EditOptions(null, navigateTo, optionGroup, showIconInForm);
+
+    public bool EditOptions(string navigateTo, bool showIconInForm) => EditOptions(null, navigateTo, null, showIconInForm);
+
+    public bool EditOptions(string navigateTo) => EditOptions(null, navigateTo, null, true);
+
+    private void Changed(string groupId, IOptionGroup group)
+    {
+      string path = GetFilePath(groupId);
+      Directory.CreateDirectory(Path.GetDirectoryName(path));
+      using (XmlWriter writer = XmlWriter.Create(path, new XmlWriterSettings { Indent = true }))
+      {
+        writer.WriteStartElement("OptionGroup");
+        group.Save(writer);
+        writer.WriteEndElement();
+      }
+      OptionsChanged?.Invoke(this, new OptionsChangedEventArgs(groupId, group));
+    }
+
+    private static string GetFilePath(string groupId)
+    {
+      return Path.Combine(ServiceManager.Shell.GetDirectory(ShellDirectoryType.ApplicationData), "Options", groupId + ".xml");
+    }
+  }
+}
