@@ -90,6 +90,7 @@ namespace Devart.Shell
         return CommandLineExitCodes.NotSupportedFeature;
       }
 
+      RegisterIocModules(mef);
       LoadModules(mef);
       CommandLineService commandLineService = new CommandLineService(mef, features);
       ServiceManager.RegisterService<ICommandLineService>(commandLineService);
@@ -105,12 +106,13 @@ namespace Devart.Shell
 
     /// <summary>
     /// The shell's own services, new for each start and loaded when first asked for. This shell has no window,
-    /// so messages go to its output.
+    /// so messages and notifications go to its output.
     /// </summary>
     private void RegisterServices()
     {
       ServiceManager.RegisterService<IOptionService>(new OptionService());
       ServiceManager.RegisterService<IMessageService>(new MessageService(output));
+      ServiceManager.RegisterService<INotificationService>(new NotificationService(output));
       ServiceManager.RegisterService<IGlobalsService>(new GlobalsService());
       ServiceManager.RegisterService<IVisualStyleService>(new VisualStyleService());
       ServiceManager.RegisterService<ICommandService>(new CommandService());
@@ -121,7 +123,24 @@ namespace Devart.Shell
       ServiceManager.RegisterService<IStatusBarService>(new StatusBarService());
       ServiceManager.RegisterService<IAsyncOperationService>(new AsyncOperationService());
       ServiceManager.RegisterService<IAnalyticsService>(new AnalyticsService());
+      ServiceManager.RegisterService<ICategoryService>(new CategoryService());
+      ServiceManager.RegisterService<IUIContextsService>(new UIContextsService());
       ServiceManager.RegisterService<IImageRepository>(new Common.ImageRepository.ImageRepository());
+      IocContainer.Container container = new IocContainer.Container { RemoveResolvedModule = false };
+      container.SetDefaultNativeContainer();
+      ServiceManager.RegisterService<IIocContainer>(container);
+    }
+
+    /// <summary>
+    /// Runs the [IocRegistration] exports that the edition's features allow on the shell's container.
+    /// </summary>
+    private void RegisterIocModules(IMefService mef)
+    {
+      foreach (MefService.ExportDefinitionInfo export in mef.GetExports<IIocModuleRegistration>().OfType<MefService.ExportDefinitionInfo>())
+      {
+        if (features.IsAvailable(export.GetProperty<string>("Feature")))
+          ((IIocModuleRegistration)Activator.CreateInstance(export.PartType, true)).Register(ServiceManager.Container);
+      }
     }
 
     private void LoadModules(IMefService mef)

@@ -1,0 +1,62 @@
+using System;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Devart.Shell.Tests
+{
+  public class ShellServicesTests
+  {
+    [Fact]
+    public void CommandTheEditorAddsIsFoundByIdAndRunThroughTheEditor()
+    {
+      using (new ProgramShell())
+      {
+        ServiceManager.RegisterService<ICommandBarService>(new Fake<ICommandBarService>().Instance);
+        TextEditorUI.SetupUI();
+        ICommand command = ServiceManager.Commands.FindCommand("WordWrap", "TextEditor");
+        Assert.Equal(TextEditorSR.EditWordWrapCmdText, command.Text);
+        Assert.Null(ServiceManager.Commands.FindCommand("NoSuchCommand", "TextEditor"));
+
+        // Without a target that handles it, the command is not run.
+        Assert.NotEqual(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("WordWrap", "TextEditor", null));
+        Assert.Equal(false, ServiceManager.Options.GetValue("Text", "WordWrap"));
+
+        var editor = (ITextEditor)ServiceManager.TextEditors.CreateEditor(TextEditorType.TextEditor);
+        using ((Control)editor)
+        {
+          ICommandTarget[] chain = { (ICommandTarget)editor };
+          Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.UpdateCommand(command, null, chain));
+          Assert.False(command.Checked);
+          Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand(command, null, chain));
+          Assert.Equal(true, ServiceManager.Options.GetValue("Text", "WordWrap"));
+        }
+      }
+    }
+
+    [Fact]
+    public void OutputPanesCollectTheirOwnLines()
+    {
+      using (new ProgramShell())
+      {
+        var output = (OutputService)ServiceManager.Output;
+        output.StartGroup("Build", "started", true);
+        output.OutputString("General", "other", false);
+        output.OutputErrorString("Build", "missing ;", null);
+        output.EndGroup("Build", "done", false);
+
+        Assert.Equal("Build", output.ActivePane);
+        Assert.Equal(string.Join(Environment.NewLine, "started", "missing ;", "done", ""), output.GetText("Build"));
+        output.Clear("Build");
+        Assert.Equal(string.Empty, output.GetText("Build"));
+        Assert.Equal("other", output.GetText("General"));
+      }
+    }
+
+    [Fact]
+    public void ShellRunsTheProgramsIocRegistrations()
+    {
+      using (new ProgramShell())
+        Assert.IsType<App.Products.SqlCompleteProductInfo>(ServiceManager.Container.Resolve(typeof(IProductInfo)));
+    }
+  }
+}
