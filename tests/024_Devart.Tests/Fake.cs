@@ -6,8 +6,8 @@ using System.Runtime.Remoting.Proxies;
 namespace Devart.Shell.Tests
 {
   /// <summary>
-  /// A service of the shell for the tests: records the names of the methods called and answers
-  /// each call with Answer (by default the return type's default value).
+  /// A service of the host (SSMS, which can't run here) for the tests: records the names of the methods
+  /// called and answers each call with Answer (by default the return type's default value).
   /// </summary>
   internal sealed class Fake<T> : RealProxy where T : class
   {

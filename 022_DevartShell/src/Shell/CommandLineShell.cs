@@ -125,6 +125,8 @@ namespace Devart.Shell
       ServiceManager.RegisterService<IAnalyticsService>(new AnalyticsService());
       ServiceManager.RegisterService<ICategoryService>(new CategoryService());
       ServiceManager.RegisterService<IUIContextsService>(new UIContextsService());
+      ServiceManager.RegisterService<IProjectService>(new ProjectService());
+      ServiceManager.RegisterService<IFileChangeService>(new FileChangeService());
       ServiceManager.RegisterService<IImageRepository>(new Common.ImageRepository.ImageRepository());
       IocContainer.Container container = new IocContainer.Container { RemoveResolvedModule = false };
       container.SetDefaultNativeContainer();

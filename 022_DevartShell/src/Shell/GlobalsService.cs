@@ -5,7 +5,7 @@ using System.Linq;
 namespace Devart.Shell
 {
   /// <summary>
-  /// Named values shared across the program for its run; a variable can be marked to persist.
+  /// Named values shared across the program for its run, each with its persist mark.
   /// </summary>
   public sealed class GlobalsService : IGlobalsService
   {
