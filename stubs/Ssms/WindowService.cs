@@ -66,7 +66,9 @@ namespace Ssms
     public IDocumentWindow CreateDocumentWindow(IDocument document, bool activate)
     {
       DocumentWindow window = new DocumentWindow(this, document);
+      // The document's view callbacks read its window, so it is set before the first view opens.
       document.Window = window;
+      window.OpenInitialView();
       Add(window);
       if (activate)
         window.Activate();
@@ -338,10 +340,6 @@ namespace Ssms
     {
       Document = document;
       OnDocumentStateChanged();
-      IDocumentView[] views = document.Views?.Cast<IDocumentView>().ToArray() ?? new IDocumentView[0];
-      IDocumentView view = views.FirstOrDefault(v => v.Name == document.InitialView) ?? views.FirstOrDefault();
-      if (view != null)
-        OpenView(view);
     }
 
     public IDocument Document { get; }
@@ -359,6 +357,17 @@ namespace Ssms
     internal override void OnHostActivated()
     {
       Document.OnActivate();
+    }
+
+    /// <summary>
+    /// Opens the document's initial view, else its first.
+    /// </summary>
+    internal void OpenInitialView()
+    {
+      IDocumentView[] views = Document.Views?.Cast<IDocumentView>().ToArray() ?? new IDocumentView[0];
+      IDocumentView view = views.FirstOrDefault(v => v.Name == Document.InitialView) ?? views.FirstOrDefault();
+      if (view != null)
+        OpenView(view);
     }
 
     public void OpenView(IDocumentView view)
