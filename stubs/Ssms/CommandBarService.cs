@@ -150,12 +150,12 @@ namespace Ssms
 
     public CommandStatus UpdateCommand(ICommand command, ICollection objects, ICommandTarget primaryCommandTarget)
     {
-      return ServiceManager.Commands.UpdateCommand(command, objects, Chain(primaryCommandTarget));
+      return ServiceManager.Commands.UpdateCommand(command, objects, Chain(primaryCommandTarget, command.Group));
     }
 
     public CommandStatus InvokeCommand(ICommand command, ICollection objects, ICommandTarget primaryCommandTarget)
     {
-      return ServiceManager.Commands.InvokeCommand(command, objects, Chain(primaryCommandTarget));
+      return ServiceManager.Commands.InvokeCommand(command, objects, Chain(primaryCommandTarget, command.Group));
     }
 
     public void CopyTo(Array array, int index) => ((ICollection)barList).CopyTo(array, index);
@@ -167,9 +167,14 @@ namespace Ssms
       visiblePopup = popup;
     }
 
-    internal static IEnumerable<ICommandTarget> Chain(ICommandTarget target)
+    /// <summary>
+    /// The given target first, then the targets the command service chains for the group.
+    /// </summary>
+    internal static IEnumerable<ICommandTarget> Chain(ICommandTarget target, string commandGroup)
     {
-      return target == null ? new ICommandTarget[0] : new[] { target };
+      IEnumerable<ICommandTarget> chain = (ServiceManager.Commands as ICommandServiceEx)?.GetCommandTargetChain(commandGroup)?.Select(i => i.Instance)
+        ?? Enumerable.Empty<ICommandTarget>();
+      return target == null ? chain : new[] { target }.Concat(chain.Where(t => t != target));
     }
 
     private CommandBar GetOrAddBar(string name, CommandBarType type)
@@ -285,7 +290,7 @@ namespace Ssms
     {
       ICommand command = ServiceManager.Commands.FindCommand(commandName, commandGroup);
       if (command != null && popupTarget != null)
-        ServiceManager.Commands.InvokeCommand(command, null, CommandBarService.Chain(popupTarget));
+        ServiceManager.Commands.InvokeCommand(command, null, CommandBarService.Chain(popupTarget, commandGroup));
       else
         ServiceManager.Commands.InvokeCommand(commandName, commandGroup, null);
     }
@@ -297,7 +302,10 @@ namespace Ssms
         ICommand command = string.IsNullOrEmpty(entry.CommandName) ? null : ServiceManager.Commands.FindCommand(entry.CommandName, entry.CommandGroup);
         if (command == null || entry.Item is ToolStripComboBox)
           continue;
-        ServiceManager.Commands.UpdateCommand(command, null, CommandBarService.Chain(target));
+        if (target == null)
+          ServiceManager.Commands.UpdateCommand(entry.CommandName, entry.CommandGroup, null);
+        else
+          ServiceManager.Commands.UpdateCommand(command, null, CommandBarService.Chain(target, entry.CommandGroup));
         entry.Item.Text = command.Text;
         entry.Item.ToolTipText = command.ToolTip;
         entry.Item.Enabled = command.Enabled;

@@ -48,7 +48,9 @@ namespace Ssms
             if (listView.SelectedItems.Count > 0)
               SelectError((IError)listView.SelectedItems[0].Tag);
           };
-          window = new ToolWindow((WindowService)ServiceManager.Windows, ErrorListId, "Error List", listView);
+          WindowService windows = (WindowService)ServiceManager.Windows;
+          window = new ToolWindow(windows, ErrorListId, "Error List", listView);
+          windows.Add(window);
           Refresh();
         }
         return window;

@@ -20,7 +20,9 @@ namespace Ssms
       if (toolWindow != null)
         return toolWindow;
       Control pane = (Control)Activator.CreateInstance(type);
-      ToolWindow window = new ToolWindow((WindowService)ServiceManager.Windows, new Guid(guid), title, pane);
+      WindowService windows = (WindowService)ServiceManager.Windows;
+      ToolWindow window = new ToolWindow(windows, new Guid(guid), title, pane);
+      windows.Add(window);
       if (image != null)
         window.Icon = Icon.FromHandle(image.GetHicon());
       window.Show();

@@ -185,7 +185,7 @@ namespace Ssms
       WindowClosed?.Invoke(window);
     }
 
-    private void Add(IWindow window)
+    internal void Add(IWindow window)
     {
       windows.Add(window);
       WindowCreated?.Invoke(window);
