@@ -7,7 +7,8 @@ namespace Devart.Shell.Tests
 {
   /// <summary>
   /// The program's shell with its product, started on an empty command line as 027's tests start it, with the
-  /// user's settings folder in a fresh temporary folder. Disposing stops the shell and removes the folder.
+  /// user's settings folder in a fresh temporary folder, and the host's stand-in (stubs/Ssms). Disposing stops
+  /// the shell and removes the folder.
   /// </summary>
   internal sealed class ProgramShell : IDisposable
   {
@@ -46,6 +47,7 @@ namespace Devart.Shell.Tests
       commandLine.Parse("App.exe");
       shell = new CommandLineApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine });
       shell.Start();
+      Ssms.SsmsHost.Register();
     }
 
     public void Dispose()

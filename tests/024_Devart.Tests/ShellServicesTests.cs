@@ -11,7 +11,6 @@ namespace Devart.Shell.Tests
     {
       using (new ProgramShell())
       {
-        ServiceManager.RegisterService<ICommandBarService>(new Fake<ICommandBarService>().Instance);
         TextEditorUI.SetupUI();
         ICommand command = ServiceManager.Commands.FindCommand("WordWrap", "TextEditor");
         Assert.Equal(TextEditorSR.EditWordWrapCmdText, command.Text);

@@ -12,8 +12,6 @@ namespace Devart.Shell.Tests
       // use its services, and the host's command bars.
       using (new ProgramShell())
       {
-        ServiceManager.RegisterService<ICommandBarService>(new Fake<ICommandBarService>().Instance);
-
         ITextEditorService service = ServiceManager.TextEditors;
         Assert.IsType<TextEditorService>(service);
         foreach (TextEditorType type in new[] { TextEditorType.TextEditor, TextEditorType.XmlEditor, TextEditorType.EntityMappingEditor,
