@@ -930,13 +930,17 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>A list on a WinForms ListBox.</summary>
-  public class BaseListBoxControl : ListBox
+  public class BaseListBoxControl : ListBox, ISupportInitialize
   {
     private ListBoxItemCollection items;
     private ListBoxDataAdapter dataAdapter;
     private int updateCount;
 
     public BaseListBoxControl() { DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed; }
+
+    // The designer code of the option pages brackets its set-up with these.
+    public void BeginInit() { }
+    public void EndInit() { }
 
     public new event ListBoxDrawItemEventHandler DrawItem;
 

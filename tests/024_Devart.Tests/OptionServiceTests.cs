@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Devart.Shell.Tests
@@ -48,6 +50,46 @@ namespace Devart.Shell.Tests
         OptionsChangedEventArgs change = Assert.Single(changes);
         Assert.Equal("Text", change.OptionGroupId);
         Assert.Same(options.GetOptionGroup("Text"), change.OptionGroup);
+      }
+    }
+
+    [Fact]
+    public void OptionsDialogOpensAtThePageNamedAndAppliesItsChangesOnOkOnly()
+    {
+      using (new ProgramShell())
+      {
+        IOptionService options = ServiceManager.Options;
+        int changes = 0;
+        options.OptionsChanged += (sender, e) => changes += e.OptionGroupId == "Text" ? 1 : 0;
+
+        Assert.False(EditOptionsAndClose(options, "TextGeneral", ok: false));
+        Assert.Equal(0, changes);
+        Assert.True(EditOptionsAndClose(options, "TextGeneral", ok: true));
+        Assert.True(changes > 0);
+      }
+    }
+
+    /// <summary>
+    /// Opens the dialog, checks that the page named is shown, and presses OK or Cancel.
+    /// </summary>
+    private static bool EditOptionsAndClose(IOptionService options, string page, bool ok)
+    {
+      string shown = null;
+      using (var timer = new Timer { Interval = 50 })
+      {
+        timer.Tick += (sender, e) =>
+        {
+          Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+          if (dialog == null)
+            return;
+          timer.Stop();
+          shown = dialog.Controls.OfType<Panel>().Single(p => p.GetType() == typeof(Panel)).Controls.Cast<Control>().Single().GetType().Name;
+          (ok ? dialog.AcceptButton : dialog.CancelButton).PerformClick();
+        };
+        timer.Start();
+        bool applied = options.EditOptions(page);
+        Assert.Equal("TextEditorGeneralOptions", shown);
+        return applied;
       }
     }
   }

@@ -17,6 +17,7 @@ namespace Devart.Shell
     private readonly Dictionary<string, Type> groupTypes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
     private readonly Dictionary<string, IOptionGroup> groups = new Dictionary<string, IOptionGroup>(StringComparer.OrdinalIgnoreCase);
     private readonly Dictionary<string, IOptionGroup> editCopies = new Dictionary<string, IOptionGroup>(StringComparer.OrdinalIgnoreCase);
+    private readonly Dictionary<string, int> editors = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 
     public event EventHandler<OptionsChangedEventArgs> OptionsChanged;
 
@@ -39,6 +40,7 @@ namespace Devart.Shell
       groupTypes.Clear();
       groups.Clear();
       editCopies.Clear();
+      editors.Clear();
     }
 
     public IOptionGroup GetOptionGroup(string groupId)
@@ -75,21 +77,29 @@ namespace Devart.Shell
       Changed(groupId, group);
     }
 
+    /// <summary>
+    /// The editors of one group (the pages of the options dialog) share its edit copy until the last finishes.
+    /// </summary>
     public IOptionGroup StartEditGroup(string groupId)
     {
-      IOptionGroup copy = (IOptionGroup)GetOptionGroup(groupId).Clone();
-      editCopies[groupId] = copy;
+      if (!editCopies.TryGetValue(groupId, out IOptionGroup copy))
+        editCopies[groupId] = copy = (IOptionGroup)GetOptionGroup(groupId).Clone();
+      editors[groupId] = (editors.TryGetValue(groupId, out int count) ? count : 0) + 1;
       return copy;
     }
 
     /// <summary>
-    /// Applies the edit copy to the group, or drops it; true when values were applied.
+    /// Applies the edit copy to the group, or leaves the group as it is; true when values were applied.
     /// </summary>
     public bool FinishEditGroup(string groupId, bool applyChanges)
     {
       if (!editCopies.TryGetValue(groupId, out IOptionGroup copy))
         return false;
-      editCopies.Remove(groupId);
+      if (--editors[groupId] == 0)
+      {
+        editCopies.Remove(groupId);
+        editors.Remove(groupId);
+      }
       if (!applyChanges)
         return false;
       IOptionGroup group = GetOptionGroup(groupId);
@@ -98,9 +108,13 @@ namespace Devart.Shell
       return true;
     }
 
+    /// <summary>
+    /// Opens the options dialog at the page named; true when its changes were applied.
+    /// </summary>
     public bool EditOptions(object window, string navigateTo, IOptionGroup optionGroup, bool showIconInForm)
     {
-      throw new NotSupportedException("This shell has no options dialog.");
+      using (OptionsDialog dialog = new OptionsDialog(navigateTo, optionGroup) { ShowIcon = showIconInForm })
+        return dialog.ShowDialog(window as System.Windows.Forms.IWin32Window ?? ServiceManager.MainWindow) == System.Windows.Forms.DialogResult.OK;
     }
 
     public bool EditOptions(string navigateTo, IOptionGroup optionGroup, bool showIconInForm) => EditOptions(null, navigateTo, optionGroup, showIconInForm);
