@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -56,6 +57,28 @@ namespace Devart.Shell.Tests
     {
       using (new ProgramShell())
         Assert.IsType<App.Products.SqlCompleteProductInfo>(ServiceManager.Container.Resolve(typeof(IProductInfo)));
+    }
+
+    [Fact]
+    public void TextCompareFindsTheLinesEachSideChangedAndItsControlShowsBoth()
+    {
+      using (new ProgramShell())
+      {
+        ITextCompareService compare = ServiceManager.GetService<ITextCompareService>();
+        ITextCompareEngine engine = compare.GetEngine(TextCompareEngineType.Internal);
+        var results = (TextCompareService.CompareResults)engine.CompareTexts("a\nb\nc\nd", "a\nx\nc\nd\ne");
+        Assert.Equal(new[] { "Identical 0-1 0-1", "Modified 1-2 1-2", "Identical 2-4 2-4", "OnlyInTarget 4-4 4-5" },
+          results.Blocks.Select(b => $"{b.State} {b.SourceStartLine}-{b.SourceEndLine} {b.TargetStartLine}-{b.TargetEndLine}"));
+
+        using (var form = new Form())
+        {
+          ITextCompareControl control = compare.CreateControl(engine.Id, null);
+          control.Create(form);
+          control.SetTexts("left", "right", null);
+          var split = (SplitContainer)form.Controls[0];
+          Assert.Equal(new[] { "left", "right" }, new[] { split.Panel1.Controls[0].Text, split.Panel2.Controls[0].Text });
+        }
+      }
     }
   }
 }

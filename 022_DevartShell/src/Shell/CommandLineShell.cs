@@ -127,6 +127,7 @@ namespace Devart.Shell
       ServiceManager.RegisterService<IUIContextsService>(new UIContextsService());
       ServiceManager.RegisterService<IProjectService>(new ProjectService());
       ServiceManager.RegisterService<IFileChangeService>(new FileChangeService());
+      ServiceManager.RegisterService<ITextCompareService>(new TextCompareService());
       ServiceManager.RegisterService<IImageRepository>(new Common.ImageRepository.ImageRepository());
       IocContainer.Container container = new IocContainer.Container { RemoveResolvedModule = false };
       container.SetDefaultNativeContainer();
