@@ -137,7 +137,7 @@ namespace Devart.Data.SQLite
 
     public new SQLiteDataReader ExecuteReader(CommandBehavior behavior)
     {
-      return new SQLiteDataReader(Bind().ExecuteReader(behavior));
+      return new SQLiteDataReader(Bind().ExecuteReader(behavior), behavior);
     }
 
     protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)

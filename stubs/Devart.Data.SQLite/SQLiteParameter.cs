@@ -1,10 +1,9 @@
 // Stand-in for Devart.Data.SQLite (the maker's SQLite provider, not served): a command parameter and the
 // parameter collection, written from the callers in 025. A name may be given with or without its @ prefix.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using Devart.Common;
 using Microsoft.Data.Sqlite;
 
 namespace Devart.Data.SQLite
@@ -74,35 +73,10 @@ namespace Devart.Data.SQLite
       result.Value = Value ?? DBNull.Value;
       return result;
     }
-
-    internal static string BareName(string name)
-    {
-      return !string.IsNullOrEmpty(name) && (name[0] == '@' || name[0] == ':' || name[0] == '$') ? name.Substring(1) : name;
-    }
   }
 
-  public class SQLiteParameterCollection : DbParameterCollection
+  public class SQLiteParameterCollection : DbParameterCollectionBase<SQLiteParameter>
   {
-    private readonly List<SQLiteParameter> items = new List<SQLiteParameter>();
-
-    public new SQLiteParameter this[int index]
-    {
-      get { return items[index]; }
-      set { items[index] = value; }
-    }
-
-    public new SQLiteParameter this[string parameterName]
-    {
-      get { return (SQLiteParameter)GetParameter(parameterName); }
-      set { SetParameter(parameterName, value); }
-    }
-
-    public SQLiteParameter Add(SQLiteParameter parameter)
-    {
-      items.Add(parameter);
-      return parameter;
-    }
-
     public SQLiteParameter Add(string parameterName, DbType dbType)
     {
       return Add(new SQLiteParameter(parameterName, dbType));
@@ -111,127 +85,6 @@ namespace Devart.Data.SQLite
     public SQLiteParameter AddWithValue(string parameterName, object value)
     {
       return Add(new SQLiteParameter(parameterName, value));
-    }
-
-    public override int Count
-    {
-      get { return items.Count; }
-    }
-
-    public override object SyncRoot
-    {
-      get { return ((ICollection)items).SyncRoot; }
-    }
-
-    public override bool IsFixedSize
-    {
-      get { return false; }
-    }
-
-    public override bool IsReadOnly
-    {
-      get { return false; }
-    }
-
-    public override bool IsSynchronized
-    {
-      get { return false; }
-    }
-
-    public override int Add(object value)
-    {
-      items.Add((SQLiteParameter)value);
-      return items.Count - 1;
-    }
-
-    public override void AddRange(Array values)
-    {
-      foreach (object value in values)
-        Add(value);
-    }
-
-    public override void Clear()
-    {
-      items.Clear();
-    }
-
-    public override bool Contains(object value)
-    {
-      return items.Contains(value as SQLiteParameter);
-    }
-
-    public override bool Contains(string value)
-    {
-      return IndexOf(value) >= 0;
-    }
-
-    public override void CopyTo(Array array, int index)
-    {
-      ((ICollection)items).CopyTo(array, index);
-    }
-
-    public override IEnumerator GetEnumerator()
-    {
-      return items.GetEnumerator();
-    }
-
-    public override int IndexOf(object value)
-    {
-      return items.IndexOf(value as SQLiteParameter);
-    }
-
-    public override int IndexOf(string parameterName)
-    {
-      string name = SQLiteParameter.BareName(parameterName);
-      return items.FindIndex(p => string.Equals(SQLiteParameter.BareName(p.ParameterName), name, StringComparison.OrdinalIgnoreCase));
-    }
-
-    public override void Insert(int index, object value)
-    {
-      items.Insert(index, (SQLiteParameter)value);
-    }
-
-    public override void Remove(object value)
-    {
-      items.Remove(value as SQLiteParameter);
-    }
-
-    public override void RemoveAt(int index)
-    {
-      items.RemoveAt(index);
-    }
-
-    public override void RemoveAt(string parameterName)
-    {
-      items.RemoveAt(CheckedIndexOf(parameterName));
-    }
-
-    protected override DbParameter GetParameter(int index)
-    {
-      return items[index];
-    }
-
-    protected override DbParameter GetParameter(string parameterName)
-    {
-      return items[CheckedIndexOf(parameterName)];
-    }
-
-    protected override void SetParameter(int index, DbParameter value)
-    {
-      items[index] = (SQLiteParameter)value;
-    }
-
-    protected override void SetParameter(string parameterName, DbParameter value)
-    {
-      items[CheckedIndexOf(parameterName)] = (SQLiteParameter)value;
-    }
-
-    private int CheckedIndexOf(string parameterName)
-    {
-      int index = IndexOf(parameterName);
-      if (index < 0)
-        throw new IndexOutOfRangeException("No parameter named '" + parameterName + "'.");
-      return index;
     }
   }
 }
