@@ -49,6 +49,10 @@ namespace Devart.Shell.Tests
         output.Clear("Build");
         Assert.Equal(string.Empty, output.GetText("Build"));
         Assert.Equal("other", output.GetText("General"));
+
+        // The output window comes up when activated (the wizards do so after their run).
+        output.Window.Activate();
+        Assert.True(output.Window.Visible);
       }
     }
 

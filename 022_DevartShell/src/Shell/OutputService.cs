@@ -113,6 +113,12 @@ namespace Devart.Shell
 
       public IHelpContext HelpContext { get; set; }
 
+      void IWindow.Activate()
+      {
+        Show();
+        Activate();
+      }
+
       bool IWindow.Close()
       {
         Hide();

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace Devart.Shell
@@ -37,7 +38,11 @@ namespace Devart.Shell
         StartPosition = FormStartPosition.CenterScreen, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, UseWaitCursor = true
       };
       waitForm.Controls.Add(new Label { Text = waitFormInfo.Description, AutoSize = true, Padding = new Padding(20) });
-      waitForm.Show(ServiceManager.MainWindow);
+      IWin32Window owner = ServiceManager.MainWindow;
+      if (owner.Handle == IntPtr.Zero)
+        waitForm.Show();
+      else
+        waitForm.Show(owner);
       waitForm.Update();
     }
 
