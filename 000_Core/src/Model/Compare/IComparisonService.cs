@@ -1,0 +1,6 @@
+namespace Devart.SytaTor.Compare
+{
+  public partial interface IComparisonService
+  {
+  }
+}

@@ -1,0 +1,6 @@
+namespace Devart.SytaTor.Data
+{
+  public partial interface ISqlExecutor
+  {
+  }
+}

@@ -1,0 +1,6 @@
+namespace Devart.SytaTor.DataImport.Strategies
+{
+  public partial class ColumnMappingInfo
+  {
+  }
+}

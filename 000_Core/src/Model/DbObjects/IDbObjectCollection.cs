@@ -1,0 +1,6 @@
+namespace Devart.SytaTor.DbObjects
+{
+  public partial interface IDbObjectCollection
+  {
+  }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Devart.SytaTor
+{
+  /// <summary>A connection the program keeps (parts 005, 010, 015-017, 020): its name, provider and open support.</summary>
+  public partial interface IDataConnection
+  {
+    string Name { get; }
+
+    Guid Provider { get; }
+
+    IDataConnectionSupport ConnectionSupport { get; }
+  }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace Devart.SytaTor
+{
+  /// <summary>
+  /// The connections the program keeps (used by parts 003, 005, 010, 020, fetched with
+  /// ServiceManager.GetService): the default one of a provider, one found or created from a connection string,
+  /// and the notice before one is removed. Declared only: no class of the first commit implements it; the part
+  /// that keeps the connections writes the implementation (see /work/probe/missing.tsv).
+  /// </summary>
+  [System.Runtime.InteropServices.Guid("6b7f2c1e-3a51-4f0b-9c2d-8e4a1d7b5f30")]
+  public partial interface IDataConnectionService
+  {
+    event EventHandler<ConnectionsCancelEventArgs> ConnectionRemoving;
+
+    IDataConnection GetDefaultConnection(Guid provider);
+
+    IDataConnection FindConnection(Guid provider, string connectionString, string name);
+
+    IDataConnection CreateConnection(Guid provider, string connectionString, string name, bool open, bool save);
+  }
+}

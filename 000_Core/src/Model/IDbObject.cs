@@ -1,0 +1,36 @@
+namespace Devart.SytaTor
+{
+  /// <summary>
+  /// A database object (table, view, routine, column ...) as the parts 003, 005-008, 010, 011, 017-021 read it: its type
+  /// name ("Table", "View" ...), name, owner (schema) and owning object, its connection and server, and its DDL.
+  /// Declared partial: a part that calls a further member adds it in a new partial file.
+  /// </summary>
+  public partial interface IDbObject
+  {
+    string ObjectType { get; }
+
+    string Name { get; }
+
+    string Owner { get; }
+
+    string SchemaName { get; }
+
+    string FullName { get; }
+
+    string NameWithSchema { get; }
+
+    bool IsSystem { get; }
+
+    IDbObject OwnerObject { get; }
+
+    IDataConnectionSupport ConnectionSupport { get; }
+
+    IServerInformation ServerInformation { get; }
+
+    string GetDdlText();
+
+    string GetAlterText();
+
+    string GetDropText();
+  }
+}

@@ -1,0 +1,6 @@
+namespace Devart.SytaTor
+{
+  public partial interface IProviderTypesMap
+  {
+  }
+}
