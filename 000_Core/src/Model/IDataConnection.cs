@@ -10,5 +10,13 @@ namespace Devart.SytaTor
     Guid Provider { get; }
 
     IDataConnectionSupport ConnectionSupport { get; }
+
+    string DisplayConnectionString { get; }
+
+    bool SuppressConnectForm { get; set; }
+
+    void Open();
+
+    void Close();
   }
 }

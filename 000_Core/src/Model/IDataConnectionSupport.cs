@@ -4,7 +4,8 @@ namespace Devart.SytaTor
 {
   /// <summary>
   /// An open database connection as the parts use it (003-007, 010, 015-017, 020, 021): the provider, database,
-  /// server, connection string and the connection it belongs to.
+  /// server, connection string, the connection it belongs to, its commands and scripts. The member forms are those of
+  /// 017's ExplorerNodeConnection, which implements it.
   /// </summary>
   public partial interface IDataConnectionSupport
   {
@@ -19,5 +20,23 @@ namespace Devart.SytaTor
     IDataConnection DataConnection { get; }
 
     IServerInformation ServerInformation { get; }
+
+    event EventHandler Closing;
+
+    event EventHandler StateChange;
+
+    Devart.SytaTor.Data.IDbCommandExtension CreateCommand(string commandText);
+
+    Devart.SytaTor.Data.IDbScript CreateScript(string text);
+
+    Devart.SytaTor.Data.IDbConnectionExtension LockIDbConnection(string database = null);
+
+    void UnlockIDbConnection(System.Data.IDbConnection connection, bool flag, bool otherFlag);
+
+    IDbObject FindDatabase(string name, Devart.SytaTor.Data.IDbCommandExtension command);
+
+    string[] GetDatabaseNames(bool flag);
+
+    object GetProperty(string name);
   }
 }
