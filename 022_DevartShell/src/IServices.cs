@@ -106,7 +106,21 @@ namespace Devart.Shell
     None = -1,
     // Members the program (027) uses.
     Ssms = MSSMS,
-    Console = CommandLine
+    Console = CommandLine,
+    // Members the parts (005, 008, 010, 013, 019-021) use: other names of the hosts above, and three more.
+    DevEnv = VS,
+    Devenv = VS,
+    VSIntegration = VS,
+    SqlServerManagementStudio = MSSMS,
+    SsmsPlugin = MSSMS,
+    SqlComplete = MSSMS,
+    SytaTor = Studio,
+    SytaTorIDE = Studio,
+    DevartStudio = Studio,
+    Standalone = Studio,
+    StudioExpress = 9,
+    ForceIDE = 10,
+    VS11 = 11
   }
 
   /// <summary>

@@ -327,7 +327,21 @@ namespace Devart.Shell
         GrayedCheckable = 256,
         ShowAvailabilityOnMenu = 512,
         // Member the program (027) uses.
-        RadioCheck = 1024
+        RadioCheck = 1024,
+        // Members the parts (003, 010-012, 017, 020, 023) use.
+        Default = None,
+        Hidden = DefaultInvisible,
+        Check = 2048,
+        Combo = 4096,
+        Popup = 8192,
+        New = 16384,
+        Subscribing = 32768,
+        KeyboardEnabled = 65536,
+        NoBoldText = 131072,
+        RecentlyUsed = 262144,
+        Persistent = 524288,
+        Favorite = 1048576,
+        AlternativeText = 2097152
     }
 
     /// <summary>

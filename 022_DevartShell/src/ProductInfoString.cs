@@ -85,5 +85,12 @@ public enum ProductInfoString
     Marketplace,
     CommandLinePath,
     ActivationHelp,
-    ActivationHelpName
+    ActivationHelpName,
+    // Members the parts (005, 008, 010) use.
+    Product = ProductName,
+    SqlCompleteProEdition = 200,
+    UpgradeText,
+    FFOnlyOptionPage,
+    LimitedOptionsNotificationText,
+    TeamComputingMessage1
 }

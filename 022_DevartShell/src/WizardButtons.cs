@@ -23,6 +23,9 @@ public enum WizardButtons
     FinishButton = Finish,
     SaveTemplateButton = SaveTemplate,
     SaveCommandLineButton = SaveAsCommandLine,
+    // Names the data import wizard (005) uses.
+    Forward = Next,
+    BackAndFinishButtons = Previous | Finish,
     /// <summary>
     /// All is 0x1FF, every button bit; any button added later must also be added here.
     /// </summary>

@@ -10,6 +10,17 @@ namespace Devart.Shell.Debugger
         Waiting,
         Breaking,
         Terminating,
-        Restarting
+        Restarting,
+        // Names the debugger (010) uses: four for the states above, six more.
+        None = NotStarted,
+        Preparing = Initializing,
+        Running = Executing,
+        Break = Breaking,
+        Inactive = 20,
+        Pausing,
+        Resuming,
+        Evaluating,
+        Stopped,
+        Terminated
     }
 }
