@@ -304,7 +304,9 @@ namespace Devart.Shell
         Context = Popup,
         Toolbar = ToolBar,
         MenuSubmenu = 5,
-        SubMenu = MenuSubmenu
+        SubMenu = MenuSubmenu,
+        // Members the parts (003) use.
+        CommandBar = 9
     }
 
     /// <summary>
@@ -358,7 +360,19 @@ namespace Devart.Shell
         Ok = Handled,
         NotSupported = Unhandled,
         // Member the program (027) uses.
-        Default = Handled
+        Default = Handled,
+        // Members the parts (003, 010, 012, 015, 017) use: other names of the members above, then new ones.
+        Supported = Handled,
+        Processed = Handled,
+        Done = Handled,
+        Executed = Handled,
+        Unsupported = Unhandled,
+        Unprocessed = Unhandled,
+        Ignored = Unhandled,
+        None = 8,
+        Disabled = 9,
+        IndeterminateState = 10,
+        Updated = 11
     }
 
     public enum CommandTargetType
@@ -1419,6 +1433,8 @@ namespace Devart.Shell
         Beta,
         Release,
         CTP,
+        // Members the parts (020) use.
+        Debug = 4
     }
 
     /// <summary>
@@ -1478,7 +1494,12 @@ namespace Devart.Shell
     {
         IgnoreAll = 0,
         Abort = 1,
-        Ignore = 2
+        Ignore = 2,
+        // Members the parts (020) use: other names of the members above, then new ones.
+        Continue = Ignore,
+        Stop = Abort,
+        None = 3,
+        Retry = 4
     }
     #endregion
 
@@ -1574,7 +1595,12 @@ namespace Devart.Shell
         SyntaxError = 2,
         Warning = 3,
         Info = 4,
-        ThirdPartyError = 5
+        ThirdPartyError = 5,
+        // Members the parts (005, 006, 010, 011, 020) use: other names of the members above, then new ones.
+        Error = GeneralError,
+        Message = Info,
+        Messages = Info,
+        Severe = 6
     }
 
     public interface IError
@@ -1677,7 +1703,10 @@ namespace Devart.Shell
         Specific = 5,
         System = 6,
         Miscellaneous = 7,
-        Thread = 8
+        Thread = 8,
+        // Members the parts (012) use.
+        FeatureStates = 9,
+        PluginInfo = 10
     }
 
     [Guid("A89DC0CD-E2C3-4f9d-B37F-A1E691141CFB")]

@@ -7,5 +7,7 @@ public enum NavigationStatus
     AsyncNavigation,
     NavigableBusy,
     FailHandled,
-    NotSupported
+    NotSupported,
+    // Members the parts (015) use.
+    Partial = 6
 }

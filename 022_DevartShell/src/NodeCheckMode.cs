@@ -8,5 +8,8 @@ public enum NodeCheckMode
     // Members the shell controls (024) use.
     NoCheck = None,
     CheckChildren = Recursive,
-    OnlyCheckOne = SingleNode
+    OnlyCheckOne = SingleNode,
+    // Members the parts (020) use: other names of the members above, then new ones.
+    SingleCheck = SingleNode,
+    Checkboxes = 6
 }

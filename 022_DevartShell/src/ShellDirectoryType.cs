@@ -7,5 +7,8 @@ public enum ShellDirectoryType
     /// </summary>
     ApplicationData, //like AppData\Roaming folder
     CommonApplicationData, //like ProgramData folder
-    Temp
+    Temp,
+    // Members the parts (005, 012, 023) use: other names of the members above, then new ones.
+    AppData = ApplicationData,
+    User = 3
 }

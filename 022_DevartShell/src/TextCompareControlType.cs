@@ -4,5 +4,10 @@ public enum TextCompareControlType
 {
     None,
     Source,
-    Target
+    Target,
+    // Members the parts (003) use: other names of the members above.
+    Left = Source,
+    LeftEditor = Source,
+    Right = Target,
+    RightEditor = Target
 }

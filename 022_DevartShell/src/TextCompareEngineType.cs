@@ -4,5 +4,7 @@ public enum TextCompareEngineType
 {
     Internal,
     Araxis,
-    Custom
+    Custom,
+    // Members the parts (003) use.
+    StringSyntaxHighlighting = 3
 }

@@ -68,5 +68,23 @@ public enum TextMarkerType
     UserLineWithLineOnEmptyMarker,
     UserLineWithOutlineAndDottedUnderscore,
     UserLineWithOutlineText,
-    WarningMarker
+    WarningMarker,
+    // Members the parts (010, 012, 015, 017) use.
+    BreakpointActive = 66,
+    BreakpointEnabled = 67,
+    BreakpointError = 68,
+    BreakpointHit = 69,
+    BreakpointMayNeverBeHit = 70,
+    BreakpointWarning = 71,
+    CurrentPosition = 72,
+    CurrentSideT = 73,
+    CurrentStack = 74,
+    CurrentStackFrame = 75,
+    CurrentTopFrame = 76,
+    DisabledBreakpoint = 77,
+    ErrorBreakpoint = 78,
+    SearchResult = 79,
+    SelectionContext = 80,
+    TopStackFrame = 81,
+    WarningBreakpoint = 82
 }

@@ -20,5 +20,21 @@ public enum UISequenceSteps
     ReadyToExecute = BeforeExecute,
     Execution = Progress,
     FinishPage = Finish,
-    StartAfterFinish = Restartable
+    StartAfterFinish = Restartable,
+    // Members the parts (005, 010, 011, 020) use.
+    ClosePage = 2048,
+    DebuggingParameters = 4096,
+    Execute = 8192,
+    InputObjects = 16384,
+    Last = 32768,
+    LastStep = 65536,
+    PreProcess = 131072,
+    Recording = 262144,
+    Select = 524288,
+    Step3 = 1048576,
+    Step4 = 2097152,
+    SynchProgress = 4194304,
+    Work = 8388608,
+    wssLoadTemplateMode = 16777216,
+    wssSaveTemplateMode = 33554432
 }

@@ -98,6 +98,12 @@ namespace Devart.Shell
         [StringResource(typeof(ShellSR), "SkinVs2013Blue")]
         Vs2013Blue,
         // Member the shell controls (024) use: styles from this one on are drawn without view borders.
-        IntelliJVs2015
+        IntelliJVs2015,
+        // Members the parts (003) use.
+        Dark = 39,
+        DarkMode = 40,
+        Gray = 41,
+        HighContrast = 42,
+        VS2019Light = 43
     }
 }

@@ -2,5 +2,7 @@ namespace Devart.Shell;
 
 public enum WindowsLayout
 {
-    Default, Debug
+    Default, Debug,
+    // Members the parts (017) use.
+    Edit = 2
 }

@@ -24,4 +24,13 @@ public enum WizardResultState
     Canceled = Cancel,
     Disposed = BackOut,
     Warning = HasWarnings,
+    // Members the parts (005, 010, 020) use: other names of the members above.
+    Successful = Success,
+    Ok = Success,
+    ErrorsOccurred = HasErrors,
+    WithErrors = HasErrors,
+    WarningsOccurred = HasWarnings,
+    WithWarning = HasWarnings,
+    AbortedByUser = Aborted,
+    ExecutionFailed = Failure
 }

@@ -6,6 +6,12 @@ namespace Devart.Shell.Debugger
         Break,
         BreakpointHit,
         Exception,
-        Finished
+        Finished,
+        // Members the parts (010, 011) use: other names of the members above, then new ones.
+        Breakpoint = BreakpointHit,
+        Step = StepComplete,
+        Created = 5,
+        EntryPoint = 6,
+        Other = 7
     }
 }

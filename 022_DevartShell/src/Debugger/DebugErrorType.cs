@@ -5,6 +5,19 @@ namespace Devart.Shell.Debugger
         Information,
         General,
         SoftTermination,
-        Critical
+        Critical,
+        // Members the parts (010, 011) use: other names of the members above, then new ones.
+        Info = Information,
+        Generic = General,
+        Fatal = Critical,
+        Database = 4,
+        Debug = 5,
+        Debuggee = 6,
+        ExecutionPrepare = 7,
+        Internal = 8,
+        Invalid = 9,
+        NotSupported = 10,
+        Process = 11,
+        Unknown = 12
     }
 }

@@ -9,5 +9,10 @@ public enum XmlStorageNamingConvention
     /// <summary>
     /// Names are serialized in inner XML tags.
     /// </summary>
-    Tag
+    Tag,
+    // Members the parts (005) use.
+    Camel = 2,
+    FirstLower = 3,
+    Normalized = 4,
+    PropertyName = 5
 }

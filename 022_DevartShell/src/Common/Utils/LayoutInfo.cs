@@ -17,5 +17,7 @@ public enum LayoutInfo
     // Members the shell controls (024) use.
     StickPosition = Location,
     StickSize = Size,
-    DontOverwrite = 8
+    DontOverwrite = 8,
+    // Members the parts (010) use.
+    NoTiling = 16
 }

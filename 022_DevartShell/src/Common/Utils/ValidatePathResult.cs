@@ -17,5 +17,22 @@ public enum ValidatePathResult
     FileExists = FileAlreadyExist,
     FileNotExists = FileNotExist,
     InvalidFileNameChars = InvalidFileName,
-    InvalidFolderNameChars = InvalidFolder
+    InvalidFolderNameChars = InvalidFolder,
+    // Members the parts (005, 020) use: other names of the members above, then new ones.
+    OK = Done,
+    Ok = Done,
+    FileExist = FileAlreadyExist,
+    FileNotFound = FileNotExist,
+    FolderNotExists = FolderNotExist,
+    FolderDoesNotExist = FolderNotExist,
+    DirectoryNotFound = FolderNotExist,
+    InvalidFolderName = InvalidFolder,
+    InvalidFolderPath = InvalidFolder,
+    InvalidFilePath = InvalidFileName,
+    Folder = 32,
+    InvalidPath = 64,
+    IsExistingPath = 128,
+    OkButEmpty = 256,
+    PathNotFound = 512,
+    PathOrName = 1024
 }

@@ -14,6 +14,8 @@ namespace Crownwood.DotNetMagic.Controls
 		/// <summary>Always show the scrollbar</summary>
 		Always,
 		/// <summary>Show the scrollbar only when required</summary>
-		WhenNeeded
+		WhenNeeded,
+		// Members the parts (003) use: other names of the members above.
+		Auto = WhenNeeded
 	}
 }
