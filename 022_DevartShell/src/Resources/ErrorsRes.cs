@@ -22,5 +22,13 @@ namespace Devart.Shell
     public static string InvalidFolderName { get { return "The folder name contains invalid characters: {0}"; } }
     public static string InvalidValue { get { return "Invalid value."; } }
     public static string OutOfMemoryMessage { get { return "There is not enough memory to complete the operation."; } }
+    // Keys the parts (003, 005, 012) use.
+    public static string CmdLineUnknownSwitch { get { return "Cmd line unknown switch: {0}"; } }
+    public static string EmptyConnectionString { get { return "Empty connection string"; } }
+    public static string ErrorWhileWorkingWithFile { get { return "Error while working with file: {0} {1}"; } }
+    public static string FeatureNotSupported { get { return "Feature not supported"; } }
+    public static string FileNameIsEmpty { get { return "File name is empty"; } }
+    public static string FileSizeTooLarge { get { return "File size too large: {0}"; } }
+    public static string NoProgramAssociated { get { return "No program associated: {0}"; } }
   }
 }

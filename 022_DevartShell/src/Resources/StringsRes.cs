@@ -18,5 +18,8 @@ namespace Devart.Shell
     public static string NotFoundStatus { get { return "(not found)"; } }
     public static string PassedEnd { get { return "(passed the end of the document)"; } }
     public static string TreeNodeLoading { get { return "Loading"; } }
+    // Keys the parts (003, 005, 020) use.
+    public static string DoNotShowMessageAgain { get { return "Do not show message again"; } }
+    public static string Log_AppNameFormat { get { return "App name format: {0}"; } }
   }
 }

@@ -14,5 +14,8 @@ namespace Devart.Shell
     public static string InvalidFolderName { get { return "The folder name is not valid."; } }
     public static string LogFileError { get { return "Error: {0}"; } }
     public static string PropertiesCaption { get { return "Properties"; } }
+    // Keys the parts (005) use.
+    public static string ConfirmReplaceFilesInFolder { get { return "Confirm replace files in folder"; } }
+    public static string EmptyFileName { get { return "Empty file name"; } }
   }
 }
