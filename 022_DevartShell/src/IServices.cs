@@ -120,7 +120,8 @@ namespace Devart.Shell
     Standalone = Studio,
     StudioExpress = 9,
     ForceIDE = 10,
-    VS11 = 11
+    VS11 = 11,
+    Stand_Alone = Studio
   }
 
   /// <summary>

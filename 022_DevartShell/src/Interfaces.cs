@@ -1600,7 +1600,12 @@ namespace Devart.Shell
         Error = GeneralError,
         Message = Info,
         Messages = Info,
-        Severe = 6
+        Severe = 6,
+        Catastrophe = 10,
+        Debug = 11,
+        Internal = 12,
+        Note = 13,
+        Other = 14
     }
 
     public interface IError

@@ -22,5 +22,7 @@ public enum MessageIcon
     /// Success is 80, which equals Question | Warning | Information bitwise, so it must not be
     /// tested as a flag.
     /// </summary>
-    Success = 80
+    Success = 80,
+    // Members the parts (010) use: other names of the members above, then new ones.
+    ButtonFirst = 0
 }

@@ -23,5 +23,9 @@ public enum SaveOptions
     /// <summary>
     /// BehaviorMask covers bits 8 to 30; bit 31 stays clear so the mask remains a positive int.
     /// </summary>
-    BehaviorMask = 2147483392 // 0x7FFFFF00
+    BehaviorMask = 2147483392, // 0x7FFFFF00
+    // Members the parts (010) use: other names of the members above, then new ones.
+    Asking = Prompt,
+    None = NoSave,
+    SaveIfDirty = 1024
 }

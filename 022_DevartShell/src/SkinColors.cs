@@ -84,5 +84,11 @@ public enum SkinColors
     ToolWindowCaption = 76,
     ToolWindowCaptionText = 77,
     ToolWindowNavBarCaption = 78,
-    VisualStudio2015EditorViewBackground = 79
+    VisualStudio2015EditorViewBackground = 79,
+    Auto = AutoColor,
+    ControlBackColor = Control,
+    ControlForeColor = ControlText,
+    InfoBackground = Info,
+    InfoForeground = InfoText,
+    Empty = 80
 }

@@ -131,5 +131,7 @@ namespace Devart.SytaTor
     public static string SqlDocument_ExecutionStarted { get { return "Execution started: {0}"; } }
     public static string TableAlreadyExists { get { return "Table already exists: {0}"; } }
     public static string UserAbort { get { return "User abort"; } }
+    // Keys the parts (005) use.
+    public static string Import { get { return "Import"; } }
   }
 }

@@ -94,5 +94,14 @@ namespace Devart.Shell
     public static string ViewOptions { get { return "View options"; } }
     public static string Warning { get { return "Warning: {0}"; } }
     public static string XmlFileFilter { get { return "XML files (*.xml)|*.xml|All files (*.*)|*.*"; } }
+    // Keys the parts (003, 007, 020) use.
+    public static string AggregateFunctionAF { get { return "Aggregate function AF"; } }
+    public static string AssemblyScalarFunctionFS { get { return "Assembly scalar function FS"; } }
+    public static string AssemblyTableValuedFunctionFT { get { return "Assembly table valued function FT"; } }
+    public static string Column { get { return "Column"; } }
+    public static string InlineTableValuedFunctionIF { get { return "Inline table valued function IF"; } }
+    public static string Objects { get { return "Objects"; } }
+    public static string ScalarFunctionFN { get { return "Scalar function FN"; } }
+    public static string TableValuedFunctionTF { get { return "Table valued function TF"; } }
   }
 }

@@ -5,6 +5,13 @@ namespace Devart.Shell.Wizards
   {
     Bar,
     DoubleBar,
-    Circle
+    Circle,
+    // Members the parts (005, 010) use: other names of the members above, then new ones.
+    Standard = Bar,
+    Percent = Bar,
+    Objects = Bar,
+    Rows = Bar,
+    RecordsOfCurrentObject = DoubleBar,
+    None = 3
   }
 }

@@ -34,5 +34,6 @@ public enum ValidatePathResult
     IsExistingPath = 128,
     OkButEmpty = 256,
     PathNotFound = 512,
-    PathOrName = 1024
+    PathOrName = 1024,
+    FolderNotFound = FolderNotExist
 }
