@@ -1,6 +1,36 @@
+using System;
+using Devart.Shell;
+
 namespace Devart.SytaTor
 {
-  public partial interface IAsyncSqlOperation
+  /// <summary>
+  /// An asynchronous run of SQL on a connection support (parts 003, 006, 010, 020): the shell's asynchronous operation
+  /// with its SQL, database and paging, raising ShowData with the result tables and StatementExecuting per statement.
+  /// </summary>
+  public partial interface IAsyncSqlOperation : IAsyncOperation
   {
+    IDataConnectionSupport ConnectionSupport { get; set; }
+
+    string Database { get; set; }
+
+    string Moniker { get; set; }
+
+    string Sql { get; set; }
+
+    string FragmentText { get; set; }
+
+    int PageOffset { get; set; }
+
+    int PageLength { get; set; }
+
+    bool NavigateToError { get; set; }
+
+    void SetProperty(string name, object value);
+
+    void TryDispose();
+
+    event EventHandler<ShowDataEventArgs> ShowData;
+
+    event EventHandler<StatementExecutingEventArgs> StatementExecuting;
   }
 }

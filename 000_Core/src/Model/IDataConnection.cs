@@ -13,10 +13,16 @@ namespace Devart.SytaTor
 
     string DisplayConnectionString { get; }
 
+    string DisplayText { get; }
+
     bool SuppressConnectForm { get; set; }
 
     void Open();
 
     void Close();
+
+    bool IsValid { get; }
+
+    System.Drawing.Image Image { get; }
   }
 }

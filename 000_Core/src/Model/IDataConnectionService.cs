@@ -13,6 +13,10 @@ namespace Devart.SytaTor
   {
     event EventHandler<ConnectionsCancelEventArgs> ConnectionRemoving;
 
+    event EventHandler<IDataConnection> ConnectionRemoved;
+
+    int Count { get; }
+
     IDataConnection GetDefaultConnection(Guid provider);
 
     IDataConnection FindConnection(Guid provider, string connectionString, string name);

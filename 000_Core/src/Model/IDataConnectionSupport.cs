@@ -38,5 +38,43 @@ namespace Devart.SytaTor
     string[] GetDatabaseNames(bool flag);
 
     object GetProperty(string name);
+
+    SchemaType SchemaType { get; set; }
+
+    bool SupportKillIDbConnection { get; }
+
+    bool PromptForPassword { get; }
+
+    Devart.Shell.IHierarchy Hierarchy { get; }
+
+    void Open();
+
+    System.Threading.Tasks.Task OpenAsync(System.Threading.CancellationToken cancellationToken);
+
+    void OpenFromAsyncOperation(Devart.Shell.IAsyncOperation operation);
+
+    void Ping();
+
+    bool IsFatalError(Exception exception);
+
+    bool LoginEquivalentTo(string connectionString);
+
+    string GetDefaultName();
+
+    System.Collections.Generic.Dictionary<string, string> GetSecurityInfo();
+
+    void ChangeDatabase(System.Data.IDbConnection connection, string database);
+
+    Devart.SytaTor.Data.IDbConnectionExtension CreateIDbConnection();
+
+    void RemoveIDbConnection(System.Data.IDbConnection connection);
+
+    void KillIDbConnection(System.Data.IDbConnection connection);
+
+    void KillIDbConnectionAsync(System.Data.IDbConnection connection, Action<object[]> callback, object[] args);
+
+    Devart.SytaTor.Data.IDbDataTable CreateDataTable();
+
+    IDbObject CreateObjectByType(string typeName, bool firstFlag, bool secondFlag, bool thirdFlag, string name, params string[] types);
   }
 }

@@ -32,5 +32,16 @@ namespace Devart.SytaTor
     string GetAlterText();
 
     string GetDropText();
+
+    DbObjectState ObjectState { get; set; }
+
+    /// <summary>Reads the object's definition from the server; <paramref name="full"/> reads every group.</summary>
+    void Describe(bool full, Devart.Shell.IAsyncOperation operation = null);
+
+    /// <summary>Reads the named groups of the definition ("General", "Columns", "Constraints", "Indexes" ...).</summary>
+    void PartialDescribe(bool full, params string[] groups);
+
+    /// <summary>A copy of the object, owned by <paramref name="owner"/> (null: the same owner).</summary>
+    IDbObject CloneTo(IDbObject owner);
   }
 }

@@ -6,5 +6,9 @@ namespace Devart.SytaTor
     string Name { get; }
 
     IDbObjectReference Parent { get; }
+
+    DbObjectType Type { get; }
+
+    string Description { get; }
   }
 }

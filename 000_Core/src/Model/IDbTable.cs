@@ -6,5 +6,15 @@ namespace Devart.SytaTor
   public partial interface IDbTable : IDbObject
   {
     IList<IDbColumn> Columns { get; }
+
+    System.Collections.IList Constraints { get; }
+
+    System.Collections.IList Indexes { get; }
+
+    System.Collections.IList Triggers { get; }
+
+    IDbColumn CreateColumn();
+
+    void Describe(string[] groups, bool full, Devart.Shell.IAsyncOperation operation);
   }
 }
