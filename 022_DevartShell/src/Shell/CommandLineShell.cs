@@ -243,6 +243,8 @@ namespace Devart.Shell
           return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), parameters.ConfigFolderName ?? ApplicationName);
         case ShellDirectoryType.CommonApplicationData:
           return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), parameters.ConfigFolderName ?? ApplicationName);
+        case ShellDirectoryType.User:
+          return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), parameters.ConfigFolderName ?? ApplicationName);
         default:
           return Path.GetTempPath();
       }

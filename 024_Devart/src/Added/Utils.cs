@@ -8,7 +8,7 @@ using Microsoft.Win32;
 namespace Devart.Shell.Common.Utils
 {
   /// <summary>Keeps a window's place and size in the registry between runs.</summary>
-  public static class RegUtils
+  public static partial class RegUtils
   {
     /// <summary>
     /// Reads the window's stored bounds under HKCU\keyPath and applies the parts layout names

@@ -9,7 +9,7 @@ namespace Devart.Shell.Common.Utils
   /// <summary>
   /// File and folder helpers of the shell.
   /// </summary>
-  public static class FileUtils
+  public static partial class FileUtils
   {
     /// <summary>
     /// baseFileName + extension when no such file exists, otherwise baseFileName + n + extension
@@ -37,11 +37,31 @@ namespace Devart.Shell.Common.Utils
     /// </summary>
     public static Encoding GetFileEncoding(string fileName)
     {
-      byte[] bom = new byte[4];
-      int read;
       using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-        read = stream.Read(bom, 0, bom.Length);
+        return GetEncoding(stream);
+    }
 
+    /// <summary>
+    /// Encoding of a stream from the byte order mark at its current position; a seekable stream is set back to where it
+    /// was.
+    /// </summary>
+    public static Encoding GetEncoding(Stream stream)
+    {
+      long position = stream.CanSeek ? stream.Position : 0;
+      byte[] bom = new byte[4];
+      int read = 0, count;
+      while (read < bom.Length && (count = stream.Read(bom, read, bom.Length - read)) > 0)
+        read += count;
+      if (stream.CanSeek)
+        stream.Position = position;
+      Array.Resize(ref bom, read);
+      return GetEncoding(bom);
+    }
+
+    /// <summary>Encoding named by the byte order mark at the start of bom; without one, the system's default (ANSI).</summary>
+    public static Encoding GetEncoding(byte[] bom)
+    {
+      int read = bom.Length;
       if (read >= 4 && bom[0] == 0xFF && bom[1] == 0xFE && bom[2] == 0 && bom[3] == 0)
         return Encoding.UTF32;
       if (read >= 3 && bom[0] == 0xEF && bom[1] == 0xBB && bom[2] == 0xBF)
@@ -51,6 +71,34 @@ namespace Devart.Shell.Common.Utils
       if (read >= 2 && bom[0] == 0xFE && bom[1] == 0xFF)
         return Encoding.BigEndianUnicode;
       return Encoding.Default;
+    }
+
+    /// <summary>The name with each character that a file name may not hold replaced by '_'.</summary>
+    public static string ValidateDocumentName(string name)
+    {
+      if (string.IsNullOrEmpty(name))
+        return name;
+      char[] invalid = Path.GetInvalidFileNameChars();
+      return new string(name.Select(c => Array.IndexOf(invalid, c) >= 0 ? '_' : c).ToArray());
+    }
+
+    /// <summary>Splits a path into its folder (empty when it has none) and its file name.</summary>
+    public static void DecomposePath(string path, out string directory, out string name)
+    {
+      directory = string.IsNullOrEmpty(path) ? string.Empty : Path.GetDirectoryName(path) ?? string.Empty;
+      name = string.IsNullOrEmpty(path) ? string.Empty : Path.GetFileName(path);
+    }
+
+    /// <summary>The absolute path of a path that may hold environment variables or be relative to the current folder.</summary>
+    public static string GetFullPhysicalPath(string path)
+    {
+      return Path.GetFullPath(Environment.ExpandEnvironmentVariables(path));
+    }
+
+    /// <summary>The absolute path of fileName in folder.</summary>
+    public static string GetFullPhysicalPath(string folder, string fileName)
+    {
+      return Path.Combine(GetFullPhysicalPath(folder), fileName);
     }
 
     public static void ClearReadOnlyAttribute(string fileName)
