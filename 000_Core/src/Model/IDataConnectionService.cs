@@ -8,7 +8,7 @@ namespace Devart.SytaTor
   /// and the notice before one is removed. Declared only: no class of the first commit implements it; the part
   /// that keeps the connections writes the implementation (see /work/probe/missing.tsv).
   /// </summary>
-  [System.Runtime.InteropServices.Guid("6b7f2c1e-3a51-4f0b-9c2d-8e4a1d7b5f30")]
+  [System.Runtime.InteropServices.Guid("b5bfe6ee-e083-4c5a-bf92-3f5ba34376a7")]
   public partial interface IDataConnectionService
   {
     event EventHandler<ConnectionsCancelEventArgs> ConnectionRemoving;

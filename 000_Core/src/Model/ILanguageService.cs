@@ -1,0 +1,13 @@
+namespace Devart.SytaTor
+{
+  /// <summary>
+  /// The SQL language service of a provider (parts 003, 005, 006, 008, 010, 012, 015; fetched with
+  /// ServiceManager.GetService, or created by IDatabaseProvider.CreateObject("LanguageService")): the code source that
+  /// SQL editors work on.
+  /// </summary>
+  [System.Runtime.InteropServices.Guid("cba01782-2b3b-4647-96ed-b07dbf55ceaa")]
+  public partial interface ILanguageService
+  {
+    Devart.Shell.LanguageService.ICodeSource CreateSource();
+  }
+}
