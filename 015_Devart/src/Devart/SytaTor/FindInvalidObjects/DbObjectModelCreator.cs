@@ -1,4 +1,5 @@
 using System.Collections.Specialized;
+using Devart.SytaTor.Data;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.FindInvalidObjects.Interfaces;
 using Devart.Shell;

@@ -117,7 +117,7 @@ namespace Devart.SytaTor.FindInvalidObjects
 
 			// The window learns its connection and selection through this event, so it is
 			// published before the window is activated.
-			ServiceManager.Events.GetEvent<ConnectionContextChanged>().Publish(new ConnectionContextChangedEventArgs { Connection = connection, SelectedObjects = selected });
+			ServiceManager.Events.GetEvent<FindInvalidObjectsRequestedEvent>().Publish(new FindInvalidObjectsRequest { Connection = connection, Databases = selected });
 			((IWindow)window).Activate();
 
 			status = CommandStatus.Ok;
