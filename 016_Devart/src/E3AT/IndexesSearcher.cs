@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading;
 using Devart.SytaTor;
 using Devart.SytaTor.FindInvalidObjects;
+using Devart.SytaTor.FindInvalidObjects.SqlServer;
+using Devart.SytaTor.FindInvalidObjects.SqlServer.Invalidators;
 using Devart.SytaTor.FindInvalidObjects.Models;
 using Devart.SytaTor.FindInvalidObjects.Srategies.FastStrategy;
 using Devart.SytaTor.Utils;
@@ -14,11 +16,11 @@ namespace E3AT
     /// <summary>
     /// Finds broken indexes 
     /// </summary>
-    internal class IndexesSearcher : r3FO
+    internal class IndexesSearcher : InvalidObject
     {
         public IndexesSearcher(IIocContainer container) : base(container)
         {
-            this.o3Fa(FindInvalidObjectsSR.SearcherNameIndexes);
+            this.CurrentProgressName(FindInvalidObjectsSR.SearcherNameIndexes);
         }
 
         /// <summary>
@@ -48,7 +50,7 @@ namespace E3AT
                     continue;
                 }
 
-                var objectRefs = r3AV.r3AD(this.u3FM(), database, "dbo", source);
+                var objectRefs = SqlStatementBlockHelper.GetExecSqlReferences(this.Container(), database, "dbo", source);
                 foreach (var objectRef in objectRefs)
                 {
                     // Only references resolved as indexes are checked.
@@ -86,8 +88,8 @@ WHERE name = '{0}'
                         };
 
 
-                        x3FB.Add(o);
-                        k3F4(o);
+                        invalidObjects.Add(o);
+                        recalculateErrorPosition(o);
                     }
                 }
             }

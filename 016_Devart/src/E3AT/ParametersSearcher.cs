@@ -7,6 +7,8 @@ using System.Text;
 using System.Threading;
 using Devart.SytaTor;
 using Devart.SytaTor.FindInvalidObjects;
+using Devart.SytaTor.FindInvalidObjects.SqlServer;
+using Devart.SytaTor.FindInvalidObjects.SqlServer.Invalidators;
 using Devart.SytaTor.FindInvalidObjects.Models;
 using Devart.SytaTor.FindInvalidObjects.Srategies.FastStrategy;
 using Devart.SytaTor.Utils;
@@ -17,11 +19,11 @@ namespace E3AT
     /// <summary>
     /// Finds invalid arguments passed to Functions and Stored Procedures
     /// </summary>
-    internal class ParametersSearcher : r3FO
+    internal class ParametersSearcher : InvalidObject
     {
         public ParametersSearcher(IIocContainer container) : base(container)
         {
-            this.o3Fa(FindInvalidObjectsSR.SearcherNameParameters);
+            this.CurrentProgressName(FindInvalidObjectsSR.SearcherNameParameters);
         }
 
         /// <summary>
@@ -60,7 +62,7 @@ namespace E3AT
 
                 // Names without a schema in the source resolve against "dbo", not the module's own
                 // schema.
-                var objectRefs = r3AV.r3AD(this.u3FM(), database, "dbo", source);
+                var objectRefs = SqlStatementBlockHelper.GetExecSqlReferences(this.Container(), database, "dbo", source);
                 foreach (var objectRef in objectRefs)
                 {
                     if (cancellationToken.IsCancellationRequested)
@@ -135,12 +137,12 @@ WHERE object_id = object_id('{objectRef.Name?.Replace("'", "''")}')
                         item.Errors.Add(error);
                     }
 
-                    // Evaluated after every reference, so a module with one error is added to x3FB
+                    // Evaluated after every reference, so a module with one error is added to invalidObjects
                     // and passed to k3F4 again for each later reference.
                     if (item.Errors.Count > 0)
                     {
-                        x3FB.Add(item);
-                        this.k3F4(item);
+                        invalidObjects.Add(item);
+                        this.recalculateErrorPosition(item);
                     }
 
                 }

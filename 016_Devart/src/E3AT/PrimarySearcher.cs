@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Devart.SytaTor;
 using Devart.SytaTor.FindInvalidObjects;
+using Devart.SytaTor.FindInvalidObjects.SqlServer;
 using Devart.SytaTor.FindInvalidObjects.Models;
 using Devart.SytaTor.FindInvalidObjects.Srategies.FastStrategy;
 using Devart.SytaTor.Utils;
@@ -25,11 +26,11 @@ namespace E3AT
     /// 2 - actively involved into compiling process and not refreshed since.
     /// </para>
     /// </summary>
-    internal class PrimarySearcher : r3FO
+    internal class PrimarySearcher : InvalidObject
     {
         public PrimarySearcher(IIocContainer container) : base(container)
         {
-            this.o3Fa(FindInvalidObjectsSR.SearcherNamePrimary);
+            this.CurrentProgressName(FindInvalidObjectsSR.SearcherNamePrimary);
         }
 
         /// <summary>
@@ -39,17 +40,17 @@ namespace E3AT
         internal override void Search(CancellationToken cancellationToken, string database, FindInvalidObjectParameters searchParameters, IList<InvalidObjectModel> results, IProgress<InvalidObjectProgressEventArgs> progress)
         {
             this.SearchInvalidReferences(cancellationToken, database, searchParameters, results);
-            this.g3Fe(progress);
+            this.ProcessReport(progress);
 
             this.RefreshModules(cancellationToken, database, searchParameters, results);
-            this.g3Fe(progress);
+            this.ProcessReport(progress);
         }
 
         private void SearchInvalidReferences(CancellationToken cancellationToken, string database, FindInvalidObjectParameters searchParameters, IList<InvalidObjectModel> results)
         {
             // Each type code becomes a quoted literal for the IN list, with embedded quotes
             // doubled.
-            var typeSpec = string.Join(",", t3F6.g3Fy(searchParameters.ObjectTypes).Select(x => string.Format("'{0}'", x?.Replace("'", "''"))));
+            var typeSpec = string.Join(",", ObjectTypeConverter.Convert(searchParameters.ObjectTypes).Select(x => string.Format("'{0}'", x?.Replace("'", "''"))));
 
             // Collects modules with unresolved references first, then, with NOT IN against
             // #objects, adds the remaining non-schema-bound, unencrypted modules without an error,
@@ -154,7 +155,7 @@ WHERE obj_type in ({typeSpec})
 
                     var objId = reader.GetInt32(reader.GetOrdinal("obj_id"));
                     var fullObjName = reader.GetString(reader.GetOrdinal("full_obj_name"));
-                    var objType = t3F6.V3Fd(reader.GetString(reader.GetOrdinal("obj_type")).Trim());
+                    var objType = ObjectTypeConverter.Convert2Source(reader.GetString(reader.GetOrdinal("obj_type")).Trim());
                     // Rows from the second insert carry NULL here; an empty message yields no
                     // error, so such modules are later refreshed.
                     var brokenObjName = reader.GetString(reader.GetOrdinal("broken_obj_name"));
@@ -169,7 +170,7 @@ WHERE obj_type in ({typeSpec})
                         Errors = !string.IsNullOrEmpty(errMessage) ? new List<InvalidObjectError>() { new InvalidObjectError() { Message = errMessage, BrokenObjectName = brokenObjName } } : new List<InvalidObjectError>(),
                         SourceText = source
                     };
-                    foreach (var item in U3FS(fullObjName))
+                    foreach (var item in GetParts(fullObjName))
                     {
                         o.FullNameParts.Add(item.Item1, item.Item2);
                     }
@@ -177,7 +178,7 @@ WHERE obj_type in ({typeSpec})
                     {
                         // Requires U3FS to have produced "database" and "schema" keys, or the
                         // indexer throws.
-                        foreach (var item in h3FN(err.BrokenObjectName, o.FullNameParts["database"], o.FullNameParts["schema"]))
+                        foreach (var item in GetObjectParts(err.BrokenObjectName, o.FullNameParts["database"], o.FullNameParts["schema"]))
                         {
                             err.BrokenObjectNameParts.Add(item.Item1, item.Item2);
                         }
@@ -187,8 +188,8 @@ WHERE obj_type in ({typeSpec})
 
                     if (o.Errors.Count > 0)
                     {
-                        x3FB.Add(o);
-                        k3F4(o);
+                        invalidObjects.Add(o);
+                        recalculateErrorPosition(o);
                     }
                 }
             }, database);
@@ -201,7 +202,7 @@ WHERE obj_type in ({typeSpec})
         private void RefreshModules(CancellationToken cancellationToken, string database, FindInvalidObjectParameters searchParameters, IList<InvalidObjectModel> results)
         {
             // Used to double the quotes in each name before it is placed in a string literal.
-            var idents = IocContainerExtentions.Resolve<ISchemaObjectNameConverter>(this.u3FM());
+            var idents = IocContainerExtentions.Resolve<ISchemaObjectNameConverter>(this.Container());
 
             foreach (var item in results)
             {
@@ -293,14 +294,14 @@ END CATCH
                         // already holds.
                         foreach (var err2 in item.Errors)
                         {
-                            foreach (var item2 in h3FN(err2.BrokenObjectName, item.FullNameParts["database"], item.FullNameParts["schema"]))
+                            foreach (var item2 in GetObjectParts(err2.BrokenObjectName, item.FullNameParts["database"], item.FullNameParts["schema"]))
                             {
                                 err2.BrokenObjectNameParts.Add(item2.Item1, item2.Item2);
                             }
                         }
 
-                        x3FB.Add(item);
-                        this.k3F4(item);
+                        invalidObjects.Add(item);
+                        this.recalculateErrorPosition(item);
                     }
                 }, database);
             }

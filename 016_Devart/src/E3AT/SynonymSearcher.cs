@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using Devart.SytaTor;
 using Devart.SytaTor.FindInvalidObjects;
+using Devart.SytaTor.FindInvalidObjects.SqlServer;
 using Devart.SytaTor.FindInvalidObjects.Models;
 using Devart.SytaTor.FindInvalidObjects.Srategies.FastStrategy;
 using Devart.SytaTor.Utils;
@@ -16,12 +17,12 @@ namespace E3AT
     /// <summary>
     /// Searches broken links in synonyms i.e. links to the non existing objects
     /// </summary>
-    internal class SynonymSearcher : r3FO
+    internal class SynonymSearcher : InvalidObject
     {
         public SynonymSearcher(IIocContainer container)
           : base(container)
         {
-            this.o3Fa(FindInvalidObjectsSR.SearcherNameSynonym);
+            this.CurrentProgressName(FindInvalidObjectsSR.SearcherNameSynonym);
         }
 
         /// <summary>
@@ -30,7 +31,7 @@ namespace E3AT
         internal override void Search(CancellationToken cancellationToken, string database, FindInvalidObjectParameters searchParameters, IList<InvalidObjectModel> results, IProgress<InvalidObjectProgressEventArgs> progress)
         {
             this.SearchBrokenSynonyms(cancellationToken, database, searchParameters, results);
-            this.g3Fe(progress);
+            this.ProcessReport(progress);
         }
 
         private void SearchBrokenSynonyms(CancellationToken cancellationToken, string database, FindInvalidObjectParameters searchParameters, IList<InvalidObjectModel> results)
@@ -98,7 +99,7 @@ WHERE OBJECT_ID(
                        },
                         SourceText = source
                     };
-                    foreach (var item in U3FS(fullName))
+                    foreach (var item in GetParts(fullName))
                     {
                         o.FullNameParts.Add(item.Item1, item.Item2);
                     }
@@ -106,7 +107,7 @@ WHERE OBJECT_ID(
                     {
                         // Relies on U3FS having supplied "database" and "schema" keys; the indexer
                         // throws otherwise.
-                        foreach (var item in h3FN(err.BrokenObjectName, o.FullNameParts["database"], o.FullNameParts["schema"]))
+                        foreach (var item in GetObjectParts(err.BrokenObjectName, o.FullNameParts["database"], o.FullNameParts["schema"]))
                         {
                             err.BrokenObjectNameParts.Add(item.Item1, item.Item2);
                         }
@@ -116,8 +117,8 @@ WHERE OBJECT_ID(
 
                     if (o.Errors.Count > 0)
                     {
-                        x3FB.Add(o);
-                        k3F4(o);
+                        invalidObjects.Add(o);
+                        recalculateErrorPosition(o);
                     }
                 }
             }, database);

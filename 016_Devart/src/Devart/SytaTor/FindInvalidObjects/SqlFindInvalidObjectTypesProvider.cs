@@ -61,7 +61,7 @@ namespace Devart.SytaTor.FindInvalidObjects
 
         public IEnumerable<string> GetObjectTypes()
         {
-            return InvalidObject.GetTypes();
+            return SqlServer.ObjectTypeConverter.ObjectTypes();
         }
     }
 }

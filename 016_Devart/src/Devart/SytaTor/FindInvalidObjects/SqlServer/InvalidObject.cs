@@ -15,7 +15,7 @@ using Devart.Shell;
 
 namespace Devart.SytaTor.FindInvalidObjects.SqlServer
 {
-    internal abstract class InvalidObject
+    internal abstract partial class InvalidObject
     {
         protected IList<InvalidObjectModel> invalidObjects;
         protected TextCache tokCache;
@@ -89,7 +89,7 @@ namespace Devart.SytaTor.FindInvalidObjects.SqlServer
             string brokenObjName = model.Errors[0].BrokenObjectName;
             // The "database" and "schema" keys must exist in BrokenObjectNameParts, or the indexer
             // throws.
-            model.Errors[0].Position = InvalidObjectSearchStrategyOnServer.FindObjectPosition(Container(), model.Errors[0].BrokenObjectNameParts["database"], model.Errors[0].BrokenObjectNameParts["schema"], sqlText, brokenObjName);
+            model.Errors[0].Position = Invalidators.SqlStatementBlockHelper.GetFragment(Container(), model.Errors[0].BrokenObjectNameParts["database"], model.Errors[0].BrokenObjectNameParts["schema"], sqlText, brokenObjName);
         }
         /// <summary>
         /// This method is task to parse full name of a database object

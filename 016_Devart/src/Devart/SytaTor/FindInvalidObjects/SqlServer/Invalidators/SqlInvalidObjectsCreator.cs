@@ -5,7 +5,6 @@ using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.FindInvalidObjects.Interfaces;
 using Devart.SytaTor.FindInvalidObjects.SqlServer.Interfaces;
-using Devart.SytaTor.SqlSyntax;
 using Devart.Shell;
 
 namespace Devart.SytaTor.FindInvalidObjects.SqlServer.Invalidators

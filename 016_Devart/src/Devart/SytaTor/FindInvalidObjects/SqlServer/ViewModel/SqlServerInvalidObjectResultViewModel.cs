@@ -53,7 +53,7 @@ namespace Devart.SytaTor.FindInvalidObjects.SqlServer.ViewModel
             gridView.Columns["Database"].FilterMode = ColumnFilterMode.DisplayText;
 
             RepositoryItemImageComboBox repoObject = (RepositoryItemImageComboBox)gridView.Columns["Type"].ColumnEdit;
-            var types = InvalidObject.GetTypes();
+            var types = ObjectTypeConverter.ObjectTypes();
             List<DevExpress.XtraEditors.Controls.ImageComboBoxItem> objectList = new List<DevExpress.XtraEditors.Controls.ImageComboBoxItem>(types.Count());
             foreach (var type in types)
             {

@@ -100,10 +100,10 @@ namespace Devart.SytaTor.FindInvalidObjects.Srategies.FastStrategy
         {
             return new List<IInvalidObjectsInvalidator>
             {
-                new InvalidViewBodyInvalidator(container),
-                new InvalidTriggerModuleInvalidator(container),
-                new InvalidStatementBlockInvalidator(container),
-                new InvalidTemporaryTableInvalidator(container)
+                new E3AT.PrimarySearcher(container),
+                new E3AT.SynonymSearcher(container),
+                new E3AT.ParametersSearcher(container),
+                new E3AT.IndexesSearcher(container)
             };
         }
     }
