@@ -295,7 +295,7 @@ namespace Devart.SytaTor.FindInvalidObjects.SqlServer.Actions
                 {
                     if (_builder[_position] == '\r' || _builder[_position] == '\n')
                     {
-                        if (_position + 1 < _builder.Length && _builder[_position + 1] == '\n')
+                        if (_builder[_position] == '\r' && _position + 1 < _builder.Length && _builder[_position + 1] == '\n')
                             _position++;
                         _shift++;
                     }

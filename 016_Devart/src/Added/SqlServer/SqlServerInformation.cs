@@ -1,0 +1,45 @@
+using System;
+using Devart.Shell;
+
+namespace Devart.SytaTor.SqlServer
+{
+  /// <summary>
+  /// What a SQL Server connection knows of its server: the provider, the version ("15.00.2000" gives 15002000), and the
+  /// script separator between batches.
+  /// </summary>
+  public class SqlServerInformation : IServerInformation, IPropertyProvider
+  {
+    public const string ScriptSeparator = "ScriptSeparator";
+
+    public SqlServerInformation(string serverVersion)
+    {
+      Version version;
+      if (Version.TryParse(serverVersion ?? string.Empty, out version))
+        ServerVersionNumber = version.Major * 1000000L + version.Minor * 10000L + Math.Max(version.Build, 0);
+    }
+
+    public Guid Provider
+    {
+      get { return Constants.SqlProviderId; }
+    }
+
+    public long ServerVersionNumber { get; private set; }
+
+    public bool IsPropertySupported(string name)
+    {
+      return name == ScriptSeparator;
+    }
+
+    public object GetProperty(string name)
+    {
+      if (name == ScriptSeparator)
+        return Environment.NewLine + "GO";
+      throw new NotSupportedException(name);
+    }
+
+    public void SetProperty(string name, object value)
+    {
+      throw new NotSupportedException(name);
+    }
+  }
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Devart.Shell;
+using Devart.Shell.Tests;
+using Devart.SytaTor.FindInvalidObjects.Models;
+using Devart.SytaTor.FindInvalidObjects.SqlServer;
+using Devart.SytaTor.FindInvalidObjects.SqlServer.Actions;
+using Devart.SytaTor.FindInvalidObjects.SqlServer.Invalidators;
+using Devart.SytaTor.FindInvalidObjects.Srategies.FastStrategy;
+using Devart.SytaTor.SqlServer;
+using Xunit;
+
+namespace Devart.SytaTor.FindInvalidObjects.Tests
+{
+  public class FindInvalidObjectsTests
+  {
+    // A port nothing listens on, and a short timeout.
+    private const string DeadServer = "Data Source=127.0.0.1,1;Connect Timeout=2;User ID=sa;Password=none";
+
+    [Fact]
+    public void FoundObjectsTurnIntoAlterAndDropScriptsPerDatabase()
+    {
+      using (new ProgramShell())
+      {
+        var generator = new SqlFixScriptGenerator(ServiceManager.GetContainer(Constants.SqlProviderId));
+        var connection = new SqlDataConnection(DeadServer);
+        List<InvalidObjectModel> results = BuildResults();
+
+        generator.AlterScriptToClipboard(connection, results);
+        string alter = Clipboard.GetText();
+
+        Assert.Equal(Lines(
+          "USE Sales;", "GO", "",
+          "--", "-- Alter View: dbo.vOrders", "--",
+          "-- Critical Error: Invalid object name 'dbo.Orders2'", "",
+          "ALTER VIEW dbo.vOrders AS SELECT * FROM dbo.Orders2", "GO", "", "",
+          "USE Stock;", "GO", "",
+          "--", "-- Alter Procedure: [order].pMove", "--",
+          "-- Critical Error: Invalid object name 'dbo.Items'",
+          "-- Non Critical Error: Could not find stored procedure 'dbo.pLog'", "",
+          "ALTER PROCEDURE [order].pMove AS", "BEGIN", "  SELECT * FROM dbo.Items", "  EXEC dbo.pLog", "END", "GO"), alter);
+        // Each error is marked on the script's line that holds its broken name.
+        string[] lines = alter.Split('\n');
+        foreach (InvalidObjectError error in results.SelectMany(r => r.Errors))
+          Assert.Contains(error.BrokenObjectName, lines[error.ScriptPosition.Top]);
+
+        generator.DropScriptToClipboard(connection, results);
+
+        Assert.Equal(Lines(
+          "USE Sales;", "GO", "",
+          "--", "-- Drop View: dbo.vOrders", "--",
+          "-- Critical Error: Invalid object name 'dbo.Orders2'", "",
+          "DROP VIEW dbo.vOrders;", "GO", "", "",
+          "USE Stock;", "GO", "",
+          "--", "-- Drop Procedure: [order].pMove", "--",
+          "-- Critical Error: Invalid object name 'dbo.Items'",
+          "-- Non Critical Error: Could not find stored procedure 'dbo.pLog'", "",
+          "DROP PROCEDURE [order].pMove;", "GO"), Clipboard.GetText());
+      }
+    }
+
+    [Fact]
+    public void SearchOfAServerThatDoesNotAnswerEndsInTheProvidersError()
+    {
+      using (new ProgramShell())
+      {
+        var connection = new SqlDataConnection(DeadServer);
+        var parameters = new FindInvalidObjectParameters(new[] { "Sales" }, ObjectTypeConverter.ObjectTypes().ToList(), connection);
+        IInvalidObjectsInvalidator searcher = new E3AT.PrimarySearcher(ServiceManager.GetContainer(Constants.SqlProviderId));
+        var results = new List<InvalidObjectModel>();
+
+        var error = Assert.Throws<Devart.Data.SqlServer.SqlException>(() =>
+          searcher.Search(CancellationToken.None, "Sales", parameters, results, new InvalidObjectProgressReporter()));
+
+        Assert.NotEmpty(error.Message);
+        Assert.Empty(results);
+        Assert.Equal(FindInvalidObjectsSR.SearcherNamePrimary, searcher.GetFriendlyName());
+      }
+    }
+
+    /// <summary>
+    /// Two invalid objects in two databases, the second (in a schema whose name is a keyword) with two errors, as the
+    /// searchers build them.
+    /// </summary>
+    private static List<InvalidObjectModel> BuildResults()
+    {
+      string viewSource = "CREATE VIEW dbo.vOrders AS SELECT * FROM dbo.Orders2";
+      var view = new InvalidObjectModel { Id = 1, FullName = "[Sales].[dbo].[vOrders]", Type = "View", SourceText = viewSource };
+      AddParts(view, "Sales", "dbo", "vOrders");
+      view.Errors.Add(Error("Invalid object name 'dbo.Orders2'", "dbo.Orders2", viewSource, ErrorType.Critical));
+
+      string procedureSource = "\r\nCREATE PROCEDURE [order].pMove AS\nBEGIN\n  SELECT * FROM dbo.Items\n  EXEC dbo.pLog\nEND\r\n";
+      var procedure = new InvalidObjectModel { Id = 2, FullName = "[Stock].[order].[pMove]", Type = "Procedure", SourceText = procedureSource };
+      AddParts(procedure, "Stock", "order", "pMove");
+      string trimmed = procedureSource.Trim('\r', '\n');
+      procedure.Errors.Add(Error("Invalid object name 'dbo.Items'", "dbo.Items", trimmed, ErrorType.Critical));
+      procedure.Errors.Add(Error("Could not find stored procedure 'dbo.pLog'", "dbo.pLog", trimmed, ErrorType.NonCritical));
+      return new List<InvalidObjectModel> { view, procedure };
+    }
+
+    private static void AddParts(InvalidObjectModel model, string database, string schema, string name)
+    {
+      model.FullNameParts.Add("database", database);
+      model.FullNameParts.Add("schema", schema);
+      model.FullNameParts.Add("object", name);
+    }
+
+    /// <summary>
+    /// An error whose position is the broken name's place in the (trimmed) source: line and column from 0.
+    /// </summary>
+    private static InvalidObjectError Error(string message, string brokenName, string source, ErrorType type)
+    {
+      string[] lines = source.Split('\n');
+      int line = Array.FindIndex(lines, l => l.Contains(brokenName));
+      int column = lines[line].IndexOf(brokenName, StringComparison.Ordinal);
+      return new InvalidObjectError
+      {
+        Message = message,
+        BrokenObjectName = brokenName,
+        Type = type,
+        Position = new TextSpan(column, line, column + brokenName.Length, line)
+      };
+    }
+
+    private static string Lines(params string[] lines)
+    {
+      return string.Join(Environment.NewLine, lines);
+    }
+  }
+}
