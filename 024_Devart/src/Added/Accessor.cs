@@ -4,7 +4,7 @@ using System.Reflection;
 namespace Devart.Shell.Common.Utils
 {
   /// <summary>Reaches members of library types that are not public, by name.</summary>
-  public static class Accessor
+  public static partial class Accessor
   {
     private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
     private const BindingFlags AnyStatic = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;

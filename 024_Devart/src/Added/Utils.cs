@@ -59,7 +59,7 @@ namespace Devart.Shell.Common.Utils
   }
 
   /// <summary>Date and time helpers of the editors.</summary>
-  public static class DateTimeUtils
+  public static partial class DateTimeUtils
   {
     private static readonly Regex FractionRun = new Regex(@"\.?[fF]+");
 

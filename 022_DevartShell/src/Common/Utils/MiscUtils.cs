@@ -27,7 +27,7 @@ namespace Devart.Shell.Common.Utils {
   /// <summary>
   /// Provides a set of static methods.
   /// </summary>
-  public static class MiscUtils {
+  public static partial class MiscUtils {
     #region Cruptography
     //DES key and initial vector
     private static readonly byte[] LocalDesKey = new Byte[8] { 1, 2, 3, 4, 5, 6, 7, 8 };
