@@ -6,9 +6,17 @@ cd "$(dirname "$0")"
 dotnet build All.slnx -c Release -nologo -v q
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 export MONO_IOMAP=all
+# One X server for all test assemblies (the tests open windows), on a display number no other run is likely to take.
+if [ -z "${DISPLAY:-}" ]; then
+  n=$((100 + $$ % 800)); while [ -e /tmp/.X$n-lock ]; do n=$((n + 1)); done
+  Xvfb :$n -nolisten tcp -screen 0 1280x1024x24 >/dev/null 2>&1 & xvfb=$!
+  trap 'kill $xvfb 2>/dev/null' EXIT
+  export DISPLAY=:$n
+  for _ in $(seq 50); do [ -e /tmp/.X11-unix/X$n ] && break; sleep 0.1; done
+fi
 passed=0; failed=0
 for dll in tests/*/bin/Release/net48/*.Tests.dll; do
-  out=$(xvfb-run -a mono "$runner" "$dll" -nologo -noshadow -parallel none 2>&1) || true
+  out=$(mono "$runner" "$dll" -nologo -noshadow -parallel none 2>&1) || true
   echo "$out"
   line=$(echo "$out" | grep -E 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+' | tail -1)
   if [ -z "$line" ]; then echo "no result from $dll"; failed=$((failed + 1)); continue; fi
