@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Devart.Shell;
 using Devart.Shell.Tests;
+using Devart.SytaTor.FindInvalidObjects.Interfaces;
 using Devart.SytaTor.FindInvalidObjects.Models;
 using Devart.SytaTor.FindInvalidObjects.SqlServer;
 using Devart.SytaTor.FindInvalidObjects.SqlServer.Actions;
@@ -59,6 +60,9 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
           "-- Critical Error: Invalid object name 'dbo.Items'",
           "-- Non Critical Error: Could not find stored procedure 'dbo.pLog'", "",
           "DROP PROCEDURE [order].pMove;", "GO"), Clipboard.GetText());
+
+        // The shell registers the feature's navigator; with no connection chosen it does nothing.
+        ServiceManager.Container.Resolve<IObjectsExplorerNavigator>().Navigate(null, results[0]);
       }
     }
 
