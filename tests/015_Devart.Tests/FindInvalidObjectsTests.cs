@@ -82,6 +82,10 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
         Assert.NotEmpty(error.Message);
         Assert.Empty(results);
         Assert.Equal(FindInvalidObjectsSR.SearcherNamePrimary, searcher.GetFriendlyName());
+
+        // Asked for the server's databases, the search hands the error to the shell and offers none.
+        Assert.Empty(new SqlFindInvalidObjectTypesProvider().GetDatabases(connection));
+        Assert.False(connection.IsOpen);
       }
     }
 
