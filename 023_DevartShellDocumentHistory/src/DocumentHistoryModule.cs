@@ -72,14 +72,14 @@ namespace Devart.Shell.DocumentHistory
 		public void InitializeCommands()
 		{
 			ICommandService commands = ServiceManager.Commands;
-			INativeCommandService nativeCommands = ServiceManager.CommandBars;
+			ICommandBarService nativeCommands = ServiceManager.CommandBars;
 
 			commands.RegisterCommandGroup("DocumentSession", GetType().GUID);
 
 			commands.AddCommand("ShowDocHistory", "DocumentSession",
 				"Tools", ShellSR.ViewDocSessionCmdText,
 				ShellSR.ViewDocSessionCmdTooltip,
-				253);
+				253, CommandBehaviour.None);
 			
 			commands.AddCommand("RestoreLastClosedTab", "DocumentSession",
 				"View", ShellSR.RestoreLastClosedTabCmdText,

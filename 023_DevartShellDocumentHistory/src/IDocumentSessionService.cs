@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Threading.Tasks;
-using Devart.Shell.Properties;
 using LiteDB;
 using Devart.Shell.Common.Utils;
 using System.Collections;
 using Devart.Shell.Common;
-using Devart.Shell.AnalyticsProviders;
 using System.Collections.Concurrent;
 using System.Runtime.InteropServices;
 

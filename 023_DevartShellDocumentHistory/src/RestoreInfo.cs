@@ -39,7 +39,7 @@ namespace Devart.Shell.DocumentHistory
 
 		public bool GetValue<T>(string valueName, out T value)
 		{
-			object v;
+			object v = null;
 			// Succeeds only when the property exists and has type T; otherwise the value is
 			// default(T) and the result is false.
 			bool result = documentInfo.Properties != null &&

@@ -14,7 +14,7 @@ namespace Devart.Shell.DocumentHistory.Commands
 			// A document that is still open is closed in the IDE before it is excluded from the
 			// session.
 			if (documentInfo.Restorable != null)
-				Devart.Shell.ServiceManager.Documents.CloseDocument(documentInfo.Restorable);
+				Devart.Shell.ServiceManager.Documents.CloseDocument(documentInfo.Restorable, SaveOptions.Prompt);
 			sessionService.ExcludeDocument(sessionViewModel.SessionInfo, documentInfo);
 		}
 	}

@@ -3,7 +3,7 @@ using System.Windows.Input;
 
 namespace Devart.Shell.DocumentHistory.Commands
 {
-	internal class EnableCommand : ICommand
+	internal class EnableCommand : System.Windows.Input.ICommand
 	{
 		public event EventHandler CanExecuteChanged;
 
@@ -17,7 +17,7 @@ namespace Devart.Shell.DocumentHistory.Commands
 			// Turns history on by setting the option inside an edit group. The command is always
 			// executable.
 			ServiceManager.Options.StartEditGroup("RestoreDocuments").SetValue("RestoreOpenDocuments", true);
-			ServiceManager.Options.FinishEditGroup("RestoreDocuments");
+			ServiceManager.Options.FinishEditGroup("RestoreDocuments", true);
 		}
 	}
 }

@@ -4,7 +4,7 @@ using System.Windows.Input;
 
 namespace Devart.Shell.DocumentHistory.Commands
 {
-	internal abstract class SessionCommandBase : ICommand
+	internal abstract class SessionCommandBase : System.Windows.Input.ICommand
 	{
 		protected SessionViewModel sessionViewModel;
 		protected DocumentSessionService sessionService;

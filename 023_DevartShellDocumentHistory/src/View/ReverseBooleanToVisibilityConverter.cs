@@ -5,6 +5,8 @@ using System.Windows;
 
 namespace Devart.Shell.DocumentHistory.View
 {
+	using Visibility = System.Windows.Visibility;
+
 	internal class ReverseBooleanToVisibilityConverter : IValueConverter
 	{
 		#region IValueConverter Members

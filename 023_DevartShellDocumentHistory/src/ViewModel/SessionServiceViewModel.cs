@@ -34,7 +34,7 @@ namespace Devart.Shell.DocumentHistory.ViewModel
 
 		public bool Enabled { get { return historyService.Enabled; } }
 
-		public ICommand EnableCommand { get; private set; }
+		public System.Windows.Input.ICommand EnableCommand { get; private set; }
 
 		public IEnumerable<SessionViewModel> Sessions { get { return sessions; } }
 

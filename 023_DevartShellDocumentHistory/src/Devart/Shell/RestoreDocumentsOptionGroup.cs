@@ -5,6 +5,7 @@ namespace Devart.Shell
 	/// <summary>
 	/// Specifies a restore document option group.
 	/// </summary>
+	[OptionGroup(Name = "RestoreDocuments", Feature = "DocumentHistory")]
 	public class RestoreDocumentsOptionGroup : SimpleOptionGroup
 	{
 		/// <summary>

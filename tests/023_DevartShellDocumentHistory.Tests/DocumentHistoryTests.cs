@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using App.Launcher;
+using App.Products;
+using Devart.Shell.DocumentHistory.ViewModel;
+using LiteDB;
+using Ssms;
+using Xunit;
+
+// The tests share the shell's static service manager: one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Devart.Shell.DocumentHistory.Tests
+{
+  public class DocumentHistoryTests : IDisposable
+  {
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "history-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly CommandLineApp shell;
+    private readonly string database;
+
+    /// <summary>
+    /// The program's shell with its product, started as 027's tests start it, with the user's folders in a fresh
+    /// temporary folder; the host's windows, documents and restore provider from the stand-ins.
+    /// </summary>
+    public DocumentHistoryTests()
+    {
+      Directory.CreateDirectory(folder);
+      Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
+      var commandLine = new CommandLine('/', ':');
+      commandLine.Parse("App.exe");
+      shell = new CommandLineApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine });
+      shell.Start();
+      SsmsHost.Register();
+      QueryDocumentHost.Register();
+      database = Path.Combine(ServiceManager.Shell.GetDirectory(ShellDirectoryType.User), "docsessions.db");
+      File.Delete(database);
+    }
+
+    public void Dispose()
+    {
+      shell.Dispose();
+      File.Delete(database);
+      Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+      Directory.Delete(folder, true);
+    }
+
+    [Fact]
+    public void SessionKeepsTwoDocumentsThatAreListedRestoredDeletedAndUndeleted()
+    {
+      string a = Path.Combine(folder, "a.sql"), b = Path.Combine(folder, "b.sql");
+      File.WriteAllText(a, "select 1");
+      File.WriteAllText(b, "select 2");
+      var documentA = (QueryDocument)ServiceManager.Documents.CreateDocument(a, null, Guid.Empty, false, null, null, null);
+      ServiceManager.Documents.CreateDocument(b, null, Guid.Empty, false, null, null, null);
+      documentA.Text = "select 10";
+
+      // The backup makes the current session with the open documents; the edited one's text is stored.
+      ServiceManager.GetService<IDocumentHistoryService>().Backup();
+      var sessions = ServiceManager.GetService<IDocumentSessionService>();
+      var panel = new SessionServiceViewModel();
+      SessionViewModel listed = Assert.Single(panel.Sessions);
+      Assert.True(listed.IsCurrentSession);
+      Assert.Equal(new[] { "a.sql*", "b.sql" }, listed.Files.Select(f => f.ShortTitle).OrderBy(t => t));
+
+      // A new session closes the documents of the first one, which stays in the list.
+      sessions.CreateCurrentSession();
+      Assert.Equal(0, ServiceManager.Documents.Count);
+      SessionViewModel first = panel.Sessions.Single(s => s.SessionInfo == listed.SessionInfo);
+      Assert.False(first.IsCurrentSession);
+
+      DocumentViewModel restore = first.Files.Single(f => f.Document.FileName == a);
+      first.RestoreDocument.Execute(restore);
+      Assert.Equal("select 10", ((QueryDocument)ServiceManager.Documents.FindDocument(a)).Text);
+
+      DocumentViewModel delete = first.Files.Single(f => f.Document.FileName == b);
+      Assert.True(first.DeleteDocument.CanExecute(delete));
+      first.DeleteDocument.Execute(delete);
+      Assert.Equal(new[] { a }, first.Files.Select(f => f.Document.FileName));
+      Assert.True(first.CancelDeleteDocuments.CanExecute(null));
+      first.CancelDeleteDocuments.Execute(null);
+      Assert.Equal(new[] { a, b }, first.Files.Select(f => f.Document.FileName).OrderBy(f => f));
+      Assert.False(first.HasDeletedFiles);
+    }
+
+    [Fact]
+    public void SessionDatabaseThatIsNoLiteDbFileIsRefused()
+    {
+      File.WriteAllText(database, "not a database");
+      Assert.Throws<LiteException>(() => ServiceManager.GetService<IDocumentSessionService>());
+    }
+  }
+}
