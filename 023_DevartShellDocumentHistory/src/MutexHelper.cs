@@ -24,6 +24,9 @@ namespace Devart.Shell.DocumentHistory
 			if (mutexes.TryGetValue(name, out mutex))
 			{
 				mutexes.Remove(name);
+				// Released before it is closed: a named mutex still owned by its thread stays open under that
+				// name on some systems, and the session would look lent to every later caller.
+				mutex.ReleaseMutex();
 				mutex.Dispose();
 			}			
 		}

@@ -88,8 +88,12 @@ namespace Devart.Shell.DocumentHistory.Tests
     [Fact]
     public void SessionDatabaseThatIsNoLiteDbFileIsRefused()
     {
-      File.WriteAllText(database, "not a database");
-      Assert.Throws<LiteException>(() => ServiceManager.GetService<IDocumentSessionService>());
+      // A database file of another kind (SQLite's header, then empty pages).
+      byte[] other = new byte[16384];
+      System.Text.Encoding.ASCII.GetBytes("SQLite format 3\0").CopyTo(other, 0);
+      File.WriteAllBytes(database, other);
+      var error = Assert.Throws<OperationCanceledException>(() => ServiceManager.GetService<IDocumentSessionService>());
+      Assert.Equal("File is not a valid LiteDB database format or contains a invalid password.", error.Message);
     }
   }
 }
