@@ -73,6 +73,7 @@ namespace Devart.Shell
       ServiceManager.RegisterService<IFeaturesService>(features);
       MefService mef = new MefService(GetType().Assembly, ProductInfo.GetType().Assembly);
       ServiceManager.RegisterService<IMefService>(mef);
+      RegisterServices();
 
       (ProductInfo as ILicenseInfo)?.ValidateLicense(false);
 
@@ -89,6 +90,7 @@ namespace Devart.Shell
         return CommandLineExitCodes.NotSupportedFeature;
       }
 
+      RegisterIocModules(mef);
       LoadModules(mef);
       CommandLineService commandLineService = new CommandLineService(mef, features);
       ServiceManager.RegisterService<ICommandLineService>(commandLineService);
@@ -100,6 +102,48 @@ namespace Devart.Shell
         return CommandLineExitCodes.UsageError;
       }
       return RunProvider(commandLineService, commandLine);
+    }
+
+    /// <summary>
+    /// The shell's own services, new for each start and loaded when first asked for. This shell has no window,
+    /// so messages and notifications go to its output.
+    /// </summary>
+    private void RegisterServices()
+    {
+      ServiceManager.RegisterService<IOptionService>(new OptionService());
+      ServiceManager.RegisterService<IMessageService>(new MessageService(output));
+      ServiceManager.RegisterService<INotificationService>(new NotificationService(output));
+      ServiceManager.RegisterService<IGlobalsService>(new GlobalsService());
+      ServiceManager.RegisterService<IVisualStyleService>(new VisualStyleService());
+      ServiceManager.RegisterService<ICommandService>(new CommandService());
+      ServiceManager.RegisterService<IOutputService>(new OutputService());
+      ServiceManager.RegisterService<IWaitService>(new WaitService());
+      ServiceManager.RegisterService<IEventsService>(new EventsService());
+      ServiceManager.RegisterService<IErrorReportService>(new ErrorReportService());
+      ServiceManager.RegisterService<IStatusBarService>(new StatusBarService());
+      ServiceManager.RegisterService<IAsyncOperationService>(new AsyncOperationService());
+      ServiceManager.RegisterService<IAnalyticsService>(new AnalyticsService());
+      ServiceManager.RegisterService<ICategoryService>(new CategoryService());
+      ServiceManager.RegisterService<IUIContextsService>(new UIContextsService());
+      ServiceManager.RegisterService<IProjectService>(new ProjectService());
+      ServiceManager.RegisterService<IFileChangeService>(new FileChangeService());
+      ServiceManager.RegisterService<ITextCompareService>(new TextCompareService());
+      ServiceManager.RegisterService<IImageRepository>(new Common.ImageRepository.ImageRepository());
+      IocContainer.Container container = new IocContainer.Container { RemoveResolvedModule = false };
+      container.SetDefaultNativeContainer();
+      ServiceManager.RegisterService<IIocContainer>(container);
+    }
+
+    /// <summary>
+    /// Runs the [IocRegistration] exports that the edition's features allow on the shell's container.
+    /// </summary>
+    private void RegisterIocModules(IMefService mef)
+    {
+      foreach (MefService.ExportDefinitionInfo export in mef.GetExports<IIocModuleRegistration>().OfType<MefService.ExportDefinitionInfo>())
+      {
+        if (features.IsAvailable(export.GetProperty<string>("Feature")))
+          ((IIocModuleRegistration)Activator.CreateInstance(export.PartType, true)).Register(ServiceManager.Container);
+      }
     }
 
     private void LoadModules(IMefService mef)
