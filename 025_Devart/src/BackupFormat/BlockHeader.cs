@@ -24,7 +24,7 @@ namespace BackupFormat
         public byte Extension;
         public ushort Tag;
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public override string ToString() => string.Format("Block header: \"{0}\"", HeaderFormatter.BlockFormatter.FormatSignature(this.Signature));
+        public override string ToString() => string.Format("Block header: \"{0}\"", BlockTags.BlockFormatter.FormatFourCc(this.Signature));
 	}
 }
 namespace PackedDates

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Devart.SqlBackupReader;
-using jvpxg4eU7CdUB900kLL;
+using SetEntries;
 using BackupFiles;
 using BackupStreams;
 using GuidLayouts;

@@ -16,14 +16,11 @@ using Devart.SqlBackupReader;
 /// </summary>
 internal class BinaryConverter : ValueConverter {
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override SqlType DataType() {return SqlType.Binary;}
+public override SqlType DataType { [MethodImpl(MethodImplOptions.NoInlining)] get {return SqlType.Binary;} }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override Type ClrType()   {return typeof(Byte[]);}
+public override Type ClrType { [MethodImpl(MethodImplOptions.NoInlining)] get {return typeof(Byte[]);} }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override Type SqlClrType()   {return typeof(SqlBinary);}
+public override Type SqlClrType { [MethodImpl(MethodImplOptions.NoInlining)] get {return typeof(SqlBinary);} }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 protected override object ConvertToSql(PartitionData data, ColumnInfo column)   {

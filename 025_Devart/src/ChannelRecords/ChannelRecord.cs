@@ -35,6 +35,8 @@ namespace ChannelRecords
         public PageAddress Extent;
         public short Limit;
         public uint Tag;
+        // The page header's checksum (or torn-page bits), as DataPage reads it.
+        public uint ChecksumOrAuditId => Tag;
 
         private short Reserved1;
         private short Reserved2;

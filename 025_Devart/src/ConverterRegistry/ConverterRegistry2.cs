@@ -98,5 +98,5 @@ public void RegisterConverter(int code, ValueConverter converter)   {
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 void AddConverter(ValueConverter converter)   {
-   converters.Add((int)converter.DataType(), converter) ; } }
+   converters.Add((int)converter.DataType, converter) ; } }
 }

@@ -39,11 +39,11 @@ namespace DataPages
     #endregion
 
     #region Public properties
-    public PageAddress Address { get { return Header.Anchor; } }
+    public PageAddress Address() { return Header.Anchor; }
 
-    public PageType.AllocationUnitType PageType { get { return Header.Sequence; } }
+    public PageType.AllocationUnitType PageType() { return Header.Sequence; }
 
-    public ByteData Bytes { get { return data; } }
+    public ByteData Bytes() { return data; }
     #endregion
 
     /// <summary>
@@ -53,7 +53,7 @@ namespace DataPages
     public int GetSlotOffset(int index)
     {
       if (index < Header.Scale)
-        return Bytes.ReadWord(PageSize - (index + 1) * 2);
+        return Bytes().ReadWord(PageSize - (index + 1) * 2);
       return -1;
     }
 

@@ -41,5 +41,14 @@ namespace DeviceDescriptors
         public readonly GuidTypes.GuidValue Target;
         public readonly GuidTypes.GuidValue Route;
         public readonly Guid Key;
+
+        // The names ObjectNameInfo and BackupSetBuilder read this record's fields by: the two names are its only
+        // string references and the file id its only 16-bit field; the offset and page count are its read and
+        // extent counters.
+        public Interop.Layouts.SchemaVersion ObjectNameRef => Schema1;
+        public Interop.Layouts.SchemaVersion OwnerNameRef => Schema2;
+        public ushort FileId => Port;
+        public ulong FileOffset => BytesRead;
+        public ulong PageCount => Extent;
     }
 }

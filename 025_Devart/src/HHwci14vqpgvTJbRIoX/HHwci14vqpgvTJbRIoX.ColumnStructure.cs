@@ -9,12 +9,12 @@ namespace HHwci14vqpgvTJbRIoX
 	/// Holds the catalog metadata for one column along with the converter that maps its stored
 	/// bytes to CLR and SQL types.
 	/// </summary>
-	internal class ColumnStructure
+	internal class ColumnInfo
 		{
 			#region Constructors
 
 			[MethodImpl(MethodImplOptions.NoInlining)] 
-			internal ColumnStructure(string name, int columnId, int ordinal,
+			internal ColumnInfo(string name, int columnId, int ordinal,
 					ColumnStatus columnStatus, int maxLength, int precision, int scale, int collationId,
 					ValueConverter converter)
 			{
@@ -97,7 +97,7 @@ namespace HHwci14vqpgvTJbRIoX
 			public Type GetClrType()
 			{
 				// Throws if the column was built without a converter.
-				return this.converter.ClrType();
+				return this.converter.ClrType;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)] 
@@ -105,7 +105,7 @@ namespace HHwci14vqpgvTJbRIoX
 			{
 				// Gives the SQL-side CLR type, which can differ from the plain CLR type that
 				// GetClrType returns.
-				return this.converter.SqlClrType();
+				return this.converter.SqlClrType;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)] 

@@ -15,14 +15,11 @@ using Devart.SqlBackupReader;
 /// </summary>
 internal class IntConverter : ValueConverter {
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override SqlType DataType() {return SqlType.Int;}
+public override SqlType DataType { [MethodImpl(MethodImplOptions.NoInlining)] get {return SqlType.Int;} }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override Type ClrType()   {return typeof(Int32);}
+public override Type ClrType { [MethodImpl(MethodImplOptions.NoInlining)] get {return typeof(Int32);} }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override Type SqlClrType()   {return typeof(SqlInt32);}
+public override Type SqlClrType { [MethodImpl(MethodImplOptions.NoInlining)] get {return typeof(SqlInt32);} }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 protected override object ConvertToSql(PartitionData data, ColumnInfo column)   {

@@ -133,7 +133,7 @@ namespace MtfReading
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static BackupSetHeader[] ReadSets(string fileName, ErrorEventHandler errorCallback)
+		public static BackupSetHeader[] ReadHeaders(string fileName, ErrorEventHandler errorCallback)
 		{
 			return new FileStreamRegistry(fileName, errorCallback).sets.ToArray();
 		}
@@ -180,7 +180,7 @@ namespace MtfReading
 				}
 			}
 			while (envelope.Flags != PackedEnvelope.PackedFlags.End);
-			index?.Flush();
+			index?.SortRecords();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -358,7 +358,7 @@ namespace MtfReading
 					reader.SetReadOffset(item.Offset + num * 8192);
 					DataPage page = new DataPage(reader.ReadBytes(8192));
 					// Only a page with id 9 and Boot type supplies the checkpoint.
-					if (page.Address().PageId() == 9 && page.PageType() == PageType.AllocationUnitType.Boot)
+					if (page.Address().GetPageId() == 9 && page.PageType() == PageType.AllocationUnitType.Boot)
 					{
 						currentSet.SetCheckpoint(page.Bytes().ReadStructure<UnicodeRecord>(page.GetSlotOffset(0)));
 					}

@@ -13,14 +13,11 @@ using Devart.SqlBackupReader;
 /// </summary>
 internal class NcharConverter : ValueConverter {
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override SqlType DataType() {return SqlType.Nchar;}
+public override SqlType DataType { [MethodImpl(MethodImplOptions.NoInlining)] get {return SqlType.Nchar;} }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override Type ClrType()   {return typeof(String);}
+public override Type ClrType { [MethodImpl(MethodImplOptions.NoInlining)] get {return typeof(String);} }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override Type SqlClrType()   {return typeof(SqlString);}
+public override Type SqlClrType { [MethodImpl(MethodImplOptions.NoInlining)] get {return typeof(SqlString);} }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 protected override object ConvertToSql(PartitionData data, ColumnInfo column)   {

@@ -22,8 +22,7 @@ internal class NvarcharConverter : NcharConverter {
 public NvarcharConverter(ConverterRegistry2 registry)   {
    converterRegistry = registry ; }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override SqlType DataType() {return SqlType.Nvarchar;}
+public override SqlType DataType { [MethodImpl(MethodImplOptions.NoInlining)] get {return SqlType.Nvarchar;} }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 protected override object ConvertToSql(PartitionData data, ColumnInfo column, PageCaching2.PageCache cache)   {

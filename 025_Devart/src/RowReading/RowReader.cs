@@ -21,7 +21,7 @@ namespace RowReading
     readonly int emptyBitmap;
     readonly int fixedDataLength;
     readonly PageSpan[] offsets;
-    readonly List<MdfTableColumn> columns;
+    readonly List<ColumnInfo> columns;
     readonly int bitmapSize;
     readonly PartitionCollection partitions;
 
@@ -32,7 +32,7 @@ namespace RowReading
     ByteData headerData;
     PageCache pageCache;
 
-    public RowReader(List<MdfTableColumn> columns, PartitionCollection partitions, SlotReference descriptor, PageCache pageCache)
+    public RowReader(List<ColumnInfo> columns, PartitionCollection partitions, SlotReference descriptor, PageCache pageCache)
     {
       if (columns == null)
         throw new ArgumentNullException("columns");
@@ -132,7 +132,7 @@ namespace RowReading
       // only once.
       if (values[index] == null)
       {
-        MdfTableColumn column = columns[index];
+        ColumnInfo column = columns[index];
         values[index] = ReadValue(GetPartitionData(column), column) ?? DBNull.Value;
       }
       return values[index];
@@ -142,7 +142,7 @@ namespace RowReading
     {
       if (rawValues[index] == null)
       {
-        MdfTableColumn column = columns[index];
+        ColumnInfo column = columns[index];
         rawValues[index] = ReadRawValue(GetPartitionData(column), column) ?? DBNull.Value;
       }
       return rawValues[index];
@@ -160,7 +160,7 @@ namespace RowReading
 
     public bool IsMissing(int index)
     {
-      MdfTableColumn column = columns[index];
+      ColumnInfo column = columns[index];
       RowLocator locator;
       // Missing columns are cached as DBNull, so a later GetValue does not read them again.
       bool missing = !partitions.TryGetPartition(column.GetMaxLength(), out locator) || IsNullColumn(locator);
@@ -229,7 +229,7 @@ namespace RowReading
       return (Page.Bytes[emptyBitmap + byteIndex] & (1 << (bit & 7))) != 0;
     }
 
-    PartitionData GetPartitionData(MdfTableColumn column)
+    PartitionData GetPartitionData(ColumnInfo column)
     {
       RowLocator locator;
       if (!partitions.TryGetPartition(column.GetMaxLength(), out locator) || IsNullColumn(locator))
@@ -252,7 +252,7 @@ namespace RowReading
       return new PartitionData(headerData, 0, 0, 0);
     }
 
-    object ReadValue(PartitionData data, MdfTableColumn column)
+    object ReadValue(PartitionData data, ColumnInfo column)
     {
       if (data == null)
         return null;
@@ -268,7 +268,7 @@ namespace RowReading
       }
     }
 
-    object ReadRawValue(PartitionData data, MdfTableColumn column)
+    object ReadRawValue(PartitionData data, ColumnInfo column)
     {
       if (data == null || data.IsActive)
         return column.GetTypeInfo().ReadRawValue(data, column);

@@ -11,6 +11,12 @@ namespace SetEntries
 
 		public readonly string path;
 
+		// The names BackupSetHeader and BackupSetBuilder read these fields by.
+		public ExtendedDescriptor Extended => descriptor;
+		public PackedKeys.PackedKeyTable Info => descriptor.Info;
+		public string DatabaseName => name;
+		public string ServerName => path;
+
 		/// <summary>
 		/// Reads the name and then the path, from the descriptor's Title and Subtitle, during
 		/// construction.

@@ -15,14 +15,11 @@ using Devart.SqlBackupReader;
 /// </summary>
 internal class SmallintConverter : ValueConverter {
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override SqlType DataType() {return SqlType.Smallint;}
+public override SqlType DataType { [MethodImpl(MethodImplOptions.NoInlining)] get {return SqlType.Smallint;} }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override Type ClrType()   {return typeof(Int16);}
+public override Type ClrType { [MethodImpl(MethodImplOptions.NoInlining)] get {return typeof(Int16);} }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override Type SqlClrType()   {return typeof(SqlInt16);}
+public override Type SqlClrType { [MethodImpl(MethodImplOptions.NoInlining)] get {return typeof(SqlInt16);} }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 protected override object ConvertToSql(PartitionData data, ColumnInfo column)   {

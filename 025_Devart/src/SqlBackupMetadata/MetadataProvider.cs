@@ -37,7 +37,7 @@ namespace SqlBackupMetadata
 
     private bool _fileStreamsLoaded;
 
-    private readonly Dictionary<int, List<ColumnSchema>> _orderedColumnsCache = new Dictionary<int, List<ColumnSchema>>();
+    private readonly Dictionary<int, List<ColumnInfo>> _orderedColumnsCache = new Dictionary<int, List<ColumnInfo>>();
     private readonly Dictionary<int, AllocationUnitCacheEntry> _partitionStubCache = new Dictionary<int, AllocationUnitCacheEntry>();
 
     #region Prepared Catalog Statements
@@ -555,19 +555,19 @@ namespace SqlBackupMetadata
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public List<ColumnSchema> GetColumns(int objectId)
+    public List<ColumnInfo> GetColumns(int objectId)
     {
       if (_getTableSchemaCommand == null)
         throw new InvalidOperationException("MetadataProvider is not initialized.");
 
-      List<ColumnSchema> schema;
+      List<ColumnInfo> schema;
       // As with allocation units, only overridden system tables are served from cache.
       if (_orderedColumnsCache.ContainsKey(objectId))
         return _orderedColumnsCache[objectId];
 
       lock (_getTableSchemaCommand)
       {
-        schema = new List<ColumnSchema>();
+        schema = new List<ColumnInfo>();
         _getTableSchemaCommand.Parameters[0].Value = objectId;
         using (SQLiteDataReader reader = _getTableSchemaCommand.ExecuteReader())
         {
@@ -579,7 +579,7 @@ namespace SqlBackupMetadata
             ValueConverter type = _connection.GetConnectionContext().ResolveType(userType);
             if (type == null)
               type = TryResolveUnknownType(userType);
-            schema.Add(new ColumnSchema(reader.GetString(0),
+            schema.Add(new ColumnInfo(reader.GetString(0),
                                         userType,
                                         reader.GetInt32(2),
                                         (ColumnStatus)reader.GetInt32(3),
@@ -750,7 +750,7 @@ namespace SqlBackupMetadata
       foreach (string table in tables)
       {
         int objectId = GetObjectId("sys." + table);
-        List<ColumnSchema> columns = new List<ColumnSchema>();
+        List<ColumnInfo> columns = new List<ColumnInfo>();
         List<PartitionCollection> allocUnitList;
         int rowCount;
 
@@ -769,7 +769,7 @@ namespace SqlBackupMetadata
         // come straight from the hard-coded table.
         foreach (SystemTableColumn column in statements[table])
         {
-          columns.Add(new ColumnSchema(column.ColumnName,
+          columns.Add(new ColumnInfo(column.ColumnName,
             column.UserType,
             column.Length,
             column.Status,

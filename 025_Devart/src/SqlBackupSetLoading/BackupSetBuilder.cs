@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.IO;
 using Devart.SqlBackupReader;
 using BackupHeaders;
+using MtfReading;
 
 
 namespace SqlBackupSetLoading

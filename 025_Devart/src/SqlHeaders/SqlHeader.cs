@@ -11,7 +11,7 @@ namespace SqlHeaders
     internal struct SqlHeader
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override string ToString() => $"Sql header: \"{HeaderFormatter.BlockFormatter.FormatSignature(Signature)}\"";
+        public override string ToString() => $"Sql header: \"{BlockTags.BlockFormatter.FormatFourCc(Signature)}\"";
 
         public readonly uint Signature;
 

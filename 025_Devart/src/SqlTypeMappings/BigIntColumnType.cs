@@ -15,19 +15,16 @@ namespace SqlTypeMappings {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public BigIntColumnType() { }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public override SqlType DataType() {
+        public override SqlType DataType { [MethodImpl(MethodImplOptions.NoInlining)] get {
             return SqlType.Bigint;
-        }
+        } }
+
+        public override Type ClrType { [MethodImpl(MethodImplOptions.NoInlining)] get => typeof(Int64); }
+
+        public override Type SqlClrType { [MethodImpl(MethodImplOptions.NoInlining)] get => typeof(SqlInt64); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override Type kV3AInBJUA() => typeof(Int64);
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public override Type SqlClrType() => typeof(SqlInt64);
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        protected override object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov context) {
+        protected override object ConvertToSql(PartitionData data, ColumnInfo context) {
             // Null data means SQL NULL rather than an error.
             if (data == null) {
                 return SqlInt64.Null;
@@ -36,6 +33,6 @@ namespace SqlTypeMappings {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected override object ReadValue(PartitionData data, g73YL94VBNYZiarOcov context) => data.ReadInt64(0);
+        protected override object ReadValue(PartitionData data, ColumnInfo context) => data.ReadInt64(0);
     }
 }

@@ -11,7 +11,7 @@ namespace StreamHeaders
     internal struct StreamHeader
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override string ToString() => $"Stream header: \"{HeaderFormatter.BlockFormatter.FormatSignature(Signature)}\"";
+        public override string ToString() => $"Stream header: \"{BlockTags.BlockFormatter.FormatFourCc(Signature)}\"";
 
         public uint Signature;
 

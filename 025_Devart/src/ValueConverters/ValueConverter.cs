@@ -11,15 +11,15 @@ using Devart.SqlBackupReader;
 /// serve data that is not active, and by default return null.
 /// </summary>
 internal abstract class ValueConverter {
-public abstract SqlType DataType();
+public abstract SqlType DataType { get; }
 
 public ValueConverter() {}
 
 [MethodImpl(MethodImplOptions.NoInlining)]
-public virtual Type ClrType()   {return null; }
+public virtual Type ClrType   { get { return null; } }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
-public virtual Type SqlClrType()   {return null; }
+public virtual Type SqlClrType   { get { return null; } }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public object ReadNullable(PartitionData data, ColumnInfo column)   {

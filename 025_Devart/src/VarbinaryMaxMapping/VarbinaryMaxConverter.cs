@@ -15,8 +15,7 @@ internal class VarbinaryMaxConverter : VarbinaryConverters.VarbinaryValueConvert
 [MethodImpl(MethodImplOptions.NoInlining)]
 public VarbinaryMaxConverter(ConverterRegistry2 registry) : base(registry)   {}
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override SqlType DataType() {return SqlType.InnerVarbinary;}
+public override SqlType DataType { [MethodImpl(MethodImplOptions.NoInlining)] get {return SqlType.InnerVarbinary;} }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 protected override object ReadValue(PartitionData data, ColumnInfo column)   {

@@ -19,14 +19,11 @@ using Devart.SqlBackupReader;
 /// access.
 /// </summary>
 internal class XmlConverter : BinaryConverter {
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override SqlType DataType() {return SqlType.Xml;}
+public override SqlType DataType { [MethodImpl(MethodImplOptions.NoInlining)] get {return SqlType.Xml;} }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override Type ClrType()   {return typeof(String);}
+public override Type ClrType { [MethodImpl(MethodImplOptions.NoInlining)] get {return typeof(String);} }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public override Type SqlClrType()   {return typeof(SqlXml);}
+public override Type SqlClrType { [MethodImpl(MethodImplOptions.NoInlining)] get {return typeof(SqlXml);} }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 protected override object ConvertToSql(PartitionData data, ColumnInfo column)   {

@@ -31,7 +31,7 @@ namespace Converters.Binary
 			}
 		}
 
-		public override Type kV3AInBJUA
+		public override Type ClrType
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
@@ -50,7 +50,7 @@ namespace Converters.Binary
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ConvertToSql(PartitionData data, ColumnInfo column)
 		{
 			// A null row slot becomes SqlBinary.Null here. The cache overload has no such check,
 			// so callers must handle null before using it.
@@ -63,13 +63,13 @@ namespace Converters.Binary
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov column, PageCache cache)
+		protected override Object ConvertToSql(PartitionData data, ColumnInfo column, PageCache cache)
 		{
 			return new SqlBinary((Byte[])((BinaryValue)ReadValue(data, column, cache)).Value);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ReadValue(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ReadValue(PartitionData data, ColumnInfo column)
 		{
 			// Reads with no page cache, so the BinaryValue has to work from the in-row bytes
 			// alone.
@@ -77,7 +77,7 @@ namespace Converters.Binary
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ReadValue(PartitionData data, g73YL94VBNYZiarOcov column, PageCache cache)
+		protected override Object ReadValue(PartitionData data, ColumnInfo column, PageCache cache)
 		{
 			return new BinaryValue(cache, (ByteData)data);
 		}

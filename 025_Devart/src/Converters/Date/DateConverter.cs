@@ -23,7 +23,7 @@ namespace Converters.Date
 			}
 		}
 
-		public override Type kV3AInBJUA
+		public override Type ClrType
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
@@ -42,7 +42,7 @@ namespace Converters.Date
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ConvertToSql(PartitionData data, ColumnInfo column)
 		{
 			if (data == null)
 				return DBNull.Value;
@@ -51,7 +51,7 @@ namespace Converters.Date
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ReadValue(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ReadValue(PartitionData data, ColumnInfo column)
 		{
 			// Byte 2 is the high byte and bytes 0 and 1 the low word. For example, bytes 01 00 01
 			// give 65536 + 1 = 65537 days.

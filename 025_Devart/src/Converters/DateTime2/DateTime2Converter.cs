@@ -23,7 +23,7 @@ namespace Converters.DateTime2
 			}
 		}
 
-		public override Type kV3AInBJUA
+		public override Type ClrType
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
@@ -42,7 +42,7 @@ namespace Converters.DateTime2
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ConvertToSql(PartitionData data, ColumnInfo column)
 		{
 			if (data == null)
 				return DBNull.Value;
@@ -51,7 +51,7 @@ namespace Converters.DateTime2
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ReadValue(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ReadValue(PartitionData data, ColumnInfo column)
 		{
 			// The multiplier is truncated to Int64. Scale 0 gives 10,000,000 ticks per unit.
 			Int64 precisionMultiplier = (Int64)(10000000 / Math.Pow(10, column.GetScale()));

@@ -55,7 +55,7 @@ namespace Converters.DateTimeOffset
 			}
 		}
 
-		public override Type kV3AInBJUA
+		public override Type ClrType
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
@@ -76,7 +76,7 @@ namespace Converters.DateTimeOffset
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ConvertToSql(PartitionData data, ColumnInfo column)
 		{
 			if (data == null)
 				return DBNull.Value;
@@ -97,7 +97,7 @@ namespace Converters.DateTimeOffset
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ReadValue(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ReadValue(PartitionData data, ColumnInfo column)
 		{
 			Int64 precisionMultiplier = (Int64)(10000000 / Math.Pow(10, column.GetScale()));
 			// The layout is a scaled time part, then 3 date bytes, then a 2-byte signed offset in

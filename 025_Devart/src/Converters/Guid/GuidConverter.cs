@@ -22,7 +22,7 @@ namespace Converters.Guid
 			}
 		}
 
-		public override Type kV3AInBJUA
+		public override Type ClrType
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
@@ -41,7 +41,7 @@ namespace Converters.Guid
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ConvertToSql(PartitionData data, ColumnInfo column)
 		{
 			if (data == null)
 				return SqlGuid.Null;
@@ -52,7 +52,7 @@ namespace Converters.Guid
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ReadValue(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ReadValue(PartitionData data, ColumnInfo column)
 		{
 			// There is no null check here, so a null row must be filtered out before this call.
 			return new System.Guid(data.ReadBinary(0, 16));

@@ -34,7 +34,7 @@ namespace Converters.Text
 			}
 		}
 
-		public override Type kV3AInBJUA
+		public override Type ClrType
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
@@ -53,7 +53,7 @@ namespace Converters.Text
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ConvertToSql(PartitionData data, ColumnInfo column)
 		{
 			// Only the non-cached overload maps a null row to SqlString.Null.
 			if (data == null)
@@ -63,19 +63,19 @@ namespace Converters.Text
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov column, PageCache cache)
+		protected override Object ConvertToSql(PartitionData data, ColumnInfo column, PageCache cache)
 		{
 			return new SqlString((String)((IBuffer)ReadValue(data, column, cache)).Value);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ReadValue(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ReadValue(PartitionData data, ColumnInfo column)
 		{
 			return ReadValue(data, column, null);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ReadValue(PartitionData data, g73YL94VBNYZiarOcov column, PageCache cache)
+		protected override Object ReadValue(PartitionData data, ColumnInfo column, PageCache cache)
 		{
 			// The encoding depends on the collation, so two text columns holding the same bytes
 			// can decode to different strings.

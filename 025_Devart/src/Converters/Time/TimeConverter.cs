@@ -21,7 +21,7 @@ namespace Converters.Time
 			}
 		}
 
-		public override Type kV3AInBJUA
+		public override Type ClrType
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
@@ -40,7 +40,7 @@ namespace Converters.Time
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ConvertToSql(PartitionData data, ColumnInfo column)
 		{
 			if (data == null)
 				return DBNull.Value;
@@ -49,7 +49,7 @@ namespace Converters.Time
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ReadValue(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ReadValue(PartitionData data, ColumnInfo column)
 		{
 			// This converts stored units to 100 ns ticks. Scale 7 gives 1, and scale 3 gives
 			// 10000, so a stored 1000 becomes 10,000,000 ticks, or 1 s.

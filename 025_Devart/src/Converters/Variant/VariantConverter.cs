@@ -37,7 +37,7 @@ namespace Converters.Variant
 			}
 		}
 
-		public override Type kV3AInBJUA
+		public override Type ClrType
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
@@ -56,10 +56,10 @@ namespace Converters.Variant
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ReadValue(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ReadValue(PartitionData data, ColumnInfo column)
 		{
 			PartitionData valueData;
-			g73YL94VBNYZiarOcov valueColumn;
+			ColumnInfo valueColumn;
 			VariantValue variant;
 
 			ParseVariant(data, column, out valueData, out valueColumn, out variant);
@@ -78,7 +78,7 @@ namespace Converters.Variant
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ReadValue(PartitionData data, g73YL94VBNYZiarOcov column, PageCache cache)
+		protected override Object ReadValue(PartitionData data, ColumnInfo column, PageCache cache)
 		{
 			// The cached path first gathers the whole variant as one byte array, then reparses it
 			// from offset 0 through the non-cached path.
@@ -87,10 +87,10 @@ namespace Converters.Variant
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov column)
+		protected override Object ConvertToSql(PartitionData data, ColumnInfo column)
 		{
 			PartitionData valueData;
-			g73YL94VBNYZiarOcov valueColumn;
+			ColumnInfo valueColumn;
 			VariantValue variant;
 
 			ParseVariant(data, column, out valueData, out valueColumn, out variant);
@@ -102,14 +102,14 @@ namespace Converters.Variant
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Object ConvertToSql(PartitionData data, g73YL94VBNYZiarOcov column, PageCache cache)
+		protected override Object ConvertToSql(PartitionData data, ColumnInfo column, PageCache cache)
 		{
 			ByteData bytes = ReadBytes(data, column, cache);
 			return ConvertToSql(bytes == null ? null : new PartitionData(bytes, 0, bytes.Size, 0), column);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private ByteData ReadBytes(PartitionData data, g73YL94VBNYZiarOcov column, PageCache cache)
+		private ByteData ReadBytes(PartitionData data, ColumnInfo column, PageCache cache)
 		{
 			// The bytes come from another registered converter, which is expected to return a
 			// BinaryValue. A null Value means the column is null.
@@ -121,7 +121,7 @@ namespace Converters.Variant
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void ParseVariant(PartitionData data, g73YL94VBNYZiarOcov column, out PartitionData valueData, out g73YL94VBNYZiarOcov valueColumn, out VariantValue variant)
+		private void ParseVariant(PartitionData data, ColumnInfo column, out PartitionData valueData, out ColumnInfo valueColumn, out VariantValue variant)
 		{
 			if (data == null || data.Size == 0)
 			{
@@ -186,7 +186,7 @@ namespace Converters.Variant
 			// Non-character types carry no collation, so 0 is passed instead.
 			Int32 collationId = (variant.CollationId ?? 0);
 
-			valueColumn = new g73YL94VBNYZiarOcov(null, (Int32)columnType, maxLength, (ColumnStatus)status, ordinal, precision, scale, collationId, converter);
+			valueColumn = new ColumnInfo(null, (Int32)columnType, maxLength, (ColumnStatus)status, ordinal, precision, scale, collationId, converter);
 			// The payload covers everything after the header. For example, a 10-byte char variant
 			// leaves 2 bytes starting at offset 8.
 			valueData = new PartitionData((ByteData)data, offset, data.Size - offset, 0);

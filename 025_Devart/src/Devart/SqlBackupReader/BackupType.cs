@@ -11,6 +11,7 @@ namespace Devart.SqlBackupReader
     /// Full database backup
     /// </summary>
     Full,
+    Database = Full,
     /// <summary>
     /// Differntial database backup
     /// </summary>

@@ -5,6 +5,8 @@ using System.IO;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 
+using BackupFileAccess;
+
 namespace Devart.SqlBackupReader
 {
   /// <summary>
