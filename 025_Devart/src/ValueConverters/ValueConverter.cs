@@ -15,11 +15,9 @@ public abstract SqlType DataType { get; }
 
 public ValueConverter() {}
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public virtual Type ClrType   { get { return null; } }
+public virtual Type ClrType   { [MethodImpl(MethodImplOptions.NoInlining)] get { return null; } }
 
-[MethodImpl(MethodImplOptions.NoInlining)]
-public virtual Type SqlClrType   { get { return null; } }
+public virtual Type SqlClrType   { [MethodImpl(MethodImplOptions.NoInlining)] get { return null; } }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public object ReadNullable(PartitionData data, ColumnInfo column)   {

@@ -10,8 +10,8 @@ using System.Runtime.CompilerServices;
 using Partitions;
 using HHwci14vqpgvTJbRIoX;
 using BinaryValues;
-using StreamWrappers;
-using XmlWrappers;
+using BlobAccess;
+using XmlAccess;
 using Devart.SqlBackupReader;
 
 /// <summary>

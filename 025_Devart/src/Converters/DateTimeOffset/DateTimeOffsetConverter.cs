@@ -15,7 +15,7 @@ namespace Converters.DateTimeOffset
 	internal class DateTimeOffsetConverter: ValueConverter
 	{
 		private static readonly DateTime MinDate;
-		private static readonly Type ClrType;
+		private static readonly Type OffsetType;
 		private static readonly FieldInfo DateTimeField;
 		private static readonly FieldInfo OffsetMinutesField;
 
@@ -26,17 +26,17 @@ namespace Converters.DateTimeOffset
 
 			// This looks up the internal fields named "m_dateTime" and "m_offsetMinutes" so a
 			// value can be built from its stored UTC time and offset directly. If the lookup
-			// throws, ClrType is set to DateTime.
+			// throws, OffsetType is set to DateTime.
 			try
 			{
-				ClrType = GetDateTimeOffsetType();
-				DateTimeField = ClrType.GetField("m_dateTime", BindingFlags.NonPublic | BindingFlags.Instance);
-				OffsetMinutesField = ClrType.GetField("m_offsetMinutes", BindingFlags.NonPublic | BindingFlags.Instance);
+				OffsetType = GetDateTimeOffsetType();
+				DateTimeField = OffsetType.GetField("m_dateTime", BindingFlags.NonPublic | BindingFlags.Instance);
+				OffsetMinutesField = OffsetType.GetField("m_offsetMinutes", BindingFlags.NonPublic | BindingFlags.Instance);
 			}
 			catch
 			{
-				// The fields stay null on this path. ReadValue checks ClrType before using them.
-				ClrType = typeof(DateTime);
+				// The fields stay null on this path. ReadValue checks OffsetType before using them.
+				OffsetType = typeof(DateTime);
 			}
 		}
 
@@ -60,9 +60,9 @@ namespace Converters.DateTimeOffset
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				// Both reported types follow ClrType, so they switch to DateTime when the fallback
+				// Both reported types follow OffsetType, so they switch to DateTime when the fallback
 				// is in use.
-				return ClrType;
+				return OffsetType;
 			}
 		}
 
@@ -71,7 +71,7 @@ namespace Converters.DateTimeOffset
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return ClrType;
+				return OffsetType;
 			}
 		}
 
@@ -115,7 +115,7 @@ namespace Converters.DateTimeOffset
 			DateTime utcDateTime = MinDate.AddDays(days).AddTicks(totalTicks * precisionMultiplier);
 
 			// In fallback mode the offset is dropped and the UTC time is returned.
-			if (ClrType == typeof(DateTime))
+			if (OffsetType == typeof(DateTime))
 				return utcDateTime;
 
 			return CreateDateTimeOffset(utcDateTime, offsetMinutes);
