@@ -15,6 +15,8 @@ namespace Devart.Shell.DocumentHistory.Tests
 {
   public class DocumentHistoryTests : IDisposable
   {
+    // The shell's user folder of this run (the history's database is kept there, in a path fixed on first use).
+    private static readonly string UserFolderName = "history-tests-" + Guid.NewGuid().ToString("N");
     private readonly string folder = Path.Combine(Path.GetTempPath(), "history-tests-" + Guid.NewGuid().ToString("N"));
     private readonly CommandLineApp shell;
     private readonly string database;
@@ -30,10 +32,11 @@ namespace Devart.Shell.DocumentHistory.Tests
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
       var commandLine = new CommandLine('/', ':');
       commandLine.Parse("App.exe");
-      shell = new CommandLineApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine });
+      shell = new CommandLineApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine, ConfigFolderName = UserFolderName });
       shell.Start();
       SsmsHost.Register();
       QueryDocumentHost.Register();
+      Directory.CreateDirectory(ServiceManager.Shell.GetDirectory(ShellDirectoryType.User));
       database = Path.Combine(ServiceManager.Shell.GetDirectory(ShellDirectoryType.User), "docsessions.db");
       File.Delete(database);
     }
@@ -42,6 +45,8 @@ namespace Devart.Shell.DocumentHistory.Tests
     {
       shell.Dispose();
       File.Delete(database);
+      if (Path.GetFileName(Path.GetDirectoryName(database)) == UserFolderName)
+        Directory.Delete(Path.GetDirectoryName(database), true);
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
       Directory.Delete(folder, true);
