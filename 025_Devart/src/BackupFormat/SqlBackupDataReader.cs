@@ -16,7 +16,7 @@ namespace Devart.SqlBackupReader
 
         private SqlBackupCommand command;
 
-        private BackupTables.BackupTable currentTable;
+        private TableAccess.BackupTable currentTable;
 
         private RowReading.RowReader curRow;
 
@@ -699,7 +699,7 @@ namespace Devart.SqlBackupReader
             // command's connection later does not affect this reader.
             this.connection = this.command.Connection;
             // create and initialize the current (and the first) result set
-            this.currentTable = new BackupTables.BackupTable(this.command.CommandText, this.connection);
+            this.currentTable = new TableAccess.BackupTable(this.command.CommandText, this.connection);
             // HasRows is fixed here from the table, not from whether Read has succeeded. It stays
             // the same for the reader's whole life.
             this.hasRows = !this.currentTable.IsEmpty();

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using Buffers;
-using Chunks;
+using PageAccess;
 using DataPages;
 using Devart.SqlBackupReader;
 using GuidTypes;
