@@ -61,6 +61,8 @@ namespace Devart.Shell.DocumentHistory
 					//first initialization
 					if (!File.Exists(Connection))
 					{
+						// The shell's user folder is not made before something is kept there.
+						Directory.CreateDirectory(Path.GetDirectoryName(Connection));
 						DropJournal();
 					}
 				}

@@ -13,10 +13,25 @@ using Xunit;
 
 namespace Devart.Shell.DocumentHistory.Tests
 {
-  public class DocumentHistoryTests : IDisposable
+  /// <summary>
+  /// The shell's user folder of this run, where the history keeps its database (in a path fixed on first use); removed
+  /// after the tests.
+  /// </summary>
+  public sealed class UserFolder : IDisposable
   {
-    // The shell's user folder of this run (the history's database is kept there, in a path fixed on first use).
-    private static readonly string UserFolderName = "history-tests-" + Guid.NewGuid().ToString("N");
+    public static readonly string Name = "history-tests-" + Guid.NewGuid().ToString("N");
+
+    public string Path { get; set; }
+
+    public void Dispose()
+    {
+      if (Path != null && Directory.Exists(Path))
+        Directory.Delete(Path, true);
+    }
+  }
+
+  public class DocumentHistoryTests : IClassFixture<UserFolder>, IDisposable
+  {
     private readonly string folder = Path.Combine(Path.GetTempPath(), "history-tests-" + Guid.NewGuid().ToString("N"));
     private readonly CommandLineApp shell;
     private readonly string database;
@@ -25,28 +40,28 @@ namespace Devart.Shell.DocumentHistory.Tests
     /// The program's shell with its product, started as 027's tests start it, with the user's folders in a fresh
     /// temporary folder; the host's windows, documents and restore provider from the stand-ins.
     /// </summary>
-    public DocumentHistoryTests()
+    public DocumentHistoryTests(UserFolder userFolder)
     {
       Directory.CreateDirectory(folder);
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
       var commandLine = new CommandLine('/', ':');
       commandLine.Parse("App.exe");
-      shell = new CommandLineApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine, ConfigFolderName = UserFolderName });
+      shell = new CommandLineApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine, ConfigFolderName = UserFolder.Name });
       shell.Start();
       SsmsHost.Register();
       QueryDocumentHost.Register();
-      Directory.CreateDirectory(ServiceManager.Shell.GetDirectory(ShellDirectoryType.User));
-      database = Path.Combine(ServiceManager.Shell.GetDirectory(ShellDirectoryType.User), "docsessions.db");
-      File.Delete(database);
+      userFolder.Path = ServiceManager.Shell.GetDirectory(ShellDirectoryType.User);
+      database = Path.Combine(userFolder.Path, "docsessions.db");
+      if (File.Exists(database))
+        File.Delete(database);
     }
 
     public void Dispose()
     {
       shell.Dispose();
-      File.Delete(database);
-      if (Path.GetFileName(Path.GetDirectoryName(database)) == UserFolderName)
-        Directory.Delete(Path.GetDirectoryName(database), true);
+      if (File.Exists(database))
+        File.Delete(database);
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
       Directory.Delete(folder, true);
@@ -94,6 +109,7 @@ namespace Devart.Shell.DocumentHistory.Tests
     public void SessionDatabaseThatIsNoLiteDbFileIsRefused()
     {
       // A database file of another kind (SQLite's header, then empty pages).
+      Directory.CreateDirectory(Path.GetDirectoryName(database));
       byte[] other = new byte[16384];
       System.Text.Encoding.ASCII.GetBytes("SQLite format 3\0").CopyTo(other, 0);
       File.WriteAllBytes(database, other);
