@@ -38,7 +38,7 @@ namespace Resources.Scripts
     public static string SysTables2012Script() { return ReadResource("SQLiteSysTables2012.sql"); }
     public static string SysViews2012Part0Script() { return ReadResource("SQLiteSysViews2012_0.sql"); }
     public static string SysViews2012Part1Script() { return ReadResource("SQLiteSysViews2012_1.sql"); }
-    public static string BaseStructureView2008CopyScript() { return ReadResource("SQLiteBaseStructureView2008.sql"); }
+    public static string BaseStructureView2012Script() { return ReadResource("SQLiteBaseStructureView2008.sql"); }
     public static string SysTables2014Script() { return ReadResource("SQLiteSysTables2014.sql"); }
     public static string ColumnIndexes2008AltScript() { return ReadResource("SQLiteColumnIndexes2008.sql"); }
     public static string SysTables2016Script() { return ReadResource("SQLiteSysTables2016.sql"); }

@@ -1,0 +1,13 @@
+-- Catalog views over the system tables, as the functions of the reader query them: objects (OBJECT_ID, OBJECT_NAME),
+-- schemas (SCHEMA_ID, SCHEMA_NAME; schemas are class 50 of sysclsobjs) and types (TYPE_NAME, and of a user type its
+-- system type).
+CREATE VIEW objects AS
+  SELECT name, id AS object_id, nsid AS schema_id, pid AS parent_object_id, type, created AS create_date,
+    modified AS modify_date
+  FROM sysschobjs WHERE nsclass = 0 AND pclass = 1;
+CREATE VIEW schemas AS
+  SELECT name, id AS schema_id, intprop AS principal_id FROM sysclsobjs WHERE class = 50;
+CREATE VIEW types AS
+  SELECT name, xtype AS system_type_id, id AS user_type_id, schid AS schema_id, length AS max_length,
+    prec AS precision, scale, collationid, id > 256 AS is_user_defined
+  FROM sysscalartypes;

@@ -1,0 +1,147 @@
+-- SQL Server 2005 catalog tables.
+-- Plainest form: the tables the backup reader fills from the system tables of the backup and reads back
+-- (their columns as MetadataProvider lays them out), and the tables it fills itself.
+CREATE TABLE sysallocunits (
+  auid INTEGER,
+  type INTEGER,
+  ownerid INTEGER,
+  status INTEGER,
+  fgid INTEGER,
+  pgfirst BLOB,
+  pgroot BLOB,
+  pgfirstiam BLOB,
+  pcused INTEGER,
+  pcdata INTEGER,
+  pcreserved INTEGER
+);
+CREATE TABLE sysrowsets (
+  rowsetid INTEGER,
+  ownertype INTEGER,
+  idmajor INTEGER,
+  idminor INTEGER,
+  numpart INTEGER,
+  status INTEGER,
+  fgidfs INTEGER,
+  rcrows INTEGER
+);
+CREATE TABLE syscolpars (
+  id INTEGER,
+  number INTEGER,
+  colid INTEGER,
+  name TEXT,
+  xtype INTEGER,
+  utype INTEGER,
+  length INTEGER,
+  prec INTEGER,
+  scale INTEGER,
+  collationid INTEGER,
+  status INTEGER,
+  maxinrow INTEGER,
+  xmlns INTEGER,
+  dflt INTEGER,
+  chk INTEGER,
+  idtval BLOB
+);
+CREATE TABLE sysrowsetcolumns (
+  rowsetid INTEGER,
+  rowsetcolid INTEGER,
+  hobtcolid INTEGER,
+  status INTEGER,
+  rcmodified INTEGER,
+  maxinrowlen INTEGER
+);
+CREATE TABLE syshobtcolumns (
+  hobtid INTEGER,
+  hobtcolumnid INTEGER,
+  status INTEGER,
+  ordkey INTEGER,
+  xtype INTEGER,
+  length INTEGER,
+  prec INTEGER,
+  scale INTEGER,
+  collationid INTEGER,
+  offsetleaf INTEGER,
+  offsetint INTEGER,
+  bitposleaf INTEGER,
+  bitposint INTEGER,
+  nullbitleaf INTEGER,
+  nullbitint INTEGER
+);
+CREATE TABLE sysschobjs (id INTEGER, name TEXT, nsid INTEGER, nsclass INTEGER, status INTEGER, type TEXT, pid INTEGER,
+  pclass INTEGER, intprop INTEGER, created TEXT, modified TEXT);
+CREATE TABLE sysclsobjs (class INTEGER, id INTEGER, name TEXT, status INTEGER, type TEXT, intprop INTEGER, created TEXT,
+  modified TEXT);
+CREATE TABLE sysscalartypes (id INTEGER, schid INTEGER, name TEXT, xtype INTEGER, length INTEGER, prec INTEGER,
+  scale INTEGER, collationid INTEGER, status INTEGER, created TEXT, modified TEXT, dflt INTEGER, chk INTEGER);
+CREATE TABLE sysowners (id INTEGER, name TEXT, type TEXT, sid BLOB, password BLOB, dfltsch INTEGER, status INTEGER,
+  created TEXT, modified TEXT, deflanguage TEXT);
+CREATE TABLE sysobjvalues (valclass INTEGER, objid INTEGER, subobjid INTEGER, valnum INTEGER, value, imageval BLOB);
+CREATE TABLE sysidxstats (id INTEGER, indid INTEGER, name TEXT, status INTEGER, intprop INTEGER, fillfact INTEGER,
+  type INTEGER, tinyprop INTEGER, dataspace INTEGER, lobds INTEGER, rowset INTEGER);
+CREATE TABLE sysxprops (class INTEGER, id INTEGER, subid INTEGER, name TEXT, value);
+CREATE TABLE databases (
+  name,
+  database_id,
+  source_database_id,
+  collation_name,
+  server_collation_name,
+  compatibility_level,
+  server_name,
+  service_broker_guid,
+  familyGUID,
+  owner_sid,
+  state,
+  state_desc,
+  is_read_only,
+  is_auto_close_on,
+  is_auto_shrink_on,
+  is_in_standby,
+  is_cleanly_shutdown,
+  is_supplemental_logging_enabled,
+  is_read_committed_snapshot_on,
+  is_auto_create_stats_on,
+  is_auto_update_stats_on,
+  is_auto_update_stats_async_on,
+  is_ansi_null_default_on,
+  is_ansi_nulls_on,
+  is_ansi_padding_on,
+  is_ansi_warnings_on,
+  is_arithabort_on,
+  is_concat_null_yields_null_on,
+  is_numeric_roundabort_on,
+  is_quoted_identifier_on,
+  is_recursive_triggers_on,
+  is_cursor_close_on_commit_on,
+  is_local_cursor_default,
+  is_fulltext_enabled,
+  is_trustworthy_on,
+  is_db_chaining_on,
+  is_parameterization_forced,
+  is_master_key_encrypted_by_server,
+  is_date_correlation_on,
+  is_encrypted,
+  is_honor_broker_priority_on,
+  is_published,
+  is_subscribed,
+  is_merge_published,
+  is_distributor,
+  is_sync_with_backup,
+  page_verify_option,
+  class,
+  value,
+  page_verify_option_desc,
+  user_access,
+  user_access_desc,
+  recovery_model,
+  recovery_model_desc,
+  snapshot_isolation_state,
+  is_broker_enabled,
+  is_query_store_on,
+  create_date,
+  containment,
+  default_language_name,
+  default_fulltext_language_name,
+  is_nested_triggers_on,
+  is_transform_noise_words_on,
+  two_digit_year_cutoff
+);

@@ -1,0 +1,1 @@
+-- The views that need the attached resources: none in this plainest form.

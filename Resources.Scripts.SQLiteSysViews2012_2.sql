@@ -1,0 +1,1 @@
+-- The views of full metadata (dependencies): none in this plainest form.

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using Devart.Data.SQLite;
+using Resources.Scripts;
+using Xunit;
+
+namespace Devart.SqlBackupReader.Tests
+{
+  public class MetadataDatabaseTests
+  {
+    /// <summary>
+    /// For each server version, the metadata database is made from the scripts in the order MetadataProvider runs
+    /// them (its provider is not built yet), each through BackupMetadataCommand.PreprocessSql; the tables the reader
+    /// fills from the backup then answer the provider's own queries.
+    /// </summary>
+    [Fact]
+    public void MetadataDatabaseMadeFromTheScriptsAnswersTheReadersQueries()
+    {
+      string predefined(int version) => string.Format(ScriptResources.PredefinedTablesScript(), version);
+      var versions = new Dictionary<int, string[]>
+      {
+        [2005] = new[] { ScriptResources.SysTables2005Script(), predefined(2005), ScriptResources.BaseStructureView2005Script(),
+          ScriptResources.ColumnIndexes2005Script(), ScriptResources.SysViews2005Part0Script(), ScriptResources.SysViews2005Part1Script(),
+          ScriptResources.SysViews2005Part2Script() },
+        [2008] = new[] { ScriptResources.SysTables2008Script(), predefined(2008), ScriptResources.BaseStructureView2008Script(),
+          ScriptResources.ColumnIndexes2008Script(), ScriptResources.SysViews2008Part0Script(), ScriptResources.SysViews2008Part1Script(),
+          ScriptResources.SysViews2008Part2Script() },
+        [2014] = new[] { ScriptResources.SysTables2012Script(), predefined(2012), ScriptResources.BaseStructureView2012Script(),
+          ScriptResources.ColumnIndexes2008CopyScript(), ScriptResources.SysViews2012Part0Script(), ScriptResources.SysViews2012Part1Script(),
+          ScriptResources.SysViews2012Part2Script(), ScriptResources.SysTables2014Script() },
+        [2016] = new[] { ScriptResources.SysTables2014Script(), ScriptResources.SysTables2016Script(), predefined(2016),
+          ScriptResources.BaseStructureView2008AltScript(), ScriptResources.ColumnIndexes2008AltScript(),
+          ScriptResources.SysViews2012Part0CopyScript(), ScriptResources.SysViews2016Part1Script(), ScriptResources.SysViews2012Part2Script() },
+      };
+      foreach (var version in versions)
+      {
+        using (var connection = new SQLiteConnection("Data Source=:memory:"))
+        {
+          connection.Open();
+          foreach (string script in version.Value)
+            using (var command = new SQLiteScript(BackupMetadataCommand.PreprocessSql(script), connection))
+              command.Execute();
+
+          // A table (object 245575913) with one column, one rowset and its in-row data, as read from the backup.
+          Run(connection, "INSERT INTO sys.sysschobjs (id, name, nsid, nsclass, pid, pclass, type) VALUES (245575913, 'Orders', 1, 0, 0, 1, 'U')");
+          Run(connection, "INSERT INTO sys.sysclsobjs (class, id, name) VALUES (50, 1, 'dbo')");
+          Run(connection, "INSERT INTO sys.sysscalartypes (id, name, xtype) VALUES (56, 'int', 56)");
+          Run(connection, "INSERT INTO sys.syscolpars (id, colid, name, utype, length, status, prec, scale, collationid) VALUES (245575913, 1, 'Id', 56, 4, 0, 10, 0, 0)");
+          Run(connection, "INSERT INTO sys.sysrowsets (rowsetid, idmajor, idminor, rcrows) VALUES (72057594038321152, 245575913, 1, 3)");
+          Run(connection, "INSERT INTO sys.sysallocunits (auid, type, ownerid, pgroot, pgfirstiam) VALUES (72057594039369728, 1, 72057594038321152, x'500000000100', x'510000000100')");
+
+          using (var reader = Query(connection, "SELECT * FROM sys.da_structure WHERE idmajor = 245575913"))
+          {
+            Assert.True(reader.Read(), version.Key.ToString());
+            Assert.Equal(72057594038321152, reader.GetInt64(reader.GetOrdinal("rowsetid")));
+            Assert.Equal(3, reader.GetInt32(reader.GetOrdinal("rcrows")));
+            Assert.Equal(new byte[] { 0x50, 0, 0, 0, 1, 0 }, (byte[])reader.GetValue(reader.GetOrdinal("pgroot")));
+            Assert.False(reader.Read());
+          }
+          using (var reader = Query(connection, @"SELECT name, utype, length, status, colid, prec, scale, collationid
+            FROM sys.syscolpars WHERE id = 245575913 ORDER BY colid"))
+          {
+            Assert.True(reader.Read());
+            Assert.Equal("Id", reader.GetString(0));
+          }
+          Assert.Equal(56L, Scalar(connection, "select system_type_id from sys.types where user_type_id = 56"));
+          Assert.Equal(245575913L, Scalar(connection, "SELECT object_id FROM sys.objects o JOIN sys.schemas s ON s.schema_id = o.schema_id WHERE s.name = 'dbo' AND o.name = 'Orders'"));
+          Assert.Equal("CHECKSUM", Scalar(connection, "select name from sys.syspalvalues where class = 'DBPV' and value = 2"));
+          if (version.Key > 2005)
+          {
+            // The stop words, as LoadStopwords adds them ("word|language" lines).
+            string[] first = ScriptResources.StopWordsText().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries)[0].Split('|');
+            using (var command = new BackupMetadataCommand("insert into fulltext_system_stopwords values(@word, @lang)", connection))
+            {
+              command.Parameters.AddWithValue("word", first[0]);
+              command.Parameters.AddWithValue("lang", int.Parse(first[1]));
+              command.ExecuteNonQuery();
+            }
+            Assert.Equal(1L, Scalar(connection, "SELECT count(*) FROM fulltext_system_stopwords"));
+          }
+        }
+      }
+    }
+
+    private static void Run(SQLiteConnection connection, string sql)
+    {
+      using (var command = new BackupMetadataCommand(sql, connection))
+        command.ExecuteNonQuery();
+    }
+
+    private static SQLiteDataReader Query(SQLiteConnection connection, string sql) => new BackupMetadataCommand(sql, connection).ExecuteReader();
+
+    private static object Scalar(SQLiteConnection connection, string sql)
+    {
+      using (var command = new BackupMetadataCommand(sql, connection))
+        return command.ExecuteScalar();
+    }
+  }
+}
