@@ -7,6 +7,7 @@ namespace Devart.SytaTor
   {
     public static string ActivateProductCommandText { get { return "Activate Product..."; } }
     public static string DeactivateProductCommandText { get { return "Deactivate Product..."; } }
+    public static string LicenseFilesFilter { get { return "License files (*.lic)|*.lic|All files (*.*)|*.*"; } }
     public static string NotSupportedEditionCommandLine { get { return "The command line is not supported in the {0} edition."; } }
   }
 }

@@ -8,6 +8,7 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Windows.Forms;
 using System.Windows.Input;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace ActivationRequests
 {

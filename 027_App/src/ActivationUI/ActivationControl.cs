@@ -5,7 +5,6 @@ namespace ActivationUI
     using DevExpress.XtraEditors;
     using Devart.Shell.Controls;
     using Devart.SytaTor;
-    using Devart.SytaTor.Trial;
     using System.Windows.Forms;
     using ShellServices;
 

@@ -10,7 +10,7 @@ using ce;
 using Devart.Shell;
 using dg;
 using Editor.Initialization;
-using g;
+using dh;
 using LicenseValidation;
 using Licensing.Activation.Events;
 using Licensing.Catalog;

@@ -20,6 +20,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Windows.Input;
+using ICommand = System.Windows.Input.ICommand;
 using x;
 
 namespace ProductActivation
@@ -53,6 +54,23 @@ namespace ProductActivation
 		private readonly ICommand activateFromFileCommand;
 		private readonly ICommand cancelCommand;
 		private bool cbCanActivateOnStart;
+
+		public ActivationViewModel(IProductInfo pi, ActivationService pas) :
+			 base(pi)
+		{
+			this.pas = pas;
+
+			SetRequestViewModel(new ActivationRequestViewModel(pi, pas));
+			GetRequestViewModel().PropertyChanged += ProductActivationViewModel_PropertyChanged;
+
+			this.activateCommand = new RelayCommand(request);
+			this.manualActivationCommand = new RelayCommand(ShowManualActivation);
+			this.openActivationPageCommand = new RelayCommand(OpenActivate);
+			this.activateFromFileCommand = new RelayCommand(async () => await PerformLicenseActivationAsync(activateFromServerFile));
+			this.cancelCommand = new RelayCommand<CancelEventArgs>(ProductActivationForm_Closing);
+
+			this.ActivationVisible = true;
+		}
 
 		public ActivationRequestViewModel GetRequestViewModel()
 		{
@@ -389,17 +407,17 @@ namespace ProductActivation
 
 			// The step's own error wins over a licence-load error; a null result counts as success
 			// unless the load handler set an error.
-			if (result != null && result.GetErrorCode() != ActivationErrorCode.Successful)
+			if (result != null && result.ErrorCode != ActivationErrorCode.Valid)
 			{
 				ErrorVisible = true;
 				CanActivateManually = result.CanActivateManually;
-				Error = result.GetErrorMessage();
+				Error = result.ErrorMessage;
 			}
-			else if (licenseLoadError != null && licenseLoadError.GetErrorCode() != ActivationErrorCode.Successful)
+			else if (licenseLoadError != null && licenseLoadError.ErrorCode != ActivationErrorCode.Valid)
 			{
 				ErrorVisible = true;
 				CanActivateManually = licenseLoadError.CanActivateManually;
-				Error = licenseLoadError.GetErrorMessage();
+				Error = licenseLoadError.ErrorMessage;
 			}
 			else
 			{
@@ -438,7 +456,7 @@ namespace ProductActivation
 
 		private void OpenActivate()
 		{
-			MiscUtils.OpenLinkNewWindow(GetProductInfo().GetString(ProductInfoString.ProductActivateURL), "Activate");
+			MiscUtils.OpenLinkNewWindow(GetProductInfo().GetString(ProductInfoString.ActivationLink), "Activate");
 		}
 
 		/// <summary>

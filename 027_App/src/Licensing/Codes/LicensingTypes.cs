@@ -17,7 +17,9 @@ namespace d
     InvalidActivationKey,
     VersionMissmatch,
     NoMasterKey,
-    ExpiredLicenseNumber
+    ExpiredLicenseNumber,
+    SerialNumberIsInvalid,
+    CustomError
   }
 }
 
@@ -88,17 +90,26 @@ namespace ci
 namespace x
 {
   /// <summary>
-  /// Raised when an activation completes; the status can be reported on to whoever started it.
+  /// Raised when an activation completes, or the licence was read again (with its owner and
+  /// edition); the status can be reported on to whoever started it.
   /// </summary>
   internal class ActivationEventArgs : EventArgs
   {
     private readonly Action<string> report;
+    private readonly ILicenseOwner owner;
+    private readonly string edition;
 
-    public ActivationEventArgs(string progressStatus, Action<string> report)
+    public ActivationEventArgs(string progressStatus, Action<string> report, ILicenseOwner owner = null, string edition = null)
     {
       ProgressStatus = progressStatus;
       this.report = report;
+      this.owner = owner;
+      this.edition = edition;
     }
+
+    public ILicenseOwner GetOwner() => owner;
+
+    public string GetEdition() => edition;
 
     public string ProgressStatus { get; }
 
@@ -113,6 +124,15 @@ namespace f
 {
   internal class StatusChangedEventArgs : EventArgs
   {
+    public StatusChangedEventArgs(IProductInfo product, Devart.LicensingService.LisenseStatus status)
+    {
+      Product = product;
+      Status = status;
+    }
+
+    public IProductInfo Product { get; }
+
+    public Devart.LicensingService.LisenseStatus Status { get; }
   }
 }
 

@@ -3,6 +3,7 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.Threading;
+using ActivationRequests2;
 using DeactivationRequests;
 using Devart.LicensingService;
 using Devart.Shell;
@@ -49,6 +50,24 @@ namespace Licensing.Services
         HardwareId = hardwareId,
         Version = product.Version
       }));
+    }
+
+    /// <summary>
+    /// The request of a manual activation: the key, the product and this computer's hardware ID with
+    /// the hardware it is built from; the user takes it to the server and brings its licence file back.
+    /// </summary>
+    public static ActivationRequest CreateLicenseRequest(LicenseManager2 settings, IProductInfo product, string activationKey)
+    {
+      return new ActivationRequest
+      {
+        ActivationKey = activationKey,
+        Product = product.GetString(ProductInfoString.ProductCode),
+        Edition = product.GetString(ProductInfoString.Edition),
+        Version = product.Version,
+        HardwareId = Devart.SytaTor.Trial.ProductLicense.HardwareId,
+        IntelliLockFlags = settings.LockFlags.GetLockFlags(),
+        MachineName = Environment.MachineName
+      };
     }
 
     private static T Call<T>(LicenseManager2 settings, Func<LicensingServiceClient, T> request)

@@ -1,16 +1,18 @@
 using System;
 using System.IO;
-using System.Threading;
-using System.Threading.Tasks;
-using App.Activation.Services;
-using App.Deactivation.Services;
+using Components;
 using Devart.Shell;
 using HardwareLock;
+using dh;
+using EventAggregation;
 using LicenseActivation;
 using LicenseFiles;
-using Licensing.Activation;
-using Licensing.Products;
 using Licensing2;
+using ProductActivation;
+using ProductDeactivation;
+using ShellServices;
+using Ui.Dialogs;
+using ActivationContext = App.Activation.ActivationContext;
 
 namespace Devart.SytaTor.Trial
 {
@@ -31,6 +33,7 @@ namespace Devart.SytaTor.Trial
     private static LicenseManager2 settings;
     private static string hardwareId;
     private static EmbeddedLicenseProvider.LicenseLoader license;
+    private static bool componentsRegistered;
 
     public static bool Licensed => license != null;
 
@@ -73,6 +76,36 @@ namespace Devart.SytaTor.Trial
       // No licence manager holds per-product lock settings here, so the defaults and the
       // configuration apply.
       settings = new LicenseManager2(product, null);
+      RegisterComponents(product);
+    }
+
+    /// <summary>
+    /// Registers the licensing services once in the process, and shows the activation and
+    /// deactivation dialogs when the program asks for them (the trial commands, an expired
+    /// evaluation).
+    /// </summary>
+    private static void RegisterComponents(IProductInfo product)
+    {
+      if (componentsRegistered)
+        return;
+      componentsRegistered = true;
+      ComponentRegistry.RegisterAll(product);
+      EventAggregatorProvider.GetInstance().GetEvent<ae.ActivationContextEvent>().Subscribe(ShowActivation, true);
+      EventAggregatorProvider.GetInstance().GetEvent<cr.DeactivateProductEvent>().Subscribe(ShowDeactivation, true);
+    }
+
+    private static void ShowActivation(ActivationContext context)
+    {
+      ActivationViewModel model = new ActivationViewModel(context.GetProductInfo(), GetLicenseController()) { ActivationKey = context.ActivationKey };
+      using (ILicenseDialog dialog = ComponentRegistry.Resolve<ILicenseDialog>(model))
+        context.SetDialogResult(dialog.ShowDialog(ServiceLocator.GetMainWindow()));
+      context.SetActivated(Licensed);
+    }
+
+    private static void ShowDeactivation(IProductInfo product)
+    {
+      using (DeactivationForm form = new DeactivationForm(new DeactivationViewModel(product, GetLicenseController())))
+        form.ShowDialog(ServiceLocator.GetMainWindow());
     }
 
     public static LicenseManager2 GetActivationSettings()
@@ -82,9 +115,9 @@ namespace Devart.SytaTor.Trial
       return settings;
     }
 
-    public static LicenseController GetLicenseController()
+    public static ActivationService GetLicenseController()
     {
-      return new LicenseController();
+      return new ActivationService();
     }
 
     /// <summary>
@@ -95,39 +128,23 @@ namespace Devart.SytaTor.Trial
       InitializeLicensing(product);
       license = null;
       string path = LicenseFileHelper.GetLicenseFilePath(product, HardwareId);
-      if (!File.Exists(path))
-        return;
+      if (File.Exists(path))
+        LoadLicense(File.ReadAllBytes(path));
 
-      byte[] data = File.ReadAllBytes(path);
+      // An expired evaluation asks for activation, as the trial's activation command does.
+      if (showExpiredForm && EvaluationExpired)
+      {
+        ActivationContext context = new ActivationContext();
+        context.SetProductInfo(product);
+        EventAggregatorProvider.GetInstance().GetEvent<ae.ActivationContextEvent>().Publish(context);
+      }
+    }
+
+    private static void LoadLicense(byte[] data)
+    {
       EmbeddedLicenseProvider.LicenseLoader loader = new EmbeddedLicenseProvider.LicenseLoader();
       if (EmbeddedLicenseProvider.LicenseLoader.ValidateLicense(data) && loader.ParseLicense(data) && loader.CanRun && !EmbeddedLicenseProvider.IsExpired(loader))
         license = loader;
-    }
-  }
-
-  /// <summary>
-  /// Activates and deactivates the product through the licence server.
-  /// </summary>
-  internal sealed class LicenseController
-  {
-    public event EventHandler<x.ActivationEventArgs> ActivationCompleted;
-
-    public IActivationCapability Activate(IProductInfo product, string activationKey, CancellationToken cancellationToken, bool useLocalLicense)
-    {
-      IActivationCapability result = new LicenseActivator().ActivateLicense(ProductLicense.GetActivationSettings(), product, activationKey, cancellationToken, useLocalLicense);
-      ProductLicense.ValidateLicense(product, false);
-      ActivationCompleted?.Invoke(this, new x.ActivationEventArgs(result.ErrorMessage, null));
-      return result;
-    }
-
-    public Task<IProductContext[]> DeactivateAsync(IProductInfo product, CancellationToken cancellationToken)
-    {
-      return Task.Run(() =>
-      {
-        IProductContext[] results = new LicenseDeactivator().LoadProducts(ProductLicense.GetActivationSettings(), product, null, ProductLicense.HardwareId, cancellationToken);
-        ProductLicense.ValidateLicense(product, false);
-        return results;
-      }, cancellationToken);
     }
   }
 }
