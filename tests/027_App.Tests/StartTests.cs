@@ -46,7 +46,7 @@ namespace App.Tests
           // With a licence on this computer, deactivation asks the server; the refusal's reason is shown.
           string licenses = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Fabrikam", "Licenses");
           Directory.CreateDirectory(licenses);
-          File.WriteAllBytes(Path.Combine(licenses, "_1_0_0000-0000-0000-0000-0000-0000.lic"), new byte[1]);
+          File.WriteAllBytes(Path.Combine(licenses, LicenseFiles.LicenseFileHelper.BuildLicenseFileName(new SqlCompleteProductInfo(), "0000-0000-0000-0000-0000-0000")), new byte[1]);
           Assert.Equal((CommandLineExitCodes.Failed, true), Run("/deactivate", "The licence server refused the request."));
         }
       }

@@ -372,6 +372,7 @@ namespace App.ProductInfo
 			case ProductInfoString.CompanySite:
 				return "www.contoso.example" + this.GetCultureSubfolder(true);
 			case ProductInfoString.ProductName:
+			case ProductInfoString.Name:
 			case ProductInfoString.HostName:
 				return this.GetProductTitle();
 			case ProductInfoString.Copyright:
