@@ -1,7 +1,7 @@
 using System;
-using System.ComponentModel;
 using System.Windows.Forms;
 using ActivationUI;
+using dd;
 using Devart.SytaTor;
 using ManualActivationUI;
 using ProductActivation;
@@ -13,7 +13,7 @@ namespace dg
   /// The activation dialog in hosts other than Visual Studio: the key panel, the manual activation
   /// panel, the error of the last step and the licence owner, shown as ActivationViewModel says.
   /// </summary>
-  internal class IPromoComponent : Form, ILicenseDialog
+  internal class IPromoComponent : ViewModelForm, ILicenseDialog
   {
     private readonly ActivationViewModel model;
     private readonly ActivationControl activationPanel = new ActivationControl { Dock = DockStyle.Top };
@@ -24,18 +24,15 @@ namespace dg
     private readonly Button manualButton = new Button { Text = "Activate &Manually", AutoSize = true };
     private readonly Button closeButton = new Button { Text = "&Close", AutoSize = true, DialogResult = DialogResult.Cancel };
 
-    public IPromoComponent(ActivationViewModel model)
+    public IPromoComponent(ActivationViewModel model) :
+      base(model, model.GetCancelCommand())
     {
       this.model = model;
-      model.SetView(this);
       manualActivationPanel.SetViewModel(model.GetRequestViewModel());
 
-      FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true, FlowDirection = FlowDirection.RightToLeft };
-      buttons.Controls.AddRange(new Control[] { closeButton, activateButton, manualButton });
-      Controls.AddRange(new Control[] { licenseLabel, errorLabel, manualActivationPanel, activationPanel, buttons });
+      Controls.AddRange(new Control[] { licenseLabel, errorLabel, manualActivationPanel, activationPanel, CreateButtonPanel(closeButton, activateButton, manualButton) });
       Text = LicenseCore.LicenseHelper.GetResourceString("ProductActivationStart");
       ClientSize = new System.Drawing.Size(420, 420);
-      StartPosition = FormStartPosition.CenterParent;
       CancelButton = closeButton;
 
       activationPanel.LicenseNumber.Text = model.ActivationKey;
@@ -43,19 +40,10 @@ namespace dg
       activationPanel.HowToActivateRequested += (s, e) => model.GetOpenActivationPageCommand().Execute(null);
       activateButton.Click += (s, e) => model.GetActivateCommand().Execute(null);
       manualButton.Click += (s, e) => model.GetManualActivationCommand().Execute(null);
-      model.PropertyChanged += (s, e) => UpdateView();
       UpdateView();
     }
 
-    protected override void OnFormClosing(FormClosingEventArgs e)
-    {
-      CancelEventArgs args = new CancelEventArgs(e.Cancel);
-      model.GetCancelCommand().Execute(args);
-      e.Cancel = args.Cancel;
-      base.OnFormClosing(e);
-    }
-
-    private void UpdateView()
+    protected override void UpdateView()
     {
       // The key stays in view beside an error, so that it can be corrected and sent again.
       activationPanel.Visible = model.ActivationVisible || model.ErrorVisible;
