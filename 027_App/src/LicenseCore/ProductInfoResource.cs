@@ -19,6 +19,9 @@ namespace LicenseCore
     public static string ProductActivationExpiredLicenseNumber { get { return "The licence key has expired."; } }
     public static string ProductActivationNoAvailableSlots { get { return "All activations of the {0} licence key are in use. Buy more at {1}."; } }
     public static string CommandLineProductActivationNoAvailableSlots { get { return "All activations of the {0} licence key are in use."; } }
+    public static string ProductActivationInvalidSubscription { get { return "The subscription of the licence has expired."; } }
+    public static string ProductActivationCancel { get { return "Activation is in progress. Cancel it?"; } }
+    public static string ProductDeactivationCancel { get { return "Deactivation is in progress. Cancel it?"; } }
     public static string ProductActivationTrialExpired { get { return "The trial period has expired."; } }
     public static string TrialDaysLeft { get { return "{0} days of the trial left."; } }
     public static string ProductDeactivationStart { get { return "Product deactivation"; } }
