@@ -84,16 +84,56 @@ namespace App.Tests
     {
       RunWithShell(product =>
       {
-        // The licence file the server issued for a computer, under the name the program saves it with.
-        string license = LicenseFileHelper.GetLicenseFilePath(product, "0000-0000-0000-0000-0000-0000");
-        Directory.CreateDirectory(Path.GetDirectoryName(license));
-        File.WriteAllBytes(license, new byte[1]);
-
+        string license = WriteLicense(product);
         IProductContext result = ProductLicense.GetLicenseController().DeactivateLicense(product, CancellationToken.None).Single();
         Assert.Equal(cy.LicenseErrorKind.Unknown, result.ErrorCode);
         Assert.Equal("The licence server refused the request.", result.ErrorMessage);
         Assert.False(File.Exists(license));
       });
+    }
+
+    /// <summary>
+    /// The trial's Deactivate command opens the deactivation dialog; its button deactivates and closes it.
+    /// </summary>
+    [Fact]
+    public void DeactivationDialogRemovesLicence()
+    {
+      RunWithShell(product =>
+      {
+        string license = WriteLicense(product);
+        bool done = false;
+        OnDialog<ProductDeactivation.DeactivationForm>(dialog =>
+        {
+          Assert.Equal(TrialRes.DeactivationForm_lbTitle_Text, dialog.Text);
+          FindButton(dialog, "&Deactivate").PerformClick();
+          WaitFor(() => !dialog.Visible);
+          done = true;
+        });
+        EventAggregation.EventAggregatorProvider.GetInstance().GetEvent<cr.DeactivateProductEvent>().Publish(product);
+        failure?.Throw();
+        Assert.True(done);
+        Assert.False(File.Exists(license));
+      });
+    }
+
+    /// <summary>
+    /// This program's "Shell" option group looks for updates at start.
+    /// </summary>
+    [Fact]
+    public void ShellOptionsCheckUpdatesOnStartup()
+    {
+      RunWithShell(product => Assert.Equal(true, ServiceManager.Options.GetValue(ShellOptionGroups.Shell, ShellOptions.CheckUpdatesOnStartup)));
+    }
+
+    /// <summary>
+    /// A licence file the server issued for a computer, under the name the program saves it with.
+    /// </summary>
+    private static string WriteLicense(IProductInfo product)
+    {
+      string license = LicenseFileHelper.GetLicenseFilePath(product, "0000-0000-0000-0000-0000-0000");
+      Directory.CreateDirectory(Path.GetDirectoryName(license));
+      File.WriteAllBytes(license, new byte[1]);
+      return license;
     }
 
     /// <summary>
