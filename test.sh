@@ -8,11 +8,16 @@ runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tool
 export MONO_IOMAP=all
 # One X server for all test assemblies (the tests open windows), on a display number no other run is likely to take.
 if [ -z "${DISPLAY:-}" ]; then
-  n=$((100 + $$ % 800)); while [ -e /tmp/.X$n-lock ]; do n=$((n + 1)); done
-  Xvfb :$n -nolisten tcp -screen 0 1280x1024x24 >/dev/null 2>&1 & xvfb=$!
+  n=$((100 + $$ % 800))
+  while :; do
+    while [ -e /tmp/.X$n-lock ]; do n=$((n + 1)); done
+    Xvfb :$n -nolisten tcp -screen 0 1280x1024x24 >/dev/null 2>&1 & xvfb=$!
+    for _ in $(seq 50); do { [ -e /tmp/.X11-unix/X$n ] || ! kill -0 $xvfb 2>/dev/null; } && break; sleep 0.1; done
+    kill -0 $xvfb 2>/dev/null && break   # another run took the number first: try the next
+    n=$((n + 1))
+  done
   trap 'kill $xvfb 2>/dev/null' EXIT
   export DISPLAY=:$n
-  for _ in $(seq 50); do [ -e /tmp/.X11-unix/X$n ] && break; sleep 0.1; done
 fi
 passed=0; failed=0
 for dll in tests/*/bin/Release/net48/*.Tests.dll; do
