@@ -7,6 +7,7 @@ namespace Devart.SytaTor
   {
     public static string ActivateProductCommandText { get { return "Activate Product..."; } }
     public static string DeactivateProductCommandText { get { return "Deactivate Product..."; } }
+    public static string LicenseFilesFilter { get { return "License files (*.lic)|*.lic|All files (*.*)|*.*"; } }
     public static string NotSupportedEditionCommandLine { get { return "The command line is not supported in the {0} edition."; } }
     // Keys the parts (003, 005, 006, 007, 010, 020, 021) use.
     public static string AbortMessage { get { return "Abort message: {0}"; } }

@@ -5,6 +5,7 @@ using System.Data.Common;
 using System.Drawing;
 using System.Threading;
 using System.Threading.Tasks;
+using Devart.Common;
 using Devart.Shell;
 using Devart.SytaTor.Data;
 using SqlClient = Devart.Data.SqlServer;
@@ -304,6 +305,15 @@ namespace Devart.SytaTor.SqlServer
 
     public bool LocalFailover { get; set; }
 
+    /// <summary>Raised with the error when the connection fails to open.</summary>
+    public event DbConnectionErrorEventHandler Error;
+
+    public event ConnectionLostEventHandler ConnectionLost
+    {
+      add { connection.ConnectionLost += value; }
+      remove { connection.ConnectionLost -= value; }
+    }
+
     public string ConnectionString
     {
       get { return connection.ConnectionString; }
@@ -352,7 +362,15 @@ namespace Devart.SytaTor.SqlServer
 
     public void Open()
     {
-      connection.Open();
+      try
+      {
+        connection.Open();
+      }
+      catch (DbException exception)
+      {
+        Error?.Invoke(this, new DbConnectionErrorEventArgs(exception));
+        throw;
+      }
     }
 
     public void Dispose()
