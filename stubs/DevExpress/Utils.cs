@@ -243,6 +243,7 @@ namespace DevExpress.Utils
     public object Object { get; set; }
     public string Text { get; set; }
     public string Title { get; set; }
+    public Image ToolTipImage { get; set; }
   }
 
   public class ToolTipControllerGetActiveObjectInfoEventArgs : EventArgs

@@ -93,6 +93,7 @@ namespace DevExpress.XtraBars
     public event ItemClickEventHandler DownChanged;
 
     public BarButtonStyle ButtonStyle { get; set; }
+    public string ShortcutKeyDisplayString { get; set; }
 
     public bool Down
     {
@@ -115,6 +116,8 @@ namespace DevExpress.XtraBars
     public BarCheckItem(BarManager manager, bool isChecked) { Manager = manager; this.isChecked = isChecked; }
 
     public event ItemClickEventHandler CheckedChanged;
+
+    public CheckBoxVisibility CheckBoxVisibility { get; set; }
 
     public bool Checked
     {
@@ -163,6 +166,7 @@ namespace DevExpress.XtraBars
     public bool DisableCustomization { get; set; }
     public bool DrawDragBorder { get; set; } = true;
     public bool UseWholeRow { get; set; }
+    public bool DrawBorder { get; set; } = true;
   }
 
   /// <summary>A toolbar: its item links shown in a WinForms ToolStrip.</summary>
@@ -182,6 +186,8 @@ namespace DevExpress.XtraBars
     public BarDockStyle DockStyle { get; set; } = BarDockStyle.Top;
     public bool Visible { get => strip.Visible; set => strip.Visible = value; }
     public BarOptions OptionsBar { get; } = new BarOptions();
+    /// <summary>The dock control that shows this bar wherever it is placed, instead of the manager's dock side.</summary>
+    public StandaloneBarDockControl StandaloneBarDockControl { get; set; }
     public List<LinkPersistInfo> LinksPersistInfo { get; } = new List<LinkPersistInfo>();
     public List<BarItemLink> ItemLinks { get; } = new List<BarItemLink>();
     public ToolStrip ToolStrip => strip;
@@ -297,6 +303,9 @@ namespace DevExpress.XtraBars
     public bool ShowScreenTipsInToolbars { get; set; }
     public Bar StatusBar { get; set; }
 
+    /// <summary>The controller whose settings the bars use: the one set, else a default one.</summary>
+    public BarAndDockingController GetController() => Controller ?? (Controller = new BarAndDockingController());
+
     public Control Form
     {
       get => form;
@@ -315,7 +324,7 @@ namespace DevExpress.XtraBars
       foreach (Bar bar in Bars)
       {
         bar.LinksPersistInfoApply();
-        Control host = DockControls.Count > 0 ? (Control)DockControls[0] : form;
+        Control host = bar.StandaloneBarDockControl ?? (DockControls.Count > 0 ? (Control)DockControls[0] : form);
         if (bar.ToolStrip.Parent == host) continue;
         bar.ToolStrip.Dock = bar.DockStyle == BarDockStyle.Bottom ? DockStyle.Bottom : bar.DockStyle == BarDockStyle.Left ? DockStyle.Left : bar.DockStyle == BarDockStyle.Right ? DockStyle.Right : DockStyle.Top;
         host.Controls.Add(bar.ToolStrip);
@@ -350,6 +359,7 @@ namespace DevExpress.XtraBars
     public List<BarItemLink> ItemLinks { get; } = new List<BarItemLink>();
     public List<LinkPersistInfo> LinksPersistInfo { get; } = new List<LinkPersistInfo>();
     public bool Visible { get; private set; }
+    public bool Opened => Visible;
 
     public BarItemLink AddItem(BarItem item)
     {

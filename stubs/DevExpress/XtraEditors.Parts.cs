@@ -51,6 +51,8 @@ namespace DevExpress.XtraEditors.Controls
     public EditorButton() : this(ButtonPredefines.Ellipsis) { }
     public EditorButton(ButtonPredefines kind) { Kind = kind; }
     public EditorButton(ButtonPredefines kind, string caption) { Kind = kind; Caption = caption; }
+    public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft, EditorButtonImageOptions imageOptions)
+      : this(kind, caption) { Width = width; Enabled = enabled; Visible = visible; IsLeft = isLeft; ImageOptions = imageOptions; }
 
     public ButtonPredefines Kind { get; set; }
     public string Caption { get; set; }
@@ -64,12 +66,14 @@ namespace DevExpress.XtraEditors.Controls
     public int Index { get; internal set; } = -1;
     public Keys Shortcut { get; set; }
     public AppearanceObject Appearance { get; } = new AppearanceObject();
-    public EditorButtonImageOptions ImageOptions { get; } = new EditorButtonImageOptions();
+    public EditorButtonImageOptions ImageOptions { get; private set; } = new EditorButtonImageOptions();
   }
 
   public class EditorButtonImageOptions
   {
     public Image Image { get; set; }
+    public object ImageList { get; set; }
+    public int ImageIndex { get; set; } = -1;
   }
 
   public class EditorButtonCollection : NotifyingCollection<EditorButton>
@@ -506,6 +510,8 @@ namespace DevExpress.XtraEditors.Repository
 
     public RepositoryItemButtonEdit() { Buttons.Add(new EditorButton()); }
 
+    public event CustomDrawButtonEventHandler CustomDrawButton;
+
     public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
     public BorderStyles ButtonsStyle { get; set; }
     protected TextEditStyles fTextEditStyle;
@@ -551,6 +557,9 @@ namespace DevExpress.XtraEditors.Repository
     public event EventHandler SelectedIndexChanged;
 
     public RepositoryItemComboBox() { Buttons[0].Kind = ButtonPredefines.Combo; }
+
+    /// <summary>The index of the button that opens the list.</summary>
+    public int ActionButtonIndex => 0;
 
     private ComboBoxItemCollection items;
     public ComboBoxItemCollection Items => items ?? (items = CreateItemCollection());

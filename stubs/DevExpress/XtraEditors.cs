@@ -77,6 +77,8 @@ namespace DevExpress.XtraEditors
 
     public BaseEdit() { }
 
+    public ToolTipController ToolTipController { get; set; }
+
     public event EventHandler EditValueChanged;
     public event ChangingEventHandler EditValueChanging;
 
@@ -98,7 +100,7 @@ namespace DevExpress.XtraEditors
       return item;
     }
 
-    internal virtual RepositoryItem CreateDefaultProperties() => new RepositoryItem();
+    protected internal virtual RepositoryItem CreateDefaultProperties() => new RepositoryItem();
 
     private int editValueChangedLock;
 
@@ -246,7 +248,7 @@ namespace DevExpress.XtraEditors
       Size = new Size(100, 20);
     }
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemTextEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemTextEdit();
 
     public new RepositoryItemTextEdit Properties => (RepositoryItemTextEdit)base.Properties;
 
@@ -314,7 +316,7 @@ namespace DevExpress.XtraEditors
     public event ButtonPressedEventHandler ButtonClick;
     public event ButtonPressedEventHandler ButtonPressed;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemButtonEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemButtonEdit();
     public new RepositoryItemButtonEdit Properties => (RepositoryItemButtonEdit)base.Properties;
 
     /// <summary>Presses a button: raises ButtonPressed and ButtonClick here and on the repository item.</summary>
@@ -349,7 +351,7 @@ namespace DevExpress.XtraEditors
     public event CloseUpEventHandler CloseUp;
     public event ClosedEventHandler Closed;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemPopupBase();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemPopupBase();
     public new RepositoryItemPopupBase Properties => (RepositoryItemPopupBase)base.Properties;
 
     public bool IsPopupOpen => popupForm != null && popupForm.Visible;
@@ -400,7 +402,7 @@ namespace DevExpress.XtraEditors
     public event EventHandler SelectedValueChanged;
     public event ListBoxDrawItemEventHandler DrawItem;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemComboBox();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemComboBox();
     public new RepositoryItemComboBox Properties => (RepositoryItemComboBox)base.Properties;
 
     public virtual int SelectedIndex
@@ -443,7 +445,7 @@ namespace DevExpress.XtraEditors
 
   public class ImageComboBoxEdit : ComboBoxEdit
   {
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemImageComboBox();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemImageComboBox();
     public new RepositoryItemImageComboBox Properties => (RepositoryItemImageComboBox)base.Properties;
 
     internal override int ItemHeightForPopup => 18;
@@ -471,7 +473,7 @@ namespace DevExpress.XtraEditors
       Size = new Size(100, 96);
     }
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemMemoEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemMemoEdit();
     public new RepositoryItemMemoEdit Properties => (RepositoryItemMemoEdit)base.Properties;
 
     public string[] Lines { get => MaskBox.Lines; set => EditValue = string.Join(Environment.NewLine, value); }
@@ -489,7 +491,7 @@ namespace DevExpress.XtraEditors
   {
     public event EventHandler ValueChanged;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemSpinEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemSpinEdit();
     public new RepositoryItemSpinEdit Properties => (RepositoryItemSpinEdit)base.Properties;
 
     /// <summary>The number; typed text that is not a number leaves it unchanged.</summary>
@@ -519,7 +521,7 @@ namespace DevExpress.XtraEditors
   {
     public event EventHandler DateTimeChanged;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemDateEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemDateEdit();
     public new RepositoryItemDateEdit Properties => (RepositoryItemDateEdit)base.Properties;
 
     public DateTime DateTime
@@ -543,7 +545,7 @@ namespace DevExpress.XtraEditors
 
   public class TimeEdit : ButtonEdit
   {
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemTimeEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemTimeEdit();
     public new RepositoryItemTimeEdit Properties => (RepositoryItemTimeEdit)base.Properties;
 
     public DateTime Time
@@ -555,7 +557,7 @@ namespace DevExpress.XtraEditors
 
   public class PopupContainerEdit : PopupBaseEdit
   {
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemPopupContainerEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemPopupContainerEdit();
     public new RepositoryItemPopupContainerEdit Properties => (RepositoryItemPopupContainerEdit)base.Properties;
 
     protected override PopupBaseForm CreatePopupForm() => Properties.PopupControl == null ? null : new PopupContainerForm(this);
@@ -563,7 +565,7 @@ namespace DevExpress.XtraEditors
 
   public class LookUpEdit : PopupBaseEdit
   {
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemLookUpEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemLookUpEdit();
     public new RepositoryItemLookUpEdit Properties => (RepositoryItemLookUpEdit)base.Properties;
   }
 
@@ -611,7 +613,7 @@ namespace DevExpress.XtraEditors
     public event EventHandler CheckedChanged;
     public event EventHandler CheckStateChanged;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemCheckEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemCheckEdit();
     public new RepositoryItemCheckEdit Properties => (RepositoryItemCheckEdit)base.Properties;
 
     public override object EditValue
@@ -827,7 +829,21 @@ namespace DevExpress.XtraEditors
 
   public class XtraUserControl : UserControl
   {
+    private bool loaded;
+
     public AppearanceObject Appearance { get; } = new AppearanceObject();
+
+    /// <summary>Runs once, on the first Load of the control.</summary>
+    protected virtual void OnFirstLoad() { }
+
+    protected override void OnLoad(EventArgs e)
+    {
+      base.OnLoad(e);
+      if (loaded)
+        return;
+      loaded = true;
+      OnFirstLoad();
+    }
   }
 
   public class SplitContainerControl : SplitContainer
@@ -840,6 +856,40 @@ namespace DevExpress.XtraEditors
       set => Orientation = value ? Orientation.Vertical : Orientation.Horizontal;
     }
     public int SplitterPosition { get => SplitterDistance; set => SplitterDistance = value; }
+    public new SplitGroupPanel Panel1 => new SplitGroupPanel(this, base.Panel1, true);
+    public new SplitGroupPanel Panel2 => new SplitGroupPanel(this, base.Panel2, false);
+  }
+
+  /// <summary>One side of a SplitContainerControl: its controls and its smallest size.</summary>
+  public class SplitGroupPanel
+  {
+    private readonly SplitContainer owner;
+    private readonly SplitterPanel panel;
+    private readonly bool first;
+
+    internal SplitGroupPanel(SplitContainer owner, SplitterPanel panel, bool first) { this.owner = owner; this.panel = panel; this.first = first; }
+
+    public Control.ControlCollection Controls => panel.Controls;
+
+    public int MinSize
+    {
+      get => first ? owner.Panel1MinSize : owner.Panel2MinSize;
+      set { if (first) owner.Panel1MinSize = value; else owner.Panel2MinSize = value; }
+    }
+  }
+
+  /// <summary>A link text: a click or the start key raises OpenLink.</summary>
+  public class HyperLinkEdit : LinkLabel, ISupportInitialize
+  {
+    public HyperLinkEdit() { AutoSize = true; }
+    public event Controls.OpenLinkEventHandler OpenLink;
+    public object EditValue { get => Text; set => Text = value?.ToString(); }
+    public RepositoryItemHyperLinkEdit Properties { get; } = new RepositoryItemHyperLinkEdit();
+    public void BeginInit() { }
+    public void EndInit() { if (!string.IsNullOrEmpty(Properties.Caption)) Text = Properties.Caption; }
+    protected override void OnLinkClicked(LinkLabelLinkClickedEventArgs e) { base.OnLinkClicked(e); PerformOpen(); }
+    protected override void OnKeyDown(KeyEventArgs e) { base.OnKeyDown(e); if (Properties.StartKey != null && e.KeyData == Properties.StartKey.Key) PerformOpen(); }
+    private void PerformOpen() => OpenLink?.Invoke(this, new Controls.OpenLinkEventArgs(EditValue));
   }
 
   public class ProgressBarControl : ProgressBar

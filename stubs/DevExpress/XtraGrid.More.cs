@@ -90,6 +90,7 @@ namespace DevExpress.XtraGrid
     private readonly GridControl grid;
     internal ControlNavigator(GridControl grid) { this.grid = grid; Buttons = new XtraEditors.NavigatorButtons(); }
     public string Name { get; set; }
+    public Padding Margin { get; set; }
     public bool Visible { get; set; }
     public XtraEditors.NavigatorButtons Buttons { get; }
     public event XtraEditors.NavigatorButtonClickEventHandler ButtonClick;
@@ -193,6 +194,16 @@ namespace DevExpress.XtraGrid.Views.Base
     protected bool CanSynchronized => synchronizationLock == 0 && GridControl != null;
     public ScrollVisibility VertScrollVisibility { get; set; } = ScrollVisibility.Auto;
     public System.Data.DataRow GetDataRow(int rowHandle) => (GetRow(rowHandle) as System.Data.DataRowView)?.Row;
+    public int GetFocusedDataSourceRowIndex() => GetDataSourceRowIndex(FocusedRowHandle);
+    public void ClearColumnsFilter() => ActiveFilterString = string.Empty;
+    public void BeginInit() => BeginUpdate();
+    public void EndInit() => EndUpdate();
+    /// <summary>Binds the view to a list and makes a column for each of its fields.</summary>
+    public void PopulateColumns(object dataSource)
+    {
+      DataController.DataSource = dataSource;
+      PopulateColumns();
+    }
     protected void BeginSynchronization() => synchronizationLock++;
     protected void EndSynchronization() { if (synchronizationLock > 0) synchronizationLock--; }
     protected virtual void OnViewPropertiesChanged(SynchronizationMode mode) => LayoutChanged();

@@ -108,9 +108,14 @@ namespace DevExpress.XtraGrid.Views.Grid
     public bool RowAutoHeight { get; set; }
     public bool ShowDetailButtons { get; set; } = true;
     public DrawFocusRectStyle FocusRectStyle { get; set; } = DrawFocusRectStyle.CellFocus;
+    public DefaultBoolean ShowHorizontalLines { get; set; }
   }
 
-  public class GridOptionsBehavior : ColumnViewOptionsBehavior { }
+  public class GridOptionsBehavior : ColumnViewOptionsBehavior
+  {
+    public DefaultBoolean AllowAddRows { get; set; }
+    public bool FocusLeaveOnTab { get; set; }
+  }
 
   public class GridOptionsSelection : ColumnViewOptionsSelection
   {
@@ -120,11 +125,15 @@ namespace DevExpress.XtraGrid.Views.Grid
   public class GridOptionsMenu
   {
     public bool EnableColumnMenu { get; set; } = true;
+    public bool EnableFooterMenu { get; set; } = true;
+    public bool EnableGroupPanelMenu { get; set; } = true;
   }
 
   public class GridOptionsCustomization
   {
     public bool AllowGroup { get; set; } = true;
+    public bool AllowColumnMoving { get; set; } = true;
+    public bool AllowFilter { get; set; } = true;
   }
 
   public class GridOptionsNavigation
@@ -136,6 +145,7 @@ namespace DevExpress.XtraGrid.Views.Grid
   {
     public bool HighlightFindResults { get; set; } = true;
     public string FindFilterColumns { get; set; } = "*";
+    public bool AllowFindPanel { get; set; } = true;
   }
 
   public class GridOptionsHint
@@ -181,6 +191,7 @@ namespace DevExpress.XtraGrid.Views.Grid
   /// <summary>Rows and columns as a table.</summary>
   public partial class GridView : ColumnView
   {
+    public string GroupFormat { get; set; } = "{0}: [#image]{1} {2}";
     private GridState state;
 
     public GridView() { }
@@ -307,6 +318,8 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
     public GridView View { get; set; }
     public bool InRow => HitTest == GridHitTest.Row || HitTest == GridHitTest.RowCell || HitTest == GridHitTest.RowIndicator;
     public bool InRowCell => HitTest == GridHitTest.RowCell;
+    public bool InGroupRow => HitTest == GridHitTest.RowGroupCaption;
+    public bool InDataRow => InRow && RowHandle >= 0;
     public bool InColumn => HitTest == GridHitTest.Column;
     public bool InColumnPanel => HitTest == GridHitTest.Column || HitTest == GridHitTest.ColumnEdge;
     public bool InGroupPanel => HitTest == GridHitTest.GroupPanel || HitTest == GridHitTest.GroupPanelColumn;

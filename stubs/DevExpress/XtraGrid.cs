@@ -70,6 +70,7 @@ namespace DevExpress.XtraGrid
     public event ViewOperationEventHandler ViewRemoved;
 
     public ViewCollection Views { get; } = new ViewCollection();
+    public ViewCollection ViewCollection => Views;
     public EditorContainerHelper EditorHelper => editorHelper ?? (editorHelper = CreateHelper());
     private EditorContainerHelper editorHelper;
     public InfoCollection AvailableViews => availableViews;

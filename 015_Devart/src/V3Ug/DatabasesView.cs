@@ -11,6 +11,9 @@ using Devart.SytaTor;
 using Devart.Shell;
 using Devart.Shell.Controls;
 using Devart.Shell.UI;
+using Devart.SytaTor.FindInvalidObjects;
+using Devart.SytaTor.FindInvalidObjects.Beaker.ViewModel;
+using SytaTor.FindInvalidObjects.UI.Controls;
 using Padding = System.Windows.Forms.Padding;
 
 namespace V3Ug
@@ -21,14 +24,14 @@ namespace V3Ug
     /// </summary>
     internal class DatabasesView : ScalableControl
     {
-        private G31c viewModel;
+        private DatabasesViewModel viewModel;
         private IDisposable visualStyleSubscription;
         private System.ComponentModel.IContainer components;
         private TableLayoutPanel mainPanel;
-        private f3li flyoutPanel;
+        private FlyoutPanelEx flyoutPanel;
         private DevExpress.Utils.FlyoutPanelControl flyoutPanelControl;
-        private X3lR selectDatabasesAccordionControl;
-        private Q3lA selectedDatabases;
+        private AccordionControlEx selectDatabasesAccordionControl;
+        private SelectDatabasesPopupControl selectedDatabases;
         private DevExpress.XtraEditors.ButtonEdit btnShowBeakForm;
 
         public DatabasesView()
@@ -47,28 +50,28 @@ namespace V3Ug
         /// subscribed only once; later calls with another model do not rebind the button text or
         /// the list handler.
         /// </summary>
-        public void SetViewModel(G31c model)
+        public void SetViewModel(DatabasesViewModel model)
         {
-            selectedDatabases.y3l2(model);
+            selectedDatabases.SetDataSource(model);
             if (viewModel != null)
             {
                 return;
             }
 
             viewModel = model;
-            viewModel.U31D(this);
+            viewModel.View = this;
             btnShowBeakForm.DataBindings.Add("Text", model, "DatabasesText");
-            viewModel.p31S().ListChanged += OnDatabasesListChanged;
+            viewModel.ConnectionDatabases.ListChanged += OnDatabasesListChanged;
         }
 
-        public void ApplySelectedDatabases()
+        public void OnWaitStart()
         {
-            selectedDatabases.o3lc();
+            selectedDatabases.DisableActions();
         }
 
-        public void ResetSelectedDatabases()
+        public void OnWaitFinish()
         {
-            selectedDatabases.p3lF();
+            selectedDatabases.EnableActions();
         }
 
         public void ShowBeakForm()
@@ -84,11 +87,11 @@ namespace V3Ug
             Point.Empty);
             // Beak position is the vertical centre of the button, converted from screen into
             // parent client coordinates.
-            flyoutPanel.X3lx(base.Parent.PointToClient(new Point(0, screenPoint.Y + btnShowBeakForm.Height / 2)).Y - offset / 2);
+            flyoutPanel.SetHotPosition(base.Parent.PointToClient(new Point(0, screenPoint.Y + btnShowBeakForm.Height / 2)).Y - offset / 2);
             flyoutPanel.Height = base.
                 Parent.Height - offset;
             flyoutPanel.ShowBeakForm(rightPoint);
-            selectedDatabases.h3lC();
+            selectedDatabases.FocusFilter();
         }
 
         /// <summary>
@@ -97,31 +100,31 @@ namespace V3Ug
         /// </summary>
         private void ReloadAndShowBeakForm()
         {
-            selectedDatabases.y3l2(viewModel);
+            selectedDatabases.SetDataSource(viewModel);
             Point rightPoint = base.Parent.Parent.
                 PointToScreen(new Point(base.Parent.Right, (base.Parent.Parent.Bottom - base.Parent.Parent.Top) / 2));
             Point screenPoint = btnShowBeakForm.
                 PointToScreen(Point.Empty);
-            flyoutPanel.X3lx(base.Parent.
+            flyoutPanel.SetHotPosition(base.Parent.
                 PointToClient(new Point(0, screenPoint.Y + btnShowBeakForm.Height / 2)).Y);
             flyoutPanel.Height = base.Parent.Height;
             flyoutPanel.ShowBeakForm(rightPoint);
-            selectedDatabases.h3lC();
+            selectedDatabases.FocusFilter();
         }
 
-        private void AddDatabaseElement(G311 database)
+        private void AddDatabaseElement(ConnectionDatabase database)
         {
             // Layout is suspended around each element change so the accordion relays out once per
             // change.
             selectDatabasesAccordionControl.SuspendLayout();
-            selectDatabasesAccordionControl.D3lt(database);
+            selectDatabasesAccordionControl.AddDatabase(database);
             selectDatabasesAccordionControl.ResumeLayout(performLayout: true);
         }
 
-        private void RemoveDatabaseElement(G311 database)
+        private void RemoveDatabaseElement(ConnectionDatabase database)
         {
             selectDatabasesAccordionControl.SuspendLayout();
-            selectDatabasesAccordionControl.y3lr(database.DatabaseName);
+            selectDatabasesAccordionControl.RemoveDatabase(database.DatabaseName);
             selectDatabasesAccordionControl.ResumeLayout(performLayout: true);
         }
 
@@ -135,7 +138,7 @@ namespace V3Ug
             {
                 // NewIndex indexes the view model's list, which raised this event, so it points at
                 // the changed item.
-                G311 database = viewModel.p31S()[e.NewIndex];
+                ConnectionDatabase database = viewModel.ConnectionDatabases[e.NewIndex];
                 if (database.Checked)
                 {
                     AddDatabaseElement(database);
@@ -147,7 +150,7 @@ namespace V3Ug
             }
             else if (e.ListChangedType == ListChangedType.ItemAdded)
             {
-                G311 addedDatabase = viewModel.p31S()[e.NewIndex];
+                ConnectionDatabase addedDatabase = viewModel.ConnectionDatabases[e.NewIndex];
                 if (addedDatabase.Checked)
                 {
                     AddDatabaseElement(addedDatabase);
@@ -160,7 +163,7 @@ namespace V3Ug
 
             // The flyout button is disabled whenever the list is empty, including after a reset,
             // so an empty flyout cannot be opened.
-            btnShowBeakForm.Properties.Buttons[0].Enabled = viewModel.p31S().Count > 0;
+            btnShowBeakForm.Properties.Buttons[0].Enabled = viewModel.ConnectionDatabases.Count > 0;
         }
 
         private void ClearDatabaseElements()
@@ -226,7 +229,7 @@ namespace V3Ug
                 // otherwise.
                 if (viewModel != null)
                 {
-                    viewModel.p31S().ListChanged -= OnDatabasesListChanged;
+                    viewModel.ConnectionDatabases.ListChanged -= OnDatabasesListChanged;
                 }
             }
 
@@ -239,10 +242,10 @@ namespace V3Ug
             EditorButtonImageOptions imageOptions = new EditorButtonImageOptions();
             mainPanel = new TableLayoutPanel();
             btnShowBeakForm = new ButtonEdit();
-            selectDatabasesAccordionControl = new X3lR();
-            flyoutPanel = new f3li();
+            selectDatabasesAccordionControl = new AccordionControlEx();
+            flyoutPanel = new FlyoutPanelEx();
             flyoutPanelControl = new DevExpress.Utils.FlyoutPanelControl();
-            selectedDatabases = new Q3lA();
+            selectedDatabases = new SelectDatabasesPopupControl();
             mainPanel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)btnShowBeakForm).BeginInit();
             ((System.ComponentModel.ISupportInitialize)btnShowBeakForm.Properties).BeginInit();
@@ -296,7 +299,7 @@ namespace V3Ug
             selectDatabasesAccordionControl.ShowGroupExpandButtons = false;
             selectDatabasesAccordionControl.Size = new System.Drawing.Size(531, 407);
             selectDatabasesAccordionControl.TabIndex = 1;
-            flyoutPanel.X3lx(0);
+            flyoutPanel.SetHotPosition(0);
             flyoutPanel.Controls.Add(flyoutPanelControl);
             flyoutPanel.Location = new System.Drawing.Point(304, 30);
             flyoutPanel.Margin = new Padding(4);

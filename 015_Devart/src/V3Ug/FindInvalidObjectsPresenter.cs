@@ -7,6 +7,7 @@ using Devart.SytaTor.FindInvalidObjects;
 using Devart.SytaTor.FindInvalidObjects.Actions;
 using Devart.SytaTor.FindInvalidObjects.Interfaces;
 using Devart.SytaTor.FindInvalidObjects.Models;
+using Devart.SytaTor.FindInvalidObjects.ViewModel;
 using Devart.Shell;
 
 namespace V3Ug
@@ -15,7 +16,7 @@ namespace V3Ug
 	/// Runs one analysis at a time over the checked databases of the selected connection and keeps
 	/// the result list, preview and view buttons in sync.
 	/// </summary>
-	internal class FindInvalidObjectsPresenter : c3qJ
+	internal class FindInvalidObjectsPresenter : IResultsView
 	{
 		public FindInvalidObjectsPresenter(IIocContainer container)
 		{
@@ -25,25 +26,25 @@ namespace V3Ug
 			this.ResultViewModel = container.Resolve<IInvalidObjectResultViewModel>();
 			this.ResultViewModel.OnNavigateToExplorer += this.ResultViewModel_NavigateToExplorer;
 			this.ResultViewModel.PropertyChanged += this.ResultViewModel_PropertyChanged;
-			this.Settings = new J3gu(container);
+			this.Settings = new FindInvalidObjectsSearchParametersViewModel(container);
 			this.SqlViewerViewModel = new SqlPreviewViewModel(container);
 			this.Settings.PropertyChanged += this.Settings_PropertyChanged;
 			((IEventAggregator)ServiceManager.Events)
-				.GetEvent<W3qI>()
+				.GetEvent<FindInvalidObjectsRequestedEvent>()
 				.Subscribe(this.OnAnalyzeRequested, true);
 		}
 
 		public SqlPreviewViewModel SqlViewerViewModel { get; private set; }
 
-		public A3qb View { get; set; }
+		public IFindInvalidObjectsView View { get; set; }
 
-		public J3gu Settings { get; private set; }
+		public FindInvalidObjectsSearchParametersViewModel Settings { get; private set; }
 
 		public IInvalidObjectResultViewModel ResultViewModel { get; private set; }
 
-		public bool y3q5()
+		public bool IsBusy
 		{
-			return this.isProgressShown;
+			get { return this.isProgressShown; }
 		}
 
 		public void ShowProgress(ProgressControl progressControl)
@@ -62,7 +63,7 @@ namespace V3Ug
 		/// Results arrive from the background search, so they are marshalled to the view's thread
 		/// before touching the result list.
 		/// </summary>
-		public void L3qK(InvalidObjectModel model)
+		public void AddResult(InvalidObjectModel model)
 		{
 			this.View.Invoke(new Action(delegate
 			{
@@ -82,9 +83,9 @@ namespace V3Ug
 				// previous run never mix in.
 				this.ResultViewModel.ClearAll();
 				this.SqlViewerViewModel.SelectedItems = null;
-				FindInvalidObjectParameters parameters = new FindInvalidObjectParameters((from database in this.Settings.n3g9().p31S()
+				FindInvalidObjectParameters parameters = new FindInvalidObjectParameters((from database in this.Settings.ConnectionsViewModel.ConnectionDatabases
 					where database.Checked
-					select database.DatabaseName).ToArray(), this.Settings.X3gr().ToArray(), this.Settings.SelectedConnection.ConnectionSupport);
+					select database.DatabaseName).ToArray(), this.Settings.ObjectTypes.ToArray(), this.Settings.SelectedConnection.ConnectionSupport);
 				IFindInvalidObjectProgress progress = this.progressPresenter.BeginProgress(parameters.Databases);
 				await this.search.FindAsync(parameters, progress);
 			}
@@ -168,7 +169,7 @@ namespace V3Ug
 			FixScriptGenerator.DropScriptToNewDocument(this.Settings.SelectedConnection.ConnectionSupport, this.ResultViewModel.GetSelectedResults());
 		}
 
-		private async void OnAnalyzeRequested(z3qR args)
+		private async void OnAnalyzeRequested(FindInvalidObjectsRequest args)
 		{
 			// IsProgressShown is checked again after the modal question because the run may have
 			// finished while the dialog was open.
@@ -177,7 +178,7 @@ namespace V3Ug
 				this.progressPresenter.Cancel();
 			}
 			// Runs whether or not the user chose to cancel.
-			await this.Settings.e3gv(args.h3qt(), args.x3q9());
+			await this.Settings.SetupDatabasesAsync(args.Connection, args.Databases);
 		}
 
 		private bool isProgressShown;

@@ -7,6 +7,7 @@ using Devart.SytaTor.Controls;
 using Devart.SytaTor.FindInvalidObjects.Interfaces;
 using Devart.SytaTor.FindInvalidObjects.Models;
 using Devart.Shell;
+using Devart.SytaTor.FindInvalidObjects;
 
 namespace V3Ug
 {
@@ -14,17 +15,17 @@ namespace V3Ug
 	/// Owns the progress control and the per-database task list for one search and forwards found
 	/// objects to the owner.
 	/// </summary>
-	internal class FindInvalidObjectsProgressPresenter : U3q3, IProgressControlPresenter, IDisposable
+	internal class FindInvalidObjectsProgressPresenter : PresenterBase, IProgressControlPresenter, IDisposable
 	{
 		private BindingList<TaskViewModel> tasks;
 
-		private l3P1 progress;
+		private ProgressController progress;
 
-		private c3qJ owner;
+		private IResultsView owner;
 
 		private ProgressControl progressView;
 
-		public FindInvalidObjectsProgressPresenter(c3qJ owner)
+		public FindInvalidObjectsProgressPresenter(IResultsView owner)
 		{
 			this.owner = owner;
 			this.tasks = new BindingList<TaskViewModel>();
@@ -58,7 +59,7 @@ namespace V3Ug
 			get
 			{
 				// Visibility is tracked by the owner, not the control.
-				return this.owner.y3q5();
+				return this.owner.IsBusy;
 			}
 		}
 
@@ -85,7 +86,7 @@ namespace V3Ug
 		{
 			// With tasks running, cancel is requested and the button disabled to prevent repeats;
 			// with nothing running, the panel is simply closed.
-			if (this.tasks.Any((TaskViewModel i) => i.Status == TaskState.Running))
+			if (this.tasks.Any((TaskViewModel i) => i.Status == TaskState.InProgress))
 			{
 				this.ProgressView.CancelEnabled = false;
 				// If tasks run but no progress object exists, nothing else happens.
@@ -126,12 +127,12 @@ namespace V3Ug
 			try
 			{
 				this.tasks.Clear();
-				this.progress = new l3P1(databases);
+				this.progress = new ProgressController(databases);
 				this.progress.InvalidObjectFound += this.Progress_InvalidObjectFound;
 				// Copies the tasks one by one inside BeginUpdate so the bound list redraws once.
-				for (int i = 0; i < this.progress.L3PF().Count<TaskViewModel>(); i++)
+				for (int i = 0; i < this.progress.Tasks.Count<TaskViewModel>(); i++)
 				{
-					this.tasks.Add(this.progress.L3PF().ElementAt(i));
+					this.tasks.Add(this.progress.Tasks.ElementAt(i));
 				}
 			}
 			finally
@@ -184,7 +185,7 @@ namespace V3Ug
 		{
 			foreach (TaskViewModel task in this.tasks)
 			{
-				if (task.Status == TaskState.Canceled)
+				if (task.Status == TaskState.Error)
 				{
 					return true;
 				}
@@ -194,7 +195,7 @@ namespace V3Ug
 
 		private void Progress_InvalidObjectFound(object sender, EventArgs<InvalidObjectModel> e)
 		{
-			this.owner.L3qK(e.Value);
+			this.owner.AddResult(e.Value);
 		}
 
 		private void ProgressView_OkClick(object sender, EventArgs e)

@@ -12,16 +12,18 @@ using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
 using Devart.Shell.UI;
+using Devart.SytaTor.FindInvalidObjects;
+using Devart.SytaTor.FindInvalidObjects.ViewModel;
 
 namespace V3Ug {
 /// <summary>
 /// Parameters panel: connection picker with tooltip, above the databases view.
 /// </summary>
-internal class InvalidObjectParametersView : ScalableControl
+internal class InvalidObjectParametersView : ScalableControl, IWizardDialogPage
 {
-	private J3gu viewModel;
+	private FindInvalidObjectsSearchParametersViewModel viewModel;
 
-	private X3U4 connectionTracker;
+	private ComboBoxLoadingExtender connectionTracker;
 
 	private bool isUpdatingConnection;
 
@@ -41,19 +43,19 @@ internal class InvalidObjectParametersView : ScalableControl
 	{
 		InitializeComponent();
 		InitializeLocalization();
-		connectionTracker = new X3U4(cbConnection);
+		connectionTracker = new ComboBoxLoadingExtender(cbConnection);
 	}
 
 	/// <summary>
 	/// isUpdatingConnection is set while the connection is assigned from code, so
 	/// OnConnectionChanging does not send that value back to the view model.
 	/// </summary>
-	public void SetViewModel(J3gu model)
+	public void SetViewModel(FindInvalidObjectsSearchParametersViewModel model)
 	{
 		viewModel = model;
-		viewModel.T3gI(this);
-		databasesView.SetViewModel(model.n3g9());
-		cbConnection.Provider = viewModel.b3gJ().Id;
+		viewModel.Wizard = this;
+		databasesView.SetViewModel(model.ConnectionsViewModel);
+		cbConnection.Provider = viewModel.Container.Id;
 		isUpdatingConnection = true;
 		try
 		{
@@ -67,12 +69,28 @@ internal class InvalidObjectParametersView : ScalableControl
 
 	internal void StartConnectionTracking()
 	{
-		connectionTracker.j3US();
+		connectionTracker.ShowLoading();
 	}
 
 	internal void StopConnectionTracking()
 	{
-		connectionTracker.H3UN();
+		connectionTracker.HideLoading();
+	}
+
+	// The view model tells this page while the chosen connection opens and its databases load: the connection box
+	// shows that it is opening meanwhile.
+	void IWizardDialogPage.SetUpdatingState()
+	{
+		StartConnectionTracking();
+	}
+
+	void IWizardDialogPage.SetReadyState(object parameters)
+	{
+	}
+
+	void IWizardDialogPage.ResetState()
+	{
+		StopConnectionTracking();
 	}
 
 	private void OnGetActiveObjectInfo(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e)
@@ -106,7 +124,7 @@ internal class InvalidObjectParametersView : ScalableControl
 			object oldValue = e.OldValue;
 			// On acceptance the databases flyout opens at once, but only if a connection is now
 			// selected.
-			if (await viewModel.e3gv((IDataConnection)e.NewValue, null))
+			if (await viewModel.SetupDatabasesAsync((IDataConnection)e.NewValue, null))
 			{
 				if (viewModel.SelectedConnection != null)
 				{

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using Devart.SytaTor;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
+using Devart.SytaTor.FindInvalidObjects;
 
 namespace V3Ug
 {	

@@ -4,12 +4,14 @@ using DevExpress.XtraEditors.Controls;
 using Devart.SytaTor;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
+using Devart.SytaTor.FindInvalidObjects.Beaker.ViewModel;
+using SytaTor.FindInvalidObjects.UI.Controls;
 
 namespace V3Ug
 {
     internal partial class SelectDatabasesPopupControl : DevExpress.XtraEditors.XtraUserControl
     {
-        private G31c dataSource;
+        private DatabasesViewModel dataSource;
         private bool tabPressed;
 
         public SelectDatabasesPopupControl()
@@ -30,7 +32,7 @@ namespace V3Ug
             lbClearAll.Enabled = true;
         }
 
-        public void SetDataSource(G31c source)
+        public void SetDataSource(DatabasesViewModel source)
         {
             gridView.BeginInit();
 
@@ -38,7 +40,7 @@ namespace V3Ug
             // source bound against the new columns.
             gridControl.DataSource = null;
             dataSource = source;
-            gridControl.DataSource = dataSource.p31S();
+            gridControl.DataSource = dataSource.ConnectionDatabases;
             gridView.PopulateColumns();
 
             // Columns come from PopulateColumns, so the bound rows must expose "Checked" and
@@ -92,8 +94,8 @@ namespace V3Ug
             {
                 // Escape only closes the popup when the search box is empty, so a first Escape can
                 // be spent clearing the filter text. Walks up the parent chain to the nearest
-                // f3li; if none is found the key is ignored.
-                var parent = FindParent<f3li>(this);
+                // FlyoutPanelEx; if none is found the key is ignored.
+                var parent = FindParent<FlyoutPanelEx>(this);
                 if (parent != null)
                 {
                     parent.HideBeakForm(true);

@@ -12,6 +12,9 @@ namespace Devart.Shell.LanguageService
     /// <summary>Set by the editor when its text changes; the source is parsed again when it is set.</summary>
     bool IsDirty { get; set; }
 
+    /// <summary>The name that the shell's error list and documents know the source by.</summary>
+    string Moniker { get; set; }
+
     ITextBuffer TextBuffer { get; set; }
 
     object CodeColorizer { get; }

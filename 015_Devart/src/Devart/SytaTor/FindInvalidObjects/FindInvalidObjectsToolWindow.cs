@@ -30,7 +30,7 @@ namespace Devart.SytaTor.FindInvalidObjects
 			base.Dispose(disposing);
 			// The view is also closed from OnToolWindowClosed, so Closed may run twice in one
 			// lifetime.
-			view.Closed();
+			view.CloseView();
 		}
 
 		public IIocContainer IocContainer
@@ -47,7 +47,7 @@ namespace Devart.SytaTor.FindInvalidObjects
 		public override void OnToolWindowClosed()
 		{
 			base.OnToolWindowClosed();
-			view.Closed();
+			view.CloseView();
 		}
 
 		private void InitializeComponent()

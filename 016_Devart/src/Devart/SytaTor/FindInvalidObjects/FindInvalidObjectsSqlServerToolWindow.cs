@@ -1,13 +1,9 @@
 using System.Windows.Forms;
 using Devart.Common;
-using Devart.SytaTor.FindInvalidObjects.SqlServer.ViewModel;
 using Devart.SytaTor.FindInvalidObjects.ViewModel;
 using Devart.SytaTor.FindInvalidObjects.Interfaces;
 using Devart.Shell;
 using Devart.Shell.Controls;
-using Devart.Shell.UI.Launcher;
-using Devart.Shell.UI.Notify;
-using Devart.Shell.UI.Splitter;
 
 namespace Devart.SytaTor.FindInvalidObjects
 {

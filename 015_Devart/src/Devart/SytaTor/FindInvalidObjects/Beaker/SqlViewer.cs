@@ -9,6 +9,7 @@ using Devart.SytaTor.FindInvalidObjects.ViewModel;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
+using V3Ug;
 
 namespace Devart.SytaTor.FindInvalidObjects.Beaker
 {
@@ -19,7 +20,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Beaker
 	{
 		private ICodeEditor hiddenEditor;
 		private Control editor;
-		private FindInvalidObjectsViewModel viewModel;
+		private SqlPreviewViewModel viewModel;
 		private IContainer components;
 		private BorderControl border;
 		private BarManager barManager;
@@ -41,7 +42,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Beaker
 			InitializeEditor();
 		}
 
-		public void SetViewModel(FindInvalidObjectsViewModel viewModel)
+		public void SetViewModel(SqlPreviewViewModel viewModel)
 		{
 			// Unsubscribe from the previous view model so that it no longer drives this viewer;
 			// the new one must not be null.

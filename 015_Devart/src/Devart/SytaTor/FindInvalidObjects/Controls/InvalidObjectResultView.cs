@@ -13,9 +13,7 @@ using DevExpress.XtraBars;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.Data;
-using Devart.SytaTor.Interfaces;
 using Devart.SytaTor.FindInvalidObjects.Interfaces;
-using Devart.SytaTor.Resources;
 using Devart.SytaTor.FindInvalidObjects.ViewModel;
 
 namespace Devart.SytaTor.FindInvalidObjects.Controls

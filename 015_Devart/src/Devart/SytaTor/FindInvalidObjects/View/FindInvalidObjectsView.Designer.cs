@@ -1,3 +1,7 @@
+using Devart.SytaTor.FindInvalidObjects.Beaker;
+using Devart.SytaTor.FindInvalidObjects.Controls;
+using V3Ug;
+
 namespace Devart.SytaTor.FindInvalidObjects.View
 {
 	partial class FindInvalidObjectsView
@@ -23,10 +27,10 @@ namespace Devart.SytaTor.FindInvalidObjects.View
 			this.mainPanel = new System.Windows.Forms.TableLayoutPanel();
 			this.pnResults = new DevExpress.XtraEditors.PanelControl();
 			this.splitContainer = new DevExpress.XtraEditors.SplitContainerControl();
-			this.resultView = new ResultView();
-			this.sqlViewer = new SqlViewerView();
+			this.resultView = new InvalidObjectResultView();
+			this.sqlViewer = new SqlViewer();
 			this.lbInformation = new DevExpress.XtraEditors.LabelControl();
-			this.parametersView = new ParametersView();
+			this.parametersView = new InvalidObjectParametersView();
 			((System.ComponentModel.ISupportInitialize)(this.barManager)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.pbLogo)).BeginInit();
 			this.mainPanel.SuspendLayout();
@@ -304,13 +308,13 @@ namespace Devart.SytaTor.FindInvalidObjects.View
 		private System.Windows.Forms.PictureBox pbLogo;
 		private Devart.Shell.Controls.BorderControl pnToolBarBorder;
 		private DevExpress.XtraEditors.SplitContainerControl splitContainer;
-		private ParametersView parametersView;
-		private SqlViewerView sqlViewer;
+		private InvalidObjectParametersView parametersView;
+		private SqlViewer sqlViewer;
 		private DevExpress.XtraEditors.PanelControl pnResults;
 		private DevExpress.XtraEditors.LabelControl lbInformation;
 		private DevExpress.XtraBars.BarDockControl barDockControlBottom;
 		private DevExpress.XtraBars.BarDockControl barDockControlLeft;
 		private DevExpress.XtraBars.BarDockControl barDockControlRight;
-		private ResultView resultView;
+		private InvalidObjectResultView resultView;
 	}
 }

@@ -8,19 +8,21 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 
 using Devart.SytaTor.Controls;
-using Devart.SytaTor.Resources;
 using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common;
 
 using Devart.SytaTor.FindInvalidObjects.ViewModel;
 using Devart.Shell.Controls;
+using Devart.SytaTor.FindInvalidObjects.Beaker;
+using Devart.SytaTor.FindInvalidObjects.Controls;
+using V3Ug;
 
 namespace Devart.SytaTor.FindInvalidObjects.View
 {
 	public partial class FindInvalidObjectsView :
 		XtraUserControl,
-		IView,
+		IFindInvalidObjectsView,
 		ISynchronizeInvoke
 	{
 		#region Constructors
@@ -41,7 +43,7 @@ namespace Devart.SytaTor.FindInvalidObjects.View
 
 			if (ServiceManager.Shell != null && ServiceManager.Shell.IdeType == IdeType.VisualStudio)
 			{
-				pbLogo.BackgroundImage = XamlImage.Load(Resources.Resources.Devart, true);
+				pbLogo.BackgroundImage = XamlImage.Load(Resource.Devart, true);
 
 				lbInformation.Appearance.ImageList = ServiceManager.Images.ImageList;
 				lbInformation.Appearance.ImageIndex = ServiceManager.Images.GetImageIndex(22);
@@ -50,11 +52,11 @@ namespace Devart.SytaTor.FindInvalidObjects.View
 
 			lbInformation.Text = FindInvalidObjectsSR.FindInvalidObjectsViewInformationText;
 
-			viewModel = new FindInvalidObjectsViewModel(container);
-			viewModel.AttachView(this);
+			viewModel = new FindInvalidObjectsPresenter(container);
+			viewModel.View = this;
 			
-			parametersView.BindDataContext(viewModel.GetParametersViewModel());
-			sqlViewer.BindDataContext(viewModel.SqlViewerViewModel);
+			parametersView.SetViewModel(viewModel.Settings);
+			sqlViewer.SetViewModel(viewModel.SqlViewerViewModel);
 
 			// The returned handle owns the StyleChanged subscription and is released in Dispose.
 			disposible = ServiceManager.DoWhenServiceCreated<IVisualStyleService>(Subscribe, Unsubscribe);
@@ -125,7 +127,7 @@ namespace Devart.SytaTor.FindInvalidObjects.View
 		{
 			// The result view is rebound on every completed run, so it shows the view model's
 			// current results.
-			resultView.BindDataContext(viewModel.GetResultViewModel());
+			resultView.Reload(viewModel.ResultViewModel);
 			// A non-empty message replaces the results with the centered label and moves focus to
 			// the parameters. An empty or null message shows the results grid.
 			if (!String.IsNullOrEmpty(infoMessage))
@@ -192,7 +194,7 @@ namespace Devart.SytaTor.FindInvalidObjects.View
 
 		internal void CloseView()
 		{
-			this.resultView.CloseReferences();
+			this.resultView.ClearAll();
 		}
 
 		#endregion
@@ -343,7 +345,7 @@ namespace Devart.SytaTor.FindInvalidObjects.View
 		{
 			// Enablement comes from the parameters view model, not from the button state, unlike
 			// the script commands.
-			sender.Enabled = viewModel.GetParametersViewModel().AllowAnalyze;
+			sender.Enabled = viewModel.Settings.AllowAnalyze;
 			status = CommandStatus.None;
 		}
 		#endregion
@@ -383,7 +385,7 @@ namespace Devart.SytaTor.FindInvalidObjects.View
 			if (CanAnalyze)
 			{
 				// References held by the previous results are closed before a new analysis starts.
-				resultView.CloseReferences();
+				resultView.ClearAll();
 				viewModel.Analyze();
 			}
 		}
@@ -391,25 +393,25 @@ namespace Devart.SytaTor.FindInvalidObjects.View
 		#region ScriptChangesToClipboardItemClick
 		private void ScriptChangesToClipboardItemClick(object sender, ItemClickEventArgs e)
 		{
-			viewModel.ScriptAsAlterToClipboard();
+			viewModel.CopyAlterScriptToClipboard();
 		}
 		#endregion
 		#region ScriptChangesToQueryItemClick
 		private void ScriptChangesToQueryItemClick(object sender, ItemClickEventArgs e)
 		{
-			viewModel.ScriptAsAlterToQuery();
+			viewModel.OpenAlterScriptInNewDocument();
 		}
 		#endregion
 		#region ScriptChangesToQueryDropItemClick
 		private void ScriptChangesToQueryDropItemClick(object sender, ItemClickEventArgs e)
 		{
-			viewModel.ScriptAsDropToQuery();
+			viewModel.OpenDropScriptInNewDocument();
 		}
 		#endregion
 		#region ScriptChangesToClipboardDropItemClick
 		private void ScriptChangesToClipboardDropItemClick(object sender, ItemClickEventArgs e)
 		{
-			viewModel.ScriptAsDropToClipboard();
+			viewModel.CopyDropScriptToClipboard();
 		}
 		#endregion
 		#region ScriptAsAlterItemClick
@@ -491,7 +493,7 @@ namespace Devart.SytaTor.FindInvalidObjects.View
 
 		#endregion
 		private PopupMenu scriptAsDropPopupMenu;
-		private FindInvalidObjectsViewModel viewModel;
+		private FindInvalidObjectsPresenter viewModel;
 		private PopupMenu scriptAsAlterPopupMenu;
 		private ProgressControl progressView;
 		private IDisposable disposible;

@@ -7,6 +7,7 @@ using Devart.SytaTor;
 using Devart.SytaTor.FindInvalidObjects;
 using Devart.SytaTor.FindInvalidObjects.Interfaces;
 using DevExpress.Mvvm;
+using Devart.SytaTor.FindInvalidObjects.Beaker.ViewModel;
 
 namespace Devart.SytaTor.FindInvalidObjects.ViewModel
 {
@@ -15,7 +16,7 @@ namespace Devart.SytaTor.FindInvalidObjects.ViewModel
 		public FindInvalidObjectsSearchParametersViewModel(IIocContainer container)
 		{
 			this.Container = container;
-			this.ConnectionsViewModel = new ConnectionsViewModel(container);
+			this.ConnectionsViewModel = new DatabasesViewModel(container);
 
 			ConnectionsViewModel.PropertyChanged += ConnectionsViewModel_PropertyChanged;
 		}
@@ -67,7 +68,7 @@ namespace Devart.SytaTor.FindInvalidObjects.ViewModel
 				_connection = connection;
 				this.RaisePropertyChanged("SelectedConnection");
 
-				await ConnectionsViewModel.SetupDatabasesAsync(this._connection, databases);
+				await ConnectionsViewModel.GetDatabases(this._connection, databases);
 
 				this.RaisePropertyChanged("AllowAnalyze");
 				if (Wizard != null)
@@ -99,12 +100,12 @@ namespace Devart.SytaTor.FindInvalidObjects.ViewModel
 			}
 		}
 
-		public ConnectionsViewModel ConnectionsViewModel { get; private set; }
+		public DatabasesViewModel ConnectionsViewModel { get; private set; }
 
 		public bool AllowAnalyze
 		{
 			// Analysis needs both a connection and a passing database validation result.
-			get { return (this.SelectedConnection != null && ConnectionsViewModel.ValidationResult() == true); }
+			get { return (this.SelectedConnection != null && ConnectionsViewModel.IsSomeDatabaseChecked); }
 		}
 
 		public IWizardDialogPage Wizard { get; set; }

@@ -9,6 +9,9 @@ using DevExpress.Utils;
 using DevExpress.Utils.Win;
 using DevExpress.XtraBars.Navigation;
 using DevExpress.XtraEditors.ViewInfo;
+using Devart.SytaTor;
+using Devart.SytaTor.FindInvalidObjects;
+using Devart.SytaTor.FindInvalidObjects.Beaker.ViewModel;
 
 namespace SytaTor.FindInvalidObjects.UI.Controls
 {
@@ -44,7 +47,7 @@ namespace SytaTor.FindInvalidObjects.UI.Controls
             this.GotFocus += this.HandleGotFocus;
         }
 
-        public void AddDatabase(DatabaseItem database)
+        public void AddDatabase(ConnectionDatabase database)
         {
             // Every database item goes under one hidden-header group element, so the list shows as
             // a flat list.
@@ -158,7 +161,7 @@ namespace SytaTor.FindInvalidObjects.UI.Controls
                 return;
             }
 
-            (element.Tag as DatabaseItem).Checked = false;
+            (element.Tag as ConnectionDatabase).Checked = false;
             // Layout is suspended around the removal and reselection so the list redraws once.
             this.SuspendLayout();
             this.groupElement.Elements.Remove(element);

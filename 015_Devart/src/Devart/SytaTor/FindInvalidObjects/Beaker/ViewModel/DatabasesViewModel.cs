@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using V3Ug;
 
 namespace Devart.SytaTor.FindInvalidObjects.Beaker.ViewModel
 {
