@@ -11,19 +11,19 @@ namespace FT2
     /// <summary>
     /// Side-by-side view of two editors; search goes to whichever side holds focus.
     /// </summary>
-    internal class DiffLobView : PL7, ITextSearchProvider
+    internal class DiffLobView : Devart.SytaTor.LobViewBase, ITextSearchProvider
     {
-        private LobDataEditor leftItem;
-        private LobDataEditor rightItem;
-        private PL7 leftView;
-        private PL7 rightView;
+        private Devart.SytaTor.SingleLobViewModel leftItem;
+        private Devart.SytaTor.SingleLobViewModel rightItem;
+        private Devart.SytaTor.LobViewBase leftView;
+        private Devart.SytaTor.LobViewBase rightView;
         private IContainer components;
         private SplitContainerControl splitContainer;
         private BorderControl lineTop1;
         private BorderControl lineBorder1;
         private BorderControl lineTop2;
         private BorderControl lineBorder2;
-        public DiffLobView(LobDataEditor leftItem, LobDataEditor rightItem) : base()
+        public DiffLobView(Devart.SytaTor.SingleLobViewModel leftItem, Devart.SytaTor.SingleLobViewModel rightItem) : base()
         {
             this.InitializeComponent();
             // The splitter stays centred on resize until the user drags it.

@@ -15,12 +15,12 @@ using Devart.Shell;
 
 namespace FT2 {
 	#region /HexDiffLobView.cs
-	partial class HexDiffLobView : PersistentControl, ITextSearchProvider {
+	partial class HexDiffLobView : Devart.SytaTor.LobViewBase, ITextSearchProvider {
 		/// <summary>
 		/// Source of the two compared values, the whitespace flag and both status captions; not
 		/// owned, this view only subscribes to it.
 		/// </summary>
-		SingleScalarDataFilter dataFilter_;
+		Devart.SytaTor.DiffHexLobViewModel dataFilter_;
 		/// <summary>
 		/// Compare control obtained from the text compare service; it builds its own UI inside this
 		/// view when created.
@@ -44,11 +44,11 @@ namespace FT2 {
 	}
 	#endregion /HexDiffLobView.cs
 	#region /TextDiffLobView.cs
-	partial class TextDiffLobView : PersistentControl, ITextSearchProvider {
+	partial class TextDiffLobView : Devart.SytaTor.LobViewBase, ITextSearchProvider {
 		/// <summary>
 		/// Same filter role as in the hex diff view, typed for text values.
 		/// </summary>
-		TextDiffDataFilter dataFilter_;
+		Devart.SytaTor.DiffTextLobViewModel dataFilter_;
 		ITextCompareControl impl_;
 		System.ComponentModel.IContainer components_;
 		DevExpress.XtraBars.BarManager barManager_;
@@ -62,19 +62,19 @@ namespace FT2 {
 	}
 	#endregion /TextDiffLobView.cs
 	#region /ErrorLobView.cs
-	partial class ErrorLobView : PersistentControl {
+	partial class ErrorLobView : Devart.SytaTor.LobViewBase {
 		System.ComponentModel.IContainer components_;
 		System.Windows.Forms.TableLayoutPanel tlpMain_;
 		DevExpress.XtraEditors.LabelControl lbError_;
 	}
 	#endregion /ErrorLobView.cs
 	#region /HexLobView.cs
-	partial class HexLobView : PersistentControl, ITextSearchProvider {
+	partial class HexLobView : Devart.SytaTor.LobViewBase, ITextSearchProvider {
 		/// <summary>
 		/// Supplies the bytes shown in the editor and the status text; both are bound, so changes
 		/// flow in on property change.
 		/// </summary>
-		BinaryDataFilter dataFilter_;
+		Devart.SytaTor.HexLobViewModel dataFilter_;
 		/// <summary>
 		/// Hex editor from the shell's editor factory; it must also be a Control and an
 		/// ITextSearchProvider, as the casts in this class assume.

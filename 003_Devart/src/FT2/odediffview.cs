@@ -18,7 +18,7 @@ namespace FT2
 		/// Builds a read-only side-by-side compare of the filter's two values, with both status
 		/// captions bound to the filter.
 		/// </summary>
-		public HexDiffLobView(SingleScalarDataFilter dataFilter)
+		public HexDiffLobView(Devart.SytaTor.DiffHexLobViewModel dataFilter)
 		{
 			dataFilter_ = dataFilter;
 
@@ -199,9 +199,9 @@ namespace FT2
 	partial class TextDiffLobView
 	{
 		/// <summary>
-		/// Same setup as HexDiffLobView, driven by a TextDiffDataFilter.
+		/// Same setup as HexDiffLobView, driven by a Devart.SytaTor.DiffTextLobViewModel.
 		/// </summary>
-		public TextDiffLobView(TextDiffDataFilter dataFilter)
+		public TextDiffLobView(Devart.SytaTor.DiffTextLobViewModel dataFilter)
 		{
 			dataFilter_ = dataFilter;
 
@@ -450,7 +450,7 @@ namespace FT2
 		/// Hosts a hex editor filling the view above the status bar, with its Data bound two-way to
 		/// the filter's Value.
 		/// </summary>
-		public HexLobView(BinaryDataFilter dataFilter)
+		public HexLobView(Devart.SytaTor.HexLobViewModel dataFilter)
 		{
 			dataFilter_ = dataFilter;
 

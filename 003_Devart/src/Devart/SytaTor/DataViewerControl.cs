@@ -434,7 +434,7 @@ namespace Devart.SytaTor
         case LobFormat.Jpeg:
         case LobFormat.Png:
         case LobFormat.Bmp:
-        case LobFormat.Tiff:
+        case LobFormat.Tif:
           return true;
       }
       return false;
@@ -495,7 +495,7 @@ namespace Devart.SytaTor
         else
         {
           // Spatial is tested before size, so an empty spatial value still opens the spatial view.
-          if (lobData1.DetectedFormat == LobFormat.Spatial)
+          if (lobData1.DetectedFormat == LobFormat.Geometry)
             btESpatial.Down = true;
           else
           if (lobData1.Size == 0)
@@ -910,7 +910,7 @@ namespace Devart.SytaTor
         case LobFormat.Bmp:
           filter.Append("|" + GlossaryRes.BitmapFileFilter);
           break;
-        case LobFormat.Tiff:
+        case LobFormat.Tif:
           filter.Append("|TIF (*.tif)|*.tif");
           break;
         case LobFormat.RichText:

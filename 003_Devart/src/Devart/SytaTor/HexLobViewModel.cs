@@ -1,3 +1,4 @@
+using FT2;
 using System;
 using Devart.Shell;
 

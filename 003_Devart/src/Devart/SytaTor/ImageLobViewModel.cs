@@ -47,7 +47,7 @@ namespace Devart.SytaTor
             }
         }
 
-        public override LobFormat NativeFormat => LobFormat.Picture;
+        public override LobFormat NativeFormat => LobFormat.Bmp;
 
         public bool ScaleImage
         {

@@ -109,7 +109,7 @@ namespace Devart.SytaTor
 			if (binary)
 				DetectedFormat = LobFormat.Binary;
 			else
-				DetectedFormat = LobFormat.PlainText;
+				DetectedFormat = LobFormat.Text;
 		}
 
 		#endregion
@@ -369,7 +369,7 @@ namespace Devart.SytaTor
 		/// </summary>
 		public virtual object GetFormattedValue(LobFormat format)
 		{
-			if (format == LobFormat.Auto)
+			if (format == LobFormat.Unknown)
 				format = DetectedFormat;
 			object val;
 			if (format == LobFormat.Binary)
@@ -444,7 +444,7 @@ namespace Devart.SytaTor
 			stream.Read(buf, 0, buf.Length);
 			// Auto runs format detection through SetValue; an explicit format is assigned after
 			// Content so that it wins.
-			if (format == LobFormat.Auto)
+			if (format == LobFormat.Unknown)
 				SetValue(buf);
 			else
 			{
@@ -497,7 +497,7 @@ namespace Devart.SytaTor
 				// A format with no match here leaves imgFormat null and the save goes to
 				// Image.Save with that null.
 				ImageFormat imgFormat = null;
-				if (format == LobFormat.Bitmap)
+				if (format == LobFormat.Bmp)
 					imgFormat = ImageFormat.Bmp;
 				else if (format == LobFormat.Gif)
 					imgFormat = ImageFormat.Gif;
@@ -505,7 +505,7 @@ namespace Devart.SytaTor
 					imgFormat = ImageFormat.Jpeg;
 				else if (format == LobFormat.Png)
 					imgFormat = ImageFormat.Png;
-				else if (format == LobFormat.Tiff)
+				else if (format == LobFormat.Tif)
 					imgFormat = ImageFormat.Tiff;
 
 				Image img = val as Image;
@@ -786,12 +786,12 @@ namespace Devart.SytaTor
 		{
 			switch (format)
 			{
-				case LobFormat.Bitmap:
-				case LobFormat.Icon:
+				case LobFormat.Bmp:
+				case LobFormat.Ico:
 				case LobFormat.Gif:
 				case LobFormat.Jpeg:
 				case LobFormat.Png:
-				case LobFormat.Tiff:
+				case LobFormat.Tif:
 					return true;
 				default:
 					return false;
@@ -912,7 +912,7 @@ namespace Devart.SytaTor
 			else if (val is Stream)
 			{
 				if (IsTextStream)
-					return LobFormat.PlainText;
+					return LobFormat.Text;
 				else
 				{
 					// Gif, Bmp, Ico, Tif, Jpeg, Png, Ps
@@ -936,7 +936,7 @@ namespace Devart.SytaTor
 		{
 			if (MiscUtils.IsNull(val))
 			{
-				DetectedFormat = binary ? LobFormat.Binary : LobFormat.PlainText;
+				DetectedFormat = binary ? LobFormat.Binary : LobFormat.Text;
 				Content = DBNull.Value;
 			}
 			else

@@ -19,17 +19,17 @@ namespace Devart.SytaTor
 			{
 				case LobFormat.Binary:
 					return DbStringsRes.LobBinary;
-				case LobFormat.ImageBmp:
+				case LobFormat.Bmp:
 					return DbStringsRes.LobImageBmp;
-				case LobFormat.ImageGif:
+				case LobFormat.Gif:
 					return DbStringsRes.LobImageGif;
-				case LobFormat.ImageIco:
+				case LobFormat.Ico:
 					return DbStringsRes.LobImageIco;
-				case LobFormat.ImageJpeg:
+				case LobFormat.Jpeg:
 					return DbStringsRes.LobImageJpeg;
-				case LobFormat.ImagePng:
+				case LobFormat.Png:
 					return DbStringsRes.LobImagePng;
-				case LobFormat.ImageTif:
+				case LobFormat.Tif:
 					return DbStringsRes.LobImageTif;
 				case LobFormat.RichText:
 					return DbStringsRes.LobRichText;
@@ -69,10 +69,10 @@ namespace Devart.SytaTor
 				{
 					switch (lobFormat)
 					{
-						case LobFormat.ImageIco:
-						case LobFormat.ImageGif:
-						case LobFormat.ImageTif:
-						case LobFormat.ImagePng:
+						case LobFormat.Ico:
+						case LobFormat.Gif:
+						case LobFormat.Tif:
+						case LobFormat.Png:
 							Image image = (Image)lobData.GetFormattedValue(lobFormat);
 							// Formats that can carry transparency are redrawn over white, so
 							// transparent areas don't paste as black.
@@ -85,8 +85,8 @@ namespace Devart.SytaTor
 							graphics.Dispose();
 							data.SetImage(imageBitmap);
 							break;
-						case LobFormat.ImageBmp:
-						case LobFormat.ImageJpeg:
+						case LobFormat.Bmp:
+						case LobFormat.Jpeg:
 							data.SetImage((Image)lobData.GetFormattedValue(lobFormat));
 							break;
 						case LobFormat.RichText:

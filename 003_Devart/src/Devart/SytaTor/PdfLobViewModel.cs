@@ -31,7 +31,7 @@ namespace Devart.SytaTor
 
     protected override void OnLoadData()
     {
-      byte[] data = LobData?.GetFormattedValue(LobFormat.Native) as byte[];
+      byte[] data = LobData?.GetFormattedValue(LobFormat.Binary) as byte[];
       // Null or zero-length data counts as malformed, so an empty PDF shows the error view rather
       // than a blank document.
       if (data == null || data.Length == 0)

@@ -53,7 +53,7 @@ namespace Devart.SytaTor
 
     public override LobFormat NativeFormat
     {
-      get { return LobFormat.Rtf; }
+      get { return LobFormat.RichText; }
     }
 
     public override bool IsNull

@@ -18,7 +18,7 @@ namespace Devart.SytaTor
 
     public override LobFormat NativeFormat
     {
-      get { return LobFormat.SpatialData; }
+      get { return LobFormat.Geometry; }
     }
 
     public override string StatusText
@@ -60,7 +60,7 @@ namespace Devart.SytaTor
     {
       try
       {
-        if (LobData != null && LobData.DetectedFormat == LobFormat.SpatialData)
+        if (LobData != null && LobData.DetectedFormat == LobFormat.Geometry)
         {
           ISpatialDataConverter converter =
             ServiceManager.GetContainer(LobData.Provider).Resolve<ISpatialDataConverter>();

@@ -1,5 +1,6 @@
 using System;
 using Devart.Shell;
+using Devart.SytaTor.DataEditor.UI;
 
 namespace Devart.SytaTor
 {

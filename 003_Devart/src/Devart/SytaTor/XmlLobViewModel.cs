@@ -1,4 +1,5 @@
 using System;
+using Devart.Shell;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -33,7 +34,7 @@ namespace Devart.SytaTor
         // A null or malformed document is reported as LobFormatException so the base shows the
         // error view.
         xDoc.LoadXml((string)base.GetFormattedValue());
-        w.Formatting = Formatting.Indented;
+        w.Formatting = System.Xml.Formatting.Indented;
         xDoc.WriteContentTo(w);
         w.Flush();
         stream.Flush();

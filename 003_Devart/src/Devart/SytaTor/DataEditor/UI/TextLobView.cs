@@ -16,13 +16,13 @@ namespace Devart.SytaTor.DataEditor.UI
   /// Shows a large text value in a text editor created by the shell, with a status bar bound to the
   /// model's StatusText.
   /// </summary>
-  internal class TextLobView : LobView, ITextSearchProvider
+  internal class TextLobView : LobViewBase, ITextSearchProvider
   {
     /// <summary>
     /// These Standard commands go to the shell rather than to this view.
     /// </summary>
     readonly string[] editingCommands = new string[] { "Copy", "Cut", "Paste" };
-		readonly TextLobModel model;
+		readonly TextLobViewModel model;
     ITextEditor editor;
 
     private System.ComponentModel.IContainer components;
@@ -34,7 +34,7 @@ namespace Devart.SytaTor.DataEditor.UI
     private DevExpress.XtraBars.BarDockControl barDockControl3;
     private DevExpress.XtraBars.BarDockControl barDockControl4;
 
-		public TextLobView(TextLobModel model, TextEditorType editorType) {
+		public TextLobView(TextLobViewModel model, TextEditorType editorType) {
 			this.model = model;
 			InitializeComponent();
 			
@@ -55,7 +55,7 @@ namespace Devart.SytaTor.DataEditor.UI
 		/// differ in what they offer.
 		/// </summary>
 		void InitEditor(TextEditorType editorType) {
-			Editor = ServiceManager.TextEditors.CreateEditor(editorType);
+			Editor = (ITextEditor)ServiceManager.TextEditors.CreateEditor(editorType);
 			Editor.TextChanged += OnTextChanged;
 			
       if (Editor.IsPropertySupported("Inplaced"))
@@ -148,7 +148,7 @@ namespace Devart.SytaTor.DataEditor.UI
 		/// </summary>
 		void OnTextChanged(object sender, TextChangedEventArgs e) {
 			model.Value = Editor.Text;
-			model.ChangeData(Editor.Modified);
+			model.TextModified = Editor.Modified;
 		}
 
 		void ModelOnPropertyChanged(object sender, PropertyChangedEventArgs e) {

@@ -7,10 +7,10 @@ namespace Devart.SytaTor.DataEditor.SqlServer
 	{
 		public void Register(IIocContainerBuilder builder)
 		{
-			// Both registrations share the first type argument; what it stands for is not shown
-			// here.
-			builder.Register<KWl.mjb, DataEditorTableAdapter>();
-			builder.Register<KWl.mjb, IRepositoryItemFactory>();
+			// The SQL Server adapter is resolved both as the data editor's table adapter and as its
+			// repository item factory.
+			builder.Register<SqlDataEditorTableAdapter, DataEditorTableAdapter>();
+			builder.Register<SqlDataEditorTableAdapter, IRepositoryItemFactory>();
 		}
 	}
 }
