@@ -212,11 +212,11 @@ namespace Devart.SytaTor
 
 		private void ExecuteColumnsCustomization(ICommand sender, ref CommandStatus status, object parameter)
 		{
-			// In card view, FPd opens the chooser. Otherwise the focused view is cast to GridView,
+			// In card view, CVDataGridView opens the chooser. Otherwise the focused view is cast to GridView,
 			// which throws for any other view type.
 			if (CardViewMode)
 			{
-				FPd.ColumnsCustomization();
+				CVDataGridView.ColumnsCustomization();
 			}
 			else
 			{
@@ -259,7 +259,7 @@ namespace Devart.SytaTor
 
 		private void ExecuteNewQueryBuilder(ICommand sender, ref CommandStatus status, object parameter)
 		{
-			ISqlDocument document = (ISqlDocument)ServiceManager.Documents.CreateDocument(DocumentUtils.GenerateSqlMoniker(string.Empty, "Design"), "Design", dAo.Factory.EditorFactoryId, true, null, null, null);
+			ISqlDocument document = (ISqlDocument)ServiceManager.Documents.CreateDocument(DocumentUtils.GenerateSqlMoniker(string.Empty, "Design"), "Design", connectionSupport.Factory.EditorFactoryId, true, null, null, null);
 			// The SQL is copied from gP1's select command, which the status query requires to be
 			// non-null.
 			document.Sql = gP1().SelectCommand.CommandText;
@@ -294,9 +294,9 @@ namespace Devart.SytaTor
 
 		private void ExecuteNewPivotGrid(ICommand sender, ref CommandStatus status, object parameter)
 		{
-			ISqlDocument obj = (ISqlDocument)ServiceManager.Documents.CreateDocument(DocumentUtils.GenerateSqlMoniker(PivotGridSR.PivotGridMoniker, "PivotGrid"), "PivotGrid", dAo.Factory.EditorFactoryId, true, null, null, null);
+			ISqlDocument obj = (ISqlDocument)ServiceManager.Documents.CreateDocument(DocumentUtils.GenerateSqlMoniker(PivotGridSR.PivotGridMoniker, "PivotGrid"), "PivotGrid", connectionSupport.Factory.EditorFactoryId, true, null, null, null);
 			((IConnectable)obj).ConnectionSupport = ConnectionSupport;
-			obj.Sql = ((IDbDataTable)cAp).SelectCommand.CommandText;
+			obj.Sql = ((IDbDataTable)dataTable).SelectCommand.CommandText;
 			((ISupportSplittedLayout)obj).IsMainViewProminent = true;
 			((IDataAwarable)obj.Views["PivotGrid"].Control).DataTable = DataTable;
 			ServiceManager.Windows.CreateDocumentWindow(obj);
@@ -305,7 +305,7 @@ namespace Devart.SytaTor
 
 		private void QueryNewPivotGridStatus(ICommand sender, ref CommandStatus status, object parameter)
 		{
-			sender.Enabled = (sender.Visible = (cAp != null));
+			sender.Enabled = (sender.Visible = (dataTable != null));
 		}
 
 		private void OnPopupMenuShowing(object sender, PopupMenuShowingEventArgs e)
@@ -322,7 +322,7 @@ namespace Devart.SytaTor
 		{
 			if (e.PropertyName == "ShowGroupPanel")
 			{
-				vPH.Checked = ((GridView)yPy).OptionsView.ShowGroupPanel;
+				vPH.Checked = ((GridView)LVDataGridView).OptionsView.ShowGroupPanel;
 			}
 		}
 
@@ -380,22 +380,22 @@ namespace Devart.SytaTor
 		{
 			// Above 5000 rows, the user must confirm before the print preview opens. Declining
 			// returns without showing anything.
-			if (((GridControl)tPG).DefaultView.RowCount > 5000 && !ServiceManager.Messages.AskQuestion(null, DbStringsRes.PrintWarning))
+			if (((GridControl)gridControl).DefaultView.RowCount > 5000 && !ServiceManager.Messages.AskQuestion(null, DbStringsRes.PrintWarning))
 			{
 				return;
 			}
-			((GridControl)tPG).ShowPrintPreview();
+			((GridControl)gridControl).ShowPrintPreview();
 		}
 
 		private void SelectFocusedColumnCells()
 		{
-			((GridView)yPy).SelectCells(yPy.GetVisibleRowHandle(0), yPy.FocusedColumn, yPy.GetVisibleRowHandle(yPy.RowCount - 1), yPy.FocusedColumn);
+			((GridView)LVDataGridView).SelectCells(LVDataGridView.GetVisibleRowHandle(0), LVDataGridView.FocusedColumn, LVDataGridView.GetVisibleRowHandle(LVDataGridView.RowCount - 1), LVDataGridView.FocusedColumn);
 		}
 
 		private bool IsFocusedColumnRequired(DataRow schemaRow)
 		{
 			// Only the focused column is checked. Any other schema row returns false.
-			if (((ColumnView)((GridControl)tPG).FocusedView).FocusedColumn.FieldName.Equals(schemaRow[SchemaTableColumn.ColumnName]))
+			if (((ColumnView)((GridControl)gridControl).FocusedView).FocusedColumn.FieldName.Equals(schemaRow[SchemaTableColumn.ColumnName]))
 			{
 				// The column counts as required only when AllowDBNull is the boxed false. A DBNull
 				// or missing value gives false.

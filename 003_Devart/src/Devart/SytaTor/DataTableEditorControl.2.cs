@@ -45,9 +45,9 @@ namespace Devart.SytaTor
       DataEditorInitialMode res;
       // A per-table mode overrides the global option. It must be a concrete mode, because "Ask"
       // here throws NotSupportedException.
-      if (cAp.GetInfo().InitialEditorMode.HasValue)
+      if (dataTable.GetInfo().InitialEditorMode.HasValue)
       {
-        res = cAp.GetInfo().InitialEditorMode.Value;
+        res = dataTable.GetInfo().InitialEditorMode.Value;
         if (res == DataEditorInitialMode.Ask)
           throw new NotSupportedException();
         return res;
@@ -87,7 +87,7 @@ namespace Devart.SytaTor
     /// </summary>
     public void ViewData(System.Data.DataTable newDataTable)
     {
-      if (IsDisposed || tPG == null)
+      if (IsDisposed || gridControl == null)
         return;
       ServiceManager.ErrorList.RemoveErrors(this);
 
@@ -113,10 +113,10 @@ namespace Devart.SytaTor
 
       // Without schema reuse, the old wrapper is detached so its QueryChanged handler no longer
       // fires. A new wrapper is created later if one is needed.
-      if (!DAr && Dq3 != null)
+      if (!DAr && gridWrapper != null)
       {
-        Dq3.QueryChanged -= TableGridWrapper_QueryChanged;
-        Dq3 = null;
+        gridWrapper.QueryChanged -= TableGridWrapper_QueryChanged;
+        gridWrapper = null;
       }
 
       ComboBoxEdit combo = barManager.ActiveEditor as ComboBoxEdit;
@@ -128,16 +128,16 @@ namespace Devart.SytaTor
         DisableDSControls();
 
         mq1 = false;
-        yPy.EnableBestFitColumns = false;
+        LVDataGridView.EnableBestFitColumns = false;
         // The flag stays set once any load has moved the grid's page offset away from the data's
         // offset. It is cleared only in the finally below.
-        lqo = lqo || (IAE != null && tPG.CurrentPageOffset != IAE.PageOffset);
+        lqo = lqo || (sqlExecutor != null && gridControl.CurrentPageOffset != sqlExecutor.PageOffset);
         // A different select text means a different column set, so column widths are best-fitted
         // again.
         if (!DAr && PqQ != ((IDbDataTable)newDataTable).SelectCommand.CommandText)
         {
           mq1 = true;
-          yPy.EnableBestFitColumns = true;
+          LVDataGridView.EnableBestFitColumns = true;
         }
 
         PqQ = ((IDbDataTable)newDataTable).SelectCommand.CommandText;
@@ -148,8 +148,8 @@ namespace Devart.SytaTor
 
         CancelChanges();
 
-        System.Data.DataTable oldDataTable = cAp;
-        cAp = newDataTable;
+        System.Data.DataTable oldDataTable = dataTable;
+        dataTable = newDataTable;
 
         if (EditTable != null)
         {
@@ -170,14 +170,14 @@ namespace Devart.SytaTor
           }
         }
 
-        Xqk = tPG.Tag;
+        Xqk = gridControl.Tag;
         if (!DAr)
           oqY = false;
         // This flag accumulates across reused loads. It is set when paging is on and the table
         // holds fewer rows than the page threshold.
-        oqY |= EPz && EditTable.Rows.Count < wPs;
+        oqY |= paginalMode && EditTable.Rows.Count < pageLength;
         Aqn = true;
-        tPG.BeginUpdate();
+        gridControl.BeginUpdate();
 
         try
         {
@@ -193,12 +193,12 @@ namespace Devart.SytaTor
             // effect of that access, before the grid is initialized.
             object temp = ((System.ComponentModel.IListSource)newDataTable).GetList()[200];
 
-            if (IAE != null)
+            if (sqlExecutor != null)
             {
-              tPG.CurrentPageOffset = IAE.PageOffset;
+              gridControl.CurrentPageOffset = sqlExecutor.PageOffset;
             }
 
-            tPG.BeginInit();
+            gridControl.BeginInit();
             try
             {
               // The old table's schema is reset inside BeginInit/EndInit, and the reference is
@@ -213,20 +213,20 @@ namespace Devart.SytaTor
             }
             finally
             {
-              tPG.EndInit();
+              gridControl.EndInit();
             }
 
             this.GridControl.ForceInitialize();
             // A view that ends up with no columns after initialization is forced to rebuild from
             // the data source.
-            if (((ColumnView)tPG.MainView).Columns.Count == 0)
+            if (((ColumnView)gridControl.MainView).Columns.Count == 0)
             {
-              tPG.ForceRefreshViews();
+              gridControl.ForceRefreshViews();
             }
 
             UpdateTopPanelBackGroundColor();
 
-            if (tPG.MainView == yPy)
+            if (gridControl.MainView == LVDataGridView)
               UpdateDataGridViewFont();
           }
           finally
@@ -258,7 +258,7 @@ namespace Devart.SytaTor
       }
       finally
       {
-        tPG.EndUpdate();
+        gridControl.EndUpdate();
         try
         {
           if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
@@ -282,7 +282,7 @@ namespace Devart.SytaTor
           ResetDataModified();
           SetCellsEditState(false);
 
-          ((ColumnView)tPG.MainView).LayoutChanged();
+          ((ColumnView)gridControl.MainView).LayoutChanged();
         }
         else
         {
@@ -296,7 +296,7 @@ namespace Devart.SytaTor
       if (this.EditTable == null)
         return;
 
-      yPy.ColumnPanelRowHeight = TableControlUtils.CalcColumnPanelRowHeight(yPy, -1, 2);
+      LVDataGridView.ColumnPanelRowHeight = TableControlUtils.CalcColumnPanelRowHeight(LVDataGridView, -1, 2);
     }
 
     void viewDataGridView_CustomDrawRowIndicator(object sender, RowIndicatorCaptionEventArgs e)
@@ -377,8 +377,8 @@ namespace Devart.SytaTor
     void ActivateDataSource()
     {
       DAr = false;
-      if (Dq3 != null && Dq3.DataTable != null)
-        Dq3.Active = true;
+      if (gridWrapper != null && gridWrapper.DataTable != null)
+        gridWrapper.Active = true;
 
       // A pending move-to-last request is used once and then reset. Otherwise the saved page
       // position is restored only in paging mode.
@@ -390,7 +390,7 @@ namespace Devart.SytaTor
       else
       {
         UpdateControls();
-        if (EPz && BAt)
+        if (paginalMode && BAt)
           RestorePagePosition();
       }
 
@@ -415,28 +415,28 @@ namespace Devart.SytaTor
       if (useWrapper | needWrapper)
       {
         IqL = true;
-        if (Dq3 == null)
+        if (gridWrapper == null)
         {
-          Dq3 = CreateTableGridWrapper((IDbDataTable)cAp);
-          Dq3.ConnectionSupport = ConnectionSupport;
-          Dq3.QueryChanged += TableGridWrapper_QueryChanged;
+          gridWrapper = CreateTableGridWrapper((IDbDataTable)dataTable);
+          gridWrapper.ConnectionSupport = ConnectionSupport;
+          gridWrapper.QueryChanged += TableGridWrapper_QueryChanged;
         }
         else
         {
-          Dq3.DataTable = (IDbDataTable)cAp;
+          gridWrapper.DataTable = (IDbDataTable)dataTable;
         }
         // The data source is cleared first so the grid drops the old binding before the wrapper's
         // query is reset.
-        tPG.DataSource = null;
+        gridControl.DataSource = null;
         if (!reuseSchema)
         {
           // With no filter, sorting or offset applied, the wrapper starts from the unmodified
           // query.
-          Dq3.Apply(null, null, 0, null, null);
-          Dq3.Active = true;
+          gridWrapper.Apply(null, null, 0, null, null);
+          gridWrapper.Active = true;
         }
-        tPG.DataSource = Dq3;
-        Dq3.Active = true;
+        gridControl.DataSource = gridWrapper;
+        gridWrapper.Active = true;
         DAr = false;
         return true;
       }
@@ -460,7 +460,7 @@ namespace Devart.SytaTor
 
     public void SelectAll()
     {
-      tPG.SelectAll();
+      gridControl.SelectAll();
     }
 
     /// <summary>
@@ -471,32 +471,32 @@ namespace Devart.SytaTor
     /// </summary>
     internal bool FocusCell(string fieldName, int rowIndex)
     {
-      ColumnView view = tPG.MainView as ColumnView;
-      if (view == null || EPz && view.RowCount < PageLength && tPG.CurrentPageOffset + view.RowCount <= rowIndex)
+      ColumnView view = gridControl.MainView as ColumnView;
+      if (view == null || paginalMode && view.RowCount < PageLength && gridControl.CurrentPageOffset + view.RowCount <= rowIndex)
         return false;
 
       view.ClearSelection();
-      if (tPG.CurrentPageOffset + view.RowCount <= rowIndex)
+      if (gridControl.CurrentPageOffset + view.RowCount <= rowIndex)
       {
-        if (EPz)
+        if (paginalMode)
         {
           if (view.RowCount < PageLength)
             return false;
           // Integer division rounds the offset down to a page boundary.
-          tPG.CurrentPageOffset = rowIndex / PageLength * PageLength;
+          gridControl.CurrentPageOffset = rowIndex / PageLength * PageLength;
           StartRefreshData();
         }
         else
           return false;
       }
-      else if (EPz && tPG.CurrentPageOffset > rowIndex)
+      else if (paginalMode && gridControl.CurrentPageOffset > rowIndex)
       {
-        tPG.CurrentPageOffset = rowIndex / PageLength * PageLength;
+        gridControl.CurrentPageOffset = rowIndex / PageLength * PageLength;
         StartRefreshData();
       }
 
       view.FocusedColumn = view.Columns.ColumnByFieldName(fieldName);
-      view.FocusedRowHandle = view.GetRowHandle(rowIndex - tPG.CurrentPageOffset);
+      view.FocusedRowHandle = view.GetRowHandle(rowIndex - gridControl.CurrentPageOffset);
       view.ClearSelection();
       view.SelectRow(view.FocusedRowHandle);
       return true;
@@ -512,40 +512,40 @@ namespace Devart.SytaTor
     void BindDataSource(System.Data.DataTable table)
     {
       IDbDataTable dbTable = table as IDbDataTable;
-      tPG.BindingContext = new BindingContext();
+      gridControl.BindingContext = new BindingContext();
       // A plain table is bound when client mode has no custom filter or sort, or for the two flag
       // conditions. Everything else goes through the wrapper.
       if (IsClientMode() && !HasCustomFilter() && !HasCustomSorting() || (UqS || uq5))
       {
         IqL = false;
-        tPG.DataSource = table;
+        gridControl.DataSource = table;
         return;
       }
 
       // An active wrapper already bound to this table is paused while it is reassigned, so the
       // rebinding does not re-run its query. The finally reactivates it even if binding throws.
-      bool reactivate = IqL && Dq3 != null && Dq3.DataTable == dbTable && Dq3.Active;
+      bool reactivate = IqL && gridWrapper != null && gridWrapper.DataTable == dbTable && gridWrapper.Active;
       IqL = true;
-      if (Dq3 == null)
+      if (gridWrapper == null)
       {
-        Dq3 = CreateTableGridWrapper(dbTable);
-        Dq3.QueryChanged += TableGridWrapper_QueryChanged;
+        gridWrapper = CreateTableGridWrapper(dbTable);
+        gridWrapper.QueryChanged += TableGridWrapper_QueryChanged;
       }
       else
       {
-        Dq3.DataTable = dbTable;
+        gridWrapper.DataTable = dbTable;
       }
-      Dq3.ConnectionSupport = ConnectionSupport;
+      gridWrapper.ConnectionSupport = ConnectionSupport;
       if (reactivate)
-        Dq3.Active = false;
+        gridWrapper.Active = false;
       try
       {
-        tPG.DataSource = Dq3;
+        gridControl.DataSource = gridWrapper;
       }
       finally
       {
         if (reactivate)
-          Dq3.Active = true;
+          gridWrapper.Active = true;
       }
     }
 
@@ -555,7 +555,7 @@ namespace Devart.SytaTor
       bool serverMode = !IsClientMode();
       if (mismatchedColumns.Count > 0)
       {
-        if (serverMode && IAE.ErrorProvider != null)
+        if (serverMode && sqlExecutor.ErrorProvider != null)
           ShowWarning(DataEditorSR.WarningNoColumnNames);
         if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
         {
@@ -563,7 +563,7 @@ namespace Devart.SytaTor
           return;
         }
       }
-      else if (serverMode || Dq3 != null)
+      else if (serverMode || gridWrapper != null)
       {
         ColumnView view = GridControl.MainView as ColumnView;
         GridColumn column;
@@ -596,7 +596,7 @@ namespace Devart.SytaTor
 
     private void OptionsChanged(object sender, OptionsChangedEventArgs e)
     {
-      aPB.Font = yPy.Appearance.Row.Font;
+      aPB.Font = LVDataGridView.Appearance.Row.Font;
       if (e.OptionGroupId == "DataEditor")
       {
         mqU = this.GetOption<bool>("ShowNumbersInIndicator", false);
@@ -626,7 +626,7 @@ namespace Devart.SytaTor
 
     public virtual ITextSearchProvider SearchTarget
     {
-      get { return tPG; }
+      get { return gridControl; }
     }
 
     #endregion
@@ -641,14 +641,14 @@ namespace Devart.SytaTor
     {
       get
       {
-        ColumnView dataView = tPG.FocusedView as ColumnView;
+        ColumnView dataView = gridControl.FocusedView as ColumnView;
         return dataView != null && dataView.SelectedRowsCount > 0;
       }
     }
 
     public void CopyWithHeader()
     {
-      IDataItemsSupport view = tPG.FocusedView as IDataItemsSupport;
+      IDataItemsSupport view = gridControl.FocusedView as IDataItemsSupport;
       if (view != null)
         view.CopyWithHeader();
     }
@@ -673,7 +673,7 @@ namespace Devart.SytaTor
         if (intf != null)
           return intf.CanCut;
         else
-          return CanCopy && this.tPG.FocusedView.ActiveEditor != null;
+          return CanCopy && this.gridControl.FocusedView.ActiveEditor != null;
       }
     }
 
@@ -685,7 +685,7 @@ namespace Devart.SytaTor
         if (intf != null)
           return intf.CanPaste;
         else
-          return this.tPG.FocusedView is DataGridView && PasteEnabled;
+          return this.gridControl.FocusedView is DataGridView && PasteEnabled;
       }
     }
 
@@ -705,7 +705,7 @@ namespace Devart.SytaTor
       }
       else
       {
-        ColumnView dataView = tPG.FocusedView as ColumnView;
+        ColumnView dataView = gridControl.FocusedView as ColumnView;
         if (dataView == null)
           return;
         dataView.CopyToClipboard();
@@ -725,7 +725,7 @@ namespace Devart.SytaTor
       }
       else
       {
-        DataGridView dataView = tPG.FocusedView as DataGridView;
+        DataGridView dataView = gridControl.FocusedView as DataGridView;
         if (dataView != null)
           dataView.Cut();
       }
@@ -744,7 +744,7 @@ namespace Devart.SytaTor
       }
       else
       {
-        DataGridView dataView = tPG.FocusedView as DataGridView;
+        DataGridView dataView = gridControl.FocusedView as DataGridView;
         if (dataView != null)
           dataView.Paste();
       }
@@ -752,7 +752,7 @@ namespace Devart.SytaTor
 
     public void PasteAsNew()
     {
-      DataGridView currView = tPG.FocusedView as DataGridView;
+      DataGridView currView = gridControl.FocusedView as DataGridView;
       if (currView != null)
       {
         // Pasting as new rows waits until the control is ready.
@@ -769,17 +769,17 @@ namespace Devart.SytaTor
     {
       get
       {
-        if (IAE == null)
+        if (sqlExecutor == null)
           return false;
         if (IsRefreshing)
           return false;
-        bool canRefreshData = dAo != null && cAp != null;
+        bool canRefreshData = connectionSupport != null && dataTable != null;
         if (canRefreshData)
         {
           System.Data.IDbCommand cmd = this.SelectCommand;
           // Stored procedures are never refreshable, because re-running them may repeat side
           // effects.
-          canRefreshData = cmd != null && !String.IsNullOrEmpty(cmd.CommandText) && cmd.CommandType != CommandType.StoredProcedure && cAp.GetInfo().CanRefreshData;
+          canRefreshData = cmd != null && !String.IsNullOrEmpty(cmd.CommandText) && cmd.CommandType != CommandType.StoredProcedure && dataTable.GetInfo().CanRefreshData;
         }
         return canRefreshData;
       }
@@ -787,7 +787,7 @@ namespace Devart.SytaTor
 
     System.Data.IDbCommand SelectCommand
     {
-      get { return ((IDbDataTable)cAp).SelectCommand; }
+      get { return ((IDbDataTable)dataTable).SelectCommand; }
     }
 
     public bool CanStopRefreshData
@@ -797,7 +797,7 @@ namespace Devart.SytaTor
         if (uAR)
           return true;
         else
-          return (IsRefreshing && IAE != null && !IAE.CancelRequested);
+          return (IsRefreshing && sqlExecutor != null && !sqlExecutor.CancelRequested);
       }
     }
 
@@ -805,7 +805,7 @@ namespace Devart.SytaTor
     {
       get
       {
-        return tPG.CanSelectAll;
+        return gridControl.CanSelectAll;
       }
     }
 
@@ -819,7 +819,7 @@ namespace Devart.SytaTor
     {
       if (!CanManagePaginalOptions)
         return false;
-      if (cAp == null)
+      if (dataTable == null)
         return true;
       System.Data.IDbCommand selectCommand = SelectCommand;
       return IsRefreshDataAvailable && this.SelectCommand != null;
@@ -833,7 +833,7 @@ namespace Devart.SytaTor
 
         if (res)
         {
-          ColumnView baseView = CardViewMode ? (ColumnView)FPd : yPy;
+          ColumnView baseView = CardViewMode ? (ColumnView)CVDataGridView : LVDataGridView;
           return baseView.FocusedColumn != null && baseView.FocusedColumn.OptionsColumn.AllowEdit;
         }
         return res;
@@ -843,9 +843,9 @@ namespace Devart.SytaTor
     bool CalcWhatYouSeeExportEnabled()
     {
       return !IsRefreshing
-        && tPG != null
-        && tPG.MainView != null
-        && tPG.MainView.RowCount > 0;
+        && gridControl != null
+        && gridControl.MainView != null
+        && gridControl.MainView.RowCount > 0;
     }
 
     /// <summary>
@@ -856,7 +856,7 @@ namespace Devart.SytaTor
     public void ExportData()
     {
       CancelChanges();
-      ColumnView view = tPG.GetViewToExport();
+      ColumnView view = gridControl.GetViewToExport();
       IDbDataTable dt = this.EditTable;
       if (!PaginalMode)
       {
@@ -866,9 +866,9 @@ namespace Devart.SytaTor
           {
             int[] list = null;
             GridCell[] cells = null;
-            if (view == yPy)
+            if (view == LVDataGridView)
             {
-              cells = yPy.GetSelectedCells();
+              cells = LVDataGridView.GetSelectedCells();
             }
             else
             {

@@ -69,7 +69,7 @@ namespace Devart.SytaTor
         {
             try
             {
-                Guard.ArgumentNotNull(dAo, "connectionSupport");
+                Guard.ArgumentNotNull(connectionSupport, "connectionSupport");
                 Guard.ArgumentNotNull(EditTable, "EditTable");
             }
             catch (Exception ex)
@@ -78,14 +78,14 @@ namespace Devart.SytaTor
                 // document and window, to help with diagnosis.
                 throw new NullReferenceException("ActiveDocument - " + ServiceManager.Documents.ActiveDocument.Moniker + ", ActiveWindow - " + ServiceManager.Windows.ActiveWindow.Caption, ex);
             }
-            IIocContainer container = ServiceManager.GetContainer(dAo.Provider);
+            IIocContainer container = ServiceManager.GetContainer(connectionSupport.Provider);
             // Asks for key information to be loaded later, then ele() runs before the schema is
             // read for the script.
             EditTable.ExtendedProperties["GetKeyInfoLater"] = true;
             ele();
             string script = null;
-            (DataRow[] schemaColumns, IEnumerable<object[]> values, IEnumerable<int> uniqueIndexes) = GetSelectedInfoFromView((DataTable)EditTable, yPy, Fqt, command == "GenerateAsUpdate");
-            Func<IDataViewScriptGenerator> createGenerator = () => container.Resolve<IDataViewScriptGenerator>(new object[] { dAo.ServerInformation });
+            (DataRow[] schemaColumns, IEnumerable<object[]> values, IEnumerable<int> uniqueIndexes) = GetSelectedInfoFromView((DataTable)EditTable, LVDataGridView, Fqt, command == "GenerateAsUpdate");
+            Func<IDataViewScriptGenerator> createGenerator = () => container.Resolve<IDataViewScriptGenerator>(new object[] { connectionSupport.ServerInformation });
             switch (command)
             {
             case "GenerateAsWhereIn":
@@ -194,18 +194,18 @@ namespace Devart.SytaTor
 
         private bool CanMoveFirstPage()
         {
-            if (!IsRefreshing && EPz)
+            if (!IsRefreshing && paginalMode)
             {
                 // Paging is possible only in paged mode and while no refresh is running.
-                return tPG.CurrentPageOffset > 0;
+                return gridControl.CurrentPageOffset > 0;
             }
             return false;
         }
 
         private void MoveFirstPage(bool refresh)
         {
-            tPG.CurrentPageOffset = 0;
-            if (refresh && cAp != null)
+            gridControl.CurrentPageOffset = 0;
+            if (refresh && dataTable != null)
             {
                 StartRefreshData();
             }
@@ -213,7 +213,7 @@ namespace Devart.SytaTor
 
         private bool CanMoveLastPage()
         {
-            if (EPz && EditTable != null && !IsRefreshing)
+            if (paginalMode && EditTable != null && !IsRefreshing)
             {
                 return !oqY;
             }
@@ -272,7 +272,7 @@ namespace Devart.SytaTor
             {
                 // Fatal connection errors go to the caller. Any other failure to count rows only
                 // shows a warning and leaves the page where it is.
-                if (dAo.IsFatalError(ex.InnerException))
+                if (connectionSupport.IsFatalError(ex.InnerException))
                 {
                     throw ex.InnerException;
                 }
@@ -301,13 +301,13 @@ namespace Devart.SytaTor
             }
             // Being on the last page already needs no reload, only the flag that turns off Next
             // and Last.
-            if (tPG.CurrentPageOffset == num2 * num)
+            if (gridControl.CurrentPageOffset == num2 * num)
             {
                 oqY = true;
             }
             else
             {
-                tPG.CurrentPageOffset = num2 * num;
+                gridControl.CurrentPageOffset = num2 * num;
                 StartRefreshData();
                 oqY = true;
             }
@@ -315,7 +315,7 @@ namespace Devart.SytaTor
 
         private bool CanMoveNextPage()
         {
-            if (!IsRefreshing && EPz && ((BaseView)yPy).GridControl != null && !oqY && wPs > 0)
+            if (!IsRefreshing && paginalMode && ((BaseView)LVDataGridView).GridControl != null && !oqY && pageLength > 0)
             {
                 return EditTable != null;
             }
@@ -325,28 +325,28 @@ namespace Devart.SytaTor
         private void MoveNextPage()
         {
             // The current offset is saved before it moves, so the previous position stays known.
-            JqI = tPG.CurrentPageOffset;
-            tPG.CurrentPageOffset += wPs;
+            JqI = gridControl.CurrentPageOffset;
+            gridControl.CurrentPageOffset += pageLength;
             StartRefreshData();
         }
 
         private bool CanMovePreviousPage()
         {
-            if (!IsRefreshing && EPz)
+            if (!IsRefreshing && paginalMode)
             {
-                return tPG.CurrentPageOffset > 0;
+                return gridControl.CurrentPageOffset > 0;
             }
             return false;
         }
 
         private void MovePreviousPage()
         {
-            JqI = tPG.CurrentPageOffset;
-            tPG.CurrentPageOffset -= wPs;
+            JqI = gridControl.CurrentPageOffset;
+            gridControl.CurrentPageOffset -= pageLength;
             // The offset is clamped so a partial first page never gives a negative offset.
-            if (tPG.CurrentPageOffset < 0)
+            if (gridControl.CurrentPageOffset < 0)
             {
-                tPG.CurrentPageOffset = 0;
+                gridControl.CurrentPageOffset = 0;
             }
             StartRefreshData();
         }
@@ -357,19 +357,19 @@ namespace Devart.SytaTor
             switch (type)
             {
             case NavigatorButtonType.Append:
-                button = tPG.EmbeddedNavigator.Buttons.Append;
+                button = gridControl.EmbeddedNavigator.Buttons.Append;
                 break;
             case NavigatorButtonType.CancelEdit:
-                button = tPG.EmbeddedNavigator.Buttons.CancelEdit;
+                button = gridControl.EmbeddedNavigator.Buttons.CancelEdit;
                 break;
             case NavigatorButtonType.Edit:
-                button = tPG.EmbeddedNavigator.Buttons.Edit;
+                button = gridControl.EmbeddedNavigator.Buttons.Edit;
                 break;
             case NavigatorButtonType.EndEdit:
-                button = tPG.EmbeddedNavigator.Buttons.EndEdit;
+                button = gridControl.EmbeddedNavigator.Buttons.EndEdit;
                 break;
             case NavigatorButtonType.Remove:
-                button = tPG.EmbeddedNavigator.Buttons.Remove;
+                button = gridControl.EmbeddedNavigator.Buttons.Remove;
                 break;
             case NavigatorButtonType.First:
             case NavigatorButtonType.Last:
@@ -381,14 +381,14 @@ namespace Devart.SytaTor
                 return;
             }
             NavigatorButtonClickEventArgs e = new NavigatorButtonClickEventArgs(button);
-            ((INavigatorOwner)tPG.EmbeddedNavigator).OnButtonClick(e);
+            ((INavigatorOwner)gridControl.EmbeddedNavigator).OnButtonClick(e);
         }
 
-        private IDbDataTable EditTable => cAp as IDbDataTable;
+        private IDbDataTable EditTable => dataTable as IDbDataTable;
 
         private void UpdateEditable()
         {
-            foreach (BaseView view in tPG.Views)
+            foreach (BaseView view in gridControl.Views)
             {
                 if (view is ColumnView)
                 {
@@ -460,7 +460,7 @@ namespace Devart.SytaTor
             aPC.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
             UPm.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
             vPH.Enabled = !IqL && !HqT;
-            vPH.Checked = yPy.OptionsView.ShowGroupPanel;
+            vPH.Checked = LVDataGridView.OptionsView.ShowGroupPanel;
             if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
             {
                 ald();
@@ -468,13 +468,13 @@ namespace Devart.SytaTor
             q8w();
             UpdateEditable();
             KPS.Enabled = HPO.Checked;
-            yPy.OptionsCustomization.AllowGroup = !IqL;
-            yPy.OptionsView.ShowGroupPanel &= !IqL;
+            LVDataGridView.OptionsCustomization.AllowGroup = !IqL;
+            LVDataGridView.OptionsView.ShowGroupPanel &= !IqL;
         }
 
         private bool CancelEditing()
         {
-            ColumnView columnView = tPG.FocusedView as ColumnView;
+            ColumnView columnView = gridControl.FocusedView as ColumnView;
             if (columnView.ActiveEditor != null)
             {
                 columnView.HideEditor();
@@ -494,24 +494,24 @@ namespace Devart.SytaTor
 
         private void BindDataSource()
         {
-            if (tPG == null)
+            if (gridControl == null)
             {
                 return;
             }
-            tPG.DataSource = null;
-            if (cAp != null)
+            gridControl.DataSource = null;
+            if (dataTable != null)
             {
-                IDbDataTable dbDataTable = cAp as IDbDataTable;
+                IDbDataTable dbDataTable = dataTable as IDbDataTable;
                 // The "plus" navigator format is used while the total row count is still unknown,
                 // which means the count is not queried, paging is off and fetching is unfinished.
-                tPG.EmbeddedNavigator.TextStringFormat = ((dbDataTable.QueryRecordCount || PaginalMode || dbDataTable.IsFetchFinished) ? DataEditorSR.NavigatorTextFormat : DataEditorSR.NavigatorTextFormatPlus);
-                o8l(cAp);
+                gridControl.EmbeddedNavigator.TextStringFormat = ((dbDataTable.QueryRecordCount || PaginalMode || dbDataTable.IsFetchFinished) ? DataEditorSR.NavigatorTextFormat : DataEditorSR.NavigatorTextFormatPlus);
+                o8l(dataTable);
             }
         }
 
         private void SwitchView(bool hide)
         {
-            if (tPG == null)
+            if (gridControl == null)
             {
                 return;
             }
@@ -521,44 +521,44 @@ namespace Devart.SytaTor
             {
                 if (hide)
                 {
-                    tPG.MainView = FPd;
+                    gridControl.MainView = CVDataGridView;
                 }
-                tPG.MainView = yPy;
+                gridControl.MainView = LVDataGridView;
             }
             else
             {
                 if (hide)
                 {
-                    tPG.MainView = yPy;
+                    gridControl.MainView = LVDataGridView;
                 }
-                tPG.MainView = FPd;
-                ((CardView)(object)FPd).OptionsView.ShowQuickCustomizeButton = (cAp != null);
-                ((CardView)(object)FPd).CardWidth = 150;
+                gridControl.MainView = CVDataGridView;
+                ((CardView)(object)CVDataGridView).OptionsView.ShowQuickCustomizeButton = (dataTable != null);
+                ((CardView)(object)CVDataGridView).CardWidth = 150;
             }
-            ColumnView cView = (ColumnView)(object)tPG.MainView;
+            ColumnView cView = (ColumnView)(object)gridControl.MainView;
             cView.FocusedRowHandle = 0;
             cView.Columns.Clear();
             // Columns cannot be populated while the grid is still loading, so they are left empty
             // until later.
-            if (!tPG.IsLoading)
+            if (!gridControl.IsLoading)
             {
                 cView.PopulateColumns();
-                if (tPG.MainView == yPy)
+                if (gridControl.MainView == LVDataGridView)
                 {
                     C8h();
                 }
             }
-            yPy.CollapseAllDetails();
-            kl2(tPG.MainView, EventArgs.Empty);
+            LVDataGridView.CollapseAllDetails();
+            kl2(gridControl.MainView, EventArgs.Empty);
         }
 
         private void AdjustView()
         {
-            if (tPG == null || cAp == null)
+            if (gridControl == null || dataTable == null)
             {
                 return;
             }
-            if (!(tPG.MainView is ColumnView columnView))
+            if (!(gridControl.MainView is ColumnView columnView))
             {
                 return;
             }
@@ -602,7 +602,7 @@ namespace Devart.SytaTor
 
         private ColumnInfo[] GetColumnInfos()
         {
-            ColumnView columnView = tPG.MainView as ColumnView;
+            ColumnView columnView = gridControl.MainView as ColumnView;
             if (columnView == null || columnView.Columns.Count == 0)
             {
                 return null;
@@ -617,29 +617,29 @@ namespace Devart.SytaTor
 
         private void SaveLayout()
         {
-            ColumnView columnView = tPG.MainView as ColumnView;
+            ColumnView columnView = gridControl.MainView as ColumnView;
             if (columnView == null)
             {
                 return;
             }
             // Without the extended editor, the layout is captured again on every save. With it,
             // the first captured column list is kept across reloads.
-            if (!ServiceManager.Features.IsAvailable("ExtendedDataEditor") || rq8 == null)
+            if (!ServiceManager.Features.IsAvailable("ExtendedDataEditor") || columnInfos == null)
             {
-                rq8 = new List<ColumnInfo>(columnView.Columns.Count);
+                columnInfos = new List<ColumnInfo>(columnView.Columns.Count);
                 for (int i = 0; i < columnView.Columns.Count; i++)
                 {
                     // Columns named in YqB are kept only while they are visible.
                     if (!YqB.Contains(columnView.Columns[i].FieldName) || columnView.Columns[i].Visible)
                     {
-                        rq8.Add(new ColumnInfo(columnView.Columns[i]));
+                        columnInfos.Add(new ColumnInfo(columnView.Columns[i]));
                     }
                 }
                 // An empty layout is stored as null, so ApplyLayout sees that there is nothing to
                 // restore.
-                if (rq8.Count == 0)
+                if (columnInfos.Count == 0)
                 {
-                    rq8 = null;
+                    columnInfos = null;
                     return;
                 }
             }
@@ -649,10 +649,10 @@ namespace Devart.SytaTor
             Gqg = columnView.FocusedRowHandle;
             // When rows are grouped, the focused handle is remembered only if it is an expanded
             // top-level group row.
-            if (columnView == yPy && yPy.GroupCount > 0)
+            if (columnView == LVDataGridView && LVDataGridView.GroupCount > 0)
             {
-                int parentRowHandle = yPy.GetParentRowHandle(Gqg);
-                if (!yPy.IsValidRowHandle(parentRowHandle) && yPy.GetRowExpanded(Gqg))
+                int parentRowHandle = LVDataGridView.GetParentRowHandle(Gqg);
+                if (!LVDataGridView.IsValidRowHandle(parentRowHandle) && LVDataGridView.GetRowExpanded(Gqg))
                 {
                     IqZ = Gqg;
                 }
@@ -677,7 +677,7 @@ namespace Devart.SytaTor
                 Cqb = true;
                 return;
             }
-            ColumnView cView = tPG.MainView as ColumnView;
+            ColumnView cView = gridControl.MainView as ColumnView;
             if (cView == null)
             {
                 return;
@@ -700,7 +700,7 @@ namespace Devart.SytaTor
                     uq5 = uAR;
                     IqL = qeOption;
                     SaveLayout();
-                    if (rq8 != null)
+                    if (columnInfos != null)
                     {
                         Kql = GetColumnInfos();
                     }
@@ -715,24 +715,24 @@ namespace Devart.SytaTor
 
         private void ApplyLayout(ColumnView view)
         {
-            tPG.BeginUpdate();
+            gridControl.BeginUpdate();
             view.BeginSort();
             try
             {
                 view.ClearSelection();
-                if (rq8 == null)
+                if (columnInfos == null)
                 {
                     return;
                 }
                 // Columns are ordered by sort index first and then by visible index. The factor of
                 // 1000 assumes fewer than 1000 visible positions.
-                rq8 = new List<ColumnInfo>(Algorithms.Sort(rq8, (ColumnInfo t, ColumnInfo b) => (t.SortIndex - b.SortIndex) * 1000 + t.VisibleIndex - b.VisibleIndex));
+                columnInfos = new List<ColumnInfo>(Algorithms.Sort(columnInfos, (ColumnInfo t, ColumnInfo b) => (t.SortIndex - b.SortIndex) * 1000 + t.VisibleIndex - b.VisibleIndex));
                 int num = 0;
                 if (Kql != null)
                 {
-                    for (int i = 0; i < rq8.Count; i++)
+                    for (int i = 0; i < columnInfos.Count; i++)
                     {
-                        ColumnInfo columnInfo = rq8[i];
+                        ColumnInfo columnInfo = columnInfos[i];
                         for (int j = 0; j < Kql.Length; j++)
                         {
                             ColumnInfo columnInfo2 = Kql[j];
@@ -768,16 +768,16 @@ namespace Devart.SytaTor
                 if (dPW != null && dPW.Visible)
                 {
                     dPW.VisibleIndex = 0;
-                    if (!yPy.EnableBestFitColumns)
+                    if (!LVDataGridView.EnableBestFitColumns)
                     {
-                        dPW.Width = yPy.sVX(dPW);
+                        dPW.Width = LVDataGridView.sVX(dPW);
                     }
                 }
             }
             finally
             {
                 view.EndSort();
-                tPG.EndUpdate();
+                gridControl.EndUpdate();
             }
         }
     }

@@ -62,19 +62,19 @@ namespace Devart.SytaTor
             this.gPX = new DevExpress.XtraBars.BarDockControl();
             this.LP7 = new DevExpress.XtraBars.BarDockControl();
 
-            this.tPG = new DataGridControl();
+            this.gridControl = new DataGridControl();
             this.DP6 = new DevExpress.Utils.ToolTipController();
-            this.yPy = new DataGridView();
-            this.FPd = new Devart.SytaTor.DataCardView();
+            this.LVDataGridView = new DataGridView();
+            this.CVDataGridView = new Devart.SytaTor.DataCardView();
 
             this.IP0 = new Devart.Shell.Controls.WaitControl();
 
             this.aPB = new DevExpress.XtraEditors.LabelControl();
             this.iPj = new DevExpress.Utils.ToolTipController();
             ((System.ComponentModel.ISupportInitialize)(this.barManager)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.tPG)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.yPy)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.FPd)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.gridControl)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.LVDataGridView)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.CVDataGridView)).BeginInit();
             this.SuspendLayout();
             // 
             // btStartRefresh
@@ -215,44 +215,44 @@ namespace Devart.SytaTor
             this.aPB.AutoSizeMode = LabelAutoSizeMode.Vertical;
             this.aPB.Text = "This page has no records matching the filter criterion";
             this.aPB.Name = "emptyPageLabel";
-            this.aPB.Font = this.yPy.Appearance.Row.Font;
+            this.aPB.Font = this.LVDataGridView.Appearance.Row.Font;
             this.DP6.BeforeShow += new DevExpress.Utils.ToolTipControllerBeforeShowEventHandler(this.toolTipController_BeforeShow);
             // 
             // dataGrid
             // 
-            this.tPG.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.tPG.Name = "dataGrid";
-            this.tPG.Size = new System.Drawing.Size(150, 127);
-            this.tPG.TabIndex = 4;
-            this.tPG.ToolTipController = this.DP6;
-            this.tPG.UseEmbeddedNavigator = true;
-            this.tPG.Controls.Add(this.aPB);
-            this.tPG.MouseUp += new System.Windows.Forms.MouseEventHandler(this.dataGrid_MouseUp);
-            this.tPG.MouseDown += new System.Windows.Forms.MouseEventHandler(this.dataGrid_MouseDown);
-            this.tPG.KeyDown += new System.Windows.Forms.KeyEventHandler(this.dataGrid_KeyDown);
-            this.tPG.KeyUp += new System.Windows.Forms.KeyEventHandler(this.dataGrid_KeyUp);
-            this.tPG.ViewRegistered += new DevExpress.XtraGrid.ViewOperationEventHandler(this.dataGrid_ViewRegistered);
-            this.tPG.ViewRemoved += new DevExpress.XtraGrid.ViewOperationEventHandler(this.dataGrid_ViewRemoved);
+            this.gridControl.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.gridControl.Name = "dataGrid";
+            this.gridControl.Size = new System.Drawing.Size(150, 127);
+            this.gridControl.TabIndex = 4;
+            this.gridControl.ToolTipController = this.DP6;
+            this.gridControl.UseEmbeddedNavigator = true;
+            this.gridControl.Controls.Add(this.aPB);
+            this.gridControl.MouseUp += new System.Windows.Forms.MouseEventHandler(this.dataGrid_MouseUp);
+            this.gridControl.MouseDown += new System.Windows.Forms.MouseEventHandler(this.dataGrid_MouseDown);
+            this.gridControl.KeyDown += new System.Windows.Forms.KeyEventHandler(this.dataGrid_KeyDown);
+            this.gridControl.KeyUp += new System.Windows.Forms.KeyEventHandler(this.dataGrid_KeyUp);
+            this.gridControl.ViewRegistered += new DevExpress.XtraGrid.ViewOperationEventHandler(this.dataGrid_ViewRegistered);
+            this.gridControl.ViewRemoved += new DevExpress.XtraGrid.ViewOperationEventHandler(this.dataGrid_ViewRemoved);
             // 
             // dataGridView
             // 
-            this.yPy.GridControl = this.tPG;
-            this.yPy.Name = "dataGridView";
-            ((ISequentialFetchController)(object)this.yPy.DataController).IsSequentialFetchUsed = true;
-            this.yPy.CellValueChanged += new CellValueChangedEventHandler(this.DataView_CellValueChanged);
-            this.yPy.ColumnFilterChanged += new System.EventHandler(this.dataGridView_ColumnFilterChanged);
-            this.yPy.CustomColumnDisplayText += new DevExpress.XtraGrid.Views.Base.CustomColumnDisplayTextEventHandler(this.dataGridView_CustomColumnDisplayText);
-            this.yPy.SimulateMultiCheck = false;
-            this.yPy.ShowFilterPopupListBox += new DevExpress.XtraGrid.Views.Grid.FilterPopupListBoxEventHandler(this.dataGridView_ShowFilterPopupListBox);
-            this.yPy.OptionsFind.AllowFindPanel = false;
+            this.LVDataGridView.GridControl = this.gridControl;
+            this.LVDataGridView.Name = "dataGridView";
+            ((ISequentialFetchController)(object)this.LVDataGridView.DataController).IsSequentialFetchUsed = true;
+            this.LVDataGridView.CellValueChanged += new CellValueChangedEventHandler(this.DataView_CellValueChanged);
+            this.LVDataGridView.ColumnFilterChanged += new System.EventHandler(this.dataGridView_ColumnFilterChanged);
+            this.LVDataGridView.CustomColumnDisplayText += new DevExpress.XtraGrid.Views.Base.CustomColumnDisplayTextEventHandler(this.dataGridView_CustomColumnDisplayText);
+            this.LVDataGridView.SimulateMultiCheck = false;
+            this.LVDataGridView.ShowFilterPopupListBox += new DevExpress.XtraGrid.Views.Grid.FilterPopupListBoxEventHandler(this.dataGridView_ShowFilterPopupListBox);
+            this.LVDataGridView.OptionsFind.AllowFindPanel = false;
             // 
             // dataCardView
             // 
-            this.FPd.GridControl = this.tPG;
-            this.FPd.Name = "dataCardView";
-            this.FPd.CellValueChanged += new CellValueChangedEventHandler(this.DataView_CellValueChanged);
-            this.FPd.ColumnFilterChanged += new System.EventHandler(this.dataGridView_ColumnFilterChanged);
-            this.FPd.OptionsFind.AllowFindPanel = false;
+            this.CVDataGridView.GridControl = this.gridControl;
+            this.CVDataGridView.Name = "dataCardView";
+            this.CVDataGridView.CellValueChanged += new CellValueChangedEventHandler(this.DataView_CellValueChanged);
+            this.CVDataGridView.ColumnFilterChanged += new System.EventHandler(this.dataGridView_ColumnFilterChanged);
+            this.CVDataGridView.OptionsFind.AllowFindPanel = false;
             // 
             // waitControl
             // 
@@ -270,16 +270,16 @@ namespace Devart.SytaTor
             // 
             this.BackColor = System.Drawing.SystemColors.ControlDark;
             this.Controls.Add(this.IP0);
-            this.Controls.Add(this.tPG);
+            this.Controls.Add(this.gridControl);
             this.Controls.Add(this.gPX);
             this.Controls.Add(this.LP7);
             this.Controls.Add(this.FPM);
             this.Name = "DataViewControl";
             this.JP2.Add(this.iPj);
             ((System.ComponentModel.ISupportInitialize)(this.barManager)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.tPG)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.yPy)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.FPd)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.gridControl)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.LVDataGridView)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.CVDataGridView)).EndInit();
             this.ResumeLayout(false);
         }
 
@@ -326,14 +326,14 @@ namespace Devart.SytaTor
             // card is changed.
             if (CardViewMode)
             {
-                sort |= this.FPd.FocusedColumn.SortOrder != DevExpress.Data.ColumnSortOrder.None;
+                sort |= this.CVDataGridView.FocusedColumn.SortOrder != DevExpress.Data.ColumnSortOrder.None;
                 IList<GridColumn> cols = new List<GridColumn>();
-                cols.Add(this.FPd.FocusedColumn);
-                selection.Add(this.FPd.FocusedRowHandle, cols);
+                cols.Add(this.CVDataGridView.FocusedColumn);
+                selection.Add(this.CVDataGridView.FocusedRowHandle, cols);
             }
             else
             {
-                foreach (GridCell cell in this.yPy.GetSelectedCells())
+                foreach (GridCell cell in this.LVDataGridView.GetSelectedCells())
                 {
                     sort |= cell.Column.SortOrder != DevExpress.Data.ColumnSortOrder.None;
                     IList<GridColumn> cols = null;
@@ -445,14 +445,14 @@ namespace Devart.SytaTor
                 // offset 100 shows the first row as 101.
                 int startRowNum = 1;
                 if (this.PaginalMode)
-                    startRowNum = this.tPG.CurrentPageOffset + 1;
+                    startRowNum = this.gridControl.CurrentPageOffset + 1;
 
-                int rowHandle = this.yPy.GetRowHandle(e.ListSourceRowIndex);
+                int rowHandle = this.LVDataGridView.GetRowHandle(e.ListSourceRowIndex);
                 // The new-item row has no data row yet, so it is numbered one past the last
                 // existing row.
-                if (this.yPy.IsNewItemRow(rowHandle) || e.ListSourceRowIndex < 0)
+                if (this.LVDataGridView.IsNewItemRow(rowHandle) || e.ListSourceRowIndex < 0)
                 {
-                    e.DisplayText = (startRowNum + cAp.Rows.Count).ToString(System.Globalization.CultureInfo.CurrentCulture);
+                    e.DisplayText = (startRowNum + dataTable.Rows.Count).ToString(System.Globalization.CultureInfo.CurrentCulture);
                 }
                 else
                 {
@@ -480,12 +480,12 @@ namespace Devart.SytaTor
         {
             if (e.Button == MouseButtons.Right)
             {
-                if (this.tPG.CanShowMenu)
+                if (this.gridControl.CanShowMenu)
                     OnShowContextMenu(Cursor.Position);
             }
             else
             {
-                BaseHitInfo bhi = this.tPG.FocusedView.CalcHitInfo(e.Location);
+                BaseHitInfo bhi = this.gridControl.FocusedView.CalcHitInfo(e.Location);
                 // The current row is committed only after a cell value has changed, when the user
                 // clicks the empty row indicator or clicks a card caption without moving.
                 if (gqi && bhi != null)
@@ -495,8 +495,8 @@ namespace Devart.SytaTor
                     if ((ghi != null && ghi.HitTest == GridHitTest.EmptyRowIndicator)
                         || (chi != null && chi.HitTest == CardHitTest.CardCaption && this.Iqr == e.Location))
                     {
-                        this.tPG.FocusedView.PostEditor();
-                        this.tPG.FocusedView.UpdateCurrentRow();
+                        this.gridControl.FocusedView.PostEditor();
+                        this.gridControl.FocusedView.UpdateCurrentRow();
                     }
                 }
             }
@@ -529,7 +529,7 @@ namespace Devart.SytaTor
                     {
                         this.DoButtonClick(DevExpress.XtraEditors.NavigatorButtonType.Remove);
                     }
-                    else if (e.Control == false && e.Alt == false && e.Shift == false && this.CanDeleteRow && this.GridControl.MainView == this.yPy)
+                    else if (e.Control == false && e.Alt == false && e.Shift == false && this.CanDeleteRow && this.GridControl.MainView == this.LVDataGridView)
                     {
                         ((DataGridView)this.GridControl.FocusedView).DeleteFullySelectedRows(true);
                     }
@@ -544,7 +544,7 @@ namespace Devart.SytaTor
                 // The menu is placed at the left edge of the focused column by summing the widths
                 // of the visible columns before it.
                 int screenX = 0;
-                ColumnView grid = (ColumnView)this.tPG.FocusedView;
+                ColumnView grid = (ColumnView)this.gridControl.FocusedView;
                 if (grid.FocusedColumn != null)
                 {
                     for (int i = 0; i < grid.FocusedColumn.VisibleIndex; i++)
@@ -552,16 +552,16 @@ namespace Devart.SytaTor
                         screenX += grid.GetVisibleColumn(i).VisibleWidth;
                     }
                 }
-                OnShowContextMenu(this.tPG.PointToScreen(new Point(screenX, 0)));
+                OnShowContextMenu(this.gridControl.PointToScreen(new Point(screenX, 0)));
             }
         }
 
         private void btShowGroupBox_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            this.yPy.OptionsView.ShowGroupPanel = vPH.Checked;
+            this.LVDataGridView.OptionsView.ShowGroupPanel = vPH.Checked;
             // Passes the inverse of the checked state; keeps the view's own group-panel permission
             // in step with the toolbar button.
-            this.yPy.SetCanShowGroupPanelPrimitive(!vPH.Checked);
+            this.LVDataGridView.SetCanShowGroupPanelPrimitive(!vPH.Checked);
             UpdateControls();
         }
 
@@ -599,15 +599,15 @@ namespace Devart.SytaTor
         {
             get
             {
-                if (this.tPG == null)
+                if (this.gridControl == null)
                     return null;
 
-                ColumnView grid = this.tPG.FocusedView as ColumnView;
+                ColumnView grid = this.gridControl.FocusedView as ColumnView;
                 // No LOB value is reported unless a view and a column have focus.
                 if (grid == null || grid.FocusedColumn == null)
                     return null;
 
-                return this.tPG.CurrentLobValue;
+                return this.gridControl.CurrentLobValue;
             }
         }
 
@@ -706,7 +706,7 @@ namespace Devart.SytaTor
 
         private void dataGridView_ColumnFilterChanged(object sender, EventArgs e)
         {
-            ColumnView grid = (ColumnView)this.tPG.MainView;
+            ColumnView grid = (ColumnView)this.gridControl.MainView;
             // The notice is shown only in paginal mode with an active filter and nothing visible,
             // neither rows nor group rows, on the current page.
             this.aPB.Visible = this.PaginalMode && !grid.ActiveFilter.IsEmpty && (((BaseView)grid).RowCount + grid.GroupCount == 0);
@@ -714,7 +714,7 @@ namespace Devart.SytaTor
 
         private void dataGridView_CustomMasterRowBound(object sender, CustomMasterRowEventArgs e)
         {
-            DataGridView grid = this.tPG.FocusedView as DataGridView;
+            DataGridView grid = this.gridControl.FocusedView as DataGridView;
             if (grid == null)
                 return;
             DataGridView detail = grid.GetDetailView(e.RowHandle, e.RelationIndex) as DataGridView;
@@ -730,11 +730,11 @@ namespace Devart.SytaTor
         {
             if (this.HqT)
             {
-                e.DefaultView = this.FPd;
+                e.DefaultView = this.CVDataGridView;
             }
             else
             {
-                e.DefaultView = this.yPy;
+                e.DefaultView = this.LVDataGridView;
             }
         }
 

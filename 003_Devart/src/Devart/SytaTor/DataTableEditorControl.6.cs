@@ -56,8 +56,8 @@ namespace Devart.SytaTor
             string commandText = table.SelectCommand.CommandText;
             // The metadata query runs against the unmodified query text, and the finally block
             // always puts the current text back.
-            if (Dq3 != null)
-                table.SelectCommand.CommandText = Dq3.OriginalQuery;
+            if (gridWrapper != null)
+                table.SelectCommand.CommandText = gridWrapper.OriginalQuery;
 
             if (!table.GetInfo().KeepConnection)
             {
@@ -117,9 +117,9 @@ namespace Devart.SytaTor
             uqs = new List<ExtendedGridColumnProperties>();
             ColumnView view;
             if (CardViewMode)
-                view = FPd;
+                view = CVDataGridView;
             else
-                view = yPy;
+                view = LVDataGridView;
 
             foreach (GridColumn col in view.Columns)
                 uqs.Add(new ExtendedGridColumnProperties(col.OptionsColumn.AllowEdit, col.OptionsColumn.AllowSort, col.OptionsFilter.AllowFilter, col.AbsoluteIndex));
@@ -185,7 +185,7 @@ namespace Devart.SytaTor
 
                                 if (!(column.ExtendedProperties["Editor"] is LookUpRepositoryItem))
                                 {
-                                    foreach (GridColumn viewColumn in CardViewMode ? FPd.Columns : yPy.Columns)
+                                    foreach (GridColumn viewColumn in CardViewMode ? CVDataGridView.Columns : LVDataGridView.Columns)
                                     {
                                         if (viewColumn.FieldName == column.ColumnName)
                                         {
@@ -265,7 +265,7 @@ namespace Devart.SytaTor
         {
             LookUpRepositoryItem editor = new LookUpRepositoryItem();
             editor.NullText = "(null)";
-            editor.Initialize(dAo, lookUpInfo);
+            editor.Initialize(connectionSupport, lookUpInfo);
             editor.QueryPopUp += new CancelEventHandler(LookUpEdit_PopupOpening);
             editor.CloseUp += new CloseUpEventHandler(LookUpEdit_CloseUp);
             Mqd.Add(editor);
@@ -285,7 +285,7 @@ namespace Devart.SytaTor
                 throw new ArgumentException("\"incompleteData\" and \"restore\" cannot be used together");
 
             IDbDataTable table = EditTable;
-            foreach (GridColumn column in ((ColumnView)tPG.MainView).Columns)
+            foreach (GridColumn column in ((ColumnView)gridControl.MainView).Columns)
             {
                 // This fixed column name stands for a column with no data behind it, so it is
                 // skipped.
@@ -523,7 +523,7 @@ namespace Devart.SytaTor
                 gAJ = tableName;
             }
 
-            tPG.BeginUpdate();
+            gridControl.BeginUpdate();
             try
             {
                 if (!string.IsNullOrEmpty(tableName) && uqs != null)
@@ -532,17 +532,17 @@ namespace Devart.SytaTor
                     {
                         if (prop.AllowEdit)
                         {
-                            ApplyEditTableToColumn(CardViewMode ? FPd.Columns[prop.ColumnIndex] : yPy.Columns[prop.ColumnIndex], tableName);
+                            ApplyEditTableToColumn(CardViewMode ? CVDataGridView.Columns[prop.ColumnIndex] : LVDataGridView.Columns[prop.ColumnIndex], tableName);
                         }
                     }
 
                     if (!CardViewMode)
-                        yPy.InvalidateRows();
+                        LVDataGridView.InvalidateRows();
                 }
             }
             finally
             {
-                tPG.EndUpdate();
+                gridControl.EndUpdate();
             }
 
             UpdateControls();
@@ -553,9 +553,9 @@ namespace Devart.SytaTor
             LookUpRepositoryItem lookUp = (LookUpRepositoryItem)((GridLookUpEdit)sender).Properties;
             ColumnView viewInfo;
             if (!CardViewMode)
-                viewInfo = yPy;
+                viewInfo = LVDataGridView;
             else
-                viewInfo = FPd;
+                viewInfo = CVDataGridView;
 
             // Values are gathered in link order. The focused column takes the editor's pending
             // value, converted to the column type when possible, and the other columns take values
@@ -630,9 +630,9 @@ namespace Devart.SytaTor
                             string fieldName = lookUp.GetLookUpInfo().Links[i].ColumnName;
                             ColumnView view = null;
                             if (CardViewMode)
-                                view = FPd;
+                                view = CVDataGridView;
                             else
-                                view = yPy;
+                                view = LVDataGridView;
                             view.SetRowCellValue(view.FocusedRowHandle, fieldName, sourceRow[lookUp.GetLookUpInfo().Links[i].ReferencedColumnName]);
                         }
                     }
@@ -661,7 +661,7 @@ namespace Devart.SytaTor
             toolBar.LinksPersistInfo.Add(new LinkPersistInfo(Qqf, true));
             Qqf.Hint = DataEditorSR.ChooseEditTableCmdTooltip;
             Qqf.Caption = DataEditorSR.ChooseEditTableCmdText;
-            yPy.RowCellStyle += new RowCellStyleEventHandler(gridView_RowCellStyle);
+            LVDataGridView.RowCellStyle += new RowCellStyleEventHandler(gridView_RowCellStyle);
 
             iqy.Tag = DataEditorSR.ReadOnly;
             JP2.Add(iqy);
@@ -861,22 +861,22 @@ namespace Devart.SytaTor
             {
                 // Created on first use for the current connection support, with output turned off
                 // and this control handling its events.
-                if (IAE == null && dAo != null)
+                if (sqlExecutor == null && connectionSupport != null)
                 {
-                    IAE = ServiceManager.GetContainer(dAo.Provider).Resolve<ISqlExecutor>();
-                    IAE.ConnectionSupport = dAo;
-                    IAE.ErrorProvider = this;
-                    IAE.SetProperty("OutputLevel", OutputLevel.None);
-                    IAE.ShowData += new EventHandler<ShowDataEventArgs>(SqlExecutor_ShowData);
-                    IAE.Done += new EventHandler<AsyncOperationEventArgs>(SqlExecutor_Done);
-                    IAE.Failed += new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
-                    IAE.StartOperation += new EventHandler<CancelEventArgs>(SqlExecutor_StartOperation);
+                    sqlExecutor = ServiceManager.GetContainer(connectionSupport.Provider).Resolve<ISqlExecutor>();
+                    sqlExecutor.ConnectionSupport = connectionSupport;
+                    sqlExecutor.ErrorProvider = this;
+                    sqlExecutor.SetProperty("OutputLevel", OutputLevel.None);
+                    sqlExecutor.ShowData += new EventHandler<ShowDataEventArgs>(SqlExecutor_ShowData);
+                    sqlExecutor.Done += new EventHandler<AsyncOperationEventArgs>(SqlExecutor_Done);
+                    sqlExecutor.Failed += new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
+                    sqlExecutor.StartOperation += new EventHandler<CancelEventArgs>(SqlExecutor_StartOperation);
                 }
-                return IAE;
+                return sqlExecutor;
             }
             internal set
             {
-                if (IAE == value)
+                if (sqlExecutor == value)
                     return;
 
                 // Only null may be assigned; that detaches the executor's event handlers so a new
@@ -884,15 +884,15 @@ namespace Devart.SytaTor
                 if (value != null)
                     throw new InvalidOperationException();
 
-                if (IAE != null)
+                if (sqlExecutor != null)
                 {
-                    IAE.ErrorProvider = null;
-                    IAE.ShowData -= new EventHandler<ShowDataEventArgs>(SqlExecutor_ShowData);
-                    IAE.Done -= new EventHandler<AsyncOperationEventArgs>(SqlExecutor_Done);
-                    IAE.Failed -= new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
-                    IAE.StartOperation -= new EventHandler<CancelEventArgs>(SqlExecutor_StartOperation);
+                    sqlExecutor.ErrorProvider = null;
+                    sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(SqlExecutor_ShowData);
+                    sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(SqlExecutor_Done);
+                    sqlExecutor.Failed -= new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
+                    sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(SqlExecutor_StartOperation);
                 }
-                IAE = value;
+                sqlExecutor = value;
             }
         }
 
@@ -906,7 +906,7 @@ namespace Devart.SytaTor
         {
             get
             {
-                DataTable table = cAp;
+                DataTable table = dataTable;
                 if (table == null)
                     return null;
 

@@ -79,19 +79,19 @@ namespace Devart.SytaTor
         {
             if (uAR)
             {
-                if (tPG.DataSource == null)
+                if (gridControl.DataSource == null)
                     EditTable.SuspendFill();
                 else
                     AbortFetch(true);
             }
-            if (IAE != null && !SqlExecutor.IsDone)
+            if (sqlExecutor != null && !SqlExecutor.IsDone)
                 this.SqlExecutor.Cancel();
         }
 
 		/// <summary>
 		/// Parses a page length from a string or number. Empty strings, non-numeric input and
 		/// values of zero or less are rejected, so the current length is kept and false is
-		/// returned. For example, "50" gives 50 and true, while "0" or "" keeps wPs and gives
+		/// returned. For example, "50" gives 50 and true, while "0" or "" keeps pageLength and gives
 		/// false. The editor text and the saved property are rewritten even when nothing changed,
 		/// so invalid text in the editor is reverted.
 		/// </summary>
@@ -111,28 +111,28 @@ namespace Devart.SytaTor
 			}
 			catch
 			{
-				newLength = wPs;
+				newLength = pageLength;
 				result = false;
 			}
 
-			if (newLength != wPs)
+			if (newLength != pageLength)
 			{
-				wPs = newLength;
+				pageLength = newLength;
 				if (WAI != null)
 					WAI(this, EventArgs.Empty);
 
-				// Parsing rejects values of zero or less, so wPs cannot be zero at this point
+				// Parsing rejects values of zero or less, so pageLength cannot be zero at this point
 				// unless it was already zero before.
-				if (wPs == 0)
-					tPG.CurrentPageOffset = 0;
+				if (pageLength == 0)
+					gridControl.CurrentPageOffset = 0;
 				UpdateControls();
 				// A refresh is needed only in paginal mode, because the page length affects only
 				// the paged query.
 				if (allowRefreshData && PaginalMode && IsControlReady())
 					StartRefreshData();
 			}
-			KPS.EditValue = wPs.ToString(CultureInfo.CurrentCulture);
-			SaveProperty("PageLength", wPs);
+			KPS.EditValue = pageLength.ToString(CultureInfo.CurrentCulture);
+			SaveProperty("PageLength", pageLength);
 			return result;
 		}
 
@@ -159,7 +159,7 @@ namespace Devart.SytaTor
 				ColumnView view = this.GridControl.FocusedView as ColumnView;
 				if (view != null)
 				{
-					if (yPy.GroupCount == 0)
+					if (LVDataGridView.GroupCount == 0)
 					{
 						if (!IqL && (HasActiveFilter() || HasActiveSort()) && !UqS)
 						{
@@ -201,7 +201,7 @@ namespace Devart.SytaTor
 		void SetDataTable(string relationName, bool allowRefreshData)
 		{
 			if (Pqx || fqp || this.IsRefreshing 
-				|| (string.IsNullOrEmpty(relationName) && cAp == null)
+				|| (string.IsNullOrEmpty(relationName) && dataTable == null)
 				)
 				return;
 			try
@@ -220,10 +220,10 @@ namespace Devart.SytaTor
 				if (string.IsNullOrEmpty(sql))
 					sql = PqQ;
 				SqlExecutor.ConnectionSupport = ConnectionSupport;
-				SqlExecutor.Database = SqlExecutor.Database ?? (cAp != null ? cAp.GetInfo().Database : null);
+				SqlExecutor.Database = SqlExecutor.Database ?? (dataTable != null ? dataTable.GetInfo().Database : null);
 				SqlExecutor.Sql = sql;
 				Devart.SytaTor.Data.IDbConnectionExtension connectionProvider = GetConnectionProvider();
-				SqlExecutor.ExternalConnection = (connectionProvider != null ? connectionProvider.GetConnection() : null) ?? (cAp != null ? cAp.GetInfo().DedicatedConnection : null);
+				SqlExecutor.ExternalConnection = (connectionProvider != null ? connectionProvider.GetConnection() : null) ?? (dataTable != null ? dataTable.GetInfo().DedicatedConnection : null);
 				AbortFetch(false);
 
 				SqlExecutor.Parameters.Clear();
@@ -236,17 +236,17 @@ namespace Devart.SytaTor
 				}
 				SqlExecutor.SetProperty("PropertyEnforceKeyInfo", !Lqv);
 
-				if (EPz)
+				if (paginalMode)
 				{
-					SqlExecutor.PageLength = wPs;
-					lqo = SqlExecutor.PageOffset != tPG.CurrentPageOffset;
-					SqlExecutor.PageOffset = tPG.CurrentPageOffset;
+					SqlExecutor.PageLength = pageLength;
+					lqo = SqlExecutor.PageOffset != gridControl.CurrentPageOffset;
+					SqlExecutor.PageOffset = gridControl.CurrentPageOffset;
 					// Aqh caps the total row count. The last page is shortened so the fetch never
 					// goes past that cap. For example, with offset 90, length 20 and cap 100,
 					// delta is 10 and the page length becomes 10.
 					if (Aqh > 0)
 					{
-						int delta = SqlExecutor.PageOffset + wPs - Aqh;
+						int delta = SqlExecutor.PageOffset + pageLength - Aqh;
 						if (delta > 0)
 							SqlExecutor.PageLength -= delta;
 					}
@@ -287,7 +287,7 @@ namespace Devart.SytaTor
 
 		private void ShowWarning(string message)
 		{
-			ServiceManager.ErrorList.Add(new Error(this, ErrorCategory.Warning, message, IAE.Moniker, new TextSpan(0, 0, 0, 0)));
+			ServiceManager.ErrorList.Add(new Error(this, ErrorCategory.Warning, message, sqlExecutor.Moniker, new TextSpan(0, 0, 0, 0)));
 			if (ServiceManager.ErrorList.Window != null)
 				ServiceManager.ErrorList.Window.Activate();
 		}
@@ -295,17 +295,17 @@ namespace Devart.SytaTor
 		void ShowData()
 		{
 			IqL = true;
-			if (Dq3 == null)
+			if (gridWrapper == null)
 			{
-				Dq3 = CreateTableGridWrapper((Devart.SytaTor.Data.IDbDataTable)cAp);
-				Dq3.ConnectionSupport = ConnectionSupport;
-				Dq3.QueryChanged += new EventHandler<QueryChangedEventArgs>(ViewRefreshQueryChanged);
+				gridWrapper = CreateTableGridWrapper((Devart.SytaTor.Data.IDbDataTable)dataTable);
+				gridWrapper.ConnectionSupport = ConnectionSupport;
+				gridWrapper.QueryChanged += new EventHandler<QueryChangedEventArgs>(ViewRefreshQueryChanged);
 			}
 			else
-				Dq3.DataTable = (Devart.SytaTor.Data.IDbDataTable)cAp;
-			Dq3.Active = true;
-			tPG.DataSource = null;
-			tPG.DataSource = Dq3;
+				gridWrapper.DataTable = (Devart.SytaTor.Data.IDbDataTable)dataTable;
+			gridWrapper.Active = true;
+			gridControl.DataSource = null;
+			gridControl.DataSource = gridWrapper;
 		}
 
 
@@ -339,11 +339,11 @@ namespace Devart.SytaTor
 				if (EditTable != null && !EditTable.GetInfo().KeepConnection)
 				{
 					EditTable.SelectCommand.Connection = null;
-					cAp.GetInfo().FetchConnection = null;				
+					dataTable.GetInfo().FetchConnection = null;				
 				}
 
-				if (moveToLastVisible && tPG.FocusedView == tPG.MainView)
-					ServiceManager.AsyncOperations.Target.BeginInvoke(new MethodInvoker(((ColumnView)tPG.MainView).MoveLastVisible), null);
+				if (moveToLastVisible && gridControl.FocusedView == gridControl.MainView)
+					ServiceManager.AsyncOperations.Target.BeginInvoke(new MethodInvoker(((ColumnView)gridControl.MainView).MoveLastVisible), null);
 			}
 			catch (DbException)
 			{
@@ -356,7 +356,7 @@ namespace Devart.SytaTor
 		/// </summary>
 		private void DataTableChanged(System.Data.DataTable replacedDataTable)
 		{
-			tPG.DataSource = null;
+			gridControl.DataSource = null;
 			
 			if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
 				FreeEditorManager();
@@ -366,8 +366,8 @@ namespace Devart.SytaTor
 				Devart.SytaTor.Data.IDbDataTable dbDataTable = (Devart.SytaTor.Data.IDbDataTable)replacedDataTable;
 				dbDataTable.FetchFinished -= bqC;
 				dbDataTable.RowUpdating -= Vqm;
-				if (Dq3 != null)
-					Dq3.Active = false;
+				if (gridWrapper != null)
+					gridWrapper.Active = false;
 				uAR = false;
 				replacedDataTable.ReleaseDataTable(this);
 			}
@@ -383,12 +383,12 @@ namespace Devart.SytaTor
 		{
 			CheckChanges();
 			zqa = true;
-			EPz = newMode;
+			paginalMode = newMode;
 			if (SqlExecutor != null)
-				SqlExecutor.PageLength = EPz ? wPs : 0;
-			tPG.CurrentPageOffset = 0;
+				SqlExecutor.PageLength = paginalMode ? pageLength : 0;
+			gridControl.CurrentPageOffset = 0;
 			if (newMode)
-				yPy.ClearGrouping();
+				LVDataGridView.ClearGrouping();
 
 			oqY = false;
 
@@ -410,7 +410,7 @@ namespace Devart.SytaTor
 						else
 							StartFillData(forceFill);
 					}
-					else if (cAp != null)
+					else if (dataTable != null)
 						StartRefreshData();
 				}
 				UpdateToolbarState(false);
@@ -425,8 +425,8 @@ namespace Devart.SytaTor
 			if (Aqn || jqE)
 				return;
 			if (e.FilterChanged)
-				tPG.CurrentPageOffset = 0;
-			StartRefreshData(Dq3.Query);
+				gridControl.CurrentPageOffset = 0;
+			StartRefreshData(gridWrapper.Query);
 		}
 
 		private void Adapter_FetchFinished(object sender, EventArgs e)
@@ -435,12 +435,12 @@ namespace Devart.SytaTor
 				IP0.Active = false;
 			HideWaitMessage();
 			DataTable dt = (DataTable)sender;
-			tPG.EmbeddedNavigator.TextStringFormat = DataEditorSR.NavigatorTextFormat;
+			gridControl.EmbeddedNavigator.TextStringFormat = DataEditorSR.NavigatorTextFormat;
 
 			if (dt.GetInfo().DedicatedConnection == null)
 				dt.ReleaseFetchConnection();
 
-			if (!EPz)
+			if (!paginalMode)
 				oqY = true;
 
 			if (ServiceManager.Features.IsAvailable("ExtendedDataEditor") && !jqE && !IsRegularTable())
@@ -473,15 +473,15 @@ namespace Devart.SytaTor
 
 		private void DetachSqlExecutor()
 		{
-			if (IAE != null)
+			if (sqlExecutor != null)
 			{
-				IAE.ShowData -= new EventHandler<ShowDataEventArgs>(sqlExecuter_ShowData);
-				IAE.Done -= new EventHandler<AsyncOperationEventArgs>(sqlExecuter_Done);
-				IAE.Failed -= new EventHandler<AsyncExceptionEventArgs>(sqlExecuter_Failed);
-				IAE.StartOperation -= new EventHandler<CancelEventArgs>(sqlExecuter_StartOperation);
+				sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(sqlExecuter_ShowData);
+				sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(sqlExecuter_Done);
+				sqlExecutor.Failed -= new EventHandler<AsyncExceptionEventArgs>(sqlExecuter_Failed);
+				sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(sqlExecuter_StartOperation);
 			}
 
-			IAE = null;
+			sqlExecutor = null;
 		}
 
 		private void RefreshData(MethodInvoker dataBindingsCreated, bool forceFill)
@@ -495,14 +495,14 @@ namespace Devart.SytaTor
 		/// </summary>
 		private void RefreshDataImp(MethodInvoker dataBindingsCreated, bool forceFill, bool invokeFetchFinished)
 		{
-			if (uAR || tPG.DataSource == null)
+			if (uAR || gridControl.DataSource == null)
 				return;
 
 			if (EditTable != null && !PaginalMode && !EditTable.IsFetchFinished)
 			{
 				LPw.Enabled = true;
 
-				tPG.DataSource = null;
+				gridControl.DataSource = null;
 				IDisposable defaultLiveView = ((DataTable)EditTable).DefaultView;
 
 				try
@@ -513,16 +513,16 @@ namespace Devart.SytaTor
 					EditTable.GetType().BaseType.GetField("listView", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(EditTable, null);
 					defaultLiveView.Dispose();
 
-					if (Dq3 != null && object.ReferenceEquals(Dq3.DataTable, DataTable))
-						Dq3.ResetQuery();
+					if (gridWrapper != null && object.ReferenceEquals(gridWrapper.DataTable, DataTable))
+						gridWrapper.ResetQuery();
 				}
 				catch (Exception ex)
 				{
 					Tracer.WriteException(ex);
 				}
 
-				string saveFormat = tPG.EmbeddedNavigator.TextStringFormat;
-				tPG.EmbeddedNavigator.TextStringFormat = "...";
+				string saveFormat = gridControl.EmbeddedNavigator.TextStringFormat;
+				gridControl.EmbeddedNavigator.TextStringFormat = "...";
 				EditTable.FetchFinished -= bqC;
 				uAR = true;
 				EditTable.RowFetched += new EventHandler(tableAdapter_RowFetched);
@@ -546,7 +546,7 @@ namespace Devart.SytaTor
 						}
 						try
 						{
-							tPG.BeginUpdate();
+							gridControl.BeginUpdate();
 							if (forceFill)
 								StartFillData(true);
 
@@ -573,11 +573,11 @@ namespace Devart.SytaTor
 						}
 						finally
 						{
-							yPy.ExpandGroupLevel(0);
-							tPG.EmbeddedNavigator.TextStringFormat = saveFormat;
-							yPy.RefreshData();
-							tPG.EndUpdate();
-							tPG.Refresh();
+							LVDataGridView.ExpandGroupLevel(0);
+							gridControl.EmbeddedNavigator.TextStringFormat = saveFormat;
+							LVDataGridView.RefreshData();
+							gridControl.EndUpdate();
+							gridControl.Refresh();
 						}
 					},
 					TaskScheduler.FromCurrentSynchronizationContext());
@@ -594,84 +594,84 @@ namespace Devart.SytaTor
         /// </summary>
         private void sqlExecuter_Failed(object sender, AsyncExceptionEventArgs e)
         {
-            if (IsDisposed || tPG == null)
+            if (IsDisposed || gridControl == null)
                 return;
 
             if (JqI != -1)
-                tPG.CurrentPageOffset = JqI;
+                gridControl.CurrentPageOffset = JqI;
             if (!fqp)
                 GA3 = false;
 
-            tPG.Tag = Xqk;
+            gridControl.Tag = Xqk;
 
             UpdateControls();
         }
 
 		private void sqlExecuter_Done(object sender, AsyncOperationEventArgs e)
 		{
-			if (IsDisposed || tPG == null)
+			if (IsDisposed || gridControl == null)
 				return;
 
 			JqI = -1;
 			if (DAr)
 			{
-				if (tPG.DataSource == Dq3 && Dq3 != null && Dq3.IsQueryModified())
+				if (gridControl.DataSource == gridWrapper && gridWrapper != null && gridWrapper.IsQueryModified())
 				{
-					ColumnView mv = (ColumnView)tPG.MainView;
+					ColumnView mv = (ColumnView)gridControl.MainView;
 					if (SqlExecutor.CancelRequested)
 					{
-						Dq3.Active = false;
+						gridWrapper.Active = false;
 
-						mv.ActiveFilterCriteria = Dq3.LastFilter;
+						mv.ActiveFilterCriteria = gridWrapper.LastFilter;
 						mv.SortInfo.Clear();
-						if (Dq3.LastSort != null)
+						if (gridWrapper.LastSort != null)
 						{
-							foreach (DevExpress.Data.ServerModeOrderDescriptor[] descriptors in Dq3.LastSort)
+							foreach (DevExpress.Data.ServerModeOrderDescriptor[] descriptors in gridWrapper.LastSort)
 								descriptors.ForEach(d => mv.SortInfo.Add(new GridColumnSortInfo(mv.Columns.ColumnByFieldName(d.Expression), d.IsDesc ? ColumnSortOrder.Descending : ColumnSortOrder.Ascending)));
 						}
-						Dq3.Active = true;							
+						gridWrapper.Active = true;							
 					}
 					else
 					{
 						string errorMessages = "";
-						if (QAQ != null)
-							QAQ.ForEach(new Action<IError>(delegate(IError er) { errorMessages += er.Description + Environment.NewLine; }));						
+						if (errors != null)
+							errors.ForEach(new Action<IError>(delegate(IError er) { errorMessages += er.Description + Environment.NewLine; }));						
 						
 						errorMessages = String.Format(CultureInfo.CurrentCulture, DataEditorSR.ServerSideFailed, errorMessages); 
 
 						// UqS stops CheckColumns from clearing a filter or sort again on the
 						// retry.
 						UqS = true;
-						Dq3.Active = false;
+						gridWrapper.Active = false;
 						if (ServiceManager.Messages.ShowMessage(this, errorMessages, null, null, new string[] { GlossaryRes.RetryButton, GlossaryRes.CancelButton }, 0, 1, MessageIcon.Warning) == 0)
 						{
 							mv.SortInfo.Clear();
 							mv.ActiveFilterCriteria = null;
-							SetDataTable(Dq3.OriginalQuery, false);
+							SetDataTable(gridWrapper.OriginalQuery, false);
 							return;
 						}
 						AttachDataTable(DataTable);
-						tPG.DataSource = Dq3.DataTable;
-						Dq3 = null;
+						gridControl.DataSource = gridWrapper.DataTable;
+						gridWrapper = null;
 					}
 				}
 				else
 				{
-					if (QAQ != null && QAQ.Count > 0)
+					if (errors != null && errors.Count > 0)
 					{
-						ServiceManager.ErrorList.Add(QAQ);
+						ServiceManager.ErrorList.Add(errors);
 						if (ServiceManager.ErrorList.Window != null)
 							ServiceManager.ErrorList.Window.Activate();
 					}
 				}
 			}
             // Errors are cleared after every execution so they are not reported twice.
-            if (QAQ != null)
-                QAQ.Clear();
+            if (errors != null)
+                errors.Clear();
             DAr = false;
 			
 			HideWaitMessage();
-			Xqk = tPG.Tag;
+			Xqk = gridControl.Tag;
             if (!fqp)
                 GA3 = false;
 			UpdateControls();
@@ -697,11 +697,11 @@ namespace Devart.SytaTor
 		/// </summary>
 		IError IErrorProvider.AddError(ErrorCategory category, string description, string moniker, object value)
 		{
-			if (QAQ == null)
-				QAQ = new List<IError>(1);
+			if (errors == null)
+				errors = new List<IError>(1);
 
 			IError error = new Error(this, category, description, moniker, (TextSpan)value);
-			QAQ.Add(error);
+			errors.Add(error);
 			return error;
 		}
 
@@ -732,7 +732,7 @@ namespace Devart.SytaTor
 			Devart.SytaTor.Data.IDbDataTable table = EditTable;
 			if (table == null)
 			{
-				ColumnView viewToExport = tPG.GetViewToExport();
+				ColumnView viewToExport = gridControl.GetViewToExport();
 				DataView dv = viewToExport.DataSource as DataView;
 				if (dv != null)
 					table = dv.Table as Devart.SytaTor.Data.IDbDataTable;

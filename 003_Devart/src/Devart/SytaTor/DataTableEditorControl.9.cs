@@ -165,7 +165,7 @@ namespace Devart.SytaTor
 
 		/// <summary>
 		/// Returns the database column type shared by every selected cell in the focused row plus
-		/// the focused column. It returns null if Kql is null, if the focused view is not yPy, if a
+		/// the focused column. It returns null if Kql is null, if the focused view is not LVDataGridView, if a
 		/// column has no entry in Kql, or if the columns differ in type.
 		/// </summary>
 		private IDbColumnType GetColumnTypeOfFocusedColumn()
@@ -175,8 +175,8 @@ namespace Devart.SytaTor
 
 			GridColumn[] cols = null;
 
-			if (tPG.FocusedView == yPy)
-				cols = yPy.GetSelectedCells(yPy.FocusedRowHandle);
+			if (gridControl.FocusedView == LVDataGridView)
+				cols = LVDataGridView.GetSelectedCells(LVDataGridView.FocusedRowHandle);
 
 			if (cols == null)
 				return null;
@@ -185,7 +185,7 @@ namespace Devart.SytaTor
 
 			// The focused column is added to the selected cells so it counts even when it is not
 			// selected. Union removes duplicates, and a null focused column is filtered out.
-			foreach (GridColumn c in cols.Union(MiscUtils.Collect(new GridColumn[] { yPy.FocusedColumn }).Where(c => c != null)))
+			foreach (GridColumn c in cols.Union(MiscUtils.Collect(new GridColumn[] { LVDataGridView.FocusedColumn }).Where(c => c != null)))
 			{
 				bool hasName = false;
 
@@ -250,11 +250,11 @@ namespace Devart.SytaTor
 			if (target.HasSelection())
 			{
 
-				// This reads this control's tPG focused view, not the target's, so both are
+				// This reads this control's gridControl focused view, not the target's, so both are
 				// assumed to be the same control.
-				GridColumn column = ((ColumnView)tPG.FocusedView).FocusedColumn;
+				GridColumn column = ((ColumnView)gridControl.FocusedView).FocusedColumn;
 				if ((column != null && GetFilterCommands().CheckCommandSupportedForType(column.ColumnType, commandName)) ||
-					(MiscUtils.IsNull(((ColumnView)tPG.FocusedView).FocusedValue) &&
+					(MiscUtils.IsNull(((ColumnView)gridControl.FocusedView).FocusedValue) &&
 					(commandName == "FilterEqual" ||
 					commandName == "FilterNotEqual")))
 					return true;
@@ -330,14 +330,14 @@ namespace Devart.SytaTor
 
 		private void OnHandlerExecute_AutoColumnWidth(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			yPy.BestFitColumns();
+			LVDataGridView.BestFitColumns();
 			status = Devart.Shell.CommandStatus.Supported;
 		}
 
 		private void OnHandlerGetStatus_AutoColumnWidth(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
 			command.Visible = true;
-			command.Enabled = yPy.Columns.Count > 0;
+			command.Enabled = LVDataGridView.Columns.Count > 0;
 			status = Devart.Shell.CommandStatus.Supported;
 		}
 
@@ -480,7 +480,7 @@ namespace Devart.SytaTor
 			{
 				// Pasting needs the table view, permission to add rows and data in this editor's
 				// own clipboard format.
-				command.Enabled = tPG.FocusedView is DataGridView && CanAddNewRow && MiscUtils.CanPasteDataFromClipboard(CommonConstants.DataEditorClipboardFormat);
+				command.Enabled = gridControl.FocusedView is DataGridView && CanAddNewRow && MiscUtils.CanPasteDataFromClipboard(CommonConstants.DataEditorClipboardFormat);
 			}
 			catch
 			{
@@ -596,7 +596,7 @@ namespace Devart.SytaTor
 
 		private void OnHandlerGetStatus_GenerateAsInsertTmpTableButtons(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			GridCell[] selectedCells = yPy.GetSelectedCells();
+			GridCell[] selectedCells = LVDataGridView.GetSelectedCells();
 			// Insert-into-temp-table is offered only when every selected cell is in one column.
 			// FirstOrDefault finds a cell in another column or returns null.
 			if (selectedCells.Length > 0 && selectedCells.FirstOrDefault(c => c.Column != selectedCells[0].Column) == null)
@@ -618,7 +618,7 @@ namespace Devart.SytaTor
 						// long-text state decides the result.
 						foreach (GridCell cell in selectedCells)
 						{
-							viewInfo.EditValue = yPy.GetRowCellValue(cell.RowHandle, cell.Column);
+							viewInfo.EditValue = LVDataGridView.GetRowCellValue(cell.RowHandle, cell.Column);
 							ClobEditViewInfo cViewInfo = viewInfo as ClobEditViewInfo;
 							command.Enabled = cViewInfo != null && !cViewInfo.HasLongText;
 						}
@@ -679,7 +679,7 @@ namespace Devart.SytaTor
 
 		private void OnHandlerGetStatus_GenerateAsUpdate(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			GridCell[] selectedCells = yPy.GetSelectedCells();
+			GridCell[] selectedCells = LVDataGridView.GetSelectedCells();
 			command.Enabled = selectedCells.Any() && !((INavigatableControl)GridControl).IsActionEnabled(NavigatorButtonType.EndEdit);
 		}
 
@@ -752,7 +752,7 @@ namespace Devart.SytaTor
 
 		private void OnHandlerExecute_SelectRow(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			yPy.SelectRow(yPy.FocusedRowHandle);
+			LVDataGridView.SelectRow(LVDataGridView.FocusedRowHandle);
 		}
 
 		private void OnHandlerExecute_LoadAllData(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
@@ -770,7 +770,7 @@ namespace Devart.SytaTor
 
 		private void OnHandlerGetStatus_OpenDetails(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			command.Enabled = !CardViewMode && yPy.IsValidRowHandle(yPy.FocusedRowHandle);
+			command.Enabled = !CardViewMode && LVDataGridView.IsValidRowHandle(LVDataGridView.FocusedRowHandle);
 		}
 
 		private void OnHandlerGetStatus_AllowAddNewRow(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
