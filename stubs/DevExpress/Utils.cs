@@ -267,6 +267,9 @@ namespace DevExpress.Utils
     public ToolTipController(IContainer container) { container?.Add(this); }
 
     public event ToolTipControllerGetActiveObjectInfoEventHandler GetActiveObjectInfo;
+    /// <summary>Raised before a tip shows; handlers may change its text.</summary>
+    public event ToolTipControllerBeforeShowEventHandler BeforeShow;
+    public ToolTipType ToolTipType { get; set; }
 
     protected override void Dispose(bool disposing)
     {

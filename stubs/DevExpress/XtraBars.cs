@@ -93,11 +93,24 @@ namespace DevExpress.XtraBars
     public event ItemClickEventHandler DownChanged;
 
     public BarButtonStyle ButtonStyle { get; set; }
+    /// <summary>Check buttons of one group (non-zero) are down one at a time.</summary>
+    public int GroupIndex { get; set; }
+    /// <summary>The menu a drop-down button opens.</summary>
+    public PopupMenu DropDownControl { get; set; }
 
     public bool Down
     {
       get => down;
-      set { if (down == value) return; down = value; OnChanged(); DownChanged?.Invoke(this, new ItemClickEventArgs(this, null)); }
+      set
+      {
+        if (down == value) return;
+        down = value;
+        if (down && GroupIndex != 0 && Manager != null)
+          foreach (BarButtonItem other in Manager.Items.OfType<BarButtonItem>().Where(i => i != this && i.GroupIndex == GroupIndex).ToList())
+            other.Down = false;
+        OnChanged();
+        DownChanged?.Invoke(this, new ItemClickEventArgs(this, null));
+      }
     }
 
     protected internal override void OnClick(BarItemLink link)
@@ -295,7 +308,10 @@ namespace DevExpress.XtraBars
     public int MaxItemId { get; set; }
     public AnimationType MenuAnimationType { get; set; }
     public bool ShowScreenTipsInToolbars { get; set; }
+    public bool ShowShortcutInScreenTips { get; set; } = true;
     public Bar StatusBar { get; set; }
+    public Utils.ToolTipController ToolTipController { get; set; }
+    public Font DockWindowTabFont { get; set; }
 
     public Control Form
     {

@@ -407,6 +407,7 @@ namespace DevExpress.XtraEditors.Repository
     public virtual void EndUpdate() { if (--updateCount == 0) OnPropertiesChanged(); }
 
     protected virtual void OnPropertiesChanged() => PropertiesChanged?.Invoke(this, EventArgs.Empty);
+    protected void RaisePropertiesChanged(EventArgs e) => PropertiesChanged?.Invoke(this, e);
 
     public virtual void Assign(RepositoryItem item)
     {
@@ -511,6 +512,8 @@ namespace DevExpress.XtraEditors.Repository
     protected TextEditStyles fTextEditStyle;
     public virtual TextEditStyles TextEditStyle { get => fTextEditStyle; set { fTextEditStyle = value; OnTextEditStyleChanged(); } }
     protected virtual void OnTextEditStyleChanged() => OnPropertiesChanged();
+    /// <summary>Whether the buttons are disabled when the editor is read-only.</summary>
+    protected virtual bool ForceDisableButtonOnReadOnly => true;
 
     public override void Assign(RepositoryItem item)
     {
@@ -538,6 +541,10 @@ namespace DevExpress.XtraEditors.Repository
     public Size PopupFormSize { get; set; }
     public bool CloseOnOuterMouseClick { get; set; } = true;
     public DefaultBoolean AllowDropDownWhenReadOnly { get; set; }
+    public Size PopupFormMinSize { get; set; }
+
+    /// <summary>Asked when the mouse is pressed outside the open popup: whether the popup stays open.</summary>
+    protected virtual void RaisePopupAllowClick(PopupBaseEdit popupBaseEdit, PopupAllowClickEventArgs e) { }
 
     protected internal virtual void RaiseCloseUp(CloseUpEventArgs e) => CloseUp?.Invoke(OwnerEdit ?? (object)this, e);
     protected internal virtual void RaisePopup(EventArgs e) => Popup?.Invoke(OwnerEdit ?? (object)this, e);
@@ -813,8 +820,11 @@ namespace DevExpress.XtraEditors.ViewInfo
     public BaseEditViewInfo(RepositoryItem item) { Item = item; }
 
     public RepositoryItem Item { get; }
-    public object EditValue { get; set; }
+    protected object fEditValue;
+    public virtual object EditValue { get => fEditValue; set => fEditValue = value; }
     public string DisplayText { get; set; }
+    public string ErrorIconText { get; set; }
+    public virtual void Reset() { fEditValue = null; DisplayText = null; ErrorIconText = null; }
     public Rectangle ClientRect { get; set; }
     public Rectangle ContentRect { get; set; }
     public AppearanceObject PaintAppearance { get; } = new AppearanceObject();
@@ -834,10 +844,23 @@ namespace DevExpress.XtraEditors.ViewInfo
     protected virtual void OnBeginPaint() { }
 
     /// <summary>The size the display text needs in the paint font.</summary>
-    public virtual Size CalcBestFit(Graphics g)
+    public virtual Size CalcBestFit(Graphics g) => CalcClientSize(g ?? Graphics.FromHwnd(IntPtr.Zero));
+
+    protected Size TextSize { get; private set; }
+
+    /// <summary>Measures the display text, or only the line height when the text is not to be counted.</summary>
+    protected void CalcTextSize(Graphics g, bool useDisplayText)
     {
-      SizeF size = (g ?? Graphics.FromHwnd(IntPtr.Zero)).MeasureString(DisplayText ?? string.Empty, PaintAppearance.Font);
-      return new Size((int)Math.Ceiling(size.Width) + 4, (int)Math.Ceiling(size.Height) + 2);
+      SizeF size = g.MeasureString(useDisplayText ? DisplayText ?? string.Empty : string.Empty, PaintAppearance.Font);
+      TextSize = new Size(useDisplayText ? (int)Math.Ceiling(size.Width) : 0, (int)Math.Ceiling(size.Height));
+    }
+
+    protected virtual void CalcBestFitTextSize(Graphics g) => CalcTextSize(g, true);
+
+    protected virtual Size CalcClientSize(Graphics g)
+    {
+      CalcBestFitTextSize(g);
+      return new Size(TextSize.Width + 4, TextSize.Height + 2);
     }
     public Control OwnerEdit => Item?.OwnerEdit as Control;
 
@@ -894,6 +917,11 @@ namespace DevExpress.XtraEditors.ViewInfo
   public class PopupBaseEditViewInfo : ButtonEditViewInfo
   {
     public PopupBaseEditViewInfo(RepositoryItem item) : base(item) { }
+  }
+
+  public class PopupContainerEditViewInfo : PopupBaseEditViewInfo
+  {
+    public PopupContainerEditViewInfo(RepositoryItem item) : base(item) { }
   }
 
   public class ComboBoxViewInfo : PopupBaseEditViewInfo
@@ -978,6 +1006,8 @@ namespace DevExpress.XtraEditors.Drawing
   {
     public ControlGraphicsInfoArgs(BaseEditViewInfo viewInfo, GraphicsCache cache, Rectangle bounds) : base(cache, bounds) { ViewInfo = viewInfo; }
     public BaseEditViewInfo ViewInfo { get; }
+    /// <summary>What draws: the screen's GDI+ back-end (a printing one converts units).</summary>
+    public Utils.Paint.XPaint Paint { get; set; } = new Utils.Paint.XPaint();
   }
 
   public class GraphicsInfoArgs : ObjectInfoArgs
@@ -1007,7 +1037,17 @@ namespace DevExpress.XtraEditors.Drawing
   }
 
   public class TextEditPainter : BaseEditPainter { }
-  public class ButtonEditPainter : TextEditPainter { }
+  public class ButtonEditPainter : TextEditPainter
+  {
+    protected override void DrawContent(ControlGraphicsInfoArgs info)
+    {
+      base.DrawContent(info);
+      DrawButtons(info);
+    }
+
+    /// <summary>The editor's buttons are the hosted control's own here, so nothing more is drawn.</summary>
+    protected virtual void DrawButtons(ControlGraphicsInfoArgs info) { }
+  }
   public class PopupBaseEditPainter : ButtonEditPainter { }
   public class ComboBoxPainter : PopupBaseEditPainter { }
 

@@ -279,7 +279,14 @@ namespace DevExpress.XtraEditors
 
     internal override void UpdateDisplay()
     {
-      maskBox.Text = Properties.GetDisplayText(EditValue);
+      UpdateMaskBoxDisplayText();
+      UpdateMaskBoxProperties(false);
+    }
+
+    protected virtual void UpdateMaskBoxDisplayText() => maskBox.Text = Properties.GetDisplayText(EditValue);
+
+    protected virtual void UpdateMaskBoxProperties(bool always)
+    {
       maskBox.ReadOnly = Properties.ReadOnly;
       maskBox.MaxLength = Properties.MaxLength > 0 ? Properties.MaxLength : 32767;
       maskBox.UseSystemPasswordChar = Properties.UseSystemPasswordChar;
@@ -320,7 +327,9 @@ namespace DevExpress.XtraEditors
     /// <summary>Presses a button: raises ButtonPressed and ButtonClick here and on the repository item.</summary>
     public void PerformClick(EditorButton button)
     {
-      OnPressButton(new Drawing.EditorButtonObjectInfoArgs(button, null));
+      Drawing.EditorButtonObjectInfoArgs buttonInfo = new Drawing.EditorButtonObjectInfoArgs(button, null);
+      OnPressButton(buttonInfo);
+      OnClickButton(buttonInfo);
       ButtonPressedEventArgs args = new ButtonPressedEventArgs(button);
       ButtonPressed?.Invoke(this, args);
       ButtonClick?.Invoke(this, args);
@@ -328,6 +337,7 @@ namespace DevExpress.XtraEditors
     }
 
     protected virtual void OnPressButton(Drawing.EditorButtonObjectInfoArgs buttonInfo) { }
+    protected virtual void OnClickButton(Drawing.EditorButtonObjectInfoArgs buttonInfo) { }
 
     /// <summary>Clicks the button at the point, or the first visible button when none is there.</summary>
     public void DoButtonClickAtPoint(Point p)
@@ -360,8 +370,11 @@ namespace DevExpress.XtraEditors
     protected virtual void OnPopupShown() { }
     protected virtual Size CalcPopupFormSize() => popupForm?.Size ?? new Size(Width, 200);
 
+    protected virtual bool CanShowPopup => true;
+
     public virtual void ShowPopup()
     {
+      if (!CanShowPopup) return;
       CancelEventArgs args = new CancelEventArgs();
       QueryPopUp?.Invoke(this, args);
       Properties.RaiseQueryPopUp(args);
@@ -388,8 +401,12 @@ namespace DevExpress.XtraEditors
       CloseUp?.Invoke(this, args);
       Properties.RaiseCloseUp(args);
       if (args.AcceptValue) EditValue = args.Value;
-      Closed?.Invoke(this, new ClosedEventArgs(mode));
+      OnPopupClosed(mode);
     }
+
+    protected virtual void OnPopupClosed(PopupCloseMode closeMode) => Closed?.Invoke(this, new ClosedEventArgs(closeMode));
+
+    public void DoClosePopup(PopupCloseMode closeMode) => ClosePopup(closeMode);
 
     public void CancelPopup() => ClosePopup(PopupCloseMode.Cancel);
   }
@@ -536,7 +553,7 @@ namespace DevExpress.XtraEditors
       DateTimeChanged?.Invoke(this, EventArgs.Empty);
     }
 
-    protected virtual void UpdateMaskBoxDisplayText() => MaskBox.Text = Properties.GetDisplayText(EditValue);
+    protected override void UpdateMaskBoxDisplayText() => MaskBox.Text = Properties.GetDisplayText(EditValue);
 
     internal override void UpdateDisplay() => UpdateMaskBoxDisplayText();
   }
@@ -832,7 +849,15 @@ namespace DevExpress.XtraEditors
 
   public class SplitContainerControl : SplitContainer
   {
-    public SplitContainerControl() { SplitterMoved += (s, e) => OnSplitterPositionChanged(); }
+    private SplitMovingEventHandler splitterMoving;
+
+    public SplitContainerControl()
+    {
+      SplitterMoved += (s, e) => OnSplitterPositionChanged();
+      base.SplitterMoving += (s, e) => { SplitMovingEventArgs args = new SplitMovingEventArgs(); splitterMoving?.Invoke(this, args); e.Cancel = args.Cancel; };
+    }
+
+    public new event SplitMovingEventHandler SplitterMoving { add => splitterMoving += value; remove => splitterMoving -= value; }
     protected virtual void OnSplitterPositionChanged() { }
     public bool Horizontal
     {

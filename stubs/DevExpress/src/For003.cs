@@ -1,6 +1,7 @@
 // Stand-in for DevExpress WinForms (not served): members the data editor (003, 004) calls that the rest of
 // this stand-in lacks, written from those callers.
 using System.Drawing;
+using System;
 using System.Windows.Forms;
 
 namespace DevExpress.XtraBars
@@ -18,5 +19,66 @@ namespace DevExpress.XtraBars
     public StringAlignment TextAlignment { get; set; }
     public ControlBindingsCollection DataBindings => dataBindings ?? (dataBindings = new ControlBindingsCollection(this));
     public BindingContext BindingContext { get => bindingContext ?? (bindingContext = new BindingContext()); set => bindingContext = value; }
+  }
+}
+
+namespace DevExpress.XtraEditors.Controls
+{
+  public class PopupAllowClickEventArgs : EventArgs
+  {
+    public bool Allow { get; set; }
+  }
+}
+
+namespace DevExpress.XtraEditors
+{
+  /// <summary>A panel of the suite (a WinForms Panel here).</summary>
+  public class XtraPanel : Panel
+  {
+  }
+
+  public delegate void SplitMovingEventHandler(object sender, SplitMovingEventArgs e);
+
+  public class SplitMovingEventArgs : System.ComponentModel.CancelEventArgs
+  {
+  }
+}
+
+namespace DevExpress.XtraPrinting
+{
+  /// <summary>The drawing back-end of printing; it draws in document units.</summary>
+  public class XPrintPaint : Utils.Paint.XPaint
+  {
+  }
+
+  public static class GraphicsUnitConverter
+  {
+    /// <summary>Converts screen pixels (96 per inch) to document units (300 per inch).</summary>
+    public static RectangleF PixelToDoc(RectangleF rect)
+    {
+      const float scale = 300f / 96f;
+      return new RectangleF(rect.X * scale, rect.Y * scale, rect.Width * scale, rect.Height * scale);
+    }
+  }
+}
+
+namespace DevExpress.XtraGrid.Columns
+{
+  public partial class GridColumn
+  {
+    /// <summary>Whether the column's cells can't be edited.</summary>
+    public bool ReadOnly => OptionsColumn.ReadOnly || !OptionsColumn.AllowEdit;
+  }
+}
+
+namespace DevExpress.Utils
+{
+  public enum ToolTipType { Default, Standard, SuperTip, Flyout }
+
+  public delegate void ToolTipControllerBeforeShowEventHandler(object sender, ToolTipControllerShowEventArgs e);
+
+  public class ToolTipControllerShowEventArgs : EventArgs
+  {
+    public string ToolTip { get; set; }
   }
 }

@@ -72,18 +72,18 @@ namespace Devart.SytaTor
       }
       if (newData != null)
       {
-        control.setData(newData, oldData, true);
+        control.BeginEdit(newData, oldData, true);
         return;
       }
       // With no new data, including the clear request, the viewer drops its content and any edit
       // in progress without saving it.
-      control.Clear();
+      control.ClearAllView();
       control.EndEdit(false);
-      control.setData((ILobData) null, (ILobData) null, true);
+      control.BeginEdit((ILobData) null, (ILobData) null, true);
       if (string.IsNullOrEmpty(message))
         return;
       // The message is set after clearing so the clear does not wipe it.
-      control.setMessage(message, true);
+      control.ShowWarning(message, true);
     }
 
     private void OnLobDataChanged(object sender, LobDataChangedEventArgs e)

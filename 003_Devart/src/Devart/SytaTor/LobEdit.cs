@@ -43,9 +43,9 @@ namespace Devart.SytaTor
 		/// A single view is shared by all LobEdit editors; it is reparented into each popup when
 		/// opened and detached when closed.
 		/// </summary>
-		private static Lazy<LobView> popupView = new Lazy<LobView>(() =>
+		private static Lazy<DataViewerControl> popupView = new Lazy<DataViewerControl>(() =>
 		{
-			var lobView = new LobView(false);
+			var lobView = new DataViewerControl(false);
 			lobView.SetEmbedded(true);
 			return lobView;
 		});
@@ -53,7 +53,7 @@ namespace Devart.SytaTor
 		/// <summary>
 		/// Gets the shared lob view shown in the popup
 		/// </summary>
-		internal static LobView PopupView
+		internal static DataViewerControl PopupView
 		{
 			get { return popupView.Value; }
 		}
@@ -96,11 +96,11 @@ namespace Devart.SytaTor
 			PopupView.BeginEdit(lob, null, lobEditItem.ReadOnly);
 			// The handlers are removed in OnPopupClosed; otherwise the shared view would keep
 			// calling editors that are already closed.
-			PopupView.Saved += OnPopupSaved;
-			PopupView.Canceled += OnPopupCanceled;
+			PopupView.ApplyPressed += OnPopupSaved;
+			PopupView.CancelPressed += OnPopupCanceled;
 
 			Size size = PopupView.Parent.Size;
-			PopupView.Parent.Size = lobEditItem.GetPopupControlSize(size);
+			PopupView.Parent.Size = lobEditItem.OnQueryPopupSize(size);
 
 			((IKeyboardProcessor)ServiceManager.GetService<IShortcutManager>()).ExternalTarget = PopupView;
 			base.ShowPopup();
@@ -114,20 +114,20 @@ namespace Devart.SytaTor
 			get { return base.CanShowPopup; }
 		}
 
-		private void OnPopupCanceled(object sender, LobView.HandledEventArgs e)
+		private void OnPopupCanceled(object sender, DataViewerControl.HandledEventArgs e)
 		{
 			e.Handled = true;
 			this.DoClosePopup(PopupCloseMode.Cancel);
 		}
 
-		private void OnPopupSaved(object sender, LobView.HandledEventArgs e)
+		private void OnPopupSaved(object sender, DataViewerControl.HandledEventArgs e)
 		{
 			e.Handled = true;
 
 			// Changes are applied before validation, and the popup stays open while data cannot be
 			// stored in the chosen charset.
 			PopupView.ApplyChanges();
-			if (PopupView.HasInvalidData())
+			if (PopupView.ContainsInvalidData)
 			{
 				ServiceManager.Messages.ShowError(PopupView, DataEditorSR.ErrorInvalidData);
 				return;
@@ -148,8 +148,8 @@ namespace Devart.SytaTor
 			// The size is read before Parent is cleared further down.
 			pc.OnPopupCloseSize(PopupView.Parent.Size);
 
-			PopupView.Saved -= OnPopupSaved;
-			PopupView.Canceled -= OnPopupCanceled;
+			PopupView.ApplyPressed -= OnPopupSaved;
+			PopupView.CancelPressed -= OnPopupCanceled;
 
 			// EndEdit is called even on cancel, passing false so edits are thrown away.
 			ILobData lob = PopupView.EndEdit(closeMode != PopupCloseMode.Cancel);
