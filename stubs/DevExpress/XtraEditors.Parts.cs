@@ -436,6 +436,7 @@ namespace DevExpress.XtraEditors.Repository
 
     protected internal virtual bool IsNullValue(object editValue) => editValue == null || editValue is DBNull;
 
+    public virtual BaseEditPainter CreatePainter() => EditorClassInfo?.Painter ?? new BaseEditPainter();
     public virtual BaseEditViewInfo CreateViewInfo() =>
       EditorClassInfo?.ViewInfoType != null ? (BaseEditViewInfo)Activator.CreateInstance(EditorClassInfo.ViewInfoType, this) : CreateDefaultViewInfo();
 
@@ -822,7 +823,7 @@ namespace DevExpress.XtraEditors.ViewInfo
     public RepositoryItem Item { get; }
     protected object fEditValue;
     public virtual object EditValue { get => fEditValue; set => fEditValue = value; }
-    public string DisplayText { get; set; }
+    public virtual string DisplayText { get; set; }
     public string ErrorIconText { get; set; }
     public virtual void Reset() { fEditValue = null; DisplayText = null; ErrorIconText = null; }
     public Rectangle ClientRect { get; set; }

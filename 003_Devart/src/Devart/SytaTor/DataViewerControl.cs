@@ -952,7 +952,7 @@ namespace Devart.SytaTor
               changed = true;
             }
             else
-              changed = ((Lob)lobData1).SetValueIfSameType(cells[0].Data);
+              changed = ((Lob)lobData1).SilentSetValue(cells[0].Data);
           }
         }
         // Falls back to clipboard formats in a fixed order: CSV, RTF, Unicode text, plain or OEM

@@ -95,7 +95,7 @@ namespace Devart.SytaTor
             // A view that was never created has nothing to clear, so it is not built just to clear
             // it.
             if (view.IsValueCreated)
-                view.Value.Clear();
+                view.Value.HideDifferences();
         }
 
         protected override void OnLoadData()
@@ -115,7 +115,7 @@ namespace Devart.SytaTor
             // refreshes.
             OnPropertyChanged(nameof(StatusCaption), nameof(StatusCaptionDiff), nameof(Value1), nameof(Value2));
 
-            view.Value.UpdateView();
+            view.Value.ShowDifferences();
 
             base.OnLoadData();
         }

@@ -1,3 +1,4 @@
+using FT2;
 using System;
 using Devart.Shell;
 
@@ -32,7 +33,7 @@ namespace Devart.SytaTor
 
         #region Properties
 
-        public override TextCompareControlType ActiveEditorType => view.Value.ActiveEditorType;
+        public override TextCompareControlType ActiveEditorType => view.Value.FocusedEditor;
 
         /// <summary>
         /// When neither editor is active, the value counts as null.
@@ -88,7 +89,7 @@ namespace Devart.SytaTor
             // Each child loads only its own side of the pair.
             lobViewModel.LoadData(LobData);
             lobViewModelDiff.LoadData(LobDataDiff);
-            view.Value.UpdateView();
+            view.Value.LoadViews();
             base.OnLoadData();
         }
 

@@ -66,14 +66,14 @@ namespace Devart.SytaTor
         protected override void ClearView()
         {
             if (view.IsValueCreated)
-                view.Value.Clear();
+                view.Value.HideDifferences();
         }
 
         protected override void OnLoadData()
         {
             // The view is refreshed before the change notifications are raised. Subscribers then
             // see the view already updated.
-            view.Value.UpdateView();
+            view.Value.ShowDifferences();
             OnPropertyChanged(nameof(StatusCaption), nameof(StatusCaptionDiff), nameof(Value1), nameof(Value2));
             base.OnLoadData();
         }
