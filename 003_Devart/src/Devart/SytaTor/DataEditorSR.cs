@@ -28,6 +28,8 @@ namespace Devart.SytaTor
     public static string ChooseEditTableCmdTooltip { get { return "Choose edit table cmd tooltip"; } }
     public static string ClearSortingCmdText { get { return "Clear sorting cmd text"; } }
     public static string ClearSortingCmdToolTip { get { return "Clear sorting cmd tool tip"; } }
+    public static string ContextDataEditor { get { return "Context data editor"; } }
+    public static string ContextLobEditor { get { return "Context lob editor"; } }
     public static string CopyColNamesCmdText { get { return "Copy col names cmd text"; } }
     public static string CopyColNamesCmdToolTip { get { return "Copy col names cmd tool tip"; } }
     public static string CopyColNamesTypesCmdText { get { return "Copy col names types cmd text"; } }
@@ -50,24 +52,25 @@ namespace Devart.SytaTor
     public static string CopyXmlCmdToolTip { get { return "Copy xml cmd tool tip"; } }
     public static string Data { get { return "Data"; } }
     public static string DataEditor { get { return "Data editor"; } }
-    public static string DataEditorColorsOptions_EnableStyleEven { get { return "Data editor colors options enable style even"; } }
-    public static string DataEditorColorsOptions_EnableStyleOdd { get { return "Data editor colors options enable style odd"; } }
-    public static string DataEditorColorsOptions_EvenRows { get { return "Data editor colors options even rows"; } }
-    public static string DataEditorColorsOptions_FocusedRow { get { return "Data editor colors options focused row"; } }
-    public static string DataEditorColorsOptions_InactiveSelectedCell { get { return "Data editor colors options inactive selected cell"; } }
-    public static string DataEditorColorsOptions_OddRows { get { return "Data editor colors options odd rows"; } }
-    public static string DataEditorColorsOptions_SelectedCell { get { return "Data editor colors options selected cell"; } }
+    public static string DataEditorColorsOptions_EnableStyleEven { get { return "Enable style even"; } }
+    public static string DataEditorColorsOptions_EnableStyleOdd { get { return "Enable style odd"; } }
+    public static string DataEditorColorsOptions_EvenRows { get { return "Even rows"; } }
+    public static string DataEditorColorsOptions_FocusedRow { get { return "Focused row"; } }
+    public static string DataEditorColorsOptions_InactiveSelectedCell { get { return "Inactive selected cell"; } }
+    public static string DataEditorColorsOptions_OddRows { get { return "Odd rows"; } }
+    public static string DataEditorColorsOptions_SelectedCell { get { return "Selected cell"; } }
     public static string DataLayoutMenu { get { return "Data layout menu"; } }
     public static string DataMenu { get { return "Data menu"; } }
     public static string DataViewCaption { get { return "Data view caption"; } }
-    public static string DataViewControl_CannotNavigate { get { return "Data view control cannot navigate"; } }
-    public static string DataViewControl_CannotNavigateExplanation { get { return "Data view control cannot navigate explanation"; } }
-    public static string DataViewControl_InvalidPageLength { get { return "Data view control invalid page length"; } }
-    public static string DataViewControl_PaginalModeOffMessage { get { return "Data view control paginal mode off message"; } }
-    public static string DataViewControl_PaginalModeOffTitle { get { return "Data view control paginal mode off title"; } }
-    public static string DataViewControl_PaginalModeOnMessage { get { return "Data view control paginal mode on message"; } }
-    public static string DataViewControl_PaginalModeOnTitle { get { return "Data view control paginal mode on title"; } }
-    public static string DataViewControl_SaveCachedChanges { get { return "Data view control save cached changes"; } }
+    public static string DataViewControl_CannotNavigate { get { return "Cannot navigate"; } }
+    public static string DataViewControl_CannotNavigateExplanation { get { return "Cannot navigate explanation"; } }
+    public static string DataViewControl_InvalidPageLength { get { return "Invalid page length"; } }
+    public static string DataViewControl_PaginalModeOffMessage { get { return "Paginal mode off message"; } }
+    public static string DataViewControl_PaginalModeOffTitle { get { return "Paginal mode off title"; } }
+    public static string DataViewControl_PaginalModeOnMessage { get { return "Paginal mode on message"; } }
+    public static string DataViewControl_PaginalModeOnTitle { get { return "Paginal mode on title"; } }
+    public static string DataViewControl_SaveCachedChanges { get { return "Save cached changes"; } }
+    public static string DataViewerCaption { get { return "Data viewer caption"; } }
     public static string DataWindow { get { return "Data window"; } }
     public static string DelRowCmdText { get { return "Del row cmd text"; } }
     public static string DelRowCmdToolTip { get { return "Del row cmd tool tip"; } }
@@ -145,6 +148,10 @@ namespace Devart.SytaTor
     public static string NextPageCmdText { get { return "Next page cmd text"; } }
     public static string NextPageCmdToolTip { get { return "Next page cmd tool tip"; } }
     public static string NoColumnName { get { return "No column name"; } }
+    public static string OptionsForm_Colors { get { return "Colors"; } }
+    public static string OptionsForm_DataEditor { get { return "Data editor"; } }
+    public static string OptionsForm_Formatting { get { return "Formatting"; } }
+    public static string OptionsForm_Print { get { return "Print"; } }
     public static string PageLength { get { return "Page length"; } }
     public static string PageLengthCmdToolTip { get { return "Page length cmd tool tip"; } }
     public static string PaginalModeCmdText { get { return "Paginal mode cmd text"; } }
@@ -187,6 +194,7 @@ namespace Devart.SytaTor
     public static string SwitchToGridViewCmdToolTip { get { return "Switch to grid view cmd tool tip"; } }
     public static string TooManyRows { get { return "Too many rows"; } }
     public static string UniversalSortableDateTime { get { return "Universal sortable date time"; } }
+    public static string UserSettings_DataEditorCaption { get { return "Data editor caption"; } }
     public static string ViewDataViewerAddInCmdText { get { return "View data viewer add in cmd text"; } }
     public static string ViewDataViewerAddInCmdToolTip { get { return "View data viewer add in cmd tool tip"; } }
     public static string ViewDataViewerCmdText { get { return "View data viewer cmd text"; } }

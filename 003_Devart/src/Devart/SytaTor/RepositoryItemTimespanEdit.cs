@@ -102,7 +102,7 @@ namespace Devart.SytaTor
 
     private string _editFormat = "c";
 
-    public override string GetDisplayText(FormatInfo format, object editValue)
+    public override string GetDisplayText(DevExpress.Utils.FormatInfo format, object editValue)
     {
         if (editValue is TimeSpan)
             {

@@ -22,6 +22,8 @@ using Microsoft.SqlServer.Types;
 
 namespace Devart.SytaTor.SqlServer.Editors
 {
+	using FormatInfo = DevExpress.Utils.FormatInfo;
+
 	internal static class SqlDataEditorIds
 	{
 		public static readonly Guid ModuleId = new Guid("{D71C7485-51AF-4902-B843-4D071AB041D5}");
