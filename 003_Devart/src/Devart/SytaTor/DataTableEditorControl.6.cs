@@ -97,7 +97,7 @@ namespace Devart.SytaTor
             // The table map is rebuilt from whatever schema is current, whether or not the query
             // succeeded.
             if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
-                Lqw = CreateUpdatableTablesDictionary(Fqt, false, ConnectionSupport, SqlExecutor.Database);
+                columnIndexesByName = CreateUpdatableTablesDictionary(Fqt, false, ConnectionSupport, SqlExecutor.Database);
 
             return true;
         }
@@ -133,11 +133,11 @@ namespace Devart.SytaTor
             if (currentTable != null)
             {
                 SqlExecutor.Database = currentTable.GetInfo().Database;
-                Lqw = CreateUpdatableTablesDictionary(Fqt, false, ConnectionSupport, SqlExecutor.Database);
+                columnIndexesByName = CreateUpdatableTablesDictionary(Fqt, false, ConnectionSupport, SqlExecutor.Database);
             }
             else
             {
-                Lqw = null;
+                columnIndexesByName = null;
             }
 
             FillProperties();
@@ -448,8 +448,8 @@ namespace Devart.SytaTor
                 return;
             }
 
-            // The table name must be a key of Lqw; any other value throws here.
-            ICollection<int> columns = Lqw[tableName];
+            // The table name must be a key of columnIndexesByName; any other value throws here.
+            ICollection<int> columns = columnIndexesByName[tableName];
             column.OptionsColumn.AllowEdit = columns.Contains(column.AbsoluteIndex - 1);
         }
 
@@ -465,11 +465,11 @@ namespace Devart.SytaTor
             if (tablesFilled)
                 ProceedMetadataQuery();
 
-            if (EditTable != null && !ReadOnly && Lqw != null)
+            if (EditTable != null && !ReadOnly && columnIndexesByName != null)
             {
                 if (!string.IsNullOrEmpty(EditTable.SelectCommand?.CommandText))
                 {
-                    foreach (string key in Lqw.Keys)
+                    foreach (string key in columnIndexesByName.Keys)
                     {
                         iqy.Items.Add(key);
                     }
@@ -478,7 +478,7 @@ namespace Devart.SytaTor
 
             if (!iqy.Items.Contains(Qqf.EditValue))
             {
-                bool needEditMode = !IsReadOnlyRequested() && Lqw != null && Lqw.Keys.Count > 0;
+                bool needEditMode = !IsReadOnlyRequested() && columnIndexesByName != null && columnIndexesByName.Keys.Count > 0;
                 // Item 1 is the first real table, since index 0 always holds the read-only entry.
                 if (!ReadOnly && needEditMode && tablesFilled && !string.IsNullOrEmpty(EditTable.SelectCommand?.CommandText))
                     Qqf.EditValue = iqy.Items[1].ToString();
@@ -699,9 +699,9 @@ namespace Devart.SytaTor
 
             iqy.Items.Clear();
             iqy.Items.Add(DataEditorSR.ReadOnly);
-            if (Lqw != null && Lqw.Count > 0)
+            if (columnIndexesByName != null && columnIndexesByName.Count > 0)
             {
-                foreach (string tableName in Lqw.Keys)
+                foreach (string tableName in columnIndexesByName.Keys)
                 {
                     iqy.Items.Add(tableName);
                 }
@@ -784,10 +784,10 @@ namespace Devart.SytaTor
                 return true;
             if (EditTable != null && EditTable.Columns.Contains(column.FieldName) && EditTable.Columns[column.FieldName].ReadOnly)
                 return false;
-            if (Lqw == null || !Lqw.ContainsKey(table))
+            if (columnIndexesByName == null || !columnIndexesByName.ContainsKey(table))
                 return false;
 
-            ICollection<int> columns = Lqw[table];
+            ICollection<int> columns = columnIndexesByName[table];
             return columns.Contains(column.AbsoluteIndex - 1);
         }
 

@@ -8,6 +8,7 @@ using Devart.Data.SqlServer.SqlTypes;
 using Devart.SytaTor;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.DataEditor;
+using Devart.SytaTor.SqlServer.Editors;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
@@ -35,24 +36,24 @@ namespace Devart.SytaTor.DataEditor.SqlServer {
 
 		public override object CreateRepositoryEditor(RepositoryEditorType type, Type serverFieldType) {
 			switch (type) {
-				case RepositoryEditorType.Blob: return new RestrictedRepositoryItemBlobEdit();
-				case RepositoryEditorType.BlobEx: return new RestrictedRepositoryItemBlob_EEdit();
-				case RepositoryEditorType.Text: return new RestrictedRepositoryItemTextEdit();
+				case RepositoryEditorType.Blob: return new RepositoryItemSqlBlobEdit();
+				case RepositoryEditorType.BlobEx: return new RepositoryItemSqlBinaryEdit();
+				case RepositoryEditorType.Text: return new RepositoryItemSqlClobEdit();
 				case RepositoryEditorType.Xml: return new RepositoryItemSqlXmlEdit();
-				case RepositoryEditorType.Boolean: return new RepositoryItemSqlBooleanEdit();
+				case RepositoryEditorType.Boolean: return new RepositoryItemSqlBitEdit();
 				// The table-valued editor receives the server field type so it can present that
 				// type's values.
-				case RepositoryEditorType.TableValued: return new RepositoryItemSqlEnumEdit(serverFieldType);
+				case RepositoryEditorType.TableValued: return new RepositoryItemClrTypeEdit(serverFieldType);
 				default:
 					return base.CreateRepositoryEditor(type, serverFieldType);
 			}
 		}
 
 		protected override ILobData GetLobData(RepositoryEditorType repositoryEditorType) {
-			// Unique identifier columns get a restricted LOB data object typed as
+			// Unique identifier columns get a LOB data object typed as
 			// UniqueIdentifier; all other editor types use the base behaviour.
 			return repositoryEditorType == RepositoryEditorType.UniqueIdentifier
-				? new RestrictedSqlLobData(SqlType.UniqueIdentifier)
+				? new SqlLobData(SqlType.UniqueIdentifier)
 				: base.GetLobData(repositoryEditorType);
 		}
 
@@ -118,7 +119,7 @@ namespace Devart.SytaTor.DataEditor.SqlServer {
 				else if (DateTimeUtils.IsDateTimeOffset(columnFieldType))
 					table.Columns[columnIndex].ExtendedProperties["Editor"] = CreateRepositoryEditor(RepositoryEditorType.DateTimeOffset, null);
 				else if (columnFieldType == typeof(TimeSpan))
-					table.Columns[columnIndex].ExtendedProperties["Editor"] = new RestrictedRepositoryItemTimeSpanEdit();
+					table.Columns[columnIndex].ExtendedProperties["Editor"] = new RepositoryItemTimespanEdit();
 				else if (columnFieldType == typeof(SqlByte) || columnFieldType == typeof(SqlInt16) || columnFieldType == typeof(SqlInt32) ||
 				         columnFieldType == typeof(SqlInt64) || columnFieldType == typeof(SqlDecimal) || columnFieldType == typeof(SqlDouble) ||
 				         columnFieldType == typeof(SqlSingle) || columnFieldType == typeof(SqlMoney)) {

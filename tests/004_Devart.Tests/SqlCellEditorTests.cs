@@ -1,0 +1,48 @@
+using System.Xml;
+using Devart.Data.SqlServer;
+using Devart.Data.SqlServer.SqlTypes;
+using Devart.Shell;
+using Devart.SytaTor.SqlServer.Editors;
+using Microsoft.SqlServer.Types;
+using Xunit;
+
+namespace Devart.SytaTor.SqlServer.Tests
+{
+  public class SqlCellEditorTests
+  {
+    /// <summary>
+    /// The cell editor of a CLR-typed column parses typed text with the type's Parse, shows the value as text,
+    /// and refuses text the type can't parse with the parser's message.
+    /// </summary>
+    [Fact]
+    public void ClrTypeEditorParsesAndFormatsItsTypeAndRefusesMalformedText()
+    {
+      var editor = new RepositoryItemClrTypeEdit(typeof(SqlHierarchyId));
+
+      object value = editor.ConvertToProviderValue("/1/2/");
+
+      Assert.IsType<SqlHierarchyId>(value);
+      Assert.Equal("/1/2/", editor.GetDisplayText(new DevExpress.Utils.FormatInfo(), value));
+      MessageException error = Assert.Throws<MessageException>(() => editor.ConvertToProviderValue("1/2"));
+      Assert.Equal(error.InnerException.Message, error.Message);
+    }
+
+    /// <summary>
+    /// The large value of an xml column takes typed text as an XML value and shows it back; malformed XML is
+    /// refused while it is entered, with the parser's message.
+    /// </summary>
+    [Fact]
+    public void XmlCellValueIsParsedAndMalformedXmlRefused()
+    {
+      var data = new SqlLobData(SqlType.Xml);
+
+      data.Value = "<a><b>1</b></a>";
+
+      Assert.IsType<SqlXml>(data.Value);
+      Assert.Equal("<a><b>1</b></a>", SqlLobData.ToDisplayString(data.Value));
+      Assert.Equal(LobFormat.Xml, data.DetectedFormat);
+      MessageException error = Assert.Throws<MessageException>(() => data.Value = "<a><b>1</a>");
+      Assert.IsType<XmlException>(error.InnerException);
+    }
+  }
+}
