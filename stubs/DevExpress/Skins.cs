@@ -160,6 +160,8 @@ namespace DevExpress.Skins
   public static class GridSkins
   {
     public const string SkinPlusMinus = "PlusMinus";
+    public const string SkinGridOddRow = "GridOddRow";
+    public const string SkinGridEvenRow = "GridEvenRow";
     public static Skin GetSkin(ISkinProvider provider) => SkinStore.Get("Grid", provider);
   }
 

@@ -662,6 +662,8 @@ namespace DevExpress.XtraEditors.Repository
     public string Caption { get; set; }
     public CheckStyles CheckStyle { get; set; }
     public bool AllowGrayed { get; set; }
+    /// <summary>The radio group the editor belongs to; -1 for none.</summary>
+    public int RadioGroupIndex { get; set; } = -1;
     public object ValueChecked { get; set; } = true;
     public object ValueUnchecked { get; set; } = false;
     public object ValueGrayed { get; set; }
@@ -1265,6 +1267,7 @@ namespace DevExpress.XtraEditors.Mask
   public class MaskProperties
   {
     public string EditMask { get; set; } = string.Empty;
+    public bool BeepOnError { get; set; }
     public MaskType MaskType { get; set; }
     public bool UseMaskAsDisplayFormat { get; set; }
     public CultureInfo Culture { get; set; }

@@ -588,6 +588,9 @@ namespace DevExpress.XtraEditors
   {
     public event EventHandler ColorChanged;
 
+    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemColorEdit();
+    public new RepositoryItemColorEdit Properties => (RepositoryItemColorEdit)base.Properties;
+
     public Color Color
     {
       get => EditValue is Color c ? c : Color.Empty;
@@ -678,6 +681,10 @@ namespace DevExpress.XtraEditors
     protected override void OnEditValueChanged()
     {
       base.OnEditValueChanged();
+      // Check editors of one radio group (same parent and index) are checked one at a time.
+      if (Checked && Properties.RadioGroupIndex >= 0 && Parent != null)
+        foreach (CheckEdit other in Parent.Controls.OfType<CheckEdit>().Where(c => c != this && c.Properties.RadioGroupIndex == Properties.RadioGroupIndex).ToList())
+          other.Checked = false;
       CheckedChanged?.Invoke(this, EventArgs.Empty);
       CheckStateChanged?.Invoke(this, EventArgs.Empty);
       Properties.RaiseCheckedChanged(EventArgs.Empty);
@@ -763,7 +770,7 @@ namespace DevExpress.XtraEditors
     public virtual Size CalcBestSize(int maxWidth) => GetPreferredSize(new Size(maxWidth, 0));
   }
 
-  public enum ImageAlignToText { None, LeftTop, LeftCenter, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
+  public enum ImageAlignToText { None, LeftTop, LeftCenter, LeftBottom, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
 
   public class DropDownButton : SimpleButton
   {

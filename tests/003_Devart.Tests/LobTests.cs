@@ -12,14 +12,6 @@ namespace Devart.SytaTor.Tests
 {
   public class LobTests
   {
-    private static void StartShell()
-    {
-      // The program's shell: it registers its services and loads the modules (the text editors among them) with MEF.
-      var commandLine = new CommandLine('/', ':');
-      Assert.True(commandLine.Parse("test.exe"));
-      new CommandLineShell(new ShellInitParameters(new ProductInfo()) { CommandLine = commandLine }).Start();
-    }
-
     /// <summary>
     /// A large value is shown in the text, XML and hex views of the Data Viewer, saved to a file the way the
     /// viewer saves it and loaded back from the file: the bytes and the value come back unchanged.
@@ -27,7 +19,8 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void LobShownInTextXmlAndHexViewsIsSavedAndLoadedBackByteForByte()
     {
-      StartShell();
+      // The program's shell: its services, and the modules it loads (the text editors the views use).
+      using var shell = new Devart.Shell.Tests.ProgramShell();
       string xml = "<root><item id=\"1\">text</item></root>";
       var lob = new Lob(false);
       lob.Initialize(xml);

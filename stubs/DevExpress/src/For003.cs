@@ -82,3 +82,34 @@ namespace DevExpress.Utils
     public string ToolTip { get; set; }
   }
 }
+
+namespace DevExpress.Data.Helpers
+{
+  /// <summary>Filter helpers of the grid; CustomConverter converts typed filter values to a column's type.</summary>
+  public class FilterHelperBase
+  {
+    public interface ICustomConverter
+    {
+      bool CanConvertTo(Type type, object value);
+      object ConvertTo(Type type, object value);
+    }
+
+    public static ICustomConverter CustomConverter { get; set; }
+  }
+}
+
+namespace DevExpress.XtraEditors.Repository
+{
+  /// <summary>Settings of a colour editor: which colour lists its popup offers.</summary>
+  public class RepositoryItemColorEdit : RepositoryItemPopupBase
+  {
+    public bool ShowSystemColors { get; set; } = true;
+    public bool ShowWebColors { get; set; } = true;
+  }
+}
+
+// Marker namespace: the data editor's colour page imports it but names nothing in it.
+namespace DevExpress.Skins.Info
+{
+  internal static class SkinInfoNamespace { }
+}

@@ -63,7 +63,7 @@ namespace Devart.SytaTor
 			// constructor; without it the stored mode is neither shown nor overwritten.
 			if (this.rbAsk.Visible)
 			{
-				if (this.options.InitialEditorMode == DataEditorInitialMode.ExecuteDialog)
+				if (this.options.InitialEditorMode == DataEditorInitialMode.Ask)
 					rbAsk.Checked = true;
 				else if( this.options.InitialEditorMode == DataEditorInitialMode.ReadOnly)
 					rbReadOnly.Checked = true;
@@ -85,9 +85,9 @@ namespace Devart.SytaTor
 			if (this.rbAsk.Visible)
 			{
 				if (this.rbAsk.Checked)
-					this.options.InitialEditorMode = DataEditorInitialMode.ExecuteDialog;
+					this.options.InitialEditorMode = DataEditorInitialMode.Ask;
 				else if (this.rbEditable.Checked)
-					this.options.InitialEditorMode = DataEditorInitialMode.Editable;
+					this.options.InitialEditorMode = DataEditorInitialMode.EditAll;
 				else
 					this.options.InitialEditorMode = DataEditorInitialMode.ReadOnly;
 			}

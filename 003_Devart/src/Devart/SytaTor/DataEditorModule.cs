@@ -5,6 +5,7 @@ using Devart.Shell.Common;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Common.OptionGroup;
 using DevExpress.Data.Helpers;
+using Devart.SytaTor.DataEditor;
 
 namespace Devart.SytaTor
 {
@@ -31,7 +32,7 @@ namespace Devart.SytaTor
 				DataTableEditorControl.RegisterCommandHandlers( commandTargetHelper );
 			// Set the filter converter once the module is attached, so that later grid filters use
 			// it.
-			FilterHelperBase.CustomConverter = new SytaTorFilterCompatibilityConverter( );
+			FilterHelperBase.CustomConverter = new FilterKindConverter( );
 		}
 
 		public virtual void Detach( ) 

@@ -85,8 +85,8 @@ namespace Devart.SytaTor
 		[Persistent, DefaultValue(1000)]
 		public int PageLength = 1000;
 
-		[Persistent, DefaultValue(DataEditorInitialMode.ReadWrite)]
-		public DataEditorInitialMode InitialEditorMode = DataEditorInitialMode.ReadWrite;
+		[Persistent, DefaultValue(DataEditorInitialMode.EditAll)]
+		public DataEditorInitialMode InitialEditorMode = DataEditorInitialMode.EditAll;
 
 		[Persistent, DefaultValue(false)]
 		public bool AutoSearchMode;

@@ -89,7 +89,7 @@ namespace Devart.SytaTor.DataEditorOptions
 				if (rbAsk.Checked)
 					gr.InitialEditorMode = DataEditorInitialMode.Ask;
 				else if (rbEditable.Checked)
-					gr.InitialEditorMode = DataEditorInitialMode.Editable;
+					gr.InitialEditorMode = DataEditorInitialMode.EditAll;
 				else
 					gr.InitialEditorMode = DataEditorInitialMode.ReadOnly;
 			}
