@@ -100,13 +100,13 @@ namespace Devart.SytaTor.DataEditor.UI
 
     public override CommandStatus UpdateCommand(ICommand command, object client) {
       if (editingCommands.Contains(command.Name) && command.Group == "Standard")
-        return ServiceManager.Commands.UpdateCommand(command, client, new ICommandTarget[] { ServiceManager.Shell }.Collect());
+        return ServiceManager.Commands.UpdateCommand(command, client, new ICommandTarget[] { ServiceManager.Shell as ICommandTarget }.Collect());
       return base.UpdateCommand(command, client);
     }
 
     public override CommandStatus InvokeCommand(ICommand command, object client) {
       if (editingCommands.Contains(command.Name) && command.Group == "Standard")
-        return ServiceManager.Commands.InvokeCommand(command, client, new ICommandTarget[] { ServiceManager.Shell }.Collect());
+        return ServiceManager.Commands.InvokeCommand(command, client, new ICommandTarget[] { ServiceManager.Shell as ICommandTarget }.Collect());
       return base.InvokeCommand(command, client);
     }
 
