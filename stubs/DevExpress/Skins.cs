@@ -97,8 +97,15 @@ namespace DevExpress.Skins
     public Size MinSize { get; }
     public SkinImage Image { get; } = new SkinImage();
     public SkinPaddingEdges ContentMargins { get; } = new SkinPaddingEdges();
-    public Color Color { get; set; } = System.Drawing.SystemColors.Control;
+    public SkinColor Color { get; } = new SkinColor();
     public SkinColorTable Properties { get; } = new SkinColorTable();
+  }
+
+  /// <summary>The colours of a skin element.</summary>
+  public class SkinColor
+  {
+    public Color BackColor { get; set; } = System.Drawing.SystemColors.Control;
+    public Color ForeColor { get; set; } = System.Drawing.SystemColors.ControlText;
   }
 
   /// <summary>A set of named elements and colours.</summary>
@@ -238,7 +245,7 @@ namespace DevExpress.Skins
           if (info.Element.Image.Image != null)
             DrawImageStretchTile(info, info.Element.Image.SizingMargins, info.Element.Image.Image, new Rectangle(Point.Empty, info.Element.Image.Image.Size), e.Bounds, info.Element.Image.Stretch);
           else
-            e.Graphics.FillRectangle(info.BackAppearance?.BackColor.IsEmpty == false ? info.BackAppearance.BackColor.ToBrush() : info.Element.Color.ToBrush(), e.Bounds);
+            e.Graphics.FillRectangle(info.BackAppearance?.BackColor.IsEmpty == false ? info.BackAppearance.BackColor.ToBrush() : info.Element.Color.BackColor.ToBrush(), e.Bounds);
           break;
       }
     }

@@ -113,3 +113,9 @@ namespace DevExpress.Skins.Info
 {
   internal static class SkinInfoNamespace { }
 }
+
+// Marker namespace: the data editor's views import it but name nothing in it.
+namespace DevExpress.XtraPdfViewer
+{
+  internal static class PdfViewerNamespace { }
+}
