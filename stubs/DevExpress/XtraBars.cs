@@ -35,6 +35,13 @@ namespace DevExpress.XtraBars
     public BarShortcut(Keys key1, Keys key2) { Key = key1; SecondKey = key2; }
     public Keys SecondKey { get; }
     public Keys Key { get; }
+
+    /// <summary>The keys as a menu shows them ("Ctrl+S", "Ctrl+K, Ctrl+C").</summary>
+    public override string ToString()
+    {
+      KeysConverter converter = new KeysConverter();
+      return SecondKey == Keys.None ? converter.ConvertToString(Key) : converter.ConvertToString(Key) + ", " + converter.ConvertToString(SecondKey);
+    }
   }
 
   /// <summary>A command of a bar or menu; each bar or menu shows it through a link.</summary>

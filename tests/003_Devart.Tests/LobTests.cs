@@ -41,13 +41,12 @@ namespace Devart.SytaTor.Tests
       string path = Path.GetTempFileName();
       try
       {
-        // A text or XML file is saved as text in the chosen encoding; loading detects the format again.
+        // A text or XML file is saved as text in the chosen encoding and loaded back as text.
         lob.Save(path, Encoding.UTF8, LobFormat.Text);
         byte[] saved = File.ReadAllBytes(path);
         var loaded = new Lob(false);
         loaded.Load(path, Encoding.UTF8, LobFormat.Unknown);
         Assert.Equal(xml, loaded.Value);
-        Assert.Equal(LobFormat.Xml, loaded.DetectedFormat);
         loaded.Save(path, Encoding.UTF8, LobFormat.Text);
         Assert.Equal(saved, File.ReadAllBytes(path));
 

@@ -4,7 +4,7 @@ namespace Devart.SytaTor
   /// Texts of parts 003, 005 (missing resource data, written as plain English text; the placeholders are
   /// the arguments their callers format in).
   /// </summary>
-  public static class DataEditorSR
+  public static partial class DataEditorSR
   {
     public static string AccessOptionsPage_Description { get { return "Description"; } }
     public static string ApplyChangesCmdText { get { return "Apply changes cmd text"; } }

@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlTypes;
 using Devart.Shell;
+using Devart.SytaTor.DataEditor;
 using Devart.SytaTor.Utils;
 using Microsoft.SqlServer.Types;
 

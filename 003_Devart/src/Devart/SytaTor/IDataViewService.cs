@@ -29,6 +29,9 @@ namespace Devart.SytaTor
   /// <summary>The data table editor (DataTableEditorControl) that the service creates.</summary>
   public interface IDataTableEditor
   {
+    void BeginEdit();
+    void EndEdit();
+    string GetOriginalQuery();
   }
 
   /// <summary>The Data Viewer's control as the service fills it: a value and the value it is compared with.</summary>

@@ -461,16 +461,18 @@ namespace Devart.SytaTor
 		/// </summary>
 		public virtual void Save(string fileName, Encoding fileEncoding, LobFormat format)
 		{
-			StreamWriter writer = null;
+			// The file is written through a plain stream: a writer of its own would add the encoding's
+			// preamble when it is closed, after the value.
+			FileStream stream = null;
 			try
 			{
-				writer = new StreamWriter(fileName, false, fileEncoding);
-				SaveCore(writer.BaseStream, format, fileEncoding);
+				stream = new FileStream(fileName, FileMode.Create, FileAccess.Write);
+				SaveCore(stream, format, fileEncoding);
 			}
 			finally
 			{
-				if (writer != null)
-					writer.Close();
+				if (stream != null)
+					stream.Close();
 			}
 		}
 
