@@ -2,6 +2,7 @@ using System.Xml;
 using Devart.Data.SqlServer;
 using Devart.Data.SqlServer.SqlTypes;
 using Devart.Shell;
+using Devart.SytaTor.DataEditor;
 using Devart.SytaTor.SqlServer.Editors;
 using Microsoft.SqlServer.Types;
 using Xunit;
@@ -11,13 +12,16 @@ namespace Devart.SytaTor.SqlServer.Tests
   public class SqlCellEditorTests
   {
     /// <summary>
-    /// The cell editor of a CLR-typed column parses typed text with the type's Parse, shows the value as text,
-    /// and refuses text the type can't parse with the parser's message.
+    /// The SQL Server table adapter gives a column of a CLR type (here hierarchyid) its cell editor: it parses typed
+    /// text with the type's Parse, shows the value as text, and refuses text the type can't parse with the parser's
+    /// message. (Resolved from the program's container the adapter also asks for the SQL Server name converter, which
+    /// part 007 registers; without a container it makes its editors all the same.)
     /// </summary>
     [Fact]
     public void ClrTypeEditorParsesAndFormatsItsTypeAndRefusesMalformedText()
     {
-      var editor = new RepositoryItemClrTypeEdit(typeof(SqlHierarchyId));
+      DataEditorTableAdapter adapter = new Devart.SytaTor.DataEditor.SqlServer.SqlDataEditorTableAdapter(null);
+      var editor = (RepositoryItemClrTypeEdit)adapter.CreateRepositoryEditor(RepositoryEditorType.TableValued, typeof(SqlHierarchyId));
 
       object value = editor.ConvertToProviderValue("/1/2/");
 
