@@ -770,7 +770,7 @@ namespace DevExpress.XtraEditors
     public virtual Size CalcBestSize(int maxWidth) => GetPreferredSize(new Size(maxWidth, 0));
   }
 
-  public enum ImageAlignToText { None, LeftTop, LeftCenter, LeftBottom, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
+  public enum ImageAlignToText { None, LeftTop, LeftCenter, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight, LeftBottom }
 
   public class DropDownButton : SimpleButton
   {

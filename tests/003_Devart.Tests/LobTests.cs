@@ -69,6 +69,22 @@ namespace Devart.SytaTor.Tests
     }
 
     /// <summary>
+    /// Text that is no XML can't be shown in the XML view: the viewer shows its error view in its place.
+    /// </summary>
+    [Fact]
+    public void XmlViewOfTextThatIsNoXmlShowsTheErrorView()
+    {
+      var lob = new Lob(false);
+      lob.Initialize("<root><item></root>");
+      var xml = new XmlLobViewModel();
+
+      xml.LoadData(lob);
+
+      Assert.False(xml.IsLobValueValid);
+      using (var view = xml.GetView()) Assert.IsType<ErrorLobView>(view);
+    }
+
+    /// <summary>
     /// A value the column's type can't take (text that is no GUID in a uniqueidentifier column) is refused
     /// with the data editor's message; one it can take is converted to the column's type.
     /// </summary>

@@ -134,13 +134,13 @@ namespace Devart.SytaTor
         lqo = lqo || (sqlExecutor != null && gridControl.CurrentPageOffset != sqlExecutor.PageOffset);
         // A different select text means a different column set, so column widths are best-fitted
         // again.
-        if (!DAr && PqQ != ((IDbDataTable)newDataTable).SelectCommand.CommandText)
+        if (!DAr && lastQueryText != ((IDbDataTable)newDataTable).SelectCommand.CommandText)
         {
           mq1 = true;
           LVDataGridView.EnableBestFitColumns = true;
         }
 
-        PqQ = ((IDbDataTable)newDataTable).SelectCommand.CommandText;
+        lastQueryText = ((IDbDataTable)newDataTable).SelectCommand.CommandText;
 
         // Fetching and pending edits on the old table are stopped before the table reference is
         // swapped.
@@ -286,7 +286,7 @@ namespace Devart.SytaTor
         }
         else
         {
-          IP0.Tag = null;
+          fetchingProgressIndicator.Tag = null;
         }
       }
     }

@@ -67,7 +67,7 @@ namespace Devart.SytaTor
             this.LVDataGridView = new DataGridView();
             this.CVDataGridView = new Devart.SytaTor.DataCardView();
 
-            this.IP0 = new Devart.Shell.Controls.WaitControl();
+            this.fetchingProgressIndicator = new Devart.Shell.Controls.WaitControl();
 
             this.aPB = new DevExpress.XtraEditors.LabelControl();
             this.iPj = new DevExpress.Utils.ToolTipController();
@@ -256,9 +256,9 @@ namespace Devart.SytaTor
             // 
             // waitControl
             // 
-            this.IP0.Name = "waitControl";
-            this.IP0.Visible = false;
-            this.IP0.Text = "Fetching data...";
+            this.fetchingProgressIndicator.Name = "waitControl";
+            this.fetchingProgressIndicator.Visible = false;
+            this.fetchingProgressIndicator.Text = "Fetching data...";
             // 
             // refreshTimer
             // 
@@ -269,7 +269,7 @@ namespace Devart.SytaTor
             // DataViewControl
             // 
             this.BackColor = System.Drawing.SystemColors.ControlDark;
-            this.Controls.Add(this.IP0);
+            this.Controls.Add(this.fetchingProgressIndicator);
             this.Controls.Add(this.gridControl);
             this.Controls.Add(this.gPX);
             this.Controls.Add(this.LP7);
@@ -285,7 +285,7 @@ namespace Devart.SytaTor
 
         private void InitializeComponentText()
         {
-            this.IP0.Text = DataEditorRes.DataTableEditorControl_waitControl_Text;
+            this.fetchingProgressIndicator.Text = DataEditorRes.DataTableEditorControl_waitControl_Text;
             this.aPB.Text = DataEditorRes.DataTableEditorControl_emptyPageLabel_Text;
             this.toolBar.Text = DataEditorRes.DataTableEditorControl_toolBar_Text;
         }
@@ -753,7 +753,7 @@ namespace Devart.SytaTor
             // One-shot timer: the wait control appears only if fetching lasts past the 200 ms
             // interval, avoiding a flicker on fast loads.
             this.LPw.Enabled = false;
-            this.IP0.Visible = true;
+            this.fetchingProgressIndicator.Visible = true;
         }
         #endregion
     }

@@ -255,10 +255,10 @@ namespace Devart.SytaTor
 
         private void DisposeRepositoryItems()
         {
-            foreach (RepositoryItem item in Mqd)
+            foreach (RepositoryItem item in repositoryItems)
                 item.Dispose();
 
-            Mqd.Clear();
+            repositoryItems.Clear();
         }
 
         private LookUpRepositoryItem CreateLookUpEditor(LookUpColumnInfo lookUpInfo)
@@ -268,7 +268,7 @@ namespace Devart.SytaTor
             editor.Initialize(connectionSupport, lookUpInfo);
             editor.QueryPopUp += new CancelEventHandler(LookUpEdit_PopupOpening);
             editor.CloseUp += new CloseUpEventHandler(LookUpEdit_CloseUp);
-            Mqd.Add(editor);
+            repositoryItems.Add(editor);
             return editor;
         }
 

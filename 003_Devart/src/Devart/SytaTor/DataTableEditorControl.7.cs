@@ -23,15 +23,15 @@ namespace Devart.SytaTor
 	public partial class DataTableEditorControl : ToolWindowControlWithToolbar, ILobDataProvider, ITextSearchProvider, IDataTableEditor, IDataAwarable, IErrorProvider, ICommandTarget, IClipboardUser
 	{
 		/// <summary>
-		/// Resolves the provider types map lazily and caches it in hA9. While ConnectionSupport is
+		/// Resolves the provider types map lazily and caches it in providerTypesMap. While ConnectionSupport is
 		/// null it returns null and caches nothing, so a later call can still resolve once a
 		/// connection is set.
 		/// </summary>
 		private IProviderTypesMap GetIProviderTypesMap()
 		{
-			if (hA9 == null && ConnectionSupport != null)
-				hA9 = ServiceManager.GetContainer(ConnectionSupport.Provider).Resolve<IProviderTypesMap>();
-			return hA9;
+			if (providerTypesMap == null && ConnectionSupport != null)
+				providerTypesMap = ServiceManager.GetContainer(ConnectionSupport.Provider).Resolve<IProviderTypesMap>();
+			return providerTypesMap;
 		}
 
 		#region Events
@@ -218,7 +218,7 @@ namespace Devart.SytaTor
 				}
 				string sql = relationName;
 				if (string.IsNullOrEmpty(sql))
-					sql = PqQ;
+					sql = lastQueryText;
 				SqlExecutor.ConnectionSupport = ConnectionSupport;
 				SqlExecutor.Database = SqlExecutor.Database ?? (dataTable != null ? dataTable.GetInfo().Database : null);
 				SqlExecutor.Sql = sql;
@@ -431,8 +431,8 @@ namespace Devart.SytaTor
 
 		private void Adapter_FetchFinished(object sender, EventArgs e)
 		{
-			if (IP0.Tag == null)
-				IP0.Active = false;
+			if (fetchingProgressIndicator.Tag == null)
+				fetchingProgressIndicator.Active = false;
 			HideWaitMessage();
 			DataTable dt = (DataTable)sender;
 			gridControl.EmbeddedNavigator.TextStringFormat = DataEditorSR.NavigatorTextFormat;
@@ -678,7 +678,7 @@ namespace Devart.SytaTor
             if (!this.uAR)
             {
                 LPw.Enabled = false;
-                IP0.Visible = false;
+                fetchingProgressIndicator.Visible = false;
             }
 		}
 
