@@ -281,7 +281,14 @@ namespace DevExpress.XtraEditors
 
     internal override void UpdateDisplay()
     {
-      maskBox.Text = Properties.GetDisplayText(EditValue);
+      UpdateMaskBoxDisplayText();
+      UpdateMaskBoxProperties(false);
+    }
+
+    protected virtual void UpdateMaskBoxDisplayText() => maskBox.Text = Properties.GetDisplayText(EditValue);
+
+    protected virtual void UpdateMaskBoxProperties(bool always)
+    {
       maskBox.ReadOnly = Properties.ReadOnly;
       maskBox.MaxLength = Properties.MaxLength > 0 ? Properties.MaxLength : 32767;
       maskBox.UseSystemPasswordChar = Properties.UseSystemPasswordChar;
@@ -322,7 +329,9 @@ namespace DevExpress.XtraEditors
     /// <summary>Presses a button: raises ButtonPressed and ButtonClick here and on the repository item.</summary>
     public void PerformClick(EditorButton button)
     {
-      OnPressButton(new Drawing.EditorButtonObjectInfoArgs(button, null));
+      Drawing.EditorButtonObjectInfoArgs buttonInfo = new Drawing.EditorButtonObjectInfoArgs(button, null);
+      OnPressButton(buttonInfo);
+      OnClickButton(buttonInfo);
       ButtonPressedEventArgs args = new ButtonPressedEventArgs(button);
       ButtonPressed?.Invoke(this, args);
       ButtonClick?.Invoke(this, args);
@@ -330,6 +339,7 @@ namespace DevExpress.XtraEditors
     }
 
     protected virtual void OnPressButton(Drawing.EditorButtonObjectInfoArgs buttonInfo) { }
+    protected virtual void OnClickButton(Drawing.EditorButtonObjectInfoArgs buttonInfo) { }
 
     /// <summary>Clicks the button at the point, or the first visible button when none is there.</summary>
     public void DoButtonClickAtPoint(Point p)
@@ -362,8 +372,11 @@ namespace DevExpress.XtraEditors
     protected virtual void OnPopupShown() { }
     protected virtual Size CalcPopupFormSize() => popupForm?.Size ?? new Size(Width, 200);
 
+    protected virtual bool CanShowPopup => true;
+
     public virtual void ShowPopup()
     {
+      if (!CanShowPopup) return;
       CancelEventArgs args = new CancelEventArgs();
       QueryPopUp?.Invoke(this, args);
       Properties.RaiseQueryPopUp(args);
@@ -390,8 +403,12 @@ namespace DevExpress.XtraEditors
       CloseUp?.Invoke(this, args);
       Properties.RaiseCloseUp(args);
       if (args.AcceptValue) EditValue = args.Value;
-      Closed?.Invoke(this, new ClosedEventArgs(mode));
+      OnPopupClosed(mode);
     }
+
+    protected virtual void OnPopupClosed(PopupCloseMode closeMode) => Closed?.Invoke(this, new ClosedEventArgs(closeMode));
+
+    public void DoClosePopup(PopupCloseMode closeMode) => ClosePopup(closeMode);
 
     public void CancelPopup() => ClosePopup(PopupCloseMode.Cancel);
   }
@@ -538,7 +555,7 @@ namespace DevExpress.XtraEditors
       DateTimeChanged?.Invoke(this, EventArgs.Empty);
     }
 
-    protected virtual void UpdateMaskBoxDisplayText() => MaskBox.Text = Properties.GetDisplayText(EditValue);
+    protected override void UpdateMaskBoxDisplayText() => MaskBox.Text = Properties.GetDisplayText(EditValue);
 
     internal override void UpdateDisplay() => UpdateMaskBoxDisplayText();
   }
@@ -572,6 +589,9 @@ namespace DevExpress.XtraEditors
   public class ColorEdit : PopupBaseEdit
   {
     public event EventHandler ColorChanged;
+
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemColorEdit();
+    public new RepositoryItemColorEdit Properties => (RepositoryItemColorEdit)base.Properties;
 
     public Color Color
     {
@@ -663,6 +683,10 @@ namespace DevExpress.XtraEditors
     protected override void OnEditValueChanged()
     {
       base.OnEditValueChanged();
+      // Check editors of one radio group (same parent and index) are checked one at a time.
+      if (Checked && Properties.RadioGroupIndex >= 0 && Parent != null)
+        foreach (CheckEdit other in Parent.Controls.OfType<CheckEdit>().Where(c => c != this && c.Properties.RadioGroupIndex == Properties.RadioGroupIndex).ToList())
+          other.Checked = false;
       CheckedChanged?.Invoke(this, EventArgs.Empty);
       CheckStateChanged?.Invoke(this, EventArgs.Empty);
       Properties.RaiseCheckedChanged(EventArgs.Empty);
@@ -748,7 +772,7 @@ namespace DevExpress.XtraEditors
     public virtual Size CalcBestSize(int maxWidth) => GetPreferredSize(new Size(maxWidth, 0));
   }
 
-  public enum ImageAlignToText { None, LeftTop, LeftCenter, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
+  public enum ImageAlignToText { None, LeftTop, LeftCenter, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight, LeftBottom }
 
   public class DropDownButton : SimpleButton
   {
@@ -848,7 +872,15 @@ namespace DevExpress.XtraEditors
 
   public class SplitContainerControl : SplitContainer
   {
-    public SplitContainerControl() { SplitterMoved += (s, e) => OnSplitterPositionChanged(); }
+    private SplitMovingEventHandler splitterMoving;
+
+    public SplitContainerControl()
+    {
+      SplitterMoved += (s, e) => OnSplitterPositionChanged();
+      base.SplitterMoving += (s, e) => { SplitMovingEventArgs args = new SplitMovingEventArgs(); splitterMoving?.Invoke(this, args); e.Cancel = args.Cancel; };
+    }
+
+    public new event SplitMovingEventHandler SplitterMoving { add => splitterMoving += value; remove => splitterMoving -= value; }
     protected virtual void OnSplitterPositionChanged() { }
     public bool Horizontal
     {

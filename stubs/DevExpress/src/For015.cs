@@ -369,7 +369,6 @@ namespace DevExpress.XtraBars
     public Image LargeGlyph { get => Glyph; set => Glyph = value; }
     public BarItemPaintStyle PaintStyle { get; set; }
     public BarItemCaptionAlignment CaptionAlignment { get; set; }
-    public PopupMenu DropDownControl { get; set; }
     public bool ActAsDropDown { get; set; }
   }
 
