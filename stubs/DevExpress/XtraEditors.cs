@@ -254,6 +254,9 @@ namespace DevExpress.XtraEditors
 
     public MaskBox MaskBox => maskBox;
 
+    /// <summary>The view info under its inner name, as callers read it by reflection.</summary>
+    internal TextEditViewInfo EditViewInfo => ViewInfo;
+
     /// <summary>The view info, with the mask box where the hosted TextBox is.</summary>
     public new TextEditViewInfo ViewInfo
     {

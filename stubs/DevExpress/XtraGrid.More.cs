@@ -181,7 +181,7 @@ namespace DevExpress.XtraGrid.Views.Base
     public virtual void ShowEditor() { }
   }
 
-  public partial class ColumnView
+  public partial class ColumnView : ISupportInitialize
   {
     private ColumnViewOptionsSelection optionsSelection;
     private ColumnViewOptionsBehavior optionsBehavior;

@@ -89,6 +89,45 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       }
     }
 
+    [Fact]
+    public void ConnectionToAServerThatDoesNotAnswerIsRefusedAndTheParametersStayReady()
+    {
+      using (new ProgramShell())
+      using (var form = new Form())
+      {
+        var parameters = new ViewModel.FindInvalidObjectsSearchParametersViewModel(ServiceManager.GetContainer(Constants.SqlProviderId));
+        var view = new V3Ug.InvalidObjectParametersView { Dock = DockStyle.Fill };
+        form.Controls.Add(view);
+        form.Show();
+        view.SetViewModel(parameters);
+        var changes = new List<string>();
+        parameters.PropertyChanged += (sender, e) => changes.Add(e.PropertyName);
+
+        // The page shows the connection opening, the open fails, the choice is refused and nothing was chosen.
+        Assert.False(Wait(parameters.SetupDatabasesAsync(new SqlDataConnection(DeadServer))));
+        Assert.Null(parameters.SelectedConnection);
+        Assert.False(parameters.AllowAnalyze);
+        Assert.Empty(parameters.ConnectionsViewModel.ConnectionDatabases);
+        Assert.Equal(new[] { "AllowAnalyze" }, changes);
+
+        // Without a connection no database is offered and none is chosen: the list keeps its plain caption and the
+        // search can't start.
+        Assert.True(Wait(parameters.SetupDatabasesAsync(null)));
+        Assert.False(parameters.ConnectionsViewModel.IsSomeDatabaseChecked);
+        Assert.Equal(FindInvalidObjectsRes.DatabasesView_btnShowBeakForm_Text, parameters.ConnectionsViewModel.DatabasesText);
+        Assert.False(parameters.AllowAnalyze);
+      }
+    }
+
+    /// <summary>Runs the window's messages until the task ends (its continuations come back on the window's thread).</summary>
+    private static T Wait<T>(System.Threading.Tasks.Task<T> task)
+    {
+      DateTime end = DateTime.Now.AddSeconds(30);
+      while (!task.IsCompleted && DateTime.Now < end)
+        Application.DoEvents();
+      return task.Result;
+    }
+
     /// <summary>
     /// Two invalid objects in two databases, the second (in a schema whose name is a keyword) with two errors, as the
     /// searchers build them.

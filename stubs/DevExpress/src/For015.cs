@@ -316,8 +316,10 @@ namespace DevExpress.XtraEditors.Repository
 {
   using DevExpress.Utils;
 
-  public class RepositoryItemHyperLinkEdit
+  public class RepositoryItemHyperLinkEdit : System.ComponentModel.ISupportInitialize
   {
+    public void BeginInit() { }
+    public void EndInit() { }
     public AppearanceObject Appearance { get; } = new AppearanceObject();
     public XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
     public string Caption { get; set; }
