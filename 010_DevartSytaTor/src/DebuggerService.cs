@@ -46,7 +46,7 @@ namespace Devart.SytaTor
         /// A single dialog instance is reused for every restart question, so FinishDebug can close
         /// it while it is shown.
         /// </summary>
-        private readonly RestartDebugSessionForm m_restartDebugSessionTaskPageBox = new RestartDebugSessionForm();
+        private readonly CodeChangesForm m_restartDebugSessionTaskPageBox = new CodeChangesForm();
 
         private DebugTarget m_initialDebugTarget;
         private IDebugger m_debugger;
@@ -54,7 +54,7 @@ namespace Devart.SytaTor
 
         private IList<IStackFrame> m_callStack;
 
-        private DebugErrorChecker m_dbgr;
+        private DebugService m_dbgr;
         private IBreakpoint m_initBreakpoint;
 
         private bool m_terminatedByDisconnect;
@@ -703,7 +703,7 @@ namespace Devart.SytaTor
         {
             // The session is ended with an abort if the check failed, the context was cleared in
             // the meantime, or the start itself failed or was cancelled.
-            if (!m_dbgr.CheckSucceeded() || DebugContext == null || !StartDebugSession())
+            if (!m_dbgr.IsSucceeded || DebugContext == null || !StartDebugSession())
                 SendTerminationSiganl(true);
         }
 
@@ -1302,7 +1302,7 @@ namespace Devart.SytaTor
                     // the check failed; every other target starts at once.
                     if (info.CustomEngine || (info.CompileObject && ((DebugContext)DebugContext).DbObject != null))
                     {
-                        m_dbgr.CheckErrors(info, DebugContext);
+                        m_dbgr.Run(info, DebugContext);
                     }
                     else
                     {
@@ -1526,7 +1526,7 @@ namespace Devart.SytaTor
         public void Load()
         {
             // create helpers
-            m_dbgr = new DebugErrorChecker();
+            m_dbgr = new DebugService();
             FindDebuggers();
 
             // subscribe service to events

@@ -275,7 +275,7 @@ namespace DevExpress.XtraBars
   }
 
   /// <summary>Owns the bars and items of a form; docks the bars as ToolStrips into its dock controls.</summary>
-  public class BarManager : Component, ISupportInitialize, IDXMenuManager
+  public partial class BarManager : Component, ISupportInitialize, IDXMenuManager
   {
     private Control form;
 

@@ -21,7 +21,7 @@ namespace Devart.SytaTor.Debugger
 
 		private readonly object _sync = new object();
 		private IDisposable _hook;
-		private List<Breakpoint> _breakpoints = new List<Breakpoint>(256);
+		private List<BreakpointCharacteristics> _breakpoints = new List<BreakpointCharacteristics>(256);
 		private Dictionary<BreakpointKind, int> _counters = new Dictionary<BreakpointKind, int>(2);
 
 		#endregion
@@ -59,7 +59,7 @@ namespace Devart.SytaTor.Debugger
 			service.ProjectRemoved -= OnProjectRemoved;
 		}
 
-		private void SetEnabled(Breakpoint b, bool enabled)
+		private void SetEnabled(BreakpointCharacteristics b, bool enabled)
 		{
 			if (enabled)
 			{
@@ -145,7 +145,7 @@ namespace Devart.SytaTor.Debugger
 				bool enabled
 			)
 		{
-			Breakpoint result = new Breakpoint(location, kind, status, enabled);
+			BreakpointCharacteristics result = new BreakpointCharacteristics(location, kind, status, enabled);
 			// Handlers are attached before BreakpointAdded fires, so subscribers already get
 			// change events from the new breakpoint.
 			SetEnabled(result, true);
@@ -184,7 +184,7 @@ namespace Devart.SytaTor.Debugger
 				// skipped.
 				for (int i = 0; i < _breakpoints.Count; ++i)
 				{
-					Breakpoint breakpoint = _breakpoints[i];
+					BreakpointCharacteristics breakpoint = _breakpoints[i];
 					bool process = true;
 					bool stop = false;
 					// A null predicate removes every breakpoint; the predicate can set stop to end
@@ -243,14 +243,14 @@ namespace Devart.SytaTor.Debugger
 				// no predicate - return all
 				if (predicate == null)
 				{
-					resultList = _breakpoints.ConvertAll<IBreakpoint>(delegate(Breakpoint bpoint) { return (bpoint); });
+					resultList = _breakpoints.ConvertAll<IBreakpoint>(delegate(BreakpointCharacteristics bpoint) { return (bpoint); });
 				}
 				else
 				{
 					resultList = new List<IBreakpoint>();
 					for (int i = 0; i < _breakpoints.Count; ++i)
 					{
-						Breakpoint bpoint = _breakpoints[i];
+						BreakpointCharacteristics bpoint = _breakpoints[i];
 						bool enough = false;
 						if (predicate(bpoint, ref enough))
 						{
@@ -298,7 +298,7 @@ namespace Devart.SytaTor.Debugger
 			SetLoaded(false);
 
 			// take disconnecting from session
-			foreach (Breakpoint bp in _breakpoints.ToArray())
+			foreach (BreakpointCharacteristics bp in _breakpoints.ToArray())
 			{
 				SetEnabled(bp, false);
 			}
@@ -403,7 +403,7 @@ namespace Devart.SytaTor.Debugger
 
 			writer.WriteStartElement("Breakpoints");
 
-			foreach (Breakpoint bp in _breakpoints)
+			foreach (BreakpointCharacteristics bp in _breakpoints)
 			{
 				writer.WriteStartElement("Breakpoint");
 				writer.WriteAttributeString("Moniker", bp.GetDocumentMoniker());

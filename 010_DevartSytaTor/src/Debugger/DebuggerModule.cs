@@ -4,7 +4,6 @@ using Devart.Common;
 using Devart.Shell;
 using Devart.Shell.Common;
 using Devart.Shell.Debugger;
-using yJCm;
 
 namespace Devart.SytaTor.Debugger
 {
@@ -19,7 +18,7 @@ namespace Devart.SytaTor.Debugger
 		{
 			if (ServiceManager.Shell.IdeType == IdeType.Devenv)
 			{
-				textMarkerManager = new fJLv();
+				textMarkerManager = new DebugMarkerManager();
 			}
 			DebuggerCommands.RegisterCommandHandlers(this);
 		}
@@ -35,10 +34,10 @@ namespace Devart.SytaTor.Debugger
 		/// </summary>
 		public void Setup()
 		{
-			ServiceManager.RegisterService<IDebuggerService, YJSU>();
-			ServiceManager.RegisterService<IBreakpointManager, gJmn>();
+			ServiceManager.RegisterService<IDebuggerService, DebuggerService>();
+			ServiceManager.RegisterService<IBreakpointManager, BreakpointManager>();
 			ServiceManager.RegisterService<ICallStackManager, CallStackManager>();
-			ServiceManager.RegisterService<IWatchManager, qJee>();
+			ServiceManager.RegisterService<IWatchManager, Internal.WatchManager>();
 		}
 
 		/// <summary>
@@ -50,6 +49,6 @@ namespace Devart.SytaTor.Debugger
 			DebuggerCommands.AddCommands();
 		}
 
-		fJLv textMarkerManager;
+		DebugMarkerManager textMarkerManager;
 	}
 }
