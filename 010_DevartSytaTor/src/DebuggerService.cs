@@ -178,7 +178,7 @@ namespace Devart.SytaTor
         private void FindDebuggers()
         {
             IMefService mefService = ServiceManager.GetService<IMefService>();
-            List<IExportDefinition> exports = mefService.GetExports<IDebugger>();
+            IEnumerable<IExportDefinition> exports = mefService.GetExports<IDebugger>();
             
             foreach (var export in exports)
             {
@@ -564,7 +564,7 @@ namespace Devart.SytaTor
             if (m_terminatedByDisconnect || !ShowOutputParams(debugContext))
                 return;
 
-            var args = e as DebugExecutedEventArgs;
+            var args = e as DebugTargetSessionFinishedEventArgs;
             if (args != null && args.Command != null && args.DbObject != null &&
                 HasParameters(args.Command, false, args.DbObject.ObjectType == "Procedure"))
             {
@@ -998,7 +998,7 @@ namespace Devart.SytaTor
             if (m_terminatedByDisconnect)
                 return;
             
-            DebugExecuteEventArgs args = e as DebugExecuteEventArgs;
+            DebugTargetSessionPreparingEventArgs args = e as DebugTargetSessionPreparingEventArgs;
             if (args != null && args.Command != null && HasParameters(args.Command, true, true))
             {
                 var parControl =

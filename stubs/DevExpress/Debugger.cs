@@ -40,5 +40,72 @@ namespace DevExpress.XtraGrid.Views.Grid
   public partial class GridView
   {
     public event RowCellStyleEventHandler RowCellStyle;
+
+    /// <summary>Raised for the editor of a cell about to be edited (not for its display).</summary>
+    public event CustomRowCellEditEventHandler CustomRowCellEditForEditing;
+
+    /// <summary>The columns the rows are sorted by; clearing it unsorts the view.</summary>
+    public GridColumnSortInfoCollection SortInfo => new GridColumnSortInfoCollection(this);
+
+    /// <summary>Creates a column for each column of the data source.</summary>
+    public void PopulateColumns(object dataSource)
+    {
+      if (dataSource is System.Data.DataTable table)
+      {
+        Columns.Clear();
+        foreach (System.Data.DataColumn c in table.Columns)
+          Columns.Add(new GridColumn { FieldName = c.ColumnName, Caption = c.Caption, Visible = true });
+      }
+      else
+        PopulateColumns();
+    }
+  }
+
+  public class GridColumnSortInfoCollection
+  {
+    private readonly GridView view;
+
+    internal GridColumnSortInfoCollection(GridView view) { this.view = view; }
+
+    public void Clear() { view.ClearSorting(); }
+  }
+}
+
+namespace DevExpress.XtraGrid
+{
+  public partial class GridControl
+  {
+    public ViewCollection ViewCollection => Views;
+
+    /// <summary>The repository items the grid's columns share.</summary>
+    public System.Collections.Generic.List<DevExpress.XtraEditors.Repository.RepositoryItem> RepositoryItems { get; } = new System.Collections.Generic.List<DevExpress.XtraEditors.Repository.RepositoryItem>();
+
+    public bool IsFocused => Focused || ContainsFocus;
+
+    /// <summary>The grid seen as the container of its in-place editors.</summary>
+    public static explicit operator DevExpress.XtraEditors.Container.EditorContainer(GridControl grid) => new DevExpress.XtraEditors.Container.EditorContainer(grid.RepositoryItems);
+  }
+}
+
+namespace DevExpress.XtraEditors.Container
+{
+  /// <summary>A control that holds repository items for its in-place editors (the grid).</summary>
+  public class EditorContainer
+  {
+    public EditorContainer(System.Collections.Generic.List<DevExpress.XtraEditors.Repository.RepositoryItem> repositoryItems) { RepositoryItems = repositoryItems; }
+
+    public System.Collections.Generic.List<DevExpress.XtraEditors.Repository.RepositoryItem> RepositoryItems { get; }
+  }
+}
+
+namespace DevExpress.Utils
+{
+  public enum ToolTipLocation
+  {
+    Default,
+    BottomLeft,
+    BottomRight,
+    TopLeft,
+    TopRight
   }
 }

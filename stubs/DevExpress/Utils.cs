@@ -260,6 +260,7 @@ namespace DevExpress.Utils
   /// <summary>Shows tool tips for the controls that use it, over a WinForms ToolTip.</summary>
   public class ToolTipController : Component
   {
+    public ToolTipLocation ToolTipLocation { get; set; }
 
     private readonly ToolTip toolTip = new ToolTip();
 

@@ -40,6 +40,7 @@ namespace DevExpress.XtraBars
   /// <summary>A command of a bar or menu; each bar or menu shows it through a link.</summary>
   public class BarItem : Component
   {
+    public BarShortcut ItemShortcut { get; set; }
     private string caption = string.Empty;
     private bool enabled = true;
     private BarItemVisibility visibility;

@@ -148,6 +148,7 @@ namespace DevExpress.XtraEditors.Controls
     public ImageComboBoxItem(object value) : this(value?.ToString(), value, -1) { }
     public ImageComboBoxItem(string description, object value) : this(description, value, -1) { }
     public ImageComboBoxItem(string description, int imageIndex) : this(description, null, imageIndex) { }
+    public ImageComboBoxItem(object value, int imageIndex) : this(value?.ToString(), value, imageIndex) { }
     public ImageComboBoxItem(string description, object value, int imageIndex) { Description = description; Value = value; ImageIndex = imageIndex; }
 
     public string Description { get; set; }
@@ -573,6 +574,7 @@ namespace DevExpress.XtraEditors.Repository
 
   public class RepositoryItemImageComboBox : RepositoryItemComboBox
   {
+    public HorzAlignment GlyphAlignment { get; set; }
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new ImageComboBoxEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new ImageComboBoxEdit();
     public RepositoryItemImageComboBox() { }
@@ -638,6 +640,7 @@ namespace DevExpress.XtraEditors.Repository
 
   public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
   {
+    public bool ValidateOnEnterKey { get; set; }
     internal override BaseEdit CreateDefaultEditor() => new SpinEdit();
     public decimal MinValue { get; set; }
     public decimal MaxValue { get; set; }
@@ -647,6 +650,7 @@ namespace DevExpress.XtraEditors.Repository
 
   public class RepositoryItemCheckEdit : RepositoryItem
   {
+    public int RadioGroupIndex { get; set; } = -1;
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new CheckEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new CheckEdit();
     public event EventHandler CheckedChanged;
@@ -1223,6 +1227,7 @@ namespace DevExpress.XtraEditors.Mask
 
   public class MaskProperties
   {
+    public bool ShowPlaceHolders { get; set; } = true;
     public string EditMask { get; set; } = string.Empty;
     public MaskType MaskType { get; set; }
     public bool UseMaskAsDisplayFormat { get; set; }

@@ -98,6 +98,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
   public class GridOptionsView
   {
+    public bool EnableAppearanceEvenRow { get; set; }
     public bool ShowColumnHeaders { get; set; } = true;
     public bool ShowIndicator { get; set; } = true;
     public DefaultBoolean ShowVerticalLines { get; set; }
@@ -119,11 +120,14 @@ namespace DevExpress.XtraGrid.Views.Grid
 
   public class GridOptionsMenu
   {
+    public bool EnableFooterMenu { get; set; } = true;
+    public bool EnableGroupPanelMenu { get; set; } = true;
     public bool EnableColumnMenu { get; set; } = true;
   }
 
   public class GridOptionsCustomization
   {
+    public bool AllowFilter { get; set; } = true;
     public bool AllowGroup { get; set; } = true;
   }
 
@@ -146,6 +150,8 @@ namespace DevExpress.XtraGrid.Views.Grid
   public class GridViewAppearances
   {
     public AppearanceObject Empty { get; } = new AppearanceObject();
+    public AppearanceObject SelectedRow { get; } = new AppearanceObject();
+    public AppearanceObject FocusedCell { get; } = new AppearanceObject();
   }
 
   public class RowCellClickEventArgs : DXMouseEventArgs

@@ -294,6 +294,7 @@ namespace DevExpress.XtraGrid.Columns
 
   public class OptionsColumn
   {
+    public bool AllowMove { get; set; } = true;
     public bool AllowEdit { get; set; } = true;
     public bool AllowFocus { get; set; } = true;
     public DefaultBoolean AllowSort { get; set; } = DefaultBoolean.Default;

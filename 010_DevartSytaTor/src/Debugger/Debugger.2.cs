@@ -9,6 +9,7 @@ using Devart.Shell.Common;
 using Devart.Shell.Core;
 using Devart.Shell.Core.Interfaces.Services.Debugger;
 using Devart.Shell.Debugger;
+using Devart.SytaTor.DbObjects;
 using EventArgs = System.EventArgs;
 
 namespace Devart.SytaTor.Debugger

@@ -24,7 +24,7 @@ namespace Devart.SytaTor.Debugger
 			{
 				string currentDocument = DocumentContext.Document;
 				if (currentDocument.Length > 0 && currentDocument[currentDocument.Length - 1] != ')')
-					return (ServiceManager.Documents.FindDocument(currentDocument) as DocumentHistory.IStorableDocument)?.ShortTitle ?? currentDocument;
+					return (ServiceManager.Documents.FindDocument(currentDocument) as Shell.DocumentHistory.IStorableDocument)?.ShortTitle ?? currentDocument;
 				if (Info.UnitName != null && !string.IsNullOrEmpty(Info.UnitName))
 					return Info.UnitName;
 

@@ -224,7 +224,7 @@ namespace Devart.SytaTor.IDE
 			if(breakpoint != null)
 			{
 				string docMoniker = breakpoint.GetDocumentMoniker();
-				string editorId = breakpoint.GetEditorFactoryId();
+				Guid editorId = breakpoint.GetEditorFactoryId();
 				IDocument doc = DebugUtils.OpenEditor(docMoniker, editorId);
 				
 				IDocumentView docView = doc == null ? null : doc.Views["Code"];
