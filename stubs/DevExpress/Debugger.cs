@@ -37,8 +37,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 
   public delegate void RowCellStyleEventHandler(object sender, RowCellStyleEventArgs e);
 
-  public partial class GridView
+  public partial class GridView : ISupportInitialize
   {
+    // The designer's code brackets the view's set-up with BeginInit and EndInit.
+    void ISupportInitialize.BeginInit() => BeginUpdate();
+    void ISupportInitialize.EndInit() => EndUpdate();
+
     public event RowCellStyleEventHandler RowCellStyle;
 
     /// <summary>Raised for the editor of a cell about to be edited (not for its display).</summary>

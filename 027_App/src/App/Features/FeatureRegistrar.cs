@@ -23,6 +23,7 @@ namespace App.Features
 			c.AddFeature("FormatterCmd");
 			c.AddFeature("AdvancedFormatting");
 			c.AddFeature("DevopsSupport");
+			c.AddFeature("Debugger");
 		}
 	}
 }

@@ -1,0 +1,121 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Devart.Shell;
+using Devart.Shell.Tests;
+using Devart.Shell.Debugger;
+using Devart.SytaTor;
+using Devart.SytaTor.Debugger;
+using Xunit;
+
+namespace Devart.SytaTor.Debugger.Tests
+{
+  /// <summary>
+  /// The program's shell (edition "Pro", feature Debugger) loads DebuggerModule, which registers the debugger's services;
+  /// the host's windows come from the SSMS stand-in.
+  /// </summary>
+  public sealed class DebuggerTests : IDisposable
+  {
+    private const string Procedure = "PROCEDURE:dbo.GetOrders(Data Source=127.0.0.1)";
+    private static readonly Guid EditorId = new Guid("A3C0F21C-1E3A-4E8B-9C55-3C7E1F2A0B11");
+    private readonly ProgramShell shell = new ProgramShell();
+
+    public DebuggerTests()
+    {
+      // The command-line shell attaches and sets up the modules; a UI shell then has each add its commands.
+      new DebuggerModule().InitializeCommands();
+    }
+
+    public void Dispose()
+    {
+      shell.Dispose();
+    }
+
+    private static DataTable ShownIn(Guid toolWindow)
+    {
+      IToolWindow window = ServiceManager.Windows.FindToolWindow(toolWindow);
+      Control grid = window.HostedControl.Controls.Cast<Control>().Concat(window.HostedControl.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()))
+        .First(c => c is DevExpress.XtraGrid.GridControl);
+      return (DataTable)((DevExpress.XtraGrid.GridControl)grid).DataSource;
+    }
+
+    private static BreakpointLocation Line(int line)
+    {
+      return new BreakpointLocation(EditorId, Procedure, new Rectangle(0, line, 0, 0));
+    }
+
+    [Fact]
+    public void BreakpointsAreSetToggledRemovedKeptAndShown()
+    {
+      IBreakpointManager breakpoints = ServiceManager.GetService<IBreakpointManager>();
+      Assert.IsType<BreakpointManager>(breakpoints);
+      DataTable shown = ShownIn(ToolWindows.Breakpoints);
+
+      IBreakpoint first = breakpoints.AddBreakpoint(Line(1), BreakpointKind.General, BreakpointStatus.Bound);
+      IBreakpoint second = breakpoints.AddBreakpoint(Line(3), BreakpointKind.General, BreakpointStatus.Bound);
+      Assert.Equal(2, breakpoints.GetBreakpointsCount(BreakpointKind.General));
+      Assert.Equal(new[] { "dbo.GetOrders:2", "dbo.GetOrders:4" }, shown.Rows.Cast<DataRow>().Select(r => r["Name"] + ":" + r["Line"]));
+
+      second.Enabled = false;
+      Assert.Equal(new object[] { true, false }, shown.Rows.Cast<DataRow>().Select(r => r["Enable"]));
+
+      breakpoints.RemoveBreakpoint(first);
+      Assert.Equal(new object[] { "4" }, shown.Rows.Cast<DataRow>().Select(r => r["Line"]));
+
+      // The session's state is saved with the project and loaded again: the breakpoint comes back disabled, not yet bound.
+      StringWriter saved = new StringWriter();
+      using (XmlTextWriter writer = new XmlTextWriter(saved))
+        Assert.True(((IPersistProjectOptions)breakpoints).SaveProjectOptions(writer));
+      breakpoints.RemoveBreakpoints((BreakpointPredicate)null);
+      Assert.Empty(shown.Rows);
+      using (XmlTextReader reader = new XmlTextReader(new StringReader(saved.ToString())))
+        Assert.True(((IPersistProjectOptions)breakpoints).LoadProjectOptions(reader));
+      IBreakpoint loaded = Assert.Single(breakpoints.GetBreakpoints(Procedure));
+      Assert.Equal(new Point(0, 3), loaded.Location.EditorSpan.Location);
+      Assert.False(loaded.Enabled);
+      Assert.Equal(BreakpointStatus.Inactive, loaded.Status);
+      Assert.Equal(new object[] { "4" }, shown.Rows.Cast<DataRow>().Select(r => r["Line"]));
+    }
+  
+    [Fact]
+    public void WatchesAreAddedRemovedAndShown_RenamedOnlyInASession()
+    {
+      IWatchManager watches = ServiceManager.GetService<IWatchManager>();
+      DataTable shown = ShownIn(ToolWindows.Watches);
+
+      IWatch total = watches.AddWatch("@total");
+      IWatch count = watches.AddWatch("@count");
+      Assert.Equal(new[] { "@total", "@count" }, shown.Rows.Cast<DataRow>().Where(r => r["Watch"] is IWatch).Select(r => (string)r["Expression"]));
+
+      // A new expression is parsed by the provider of the running session; without one the watch keeps its text.
+      Assert.Throws<InvalidOperationException>(() => watches.ChangeExpression(count, "@rows"));
+      Assert.Equal("@count", count.WatchText);
+
+      watches.RemoveWatch(total);
+      Assert.Equal(new[] { "@count" }, shown.Rows.Cast<DataRow>().Where(r => r["Watch"] is IWatch).Select(r => (string)r["Expression"]));
+      watches.ClearAll();
+      Assert.DoesNotContain(shown.Rows.Cast<DataRow>(), r => r["Watch"] is IWatch);
+    }
+
+    [Fact]
+    public void CallStackWindowShowsTheFramesItIsGiven()
+    {
+      ICallStackManager callStack = ServiceManager.GetService<ICallStackManager>();
+      DataTable shown = ShownIn(ToolWindows.CallStack);
+      StackFrame Frame(string unit, int line, int depth) => new StackFrame(
+        new DocumentContext(Procedure, EditorId) { StatementRange = new Rectangle(0, line, 10, 1) },
+        new FrameInfo(unit, unit, new[] { "dbo" }, UnitType.Procedure, NameSpace.Application), depth);
+
+      callStack.CallStack = new IStackFrame[] { Frame("GetOrderLines", 6, 1), Frame("GetOrders", 2, 0) };
+      Assert.Equal(new[] { "GetOrderLines:7", "GetOrders:3" }, shown.Rows.Cast<DataRow>().Select(r => r["Name"] + ":" + r["Line"]));
+      Assert.Equal("GetOrderLines", callStack.CurrentFrame.Name);
+
+      callStack.CallStack = new IStackFrame[0];
+      Assert.Empty(shown.Rows);
+    }
+  }
+}
