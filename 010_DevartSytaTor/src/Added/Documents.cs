@@ -16,12 +16,4 @@ namespace Devart.SytaTor
 
 		void Compile(bool debug, bool compileDependants);
 	}
-
-	/// <summary>A SQL document: its text and the operation that runs it.</summary>
-	public interface ISqlDocument : IDocument
-	{
-		string Sql { get; }
-
-		IAsyncSqlOperation AsyncSqlOperation { get; }
-	}
 }
