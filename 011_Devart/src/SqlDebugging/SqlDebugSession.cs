@@ -111,11 +111,11 @@ namespace SqlDebugging
 			OnError(new DebugErrorEventArgs(DebugErrorType.Fatal, e.Exception));
 		}
 
-		private Shell.Common.Error CreateError(Shell.ErrorCategory category, string message, int line, int column)
+		private Shell.Error CreateError(Shell.ErrorCategory category, string message, int line, int column)
 		{
 			// The span is zero-width: start and end are the same point.
 			Shell.TextSpan span = new Shell.TextSpan(column, line, column, line);
-			return new Shell.Common.Error(null, category, message, null, span);
+			return new Shell.Error(null, category, message, null, span);
 		}
 
 
@@ -156,7 +156,7 @@ namespace SqlDebugging
 			// next one.
 			currentResultSet = null;
 
-			Shell.Common.Error error = CreateError(Shell.ErrorCategory.Warning, 
+			Shell.Error error = CreateError(Shell.ErrorCategory.Warning, 
 				String.Format(DebuggerSR.RecordsAffected, e.RecordCount),
 				currentStatement.Line + 1, currentStatement.Column + 1);
 

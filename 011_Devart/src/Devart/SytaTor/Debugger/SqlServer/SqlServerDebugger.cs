@@ -104,10 +104,10 @@ namespace Devart.SytaTor.Debugger.SqlServer
         {
             OnError(new DebugErrorEventArgs(DebugErrorType.Generic, e.Exception));
         }
-        private Shell.Common.Error CreateError(ErrorCategory errorCategory, string errorMessage, int line, int col)
+        private Shell.Error CreateError(ErrorCategory errorCategory, string errorMessage, int line, int col)
         {
             var pos = new TextSpan(col, line, col, line);
-            return new Shell.Common.Error(null, errorCategory, errorMessage, null, pos);
+            return new Shell.Error(null, errorCategory, errorMessage, null, pos);
         }
         void sqlConnection_InfoMessage(object sender, ADP.SqlInfoMessageEventArgs e)
         {
