@@ -4,6 +4,8 @@ using Devart.Data.SqlServer.SqlTypes;
 using Devart.SytaTor;
 using Devart.SytaTor.Debugger;
 using Devart.SytaTor.Debugger.SqlServer;
+using Devart.SytaTor.Debugger.SqlServer.Debugging;
+using Devart.SytaTor.Debugger.SqlServer.Interop;
 using Devart.SytaTor.SqlServer;
 using Devart.Shell;
 using Devart.Shell.Common;
@@ -34,11 +36,11 @@ namespace FJX6
 
 		private uint serverPid;
 
-		private List<MJ7H> debuggers = new List<MJ7H>();
+		private List<SqlDebugSessionManager> debuggers = new List<SqlDebugSessionManager>();
 
 		private IHostDebugServerInstance serverDebugger;
 
-		private MJ7H providerDebugger;
+		private SqlDebugSessionManager providerDebugger;
 
 		private IDataTypeHelper dataTypeHelper;
 
@@ -81,7 +83,7 @@ namespace FJX6
 			// The stream must be at position 0 before unmarshalling, because a retry reuses the
 			// same stream after a failed first attempt.
 			ResetStreamPosition(stream);
-			return kJXf.CoUnmarshalInterface(stream, ref interfaceId, out debugObject);
+			return NativeMethods.CoUnmarshalInterface(stream, ref interfaceId, out debugObject);
 		}
 
 		private IHostDebugServerInstance RetrieveServerDebugger()
@@ -108,10 +110,10 @@ namespace FJX6
 			WriteTrace("Copy result to NativeDebuggerHandle");
 			// Passing true for delete-on-release hands ownership of the HGlobal to the stream, so
 			// this method never frees intPtr itself.
-			uint num = kJXf.CreateStreamOnHGlobal(intPtr, true, out stream);
+			uint num = NativeMethods.CreateStreamOnHGlobal(intPtr, true, out stream);
 			if (num != 0)
 			{
-				throw new DebugException(string.Format(MsSqlSR.DebuggerError_NativeMethodCall, "CreateStreamOnHGlobal", num), SJXs.vJ7u);
+				throw new DebugException(string.Format(MsSqlSR.DebuggerError_NativeMethodCall, "CreateStreamOnHGlobal", num), SpecialHelpKeywords.DebuggerRequirements);
 			}
 			object debugObject;
 			Guid interfaceId = typeof(IHostDebugServerInstance).GUID;
@@ -125,13 +127,13 @@ namespace FJX6
 			}
 			if (num != 0)
 			{
-				throw new DebugException(string.Format(MsSqlSR.DebuggerError_NativeMethodCall, "CoUnmarshalInterface", num), SJXs.vJ7u);
+				throw new DebugException(string.Format(MsSqlSR.DebuggerError_NativeMethodCall, "CoUnmarshalInterface", num), SpecialHelpKeywords.DebuggerRequirements);
 			}
 			WriteTrace("ServerDebugger retrieved. DebugServerObject: NotNull - {0}; Is IHostDebugServerInstance - {1}", debugObject != null, debugObject is IHostDebugServerInstance);
 			return (IHostDebugServerInstance)debugObject;
 		}
 
-		private void SubscribeEvents(MJ7H debugger, bool subscribe)
+		private void SubscribeEvents(SqlDebugSessionManager debugger, bool subscribe)
 		{
 			if (debugger == null)
 			{
@@ -139,15 +141,15 @@ namespace FJX6
 			}
 			if (subscribe)
 			{
-				debugger.LJBx(OnProviderBreak);
-				debugger.YJB8(OnProviderError);
-				debugger.DJBg(OnProviderStackFramePushed);
+				debugger.DebugSessionBreak += OnProviderBreak;
+				debugger.DebugError += OnProviderError;
+				debugger.StackFramePushed += OnProviderStackFramePushed;
 			}
 			else
 			{
-				debugger.jJBU(OnProviderBreak);
-				debugger.WJBl(OnProviderError);
-				debugger.vJBZ(OnProviderStackFramePushed);
+				debugger.DebugSessionBreak -= OnProviderBreak;
+				debugger.DebugError -= OnProviderError;
+				debugger.StackFramePushed -= OnProviderStackFramePushed;
 			}
 		}
 
@@ -171,7 +173,7 @@ namespace FJX6
 			base.BeforeStatementExecute(statementInfo);
 			if (providerDebugger != null)
 			{
-				providerDebugger.JJ7O(statementInfo);
+				providerDebugger.SetStatementInfo(statementInfo);
 			}
 		}
 
@@ -180,7 +182,7 @@ namespace FJX6
 			base.AfterStatementExecute(statementInfo);
 			if (providerDebugger != null)
 			{
-				providerDebugger.JJ7O(null);
+				providerDebugger.SetStatementInfo(null);
 			}
 		}
 
@@ -201,7 +203,7 @@ namespace FJX6
 				catch (Exception ex)
 				{
 					Tracer.WriteException(ex);
-					throw new DebugException(MsSqlSR.UnableAttachDebugger, ex, SJXs.vJ7u);
+					throw new DebugException(MsSqlSR.UnableAttachDebugger, ex, SpecialHelpKeywords.DebuggerRequirements);
 				}
 			}
 		}
@@ -214,9 +216,9 @@ namespace FJX6
 				// InvalidCastException. Only the candidate whose id equals it is kept; all others
 				// are disposed, and the list is cleared either way.
 				short sPID = (short)target;
-				foreach (MJ7H item in debuggers)
+				foreach (SqlDebugSessionManager item in debuggers)
 				{
-					if (item.MJBI() != sPID)
+					if (item.SessionId != sPID)
 					{
 						item.Dispose();
 						continue;
@@ -228,7 +230,7 @@ namespace FJX6
 				// Attaching fails when no candidate from OnMatch matched the requested id.
 				if (providerDebugger == null)
 				{
-					throw new DebugException(MsSqlSR.UnableAttachDebugger, SJXs.vJ7u);
+					throw new DebugException(MsSqlSR.UnableAttachDebugger, SpecialHelpKeywords.DebuggerRequirements);
 				}
 			}
 		}
@@ -238,7 +240,7 @@ namespace FJX6
 		/// </summary>
 		public override void CauseBreak()
 		{
-			providerDebugger.xJ74();
+			providerDebugger.Break();
 		}
 
 		/// <summary>
@@ -275,7 +277,7 @@ namespace FJX6
 			int num = 0;
 			string text = null;
 			bool isVisible = true;
-			if (symbol.SymbolType == DebugSymbolType.String)
+			if (symbol.SymbolType == DebugSymbolType.Text)
 			{
 				// For string symbols, the length is counted in UTF-16 characters. System types are
 				// hidden unless they fall in the CLR or Other category.
@@ -310,7 +312,7 @@ namespace FJX6
 					num = array.Length;
 				}
 			}
-			YJjc data = new YJjc(symbol, num);
+			SqlServerDebugSymbol data = new SqlServerDebugSymbol(symbol, num);
 			return new DebugVariable(symbol.Name, text, symbol.TypeName, data, isVisible);
 		}
 
@@ -318,9 +320,9 @@ namespace FJX6
 		/// Only string symbols can be written back. For any other type this returns null, and the
 		/// set request is silently skipped.
 		/// </summary>
-		private SafeHGlobalHandle AllocateValue(YJjc symbolData, string value)
+		private SafeHGlobalHandle AllocateValue(SqlServerDebugSymbol symbolData, string value)
 		{
-			if (symbolData.vJjH() == DebugSymbolType.String)
+			if (symbolData.SymbolType == DebugSymbolType.Text)
 			{
 				return (SafeHGlobalHandle)Marshal.StringToHGlobalUni(value);
 			}
@@ -331,7 +333,7 @@ namespace FJX6
 		{
 			lock (syncObject)
 			{
-				providerDebugger.yJ7e(stepKind);
+				providerDebugger.Continue(stepKind);
 			}
 		}
 
@@ -348,7 +350,7 @@ namespace FJX6
 			lock (syncObject)
 			{
 				List<DebugVariable> list = new List<DebugVariable>();
-				IList<DebugSymbol> list2 = providerDebugger.IJ7L(frameIndex);
+				IList<DebugSymbol> list2 = providerDebugger.GetSymbols(frameIndex);
 				if (list2 != null)
 				{
 					foreach (DebugSymbol item in list2)
@@ -366,17 +368,17 @@ namespace FJX6
 			lock (syncObject)
 			{
 				Guard.ArgumentNotNull(variable, "variable");
-				YJjc yJjc = (YJjc)variable.Data;
+				SqlServerDebugSymbol yJjc = (SqlServerDebugSymbol)variable.Data;
 				using SafeHGlobalHandle safeHGlobalHandle = AllocateValue(yJjc, value);
 				if (safeHGlobalHandle != null)
 				{
 					DebugSymbol symbol = default(DebugSymbol);
-					symbol.Name = yJjc.WJj2();
-					symbol.Properties = yJjc.VJjm();
-					symbol.TypeName = yJjc.OJjO();
-					symbol.SymbolType = yJjc.vJjH();
+					symbol.Name = yJjc.Name;
+					symbol.Properties = yJjc.Properties;
+					symbol.TypeName = yJjc.TypeName;
+					symbol.SymbolType = yJjc.SymbolType;
 					symbol.Value = (IntPtr)safeHGlobalHandle;
-					providerDebugger.EJ7a(symbol, frameIndex);
+					providerDebugger.SetSymbol(symbol, frameIndex);
 				}
 			}
 		}
@@ -385,7 +387,7 @@ namespace FJX6
 		{
 			if (providerDebugger != null)
 			{
-				providerDebugger.AJ7K(breakpoint);
+				providerDebugger.AddBreakpoint(breakpoint);
 			}
 		}
 
@@ -393,7 +395,7 @@ namespace FJX6
 		{
 			if (providerDebugger != null)
 			{
-				providerDebugger.qJ7M(breakpoint);
+				providerDebugger.RemoveBreakpoint(breakpoint);
 			}
 		}
 
@@ -403,7 +405,7 @@ namespace FJX6
 			{
 				return point;
 			}
-			return providerDebugger.UJ7X(point, ProcedureText);
+			return providerDebugger.ValidateBreakpointPosition(point, ProcedureText);
 		}
 
 		/// <summary>
@@ -416,7 +418,7 @@ namespace FJX6
 			{
 				if (this.machineName == machineName && this.pid == pid && providerDebugger == null)
 				{
-					MJ7H item = new MJ7H((IHostDebug)DebugObject, command, context);
+					SqlDebugSessionManager item = new SqlDebugSessionManager((IHostDebug)DebugObject, command, context);
 					debuggers.Add(item);
 					DoubleProxyDebugObject = item;
 				}

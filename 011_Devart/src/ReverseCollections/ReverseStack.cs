@@ -1,3 +1,4 @@
+using TraceItem = Devart.SytaTor.Debugger.SqlServer.CallStackFrame;
 using System;
 using System.Collections;
 using System.Collections.Generic;

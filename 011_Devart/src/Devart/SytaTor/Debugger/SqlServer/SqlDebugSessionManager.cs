@@ -1,3 +1,4 @@
+using CallStack = ReverseCollections.ReverseStack;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -114,7 +115,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 
 		private CallStackFrame GetFrame(int index)
 		{
-			return this.callStack.GetAt(index);
+			return this.callStack.GetItem(index);
 		}
 
 		private CallStackFrame FindFrame(IBreakpoint breakpoint)
@@ -440,7 +441,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 		/// </summary>
 		private CallStackFrame MatchFrame(int index, object stackFrame, out DebugSpan span)
 		{
-			CallStackFrame frame = (index < this.callStack.GetCount()) ? this.callStack.GetAt(index) : null;
+			CallStackFrame frame = (index < this.callStack.GetCount()) ? this.callStack.GetItem(index) : null;
 			if (stackFrame is DebugStackFrameScript)
 			{
 				DebugStackFrameScript debugStackFrameScript = (DebugStackFrameScript)stackFrame;
