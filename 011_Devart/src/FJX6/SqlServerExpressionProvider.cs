@@ -39,22 +39,22 @@ namespace FJX6
 				dictionary[text] = value;
 				if (value != null)
 				{
-					YJjc yJjc = (YJjc)value.Data;
+					Devart.SytaTor.Debugger.SqlServer.SqlServerDebugSymbol yJjc = (Devart.SytaTor.Debugger.SqlServer.SqlServerDebugSymbol)value.Data;
 					if (stringBuilder.Length > 0)
 					{
 						stringBuilder.AppendLine();
 					}
-					string text2 = yJjc.OJjO();
+					string text2 = yJjc.TypeName;
 					// A length is appended only for sizable types whose value is longer than 1
 					// character. The declared size is preferred, and the value length is used when
 					// the size is 0. For example, the value "abc" with size 0 gives varchar(3).
-					if (dataTypeHelper.IsInCategory(yJjc.OJjO(), "SizableCategory") && value.Value.Length > 1)
+					if (dataTypeHelper.IsInCategory(yJjc.TypeName, "SizableCategory") && value.Value.Length > 1)
 					{
-						text2 = text2 + "(" + ((yJjc.OJjN() > 0) ? yJjc.OJjN() : value.Value.Length) + ")";
+						text2 = text2 + "(" + ((yJjc.SymbolSize > 0) ? yJjc.SymbolSize : value.Value.Length) + ")";
 					}
 					stringBuilder.AppendFormat("DECLARE {0} {1};", value.Name, text2);
 					stringBuilder.AppendLine();
-					string value2 = dataTypeHelper.FormatTypeValue(null, yJjc.OJjO(), value.Value);
+					string value2 = dataTypeHelper.FormatTypeValue(null, yJjc.TypeName, value.Value);
 					stringBuilder.AppendFormat("SET {0} = {1};", value.Name, value2);
 				}
 			}
