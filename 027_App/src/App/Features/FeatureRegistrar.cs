@@ -24,6 +24,7 @@ namespace App.Features
 			c.AddFeature("AdvancedFormatting");
 			c.AddFeature("DevopsSupport");
 			c.AddFeature("Debugger");
+			c.AddFeature("DocumentHistory");
 		}
 	}
 }
