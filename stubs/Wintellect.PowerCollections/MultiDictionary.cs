@@ -1,5 +1,5 @@
 // Stand-in for Wintellect.PowerCollections (not served): MultiDictionary<TKey, TValue>, a dictionary holding
-// several values per key, as the debugger's variable cache (010) uses it, written from that caller.
+// several values per key, as the debugger's variable cache (010) and the object type map (016) use it, written from those callers.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -33,6 +33,11 @@ namespace Wintellect.PowerCollections
     public IEnumerable<TValue> Values
     {
       get { return items.Values.SelectMany(values => values); }
+    }
+
+    public bool ContainsKey(TKey key)
+    {
+      return items.ContainsKey(key);
     }
 
     public void Add(TKey key, TValue value)

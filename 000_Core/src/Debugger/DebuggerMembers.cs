@@ -27,12 +27,6 @@ namespace Devart.SytaTor
     IDataParameterCollection Parameters { get; }
   }
 
-  /// <summary>The name split into its parts, with or without the quotes (010 reads the owner and the name).</summary>
-  public partial interface ISchemaObjectNameConverter
-  {
-    string[] Split(string name, bool unquote);
-  }
-
   /// <summary>The factory of a provider's documents: the editor that opens its objects (010).</summary>
   public interface IDataConnectionFactory
   {

@@ -11,25 +11,10 @@ namespace Devart.SytaTor
   }
 
   /// <summary>
-  /// Helpers of the program as the debugger (010) calls them: the current connection and a type's display name.
+  /// Helpers of the program as the debugger (010) calls them: a type's display name.
   /// </summary>
   public static partial class SytaTorUtils
   {
-    /// <summary>
-    /// The connection of the active document when it works on one; otherwise, when useDefault is set, the
-    /// connection that the connection service holds first (none when it holds none).
-    /// </summary>
-    public static IDataConnection GetCurrentConnection(bool useDefault)
-    {
-      IDataConnectionSupport support = (ServiceManager.Documents?.ActiveDocument as IConnectable)?.ConnectionSupport;
-      if (support != null)
-        return support.DataConnection;
-      if (!useDefault)
-        return null;
-      IDataConnectionService connections = ServiceManager.GetService<IDataConnectionService>();
-      return connections == null || connections.Count == 0 ? null : connections.GetDefaultConnection(Guid.Empty);
-    }
-
     public static string GetStringResourceByType(string objectType)
     {
       return GetStringResourceByType(objectType, true);
@@ -79,27 +64,6 @@ namespace Devart.SytaTor
     {
       IDocumentWindow window = ServiceManager.UIShell.OpenEditor(moniker, "Code", editorFactoryId, null, null, null, true);
       return window?.Document;
-    }
-  }
-}
-
-namespace Devart.Shell.Common
-{
-  public static class DisposableExtensions
-  {
-    /// <summary>Disposes the object when there is one; a failure is traced, not thrown.</summary>
-    public static void TryDispose(this IDisposable disposable)
-    {
-      if (disposable == null)
-        return;
-      try
-      {
-        disposable.Dispose();
-      }
-      catch (Exception ex)
-      {
-        Tracer.WriteException(ex);
-      }
     }
   }
 }

@@ -25,6 +25,7 @@ namespace App.Features
 			c.AddFeature("DevopsSupport");
 			c.AddFeature("Debugger");
 			c.AddFeature("DocumentHistory");
+			c.AddFeature("FindInvalidObjects");
 		}
 	}
 }
