@@ -148,6 +148,7 @@ namespace DevExpress.XtraEditors.Controls
     public ImageComboBoxItem(object value) : this(value?.ToString(), value, -1) { }
     public ImageComboBoxItem(string description, object value) : this(description, value, -1) { }
     public ImageComboBoxItem(string description, int imageIndex) : this(description, null, imageIndex) { }
+    public ImageComboBoxItem(object value, int imageIndex) : this(value?.ToString(), value, imageIndex) { }
     public ImageComboBoxItem(string description, object value, int imageIndex) { Description = description; Value = value; ImageIndex = imageIndex; }
 
     public string Description { get; set; }
@@ -581,6 +582,7 @@ namespace DevExpress.XtraEditors.Repository
 
   public class RepositoryItemImageComboBox : RepositoryItemComboBox
   {
+    public HorzAlignment GlyphAlignment { get; set; }
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new ImageComboBoxEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new ImageComboBoxEdit();
     public RepositoryItemImageComboBox() { }
@@ -646,6 +648,7 @@ namespace DevExpress.XtraEditors.Repository
 
   public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
   {
+    public bool ValidateOnEnterKey { get; set; }
     internal override BaseEdit CreateDefaultEditor() => new SpinEdit();
     public decimal MinValue { get; set; }
     public decimal MaxValue { get; set; }
@@ -1266,6 +1269,7 @@ namespace DevExpress.XtraEditors.Mask
 
   public class MaskProperties
   {
+    public bool ShowPlaceHolders { get; set; } = true;
     public string EditMask { get; set; } = string.Empty;
     public bool BeepOnError { get; set; }
     public MaskType MaskType { get; set; }
