@@ -47,6 +47,7 @@ namespace DevExpress.XtraBars
   /// <summary>A command of a bar or menu; each bar or menu shows it through a link.</summary>
   public class BarItem : Component
   {
+    public BarShortcut ItemShortcut { get; set; }
     private string caption = string.Empty;
     private bool enabled = true;
     private BarItemVisibility visibility;
@@ -301,7 +302,7 @@ namespace DevExpress.XtraBars
   }
 
   /// <summary>Owns the bars and items of a form; docks the bars as ToolStrips into its dock controls.</summary>
-  public class BarManager : Component, ISupportInitialize, IDXMenuManager
+  public partial class BarManager : Component, ISupportInitialize, IDXMenuManager
   {
     private Control form;
 

@@ -70,7 +70,6 @@ namespace DevExpress.XtraGrid
     public event ViewOperationEventHandler ViewRemoved;
 
     public ViewCollection Views { get; } = new ViewCollection();
-    public ViewCollection ViewCollection => Views;
     public EditorContainerHelper EditorHelper => editorHelper ?? (editorHelper = CreateHelper());
     private EditorContainerHelper editorHelper;
     public InfoCollection AvailableViews => availableViews;
@@ -295,6 +294,7 @@ namespace DevExpress.XtraGrid.Columns
 
   public class OptionsColumn
   {
+    public bool AllowMove { get; set; } = true;
     public bool AllowEdit { get; set; } = true;
     public bool AllowFocus { get; set; } = true;
     public DefaultBoolean AllowSort { get; set; } = DefaultBoolean.Default;

@@ -106,7 +106,7 @@ namespace Devart.SytaTor.Debugger
 				result.ObjectFullName = s[1];
 				result.UnitType = DebugUtils.GetUnitType(result.ObjectType);
 				result.Namespace = DebugUtils.GetNamespace(result.ObjectType);
-				string[] pn = nameConverter.Split(result.ObjectFullName, true);
+				string[] pn = nameConverter.Split(result.ObjectFullName, true, false);
 				// With two or more parts the first is the owner and the second the name; a single
 				// part is the name alone, with no owner.
 				if (pn.Length > 1)
