@@ -161,6 +161,9 @@ namespace Devart.Shell
         module.Setup();
         modules.Add(module);
       }
+      // Then each module adds its commands to the command service, once every module's services are registered.
+      foreach (IModule module in modules)
+        module.InitializeCommands();
     }
 
     /// <summary>
