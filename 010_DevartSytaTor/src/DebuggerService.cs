@@ -191,7 +191,8 @@ namespace Devart.SytaTor
 
                 DebuggerInfo debuggerInfo = new DebuggerInfo(debuggerId)
                                                               {
-                                                                  Type = export.Type,
+                                                                  // Type.GetType (CreateDebugger) finds a plug-in's type by its name with its assembly.
+                                                                  Type = export.Type + ", " + export.Assembly,
                                                                   CanBreak = canBreak,
                                                                   CustomEngine = customEngine,
                                                                   CompileObject = compileObject,

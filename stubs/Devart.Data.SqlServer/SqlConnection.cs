@@ -1,15 +1,16 @@
 // Stand-in for Devart.Data.SqlServer (the maker's SQL Server provider, not served): the connection, written
-// from the callers in 007 and 011. It hands the work on to System.Data.SqlClient; the server's errors come
-// back as this provider's SqlException and messages as its InfoMessage, and a command whose error leaves the
-// connection closed raises ConnectionLost.
+// from the callers in 007 and 011, as the program's connection extension (000_Core). It hands the work on to
+// System.Data.SqlClient; the server's errors come back as this provider's SqlException and messages as its
+// InfoMessage, and a command whose error leaves the connection closed raises ConnectionLost.
 using System.Data;
 using System.Data.Common;
 using Devart.Common;
+using Devart.SytaTor.Data;
 using Client = System.Data.SqlClient;
 
 namespace Devart.Data.SqlServer
 {
-  public class SqlConnection : DbConnection
+  public class SqlConnection : DbConnection, IDbConnectionExtension
   {
     private string connectionString = string.Empty;
     private SqlInfoMessageEventHandler infoMessage;
@@ -30,6 +31,11 @@ namespace Devart.Data.SqlServer
 
     /// <summary>The transaction begun on this connection, while it is pending.</summary>
     internal SqlTransaction PendingTransaction { get; set; }
+
+    /// <summary>Raised with the error when the connection fails to open.</summary>
+    public event DbConnectionErrorEventHandler Error;
+
+    public bool LocalFailover { get; set; }
 
     /// <summary>Raised when a command fails and the error has closed the connection.</summary>
     public event ConnectionLostEventHandler ConnectionLost;
@@ -85,7 +91,9 @@ namespace Devart.Data.SqlServer
       }
       catch (Client.SqlException e)
       {
-        throw new SqlException(e);
+        SqlException error = new SqlException(e);
+        Error?.Invoke(this, new DbConnectionErrorEventArgs(error));
+        throw error;
       }
     }
 

@@ -16,7 +16,7 @@ namespace FJX6
 	{
 		protected override ITargetSession CreateTargetSession(DebugContext context)
 		{
-			return new sJjo(context, base.Utils);
+			return new SqlDebugging.SqlDebugSession(context, base.Utils);
 		}
 
 		protected override IDebugSession CreateDebugSession(DebugContext context)

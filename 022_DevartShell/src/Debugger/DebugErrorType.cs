@@ -10,6 +10,8 @@ namespace Devart.Shell.Debugger
         Info = Information,
         Generic = General,
         Fatal = Critical,
+        // A debugger's start that failed for a reason it doesn't name: the service shows it and ends the session.
+        Unknown = Critical,
         Database = 4,
         Debug = 5,
         Debuggee = 6,
@@ -17,7 +19,6 @@ namespace Devart.Shell.Debugger
         Internal = 8,
         Invalid = 9,
         NotSupported = 10,
-        Process = 11,
-        Unknown = 12
+        Process = 11
     }
 }

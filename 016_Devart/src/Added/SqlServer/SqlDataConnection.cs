@@ -249,7 +249,7 @@ namespace Devart.SytaTor.SqlServer
       throw new NotSupportedException();
     }
 
-    public IDbObjectManager DbObjectManager => throw new NotSupportedException();
+    public IDbObjectManager DbObjectManager { get; } = new DbObjectManager();
 
     public IDataConnectionFactory Factory => throw new NotSupportedException();
 

@@ -14,6 +14,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 			builder.RegisterSingletone<FJX6.SqlServerExpressionProvider, IExpressionProvider>();
 			builder.RegisterSingletone<Devart.SytaTor.Debugger.Debugger, IDebugger>();
 			builder.Register<SqlServerDebugContext, IDebugContext>();
+			builder.RegisterSingletone<SqlDataTypeHelper, IDataTypeHelper>();
 		}
 	}
 }

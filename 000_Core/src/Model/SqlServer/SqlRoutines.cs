@@ -1,0 +1,83 @@
+using System;
+using System.Data;
+using Devart.Shell;
+
+namespace Devart.SytaTor.DbObjects.SqlServer
+{
+  /// <summary>
+  /// A SQL Server stored procedure by its schema and name on a connection, as the debugger (011) runs it and the
+  /// summaries (007) show it. Its text and parameters are read from the server by the provider's describer (007).
+  /// </summary>
+  public partial class SqlProcedure : IDbProcedure
+  {
+    public SqlProcedure(IDataConnectionSupport connectionSupport, string schemaName, string name)
+    {
+      ConnectionSupport = connectionSupport;
+      SchemaName = schemaName;
+      Name = name;
+    }
+
+    public string ObjectType => "Procedure";
+    public string Name { get; }
+    public string SchemaName { get; }
+    public string Owner => SchemaName;
+    public string FullName => SchemaName + "." + Name;
+    public string NameWithSchema => FullName;
+    public bool IsSystem { get; set; }
+    public IDbObject OwnerObject => null;
+    public IDataConnectionSupport ConnectionSupport { get; }
+    public IServerInformation ServerInformation => ConnectionSupport.ServerInformation;
+    public DbObjectState ObjectState { get; set; }
+
+    /// <summary>Created WITH ENCRYPTION: the server keeps no readable text of it.</summary>
+    public bool IsEncrypted { get; set; }
+
+    /// <summary>The parameters with the values last given to them, once described.</summary>
+    public IDataParameterCollection Parameters { get; set; }
+
+    /// <summary>The quoted name that calls it (a stored-procedure command), or EXEC with that name.</summary>
+    public string GetCommandText(CommandType commandType)
+    {
+      string name = "[" + SchemaName.Replace("]", "]]") + "].[" + Name.Replace("]", "]]") + "]";
+      return commandType == CommandType.StoredProcedure ? name : "EXEC " + name;
+    }
+
+    public string GetDdlText() => throw new NotSupportedException();
+    public string GetAlterText() => throw new NotSupportedException();
+    public string GetDropText() => throw new NotSupportedException();
+    public void Describe(bool full, IAsyncOperation operation = null) => throw new NotSupportedException();
+    public void PartialDescribe(bool full, params string[] groups) => throw new NotSupportedException();
+    public IDbObject CloneTo(IDbObject owner) => throw new NotSupportedException();
+  }
+
+  /// <summary>A SQL Server function, with the members the debugger (011) and the summaries (007) read.</summary>
+  public abstract partial class SqlFunction
+  {
+    public abstract string FullName { get; }
+
+    /// <summary>The server's type code: FN scalar, IF inline table, TF table, FS/FT/AF from an assembly (CLR).</summary>
+    public string FunctionType { get; set; }
+  }
+
+  /// <summary>What the debugger may run of a routine; a null routine (the other kind, cast with as) may not.</summary>
+  public static class SqlObjectExtensions
+  {
+    /// <summary>A procedure is debugged in its text, which an encrypted one doesn't give.</summary>
+    public static bool CanDebug(this SqlProcedure procedure)
+    {
+      return procedure != null && !procedure.IsEncrypted;
+    }
+
+    /// <summary>A function written in T-SQL (not from an assembly) can be run under the debugger.</summary>
+    public static bool CanLaunchDebug(this SqlFunction function)
+    {
+      return function != null && (function.FunctionType == "FN" || function.FunctionType == "IF" || function.FunctionType == "TF");
+    }
+
+    /// <summary>A function returning one value (T-SQL or CLR), not a table.</summary>
+    public static bool IsScalar(this SqlFunction function)
+    {
+      return function != null && (function.FunctionType == "FN" || function.FunctionType == "FS");
+    }
+  }
+}
