@@ -1,2 +1,0 @@
--- SQL Server 2014: run after the 2012 tables (and before the 2016 ones); its catalog adds no table that
--- the backup reader reads.

@@ -1,1 +1,0 @@
--- The views of full metadata (dependencies): none in this plainest form.

@@ -1,1 +1,0 @@
--- The views that need the attached resources: none in this plainest form.
