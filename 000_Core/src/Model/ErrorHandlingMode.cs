@@ -20,6 +20,7 @@ namespace Devart.SytaTor
     PromptUser,
     AbortAll,
     Ignore_All,
-    ContinueOnErrors
+    ContinueOnErrors,
+    RaiseError
   }
 }

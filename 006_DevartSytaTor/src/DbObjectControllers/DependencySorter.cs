@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Devart.SytaTor.DbObjects;
-using Devart.SytaTor.DbObjectModels.Controllers;
 using Devart.SytaTor.Repository.Obsolete;
 using Devart.Shell;
-using Devart.SytaTor.Data.Interfaces;
 
 namespace Devart.SytaTor.DbObjectControllers
 {

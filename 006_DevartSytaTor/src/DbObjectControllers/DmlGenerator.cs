@@ -7,9 +7,6 @@ using System.Text;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.SytaTor.DbObjects;
-using Devart.SytaTor.Interfaces;
-using Devart.SytaTor.Resources;
-using Devart.SytaTor.Utils;
 using OutputProvider=Devart.SytaTor.DbObjectControllers.OutputProvider;
 
 namespace Devart.SytaTor.DbObjectControllers

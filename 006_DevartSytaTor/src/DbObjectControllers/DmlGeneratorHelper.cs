@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Devart.SytaTor.DbObjects;
-using Devart.SytaTor.Resources;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 
 namespace Devart.SytaTor.DbObjectControllers

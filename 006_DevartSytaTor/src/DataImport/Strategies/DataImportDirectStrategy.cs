@@ -6,6 +6,7 @@ using Devart.SytaTor.DbObjectControllers;
 using Devart.Shell;
 using Devart.Shell.Common;
 using Devart.Shell.Common.AsyncOperation;
+using Devart.SytaTor.Data;
 
 namespace Devart.SytaTor.DataImport.Strategies
 {

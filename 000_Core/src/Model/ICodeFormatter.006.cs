@@ -1,0 +1,8 @@
+namespace Devart.SytaTor
+{
+  public partial interface ICodeFormatter
+  {
+    /// <summary>The text laid out by the formatter's settings (the DML and DDL generators of 006 run their scripts through it).</summary>
+    string FormatText(string text);
+  }
+}
