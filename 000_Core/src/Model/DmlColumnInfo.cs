@@ -34,7 +34,7 @@ namespace Devart.SytaTor
 
     public int ColumnIndex { get; set; }
 
-    public int ColumnLength { get; set; }
+    public int? ColumnLength { get; set; }
 
     public int ColumnPrecision { get; set; }
 

@@ -14,13 +14,13 @@ namespace Devart.SytaTor.DbObjects
       Scale = scale;
     }
 
-    public string Name { get; }
+    public string Name { get; set; }
 
-    public int Length { get; }
+    public int Length { get; set; }
 
-    public int Precision { get; }
+    public int Precision { get; set; }
 
-    public int Scale { get; }
+    public int Scale { get; set; }
 
     public abstract bool IsString { get; }
 

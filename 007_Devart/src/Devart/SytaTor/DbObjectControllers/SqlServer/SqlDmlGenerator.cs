@@ -1,10 +1,8 @@
 using Devart.SytaTor;
 using Devart.SytaTor.Compare;
-using Devart.SytaTor.Compare.Cache;
 using Devart.SytaTor.DbObjectControllers;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DbObjects.SqlServer;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Microsoft.SqlServer.Types;

@@ -1,0 +1,13 @@
+using System;
+
+namespace Devart.SytaTor
+{
+  public partial interface IProviderTypesMap
+  {
+    /// <summary>Gives <paramref name="destination"/> the provider's type for values of <paramref name="type"/>.</summary>
+    void SetType(IDbColumnType destination, Type type, int length, int precision, int scale);
+
+    /// <summary>The provider's column type for values of <paramref name="type"/>.</summary>
+    IDbColumnType TypeToColumnType(Type type);
+  }
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace Devart.SytaTor.SqlServer
+{
+  /// <summary>
+  /// SQL Server's rules for object names: a name is a regular identifier (a letter, _, @ or # first, then letters,
+  /// digits, _, @, # and $) or is delimited in brackets, with a closing bracket doubled inside; names of a qualified name
+  /// are joined with dots; names compare without regard to case (the default collation); a string literal doubles its quotes.
+  /// </summary>
+  public class SqlServerNameConverter : ISchemaObjectNameConverter
+  {
+    private static readonly HashSet<string> ReservedWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+    {
+      "ADD", "ALL", "ALTER", "AND", "ANY", "AS", "ASC", "BEGIN", "BETWEEN", "BY", "CASE", "CHECK", "COLUMN", "CONSTRAINT",
+      "CREATE", "CROSS", "DATABASE", "DEFAULT", "DELETE", "DESC", "DISTINCT", "DROP", "ELSE", "END", "EXEC", "EXISTS",
+      "FOREIGN", "FROM", "FULL", "FUNCTION", "GRANT", "GROUP", "HAVING", "IDENTITY", "IN", "INDEX", "INNER", "INSERT",
+      "INTO", "IS", "JOIN", "KEY", "LEFT", "LIKE", "NOT", "NULL", "OF", "ON", "OR", "ORDER", "OUTER", "PRIMARY",
+      "PROCEDURE", "REFERENCES", "RIGHT", "SCHEMA", "SELECT", "SET", "TABLE", "THEN", "TO", "TOP", "TRIGGER", "UNION",
+      "UNIQUE", "UPDATE", "USE", "USER", "VALUES", "VIEW", "WHEN", "WHERE", "WITH"
+    };
+
+    public string Validate(string name, ValidateOptions options)
+    {
+      if (string.IsNullOrEmpty(name))
+        return name;
+      if ((options & (ValidateOptions.CuttQuotes | ValidateOptions.Unquote | ValidateOptions.UnquoteIdentifier)) != 0)
+        name = Unquote(name);
+      if ((options & (ValidateOptions.AlwaysQuote | ValidateOptions.UseAlways | ValidateOptions.AddBrackets)) != 0)
+        return Quote(Unquote(name));
+      if ((options & (ValidateOptions.AddQuotesIfNeeded | ValidateOptions.QuoteIfNeeded | ValidateOptions.Quote)) != 0 && !IsQuoted(name) && NeedsQuotes(name))
+        return Quote(name);
+      return name;
+    }
+
+    public string NormalizeObjectName(string name)
+    {
+      return Build(Split(name));
+    }
+
+    public string[] Split(string name)
+    {
+      List<string> parts = new List<string>();
+      StringBuilder part = new StringBuilder();
+      bool inBrackets = false;
+      for (int i = 0; i < name.Length; i++)
+      {
+        char c = name[i];
+        if (inBrackets)
+        {
+          if (c == ']' && i + 1 < name.Length && name[i + 1] == ']')
+          {
+            part.Append("]]");
+            i++;
+            continue;
+          }
+          if (c == ']')
+            inBrackets = false;
+          part.Append(c);
+        }
+        else if (c == '[')
+        {
+          inBrackets = true;
+          part.Append(c);
+        }
+        else if (c == '.')
+        {
+          parts.Add(part.ToString());
+          part.Clear();
+        }
+        else
+          part.Append(c);
+      }
+      parts.Add(part.ToString());
+      return parts.ToArray();
+    }
+
+    public string Build(params string[] parts)
+    {
+      return string.Join(".", parts.Where(p => !string.IsNullOrEmpty(p)).Select(p => Validate(p, ValidateOptions.AddQuotesIfNeeded)));
+    }
+
+    public string Build(SchemaObjectNameFormat format, string[] parts)
+    {
+      return Build(parts);
+    }
+
+    public int Compare(string x, string y)
+    {
+      return string.Compare(Unquote(x), Unquote(y), StringComparison.OrdinalIgnoreCase);
+    }
+
+    public int Compare(string x, string y, ValidateOptions options)
+    {
+      return Compare(x, y);
+    }
+
+    public string DoubleStringQuote(string text)
+    {
+      return text?.Replace("'", "''");
+    }
+
+    private static bool IsQuoted(string name)
+    {
+      return name.Length > 1 && (name[0] == '[' && name[name.Length - 1] == ']' || name[0] == '"' && name[name.Length - 1] == '"');
+    }
+
+    private static string Quote(string name)
+    {
+      return "[" + name.Replace("]", "]]") + "]";
+    }
+
+    private static string Unquote(string name)
+    {
+      if (name == null || !IsQuoted(name))
+        return name;
+      string inner = name.Substring(1, name.Length - 2);
+      return name[0] == '[' ? inner.Replace("]]", "]") : inner.Replace("\"\"", "\"");
+    }
+
+    private static bool NeedsQuotes(string name)
+    {
+      if (ReservedWords.Contains(name))
+        return true;
+      char first = name[0];
+      if (!char.IsLetter(first) && first != '_' && first != '@' && first != '#')
+        return true;
+      return name.Any(c => !char.IsLetterOrDigit(c) && c != '_' && c != '@' && c != '#' && c != '$');
+    }
+  }
+}
