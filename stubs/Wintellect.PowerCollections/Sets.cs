@@ -42,5 +42,14 @@ namespace Wintellect.PowerCollections
     {
       return Comparer<T>.Create(comparison);
     }
+
+    /// <summary>The first item that meets the predicate; the type's default when none does.</summary>
+    public static T FindFirstWhere<T>(IEnumerable<T> collection, Predicate<T> predicate)
+    {
+      foreach (T item in collection)
+        if (predicate(item))
+          return item;
+      return default(T);
+    }
   }
 }

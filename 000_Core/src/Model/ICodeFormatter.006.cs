@@ -4,5 +4,8 @@ namespace Devart.SytaTor
   {
     /// <summary>The text laid out by the formatter's settings (the DML and DDL generators of 006 run their scripts through it).</summary>
     string FormatText(string text);
+
+    /// <summary>The text laid out by the formatter, treated as <paramref name="settings"/> say.</summary>
+    string FormatText(string text, CodeFormatterSettings settings);
   }
 }

@@ -4,5 +4,8 @@ namespace Devart.SytaTor
   {
     /// <summary>A property of the server that depends on arguments (the SQL Server DML generator of 007 asks for IsSqlAzure with none).</summary>
     object GetProperty(string name, params object[] args);
+
+    /// <summary>A property of the server as a value of its type (Delimiter, AnsiQuotes ...).</summary>
+    T GetProperty<T>(string name);
   }
 }

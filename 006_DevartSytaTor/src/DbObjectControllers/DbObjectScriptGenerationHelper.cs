@@ -1,6 +1,5 @@
 using Devart.Shell;
 using Devart.SytaTor.Compare;
-using Devart.SytaTor.DbObjectModels;
 
 namespace Devart.SytaTor.DbObjectControllers
 {

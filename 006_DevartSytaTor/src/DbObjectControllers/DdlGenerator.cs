@@ -647,7 +647,7 @@ namespace Devart.SytaTor.DbObjectControllers
         progressValueTotal += collection.Count;
       }
 
-      IDdlCollection ddlCollection = fillCollection ? new DdlCollection() : null;
+      IDdlCollection ddlCollection = fillCollection ? new ObjectInfoCollection() : null;
 
       if (describedObjects == null)
         describedObjects = new List<IDbObject>();

@@ -15,6 +15,9 @@ namespace Devart.SytaTor.DbObjectControllers
 
     IDbDeclarationRepository Repository { get; set; }
 
+    /// <summary>Scripts that must follow an object: the foreign keys of the tables of a cycle, after its last table.</summary>
+    IDictionary<IDependencySortProvider, IList<IObjectInfo>> Appendices { get; }
+
     void Abort();
 
     List<IDependencySortProvider> SortByDependencies(IDictionary<string, IList<IDependencySortProvider>> objectsByTypes);

@@ -22,17 +22,29 @@ namespace Devart.SytaTor.SqlServer
       "UNIQUE", "UPDATE", "USE", "USER", "VALUES", "VIEW", "WHEN", "WHERE", "WITH"
     };
 
+    public string Validate(string name)
+    {
+      return Validate(name, ValidateOptions.NoneValidateOption);
+    }
+
+    /// <summary>
+    /// The name always quoted (AlwaysQuote, AddBrackets), unquoted (CuttQuotes, Unquote: then quoted again only with
+    /// AddQuotesIfNeeded), or else quoted where SQL Server needs it: a reserved word, or a character a regular
+    /// identifier can't hold.
+    /// </summary>
     public string Validate(string name, ValidateOptions options)
     {
       if (string.IsNullOrEmpty(name))
         return name;
-      if ((options & (ValidateOptions.CuttQuotes | ValidateOptions.Unquote | ValidateOptions.UnquoteIdentifier)) != 0)
-        name = Unquote(name);
       if ((options & (ValidateOptions.AlwaysQuote | ValidateOptions.UseAlways | ValidateOptions.AddBrackets)) != 0)
         return Quote(Unquote(name));
-      if ((options & (ValidateOptions.AddQuotesIfNeeded | ValidateOptions.QuoteIfNeeded | ValidateOptions.Quote)) != 0 && !IsQuoted(name) && NeedsQuotes(name))
-        return Quote(name);
-      return name;
+      if ((options & (ValidateOptions.CuttQuotes | ValidateOptions.Unquote | ValidateOptions.UnquoteIdentifier)) != 0)
+      {
+        name = Unquote(name);
+        if ((options & (ValidateOptions.AddQuotesIfNeeded | ValidateOptions.QuoteIfNeeded)) == 0)
+          return name;
+      }
+      return IsQuoted(name) || !NeedsQuotes(name) ? name : Quote(name);
     }
 
     public string NormalizeObjectName(string name)

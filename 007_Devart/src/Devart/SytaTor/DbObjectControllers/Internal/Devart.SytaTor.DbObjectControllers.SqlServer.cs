@@ -1,6 +1,7 @@
 using System;
 using Devart.SytaTor;
 using Devart.Shell;
+using Devart.Common;
 using Devart.SytaTor.DbObjects.SqlServer;
 using System.Collections.Generic;
 using Devart.Shell.Common.Utils;

@@ -95,6 +95,9 @@ namespace Devart.SytaTor.DbObjects.SqlServer
       dataType.Column = this;
     }
 
+    /// <summary>The column is the table's identity (SQL Server's name for an auto-increment column).</summary>
+    public bool IsIdentity => IsAutoIncrement;
+
     public long IdentitySeed { get; set; } = 1;
 
     public long IdentityIncrement { get; set; } = 1;
