@@ -4,13 +4,6 @@ using Devart.Shell.Common.Utils;
 
 namespace Devart.SytaTor.DbObjects
 {
-  /// <summary>Turns a value read from a file or grid into the value a column of a type takes (registered per provider).</summary>
-  public interface IDbValueConverter
-  {
-    /// <summary>False when the value can't be one of the type; nulls pass as they are.</summary>
-    bool Convert(IDbColumnType columnType, object value, out object convertedValue);
-  }
-
   /// <summary>
   /// The conversions a provider's value converter joins to its type names: each turns a value (its own type, or text
   /// written in the invariant culture, binary as 0x hex) into the CLR type of the column, or says it can't.
@@ -130,5 +123,15 @@ namespace Devart.SytaTor.DbObjects
     {
       return MiscUtils.FromHex(text);
     }
+  }
+}
+
+namespace Devart.SytaTor
+{
+  /// <summary>Turns a value read from a file or grid into the value a column of a type takes (registered per provider).</summary>
+  public interface IDbValueConverter
+  {
+    /// <summary>False when the value can't be one of the type; nulls pass as they are.</summary>
+    bool Convert(IDbColumnType columnType, object value, out object convertedValue);
   }
 }
