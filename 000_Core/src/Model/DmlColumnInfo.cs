@@ -36,9 +36,9 @@ namespace Devart.SytaTor
 
     public int? ColumnLength { get; set; }
 
-    public int ColumnPrecision { get; set; }
+    public int? ColumnPrecision { get; set; }
 
-    public int ColumnScale { get; set; }
+    public int? ColumnScale { get; set; }
 
     public string DefaultValue { get; set; }
 

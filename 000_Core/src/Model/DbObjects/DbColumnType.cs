@@ -6,7 +6,7 @@ namespace Devart.SytaTor.DbObjects
   /// </summary>
   public abstract class DbColumnType : IDbColumnType
   {
-    protected DbColumnType(string name, int length = 0, int precision = 0, int scale = 0)
+    protected DbColumnType(string name, int length = 0, int? precision = null, int? scale = null)
     {
       Name = name;
       Length = length;
@@ -16,11 +16,16 @@ namespace Devart.SytaTor.DbObjects
 
     public string Name { get; set; }
 
+    /// <summary>The length (-1: max); precision and scale are null where the type has none.</summary>
     public int Length { get; set; }
 
-    public int Precision { get; set; }
+    public int? Precision { get; set; }
 
-    public int Scale { get; set; }
+    public int? Scale { get; set; }
+
+    int IDbColumnType.Precision => Precision ?? 0;
+
+    int IDbColumnType.Scale => Scale ?? 0;
 
     public abstract bool IsString { get; }
 
@@ -62,7 +67,7 @@ namespace Devart.SytaTor.DbObjects
 
     public virtual bool IsWider(IDbColumnType other)
     {
-      return Length > other.Length || Precision > other.Precision || Scale > other.Scale;
+      return Length > other.Length || (Precision ?? 0) > other.Precision || (Scale ?? 0) > other.Scale;
     }
 
     public static explicit operator string(DbColumnType type)

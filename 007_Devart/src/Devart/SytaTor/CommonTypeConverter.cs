@@ -293,7 +293,7 @@ namespace Devart.SytaTor {
       else if (type == typeof(SqlGuid)) {
         columnType.Name = "uniqueidentifier";
       }
-      else if (type == typeof(SqlChars)) {
+      else if (type == typeof(System.Data.SqlTypes.SqlChars)) {
         columnType.Name = "char";
       }
       else if (type == typeof(SqlMoney)) {

@@ -7,7 +7,6 @@ using Devart.SytaTor;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DbObjects.SqlServer;
 using Devart.SytaTor.SqlServer;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Data.SqlServer.SqlTypes;
 using Devart.Shell.Common.Utils;

@@ -92,6 +92,13 @@ namespace Devart.SytaTor.DbObjects.SqlServer
       return string.Equals(name, "money", StringComparison.OrdinalIgnoreCase) || string.Equals(name, "smallmoney", StringComparison.OrdinalIgnoreCase);
     }
 
+    /// <summary>The name of the provider's type (Devart.Data.SqlServer.SqlType, numbered as SqlDbType): int, nvarchar, sql_variant ...</summary>
+    public static string GetTypeName(Devart.Data.SqlServer.SqlType type)
+    {
+      string name = Enum.IsDefined(typeof(Devart.Data.SqlServer.SqlType), type) ? type.ToString() : ((System.Data.SqlDbType)(int)type).ToString();
+      return name == "Variant" ? "sql_variant" : name.ToLowerInvariant();
+    }
+
     /// <summary>The type a column or parameter names (nvarchar(50), decimal(10,2), varbinary(max) ...).</summary>
     public static SqlColumnType ToSqlColumnType(string typeString)
     {
