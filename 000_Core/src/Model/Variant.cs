@@ -1,23 +1,20 @@
 namespace Devart.SytaTor
 {
-  /// <summary>A sql_variant value (parts 003, 007): the value with the server's number of its base type.</summary>
-  public class Variant
+  /// <summary>
+  /// A sql_variant value (parts 003, 007): the value with the server's number of its base type, and the precision,
+  /// scale, length in bytes and collation that type has.
+  /// </summary>
+  public struct Variant
   {
-    public Variant(object value, int baseType)
-    {
-      Value = value;
-      BaseType = baseType;
-    }
+    public object Value { get; set; }
 
-    public object Value { get; }
+    public byte BaseType { get; set; }
 
-    public int BaseType { get; }
+    public byte Precision { get; set; }
 
-    public int Precision { get; set; }
+    public byte Scale { get; set; }
 
-    public int Scale { get; set; }
-
-    public int MaxLength { get; set; }
+    public short MaxLength { get; set; }
 
     public string Collation { get; set; }
 

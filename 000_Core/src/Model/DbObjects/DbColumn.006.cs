@@ -10,7 +10,9 @@ namespace Devart.SytaTor.DbObjects
       Nullable = true;
     }
 
-    public IDbColumnType DataType { get; set; }
+    public DbColumnType DataType { get; set; }
+
+    IDbColumnType IDbColumn.DataType => DataType;
 
     public string DefaultValue { get; set; }
 
@@ -26,8 +28,8 @@ namespace Devart.SytaTor.DbObjects
 
     public int Length => DataType.Length;
 
-    public int Precision => DataType.Precision;
+    public int? Precision => DataType.Precision;
 
-    public int Scale => DataType.Scale;
+    public int? Scale => DataType.Scale;
   }
 }

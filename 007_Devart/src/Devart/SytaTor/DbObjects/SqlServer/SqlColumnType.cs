@@ -43,6 +43,11 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     public bool IsXml => Key == "xml";
 
+    public bool IsMoney => IsMoneyType(Key);
+
+    /// <summary>float or real, whose values are approximate.</summary>
+    public bool IsApproximateNumeric => IsFloatType(Key);
+
     public override bool IsText => Key == "text" || Key == "ntext";
 
     public override bool IsBinary => Key == "binary" || Key == "varbinary" || Key == "image" || Key == "timestamp" || Key == "rowversion";

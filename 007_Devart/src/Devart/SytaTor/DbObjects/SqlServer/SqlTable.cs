@@ -21,6 +21,9 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     {
     }
 
+    /// <summary>The server tracks the table's changes (ALTER TABLE ... ENABLE CHANGE_TRACKING).</summary>
+    public bool ChangeTracking { get; set; }
+
     public override string NameWithSchema => Names.Build(Quote(SchemaName), Quote(Name));
 
     public override string FullName => Names.Build(Quote(Owner), Quote(SchemaName), Quote(Name));
@@ -98,6 +101,9 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     /// <summary>The column is the table's identity (SQL Server's name for an auto-increment column).</summary>
     public bool IsIdentity => IsAutoIncrement;
 
+    /// <summary>The column's data is kept in FILESTREAM files.</summary>
+    public bool IsFileStream { get; set; }
+
     public long IdentitySeed { get; set; } = 1;
 
     public long IdentityIncrement { get; set; } = 1;
@@ -113,7 +119,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     {
       get
       {
-        StringBuilder text = new StringBuilder(SqlTable.Quote(Name)).Append(' ').Append(((SqlColumnType)DataType).GetTypeString());
+        StringBuilder text = new StringBuilder(SqlTable.Quote(Name)).Append(' ').Append(DataType.GetTypeString());
         if (Collation != null)
           text.Append(" COLLATE ").Append(Collation);
         if (IsAutoIncrement)

@@ -32,4 +32,9 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     int Read(byte[] buffer, int offset, int count);
   }
+
+  /// <summary>The connection of a SQL Server backup file read as a database (025's reader): its CLR values come as bytes.</summary>
+  public interface ISqlBackupConnectionSupport : IDataConnectionSupport
+  {
+  }
 }
