@@ -22,11 +22,6 @@ namespace Devart.SytaTor.SqlServer
       "UNIQUE", "UPDATE", "USE", "USER", "VALUES", "VIEW", "WHEN", "WHERE", "WITH"
     };
 
-    public string Validate(string name)
-    {
-      return Validate(name, ValidateOptions.NoneValidateOption);
-    }
-
     /// <summary>
     /// The name always quoted (AlwaysQuote, AddBrackets), unquoted (CuttQuotes, Unquote: then quoted again only with
     /// AddQuotesIfNeeded), or else quoted where SQL Server needs it: a reserved word, or a character a regular
@@ -53,6 +48,12 @@ namespace Devart.SytaTor.SqlServer
     }
 
     public string[] Split(string name)
+    {
+      return Split(name, false, false);
+    }
+
+    /// <summary>The parts of a dotted name (brackets keep their dots), unquoted when asked, empty parts left out when asked.</summary>
+    public string[] Split(string name, bool unquote, bool removeEmpty)
     {
       List<string> parts = new List<string>();
       StringBuilder part = new StringBuilder();
@@ -86,7 +87,7 @@ namespace Devart.SytaTor.SqlServer
           part.Append(c);
       }
       parts.Add(part.ToString());
-      return parts.ToArray();
+      return parts.Select(p => unquote ? Unquote(p) : p).Where(p => !removeEmpty || p.Length > 0).ToArray();
     }
 
     public string Build(params string[] parts)
