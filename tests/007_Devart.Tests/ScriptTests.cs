@@ -6,6 +6,9 @@ using Devart.SytaTor.DbObjectControllers;
 using Devart.SytaTor.DbObjectControllers.SqlServer;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DbObjects.SqlServer;
+using Devart.Shell.Common.OptionGroup;
+using Devart.SytaTor.DataImport.Strategies;
+using Devart.SytaTor.SqlServer;
 using Xunit;
 using SqlServerScriptBuilder = Devart.SytaTor.DbObjectControllers.Internal.ScriptBuilder;
 using SqlServerDependencySorter = Devart.SytaTor.DbObjectControllers.Internal.DependencySorter;
@@ -98,27 +101,52 @@ namespace Devart.SytaTor.Tests
     }
 
     [Fact]
-    public void ScriptBuilderWritesAnInsertForEachRowItIsGiven()
+    public void ToScriptImportStrategyWritesTheNewTableAndTheRowsItIsGiven()
     {
       var container = SqlServerModel.Container();
       container.Register(typeof(SqlDmlGenerator), typeof(IDmlGenerator));
-      StringWriter output = new StringWriter();
-      SqlServerScriptBuilder builder = new SqlServerScriptBuilder(container) { Output = output };
-
-      builder.BeginScript(ScriptType.Insert, null, false);
-      builder.BeginDmlForObject(DmlType.Insert, new DmlParameters("[dbo].[Customers]") { ObjectColumnsCount = 0 }, Columns(null, null, null, null, null));
-      builder.ProcessDmlValues(new object[] { 1, "O'Brien", DBNull.Value, new DateTime(2024, 1, 31), new byte[] { 1 } });
-      builder.ProcessDmlValues(new object[] { 2, "Smith", "x", new DateTime(2024, 2, 1), new byte[] { 2 } });
-      builder.EndDmlForObject();
-      builder.EndScript();
-
-      Assert.Equal(2, builder.RecordsProcessed);
-      Assert.Equal(new[]
+      container.Register(typeof(SqlServerScriptBuilder), typeof(IScriptBuilder), "ScriptBuilder");
+      string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".sql");
+      SimpleOptionGroup options = new SimpleOptionGroup();
+      options.AddOption("SynchronizeType", SynchronizeType.SaveToFile);
+      options.AddOption("SynchronizationFileName", file);
+      options.AddOption("AddTimestampToSynchronizationFileName", false);
+      options.AddOption("ExecuteAsSingleTransaction", false);
+      SqlTable customers = new SqlTable("Customers", "Shop");
+      customers.AddColumn("Id", new SqlColumnType("int"), nullable: false);
+      customers.AddColumn("Name", new SqlColumnType("nvarchar", 50));
+      customers.AddColumn("Note", new SqlColumnType("nvarchar", 50));
+      customers.AddColumn("Created", new SqlColumnType("datetime"));
+      customers.AddColumn("Data", new SqlColumnType("varbinary", 16));
+      customers.ConnectionSupport = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop");
+      customers.ObjectState = DbObjectState.Inserted;
+      try
       {
-        "INSERT [dbo].[Customers](Id, Name, Note, Created, Data) VALUES (1, N'O''Brien', NULL, '2024-01-31 00:00:00.000', 0x01)",
-        "INSERT [dbo].[Customers](Id, Name, Note, Created, Data) VALUES (2, N'Smith', N'x', '2024-02-01 00:00:00.000', 0x02)",
-        "GO"
-      }, output.ToString().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries));
+        using (SqlServerDataImportFileStrategy strategy = new SqlServerDataImportFileStrategy(container))
+        {
+          strategy.Initialize(options, null, null, true);
+          strategy.BeginScript(customers);
+          strategy.BeginDmlForObject(DmlType.Insert, new DmlParameters("[dbo].[Customers]") { ObjectColumnsCount = 0 }, Columns(null, null, null, null, null));
+          strategy.ProcessDmlValues(new object[] { 1, "O'Brien", DBNull.Value, new DateTime(2024, 1, 31), new byte[] { 1 } });
+          strategy.ProcessDmlValues(new object[] { 2, "Smith", "x", new DateTime(2024, 2, 1), new byte[] { 2 } });
+          strategy.EndDmlForObject();
+          strategy.Commit();
+          strategy.EndScript();
+          Assert.Equal(2, strategy.ImportedRecordsCount);
+        }
+        string[] lines = File.ReadAllLines(file);
+        Func<string, int> line = text => Array.IndexOf(lines, text);
+        Assert.True(line("-- Database: Shop") >= 0);
+        Assert.True(line("CREATE TABLE [dbo].[Customers] (") > line("-- Database: Shop"));
+        int first = line("INSERT [dbo].[Customers](Id, Name, Note, Created, Data) VALUES (1, N'O''Brien', NULL, '2024-01-31 00:00:00.000', 0x01)");
+        Assert.True(first > line("CREATE TABLE [dbo].[Customers] ("));
+        Assert.Equal(first + 1, line("INSERT [dbo].[Customers](Id, Name, Note, Created, Data) VALUES (2, N'Smith', N'x', '2024-02-01 00:00:00.000', 0x02)"));
+        Assert.True(line("SET NOEXEC OFF") > first);
+      }
+      finally
+      {
+        File.Delete(file);
+      }
     }
   }
 }
