@@ -2,17 +2,17 @@ using System.Collections.Generic;
 
 namespace Devart.SytaTor
 {
-  /// <summary>A table's foreign key (parts 003, 006): its columns and the table and columns they reference.</summary>
-  public partial interface IDbForeignKey : IDbObject
+  /// <summary>A foreign key among a table's constraints: its columns and the table and columns it references.</summary>
+  public partial interface IDbForeignKey
   {
-    IList<string> Columns { get; }
+    IList<IDbColumn> Columns { get; }
 
-    string ReferencedTableName { get; }
-
-    string ReferencedTableSchema { get; }
+    IList<string> ReferencedColumns { get; }
 
     string ReferencedTableDatabase { get; }
 
-    IList<string> ReferencedColumns { get; }
+    string ReferencedTableSchema { get; }
+
+    string ReferencedTableName { get; }
   }
 }

@@ -1,10 +1,11 @@
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// A sql_variant value (parts 003, 007): the value with the server's number of its base type, and the precision,
-  /// scale, length in bytes and collation that type has.
+  /// A value of a sql_variant column (parts 003, 007): the value with the server's number of its base type, and the
+  /// precision, scale, length in bytes and collation that type has. A struct, as 007 fills one from default(Variant).
+  /// Partial: a part adds what else it reads.
   /// </summary>
-  public struct Variant
+  public partial struct Variant
   {
     public object Value { get; set; }
 

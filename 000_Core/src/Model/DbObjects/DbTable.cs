@@ -50,7 +50,7 @@ namespace Devart.SytaTor.DbObjects
       OwnerObject = table;
     }
 
-    public IList<string> Columns { get; } = new List<string>();
+    public IList<IDbColumn> Columns { get; } = new List<IDbColumn>();
 
     public string ReferencedTableName { get; set; }
 

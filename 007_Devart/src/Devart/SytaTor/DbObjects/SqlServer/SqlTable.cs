@@ -206,7 +206,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
       ReferencedTableSchema = referencedTable.SchemaName;
       ReferencedTableDatabase = referencedTable.Owner;
       foreach (string column in columns)
-        Columns.Add(column);
+        Columns.Add(table.Columns.First(c => SqlTable.Names.Compare(c.Name, column) == 0));
       foreach (string column in referencedColumns)
         ReferencedColumns.Add(column);
     }
@@ -218,7 +218,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     public override string FullName => Table.FullName + "." + SqlTable.Quote(Name);
 
     public string Definition => string.Format(CultureInfo.InvariantCulture, "CONSTRAINT {0} FOREIGN KEY ({1}) REFERENCES {2} ({3})", SqlTable.Quote(Name),
-      string.Join(", ", Columns.Select(SqlTable.Quote)), SqlTable.Names.Build(SqlTable.Quote(ReferencedTableSchema), SqlTable.Quote(ReferencedTableName)),
+      string.Join(", ", Columns.Select(c => SqlTable.Quote(c.Name))), SqlTable.Names.Build(SqlTable.Quote(ReferencedTableSchema), SqlTable.Quote(ReferencedTableName)),
       string.Join(", ", ReferencedColumns.Select(SqlTable.Quote)));
 
     public override string GetDdlText(IOptionGroup options)
