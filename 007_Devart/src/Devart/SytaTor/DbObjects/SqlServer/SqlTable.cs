@@ -76,6 +76,18 @@ namespace Devart.SytaTor.DbObjects.SqlServer
       return script.ToString();
     }
 
+    /// <summary>ALTER TABLE ... ADD the constraint of its table.</summary>
+    internal static string AddConstraint(SqlConstraint constraint)
+    {
+      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} ADD {1}", constraint.OwnerObject.NameWithSchema, constraint.Definition);
+    }
+
+    /// <summary>ALTER TABLE ... DROP CONSTRAINT of its table.</summary>
+    internal static string DropConstraint(SqlConstraint constraint)
+    {
+      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} DROP CONSTRAINT {1}", constraint.OwnerObject.NameWithSchema, Quote(constraint.Name));
+    }
+
     private static IDbObject Find(System.Collections.IEnumerable objects, string name)
     {
       return objects.OfType<IDbObject>().FirstOrDefault(o => Names.Compare(o.Name, name) == 0);
@@ -182,12 +194,12 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     public override string GetDdlText(IOptionGroup options)
     {
-      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} ADD {1}", Table.NameWithSchema, Definition);
+      return SqlTable.AddConstraint(this);
     }
 
     public override string GetDropText(IOptionGroup options)
     {
-      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} DROP CONSTRAINT {1}", Table.NameWithSchema, SqlTable.Quote(Name));
+      return SqlTable.DropConstraint(this);
     }
 
     public override string GetAlterText(IDbObject existing, IOptionGroup options)
@@ -223,12 +235,12 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     public override string GetDdlText(IOptionGroup options)
     {
-      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} ADD {1}", Table.NameWithSchema, Definition);
+      return SqlTable.AddConstraint(this);
     }
 
     public override string GetDropText(IOptionGroup options)
     {
-      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} DROP CONSTRAINT {1}", Table.NameWithSchema, SqlTable.Quote(Name));
+      return SqlTable.DropConstraint(this);
     }
 
     public override string GetAlterText(IDbObject existing, IOptionGroup options)
