@@ -15,8 +15,6 @@ namespace Devart.SytaTor.DbObjects
 
     IDbCommandExtension Command { get; set; }
 
-    IOptionGroup Options { get; set; }
-
     string DatabaseName { get; set; }
 
     string GroupName { get; set; }
@@ -26,8 +24,6 @@ namespace Devart.SytaTor.DbObjects
     bool CriteraContainsAllDatabaseObjects { get; set; }
 
     bool CacheObjects { get; set; }
-
-    bool ForceRefresh { get; set; }
 
     TextCache TextCache { get; set; }
 
@@ -40,8 +36,6 @@ namespace Devart.SytaTor.DbObjects
     event EventHandler<DescribeProgressEventArgs> Progress;
 
     event EventHandler<DbObjectErrorEventArgs> Error;
-
-    void DescribeSingleObject(IDbObject dbObject);
   }
 
   /// <summary>An object whose groups the describer reads (a database, a connection; parts 006, 017, 020).</summary>

@@ -659,7 +659,7 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 		{
 			// Resolves the column type from the value's CLR type, then formats the value again
 			// with a cloned column, so the shared column info is not changed.
-			IProviderTypesMap providerTypesMap = Devart.Shell.IocContainerExtentions.Resolve<IProviderTypesMap>(ServiceManager.GetContainer(SytaTor.Constants.SqlProviderId), parameters.ServerInformation);
+			IProviderTypesMap providerTypesMap = Devart.Shell.IocContainerExtentions.Resolve<IProviderTypesMap>(ServiceManager.GetContainer(Devart.Shell.Constants.SqlProviderId), parameters.ServerInformation);
 			SqlColumnType sqlColumnType = new SqlColumnType();
 			Type type = val.GetType();
 			providerTypesMap.SetType(sqlColumnType, type, 0, 0, 0);
