@@ -1,0 +1,13 @@
+using System.Linq;
+
+namespace Devart.SytaTor
+{
+  public static partial class SytaTorUtils
+  {
+    /// <summary>An object's name as one line of a script comment: line breaks become spaces, the ends are trimmed.</summary>
+    public static string TrimObjectName(string name)
+    {
+      return name == null ? null : new string(name.Select(c => c == '\r' || c == '\n' ? ' ' : c).ToArray()).Trim();
+    }
+  }
+}
