@@ -6,18 +6,14 @@ cd "$(dirname "$0")"
 dotnet build All.slnx -c Release -nologo -v q
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 export MONO_IOMAP=all
-# One X server for all test assemblies (the tests open windows), on a display number no other run is likely to take.
+# One X server for all test assemblies (the tests open windows); Xvfb picks a free display itself and writes its
+# number once it is ready.
 if [ -z "${DISPLAY:-}" ]; then
-  n=$((100 + $$ % 800))
-  while :; do
-    while [ -e /tmp/.X$n-lock ]; do n=$((n + 1)); done
-    Xvfb :$n -nolisten tcp -screen 0 1280x1024x24 >/dev/null 2>&1 & xvfb=$!
-    for _ in $(seq 50); do { [ -e /tmp/.X11-unix/X$n ] || ! kill -0 $xvfb 2>/dev/null; } && break; sleep 0.1; done
-    kill -0 $xvfb 2>/dev/null && break   # another run took the number first: try the next
-    n=$((n + 1))
-  done
-  trap 'kill $xvfb 2>/dev/null' EXIT
-  export DISPLAY=:$n
+  displayfile=$(mktemp)
+  Xvfb -displayfd 9 -nolisten tcp -screen 0 1280x1024x24 9>"$displayfile" >/dev/null 2>&1 & xvfb=$!
+  trap 'kill $xvfb 2>/dev/null; rm -f "$displayfile"' EXIT
+  for _ in $(seq 100); do [ -s "$displayfile" ] && break; sleep 0.1; done
+  export DISPLAY=:$(tr -d '[:space:]' < "$displayfile")
 fi
 passed=0; failed=0
 for dll in tests/*/bin/Release/net48/*.Tests.dll; do
