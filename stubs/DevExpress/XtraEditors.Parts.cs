@@ -659,6 +659,7 @@ namespace DevExpress.XtraEditors.Repository
     public object ValueGrayed { get; set; }
     public HorzAlignment GlyphAlignment { get; set; }
     public bool AutoWidth { get; set; }
+    public int RadioGroupIndex { get; set; } = -1;
 
     public CheckState GetStateByValue(object value) => GetStateByValue(value, AllowGrayed);
 

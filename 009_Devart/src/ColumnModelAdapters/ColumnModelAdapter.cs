@@ -30,7 +30,7 @@ namespace ColumnModelAdapters
                 var type = ((ITypedObjectModel)(IColumnModel)model).DataType;
                 if (type.Object == null)
                 {
-                    return this.converter.Build(SchemaObjectNameFormat.TypeNameDatabaseQualified, GetTypeNameParts(type));
+                    return this.converter.Build(SchemaObjectNameFormat.TypeNameDatabaseQualified, System.Linq.Enumerable.ToArray(GetTypeNameParts(type)));
                 }
                 else
                 {

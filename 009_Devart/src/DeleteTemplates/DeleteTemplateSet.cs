@@ -29,7 +29,7 @@ namespace DeleteTemplates
             // RawSql values use SqlTextRenderer, so a template can write $procedure; format="id"$
             // to get the quoted form.
             this.group.RegisterRenderer(typeof(RawSql), new Renderers.SqlTextRenderer(this.nameConverter));
-            this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.DbObjectModels.TableModel), new S5cEmKbpYmSNo03s65.ifunPy1uthEjcUaCfv());
+            this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.DbObjectModels.TableModel), new S5cEmKbpYmSNo03s65.TableModelAdapter());
             this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.IColumnModel), new ColumnModelAdapters.ColumnModelAdapter(this.nameConverter));
 
             if (errorProvider != null)
@@ -53,6 +53,9 @@ namespace DeleteTemplates
             // Each call creates a fresh instance, so a later ForTable replaces the earlier one.
             this.procedureTemplate = this.group.CreateStringTemplate(this.group.RawGetTemplate("/procedure"));
             this.procedureTemplate.Add("table", ((IDbObjectModel)table).Name);
+            this.scriptTemplate = this.group.CreateStringTemplate(this.group.RawGetTemplate("/script"));
+            this.scriptTemplate.Add("schema", new RawSql(table.Owner(this.nameConverter)));
+            this.scriptTemplate.Add("table", new RawSql(table.ValidName(this.nameConverter)));
 
             return this;
         }

@@ -27,7 +27,7 @@ namespace SelectTemplates
             this.nameConverter = nameConverter;
             this.group = new TemplateGroup('$', '$');
             this.group.RegisterRenderer(typeof(RawSql), new Renderers.SqlTextRenderer(this.nameConverter));
-            this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.DbObjectModels.TableModel), new S5cEmKbpYmSNo03s65.ifunPy1uthEjcUaCfv());
+            this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.DbObjectModels.TableModel), new S5cEmKbpYmSNo03s65.TableModelAdapter());
             this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.IColumnModel), new ColumnModelAdapters.ColumnModelAdapter(this.nameConverter));
 
             if (errorProvider != null)
@@ -49,6 +49,9 @@ namespace SelectTemplates
         {
             this.procedureTemplate = this.group.CreateStringTemplate(this.group.RawGetTemplate("/procedure"));
             this.procedureTemplate.Add("table", ((IDbObjectModel)table).Name);
+            this.scriptTemplate = this.group.CreateStringTemplate(this.group.RawGetTemplate("/script"));
+            this.scriptTemplate.Add("schema", new RawSql(table.Owner(this.nameConverter)));
+            this.scriptTemplate.Add("table", new RawSql(table.ValidName(this.nameConverter)));
 
             return this;
         }

@@ -1,6 +1,5 @@
 using Devart.SytaTor.DbObjectModels.Controllers;
 using Devart.SytaTor.DbObjectModels.Controllers.Crud;
-using Devart.SytaTor.DbObjectModels.Tools;
 using System;
 using System.Collections.Generic;
 using Devart.Shell;

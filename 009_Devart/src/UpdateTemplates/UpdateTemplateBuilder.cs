@@ -67,12 +67,12 @@ namespace UpdateTemplates
 
             // Attribute names listed here are the only ones the user's procedure template can
             // reference; adding one here requires setting it in RenderScript.
-            templateGroup.DefineTemplate("script", options.ProcedureTemplate, "schema", "procedure", "parameters", "assignments", "table", "columns", "where", "select");
-            templateGroup.DefineTemplate("procedure", options.ProcedureNameTemplate, "table");
-            templateGroup.DefineTemplate("parameters", parameterTemplate, "columns");
-            templateGroup.DefineTemplate("assignments", assignmentTemplate, "columns");
-            templateGroup.DefineTemplate("columns", columnTemplate, "columns");
-            templateGroup.DefineTemplate("where", whereTemplate, "columns");
+            templateGroup.DefineTemplate("script", options.ProcedureTemplate, new[] { "schema", "procedure", "parameters", "assignments", "table", "columns", "where", "select" });
+            templateGroup.DefineTemplate("procedure", options.ProcedureNameTemplate, new[] { "table" });
+            templateGroup.DefineTemplate("parameters", parameterTemplate, new[] { "columns" });
+            templateGroup.DefineTemplate("assignments", assignmentTemplate, new[] { "columns" });
+            templateGroup.DefineTemplate("columns", columnTemplate, new[] { "columns" });
+            templateGroup.DefineTemplate("where", whereTemplate, new[] { "columns" });
         }
 
         /// <summary>
@@ -83,6 +83,9 @@ namespace UpdateTemplates
         {
             this.procedure = templateGroup.CreateStringTemplate(templateGroup.RawGetTemplate("/procedure"));
             this.procedure.Add("table", table.Name);
+            this.main = templateGroup.CreateStringTemplate(templateGroup.RawGetTemplate("/script"));
+            this.main.Add("schema", new RawSql(table.Owner(schemaObjectNameConverter)));
+            this.main.Add("table", new RawSql(table.ValidName(schemaObjectNameConverter)));
             return this;
         }
 

@@ -7,7 +7,7 @@ namespace Devart.Shell.LanguageService
   /// <summary>
   /// Parsed source behind a code editor: its text buffer, parse results and colorizer.
   /// </summary>
-  public interface ICodeSource
+  public partial interface ICodeSource
   {
     /// <summary>Set by the editor when its text changes; the source is parsed again when it is set.</summary>
     bool IsDirty { get; set; }

@@ -2,7 +2,6 @@ using System;
 using Antlr4.StringTemplate;
 using Antlr4.StringTemplate.Misc;
 using Devart.SytaTor.DbObjectModels;
-using Devart.SytaTor.Languages;
 
 namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 {

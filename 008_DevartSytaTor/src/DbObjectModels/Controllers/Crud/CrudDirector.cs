@@ -1,3 +1,4 @@
+using Devart.Common;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -59,8 +59,8 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 			{
 				if (this.codeEditor == null)
 				{
-					this.codeEditor = Extensions.CreateCrudCodeEditor(this.container);
-					this.codeEditor.InitializeAsinnerControl(this.panel);
+					this.codeEditor = TemplateEditorHelper.CreateEditor(this.container);
+					TemplateEditorHelper.ConfigureEditor(this.codeEditor, this.panel);
 				}
 				return this.codeEditor;
 			}

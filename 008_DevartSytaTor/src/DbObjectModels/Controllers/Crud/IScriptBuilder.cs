@@ -1,8 +1,6 @@
 using Devart.SytaTor.DbObjectModels.Controllers.Crud;
 using Devart.SytaTor.DbObjectModels.Controllers;
-using Devart.SytaTor.Utils;
 using Table = Devart.SytaTor.ITableModel;
-using Devart.SytaTor.DatabaseObjects;
 
 namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 {

@@ -24,7 +24,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 			for (int i = 0; i < array.Length; i++)
 			{
 				TemplateErrorInfo templateErrorInfo = array[i];
-				if (templateErrorInfo.HasColumn())
+				if (templateErrorInfo.HasPosition)
 				{
 					stringBuilder.AppendFormat("Error on {0}. {1}. Line: {2} Column: {3}", new object[]
 					{
@@ -50,7 +50,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 		{
 			// A fresh error context per call keeps errors from earlier validations out of the
 			// result.
-			VisualStudioErrorContext visualStudioErrorListener = new VisualStudioErrorContext();
+			TemplateErrorProvider visualStudioErrorListener = new TemplateErrorProvider();
 			if (templateValidator.Validate(options, visualStudioErrorListener))
 			{
 				errorInfo = null;

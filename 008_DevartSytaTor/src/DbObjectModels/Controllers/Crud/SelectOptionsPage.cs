@@ -135,7 +135,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
             string message;
             // Validates a throwaway SelectOptions holding only the two templates, so the edited
             // group is untouched when validation fails.
-            bool result = CrudOptionsPage.ValidateTemplates(new SelectOptions
+            bool result = OptionsController.IsValidOptions(new SelectOptions
             {
                 ProcedureNameTemplate = txeProdecureNameTemplate.Text,
                 ProcedureTemplate = ProcedureTemplateEditor.Text

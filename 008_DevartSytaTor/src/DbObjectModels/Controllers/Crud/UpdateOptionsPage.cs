@@ -84,8 +84,8 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 			{
 				if (m_editor == null)
 				{
-					m_editor = m_container.CreateSqlEditor();
-					m_editor.SetHost(panel);
+					m_editor = TemplateEditorHelper.CreateEditor(m_container);
+					TemplateEditorHelper.ConfigureEditor(m_editor, panel);
 				}
 
 				return m_editor;
@@ -144,7 +144,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 				ProcedureNameTemplate = txeProdecureNameTemplate.Text,
 				ProcedureTemplate = CodeEditor.Text
 			};
-			if (options.Validate(TemplateValidator, out msg))
+			if (OptionsController.IsValidOptions(options, TemplateValidator, out msg))
 				return true;
 			ServiceManager.Messages.ShowError(FindForm(), msg.ToString());
 			return false;

@@ -78,7 +78,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
       _options.IncludeDeleteProcedure = cheIncludeDeleteProcedure.Checked;
       // The alphabetical box is never read; the stored order comes only from the ordinal box, so
       // the two must stay in the same radio group.
-      _options.ColumnsOrder = ceByOrdinalNumber.Checked ? ColumnsOrder.Original : ColumnsOrder.Alphabetical;
+      _options.ColumnsOrder = ceByOrdinalNumber.Checked ? ColumnsOrder.Original : ColumnsOrder.Alphabetically;
 
       ServiceManager.Options.FinishEditGroup("CRUD", true);
     }

@@ -64,8 +64,8 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
       {
         if (_procedureEditor == null)
         {
-          _procedureEditor = CodeEditorHelper.CreateSqlCodeEditor(_container);
-          CodeEditorHelper.SetEditorBorder(_procedureEditor, panel);
+          _procedureEditor = TemplateEditorHelper.CreateEditor(_container);
+          TemplateEditorHelper.ConfigureEditor(_procedureEditor, panel);
         }
         return _procedureEditor;
       }
@@ -132,7 +132,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
         ProcedureNameTemplate = txeProdecureNameTemplate.Text,
         ProcedureTemplate = ProcedureEditor.Text
       };
-      if (!CrudProcedureSetting.CheckNameAndTemplate(insertOptions, TemplateValidator, out errorMessage))
+      if (!OptionsController.IsValidOptions(insertOptions, TemplateValidator, out errorMessage))
       {
         ServiceManager.Messages.ShowError(FindForm(), errorMessage.ToString());
         // Returning false keeps the page open with the error shown instead of applying invalid

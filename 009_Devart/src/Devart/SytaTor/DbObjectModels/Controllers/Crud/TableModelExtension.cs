@@ -67,9 +67,9 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
                         && (pair.Second.GeneratedAsRow == TemporalColumnType.None))).Select(pair => pair.First);
             switch (order)
             {
-                case ColumnsOrder.AsAdded:
+                case ColumnsOrder.Original:
                     return responce;
-                case ColumnsOrder.ByName:
+                case ColumnsOrder.Alphabetically:
                     return OrderByName(responce);
             }
             // This is reached only for an order value other than AsAdded or ByName.
@@ -84,9 +84,9 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
                         && (pair.Second.GeneratedAsRow == TemporalColumnType.None))).Select(pair => pair.First);
             switch (order)
             {
-                case ColumnsOrder.AsAdded:
+                case ColumnsOrder.Original:
                     return responce;
-                case ColumnsOrder.ByName:
+                case ColumnsOrder.Alphabetically:
                     return OrderByName(responce);
             }
             throw new System.InvalidOperationException("Unknown the order of columns.");
@@ -99,9 +99,9 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
             IEnumerable<IColumnModel> responce = model.Columns.Select(column => new { First = column, Second = ((SqlColumnModel)(column)) }).Where(pair => (pair.Second.GeneratedAsRow == TemporalColumnType.None)).Select(pair => pair.First);
             switch (order)
             {
-                case ColumnsOrder.AsAdded:
+                case ColumnsOrder.Original:
                     return responce;
-                case ColumnsOrder.ByName:
+                case ColumnsOrder.Alphabetically:
                     return OrderByName(responce);
             }
             throw new System.InvalidOperationException("Unknown the order of columns.");

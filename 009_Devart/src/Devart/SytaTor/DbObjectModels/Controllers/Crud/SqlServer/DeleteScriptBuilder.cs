@@ -19,5 +19,13 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud.SqlServer
             this.options = options;
             this.templates = new DeleteTemplateSet(this.options, container.Resolve<ISchemaObjectNameConverter>(), null);
         }
+
+        /// <summary>Deletes the row by the key's parameters (all columns' without a key).</summary>
+        public string Build(TableModel model)
+        {
+            ColumnsOrder order = this.options.ColumnsOrder;
+            var keys = model.HasPrimaryKey() ? model.GetPrimaryKeyColumns(order) : model.GetColumns(order);
+            return this.templates.ForTable(model).WithParameters(keys).WithWhere(keys).ToString();
+        }
     }
 }

@@ -19,5 +19,14 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud.SqlServer
             this.options = options;
             this.templates = new SelectTemplateSet(options, container.Resolve<ISchemaObjectNameConverter>(), null);
         }
+
+        /// <summary>Selects every column by the key's parameters (all columns' without a key).</summary>
+        public string Build(TableModel model)
+        {
+            ColumnsOrder order = this.options.ColumnsOrder;
+            var keys = model.HasPrimaryKey() ? model.GetPrimaryKeyColumns(order) : model.GetColumns(order);
+            return this.templates.ForTable(model).WithParameters(keys).WithColumns(model.GetColumns(order))
+                .WithWhere(keys, this.options.ReturnAllData).ToString();
+        }
     }
 }

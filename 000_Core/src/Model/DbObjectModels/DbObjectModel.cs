@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+
+namespace Devart.SytaTor.DbObjectModels
+{
+  /// <summary>
+  /// The base of the object models (parts 008, 015, 016): a named object of a kind, from a location, inside its parent
+  /// reference, with its properties, references and members.
+  /// </summary>
+  public class DbObjectModel : IDbObjectModel
+  {
+    public DbObjectModel(ObjectModelName name, DbObjectType type, ILocation location)
+    {
+      ModelName = name;
+      Type = type;
+      Location = location;
+    }
+
+    public ObjectModelName ModelName { get; }
+
+    public string Name => ModelName.Name;
+
+    public DbObjectType Type { get; }
+
+    public ILocation Location { get; }
+
+    public IDbObjectReference Parent { get; set; }
+
+    public DbObjectProperties Properties { get; } = new DbObjectProperties();
+
+    public IList<IDbObjectReference> References { get; } = new List<IDbObjectReference>();
+
+    public IDictionary<DbObjectType, IList<IDbObjectModel>> Members { get; } = new Dictionary<DbObjectType, IList<IDbObjectModel>>();
+
+    public override string ToString() => Name;
+  }
+}

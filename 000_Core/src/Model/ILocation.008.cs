@@ -1,0 +1,15 @@
+namespace Devart.SytaTor
+{
+  /// <summary>Where a model's objects come from (part 008: a snapshot file): its moniker (a path ...) and kind.</summary>
+  public partial interface ILocation
+  {
+    string Moniker { get; }
+
+    LocationType Type { get; }
+  }
+
+  public enum LocationType
+  {
+    File
+  }
+}

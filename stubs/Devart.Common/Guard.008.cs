@@ -1,0 +1,22 @@
+// Stand-in for Devart.Common (not served): the argument checks that the CRUD engine and the snapshot writer (part 008) call.
+using System;
+
+namespace Devart.Common
+{
+  public static partial class Guard
+  {
+    public static void ArgumentNotNull<T>(T value, string name)
+    {
+      if (value == null)
+        throw new ArgumentNullException(name);
+    }
+
+    public static void ArgumentNotNullOrEmpty(string value, string name)
+    {
+      if (value == null)
+        throw new ArgumentNullException(name);
+      if (value.Length == 0)
+        throw new ArgumentException("The value can't be empty.", name);
+    }
+  }
+}
