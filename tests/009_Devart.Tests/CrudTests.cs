@@ -43,7 +43,8 @@ namespace Devart.SytaTor.Crud.Tests
     {
       return new SqlColumnModel(new ObjectModelName(null) { Name = name }, null)
       {
-        DataType = new DbObjectReference { Name = type, Type = DbObjectType.FromString("DataType") },
+        // A system type is known as an object of its own, written as it is named.
+        DataType = new DbObjectReference { Object = new DbObjectModel(new ObjectModelName(null) { Name = type }, DbObjectType.FromString("DataType"), null) },
         IsPrimary = primary,
         IsAutoIncrement = identity
       };
@@ -73,17 +74,17 @@ namespace Devart.SytaTor.Crud.Tests
     {
       string script = Normalize(Build(Customer()));
 
-      Assert.StartsWith("USE Shop;\nGO\n", script);
+      Assert.StartsWith("USE [Shop];\nGO\n\nIF OBJECT_ID('dbo.usp_Customer_Select') IS NOT NULL", script);
       Assert.Contains("CREATE PROC dbo.usp_Customer_Select\n    @Id int\nAS", script);
-      Assert.Contains("SELECT Id, Name, Note \n    FROM   dbo.Customer\n    WHERE  Id = @Id", script.Replace("Note\n", "Note \n"));
-      Assert.Contains("CREATE PROC dbo.usp_Customer_Insert \n    @Name nvarchar(50),\n    @Note nvarchar(max)\nAS", script.Replace("Insert\n", "Insert \n"));
-      Assert.Contains("INSERT INTO dbo.Customer (Name, Note)\n    SELECT @Name, @Note", script);
+      Assert.Contains("SELECT Id, Name, Note\n    FROM   dbo.Customer\n    WHERE  Id = @Id\n", script);
+      // The identity is left out of the insert and the new row found by SCOPE_IDENTITY(), in a commented-out block.
+      Assert.Contains("CREATE PROC dbo.usp_Customer_Insert\n    @Name nvarchar(50),\n    @Note nvarchar(max)\nAS", script);
+      Assert.Contains("INSERT INTO dbo.Customer (Name, Note)\n    SELECT @Name, @Note\n\n    /*\n", script);
       Assert.Contains("WHERE  Id = SCOPE_IDENTITY()", script);
-      Assert.Contains("/*\n    -- Begin Return row code block", script);
-      Assert.Contains("UPDATE dbo.Customer\n    SET    Name = @Name, Note = @Note\n    WHERE  Id = @Id", script);
-      Assert.Contains("@Id int,\n@Name nvarchar(50),\n@Note nvarchar(max)\nAS", script);
-      Assert.Contains("DELETE\n    FROM   dbo.Customer\n    WHERE  Id = @Id", script);
-      Assert.Contains("IF OBJECT_ID('dbo.usp_Customer_Delete') IS NOT NULL", script);
+      Assert.Contains("CREATE PROC dbo.usp_Customer_Update\n@Id int,\n@Name nvarchar(50),\n@Note nvarchar(max)\nAS", script);
+      Assert.Contains("UPDATE dbo.Customer\n    SET    Name = @Name, Note = @Note\n    WHERE  Id = @Id\n\n    /*\n", script);
+      Assert.Contains("CREATE PROC dbo.usp_Customer_Delete\n@Id int\nAS", script);
+      Assert.Contains("DELETE\n    FROM   dbo.Customer\n    WHERE  Id = @Id\n", script);
 
       var options = (CrudOptions)ServiceManager.Options.GetOptionGroup("CRUD");
       options.SelectOptions.ProcedureNameTemplate = "sel_$table$";
@@ -94,7 +95,7 @@ namespace Devart.SytaTor.Crud.Tests
 
       Assert.Contains("CREATE PROC dbo.sel_Customer", script);
       Assert.Contains("WHERE  (Id = @Id OR @Id IS NULL)", script);
-      Assert.DoesNotContain("/*\n    -- Begin Return row code block\n\n    SELECT Name", script);
+      Assert.Contains("SELECT @Name, @Note\n\n    -- Begin Return row code block", script);
       Assert.Contains(SqlCompleteSR.CrudDeleteProcedureExcluded, script);
       Assert.DoesNotContain("usp_Customer_Delete", script);
     }
@@ -131,7 +132,7 @@ namespace Devart.SytaTor.Crud.Tests
     {
       string path = Path.Combine(folder, "shop.snap");
       var connection = new SnapshotObjectSourceConnection(ServiceManager.Container, path, Guid.Empty);
-      var mapper = (ISnapshotMapper)ServiceManager.Container.Resolve<IObjectMapper>("SnapshotMapper", connection);
+      var mapper = (ISnapshotMapper)ServiceManager.Container.Resolve<IObjectMapper>("SnapshotMapper", ServiceManager.Container, connection);
       TableModel customer = Customer();
       TableModel order = Customer("Order");
       order.References.Add(new DbObjectReference

@@ -168,8 +168,10 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 			IScriptBuilder result;
 			try
 			{
+				// The container hands arguments on by position: the builders take the container first.
 				result = this.container.Resolve<IScriptBuilder>(serviceName, new object[]
 				{
+					this.container,
 					options
 				});
 			}
