@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 using Devart.Shell;
+using Devart.Shell.Tests;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.Controllers.Crud;
 using Devart.SytaTor.DbObjectModels.SqlServer;
