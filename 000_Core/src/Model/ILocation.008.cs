@@ -10,6 +10,8 @@ namespace Devart.SytaTor
 
   public enum LocationType
   {
-    File
+    Server,
+    File,
+    Script
   }
 }

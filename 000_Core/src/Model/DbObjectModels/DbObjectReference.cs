@@ -25,7 +25,9 @@ namespace Devart.SytaTor.DbObjectModels
 
     public IDbObjectReference Parent { get; set; }
 
-    public IDbObjectModel Object { get; set; }
+    public DbObjectModel Object { get; set; }
+
+    public ILocation Location { get; set; }
 
     public override string ToString() => Object != null ? Object.ToString() : Name;
   }

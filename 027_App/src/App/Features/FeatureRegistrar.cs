@@ -23,6 +23,8 @@ namespace App.Features
 			c.AddFeature("FormatterCmd");
 			c.AddFeature("AdvancedFormatting");
 			c.AddFeature("DevopsSupport");
+			c.AddFeature("DocumentHistory");
+			c.AddFeature("FindInvalidObjects");
 		}
 	}
 }
