@@ -661,6 +661,11 @@ namespace DevExpress.XtraEditors
     protected override void OnEditValueChanged()
     {
       base.OnEditValueChanged();
+      // Check edits of one radio group (RadioGroupIndex 0 or more) beside each other: checking one unchecks the others.
+      if (Checked && Properties.RadioGroupIndex >= 0 && Parent != null)
+        foreach (CheckEdit other in Parent.Controls.OfType<CheckEdit>())
+          if (other != this && other.Properties.RadioGroupIndex == Properties.RadioGroupIndex)
+            other.Checked = false;
       CheckedChanged?.Invoke(this, EventArgs.Empty);
       CheckStateChanged?.Invoke(this, EventArgs.Empty);
       Properties.RaiseCheckedChanged(EventArgs.Empty);

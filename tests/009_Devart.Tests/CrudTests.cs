@@ -3,10 +3,12 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
+using DevExpress.XtraEditors;
 using Devart.Shell;
 using Devart.Shell.Tests;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.Controllers.Crud;
+using Devart.SytaTor.DbObjectModels.Controllers.Crud.SqlServer;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Repository;
 using Devart.SytaTor.Snapshot;
@@ -99,6 +101,30 @@ namespace Devart.SytaTor.Crud.Tests
       Assert.Contains("SELECT @Name, @Note\n\n    -- Begin Return row code block", script);
       Assert.Contains(SqlCompleteSR.CrudDeleteProcedureExcluded, script);
       Assert.DoesNotContain("usp_Customer_Delete", script);
+    }
+
+    [Fact]
+    public void TheGeneralPageChoosesTheProceduresAndTheColumnOrder()
+    {
+      using (var page = new SqlServerCrudAddinOptionsPage())
+      {
+        page.LoadToControls();
+        var byOrdinalNumber = (CheckEdit)page.Controls.Find("ceByOrdinalNumber", true).Single();
+        Assert.True(byOrdinalNumber.Checked);
+        ((CheckEdit)page.Controls.Find("ceAlphabetically", true).Single()).Checked = true;
+        Assert.False(byOrdinalNumber.Checked);
+        ((CheckEdit)page.Controls.Find("cheIncludeSelectProcedure", true).Single()).Checked = false;
+        page.ApplyChanges();
+      }
+
+      Assert.Equal(ColumnsOrder.Alphabetically, ((CrudOptions)ServiceManager.Options.GetOptionGroup("CRUD")).ColumnsOrder);
+      TableModel customer = Customer();
+      customer.Columns.Add(Column("Age", "int"));
+      string script = Normalize(Build(customer));
+      Assert.Contains(SqlCompleteSR.CrudSelectProcedureExcluded, script);
+      Assert.DoesNotContain("usp_Customer_Select", script);
+      Assert.Contains("INSERT INTO dbo.Customer (Age, Name, Note)", script);
+      Assert.Contains("@Age int,\n@Id int,\n@Name nvarchar(50),\n@Note nvarchar(max)\nAS", script);
     }
 
     [Fact]
