@@ -29,11 +29,16 @@ namespace Devart.SytaTor.Crud.Tests
 
     public CrudTests()
     {
+      GrantCrudFeature();
+      Directory.CreateDirectory(folder);
+    }
+
+    private static void GrantCrudFeature()
+    {
       ((IFeaturesContainer)ServiceManager.Features).AddFeature("CRUD");
       ((IService)ServiceManager.Options).Unload();
       ((IService)ServiceManager.Options).Load();
       ServiceManager.Container.Register<SqlServerNameConverter, ISchemaObjectNameConverter>();
-      Directory.CreateDirectory(folder);
     }
 
     public void Dispose()
@@ -117,6 +122,9 @@ namespace Devart.SytaTor.Crud.Tests
         page.ApplyChanges();
       }
 
+      // The choice is kept in the user's settings and read again at the next start.
+      shell.Restart();
+      GrantCrudFeature();
       Assert.Equal(ColumnsOrder.Alphabetically, ((CrudOptions)ServiceManager.Options.GetOptionGroup("CRUD")).ColumnsOrder);
       TableModel customer = Customer();
       customer.Columns.Add(Column("Age", "int"));
