@@ -46,7 +46,7 @@ namespace Devart.SytaTor
         /// A single dialog instance is reused for every restart question, so FinishDebug can close
         /// it while it is shown.
         /// </summary>
-        private readonly RestartDebugSessionForm m_restartDebugSessionTaskPageBox = new RestartDebugSessionForm();
+        private readonly CodeChangesForm m_restartDebugSessionTaskPageBox = new CodeChangesForm();
 
         private DebugTarget m_initialDebugTarget;
         private IDebugger m_debugger;
@@ -54,7 +54,7 @@ namespace Devart.SytaTor
 
         private IList<IStackFrame> m_callStack;
 
-        private DebugErrorChecker m_dbgr;
+        private DebugService m_dbgr;
         private IBreakpoint m_initBreakpoint;
 
         private bool m_terminatedByDisconnect;
@@ -178,7 +178,7 @@ namespace Devart.SytaTor
         private void FindDebuggers()
         {
             IMefService mefService = ServiceManager.GetService<IMefService>();
-            List<IExportDefinition> exports = mefService.GetExports<IDebugger>();
+            IEnumerable<IExportDefinition> exports = mefService.GetExports<IDebugger>();
             
             foreach (var export in exports)
             {
@@ -564,7 +564,7 @@ namespace Devart.SytaTor
             if (m_terminatedByDisconnect || !ShowOutputParams(debugContext))
                 return;
 
-            var args = e as DebugExecutedEventArgs;
+            var args = e as DebugTargetSessionFinishedEventArgs;
             if (args != null && args.Command != null && args.DbObject != null &&
                 HasParameters(args.Command, false, args.DbObject.ObjectType == "Procedure"))
             {
@@ -703,7 +703,7 @@ namespace Devart.SytaTor
         {
             // The session is ended with an abort if the check failed, the context was cleared in
             // the meantime, or the start itself failed or was cancelled.
-            if (!m_dbgr.CheckSucceeded() || DebugContext == null || !StartDebugSession())
+            if (!m_dbgr.IsSucceeded || DebugContext == null || !StartDebugSession())
                 SendTerminationSiganl(true);
         }
 
@@ -998,7 +998,7 @@ namespace Devart.SytaTor
             if (m_terminatedByDisconnect)
                 return;
             
-            DebugExecuteEventArgs args = e as DebugExecuteEventArgs;
+            DebugTargetSessionPreparingEventArgs args = e as DebugTargetSessionPreparingEventArgs;
             if (args != null && args.Command != null && HasParameters(args.Command, true, true))
             {
                 var parControl =
@@ -1302,7 +1302,7 @@ namespace Devart.SytaTor
                     // the check failed; every other target starts at once.
                     if (info.CustomEngine || (info.CompileObject && ((DebugContext)DebugContext).DbObject != null))
                     {
-                        m_dbgr.CheckErrors(info, DebugContext);
+                        m_dbgr.Run(info, DebugContext);
                     }
                     else
                     {
@@ -1526,7 +1526,7 @@ namespace Devart.SytaTor
         public void Load()
         {
             // create helpers
-            m_dbgr = new DebugErrorChecker();
+            m_dbgr = new DebugService();
             FindDebuggers();
 
             // subscribe service to events

@@ -77,6 +77,8 @@ namespace DevExpress.XtraEditors
 
     public BaseEdit() { }
 
+    public ToolTipController ToolTipController { get; set; }
+
     public event EventHandler EditValueChanged;
     public event ChangingEventHandler EditValueChanging;
 
@@ -98,7 +100,7 @@ namespace DevExpress.XtraEditors
       return item;
     }
 
-    internal virtual RepositoryItem CreateDefaultProperties() => new RepositoryItem();
+    protected internal virtual RepositoryItem CreateDefaultProperties() => new RepositoryItem();
 
     private int editValueChangedLock;
 
@@ -246,11 +248,14 @@ namespace DevExpress.XtraEditors
       Size = new Size(100, 20);
     }
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemTextEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemTextEdit();
 
     public new RepositoryItemTextEdit Properties => (RepositoryItemTextEdit)base.Properties;
 
     public MaskBox MaskBox => maskBox;
+
+    /// <summary>The view info under its inner name, as callers read it by reflection.</summary>
+    internal TextEditViewInfo EditViewInfo => ViewInfo;
 
     /// <summary>The view info, with the mask box where the hosted TextBox is.</summary>
     public new TextEditViewInfo ViewInfo
@@ -279,7 +284,14 @@ namespace DevExpress.XtraEditors
 
     internal override void UpdateDisplay()
     {
-      maskBox.Text = Properties.GetDisplayText(EditValue);
+      UpdateMaskBoxDisplayText();
+      UpdateMaskBoxProperties(false);
+    }
+
+    protected virtual void UpdateMaskBoxDisplayText() => maskBox.Text = Properties.GetDisplayText(EditValue);
+
+    protected virtual void UpdateMaskBoxProperties(bool always)
+    {
       maskBox.ReadOnly = Properties.ReadOnly;
       maskBox.MaxLength = Properties.MaxLength > 0 ? Properties.MaxLength : 32767;
       maskBox.UseSystemPasswordChar = Properties.UseSystemPasswordChar;
@@ -314,13 +326,15 @@ namespace DevExpress.XtraEditors
     public event ButtonPressedEventHandler ButtonClick;
     public event ButtonPressedEventHandler ButtonPressed;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemButtonEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemButtonEdit();
     public new RepositoryItemButtonEdit Properties => (RepositoryItemButtonEdit)base.Properties;
 
     /// <summary>Presses a button: raises ButtonPressed and ButtonClick here and on the repository item.</summary>
     public void PerformClick(EditorButton button)
     {
-      OnPressButton(new Drawing.EditorButtonObjectInfoArgs(button, null));
+      Drawing.EditorButtonObjectInfoArgs buttonInfo = new Drawing.EditorButtonObjectInfoArgs(button, null);
+      OnPressButton(buttonInfo);
+      OnClickButton(buttonInfo);
       ButtonPressedEventArgs args = new ButtonPressedEventArgs(button);
       ButtonPressed?.Invoke(this, args);
       ButtonClick?.Invoke(this, args);
@@ -328,6 +342,7 @@ namespace DevExpress.XtraEditors
     }
 
     protected virtual void OnPressButton(Drawing.EditorButtonObjectInfoArgs buttonInfo) { }
+    protected virtual void OnClickButton(Drawing.EditorButtonObjectInfoArgs buttonInfo) { }
 
     /// <summary>Clicks the button at the point, or the first visible button when none is there.</summary>
     public void DoButtonClickAtPoint(Point p)
@@ -349,7 +364,7 @@ namespace DevExpress.XtraEditors
     public event CloseUpEventHandler CloseUp;
     public event ClosedEventHandler Closed;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemPopupBase();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemPopupBase();
     public new RepositoryItemPopupBase Properties => (RepositoryItemPopupBase)base.Properties;
 
     public bool IsPopupOpen => popupForm != null && popupForm.Visible;
@@ -360,8 +375,11 @@ namespace DevExpress.XtraEditors
     protected virtual void OnPopupShown() { }
     protected virtual Size CalcPopupFormSize() => popupForm?.Size ?? new Size(Width, 200);
 
+    protected virtual bool CanShowPopup => true;
+
     public virtual void ShowPopup()
     {
+      if (!CanShowPopup) return;
       CancelEventArgs args = new CancelEventArgs();
       QueryPopUp?.Invoke(this, args);
       Properties.RaiseQueryPopUp(args);
@@ -388,8 +406,12 @@ namespace DevExpress.XtraEditors
       CloseUp?.Invoke(this, args);
       Properties.RaiseCloseUp(args);
       if (args.AcceptValue) EditValue = args.Value;
-      Closed?.Invoke(this, new ClosedEventArgs(mode));
+      OnPopupClosed(mode);
     }
+
+    protected virtual void OnPopupClosed(PopupCloseMode closeMode) => Closed?.Invoke(this, new ClosedEventArgs(closeMode));
+
+    public void DoClosePopup(PopupCloseMode closeMode) => ClosePopup(closeMode);
 
     public void CancelPopup() => ClosePopup(PopupCloseMode.Cancel);
   }
@@ -400,7 +422,7 @@ namespace DevExpress.XtraEditors
     public event EventHandler SelectedValueChanged;
     public event ListBoxDrawItemEventHandler DrawItem;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemComboBox();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemComboBox();
     public new RepositoryItemComboBox Properties => (RepositoryItemComboBox)base.Properties;
 
     public virtual int SelectedIndex
@@ -443,7 +465,7 @@ namespace DevExpress.XtraEditors
 
   public class ImageComboBoxEdit : ComboBoxEdit
   {
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemImageComboBox();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemImageComboBox();
     public new RepositoryItemImageComboBox Properties => (RepositoryItemImageComboBox)base.Properties;
 
     internal override int ItemHeightForPopup => 18;
@@ -471,7 +493,7 @@ namespace DevExpress.XtraEditors
       Size = new Size(100, 96);
     }
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemMemoEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemMemoEdit();
     public new RepositoryItemMemoEdit Properties => (RepositoryItemMemoEdit)base.Properties;
 
     public string[] Lines { get => MaskBox.Lines; set => EditValue = string.Join(Environment.NewLine, value); }
@@ -489,7 +511,7 @@ namespace DevExpress.XtraEditors
   {
     public event EventHandler ValueChanged;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemSpinEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemSpinEdit();
     public new RepositoryItemSpinEdit Properties => (RepositoryItemSpinEdit)base.Properties;
 
     /// <summary>The number; typed text that is not a number leaves it unchanged.</summary>
@@ -519,7 +541,7 @@ namespace DevExpress.XtraEditors
   {
     public event EventHandler DateTimeChanged;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemDateEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemDateEdit();
     public new RepositoryItemDateEdit Properties => (RepositoryItemDateEdit)base.Properties;
 
     public DateTime DateTime
@@ -536,14 +558,14 @@ namespace DevExpress.XtraEditors
       DateTimeChanged?.Invoke(this, EventArgs.Empty);
     }
 
-    protected virtual void UpdateMaskBoxDisplayText() => MaskBox.Text = Properties.GetDisplayText(EditValue);
+    protected override void UpdateMaskBoxDisplayText() => MaskBox.Text = Properties.GetDisplayText(EditValue);
 
     internal override void UpdateDisplay() => UpdateMaskBoxDisplayText();
   }
 
   public class TimeEdit : ButtonEdit
   {
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemTimeEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemTimeEdit();
     public new RepositoryItemTimeEdit Properties => (RepositoryItemTimeEdit)base.Properties;
 
     public DateTime Time
@@ -555,7 +577,7 @@ namespace DevExpress.XtraEditors
 
   public class PopupContainerEdit : PopupBaseEdit
   {
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemPopupContainerEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemPopupContainerEdit();
     public new RepositoryItemPopupContainerEdit Properties => (RepositoryItemPopupContainerEdit)base.Properties;
 
     protected override PopupBaseForm CreatePopupForm() => Properties.PopupControl == null ? null : new PopupContainerForm(this);
@@ -563,13 +585,16 @@ namespace DevExpress.XtraEditors
 
   public class LookUpEdit : PopupBaseEdit
   {
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemLookUpEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemLookUpEdit();
     public new RepositoryItemLookUpEdit Properties => (RepositoryItemLookUpEdit)base.Properties;
   }
 
   public class ColorEdit : PopupBaseEdit
   {
     public event EventHandler ColorChanged;
+
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemColorEdit();
+    public new RepositoryItemColorEdit Properties => (RepositoryItemColorEdit)base.Properties;
 
     public Color Color
     {
@@ -611,7 +636,7 @@ namespace DevExpress.XtraEditors
     public event EventHandler CheckedChanged;
     public event EventHandler CheckStateChanged;
 
-    internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemCheckEdit();
+    protected internal override RepositoryItem CreateDefaultProperties() => new RepositoryItemCheckEdit();
     public new RepositoryItemCheckEdit Properties => (RepositoryItemCheckEdit)base.Properties;
 
     public override object EditValue
@@ -661,11 +686,10 @@ namespace DevExpress.XtraEditors
     protected override void OnEditValueChanged()
     {
       base.OnEditValueChanged();
-      // Check edits of one radio group (RadioGroupIndex 0 or more) beside each other: checking one unchecks the others.
+      // Check editors of one radio group (same parent and index) are checked one at a time.
       if (Checked && Properties.RadioGroupIndex >= 0 && Parent != null)
-        foreach (CheckEdit other in Parent.Controls.OfType<CheckEdit>())
-          if (other != this && other.Properties.RadioGroupIndex == Properties.RadioGroupIndex)
-            other.Checked = false;
+        foreach (CheckEdit other in Parent.Controls.OfType<CheckEdit>().Where(c => c != this && c.Properties.RadioGroupIndex == Properties.RadioGroupIndex).ToList())
+          other.Checked = false;
       CheckedChanged?.Invoke(this, EventArgs.Empty);
       CheckStateChanged?.Invoke(this, EventArgs.Empty);
       Properties.RaiseCheckedChanged(EventArgs.Empty);
@@ -751,7 +775,7 @@ namespace DevExpress.XtraEditors
     public virtual Size CalcBestSize(int maxWidth) => GetPreferredSize(new Size(maxWidth, 0));
   }
 
-  public enum ImageAlignToText { None, LeftTop, LeftCenter, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
+  public enum ImageAlignToText { None, LeftTop, LeftCenter, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight, LeftBottom }
 
   public class DropDownButton : SimpleButton
   {
@@ -832,12 +856,34 @@ namespace DevExpress.XtraEditors
 
   public class XtraUserControl : UserControl
   {
+    private bool loaded;
+
     public AppearanceObject Appearance { get; } = new AppearanceObject();
+
+    /// <summary>Runs once, on the first Load of the control.</summary>
+    protected virtual void OnFirstLoad() { }
+
+    protected override void OnLoad(EventArgs e)
+    {
+      base.OnLoad(e);
+      if (loaded)
+        return;
+      loaded = true;
+      OnFirstLoad();
+    }
   }
 
   public class SplitContainerControl : SplitContainer
   {
-    public SplitContainerControl() { SplitterMoved += (s, e) => OnSplitterPositionChanged(); }
+    private SplitMovingEventHandler splitterMoving;
+
+    public SplitContainerControl()
+    {
+      SplitterMoved += (s, e) => OnSplitterPositionChanged();
+      base.SplitterMoving += (s, e) => { SplitMovingEventArgs args = new SplitMovingEventArgs(); splitterMoving?.Invoke(this, args); e.Cancel = args.Cancel; };
+    }
+
+    public new event SplitMovingEventHandler SplitterMoving { add => splitterMoving += value; remove => splitterMoving -= value; }
     protected virtual void OnSplitterPositionChanged() { }
     public bool Horizontal
     {
@@ -845,6 +891,40 @@ namespace DevExpress.XtraEditors
       set => Orientation = value ? Orientation.Vertical : Orientation.Horizontal;
     }
     public int SplitterPosition { get => SplitterDistance; set => SplitterDistance = value; }
+    public new SplitGroupPanel Panel1 => new SplitGroupPanel(this, base.Panel1, true);
+    public new SplitGroupPanel Panel2 => new SplitGroupPanel(this, base.Panel2, false);
+  }
+
+  /// <summary>One side of a SplitContainerControl: its controls and its smallest size.</summary>
+  public class SplitGroupPanel
+  {
+    private readonly SplitContainer owner;
+    private readonly SplitterPanel panel;
+    private readonly bool first;
+
+    internal SplitGroupPanel(SplitContainer owner, SplitterPanel panel, bool first) { this.owner = owner; this.panel = panel; this.first = first; }
+
+    public Control.ControlCollection Controls => panel.Controls;
+
+    public int MinSize
+    {
+      get => first ? owner.Panel1MinSize : owner.Panel2MinSize;
+      set { if (first) owner.Panel1MinSize = value; else owner.Panel2MinSize = value; }
+    }
+  }
+
+  /// <summary>A link text: a click or the start key raises OpenLink.</summary>
+  public class HyperLinkEdit : LinkLabel, ISupportInitialize
+  {
+    public HyperLinkEdit() { AutoSize = true; }
+    public event Controls.OpenLinkEventHandler OpenLink;
+    public object EditValue { get => Text; set => Text = value?.ToString(); }
+    public RepositoryItemHyperLinkEdit Properties { get; } = new RepositoryItemHyperLinkEdit();
+    public void BeginInit() { }
+    public void EndInit() { if (!string.IsNullOrEmpty(Properties.Caption)) Text = Properties.Caption; }
+    protected override void OnLinkClicked(LinkLabelLinkClickedEventArgs e) { base.OnLinkClicked(e); PerformOpen(); }
+    protected override void OnKeyDown(KeyEventArgs e) { base.OnKeyDown(e); if (Properties.StartKey != null && e.KeyData == Properties.StartKey.Key) PerformOpen(); }
+    private void PerformOpen() => OpenLink?.Invoke(this, new Controls.OpenLinkEventArgs(EditValue));
   }
 
   public class ProgressBarControl : ProgressBar

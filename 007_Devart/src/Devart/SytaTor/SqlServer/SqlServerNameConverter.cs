@@ -22,17 +22,24 @@ namespace Devart.SytaTor.SqlServer
       "UNIQUE", "UPDATE", "USE", "USER", "VALUES", "VIEW", "WHEN", "WHERE", "WITH"
     };
 
+    /// <summary>
+    /// The name always quoted (AlwaysQuote, AddBrackets), unquoted (CuttQuotes, Unquote: then quoted again only with
+    /// AddQuotesIfNeeded), or else quoted where SQL Server needs it: a reserved word, or a character a regular
+    /// identifier can't hold.
+    /// </summary>
     public string Validate(string name, ValidateOptions options)
     {
       if (string.IsNullOrEmpty(name))
         return name;
-      if ((options & (ValidateOptions.CuttQuotes | ValidateOptions.Unquote | ValidateOptions.UnquoteIdentifier)) != 0)
-        name = Unquote(name);
       if ((options & (ValidateOptions.AlwaysQuote | ValidateOptions.UseAlways | ValidateOptions.AddBrackets)) != 0)
         return Quote(Unquote(name));
-      if ((options & (ValidateOptions.AddQuotesIfNeeded | ValidateOptions.QuoteIfNeeded | ValidateOptions.Quote)) != 0 && !IsQuoted(name) && NeedsQuotes(name))
-        return Quote(name);
-      return name;
+      if ((options & (ValidateOptions.CuttQuotes | ValidateOptions.Unquote | ValidateOptions.UnquoteIdentifier)) != 0)
+      {
+        name = Unquote(name);
+        if ((options & (ValidateOptions.AddQuotesIfNeeded | ValidateOptions.QuoteIfNeeded)) == 0)
+          return name;
+      }
+      return IsQuoted(name) || !NeedsQuotes(name) ? name : Quote(name);
     }
 
     public string NormalizeObjectName(string name)
@@ -40,18 +47,13 @@ namespace Devart.SytaTor.SqlServer
       return Build(Split(name));
     }
 
-    /// <summary>The parts of a multi-part name, unquoted when asked, empty parts left out when asked (016's form).</summary>
-    public string[] Split(string name, bool unquote, bool removeEmpty)
+    public string[] Split(string name)
     {
-      IEnumerable<string> parts = Split(name);
-      if (unquote)
-        parts = parts.Select(Unquote);
-      if (removeEmpty)
-        parts = parts.Where(p => p.Length > 0);
-      return parts.ToArray();
+      return Split(name, false, false);
     }
 
-    public string[] Split(string name)
+    /// <summary>The parts of a dotted name (brackets keep their dots), unquoted when asked, empty parts left out when asked.</summary>
+    public string[] Split(string name, bool unquote, bool removeEmpty)
     {
       List<string> parts = new List<string>();
       StringBuilder part = new StringBuilder();
@@ -85,7 +87,7 @@ namespace Devart.SytaTor.SqlServer
           part.Append(c);
       }
       parts.Add(part.ToString());
-      return parts.ToArray();
+      return parts.Select(p => unquote ? Unquote(p) : p).Where(p => !removeEmpty || p.Length > 0).ToArray();
     }
 
     public string Build(params string[] parts)

@@ -43,6 +43,11 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     public bool IsXml => Key == "xml";
 
+    public bool IsMoney => IsMoneyType(Key);
+
+    /// <summary>float or real, whose values are approximate.</summary>
+    public bool IsApproximateNumeric => IsFloatType(Key);
+
     public override bool IsText => Key == "text" || Key == "ntext";
 
     public override bool IsBinary => Key == "binary" || Key == "varbinary" || Key == "image" || Key == "timestamp" || Key == "rowversion";
@@ -90,6 +95,13 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     {
       string name = StripLength(typeName);
       return string.Equals(name, "money", StringComparison.OrdinalIgnoreCase) || string.Equals(name, "smallmoney", StringComparison.OrdinalIgnoreCase);
+    }
+
+    /// <summary>The name of the provider's type (Devart.Data.SqlServer.SqlType, numbered as SqlDbType): int, nvarchar, sql_variant ...</summary>
+    public static string GetTypeName(Devart.Data.SqlServer.SqlType type)
+    {
+      string name = Enum.IsDefined(typeof(Devart.Data.SqlServer.SqlType), type) ? type.ToString() : ((System.Data.SqlDbType)(int)type).ToString();
+      return name == "Variant" ? "sql_variant" : name.ToLowerInvariant();
     }
 
     /// <summary>The type a column or parameter names (nvarchar(50), decimal(10,2), varbinary(max) ...).</summary>

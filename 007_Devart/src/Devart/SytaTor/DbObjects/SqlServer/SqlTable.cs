@@ -21,6 +21,9 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     {
     }
 
+    /// <summary>The server tracks the table's changes (ALTER TABLE ... ENABLE CHANGE_TRACKING).</summary>
+    public bool ChangeTracking { get; set; }
+
     public override string NameWithSchema => Names.Build(Quote(SchemaName), Quote(Name));
 
     public override string FullName => Names.Build(Quote(Owner), Quote(SchemaName), Quote(Name));
@@ -73,6 +76,18 @@ namespace Devart.SytaTor.DbObjects.SqlServer
       return script.ToString();
     }
 
+    /// <summary>ALTER TABLE ... ADD the constraint of its table.</summary>
+    internal static string AddConstraint(SqlConstraint constraint)
+    {
+      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} ADD {1}", constraint.OwnerObject.NameWithSchema, constraint.Definition);
+    }
+
+    /// <summary>ALTER TABLE ... DROP CONSTRAINT of its table.</summary>
+    internal static string DropConstraint(SqlConstraint constraint)
+    {
+      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} DROP CONSTRAINT {1}", constraint.OwnerObject.NameWithSchema, Quote(constraint.Name));
+    }
+
     private static IDbObject Find(System.Collections.IEnumerable objects, string name)
     {
       return objects.OfType<IDbObject>().FirstOrDefault(o => Names.Compare(o.Name, name) == 0);
@@ -95,6 +110,12 @@ namespace Devart.SytaTor.DbObjects.SqlServer
       dataType.Column = this;
     }
 
+    /// <summary>The column is the table's identity (SQL Server's name for an auto-increment column).</summary>
+    public bool IsIdentity => IsAutoIncrement;
+
+    /// <summary>The column's data is kept in FILESTREAM files.</summary>
+    public bool IsFileStream { get; set; }
+
     public long IdentitySeed { get; set; } = 1;
 
     public long IdentityIncrement { get; set; } = 1;
@@ -110,7 +131,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     {
       get
       {
-        StringBuilder text = new StringBuilder(SqlTable.Quote(Name)).Append(' ').Append(((SqlColumnType)DataType).GetTypeString());
+        StringBuilder text = new StringBuilder(SqlTable.Quote(Name)).Append(' ').Append(DataType.GetTypeString());
         if (Collation != null)
           text.Append(" COLLATE ").Append(Collation);
         if (IsAutoIncrement)
@@ -173,12 +194,12 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     public override string GetDdlText(IOptionGroup options)
     {
-      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} ADD {1}", Table.NameWithSchema, Definition);
+      return SqlTable.AddConstraint(this);
     }
 
     public override string GetDropText(IOptionGroup options)
     {
-      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} DROP CONSTRAINT {1}", Table.NameWithSchema, SqlTable.Quote(Name));
+      return SqlTable.DropConstraint(this);
     }
 
     public override string GetAlterText(IDbObject existing, IOptionGroup options)
@@ -197,7 +218,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
       ReferencedTableSchema = referencedTable.SchemaName;
       ReferencedTableDatabase = referencedTable.Owner;
       foreach (string column in columns)
-        Columns.Add(column);
+        Columns.Add(table.Columns.First(c => SqlTable.Names.Compare(c.Name, column) == 0));
       foreach (string column in referencedColumns)
         ReferencedColumns.Add(column);
     }
@@ -209,17 +230,17 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     public override string FullName => Table.FullName + "." + SqlTable.Quote(Name);
 
     public string Definition => string.Format(CultureInfo.InvariantCulture, "CONSTRAINT {0} FOREIGN KEY ({1}) REFERENCES {2} ({3})", SqlTable.Quote(Name),
-      string.Join(", ", Columns.Select(SqlTable.Quote)), SqlTable.Names.Build(SqlTable.Quote(ReferencedTableSchema), SqlTable.Quote(ReferencedTableName)),
+      string.Join(", ", Columns.Select(c => SqlTable.Quote(c.Name))), SqlTable.Names.Build(SqlTable.Quote(ReferencedTableSchema), SqlTable.Quote(ReferencedTableName)),
       string.Join(", ", ReferencedColumns.Select(SqlTable.Quote)));
 
     public override string GetDdlText(IOptionGroup options)
     {
-      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} ADD {1}", Table.NameWithSchema, Definition);
+      return SqlTable.AddConstraint(this);
     }
 
     public override string GetDropText(IOptionGroup options)
     {
-      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} DROP CONSTRAINT {1}", Table.NameWithSchema, SqlTable.Quote(Name));
+      return SqlTable.DropConstraint(this);
     }
 
     public override string GetAlterText(IDbObject existing, IOptionGroup options)
