@@ -327,7 +327,9 @@ namespace Devart.Shell
         GrayedCheckable = 256,
         ShowAvailabilityOnMenu = 512,
         // Member the program (027) uses.
-        RadioCheck = 1024
+        RadioCheck = 1024,
+        // Member the execution history (012) uses.
+        Hidden = 2048
     }
 
     /// <summary>
@@ -1663,7 +1665,9 @@ namespace Devart.Shell
         Specific = 5,
         System = 6,
         Miscellaneous = 7,
-        Thread = 8
+        Thread = 8,
+        // Member the execution history (012) uses.
+        FeatureStates = 9
     }
 
     [Guid("A89DC0CD-E2C3-4f9d-B37F-A1E691141CFB")]

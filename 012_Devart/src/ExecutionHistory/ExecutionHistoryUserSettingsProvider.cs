@@ -5,7 +5,7 @@ namespace ExecutionHistory
 {
     [UserSettingsOptionAttribute(
         "ExecutionHistoryOptions",
-        Category = nameof(UserSettingsCategory.Documents),
+        Category = "Documents",
         Name = "ExecutionHistoryOptionsBranch",
         Order = 2,
         Description = nameof(Devart.SytaTor.ExecutionHistorySR.ExecutionHistoryOptionsDescription),

@@ -10,7 +10,6 @@ using Devart;
 using Devart.SytaTor;
 using Devart.SytaTor.ExecutionHistory;
 using Devart.SytaTor.Interfaces.ExecutionHistory;
-using Devart.SytaTor.Utils.Data;
 using Devart.Shell;
 using Devart.Shell.Common;
 using Devart.Shell.Common.Utils;

@@ -9,7 +9,7 @@ namespace r3xt
     using Microsoft.SqlServer.Management.SqlParser;
     using Microsoft.SqlServer.Management.SqlParser.Parser;
 
-    internal class ExecutionWarningParserWithResolveCategories : BaseErrorLessParser
+    internal class ExecutionWarningParserWithResolveCategories : ExecutionWarningsParserBase
     {
         public override void Parse(IParsingContext context)
         {
@@ -31,8 +31,8 @@ namespace r3xt
 
             try
             {
-                ParseResult parseResult = Parser.Parse(string.Join(Environment.NewLine, context.Text.Lines));
-                SqlScriptVisitor(parseResult.Script, activeRules.Cast<BaseRule>());
+                ParseResult parseResult = Parser.Parse(context.Text);
+                AcceptVisitorsRecursively(parseResult.Script, activeRules.Cast<BaseRule>());
             }
             catch (SqlParserInternalParserError exception)
             {

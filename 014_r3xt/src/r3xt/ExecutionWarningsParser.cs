@@ -9,7 +9,7 @@ namespace r3xt
     using Microsoft.SqlServer.Management.SqlParser;
     using Microsoft.SqlServer.Management.SqlParser.Parser;
 
-    internal class ExecutionWarningsParser : BaseErrorLessParser
+    internal class ExecutionWarningsParser : ExecutionWarningsParserBase
     {
         public override void Parse(IParsingContext context)
         {
@@ -31,8 +31,8 @@ namespace r3xt
             {
                 // Lines are joined with the platform newline, which keeps the parser's line
                 // numbers the same as the editor's.
-                ParseResult parseResult = Parser.Parse(string.Join(Environment.NewLine, context.Text.Lines));
-                SqlScriptVisitor(parseResult.Script, rules.Cast<BaseRule>());
+                ParseResult parseResult = Parser.Parse(context.Text);
+                AcceptVisitorsRecursively(parseResult.Script, rules.Cast<BaseRule>());
             }
             catch (SqlParserInternalParserError exception)
             {

@@ -20,7 +20,7 @@ namespace r3xt
         /// </summary>
         /// <param name="sqlCodeObject">SQL code object to check suspicious fragments in.</param>
         /// <param name="visitors">Set of visitors to accept.</param>
-        protected void AcceptVisitorsRecursively(SqlCodeObject sqlCodeObject, IEnumerable<F3xO> visitors)
+        protected void AcceptVisitorsRecursively(SqlCodeObject sqlCodeObject, IEnumerable<BaseRule> visitors)
         {
             // The node is visited before its children, giving a depth-first, pre-order walk. A
             // visitor that throws stops the rest of the walk.

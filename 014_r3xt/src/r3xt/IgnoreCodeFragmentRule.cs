@@ -64,16 +64,16 @@ namespace r3xt
                     else if (parametersInfo[0].ParameterType == typeof(SqlScript))
                     {
                         foreach (Token comment in ((SqlScript)invocation.Arguments[0]).Tokens.Where(
-                            token => RuleHelper.IsCommentToken(token))
+                            token => SqlCodeDomExtensions.IsComment(token))
                         )
                         {
                             // Checked first because "endnowarn" also contains "nowarn", and the
                             // other order would treat every end marker as a start.
-                            if (comment.Text.Contains("endnowarn", StringComparison.OrdinalIgnoreCase))
+                            if (comment.Text.IndexOf("endnowarn", StringComparison.OrdinalIgnoreCase) >= 0)
                             {
                                 ignoreLocations.Add(new IgnoreLocation(comment.StartLocation, false));
                             }
-                            else if (comment.Text.Contains("nowarn", StringComparison.OrdinalIgnoreCase))
+                            else if (comment.Text.IndexOf("nowarn", StringComparison.OrdinalIgnoreCase) >= 0)
                             {
                                 ignoreLocations.Add(new IgnoreLocation(comment.StartLocation, true));
                             }

@@ -112,7 +112,7 @@ namespace r3xt
             return fromClause.HasInnerJoin();
         }
 
-        public static void AcceptVisitors(this SqlCodeObject codeObject, IEnumerable<F3xO> visitors)
+        public static void AcceptVisitors(this SqlCodeObject codeObject, IEnumerable<BaseRule> visitors)
         {
             Guard.ArgumentNotNull(codeObject, nameof(codeObject));
             Guard.ArgumentNotNull(visitors, nameof(visitors));

@@ -39,25 +39,25 @@ namespace r3xt
 
                     // Temp tables are skipped, since clearing a session-local table is not treated
                     // as risky.
-                    if (!RuleHelper.IsNotTempTable(sqlDeleteSpecification.Target))
+                    if (!SqlCodeDomExtensions.IsPermanentTableReference(sqlDeleteSpecification.Target))
                     {
                         return;
                     }
 
                     // Only a plain table reference is checked; any other target form is not cast
                     // below.
-                    if (!RuleHelper.IsTableReference(sqlDeleteSpecification.Target))
+                    if (!SqlCodeDomExtensions.IsNamedTableReference(sqlDeleteSpecification.Target))
                     {
                         return;
                     }
 
                     // A WHERE clause or a join limits the delete, so no warning is raised.
-                    if (RuleHelper.HasWhereClause(sqlDeleteSpecification))
+                    if (SqlCodeDomExtensions.HasWhereClause(sqlDeleteSpecification))
                     {
                         return;
                     }
 
-                    if (RuleHelper.HasJoin(sqlDeleteSpecification))
+                    if (SqlCodeDomExtensions.HasInnerJoin(sqlDeleteSpecification))
                     {
                         return;
                     }

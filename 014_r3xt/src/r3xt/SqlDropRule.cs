@@ -47,7 +47,7 @@ namespace r3xt
 
                         // Temp tables are skipped, but later objects in the same DROP are still
                         // checked.
-                        if (RuleHelper.IsTempTable(objectIdentifier.Sql))
+                        if (SqlCodeDomExtensions.IsTemporaryTableName(objectIdentifier.Sql))
                         {
                             continue;
                         }

@@ -18,7 +18,7 @@ namespace r3xt
         DisplayNameResource = typeof(ExecutionWarningsSR),
         DescriptionProperty = nameof(ExecutionWarningsSR.TruncateRuleDescription),
         DescriptionResource = typeof(ExecutionWarningsSR))]
-    internal class SqlTruncateVisitor : F3xO
+    internal class SqlTruncateVisitor : BaseRule
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="SqlTruncateVisitor"/> class.
@@ -62,12 +62,12 @@ namespace r3xt
                         ? tableNameTokens.First()
                         : this.Context.Database;
 
-                    databaseName = this.W3x4().NormalizeObjectName(databaseName);
+                    databaseName = this.SchemaObjectNameConverter.NormalizeObjectName(databaseName);
 
                     Guid ruleId;
                     // Throwing ends the walk and reports the warning. The message gets the joined
                     // name, e.g. "db.dbo.t", and the line where the statement starts.
-                    if (Q3xn.x3xi(this.Context, databaseName, "SqlTruncate", out ruleId))
+                    if (ExceptionNotificationExtensions.IsEnabledRule(this.Context, databaseName, "SqlTruncate", out ruleId))
                     {
                         throw new ExecutionWarningException(
                             string.Format(

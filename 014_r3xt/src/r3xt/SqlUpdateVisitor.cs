@@ -16,7 +16,7 @@ namespace r3xt
         DisplayNameResource = typeof(ExecutionWarningsSR),
         DescriptionProperty = nameof(ExecutionWarningsSR.UpdateWithoutWhereOrJoinRuleDescription),
         DescriptionResource = typeof(ExecutionWarningsSR))]
-    internal class SqlUpdateVisitor : F3xO
+    internal class SqlUpdateVisitor : BaseRule
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="SqlUpdateVisitor"/> class.
@@ -79,7 +79,7 @@ namespace r3xt
                     var databaseName = target.ObjectIdentifier.DatabaseName.Value ?? this.Context.Database;
 
                     Guid ruleId;
-                    if (Q3xn.x3xi(this.Context, databaseName, "SqlUpdate", out ruleId))
+                    if (ExceptionNotificationExtensions.IsEnabledRule(this.Context, databaseName, "SqlUpdate", out ruleId))
                     {
                         throw new ExecutionWarningException(
                             string.Format(

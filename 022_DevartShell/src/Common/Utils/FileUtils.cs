@@ -9,7 +9,7 @@ namespace Devart.Shell.Common.Utils
   /// <summary>
   /// File and folder helpers of the shell.
   /// </summary>
-  public static class FileUtils
+  public static partial class FileUtils
   {
     /// <summary>
     /// baseFileName + extension when no such file exists, otherwise baseFileName + n + extension

@@ -9,7 +9,7 @@ using ExecutionHistory;
 namespace Devart.SytaTor.ExecutionHistory
 {
     [OptionGroup(Name = "ExecutionHistoryOptions", Feature = "ExecutionHistory")]
-    [CategoryInfo("General", typeof(GlossaryRes), nameof(GlossaryRes.General), order: 18)]
+    [CategoryInfo("General", typeof(GlossaryRes), nameof(GlossaryRes.General), -1, 18)]
     internal class ExecutionHistoryOptionGroup : OptionGroup, IExecutionHistoryOptions
     {
         #region Private methods
@@ -18,7 +18,7 @@ namespace Devart.SytaTor.ExecutionHistory
         {
             // Replaces the expanded APPDATA prefix with %appdata%, so the stored default stays
             // portable across user profiles.
-            var appDataFolder = ServiceManager.Shell.GetDirectory(ShellDirectoryType.AppData)
+            var appDataFolder = ServiceManager.Shell.GetDirectory(ShellDirectoryType.ApplicationData)
                                               .Replace(Environment.GetEnvironmentVariable("APPDATA"), "%appdata%");
 
             return Path.Combine(appDataFolder, "ExecutedQueries");
@@ -62,8 +62,8 @@ namespace Devart.SytaTor.ExecutionHistory
         public string FolderToStore { get; set; } = GetDefaultFolderToStore();
 
         [Category("General")]
-        [DefaultValue(HistoryTimeInterval.LastWeek)]
+        [DefaultValue(HistoryTimeInterval.Week)]
         [Persistent]
-        public HistoryTimeInterval InitialTimeInterval { get; set; } = HistoryTimeInterval.LastWeek;
+        public HistoryTimeInterval InitialTimeInterval { get; set; } = HistoryTimeInterval.Week;
     }
 }

@@ -9,7 +9,7 @@ namespace Devart.SytaTor.ExecutionWarnings.SqlServer
         public void Register(IIocContainerBuilder builder)
         {
             // One transaction service is shared, while a new parser is created for each resolve.
-            builder.RegisterSingletone<r3xt.ExecutionTransactionService, IExecutionTransactionService>();
+            builder.RegisterSingletone<r3xt.SqlServerTransactionService, IExecutionTransactionService>();
 
             // With dynamic categories the category is resolved for each database; otherwise the
             // context's fixed category is used.
