@@ -100,6 +100,8 @@ namespace Devart.SytaTor.ExecutionListener.Interfaces
 
 namespace Devart.SytaTor.SqlComplete
 {
+	using System.Runtime.InteropServices;
+
 	/// <summary>
 	/// The category (environment) a server and database belong to.
 	/// </summary>
@@ -108,6 +110,7 @@ namespace Devart.SytaTor.SqlComplete
 		Guid CategoryId { get; }
 	}
 
+	[Guid("17D3F712-FF00-40A4-8AF2-C5BC96D55466")]
 	public interface IConnectionCategoryService
 	{
 		IConnectionCategory FindCategory(string server, string database);

@@ -19,7 +19,7 @@ namespace Devart.SytaTor.ExecutionHistory
             // Replaces the expanded APPDATA prefix with %appdata%, so the stored default stays
             // portable across user profiles.
             var appDataFolder = ServiceManager.Shell.GetDirectory(ShellDirectoryType.ApplicationData)
-                                              .Replace(Environment.GetEnvironmentVariable("APPDATA"), "%appdata%");
+                                              .Replace(Environment.ExpandEnvironmentVariables("%APPDATA%"), "%appdata%");
 
             return Path.Combine(appDataFolder, "ExecutedQueries");
         }
