@@ -23,6 +23,10 @@ namespace App.Features
 			c.AddFeature("FormatterCmd");
 			c.AddFeature("AdvancedFormatting");
 			c.AddFeature("DevopsSupport");
+			c.AddFeature("ExecutionHistory");
+			c.AddFeature("ExecutionListener");
+			c.AddFeature("ExecutionWarningsIgnoreCodeFragments");
+			c.AddFeature("ExecutionWarningsDynamicCategory");
 		}
 	}
 }

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Castle.DynamicProxy;
+using Devart.Shell;
+using Devart.SytaTor.ExecutionHistory;
+using Devart.SytaTor.Interfaces.ExecutionHistory;
+using ExecutionHistory;
+using Xunit;
+
+namespace Devart.SytaTor.Tests
+{
+  public class HistoryTests
+  {
+    [Fact]
+    public void ExecutionsAreRecordedFoundByWordAndDateAndPurgedByAge()
+    {
+      using (var shell = new ProgramShell())
+      {
+        var history = ServiceManager.Container.Resolve<IExecutionHistoryService>();
+        int recorded = 0;
+        var token = ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Subscribe(queries => Interlocked.Add(ref recorded, queries.Length), true);
+        string longQuery = "SELECT * FROM dbo.Customers" + new string(' ', 250) + "WHERE Name = 'Bakery'";
+        Executed("SELECT * FROM dbo.Orders", DateTime.Now.AddHours(-1));
+        Executed(longQuery, DateTime.Now.AddHours(-2));
+        Executed("DELETE FROM dbo.Orders WHERE Id = 7", DateTime.Now.AddDays(-100));
+        // The recorder writes what it was told every two seconds.
+        for (int i = 0; i < 100 && recorded < 3; i++)
+          Thread.Sleep(100);
+        ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Unsubscribe(token);
+        Assert.Equal(3, recorded);
+
+        // A word of the text, in the preview or past it; the history window asks from the start of a day.
+        IExecutedQueryInfo[] found = history.GetExecutedQueries(DateTime.Today.AddDays(-1), DateTime.Now, "orders");
+        Assert.Equal(new[] { "SELECT * FROM dbo.Orders" }, found.Select(q => q.PreviewText));
+        found = history.GetExecutedQueries(DateTime.Today.AddDays(-1), DateTime.Now, "bakery");
+        Assert.Equal(longQuery, history.GetScriptText(found.Single()));
+        Assert.Equal(2, history.GetExecutedQueries(DateTime.Now, DateTime.Today.AddDays(-1)).Length);
+        Assert.Empty(history.GetExecutedQueries(DateTime.Today.AddDays(-1), DateTime.Now.AddHours(-3)));
+
+        // The store keeps queries for StoreInterval days: a change of the options purges the older ones.
+        ServiceManager.Options.SetValue("ExecutionHistoryOptions", "StoreInterval", 30);
+        string folder = Environment.ExpandEnvironmentVariables((string)ServiceManager.Options.GetValue("ExecutionHistoryOptions", "FolderToStore"));
+        for (int i = 0; i < 100 && Stored(folder).Length == 3; i++)
+          Thread.Sleep(100);
+        Assert.Equal(new[] { -2, -1 }, Stored(folder).Select(q => (int)Math.Round((q.ExecutedOn - DateTime.Now).TotalHours)).OrderBy(h => h));
+      }
+    }
+
+    [Fact]
+    public void StoreFileThatIsNotLiteDbGivesHistoryFault()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "history-tests-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      try
+      {
+        File.WriteAllText(Path.Combine(folder, "ExecutedQueries.db"), string.Concat(Enumerable.Repeat("not a database ", 1000)));
+        using (var store = new HistoryStore(folder, "ExecutedQueries.db"))
+          Assert.Throws<ExecutionHistoryFaultException>(() => store.SearchQueries(DateTime.MinValue, DateTime.MaxValue, null));
+      }
+      finally
+      {
+        Directory.Delete(folder, true);
+      }
+    }
+
+    private static ExecutedQueryInfo[] Stored(string folder)
+    {
+      using (var store = new HistoryStore(folder, "ExecutedQueries.db"))
+        return store.SearchQueries(DateTime.MinValue, DateTime.MaxValue, null);
+    }
+
+    /// <summary>
+    /// Tells the program a query ran, as the editor does, on a connection of the host.
+    /// </summary>
+    private static void Executed(string text, DateTime executedOn)
+    {
+      ServiceManager.Events.GetEvent<QueryExecutedEvent>().Publish(null, new QueryExecutedEventArgs
+      {
+        QueryText = text, ExecutedOn = executedOn, Duration = TimeSpan.FromSeconds(1), Status = ExecutionStatus.Success,
+        Server = "127.0.0.1", Database = "Sales", User = "sa", ConnectionSupport = HostConnection.Instance
+      });
+    }
+
+    /// <summary>
+    /// The document's connection, which the host gives (017's ExplorerNodeConnection in SSMS): the provider, the
+    /// connection string and its secrets.
+    /// </summary>
+    private sealed class HostConnection : IInterceptor
+    {
+      public static readonly IDataConnectionSupport Instance =
+        new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDataConnectionSupport>(new HostConnection());
+
+      public void Intercept(IInvocation invocation)
+      {
+        switch (invocation.Method.Name)
+        {
+          case "get_Provider":
+            invocation.ReturnValue = Constants.SqlProviderId;
+            break;
+          case "get_ConnectionString":
+            invocation.ReturnValue = "Data Source=127.0.0.1;Initial Catalog=Sales;Password=secret";
+            break;
+          case "GetSecurityInfo":
+            invocation.ReturnValue = new Dictionary<string, string> { { "Password", "secret" } };
+            break;
+        }
+      }
+    }
+  }
+}

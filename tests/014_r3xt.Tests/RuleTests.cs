@@ -1,0 +1,56 @@
+using System;
+using Devart.Shell;
+using Devart.SytaTor.ExecutionListener.ExecutionWarnings;
+using Devart.SytaTor.ExecutionListener.Interfaces;
+using Xunit;
+
+namespace Devart.SytaTor.Tests
+{
+  public class RuleTests
+  {
+    /// <summary>
+    /// Each rule on a statement that triggers it and on one that doesn't, through the listener as the program
+    /// runs it; the warning shown (null for none).
+    /// </summary>
+    [Theory]
+    [InlineData("DELETE FROM dbo.Orders", "DeleteWithoutWhere", "dbo.Orders")]
+    [InlineData("DELETE FROM dbo.Orders WHERE Id = 1", null, null)]
+    [InlineData("DELETE o FROM dbo.Orders o INNER JOIN dbo.Customers c ON c.Id = o.CustomerId", null, null)]
+    [InlineData("DELETE FROM #Orders", null, null)]
+    [InlineData("UPDATE dbo.Orders SET Total = 0", "UpdateWithoutWhere", "dbo.Orders")]
+    [InlineData("UPDATE dbo.Orders SET Total = 0 WHERE Id = 1", null, null)]
+    [InlineData("UPDATE o SET Total = 0 FROM dbo.Orders AS o", "UpdateWithoutWhere", "dbo.Orders AS o")]
+    [InlineData("DROP TABLE Sales.dbo.Orders", "Drop", "Sales.dbo.Orders")]
+    [InlineData("DROP TABLE #Orders", null, null)]
+    [InlineData("TRUNCATE TABLE Sales.dbo.Orders", "Truncate", "Sales.dbo.Orders")]
+    [InlineData("SELECT * FROM dbo.Orders", null, null)]
+    [InlineData("USE Archive", null, null)]
+    [InlineData("--nowarn\r\nDELETE FROM dbo.Orders\r\n--endnowarn", null, null)]
+    [InlineData("/* nowarn */ DELETE FROM dbo.Orders\r\n/* endnowarn */\r\nDELETE FROM dbo.Customers", "DeleteWithoutWhere", "dbo.Customers")]
+    public void RuleWarnsOfItsStatementOnly(string script, string warning, string target)
+    {
+      using (var shell = new ProgramShell())
+      {
+        string expected = warning == null ? null
+          : string.Format((string)typeof(ExecutionWarningsSR).GetProperty(warning).GetValue(null), target, script.Split('\n').Length);
+        var args = ProgramShell.BeforeExecute(script);
+        Assert.Equal(warning != null, args.CancelExecution);
+        if (warning != null)
+          Assert.Contains(expected, shell.Output);
+      }
+    }
+
+    [Fact]
+    public void UseSetsTheDatabaseTheRulesCheckAgainst()
+    {
+      using (new ProgramShell())
+      {
+        var args = new BeforeScriptExecuteEventArgs { Text = "USE [Archive]\r\nSELECT 1", ProviderId = Constants.SqlProviderId, Database = "Sales" };
+        var options = (IExecutionWarningsOptions)ServiceManager.Options.GetOptionGroup("ExecutionWarningsOptions");
+        var context = new ParsingContext(args, options, null);
+        ServiceManager.GetContainer(Constants.SqlProviderId).Resolve<IExecutionWarningsParser>().Parse(context);
+        Assert.Equal("Archive", context.Database);
+      }
+    }
+  }
+}
