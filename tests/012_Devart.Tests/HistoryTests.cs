@@ -35,6 +35,11 @@ namespace Devart.SytaTor.Tests
         // A word of the text, in the preview or past it; the history window asks from the start of a day.
         IExecutedQueryInfo[] found = history.GetExecutedQueries(DateTime.Today.AddDays(-1), DateTime.Now, "orders");
         Assert.Equal(new[] { "SELECT * FROM dbo.Orders" }, found.Select(q => q.PreviewText));
+        IExecutedQueryInfo orders = found[0];
+        Assert.Equal(("127.0.0.1", "Sales", "sa", TimeSpan.FromSeconds(1), ExecutionStatus.Success), (orders.Server, orders.Database, orders.User, orders.Duration, orders.ExecutionStatus));
+        // The connection string is kept without its secrets.
+        Assert.DoesNotContain("secret", orders.ConnectionString);
+        Assert.Contains("initial catalog=Sales", orders.ConnectionString, StringComparison.OrdinalIgnoreCase);
         found = history.GetExecutedQueries(DateTime.Today.AddDays(-1), DateTime.Now, "bakery");
         Assert.Equal(longQuery, history.GetScriptText(found.Single()));
         Assert.Equal(2, history.GetExecutedQueries(DateTime.Now, DateTime.Today.AddDays(-1)).Length);
