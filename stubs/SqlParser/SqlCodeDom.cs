@@ -90,6 +90,14 @@ namespace Microsoft.SqlServer.Management.SqlParser.SqlCodeDom
     public override void Accept(ISqlCodeObjectVisitor visitor) => visitor.Visit((SqlStatement)this);
   }
 
+  /// <summary>
+  /// A statement that holds others: BEGIN ... END, IF ... ELSE, WHILE, TRY ... CATCH.
+  /// </summary>
+  public sealed class SqlCompoundStatement : SqlStatement
+  {
+    public override void Accept(ISqlCodeObjectVisitor visitor) => visitor.Visit((SqlStatement)this);
+  }
+
   public sealed class SqlDeleteStatement : SqlStatement
   {
     public override void Accept(ISqlCodeObjectVisitor visitor) => visitor.Visit(this);
@@ -234,9 +242,30 @@ namespace Microsoft.SqlServer.Management.SqlParser.SqlCodeDom
           var useStatement = Node(new SqlUseStatement(), use, tokens);
           useStatement.DatabaseName = Identifier(use.DatabaseName, tokens);
           return useStatement;
+        case Dom.BeginEndBlockStatement block:
+          return Compound(block, tokens, block.StatementList.Statements);
+        case Dom.IfStatement ifStatement:
+          return Compound(ifStatement, tokens, ifStatement.ThenStatement, ifStatement.ElseStatement);
+        case Dom.WhileStatement whileStatement:
+          return Compound(whileStatement, tokens, whileStatement.Statement);
+        case Dom.TryCatchStatement tryCatch:
+          return Compound(tryCatch, tokens, tryCatch.TryStatements.Statements.Concat(tryCatch.CatchStatements.Statements).ToArray());
         default:
           return Node(new SqlNullStatement(), statement, tokens);
       }
+    }
+
+    private static SqlCompoundStatement Compound(Dom.TSqlStatement statement, List<Token> tokens, params Dom.TSqlStatement[] statements)
+    {
+      return Compound(statement, tokens, (IEnumerable<Dom.TSqlStatement>)statements);
+    }
+
+    private static SqlCompoundStatement Compound(Dom.TSqlStatement statement, List<Token> tokens, IEnumerable<Dom.TSqlStatement> statements)
+    {
+      SqlCompoundStatement result = Node(new SqlCompoundStatement(), statement, tokens);
+      foreach (Dom.TSqlStatement inner in statements.Where(inner => inner != null))
+        result.Add(Statement(inner, tokens));
+      return result;
     }
 
     private static SqlFromClause From(Dom.FromClause from, List<Token> tokens)

@@ -10,29 +10,30 @@ namespace Devart.SytaTor.Tests
   {
     /// <summary>
     /// Each rule on a statement that triggers it and on one that doesn't, through the listener as the program
-    /// runs it; the warning shown (null for none).
+    /// runs it; the warning shown (null for none), with its table and line.
     /// </summary>
     [Theory]
-    [InlineData("DELETE FROM dbo.Orders", "DeleteWithoutWhere", "dbo.Orders")]
-    [InlineData("DELETE FROM dbo.Orders WHERE Id = 1", null, null)]
-    [InlineData("DELETE o FROM dbo.Orders o INNER JOIN dbo.Customers c ON c.Id = o.CustomerId", null, null)]
-    [InlineData("DELETE FROM #Orders", null, null)]
-    [InlineData("UPDATE dbo.Orders SET Total = 0", "UpdateWithoutWhere", "dbo.Orders")]
-    [InlineData("UPDATE dbo.Orders SET Total = 0 WHERE Id = 1", null, null)]
-    [InlineData("UPDATE o SET Total = 0 FROM dbo.Orders AS o", "UpdateWithoutWhere", "dbo.Orders AS o")]
-    [InlineData("DROP TABLE Sales.dbo.Orders", "Drop", "Sales.dbo.Orders")]
-    [InlineData("DROP TABLE #Orders", null, null)]
-    [InlineData("TRUNCATE TABLE Sales.dbo.Orders", "Truncate", "Sales.dbo.Orders")]
-    [InlineData("SELECT * FROM dbo.Orders", null, null)]
-    [InlineData("USE Archive", null, null)]
-    [InlineData("--nowarn\r\nDELETE FROM dbo.Orders\r\n--endnowarn", null, null)]
-    [InlineData("/* nowarn */ DELETE FROM dbo.Orders\r\n/* endnowarn */\r\nDELETE FROM dbo.Customers", "DeleteWithoutWhere", "dbo.Customers")]
-    public void RuleWarnsOfItsStatementOnly(string script, string warning, string target)
+    [InlineData("DELETE FROM dbo.Orders", "DeleteWithoutWhere", "dbo.Orders", 1)]
+    [InlineData("DELETE FROM dbo.Orders WHERE Id = 1", null, null, 0)]
+    [InlineData("DELETE o FROM dbo.Orders o INNER JOIN dbo.Customers c ON c.Id = o.CustomerId", null, null, 0)]
+    [InlineData("DELETE FROM #Orders", null, null, 0)]
+    [InlineData("UPDATE dbo.Orders SET Total = 0", "UpdateWithoutWhere", "dbo.Orders", 1)]
+    [InlineData("UPDATE dbo.Orders SET Total = 0 WHERE Id = 1", null, null, 0)]
+    [InlineData("UPDATE o SET Total = 0 FROM dbo.Orders AS o", "UpdateWithoutWhere", "dbo.Orders AS o", 1)]
+    [InlineData("DROP TABLE Sales.dbo.Orders", "Drop", "Sales.dbo.Orders", 1)]
+    [InlineData("DROP TABLE #Orders", null, null, 0)]
+    [InlineData("TRUNCATE TABLE Sales.dbo.Orders", "Truncate", "Sales.dbo.Orders", 1)]
+    [InlineData("SELECT * FROM dbo.Orders", null, null, 0)]
+    [InlineData("IF @@ROWCOUNT > 0\r\nBEGIN\r\n  TRUNCATE TABLE dbo.Orders\r\nEND", "Truncate", "dbo.Orders", 3)]
+    [InlineData("USE Archive", null, null, 0)]
+    [InlineData("--nowarn\r\nDELETE FROM dbo.Orders\r\n--endnowarn", null, null, 0)]
+    [InlineData("/* nowarn */ DELETE FROM dbo.Orders\r\n/* endnowarn */\r\nDELETE FROM dbo.Customers", "DeleteWithoutWhere", "dbo.Customers", 3)]
+    public void RuleWarnsOfItsStatementOnly(string script, string warning, string target, int line)
     {
       using (var shell = new ProgramShell())
       {
         string expected = warning == null ? null
-          : string.Format((string)typeof(ExecutionWarningsSR).GetProperty(warning).GetValue(null), target, script.Split('\n').Length);
+          : string.Format((string)typeof(ExecutionWarningsSR).GetProperty(warning).GetValue(null), target, line);
         var args = ProgramShell.BeforeExecute(script);
         Assert.Equal(warning != null, args.CancelExecution);
         if (warning != null)
