@@ -1,6 +1,7 @@
 // Stand-in for Microsoft.SqlServer.Management.SqlParser (not served): the parse tree (SqlCodeDom) as far as
 // the execution-warning rules (014) walk it, built from the served ScriptDom's tree. Statements the rules
-// don't look at (TRUNCATE among them) stand as SqlNullStatement, visited as a SqlStatement.
+// don't look at (TRUNCATE among them) stand as SqlNullStatement, visited as a SqlStatement; blocks (BEGIN ... END,
+// IF, WHILE, TRY ... CATCH) as SqlCompoundStatement, holding their statements.
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.SqlServer.Management.SqlParser.Parser;
