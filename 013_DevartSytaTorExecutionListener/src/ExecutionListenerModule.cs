@@ -1,5 +1,6 @@
 using Devart.Shell;
 using Devart.SytaTor.ExecutionListener.Interfaces;
+using Devart.SytaTor.ExecutionListener.Listeners;
 
 namespace Devart.SytaTor.ExecutionListener
 {
@@ -20,6 +21,8 @@ namespace Devart.SytaTor.ExecutionListener
 			warningsManager = new ExecutionWarningsManager();
 			ServiceManager.RegisterService<IExecutionWarningsManager>(warningsManager);
 			service.RegistrateListener(warningsManager);
+			service.RegistrateListener(new ExecutionNotifictionsListener());
+			service.RegistrateListener(new ExecutionTransactionListener());
 		}
 
 		public void Detach()

@@ -8,19 +8,6 @@ namespace Devart.Shell.Common.Utils
   /// </summary>
   public static partial class FileUtils
   {
-    /// <summary>
-    /// The full path, with environment variables (%appdata% ...) expanded.
-    /// </summary>
-    public static string GetFullPhysicalPath(string path)
-    {
-      return Path.GetFullPath(Environment.ExpandEnvironmentVariables(path));
-    }
-
-    public static string GetFullPhysicalPath(string folder, string fileName)
-    {
-      return Path.Combine(GetFullPhysicalPath(folder), fileName);
-    }
-
     public static void CreateFolderIfNotExist(string folder)
     {
       if (!Directory.Exists(folder))
