@@ -36,4 +36,11 @@ namespace Devart.SytaTor
 		public static string ExecutionNotificationsTextTransaction => "Open transactions: {0}";
 		public static string ExecutionTransactionCaption => "Transaction is still open";
 	}
+
+	public static class ExecutionWarningsRes
+	{
+		public static string ExecutionWarningsOptionView_lbMaxScriptSize_Text => "&Max script size to analyze:";
+		public static string ExecutionWarningsOptionView_lbSizeUnit_Text => "KB";
+		public static string ExecutionWarningsOptionView_lbIgnoreCodeFragments_Text => "Note: To disable Execution Warnings for a specific part of the code, use the following tags:\r\n<b>-- nowarn</b>\r\n...\r\n<b>-- endnowarn</b>";
+	}
 }

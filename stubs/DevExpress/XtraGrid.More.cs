@@ -127,6 +127,7 @@ namespace DevExpress.XtraGrid
     private ControlNavigator embeddedNavigator;
     public ControlNavigator EmbeddedNavigator => embeddedNavigator ?? (embeddedNavigator = new ControlNavigator(this));
     public ViewRepository ViewRepository { get; } = new ViewRepository();
+    public ViewCollection ViewCollection => Views;
   }
 }
 
@@ -134,6 +135,7 @@ namespace DevExpress.XtraGrid.Columns
 {
   public partial class GridColumn
   {
+    public AppearanceObjectEx AppearanceHeader { get; } = new AppearanceObjectEx();
     public void ClearFilter() => FilterInfo = new ColumnFilterInfo();
     public int GetBestWidth() => View?.CalcColumnBestWidth(this) ?? Width;
     public void Group() => GroupIndex = View?.Columns.Max(c => c.GroupIndex) + 1 ?? 0;
@@ -157,6 +159,7 @@ namespace DevExpress.XtraGrid.Views.Base
     public EditorShowMode EditorShowMode { get; set; }
     public bool ImmediateUpdateRowPosition { get; set; } = true;
     public DefaultBoolean AllowDeleteRows { get; set; }
+    public DefaultBoolean AllowAddRows { get; set; }
   }
 
   public class ColumnViewOptionsSelection

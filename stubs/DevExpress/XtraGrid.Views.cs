@@ -120,11 +120,18 @@ namespace DevExpress.XtraGrid.Views.Grid
   public class GridOptionsMenu
   {
     public bool EnableColumnMenu { get; set; } = true;
+    public bool EnableFooterMenu { get; set; } = true;
+    public bool EnableGroupPanelMenu { get; set; } = true;
+    public bool ShowAutoFilterRowItem { get; set; } = true;
   }
 
   public class GridOptionsCustomization
   {
     public bool AllowGroup { get; set; } = true;
+    public bool AllowColumnMoving { get; set; } = true;
+    public bool AllowFilter { get; set; } = true;
+    public bool AllowQuickHideColumns { get; set; } = true;
+    public bool AllowSort { get; set; } = true;
   }
 
   public class GridOptionsNavigation

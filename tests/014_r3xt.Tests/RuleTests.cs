@@ -1,5 +1,10 @@
 using System;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
 using Devart.Shell;
+using Devart.Shell.Common.Category;
 using Devart.SytaTor.ExecutionListener.ExecutionWarnings;
 using Devart.SytaTor.ExecutionListener.Interfaces;
 using Xunit;
@@ -52,6 +57,36 @@ namespace Devart.SytaTor.Tests
         ServiceManager.GetContainer(Constants.SqlProviderId).Resolve<IExecutionWarningsParser>().Parse(context);
         Assert.Equal("Archive", context.Database);
       }
+    }
+
+    [Fact]
+    public void OptionsPageTurnsARuleOffForACategory()
+    {
+      using (new ProgramShell())
+      {
+        var production = new Category(Guid.NewGuid(), "Production", CategoryShape.Rectangle, Color.Red);
+        ServiceManager.GetService<ICategoryService>().GetCategoryProvider(Constants.SqlProviderId).Add(production);
+        using (var page = new r3xt.ExecutionWarningsAddinOptionPage())
+        {
+          page.LoadToControls();
+          var rules = (DataTable)Controls(page).OfType<DevExpress.XtraGrid.GridControl>().Single().DataSource;
+          Assert.Equal(new[] { "CategoryName", "SqlDelete", "SqlDrop", "SqlTruncate", "SqlUpdate" },
+            rules.Columns.Cast<DataColumn>().Select(c => c.ColumnName).OrderBy(n => n));
+          DataRow row = rules.Rows.Cast<DataRow>().Single(r => ((ICategory)r["CategoryName"]).Id == production.Id);
+          Assert.True((bool)row["SqlDelete"]);
+          row["SqlDelete"] = false;
+          page.ApplyChanges();
+        }
+        var options = (IExecutionWarningsOptions)ServiceManager.Options.GetOptionGroup("ExecutionWarningsOptions");
+        Assert.Equal(new[] { "SqlDrop", "SqlTruncate", "SqlUpdate" },
+          options.GetActiveDefinitions(Constants.SqlProviderId, production.Id).Select(d => d.Name).OrderBy(n => n));
+        Assert.Equal(4, options.GetActiveDefinitions(Constants.SqlProviderId, Guid.Empty).Count());
+      }
+    }
+
+    private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
+    {
+      return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
     }
   }
 }

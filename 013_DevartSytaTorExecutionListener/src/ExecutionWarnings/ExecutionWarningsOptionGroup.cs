@@ -43,6 +43,21 @@ namespace Devart.SytaTor.ExecutionListener.ExecutionWarnings
 			DisabledRules = string.Join(";", disabled);
 		}
 
+		public void AddCategoryRule(Guid categoryId, string ruleName)
+		{
+			HashSet<string> disabled = Disabled();
+			disabled.Remove(Key(categoryId, ruleName));
+			DisabledRules = string.Join(";", disabled);
+		}
+
+		/// <summary>
+		/// The categories (environments) of the provider's connections, whose rules the options page lists.
+		/// </summary>
+		public static IEnumerable<ICategory> GetAvailableCategories(Guid providerId)
+		{
+			return ServiceManager.GetService<ICategoryService>().GetCategoryProvider(providerId).GetCategories();
+		}
+
 		/// <summary>
 		/// A new category starts with every rule on.
 		/// </summary>

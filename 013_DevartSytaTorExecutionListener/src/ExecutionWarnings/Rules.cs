@@ -1,9 +1,31 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
+using Devart.Shell;
 using Devart.SytaTor.ExecutionListener.Interfaces;
 
 namespace Devart.SytaTor.ExecutionListener.ExecutionWarnings
 {
+	/// <summary>
+	/// The options of the warnings: the size past which scripts aren't checked, and the rules on for each category.
+	/// </summary>
+	public interface IExecutionWarningsOptions : IOptionGroup
+	{
+		int MaxScriptSize { get; set; }
+
+		IEnumerable<RuleDefinition> GetAvailableDefinitions(Guid providerId);
+
+		IEnumerable<RuleDefinition> GetActiveDefinitions(Guid providerId, Guid categoryId);
+
+		void RemoveCategoryRule(Guid categoryId, string ruleName);
+
+		void AddCategoryRule(Guid categoryId, string ruleName);
+
+		void AddCategory(ICategory category);
+
+		void RemoveCategory(ICategory category);
+	}
+
 	/// <summary>
 	/// Marks a warning rule: the provider whose scripts it checks, its name, and where its display name
 	/// and description are read (a static property of a resource class).

@@ -74,24 +74,6 @@ namespace Devart.SytaTor.ExecutionListener.Interfaces
 	{
 	}
 
-	/// <summary>
-	/// The options of the warnings: the size past which scripts aren't checked, and the rules on for each category.
-	/// </summary>
-	public interface IExecutionWarningsOptions : IOptionGroup
-	{
-		int MaxScriptSize { get; set; }
-
-		IEnumerable<RuleDefinition> GetAvailableDefinitions(Guid providerId);
-
-		IEnumerable<RuleDefinition> GetActiveDefinitions(Guid providerId, Guid categoryId);
-
-		void RemoveCategoryRule(Guid categoryId, string ruleName);
-
-		void AddCategory(ICategory category);
-
-		void RemoveCategory(ICategory category);
-	}
-
 	public interface IExecutionTransactionService
 	{
 		int GetOpenTransactionCount(IDbConnection connection, string database, string providerId);
