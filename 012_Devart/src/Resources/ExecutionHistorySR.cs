@@ -7,6 +7,8 @@ namespace Devart.SytaTor
   public static class ExecutionHistorySR
   {
     public static string ExecutionHistoryCmdText => "Execution History";
+    public static string ExecutionHistoryOptionsBranch => "Execution History";
+    public static string ExecutionHistoryShortcutContext => "Execution History";
     public static string ExecutionHistoryCmdToolTip => "Show the history of executed queries";
     public static string ExecutionHistoryOptionsDescription => "Where and how long executed queries are kept";
     public static string ExecutedOn => "Executed On";
