@@ -24,6 +24,7 @@ namespace App.Features
 			c.AddFeature("AdvancedFormatting");
 			c.AddFeature("DevopsSupport");
 			c.AddFeature("DocumentHistory");
+			c.AddFeature("FindInvalidObjects");
 			c.AddFeature("ExecutionHistory");
 			c.AddFeature("ExecutionListener");
 			c.AddFeature("ExecutionWarningsIgnoreCodeFragments");

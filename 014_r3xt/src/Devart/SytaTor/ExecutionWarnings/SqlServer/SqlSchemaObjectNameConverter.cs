@@ -40,6 +40,11 @@ namespace Devart.SytaTor.ExecutionWarnings.SqlServer
         /// </summary>
         public string[] Split(string name)
         {
+            return Split(name, true, false);
+        }
+
+        public string[] Split(string name, bool unquote, bool removeEmpty)
+        {
             var parts = new List<string>();
             var part = new StringBuilder();
             char close = '\0';
@@ -56,7 +61,7 @@ namespace Devart.SytaTor.ExecutionWarnings.SqlServer
                 }
                 else if (c == '.')
                 {
-                    parts.Add(NormalizeObjectName(part.ToString().Trim()));
+                    parts.Add(part.ToString().Trim());
                     part.Clear();
                 }
                 else
@@ -68,8 +73,8 @@ namespace Devart.SytaTor.ExecutionWarnings.SqlServer
                     part.Append(c);
                 }
             }
-            parts.Add(NormalizeObjectName(part.ToString().Trim()));
-            return parts.ToArray();
+            parts.Add(part.ToString().Trim());
+            return parts.Where(p => !removeEmpty || p.Length > 0).Select(p => unquote ? NormalizeObjectName(p) : p).ToArray();
         }
 
         public string Build(params string[] parts)
