@@ -8,10 +8,6 @@ namespace Devart.SytaTor.ExecutionWarnings.SqlServer
     {
         public void Register(IIocContainerBuilder builder)
         {
-            // The listeners resolve these from the SQL Server provider's container (ServiceManager.GetContainer(providerId)).
-            builder = builder.CreateContainer(Constants.SqlProviderId);
-            builder.RegisterSingletone<SqlSchemaObjectNameConverter, ISchemaObjectNameConverter>();
-
             // One transaction service is shared, while a new parser is created for each resolve.
             builder.RegisterSingletone<r3xt.SqlServerTransactionService, IExecutionTransactionService>();
 
