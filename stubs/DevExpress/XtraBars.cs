@@ -35,11 +35,19 @@ namespace DevExpress.XtraBars
     public BarShortcut(Keys key1, Keys key2) { Key = key1; SecondKey = key2; }
     public Keys SecondKey { get; }
     public Keys Key { get; }
+
+    /// <summary>The keys as a menu shows them ("Ctrl+S", "Ctrl+K, Ctrl+C").</summary>
+    public override string ToString()
+    {
+      KeysConverter converter = new KeysConverter();
+      return SecondKey == Keys.None ? converter.ConvertToString(Key) : converter.ConvertToString(Key) + ", " + converter.ConvertToString(SecondKey);
+    }
   }
 
   /// <summary>A command of a bar or menu; each bar or menu shows it through a link.</summary>
   public class BarItem : Component
   {
+    public BarShortcut ItemShortcut { get; set; }
     private string caption = string.Empty;
     private bool enabled = true;
     private BarItemVisibility visibility;
@@ -93,11 +101,25 @@ namespace DevExpress.XtraBars
     public event ItemClickEventHandler DownChanged;
 
     public BarButtonStyle ButtonStyle { get; set; }
+    public string ShortcutKeyDisplayString { get; set; }
+    /// <summary>Check buttons of one group (non-zero) are down one at a time.</summary>
+    public int GroupIndex { get; set; }
+    /// <summary>The menu a drop-down button opens.</summary>
+    public PopupMenu DropDownControl { get; set; }
 
     public bool Down
     {
       get => down;
-      set { if (down == value) return; down = value; OnChanged(); DownChanged?.Invoke(this, new ItemClickEventArgs(this, null)); }
+      set
+      {
+        if (down == value) return;
+        down = value;
+        if (down && GroupIndex != 0 && Manager != null)
+          foreach (BarButtonItem other in Manager.Items.OfType<BarButtonItem>().Where(i => i != this && i.GroupIndex == GroupIndex).ToList())
+            other.Down = false;
+        OnChanged();
+        DownChanged?.Invoke(this, new ItemClickEventArgs(this, null));
+      }
     }
 
     protected internal override void OnClick(BarItemLink link)
@@ -115,6 +137,8 @@ namespace DevExpress.XtraBars
     public BarCheckItem(BarManager manager, bool isChecked) { Manager = manager; this.isChecked = isChecked; }
 
     public event ItemClickEventHandler CheckedChanged;
+
+    public CheckBoxVisibility CheckBoxVisibility { get; set; }
 
     public bool Checked
     {
@@ -163,6 +187,7 @@ namespace DevExpress.XtraBars
     public bool DisableCustomization { get; set; }
     public bool DrawDragBorder { get; set; } = true;
     public bool UseWholeRow { get; set; }
+    public bool DrawBorder { get; set; } = true;
   }
 
   /// <summary>A toolbar: its item links shown in a WinForms ToolStrip.</summary>
@@ -182,6 +207,8 @@ namespace DevExpress.XtraBars
     public BarDockStyle DockStyle { get; set; } = BarDockStyle.Top;
     public bool Visible { get => strip.Visible; set => strip.Visible = value; }
     public BarOptions OptionsBar { get; } = new BarOptions();
+    /// <summary>The dock control that shows this bar wherever it is placed, instead of the manager's dock side.</summary>
+    public StandaloneBarDockControl StandaloneBarDockControl { get; set; }
     public List<LinkPersistInfo> LinksPersistInfo { get; } = new List<LinkPersistInfo>();
     public List<BarItemLink> ItemLinks { get; } = new List<BarItemLink>();
     public ToolStrip ToolStrip => strip;
@@ -275,7 +302,7 @@ namespace DevExpress.XtraBars
   }
 
   /// <summary>Owns the bars and items of a form; docks the bars as ToolStrips into its dock controls.</summary>
-  public class BarManager : Component, ISupportInitialize, IDXMenuManager
+  public partial class BarManager : Component, ISupportInitialize, IDXMenuManager
   {
     private Control form;
 
@@ -295,7 +322,13 @@ namespace DevExpress.XtraBars
     public int MaxItemId { get; set; }
     public AnimationType MenuAnimationType { get; set; }
     public bool ShowScreenTipsInToolbars { get; set; }
+    public bool ShowShortcutInScreenTips { get; set; } = true;
     public Bar StatusBar { get; set; }
+    public Utils.ToolTipController ToolTipController { get; set; }
+    public Font DockWindowTabFont { get; set; }
+
+    /// <summary>The controller whose settings the bars use: the one set, else a default one.</summary>
+    public BarAndDockingController GetController() => Controller ?? (Controller = new BarAndDockingController());
 
     public Control Form
     {
@@ -315,7 +348,7 @@ namespace DevExpress.XtraBars
       foreach (Bar bar in Bars)
       {
         bar.LinksPersistInfoApply();
-        Control host = DockControls.Count > 0 ? (Control)DockControls[0] : form;
+        Control host = bar.StandaloneBarDockControl ?? (DockControls.Count > 0 ? (Control)DockControls[0] : form);
         if (bar.ToolStrip.Parent == host) continue;
         bar.ToolStrip.Dock = bar.DockStyle == BarDockStyle.Bottom ? DockStyle.Bottom : bar.DockStyle == BarDockStyle.Left ? DockStyle.Left : bar.DockStyle == BarDockStyle.Right ? DockStyle.Right : DockStyle.Top;
         host.Controls.Add(bar.ToolStrip);
@@ -350,6 +383,7 @@ namespace DevExpress.XtraBars
     public List<BarItemLink> ItemLinks { get; } = new List<BarItemLink>();
     public List<LinkPersistInfo> LinksPersistInfo { get; } = new List<LinkPersistInfo>();
     public bool Visible { get; private set; }
+    public bool Opened => Visible;
 
     public BarItemLink AddItem(BarItem item)
     {

@@ -51,6 +51,8 @@ namespace DevExpress.XtraEditors.Controls
     public EditorButton() : this(ButtonPredefines.Ellipsis) { }
     public EditorButton(ButtonPredefines kind) { Kind = kind; }
     public EditorButton(ButtonPredefines kind, string caption) { Kind = kind; Caption = caption; }
+    public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft, EditorButtonImageOptions imageOptions)
+      : this(kind, caption) { Width = width; Enabled = enabled; Visible = visible; IsLeft = isLeft; ImageOptions = imageOptions; }
 
     public ButtonPredefines Kind { get; set; }
     public string Caption { get; set; }
@@ -64,12 +66,14 @@ namespace DevExpress.XtraEditors.Controls
     public int Index { get; internal set; } = -1;
     public Keys Shortcut { get; set; }
     public AppearanceObject Appearance { get; } = new AppearanceObject();
-    public EditorButtonImageOptions ImageOptions { get; } = new EditorButtonImageOptions();
+    public EditorButtonImageOptions ImageOptions { get; private set; } = new EditorButtonImageOptions();
   }
 
   public class EditorButtonImageOptions
   {
     public Image Image { get; set; }
+    public object ImageList { get; set; }
+    public int ImageIndex { get; set; } = -1;
   }
 
   public class EditorButtonCollection : NotifyingCollection<EditorButton>
@@ -148,6 +152,7 @@ namespace DevExpress.XtraEditors.Controls
     public ImageComboBoxItem(object value) : this(value?.ToString(), value, -1) { }
     public ImageComboBoxItem(string description, object value) : this(description, value, -1) { }
     public ImageComboBoxItem(string description, int imageIndex) : this(description, null, imageIndex) { }
+    public ImageComboBoxItem(object value, int imageIndex) : this(value?.ToString(), value, imageIndex) { }
     public ImageComboBoxItem(string description, object value, int imageIndex) { Description = description; Value = value; ImageIndex = imageIndex; }
 
     public string Description { get; set; }
@@ -407,6 +412,7 @@ namespace DevExpress.XtraEditors.Repository
     public virtual void EndUpdate() { if (--updateCount == 0) OnPropertiesChanged(); }
 
     protected virtual void OnPropertiesChanged() => PropertiesChanged?.Invoke(this, EventArgs.Empty);
+    protected void RaisePropertiesChanged(EventArgs e) => PropertiesChanged?.Invoke(this, e);
 
     public virtual void Assign(RepositoryItem item)
     {
@@ -435,6 +441,7 @@ namespace DevExpress.XtraEditors.Repository
 
     protected internal virtual bool IsNullValue(object editValue) => editValue == null || editValue is DBNull;
 
+    public virtual BaseEditPainter CreatePainter() => EditorClassInfo?.Painter ?? new BaseEditPainter();
     public virtual BaseEditViewInfo CreateViewInfo() =>
       EditorClassInfo?.ViewInfoType != null ? (BaseEditViewInfo)Activator.CreateInstance(EditorClassInfo.ViewInfoType, this) : CreateDefaultViewInfo();
 
@@ -506,11 +513,15 @@ namespace DevExpress.XtraEditors.Repository
 
     public RepositoryItemButtonEdit() { Buttons.Add(new EditorButton()); }
 
+    public event CustomDrawButtonEventHandler CustomDrawButton;
+
     public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
     public BorderStyles ButtonsStyle { get; set; }
     protected TextEditStyles fTextEditStyle;
     public virtual TextEditStyles TextEditStyle { get => fTextEditStyle; set { fTextEditStyle = value; OnTextEditStyleChanged(); } }
     protected virtual void OnTextEditStyleChanged() => OnPropertiesChanged();
+    /// <summary>Whether the buttons are disabled when the editor is read-only.</summary>
+    protected virtual bool ForceDisableButtonOnReadOnly => true;
 
     public override void Assign(RepositoryItem item)
     {
@@ -538,6 +549,10 @@ namespace DevExpress.XtraEditors.Repository
     public Size PopupFormSize { get; set; }
     public bool CloseOnOuterMouseClick { get; set; } = true;
     public DefaultBoolean AllowDropDownWhenReadOnly { get; set; }
+    public Size PopupFormMinSize { get; set; }
+
+    /// <summary>Asked when the mouse is pressed outside the open popup: whether the popup stays open.</summary>
+    protected virtual void RaisePopupAllowClick(PopupBaseEdit popupBaseEdit, PopupAllowClickEventArgs e) { }
 
     protected internal virtual void RaiseCloseUp(CloseUpEventArgs e) => CloseUp?.Invoke(OwnerEdit ?? (object)this, e);
     protected internal virtual void RaisePopup(EventArgs e) => Popup?.Invoke(OwnerEdit ?? (object)this, e);
@@ -551,6 +566,9 @@ namespace DevExpress.XtraEditors.Repository
     public event EventHandler SelectedIndexChanged;
 
     public RepositoryItemComboBox() { Buttons[0].Kind = ButtonPredefines.Combo; }
+
+    /// <summary>The index of the button that opens the list.</summary>
+    public int ActionButtonIndex => 0;
 
     private ComboBoxItemCollection items;
     public ComboBoxItemCollection Items => items ?? (items = CreateItemCollection());
@@ -573,6 +591,7 @@ namespace DevExpress.XtraEditors.Repository
 
   public class RepositoryItemImageComboBox : RepositoryItemComboBox
   {
+    public HorzAlignment GlyphAlignment { get; set; }
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new ImageComboBoxEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new ImageComboBoxEdit();
     public RepositoryItemImageComboBox() { }
@@ -638,6 +657,7 @@ namespace DevExpress.XtraEditors.Repository
 
   public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
   {
+    public bool ValidateOnEnterKey { get; set; }
     internal override BaseEdit CreateDefaultEditor() => new SpinEdit();
     public decimal MinValue { get; set; }
     public decimal MaxValue { get; set; }
@@ -654,6 +674,8 @@ namespace DevExpress.XtraEditors.Repository
     public string Caption { get; set; }
     public CheckStyles CheckStyle { get; set; }
     public bool AllowGrayed { get; set; }
+    /// <summary>The radio group the editor belongs to; -1 for none.</summary>
+    public int RadioGroupIndex { get; set; } = -1;
     public object ValueChecked { get; set; } = true;
     public object ValueUnchecked { get; set; } = false;
     public object ValueGrayed { get; set; }
@@ -813,8 +835,11 @@ namespace DevExpress.XtraEditors.ViewInfo
     public BaseEditViewInfo(RepositoryItem item) { Item = item; }
 
     public RepositoryItem Item { get; }
-    public object EditValue { get; set; }
-    public string DisplayText { get; set; }
+    protected object fEditValue;
+    public virtual object EditValue { get => fEditValue; set => fEditValue = value; }
+    public virtual string DisplayText { get; set; }
+    public string ErrorIconText { get; set; }
+    public virtual void Reset() { fEditValue = null; DisplayText = null; ErrorIconText = null; }
     public Rectangle ClientRect { get; set; }
     public Rectangle ContentRect { get; set; }
     public AppearanceObject PaintAppearance { get; } = new AppearanceObject();
@@ -834,10 +859,23 @@ namespace DevExpress.XtraEditors.ViewInfo
     protected virtual void OnBeginPaint() { }
 
     /// <summary>The size the display text needs in the paint font.</summary>
-    public virtual Size CalcBestFit(Graphics g)
+    public virtual Size CalcBestFit(Graphics g) => CalcClientSize(g ?? Graphics.FromHwnd(IntPtr.Zero));
+
+    protected Size TextSize { get; private set; }
+
+    /// <summary>Measures the display text, or only the line height when the text is not to be counted.</summary>
+    protected void CalcTextSize(Graphics g, bool useDisplayText)
     {
-      SizeF size = (g ?? Graphics.FromHwnd(IntPtr.Zero)).MeasureString(DisplayText ?? string.Empty, PaintAppearance.Font);
-      return new Size((int)Math.Ceiling(size.Width) + 4, (int)Math.Ceiling(size.Height) + 2);
+      SizeF size = g.MeasureString(useDisplayText ? DisplayText ?? string.Empty : string.Empty, PaintAppearance.Font);
+      TextSize = new Size(useDisplayText ? (int)Math.Ceiling(size.Width) : 0, (int)Math.Ceiling(size.Height));
+    }
+
+    protected virtual void CalcBestFitTextSize(Graphics g) => CalcTextSize(g, true);
+
+    protected virtual Size CalcClientSize(Graphics g)
+    {
+      CalcBestFitTextSize(g);
+      return new Size(TextSize.Width + 4, TextSize.Height + 2);
     }
     public Control OwnerEdit => Item?.OwnerEdit as Control;
 
@@ -894,6 +932,11 @@ namespace DevExpress.XtraEditors.ViewInfo
   public class PopupBaseEditViewInfo : ButtonEditViewInfo
   {
     public PopupBaseEditViewInfo(RepositoryItem item) : base(item) { }
+  }
+
+  public class PopupContainerEditViewInfo : PopupBaseEditViewInfo
+  {
+    public PopupContainerEditViewInfo(RepositoryItem item) : base(item) { }
   }
 
   public class ComboBoxViewInfo : PopupBaseEditViewInfo
@@ -978,6 +1021,8 @@ namespace DevExpress.XtraEditors.Drawing
   {
     public ControlGraphicsInfoArgs(BaseEditViewInfo viewInfo, GraphicsCache cache, Rectangle bounds) : base(cache, bounds) { ViewInfo = viewInfo; }
     public BaseEditViewInfo ViewInfo { get; }
+    /// <summary>What draws: the screen's GDI+ back-end (a printing one converts units).</summary>
+    public Utils.Paint.XPaint Paint { get; set; } = new Utils.Paint.XPaint();
   }
 
   public class GraphicsInfoArgs : ObjectInfoArgs
@@ -1007,7 +1052,17 @@ namespace DevExpress.XtraEditors.Drawing
   }
 
   public class TextEditPainter : BaseEditPainter { }
-  public class ButtonEditPainter : TextEditPainter { }
+  public class ButtonEditPainter : TextEditPainter
+  {
+    protected override void DrawContent(ControlGraphicsInfoArgs info)
+    {
+      base.DrawContent(info);
+      DrawButtons(info);
+    }
+
+    /// <summary>The editor's buttons are the hosted control's own here, so nothing more is drawn.</summary>
+    protected virtual void DrawButtons(ControlGraphicsInfoArgs info) { }
+  }
   public class PopupBaseEditPainter : ButtonEditPainter { }
   public class ComboBoxPainter : PopupBaseEditPainter { }
 
@@ -1223,7 +1278,9 @@ namespace DevExpress.XtraEditors.Mask
 
   public class MaskProperties
   {
+    public bool ShowPlaceHolders { get; set; } = true;
     public string EditMask { get; set; } = string.Empty;
+    public bool BeepOnError { get; set; }
     public MaskType MaskType { get; set; }
     public bool UseMaskAsDisplayFormat { get; set; }
     public CultureInfo Culture { get; set; }

@@ -3,7 +3,7 @@ using System;
 namespace Devart
 {
   /// <summary>
-  /// Argument checks (012, 013 and 014 call them by this name): each throws for a missing argument and
+  /// Argument checks (010, 012, 013 and 014 call them by this name): each throws for a missing argument and
   /// hands the checked value back.
   /// </summary>
   public static class Guard
@@ -26,6 +26,13 @@ namespace Devart
     {
       if (value == Guid.Empty)
         throw new ArgumentException("The value can't be empty.", name);
+      return value;
+    }
+
+    public static int ArgumentNotNegative(int value, string name)
+    {
+      if (value < 0)
+        throw new ArgumentOutOfRangeException(name);
       return value;
     }
   }

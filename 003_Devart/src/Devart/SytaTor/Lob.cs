@@ -109,7 +109,7 @@ namespace Devart.SytaTor
 			if (binary)
 				DetectedFormat = LobFormat.Binary;
 			else
-				DetectedFormat = LobFormat.PlainText;
+				DetectedFormat = LobFormat.Text;
 		}
 
 		#endregion
@@ -369,7 +369,7 @@ namespace Devart.SytaTor
 		/// </summary>
 		public virtual object GetFormattedValue(LobFormat format)
 		{
-			if (format == LobFormat.Auto)
+			if (format == LobFormat.Unknown)
 				format = DetectedFormat;
 			object val;
 			if (format == LobFormat.Binary)
@@ -444,7 +444,7 @@ namespace Devart.SytaTor
 			stream.Read(buf, 0, buf.Length);
 			// Auto runs format detection through SetValue; an explicit format is assigned after
 			// Content so that it wins.
-			if (format == LobFormat.Auto)
+			if (format == LobFormat.Unknown)
 				SetValue(buf);
 			else
 			{
@@ -461,16 +461,18 @@ namespace Devart.SytaTor
 		/// </summary>
 		public virtual void Save(string fileName, Encoding fileEncoding, LobFormat format)
 		{
-			StreamWriter writer = null;
+			// The file is written through a plain stream: a writer of its own would add the encoding's
+			// preamble when it is closed, after the value.
+			FileStream stream = null;
 			try
 			{
-				writer = new StreamWriter(fileName, false, fileEncoding);
-				SaveCore(writer.BaseStream, format, fileEncoding);
+				stream = new FileStream(fileName, FileMode.Create, FileAccess.Write);
+				SaveCore(stream, format, fileEncoding);
 			}
 			finally
 			{
-				if (writer != null)
-					writer.Close();
+				if (stream != null)
+					stream.Close();
 			}
 		}
 
@@ -497,7 +499,7 @@ namespace Devart.SytaTor
 				// A format with no match here leaves imgFormat null and the save goes to
 				// Image.Save with that null.
 				ImageFormat imgFormat = null;
-				if (format == LobFormat.Bitmap)
+				if (format == LobFormat.Bmp)
 					imgFormat = ImageFormat.Bmp;
 				else if (format == LobFormat.Gif)
 					imgFormat = ImageFormat.Gif;
@@ -505,7 +507,7 @@ namespace Devart.SytaTor
 					imgFormat = ImageFormat.Jpeg;
 				else if (format == LobFormat.Png)
 					imgFormat = ImageFormat.Png;
-				else if (format == LobFormat.Tiff)
+				else if (format == LobFormat.Tif)
 					imgFormat = ImageFormat.Tiff;
 
 				Image img = val as Image;
@@ -786,12 +788,12 @@ namespace Devart.SytaTor
 		{
 			switch (format)
 			{
-				case LobFormat.Bitmap:
-				case LobFormat.Icon:
+				case LobFormat.Bmp:
+				case LobFormat.Ico:
 				case LobFormat.Gif:
 				case LobFormat.Jpeg:
 				case LobFormat.Png:
-				case LobFormat.Tiff:
+				case LobFormat.Tif:
 					return true;
 				default:
 					return false;
@@ -912,7 +914,7 @@ namespace Devart.SytaTor
 			else if (val is Stream)
 			{
 				if (IsTextStream)
-					return LobFormat.PlainText;
+					return LobFormat.Text;
 				else
 				{
 					// Gif, Bmp, Ico, Tif, Jpeg, Png, Ps
@@ -936,7 +938,7 @@ namespace Devart.SytaTor
 		{
 			if (MiscUtils.IsNull(val))
 			{
-				DetectedFormat = binary ? LobFormat.Binary : LobFormat.PlainText;
+				DetectedFormat = binary ? LobFormat.Binary : LobFormat.Text;
 				Content = DBNull.Value;
 			}
 			else

@@ -249,6 +249,10 @@ namespace Devart.SytaTor.SqlServer
       throw new NotSupportedException();
     }
 
+    public IDbObjectManager DbObjectManager => throw new NotSupportedException();
+
+    public IDataConnectionFactory Factory => throw new NotSupportedException();
+
     public IDbObject FindDatabase(string name, IDbCommandExtension command)
     {
       throw new NotSupportedException();
