@@ -20,5 +20,9 @@ namespace Devart.SytaTor
     public TextSpan Span { get; private set; }
 
     public Guid Provider { get; private set; }
+
+    public string Moniker => Id;
+
+    public LocationType Type => LocationType.Script;
   }
 }

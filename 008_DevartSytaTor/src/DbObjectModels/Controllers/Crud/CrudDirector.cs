@@ -1,3 +1,4 @@
+using Devart.Common;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -167,8 +168,10 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 			IScriptBuilder result;
 			try
 			{
+				// The container hands arguments on by position: the builders take the container first.
 				result = this.container.Resolve<IScriptBuilder>(serviceName, new object[]
 				{
+					this.container,
 					options
 				});
 			}
