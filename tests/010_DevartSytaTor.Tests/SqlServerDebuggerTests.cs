@@ -46,7 +46,7 @@ namespace Devart.SytaTor.Debugger.Tests
       debugger.AfterTerminate += (sender, e) => ended.Set();
 
       debugger.StartDebug(new DebugTarget(ServiceManager.GetContainer(Constants.SqlProviderId), typeof(FJX6.SqlServerDebugger).GUID,
-        StepKind.Into, Point.Empty, DebugTargetType.Object, new SqlProcedure(connection, "dbo", "GetOrders")));
+        StepKind.Into, Point.Empty, DebugTargetType.Object, new SqlProcedure(connection, null, "dbo", "GetOrders")));
 
       // The debugger's events come to the host's UI thread (this one), which runs them while it waits.
       DateTime limit = DateTime.Now.AddSeconds(30);

@@ -5,29 +5,20 @@ using Devart.Shell;
 namespace Devart.SytaTor.DbObjects.SqlServer
 {
   /// <summary>
-  /// A SQL Server stored procedure by its schema and name on a connection, as the debugger (011) runs it and the
-  /// summaries (007) show it. Its text and parameters are read from the server by the provider's describer (007).
+  /// A SQL Server stored procedure by its database, schema and name on a connection, as the debugger (011) runs it and
+  /// the summaries (007) show it. Its text and parameters are read from the server by the provider's describer (007).
   /// </summary>
-  public partial class SqlProcedure : IDbProcedure
+  public partial class SqlProcedure : DbObject, IDbProcedure
   {
-    public SqlProcedure(IDataConnectionSupport connectionSupport, string schemaName, string name)
+    public SqlProcedure(IDataConnectionSupport connectionSupport, string database, string schemaName, string name)
+      : base("Procedure", name, database, schemaName)
     {
       ConnectionSupport = connectionSupport;
-      SchemaName = schemaName;
-      Name = name;
     }
 
-    public string ObjectType => "Procedure";
-    public string Name { get; }
-    public string SchemaName { get; }
-    public string Owner => SchemaName;
-    public string FullName => SchemaName + "." + Name;
-    public string NameWithSchema => FullName;
-    public bool IsSystem { get; set; }
-    public IDbObject OwnerObject => null;
-    public IDataConnectionSupport ConnectionSupport { get; }
-    public IServerInformation ServerInformation => ConnectionSupport.ServerInformation;
-    public DbObjectState ObjectState { get; set; }
+    public override string NameWithSchema => Quote(SchemaName) + "." + Quote(Name);
+
+    public override string FullName => string.IsNullOrEmpty(Owner) ? NameWithSchema : Quote(Owner) + "." + NameWithSchema;
 
     /// <summary>Created WITH ENCRYPTION: the server keeps no readable text of it.</summary>
     public bool IsEncrypted { get; set; }
@@ -35,25 +26,29 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     /// <summary>The parameters with the values last given to them, once described.</summary>
     public IDataParameterCollection Parameters { get; set; }
 
-    /// <summary>The quoted name that calls it (a stored-procedure command), or EXEC with that name.</summary>
+    /// <summary>The name that calls it (a stored-procedure command), or EXEC with that name.</summary>
     public string GetCommandText(CommandType commandType)
     {
-      string name = "[" + SchemaName.Replace("]", "]]") + "].[" + Name.Replace("]", "]]") + "]";
-      return commandType == CommandType.StoredProcedure ? name : "EXEC " + name;
+      return commandType == CommandType.StoredProcedure ? FullName : "EXEC " + FullName;
     }
 
-    public string GetDdlText() => throw new NotSupportedException();
-    public string GetAlterText() => throw new NotSupportedException();
-    public string GetDropText() => throw new NotSupportedException();
-    public void Describe(bool full, IAsyncOperation operation = null) => throw new NotSupportedException();
-    public void PartialDescribe(bool full, params string[] groups) => throw new NotSupportedException();
-    public IDbObject CloneTo(IDbObject owner) => throw new NotSupportedException();
+    public override string GetDdlText(IOptionGroup options) => throw new NotSupportedException();
+    public override string GetDropText(IOptionGroup options) => throw new NotSupportedException();
+    public override string GetAlterText(IDbObject existing, IOptionGroup options) => throw new NotSupportedException();
+
+    private static string Quote(string name)
+    {
+      return "[" + name.Replace("]", "]]") + "]";
+    }
   }
 
   /// <summary>A SQL Server function, with the members the debugger (011) and the summaries (007) read.</summary>
-  public abstract partial class SqlFunction
+  public abstract partial class SqlFunction : DbObject
   {
-    public abstract string FullName { get; }
+    protected SqlFunction(string name, string database, string schemaName)
+      : base("Function", name, database, schemaName)
+    {
+    }
 
     /// <summary>The server's type code: FN scalar, IF inline table, TF table, FS/FT/AF from an assembly (CLR).</summary>
     public string FunctionType { get; set; }
