@@ -30,9 +30,9 @@ namespace AllocationBitmaps
     public AllocationBitEnumerator(DataPage page)
     {
       this.page = page;
-      page.Bytes.ReadStructure(page.GetSlotOffset(0), out header);
+      page.Bytes().ReadStructure(page.GetSlotOffset(0), out header);
       int bitmapSlot = page.GetSlotOffset(1);
-      bitmapHeader = page.Bytes.ReadStructure<ShortPair>(bitmapSlot);
+      bitmapHeader = page.Bytes().ReadStructure<ShortPair>(bitmapSlot);
       bitmapOffset = bitmapSlot + Marshal.SizeOf(typeof(ShortPair));
       // The bitmap length counts its own ShortPair header, so that size is taken off to get the
       // bitmap bytes.
@@ -48,7 +48,7 @@ namespace AllocationBitmaps
 
     byte getByte(int index)
     {
-      return page.Bytes[index + bitmapOffset];
+      return page.Bytes()[index + bitmapOffset];
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ namespace AllocationBitmaps
       currentOffset++;
       while (currentOffset < 8)
       {
-        if (!header.Waypoints[currentOffset].IsNull)
+        if (!header.Waypoints[currentOffset].IsNull())
         {
           current = header.Waypoints[currentOffset];
           return true;

@@ -399,7 +399,7 @@ namespace Devart.SqlBackupReader
 
             // Copies no more than both sides can hold. With 3 columns and a 5-slot array, slots
             // 0..2 are filled, 3..4 are left untouched, and the result is 3.
-            int realValuesCount = Math.Min(this.curRow.ColumnCount(), values.Length);
+            int realValuesCount = Math.Min(this.curRow.ColumnCount, values.Length);
             for (int i = 0; i < realValuesCount; i++)
             {
                 values[i] = this.GetValue(i);
@@ -441,7 +441,7 @@ namespace Devart.SqlBackupReader
 
             // This uses the same bound as GetValues, but stores raw values without going through
             // the checks in GetValue.
-            int realValuesCount = Math.Min(this.curRow.ColumnCount(), values.Length);
+            int realValuesCount = Math.Min(this.curRow.ColumnCount, values.Length);
             for (int i = 0; i < realValuesCount; i++)
             {
                 values[i] = this.curRow.GetRawValue(i);
@@ -523,7 +523,7 @@ namespace Devart.SqlBackupReader
 
             // The match is exact and case-sensitive, and the first matching column wins when names
             // repeat.
-            int idx = this.currentTable.GetColumns().FindIndex(new Predicate<HHwci14vqpgvTJbRIoX.BackupColumn>(column => column.GetColumnName() == name));
+            int idx = this.currentTable.GetColumns().FindIndex(new Predicate<HHwci14vqpgvTJbRIoX.ColumnInfo>(column => column.GetColumnName() == name));
 
             if (idx < 0)
             {
@@ -706,7 +706,7 @@ namespace Devart.SqlBackupReader
             // An empty table starts with traversal already ended, so the first Read returns false
             // without touching the enumerator.
             this.istraversalEnd = !this.hasRows;
-            this.rowEnumerator = this.currentTable.GetRows().GetEnumerator();
+            this.rowEnumerator = this.currentTable.EnumerateRows().GetEnumerator();
             this.ShouldBeDisposed = false;
         }
 

@@ -11,11 +11,11 @@ namespace BlobAccess {
     /// </summary>
     class StreamWrapper : Stream {
         readonly long length;
-        Q5xQ6n491mnxwxcEgnw.BinaryValue blob;
+        BinaryValues.BinaryValue blob;
         long position;
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public StreamWrapper(Q5xQ6n491mnxwxcEgnw.BinaryValue blob) {
+        public StreamWrapper(BinaryValues.BinaryValue blob) {
             if (blob == null)
                 throw new ArgumentNullException("blob");
             this.blob = blob;

@@ -37,6 +37,9 @@ namespace ChannelRecords
         public uint Tag;
         // The page header's checksum (or torn-page bits), as DataPage reads it.
         public uint ChecksumOrAuditId => Tag;
+        // The header's object id (of the allocation unit) and slot count, as the page readers read them.
+        public int ObjectId => Offset;
+        public short SlotCount => Scale;
 
         private short Reserved1;
         private short Reserved2;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Devart.SqlBackupReader;
 using BackupPageMapping;
-using JhVI1I4FqqKV8O4yByS;
+using FileRegions;
 using PackedValues;
 using PageAddresses;
 using PageCaching2;
@@ -30,7 +30,7 @@ namespace PageCaching  {
         public PageService(SqlBackupConnection connection) {
             this.connection = connection;
             this.ClearReaderPool();
-            foreach (PackedValue fileTag in connection.BackupSet.GetFileTags()) {
+            foreach (PackedValue fileTag in connection.BackupSet.GetBackupFiles()) {
                 this.fileIds.Add(fileTag.Tag);
             }
             Dictionary<short, SortedList<int, PageRange>> basePageMap = null;
@@ -38,8 +38,8 @@ namespace PageCaching  {
                 // For a differential backup the base set is mapped first, and its page map is
                 // handed to CreatePageMap for the current set. The value assigned to pageMap here
                 // is replaced by the later assignments.
-                this.pageMap = BackupPageMapper.BuildPageRunMap(connection.BackupSet.GetBaseBackupSet());
-                basePageMap = BackupPageMapper.CreatePageMap(this, connection.BackupSet.GetBaseBackupSet(), null);
+                this.pageMap = BackupPageMapper.BuildPageRunMap(connection.BackupSet.GetParent());
+                basePageMap = BackupPageMapper.CreatePageMap(this, connection.BackupSet.GetParent(), null);
             }
             this.pageMap = BackupPageMapper.BuildPageRunMap(connection.BackupSet);
             // This is the final page map; the assignment just above is overwritten. basePageMap
@@ -109,8 +109,8 @@ namespace PageCaching  {
                     if (bs < range.size) {
                         // PageRange is a struct taken from Values, so this changes a copy and the
                         // stored region keeps its start offset.
-                        range.region.Offset += bs;
-                        return range.region;
+                        range.Region.Offset += bs;
+                        return range.Region;
                     }
                 }
             }
@@ -226,7 +226,7 @@ namespace PageCaching  {
         }
 
         internal struct PageRange {
-            public FileRegion region;
+            public FileRegion Region;
             public long size;
         }
     }

@@ -3,11 +3,11 @@ namespace PageCaching2 {
     using System.Collections.ObjectModel;
     using System.IO;
     using System.Runtime.CompilerServices;
-    using BHUtJx4ubytvrWNYhQZ;
+    using BackupFileAccess;
     using Records2;
     using Devart.SqlBackupReader;
     using PageCaching;
-    using JhVI1I4FqqKV8O4yByS;
+    using FileRegions;
     using System;
     using PageAddresses;
     using DataPages;
@@ -71,14 +71,14 @@ namespace PageCaching2 {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public RecordBucket OpenRowset(Guid firstId, Guid secondId, GuidTypes.GuidValue value) => backupSet.GetRecords().L5ZInFeISr(firstId, secondId, value);
+        public RecordBucket OpenRowset(Guid firstId, Guid secondId, GuidTypes.GuidValue value) => backupSet.GetRecords().FindRecords(firstId, secondId, value);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private DataPage ReadPage(FileRegion region) {
-            Stream stream = GetStream(region.NaZ8YCmNYU);
+            Stream stream = GetStream(region.FileName);
             byte[] buffer = new byte[8192];
             // A short seek or a read of fewer than 8192 bytes fails the whole page.
-            if (stream.Seek(region.GXR8cb9hu1, SeekOrigin.Begin) != region.GXR8cb9hu1 || stream.Read(buffer, 0, 8192) != 8192){
+            if (stream.Seek(region.Offset, SeekOrigin.Begin) != region.Offset || stream.Read(buffer, 0, 8192) != 8192){
                 throw new IOException("Cannot read the file");
             }
             DataPage page = new DataPage(buffer);

@@ -15,10 +15,10 @@ namespace Partitions {
         private readonly Guid partitionGuid;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public PartitionData(ByteData data, PageSpan span, int partitionId) : this(data, span.Offset(), span.Length(), partitionId, Guid.Empty, Guid.Empty, span.IsInline()) { }
+        public PartitionData(ByteData data, PageSpan span, int partitionId) : this(data, span.Offset, span.Length, partitionId, Guid.Empty, Guid.Empty, span.IsInline) { }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public PartitionData(ByteData data, PageSpan span, int partitionId, Guid containerId, Guid partitionGuid) : this(data, span.Offset(), span.Length(), partitionId, containerId, partitionGuid, span.IsInline()) { }
+        public PartitionData(ByteData data, PageSpan span, int partitionId, Guid containerId, Guid partitionGuid) : this(data, span.Offset, span.Length, partitionId, containerId, partitionGuid, span.IsInline) { }
 
         /// <summary>
         /// Overloads without GUIDs store Guid.Empty for both.

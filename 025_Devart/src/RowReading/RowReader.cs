@@ -45,17 +45,17 @@ namespace RowReading
 #region Acquire header data
       page = pageCache.GetPage(descriptor.GetAddress());
       offset = page.GetSlotOffset(descriptor.GetSlot());
-      byte status = page.Bytes[offset];
+      byte status = page.Bytes()[offset];
       // Bits 1-3 of the status byte hold the row format; only primary and forwarded rows without
       // flag bit 0 are decoded. Other rows leave headerData, values and rawValues null.
       var format = (RowFormat)((status >> 1) & 7);
-      var flags = page.Bytes[offset + 1];
+      var flags = page.Bytes()[offset + 1];
       if ((format != RowFormat.Primary && format != RowFormat.Forwarded) || (flags & 1) != 0)
         return;
-      int position = offset + page.Bytes.ReadWord(offset + 2);
+      int position = offset + page.Bytes().ReadWord(offset + 2);
       // The word at offset+2 points past the fixed data, which begins after a 4-byte row prefix.
       fixedDataLength = position - offset - 4;
-      bitmapSize = page.Bytes.ReadWord(position);
+      bitmapSize = page.Bytes().ReadWord(position);
       position += 2;
       if ((status & 0x10) == 0)
         emptyBitmap = -1;
@@ -68,14 +68,14 @@ namespace RowReading
       }
       if ((status & 0x20) != 0)
       {
-        offsets = new PageSpan[page.Bytes.ReadWord(position)];
+        offsets = new PageSpan[page.Bytes().ReadWord(position)];
         position += 2;
         // Each variable column's stored value is its end offset, so the first one starts just
         // after the offset array; lengths are differences between neighbouring end offsets.
         int headerLength = position + offsets.Length * 2 - offset;
         for (int index = 0; index < offsets.Length; index++)
         {
-          int next = page.Bytes.ReadWord(position);
+          int next = page.Bytes().ReadWord(position);
           bool isInline = (next & 0x8000) == 0;
           next &= 0x7FFF;
           offsets[index] = new PageSpan(headerLength, next - headerLength, isInline);
@@ -87,7 +87,7 @@ namespace RowReading
         position = headerLength + offset;
       }
 
-      headerData = new ByteData(page.Bytes, offset, position - offset);
+      headerData = new ByteData(page.Bytes(), offset, position - offset);
 #endregion
 
       values = new object[columns.Count];
@@ -226,7 +226,7 @@ namespace RowReading
       int byteIndex = bit >> 3;
       if (byteIndex >= bitmapBytes)
         return true;
-      return (Page.Bytes[emptyBitmap + byteIndex] & (1 << (bit & 7))) != 0;
+      return (Page.Bytes()[emptyBitmap + byteIndex] & (1 << (bit & 7))) != 0;
     }
 
     PartitionData GetPartitionData(ColumnInfo column)
@@ -258,9 +258,7 @@ namespace RowReading
         return null;
       try
       {
-        if (data.IsActive)
-          return column.GetTypeInfo().ReadValue(data, column);
-        return column.GetTypeInfo().ReadLargeValue(data, column, pageCache);
+        return column.GetTypeInfo().ReadWithOptions(data, column, pageCache);
       }
       catch (ArgumentException ex)
       {
@@ -270,9 +268,7 @@ namespace RowReading
 
     object ReadRawValue(PartitionData data, ColumnInfo column)
     {
-      if (data == null || data.IsActive)
-        return column.GetTypeInfo().ReadRawValue(data, column);
-      return column.GetTypeInfo().ReadLargeRawValue(data, column, pageCache);
+      return column.GetTypeInfo().ConvertWithOptions(data, column, pageCache);
     }
 
     public object SyncRoot

@@ -12,7 +12,7 @@ using DataPages;
 using Devart.Data.SQLite;
 using Devart.SqlBackupReader;
 using HHwci14vqpgvTJbRIoX;
-using MPpWgNeQxA3JGpLuKGZ;
+
 using PackedValues;
 using PageAddresses;
 using PageCaching;
@@ -21,7 +21,7 @@ using PageLocators;
 using Resources.Scripts;
 using UnicodeRecords;
 using ValueConverters;
-using Yb1q07eghiWLl893lVd;
+
 
 namespace SqlBackupMetadata
 {
@@ -576,7 +576,7 @@ namespace SqlBackupMetadata
             int userType = reader.GetInt32(1);
             // A user type the context does not know is resolved through its base system type. The
             // column keeps a null converter if that also fails.
-            ValueConverter type = _connection.GetConnectionContext().ResolveType(userType);
+            ValueConverter type = _connection.GetConnectionContext().GetConverter(userType);
             if (type == null)
               type = TryResolveUnknownType(userType);
             schema.Add(new ColumnInfo(reader.GetString(0),
@@ -610,7 +610,7 @@ namespace SqlBackupMetadata
           // Each file entry is read from its own offset within the cached stream.
           BackupStreamReader reader = new BackupStreamReader(cache.GetStream(entry.FileName));
           reader.SetReadOffset(entry.Offset);
-          FileStreamRegistry.Register(reader, entry.FileName, _connection.BackupSet.GetFileStreams());
+          MtfReading.FileStreamRegistry.ReadDataStream(reader, entry.FileName, _connection.BackupSet.GetRecords());
         }
       }
     }
@@ -619,7 +619,7 @@ namespace SqlBackupMetadata
     public void ResetFileStreams()
     {
       _fileStreamsLoaded = false;
-      _connection.BackupSet.GetFileStreams().Clear();
+      _connection.BackupSet.GetRecords().Clear();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -777,7 +777,7 @@ namespace SqlBackupMetadata
             column.Precision,
             column.Scale,
             column.CollationId,
-            _connection.GetConnectionContext().ResolveType(column.UserType)));
+            _connection.GetConnectionContext().GetConverter(column.UserType)));
 
           foreach (PartitionCollection unit in allocUnitList)
           {
@@ -977,7 +977,7 @@ namespace SqlBackupMetadata
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void AddVirtualColumns()
     {
-      UnicodeRecord header = _connection.BackupSet.GetDatabaseHeader().Value;
+      UnicodeRecord header = _connection.BackupSet.GetHeader().Value;
 
       using (BackupMetadataCommand command = new BackupMetadataCommand((SQLiteConnection)_connection.GetMetadataConnection()))
       {
@@ -1141,13 +1141,13 @@ namespace SqlBackupMetadata
       // Only the first file id is searched, so the hint page numbers refer to that file.
       short fileId = pageService.GetFileIds()[0];
       int maxFilePage = 0;
-      foreach (PackedValue fileSize in _connection.BackupSet.GetFileSizes())
+      foreach (PackedValue fileSize in _connection.BackupSet.GetBackupFiles())
         if (fileSize.Tag == fileId)
         {
           // The file size is in bytes and pages are 8192 bytes, so this is the page count. For
           // example, 16,777,216 bytes gives 2048 pages, and a hint must then be below 2048 to be
           // read directly.
-          maxFilePage = (int)(fileSize.Offset / 8192L);
+          maxFilePage = (int)(fileSize.Size / 8192L);
           break;
         }
 
@@ -1226,8 +1226,8 @@ namespace SqlBackupMetadata
         else
           return null;
 
-        var type = _connection.GetConnectionContext().ResolveType(typeId);
-        _connection.GetConnectionContext().RegisterType(userTypeId, type);
+        var type = _connection.GetConnectionContext().GetConverter(typeId);
+        _connection.GetConnectionContext().RegisterConverter(userTypeId, type);
         return type;
       }
     }

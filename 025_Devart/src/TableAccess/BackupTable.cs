@@ -26,7 +26,7 @@ namespace TableAccess {
         public BackupTable(string name, SqlBackupConnection connection) {
             this.name = name;
             metadataProvider = connection.GetSessionManager();
-            pageCache = connection.PageService.CreatePageCache();
+            pageCache = connection.PageService.AcquireReader();
             
             objectId = metadataProvider.GetObjectId(name);
             columns = metadataProvider.GetColumns(objectId);
@@ -73,7 +73,7 @@ namespace TableAccess {
             foreach (var partition in partitions) {
                 foreach (var slot in partition.EnumerateRows(pageCache)) {
                     var row = new RowReader(GetColumns(), partition, slot, pageCache);
-                    if (row.IsLoaded())
+                    if (row.IsLoaded)
                         yield return row;
                 }
             }

@@ -24,7 +24,7 @@ namespace XmlAccess {
         static readonly MethodInfo createSqlReaderMethod;
         static readonly MethodInfo getCharsMethod;
         static readonly MethodInfo closeMethod;
-        readonly Q5xQ6n491mnxwxcEgnw.BinaryValue binaryValue;
+        readonly BinaryValues.BinaryValue binaryValue;
         object streamingXml;
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -46,7 +46,7 @@ namespace XmlAccess {
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public SqlXmlWrapper(Q5xQ6n491mnxwxcEgnw.BinaryValue value) {
+        public SqlXmlWrapper(BinaryValues.BinaryValue value) {
             binaryValue = value;
         }
         #endregion

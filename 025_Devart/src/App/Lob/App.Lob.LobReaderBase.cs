@@ -219,9 +219,9 @@ namespace App.Lob
 					var p = pointers[i];
 					// Segments that end at or before the requested offset are skipped, and only
 					// their end is recorded as the next base.
-					if (p.VirtualPTR() <= offset)
+					if (p.Index() <= offset)
 					{
-						sizeToIt = p.VirtualPTR();
+						sizeToIt = p.Index();
 						continue;
 					}
 
@@ -237,7 +237,7 @@ namespace App.Lob
 					{
 						break;
 					}
-					sizeToIt = p.VirtualPTR();
+					sizeToIt = p.Index();
 				}
 				return ret;
 			}
@@ -249,14 +249,14 @@ namespace App.Lob
 			[MethodImpl(MethodImplOptions.NoInlining)] 
 			private ByteData GetDataPtFromBytes(ChunkPointer p)
 			{
-				var targetPage = pageReader.GetPage(p.Pointer().GetAddress());
+				var targetPage = pageReader.GetPage(p.Page().GetAddress());
 				// A slot read from any page type other than data or index cannot hold LOB bytes,
 				// so the chain is treated as broken.
 				if (targetPage.PageType() != AllocationUnitType.DATA && targetPage.PageType() != AllocationUnitType.INDEX)
 				{
 					throw new MdfStructureException("Lob pointer refers to non-blob page");
 				}
-				var offset = targetPage.GetSlotOffset(p.Pointer().GetSlot());
+				var offset = targetPage.GetSlotOffset(p.Page().GetSlot());
 				// The record length is stored two bytes into the slot.
 				var size = targetPage.Bytes().ReadInt16((offset) + 2);
 				return new ByteData(targetPage.Bytes(), offset, size);

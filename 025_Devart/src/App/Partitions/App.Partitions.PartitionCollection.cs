@@ -94,7 +94,7 @@ namespace App.Partitions
 			[MethodImpl(MethodImplOptions.NoInlining)] 
 			protected override int GetKeyForItem(RowLocator item)
 			{
-				return item.FileId();
+				return item.FileId;
 			}
 		}
 }

@@ -5,7 +5,7 @@ using Devart.SqlBackupReader;
 using HHwci14vqpgvTJbRIoX;
 using PageCaching2;
 using Partitions;
-using Q5xQ6n491mnxwxcEgnw;
+using BinaryValues;
 using ValueConverters;
 
 namespace Converters.Binary

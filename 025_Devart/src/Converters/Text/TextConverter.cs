@@ -79,7 +79,7 @@ namespace Converters.Text
 		{
 			// The encoding depends on the collation, so two text columns holding the same bytes
 			// can decode to different strings.
-			Encoding encoding = CodePageTable.hPLjQRAPnm(column.GetCollationId());
+			Encoding encoding = CodePageTable.GetEncoding(column.GetCollationId());
 			// Returns a reader rather than a string. Decoding happens when Value is read, possibly
 			// pulling further pages from the cache.
 			return new EncodedStringReader(cache, (ByteData)data, encoding);

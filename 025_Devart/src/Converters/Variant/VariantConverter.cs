@@ -4,7 +4,7 @@ using Devart.SqlBackupReader;
 using HHwci14vqpgvTJbRIoX;
 using PageCaching2;
 using Partitions;
-using Q5xQ6n491mnxwxcEgnw;
+using BinaryValues;
 using ValueConverters;
 
 namespace Converters.Variant
@@ -136,7 +136,7 @@ namespace Converters.Variant
 			// header plus any type-specific header bytes.
 			SqlType valueType = (SqlType)data[0];
 
-			variant = VariantValue.NGJ7r25Suc(valueType);
+			variant = VariantValue.CloneTemplate(valueType);
 			int offset = 2;
 
 			switch (valueType)
@@ -145,14 +145,14 @@ namespace Converters.Variant
 				// starts at offset 4.
 				case SqlType.Decimal:
 				case SqlType.Numeric:
-					variant.chk7Fe82CB(data[2], data[3]);
+					variant.SetPrecisionScale(data[2], data[3]);
 					offset += 2;
 					break;
 				// Binary types store a 2-byte max length and no collation, so the payload starts
 				// at offset 4.
 				case SqlType.Binary:
 				case SqlType.Varbinary:
-					variant.ocR73d0vUX(data.ReadInt16(2), null);
+					variant.SetLengthCollation(data.ReadInt16(2), null);
 					offset += 2;
 					break;
 				// Character types store a 2-byte max length and a 4-byte collation id, so the
@@ -161,7 +161,7 @@ namespace Converters.Variant
 				case SqlType.Nchar:
 				case SqlType.Varchar:
 				case SqlType.Char:
-					variant.ocR73d0vUX(data.ReadInt16(2), (Int32?)data.ReadInt32(4));
+					variant.SetLengthCollation(data.ReadInt16(2), (Int32?)data.ReadInt32(4));
 					offset += 6;
 					break;
 				// Time-based types store only the scale in byte 2 and keep the default precision,
@@ -169,7 +169,7 @@ namespace Converters.Variant
 				case SqlType.Datetime2:
 				case SqlType.Datetimeoffset:
 				case SqlType.Time:
-					variant.chk7Fe82CB(variant.Precision, data[2]);
+					variant.SetPrecisionScale(variant.Precision, data[2]);
 					offset += 1;
 					break;
 			}

@@ -106,9 +106,9 @@ namespace Devart.SqlBackupReader
                     resultValue.Add(
                         new XmlIndexRow
                         {
-                            ObjectId = reader.GetInt64("object_id"),
-                            IndexId = reader.GetInt64("index_id"),
-                            ImageValue = (byte[])reader.GetValue("imageval")
+                            ObjectId = reader.GetInt64(reader.GetOrdinal("object_id")),
+                            IndexId = reader.GetInt64(reader.GetOrdinal("index_id")),
+                            ImageValue = (byte[])reader.GetValue(reader.GetOrdinal("imageval"))
                         });
                 }
             }
