@@ -76,8 +76,13 @@ namespace Devart.SqlBackupReader.Tests
       Assert.Equal(110, backup.CompatibilityLevel);
       Assert.Equal(53256, backup.Collation);
       Assert.Equal(new DateTime(2024, 3, 15, 10, 30, 45), backup.Date);
-      // No data block gave the database's boot page, so the set can't be opened.
+      // No data block gave the database's boot page, so the set can't be opened as a connection.
       Assert.False(backup.IsComplete);
+      using (var connection = new SqlBackupConnection { BackupSet = backup })
+      {
+        Assert.Equal("Invalid connection parameters.", Assert.Throws<InvalidOperationException>(() => connection.Open()).Message);
+        Assert.Equal(System.Data.ConnectionState.Closed, connection.State);
+      }
     }
 
     private string Write(string name, byte[] content)

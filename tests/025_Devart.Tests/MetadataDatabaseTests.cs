@@ -10,7 +10,7 @@ namespace Devart.SqlBackupReader.Tests
   {
     /// <summary>
     /// For each server version, the metadata database is made from the scripts in the order MetadataProvider runs
-    /// them (its provider is not built yet), each through BackupMetadataCommand.PreprocessSql; the tables the reader
+    /// them, each through BackupMetadataCommand.PreprocessSql; the tables the reader
     /// fills from the backup then answer the provider's own queries.
     /// </summary>
     [Fact]

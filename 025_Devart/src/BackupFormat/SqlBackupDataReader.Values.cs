@@ -47,14 +47,17 @@ namespace Devart.SqlBackupReader
 
         /// <summary>
         /// The value of a column of the current row, after the checks that every getter makes: the
-        /// reader open, a current row, an ordinal in range.
+        /// reader open, a current row, an ordinal in range. A large value read through a buffer (text,
+        /// binary, variant) is given as the buffer's value, the type the typed getters cast to.
         /// </summary>
         private object CheckType(string method, int ordinal)
         {
             this.CheckCurrentRow(method);
             try
             {
-                return this.curRow[ordinal];
+                object value = this.curRow[ordinal];
+                Buffers.IBuffer buffer = value as Buffers.IBuffer;
+                return buffer != null ? buffer.Value : value;
             }
             catch (IndexOutOfRangeException)
             {

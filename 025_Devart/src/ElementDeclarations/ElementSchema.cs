@@ -88,7 +88,7 @@ namespace ElementDeclarations
 			}
 			if (this.GetOwner() != null)
 			{
-				this.GetOwner().WriteOccurrence(writer);
+				this.GetOwner().WriteAttributes(writer);
 			}
 			if (!this.IsReference())
 			{
@@ -112,7 +112,7 @@ namespace ElementDeclarations
 			// 'S' marks a substitution group member, named by the base reference.
 			if (this.cDerivation == 'S')
 			{
-				writer.WriteAttributeString("substitutionGroup", this.GetBaseReference().GetReferenceName());
+				writer.WriteAttributeString("substitutionGroup", this.GetBaseReference().ResolveName());
 			}
 
 			if (!this.IsReference())
@@ -163,9 +163,9 @@ namespace ElementDeclarations
 			}
 			else
 			{
-				if (this.GetOwner() != null && this.GetOwner().GetValue() != null)
+				if (this.GetOwner() != null && this.GetOwner().DefaultValue != null)
 				{
-					writer.WriteAttributeString((bFixed ? "fixed" : "default"), this.GetOwner().GetValue());
+					writer.WriteAttributeString((bFixed ? "fixed" : "default"), this.GetOwner().DefaultValue);
 				}
 			}
 			// No final bit writes no final attribute; both bits write "#all".

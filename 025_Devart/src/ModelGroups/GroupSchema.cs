@@ -66,7 +66,7 @@ namespace ModelGroups
 				{
 					if (this.GetOwner() != null)
 					{
-						this.GetOwner().WriteOccurrence(writer);
+						this.GetOwner().WriteAttributes(writer);
 					}
 					return;
 				}
@@ -99,7 +99,7 @@ namespace ModelGroups
 				writer.WriteStartElement(szCompositor);
 				if (this.GetOwner() != null)
 				{
-					this.GetOwner().WriteParticles(writer, bAllowGrpChilds);
+					this.GetOwner().WriteOccurrence(writer, bAllowGrpChilds);
 				}
 			}
 		}

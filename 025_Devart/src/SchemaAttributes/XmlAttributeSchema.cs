@@ -25,7 +25,7 @@ namespace SchemaAttributes
 			bool bWriteTypRef = this.GetBaseReference() != null && !this.IsReference();
 			if (bWriteTypRef)
 			{
-				typname = this.GetBaseReference().GetReferenceName();
+				typname = this.GetBaseReference().ResolveName();
 			}
 			writer.WriteStartElement("xsd:attribute");
 			writer.WriteAttributeString(GetNameAttributeName(), GetQualifiedName(bWriteTypRef, GetContext()));
@@ -35,7 +35,7 @@ namespace SchemaAttributes
 			}
 			if (this.GetOwner() != null)
 			{
-				this.GetOwner().WriteUse(writer);
+				this.GetOwner().WriteUseAttribute(writer);
 			}
 			// An explicit form is left out when attributeFormDefault is qualified, and for
 			// unscoped attributes.
@@ -50,9 +50,9 @@ namespace SchemaAttributes
 			{
 				writer.WriteAttributeString((bFixed ? "fixed" : "default"), this.GetDefaultValue());
 			} 
-			else if (this.GetOwner() != null && this.GetOwner().GetValue() != null)
+			else if (this.GetOwner() != null && this.GetOwner().DefaultValue != null)
 			{
-				writer.WriteAttributeString((bFixed ? "fixed" : "default"), this.GetOwner().GetValue());
+				writer.WriteAttributeString((bFixed ? "fixed" : "default"), this.GetOwner().DefaultValue);
 			}
 		}
 

@@ -72,7 +72,7 @@ namespace SchemaSymbolOrdering
 			{
 				ElementSchema element = (ElementSchema)x.GetComponent();
 				ElementSchema otherElement = (ElementSchema)y.GetComponent();
-				if (element.Declaration() != null && element.Declaration().GetName() != null && otherElement.Declaration() != null && otherElement.Declaration().GetName() != null)
+				if (element.Declaration != null && element.Declaration.GetName() != null && otherElement.Declaration != null && otherElement.Declaration.GetName() != null)
 				{
 					CodePointPair namespaceKey = element.GetNamespaceKey();
 					bool val = namespaceKey.EndIsSupplementary;

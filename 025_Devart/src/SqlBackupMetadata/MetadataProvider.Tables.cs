@@ -120,7 +120,8 @@ namespace SqlBackupMetadata
         new StatsFunctions.StatsDateFunction(),
         new CharFunctions.CharFunction(),
         new UniqueIdentifierFunctions.UniqueIdentifierFunction(),
-        new VarbinaryFunctions.VarbinaryFunction()
+        new VarbinaryFunctions.VarbinaryFunction(),
+        new XmlSchemaFunctions.XmlSchemaNamespaceFunction()
       };
       var initializers = new List<IDbInitializer>();
       foreach (SQLiteFunction function in functions)

@@ -244,7 +244,7 @@ namespace XmlSchemaTree
 					{
 						foreach (GroupSchema element in list)
 						{
-							element.SetCompositor(value);
+							element.Kind = value;
 						}
 					}
 				}
@@ -303,7 +303,7 @@ namespace XmlSchemaTree
 							// When it matches, every owner element with that id gets this type.
 							if (placedType.GetSerialNumber() == placement.PlacementId)
 							{
-								ownerElement.SetType(placedType);
+								ownerElement.Declaration = placedType;
 								writer.AddNamespace(placedType.GetNamespaceKey(), false);
 							}
 						}
