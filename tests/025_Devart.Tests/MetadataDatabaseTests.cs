@@ -10,8 +10,8 @@ namespace Devart.SqlBackupReader.Tests
   {
     /// <summary>
     /// For each server version, the metadata database is made from the scripts in the order MetadataProvider runs
-    /// them, each through BackupMetadataCommand.PreprocessSql; the tables the reader
-    /// fills from the backup then answer the provider's own queries.
+    /// them, each through BackupMetadataCommand.PreprocessSql, on the metadata connection with the provider's SQL
+    /// functions; the tables the reader fills from the backup then answer the provider's own queries.
     /// </summary>
     [Fact]
     public void MetadataDatabaseMadeFromTheScriptsAnswersTheReadersQueries()
@@ -34,9 +34,13 @@ namespace Devart.SqlBackupReader.Tests
       };
       foreach (var version in versions)
       {
-        using (var connection = new SQLiteConnection("Data Source=:memory:"))
+        var servers = new Dictionary<int, SqlServerVersion> { [2005] = SqlServerVersion.SqlServer2005,
+          [2008] = SqlServerVersion.SqlServer2008, [2014] = SqlServerVersion.SqlServer2014, [2016] = SqlServerVersion.SqlServer2016 };
+        var backup = new SqlBackupConnection { BackupSet = new SqlBackupSet { ServerVersion = servers[version.Key] } };
+        using (var connection = new BackupMetadataConnection(backup))
         {
           connection.Open();
+          SqlBackupMetadata.MetadataMaintenance.Prepare(connection, false);
           foreach (string script in version.Value)
             using (var command = new SQLiteScript(BackupMetadataCommand.PreprocessSql(script), connection))
               command.Execute();
@@ -48,6 +52,13 @@ namespace Devart.SqlBackupReader.Tests
           Run(connection, "INSERT INTO sys.syscolpars (id, colid, name, utype, length, status, prec, scale, collationid) VALUES (245575913, 1, 'Id', 56, 4, 0, 10, 0, 0)");
           Run(connection, "INSERT INTO sys.sysrowsets (rowsetid, idmajor, idminor, rcrows) VALUES (72057594038321152, 245575913, 1, 3)");
           Run(connection, "INSERT INTO sys.sysallocunits (auid, type, ownerid, pgroot, pgfirstiam) VALUES (72057594039369728, 1, 72057594038321152, x'500000000100', x'510000000100')");
+
+          // A system table's id by its name (the provider's OBJECT_ID query), known before the catalog is read.
+          using (var command = new BackupMetadataCommand("SELECT COALESCE(OBJECT_ID(@fullName), 0)", connection))
+          {
+            command.Parameters.AddWithValue("fullName", "sys.sysallocunits");
+            Assert.Equal(7L, command.ExecuteScalar());
+          }
 
           using (var reader = Query(connection, "SELECT * FROM sys.da_structure WHERE idmajor = 245575913"))
           {
