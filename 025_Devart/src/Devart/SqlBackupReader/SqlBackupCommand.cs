@@ -6,13 +6,16 @@ namespace Devart.SqlBackupReader
 {
     /// <summary>
     /// A command on a backup connection: its text names the table to read (for example "dbo.T" or
-    /// "[dbo].[T]"), and its reader returns that table's rows as stored in the backup.
+    /// "[dbo].[T]"), and its reader returns that table's rows as stored in the backup. Parameters are
+    /// kept but not used: a table is read whole.
     /// </summary>
     public sealed class SqlBackupCommand : DbCommand
     {
         private SqlBackupConnection connection;
 
         private string commandText;
+
+        private readonly Devart.Data.SQLite.SQLiteParameterCollection parameters = new Devart.Data.SQLite.SQLiteParameterCollection();
 
         public SqlBackupCommand()
         {
@@ -43,15 +46,7 @@ namespace Devart.SqlBackupReader
 
         public override int CommandTimeout { get; set; }
 
-        public override CommandType CommandType
-        {
-            get { return CommandType.TableDirect; }
-            set
-            {
-                if (value != CommandType.TableDirect)
-                    throw new NotSupportedException();
-            }
-        }
+        public override CommandType CommandType { get; set; } = CommandType.TableDirect;
 
         public override bool DesignTimeVisible { get; set; }
 
@@ -65,7 +60,7 @@ namespace Devart.SqlBackupReader
 
         protected override DbParameterCollection DbParameterCollection
         {
-            get { throw new NotSupportedException(); }
+            get { return parameters; }
         }
 
         protected override DbTransaction DbTransaction { get; set; }
@@ -103,7 +98,7 @@ namespace Devart.SqlBackupReader
 
         protected override DbParameter CreateDbParameter()
         {
-            throw new NotSupportedException();
+            return SqlBackupFactory.Instance.CreateParameter();
         }
     }
 }
