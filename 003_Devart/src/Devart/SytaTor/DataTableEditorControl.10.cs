@@ -328,7 +328,7 @@ namespace Devart.SytaTor
 
 		private void OnHideHint(object sender, EventArgs e)
 		{
-			iPj.HideHint();
+			notificatorTooltipController.HideHint();
 		}
 
 		private void OnChildEnter(object sender, EventArgs e)
@@ -338,7 +338,7 @@ namespace Devart.SytaTor
 
 		private void OnHideHintCore(object sender, EventArgs e)
 		{
-			iPj.HideHintCore();
+			notificatorTooltipController.HideHintCore();
 		}
 
 		private void RefreshWithoutAdditionalData()

@@ -596,7 +596,7 @@ namespace Devart.SytaTor
 
     private void OptionsChanged(object sender, OptionsChangedEventArgs e)
     {
-      aPB.Font = LVDataGridView.Appearance.Row.Font;
+      infoLabel.Font = LVDataGridView.Appearance.Row.Font;
       if (e.OptionGroupId == "DataEditor")
       {
         mqU = this.GetOption<bool>("ShowNumbersInIndicator", false);

@@ -467,7 +467,7 @@ namespace Devart.SytaTor
             }
             q8w();
             UpdateEditable();
-            KPS.Enabled = HPO.Checked;
+            miExecuteQueryPageLength.Enabled = HPO.Checked;
             LVDataGridView.OptionsCustomization.AllowGroup = !IqL;
             LVDataGridView.OptionsView.ShowGroupPanel &= !IqL;
         }

@@ -47,41 +47,41 @@ namespace Devart.SytaTor
 			{
 				// The card view has no group rows, so a saved row handle that belongs to a grouped
 				// grid is applied there only when no group row was saved.
-				if (mainView == this.gridView || this.focusedGroupRowValue == int.MinValue)
+				if (mainView == this.LVDataGridView || this.focusedGroupRowValue == int.MinValue)
 					mainView.FocusedRowHandle = this.focusedRowHandle;
 
 				if (mainView.Columns != null && mainView.Columns[this.focusedColumnFieldName] != null)
 					mainView.FocusedColumn = mainView.Columns[this.focusedColumnFieldName];
 
-				if (this.GridControl.MainView == this.gridView)
-					this.gridView.SelectCell(this.gridView.FocusedRowHandle, this.gridView.FocusedColumn);
+				if (this.GridControl.MainView == this.LVDataGridView)
+					this.LVDataGridView.SelectCell(this.LVDataGridView.FocusedRowHandle, this.LVDataGridView.FocusedColumn);
 				else
 					mainView.SelectRow(this.focusedRowHandle);
 
 				// The saved group row is expanded after selection so that the restored row is not
 				// hidden inside a collapsed group.
-				if (this.gridView.IsGroupRow(this.focusedGroupRowValue))
-					this.gridView.ExpandGroupRow(this.focusedGroupRowValue);
+				if (this.LVDataGridView.IsGroupRow(this.focusedGroupRowValue))
+					this.LVDataGridView.ExpandGroupRow(this.focusedGroupRowValue);
 			}
 			// The RowCount check keeps MakeRowVisible away from a handle that no longer exists
 			// after the data changed.
 			if (this.focusedRowHandle != -1 && this.focusedRowHandle < mainView.RowCount )
 			{
-				if (mainView == this.gridView)
-					this.gridView.MakeRowVisible(this.focusedRowHandle, true);
-				else if (mainView == this.cardView)
-					this.cardView.MakeRowVisible(this.focusedRowHandle, true);
+				if (mainView == this.LVDataGridView)
+					this.LVDataGridView.MakeRowVisible(this.focusedRowHandle, true);
+				else if (mainView == this.CVDataGridView)
+					this.CVDataGridView.MakeRowVisible(this.focusedRowHandle, true);
 			}
 			// The saved state is cleared before the fallback selection below, so a later call does
 			// not restore the same position again.
 			ResetRowFocusParameters();
-			if (this.GridControl.MainView == this.cardView && this.cardView.SelectedRowsCount == 0)
-				this.cardView.SelectRow(this.cardView.FocusedRowHandle);
+			if (this.GridControl.MainView == this.CVDataGridView && this.CVDataGridView.SelectedRowsCount == 0)
+				this.CVDataGridView.SelectRow(this.CVDataGridView.FocusedRowHandle);
 
 			// If nothing is selected in table layout, the first visible cell is selected so the
 			// grid always shows a current cell.
-			if (this.GridControl.MainView == this.gridView && this.gridView.VisibleColumns.Count > 0 && this.gridView.RowCount > 0 && this.gridView.GetSelectedCells().Length == 0)
-				this.gridView.SelectCell(0, this.gridView.VisibleColumns[0]);
+			if (this.GridControl.MainView == this.LVDataGridView && this.LVDataGridView.VisibleColumns.Count > 0 && this.LVDataGridView.RowCount > 0 && this.LVDataGridView.GetSelectedCells().Length == 0)
+				this.LVDataGridView.SelectCell(0, this.LVDataGridView.VisibleColumns[0]);
 		}
 
 		private void ResetRowFocusParameters() 
@@ -212,10 +212,10 @@ namespace Devart.SytaTor
 
 			// BeginInit and EndInit wrap the teardown so the grid does not redraw against a
 			// half-cleared data source.
-			this.dataGrid.BeginInit();
+			this.gridControl.BeginInit();
 			try
 			{
-				this.toolTipController.HideHint();
+				this.notificatorTooltipController.HideHint();
 			
 				if (this.EditTable != null)
 					this.AbortFetch(false);
@@ -232,7 +232,7 @@ namespace Devart.SytaTor
 
 				if (this.CurrentTable != null)
 				{
-					this.dataGrid.Tag = null;
+					this.gridControl.Tag = null;
 					this.dataSourceObject = null;
 
 					if(this.sqlExecutor != null && !this.SqlExecutor.IsDone)
@@ -240,7 +240,7 @@ namespace Devart.SytaTor
 
 					// The data source is detached before the table is cleared so the grid does not
 					// react to each removed row.
-					this.dataGrid.DataSource = null;
+					this.gridControl.DataSource = null;
 					this.ClearTable(this.CurrentTable);
 					this.CurrentTable = null;
 
@@ -258,7 +258,7 @@ namespace Devart.SytaTor
 			}
 			finally 
 			{
-				this.dataGrid.EndInit();
+				this.gridControl.EndInit();
 			}
 			this.UpdateControls();
 		}
@@ -337,18 +337,18 @@ namespace Devart.SytaTor
 
 		private void SetNavigatorColumns()
 		{
-			this.dataGrid.EmbeddedNavigator.Buttons.Append.Enabled = this.CanAddNewRow;
-			this.dataGrid.EmbeddedNavigator.Buttons.Remove.Enabled = this.CanDeleteRow;
+			this.gridControl.EmbeddedNavigator.Buttons.Append.Enabled = this.CanAddNewRow;
+			this.gridControl.EmbeddedNavigator.Buttons.Remove.Enabled = this.CanDeleteRow;
 		}
 
 		private void SqlExecutorExecuteFinished(object sender, EventArgs e)
 		{
-			this.dataGrid.Cursor = Cursors.Default;
+			this.gridControl.Cursor = Cursors.Default;
 		}
 
 		private void SqlExecutorExecuteStarted(object sender, EventArgs e)
 		{
-			this.dataGrid.Cursor = Cursors.WaitCursor;
+			this.gridControl.Cursor = Cursors.WaitCursor;
 		}
 
 		private void GridControl_LastRowRequested(object sender, LastRowRequestedEventArgs e)
@@ -363,7 +363,7 @@ namespace Devart.SytaTor
 			ColumnView view = this.GridControl.FocusedView as ColumnView;
 			if (view == null)
 				return;
-			if (e.Button == this.dataGrid.EmbeddedNavigator.Buttons.Remove)
+			if (e.Button == this.gridControl.EmbeddedNavigator.Buttons.Remove)
 			{
 				// The native focus is saved because the confirmation dialog and the delete move
 				// focus; it is put back at the end.
@@ -382,7 +382,7 @@ namespace Devart.SytaTor
 						{
 							if (dataRow != null && dataRow.RowState == DataRowState.Detached)
 							{
-								this.dataGrid.EmbeddedNavigator.Buttons.CancelEdit.DoClick();
+								this.gridControl.EmbeddedNavigator.Buttons.CancelEdit.DoClick();
 								view.MoveLastVisible();
 							}
 							else if (view.SelectedRowsCount > 0 && dataRow == null)
@@ -390,7 +390,7 @@ namespace Devart.SytaTor
 								// A selected row with no DataRow behind it is removed through the
 								// view, and the pending edit is then cancelled.
 								view.DeleteSelectedRows();
-								this.dataGrid.EmbeddedNavigator.Buttons.CancelEdit.DoClick();
+								this.gridControl.EmbeddedNavigator.Buttons.CancelEdit.DoClick();
 							}
 							else 
 							{
@@ -418,7 +418,7 @@ namespace Devart.SytaTor
 				}
 				UnsafeNativeMethods.SetFocus(focus);
 			}
-			else if (e.Button == this.dataGrid.EmbeddedNavigator.Buttons.Append)
+			else if (e.Button == this.gridControl.EmbeddedNavigator.Buttons.Append)
 			{
 				this.currentState = State.Appending;
 				// The new row is appended only after the last row is fetched, so it goes at the
@@ -439,17 +439,17 @@ namespace Devart.SytaTor
 			base.OnSizeChanged(e);
 			// The grid is resized only when it is off by more than its left margin, so the same
 			// value is used as margin right and bottom.
-			if (Math.Abs(this.dataGrid.Height - (this.ClientSize.Height - this.dataGrid.Location.Y)) > this.dataGrid.Location.X)
+			if (Math.Abs(this.gridControl.Height - (this.ClientSize.Height - this.gridControl.Location.Y)) > this.gridControl.Location.X)
 			{
-				this.dataGrid.Height = this.ClientSize.Height - this.dataGrid.Location.Y - this.dataGrid.Location.X;
+				this.gridControl.Height = this.ClientSize.Height - this.gridControl.Location.Y - this.gridControl.Location.X;
 			}
-			if (Math.Abs(this.dataGrid.Width - this.ClientSize.Width) > this.dataGrid.Location.X)
+			if (Math.Abs(this.gridControl.Width - this.ClientSize.Width) > this.gridControl.Location.X)
 			{
 				// Width takes the left margin twice so the right margin matches it, for example
 				// 300 client width with X 4 gives 292.
-				this.dataGrid.Width = this.ClientSize.Width - this.dataGrid.Location.X*2;
+				this.gridControl.Width = this.ClientSize.Width - this.gridControl.Location.X*2;
 			}
-			PositionMessageControl(this.waitControl);
+			PositionMessageControl(this.fetchingProgressIndicator);
 			PositionMessageControl(this.serverSideActiveLabel);
 		}
 
@@ -457,24 +457,24 @@ namespace Devart.SytaTor
 		{
 			// The message control sits at half height, but never above the top of the grid.
 			int halfHeight = this.Height/2;
-			if (halfHeight > this.dataGrid.Top)
+			if (halfHeight > this.gridControl.Top)
 			{
 				control.Top = halfHeight;
 			}
 			else
 			{
-				control.Top = this.dataGrid.Top;
+				control.Top = this.gridControl.Top;
 			}
 			// Centered horizontally, for example 400 width and a 100 wide control give Left 150,
 			// never left of the grid.
 			int halfWidth = this.Width/2 - control.Width/2;
-			if (halfWidth > this.dataGrid.Left)
+			if (halfWidth > this.gridControl.Left)
 			{
 				control.Left = halfWidth;
 			}
 			else
 			{
-				control.Left = this.dataGrid.Left;
+				control.Left = this.gridControl.Left;
 			}
 		}
 
@@ -500,7 +500,7 @@ namespace Devart.SytaTor
 			}
 			// Paging is reported once it has been flagged, or when asked for it and the current
 			// page is full or is not the first.
-			if (hasSizeState || (ignoreExceptions && hasSizeProperty && (this.GridControl.MainView.RowCount >= this.PageLength || this.dataGrid.CurrentPageOffset > 0)))
+			if (hasSizeState || (ignoreExceptions && hasSizeProperty && (this.GridControl.MainView.RowCount >= this.PageLength || this.gridControl.CurrentPageOffset > 0)))
 				result.Add("PaginalMode");
 			return result;
 		}
@@ -599,9 +599,9 @@ namespace Devart.SytaTor
 				ToolTipLocation = ToolTipLocation.RightCenter,
 				ShowBeak = true
 			};
-			this.toolTipController.AutoPopDelay = 3000;
-			this.toolTipController.KeepWhileHovered = true;
-			this.toolTipController.ShowHint(showEventArgs, (this.GridControl.EmbeddedNavigator as DataGridNavigator).WarningImageControl);			
+			this.notificatorTooltipController.AutoPopDelay = 3000;
+			this.notificatorTooltipController.KeepWhileHovered = true;
+			this.notificatorTooltipController.ShowHint(showEventArgs, (this.GridControl.EmbeddedNavigator as DataGridNavigator).WarningImageControl);			
 		}
 
 		private void InitializeRowIndicatorColumn()
@@ -631,7 +631,7 @@ namespace Devart.SytaTor
 			this.rowNumberColumn.OptionsColumn.ShowInCustomizationForm = false;
 			// Cells take the header panel appearance so the number column looks like a row header
 			// and not like data.
-			this.rowNumberColumn.AppearanceCell.Assign(this.gridView.ViewInfo.PaintAppearance.HeaderPanel);
+			this.rowNumberColumn.AppearanceCell.Assign(this.LVDataGridView.ViewInfo.PaintAppearance.HeaderPanel);
 			this.rowNumberColumn.AppearanceCell.TextOptions.HAlignment = HorzAlignment.Center;
 			this.rowNumberColumn.Width = 40;
 
@@ -692,14 +692,14 @@ namespace Devart.SytaTor
 
 		private void LockNavigatorControls()
 		{
-			this.dataGrid.Enabled = true;
+			this.gridControl.Enabled = true;
 			this.blockControl.Enabled = false;
 		}
 		
 		private void UnlockNavigatorControls()
 		{
 			this.blockControl.Enabled = true;
-			this.dataGrid.Enabled = false;
+			this.gridControl.Enabled = false;
 		}
 	}
 }

@@ -34,6 +34,9 @@ namespace Devart.SytaTor
     {
         private bool isShowErrorMessage;
         private bool isProcessNavigationButton;
+        // The toolbar's refresh, paging and group-box buttons (InitializeComponent names them).
+        private DevExpress.XtraBars.BarButtonItem aPC, UPm, APe, DP4, GP5, cPL;
+        private DevExpress.XtraBars.BarCheckItem vPH, HPO;
 
         private DataEditorTableAdapter TableAdapter
         {
@@ -42,35 +45,35 @@ namespace Devart.SytaTor
 
         private void InitializeComponent()
         {
-            this.JP2 = new System.ComponentModel.Container();
+            this.components = new System.ComponentModel.Container();
             this.aPC = new DevExpress.XtraBars.BarButtonItem();
             this.UPm = new DevExpress.XtraBars.BarButtonItem();
-            this.uPV = new DevExpress.XtraBars.BarCheckItem();
+            this.miIncrementalSearch = new DevExpress.XtraBars.BarCheckItem();
             this.vPH = new DevExpress.XtraBars.BarCheckItem();
-            this.KPD = new DevExpress.XtraBars.BarButtonItem();
+            this.exportToolBarButtonItem = new DevExpress.XtraBars.BarButtonItem();
             this.HPO = new DevExpress.XtraBars.BarCheckItem();
             this.APe = new DevExpress.XtraBars.BarButtonItem();
             this.DP4 = new DevExpress.XtraBars.BarButtonItem();
-            this.KPS = new DevExpress.XtraBars.BarEditItem();
-            this.FPN = new DevExpress.XtraEditors.Repository.RepositoryItemComboBox();
+            this.miExecuteQueryPageLength = new DevExpress.XtraBars.BarEditItem();
+            this.lblPageLength = new DevExpress.XtraEditors.Repository.RepositoryItemComboBox();
             this.GP5 = new DevExpress.XtraBars.BarButtonItem();
             this.cPL = new DevExpress.XtraBars.BarButtonItem();
-            this.UPa = new DevExpress.XtraBars.BarButtonItem();
-            this.RPK = new DevExpress.XtraBars.BarButtonItem();
+            this.gridViewModeBarButtonItem = new DevExpress.XtraBars.BarButtonItem();
+            this.miCardViewMode = new DevExpress.XtraBars.BarButtonItem();
 
-            this.FPM = new DevExpress.XtraBars.BarDockControl();
-            this.gPX = new DevExpress.XtraBars.BarDockControl();
-            this.LP7 = new DevExpress.XtraBars.BarDockControl();
+            this.barDockControl3 = new DevExpress.XtraBars.BarDockControl();
+            this.barDockControl4 = new DevExpress.XtraBars.BarDockControl();
+            this.barDockControl1 = new DevExpress.XtraBars.BarDockControl();
 
             this.gridControl = new DataGridControl();
-            this.DP6 = new DevExpress.Utils.ToolTipController();
+            this.toolTipController1 = new DevExpress.Utils.ToolTipController();
             this.LVDataGridView = new DataGridView();
             this.CVDataGridView = new Devart.SytaTor.DataCardView();
 
             this.fetchingProgressIndicator = new Devart.Shell.Controls.WaitControl();
 
-            this.aPB = new DevExpress.XtraEditors.LabelControl();
-            this.iPj = new DevExpress.Utils.ToolTipController();
+            this.infoLabel = new DevExpress.XtraEditors.LabelControl();
+            this.notificatorTooltipController = new DevExpress.Utils.ToolTipController();
             ((System.ComponentModel.ISupportInitialize)(this.barManager)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.gridControl)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.LVDataGridView)).BeginInit();
@@ -89,8 +92,8 @@ namespace Devart.SytaTor
             // 
             // btExportData
             // 
-            this.KPD.Id = 6;
-            this.KPD.Name = "btExportData";
+            this.exportToolBarButtonItem.Id = 6;
+            this.exportToolBarButtonItem.Name = "btExportData";
             // 
             // btPaginalMode
             // 
@@ -109,21 +112,21 @@ namespace Devart.SytaTor
             // 
             // edPageLength
             // 
-            this.KPS.Id = 10;
-            this.KPS.Name = "edPageLength";
-            this.KPS.Edit = this.FPN;
-            this.KPS.EditWidth = 64;
+            this.miExecuteQueryPageLength.Id = 10;
+            this.miExecuteQueryPageLength.Name = "edPageLength";
+            this.miExecuteQueryPageLength.Edit = this.lblPageLength;
+            this.miExecuteQueryPageLength.EditWidth = 64;
             // 
             // cbPageLength
             // 
-            this.FPN.AutoComplete = false;
-            this.FPN.AllowFocused = true;
-            this.FPN.Items.AddRange(new object[] {
+            this.lblPageLength.AutoComplete = false;
+            this.lblPageLength.AllowFocused = true;
+            this.lblPageLength.Items.AddRange(new object[] {
             "10",
             "100",
             "1000"});
-            this.FPN.AllowNullInput = DefaultBoolean.False;
-            this.FPN.Validating += new System.ComponentModel.CancelEventHandler(cbPageLength_Validating);
+            this.lblPageLength.AllowNullInput = DefaultBoolean.False;
+            this.lblPageLength.Validating += new System.ComponentModel.CancelEventHandler(cbPageLength_Validating);
             // 
             // btNextPage
             // 
@@ -137,8 +140,8 @@ namespace Devart.SytaTor
             // 
             // btAutoSearchMode
             // 
-            this.uPV.Id = 14;
-            this.uPV.Name = "btAutoSearchMode";
+            this.miIncrementalSearch.Id = 14;
+            this.miIncrementalSearch.Name = "btAutoSearchMode";
             // 
             // btShowGroupBox
             // 
@@ -148,23 +151,23 @@ namespace Devart.SytaTor
             // 
             // btGridView
             // 
-            this.UPa.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Check;
-            this.UPa.GroupIndex = 1;
-            this.UPa.Id = 13;
-            this.UPa.Name = "btGridView";
+            this.gridViewModeBarButtonItem.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Check;
+            this.gridViewModeBarButtonItem.GroupIndex = 1;
+            this.gridViewModeBarButtonItem.Id = 13;
+            this.gridViewModeBarButtonItem.Name = "btGridView";
             // 
             // btCardView
             // 
-            this.RPK.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Check;
-            this.RPK.GroupIndex = 1;
-            this.RPK.Id = 13;
-            this.RPK.Name = "btCardView";
+            this.miCardViewMode.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Check;
+            this.miCardViewMode.GroupIndex = 1;
+            this.miCardViewMode.Id = 13;
+            this.miCardViewMode.Name = "btCardView";
             // 
             // barManager
             // 
-            this.barManager.DockControls.Add(this.FPM);
-            this.barManager.DockControls.Add(this.gPX);
-            this.barManager.DockControls.Add(this.LP7);
+            this.barManager.DockControls.Add(this.barDockControl3);
+            this.barManager.DockControls.Add(this.barDockControl4);
+            this.barManager.DockControls.Add(this.barDockControl1);
 
             this.barManager.Items.AddRange(new DevExpress.XtraBars.BarItem[] {
             this.aPC,
@@ -172,12 +175,12 @@ namespace Devart.SytaTor
             this.HPO,
             this.APe,
             this.DP4,
-            this.KPS,
+            this.miExecuteQueryPageLength,
             this.GP5,
             this.cPL,
-            this.UPa,
-            this.RPK,
-            this.uPV,
+            this.gridViewModeBarButtonItem,
+            this.miCardViewMode,
+            this.miIncrementalSearch,
             this.vPH});
             this.barManager.MaxItemId = 15;
             this.barManager.MenuAnimationType = DevExpress.XtraBars.AnimationType.System;
@@ -192,31 +195,31 @@ namespace Devart.SytaTor
             new DevExpress.XtraBars.LinkPersistInfo(this.HPO, true),
             new DevExpress.XtraBars.LinkPersistInfo(this.APe),
             new DevExpress.XtraBars.LinkPersistInfo(this.DP4),
-            new DevExpress.XtraBars.LinkPersistInfo(this.KPS),
+            new DevExpress.XtraBars.LinkPersistInfo(this.miExecuteQueryPageLength),
             new DevExpress.XtraBars.LinkPersistInfo(this.GP5),
             new DevExpress.XtraBars.LinkPersistInfo(this.cPL),
-            new DevExpress.XtraBars.LinkPersistInfo(this.UPa, true),
-            new DevExpress.XtraBars.LinkPersistInfo(this.RPK),
+            new DevExpress.XtraBars.LinkPersistInfo(this.gridViewModeBarButtonItem, true),
+            new DevExpress.XtraBars.LinkPersistInfo(this.miCardViewMode),
             new DevExpress.XtraBars.LinkPersistInfo(this.vPH, true),
-            new DevExpress.XtraBars.LinkPersistInfo(this.uPV)});
+            new DevExpress.XtraBars.LinkPersistInfo(this.miIncrementalSearch)});
             // 
             // tipController
             // 
-            this.iPj.AutoPopDelay = 2000;
-            this.iPj.ToolTipLocation = DevExpress.Utils.ToolTipLocation.TopCenter;
-            this.iPj.ToolTipType = DevExpress.Utils.ToolTipType.Default;
+            this.notificatorTooltipController.AutoPopDelay = 2000;
+            this.notificatorTooltipController.ToolTipLocation = DevExpress.Utils.ToolTipLocation.TopCenter;
+            this.notificatorTooltipController.ToolTipType = DevExpress.Utils.ToolTipType.Default;
             // 
             // emptyPageLabel
             // 
-            this.aPB.Appearance.TextOptions.VAlignment = VertAlignment.Center;
-            this.aPB.Appearance.TextOptions.HAlignment = HorzAlignment.Center;
-            this.aPB.Visible = false;
-            this.aPB.AutoSize = true;
-            this.aPB.AutoSizeMode = LabelAutoSizeMode.Vertical;
-            this.aPB.Text = "This page has no records matching the filter criterion";
-            this.aPB.Name = "emptyPageLabel";
-            this.aPB.Font = this.LVDataGridView.Appearance.Row.Font;
-            this.DP6.BeforeShow += new DevExpress.Utils.ToolTipControllerBeforeShowEventHandler(this.toolTipController_BeforeShow);
+            this.infoLabel.Appearance.TextOptions.VAlignment = VertAlignment.Center;
+            this.infoLabel.Appearance.TextOptions.HAlignment = HorzAlignment.Center;
+            this.infoLabel.Visible = false;
+            this.infoLabel.AutoSize = true;
+            this.infoLabel.AutoSizeMode = LabelAutoSizeMode.Vertical;
+            this.infoLabel.Text = "This page has no records matching the filter criterion";
+            this.infoLabel.Name = "emptyPageLabel";
+            this.infoLabel.Font = this.LVDataGridView.Appearance.Row.Font;
+            this.toolTipController1.BeforeShow += new DevExpress.Utils.ToolTipControllerBeforeShowEventHandler(this.toolTipController_BeforeShow);
             // 
             // dataGrid
             // 
@@ -224,9 +227,9 @@ namespace Devart.SytaTor
             this.gridControl.Name = "dataGrid";
             this.gridControl.Size = new System.Drawing.Size(150, 127);
             this.gridControl.TabIndex = 4;
-            this.gridControl.ToolTipController = this.DP6;
+            this.gridControl.ToolTipController = this.toolTipController1;
             this.gridControl.UseEmbeddedNavigator = true;
-            this.gridControl.Controls.Add(this.aPB);
+            this.gridControl.Controls.Add(this.infoLabel);
             this.gridControl.MouseUp += new System.Windows.Forms.MouseEventHandler(this.dataGrid_MouseUp);
             this.gridControl.MouseDown += new System.Windows.Forms.MouseEventHandler(this.dataGrid_MouseDown);
             this.gridControl.KeyDown += new System.Windows.Forms.KeyEventHandler(this.dataGrid_KeyDown);
@@ -262,20 +265,20 @@ namespace Devart.SytaTor
             // 
             // refreshTimer
             // 
-            this.LPw = new System.Windows.Forms.Timer();
-            this.LPw.Interval = 200;
-            this.LPw.Tick += new System.EventHandler(this.refreshTimer_Tick);
+            this.LostFocusTimer = new System.Windows.Forms.Timer();
+            this.LostFocusTimer.Interval = 200;
+            this.LostFocusTimer.Tick += new System.EventHandler(this.refreshTimer_Tick);
             // 
             // DataViewControl
             // 
             this.BackColor = System.Drawing.SystemColors.ControlDark;
             this.Controls.Add(this.fetchingProgressIndicator);
             this.Controls.Add(this.gridControl);
-            this.Controls.Add(this.gPX);
-            this.Controls.Add(this.LP7);
-            this.Controls.Add(this.FPM);
+            this.Controls.Add(this.barDockControl4);
+            this.Controls.Add(this.barDockControl1);
+            this.Controls.Add(this.barDockControl3);
             this.Name = "DataViewControl";
-            this.JP2.Add(this.iPj);
+            this.components.Add(this.notificatorTooltipController);
             ((System.ComponentModel.ISupportInitialize)(this.barManager)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.gridControl)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.LVDataGridView)).EndInit();
@@ -286,7 +289,7 @@ namespace Devart.SytaTor
         private void InitializeComponentText()
         {
             this.fetchingProgressIndicator.Text = DataEditorRes.DataTableEditorControl_waitControl_Text;
-            this.aPB.Text = DataEditorRes.DataTableEditorControl_emptyPageLabel_Text;
+            this.infoLabel.Text = DataEditorRes.DataTableEditorControl_emptyPageLabel_Text;
             this.toolBar.Text = DataEditorRes.DataTableEditorControl_toolBar_Text;
         }
         #region IDataEditor Members
@@ -709,7 +712,7 @@ namespace Devart.SytaTor
             ColumnView grid = (ColumnView)this.gridControl.MainView;
             // The notice is shown only in paginal mode with an active filter and nothing visible,
             // neither rows nor group rows, on the current page.
-            this.aPB.Visible = this.PaginalMode && !grid.ActiveFilter.IsEmpty && (((BaseView)grid).RowCount + grid.GroupCount == 0);
+            this.infoLabel.Visible = this.PaginalMode && !grid.ActiveFilter.IsEmpty && (((BaseView)grid).RowCount + grid.GroupCount == 0);
         }
 
         private void dataGridView_CustomMasterRowBound(object sender, CustomMasterRowEventArgs e)
@@ -752,7 +755,7 @@ namespace Devart.SytaTor
         {
             // One-shot timer: the wait control appears only if fetching lasts past the 200 ms
             // interval, avoiding a flicker on fast loads.
-            this.LPw.Enabled = false;
+            this.LostFocusTimer.Enabled = false;
             this.fetchingProgressIndicator.Visible = true;
         }
         #endregion

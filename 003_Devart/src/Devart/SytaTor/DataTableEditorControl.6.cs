@@ -664,7 +664,7 @@ namespace Devart.SytaTor
             LVDataGridView.RowCellStyle += new RowCellStyleEventHandler(gridView_RowCellStyle);
 
             iqy.Tag = DataEditorSR.ReadOnly;
-            JP2.Add(iqy);
+            components.Add(iqy);
         }
 
         private KeyValuePair<string, string> GetChooseEditTableBaloonMessage()

@@ -131,7 +131,7 @@ namespace Devart.SytaTor
 				if (allowRefreshData && PaginalMode && IsControlReady())
 					StartRefreshData();
 			}
-			KPS.EditValue = pageLength.ToString(CultureInfo.CurrentCulture);
+			miExecuteQueryPageLength.EditValue = pageLength.ToString(CultureInfo.CurrentCulture);
 			SaveProperty("PageLength", pageLength);
 			return result;
 		}
@@ -500,7 +500,7 @@ namespace Devart.SytaTor
 
 			if (EditTable != null && !PaginalMode && !EditTable.IsFetchFinished)
 			{
-				LPw.Enabled = true;
+				LostFocusTimer.Enabled = true;
 
 				gridControl.DataSource = null;
 				IDisposable defaultLiveView = ((DataTable)EditTable).DefaultView;
@@ -677,14 +677,14 @@ namespace Devart.SytaTor
 			UpdateControls();
             if (!this.uAR)
             {
-                LPw.Enabled = false;
+                LostFocusTimer.Enabled = false;
                 fetchingProgressIndicator.Visible = false;
             }
 		}
 
 		private void sqlExecuter_StartOperation(object sender, CancelEventArgs args)
 		{
-			LPw.Enabled = true;
+			LostFocusTimer.Enabled = true;
 			UpdateControls();
 		}
 		#endregion

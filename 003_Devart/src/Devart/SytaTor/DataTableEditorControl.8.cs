@@ -297,70 +297,70 @@ namespace Devart.SytaTor
         {
             // SelectAll, BestFit, paging, StopRefreshData, SelectRow and SelectColumn get handlers
             // here but have no menu item in RegisterMenuCommands. They are reached from elsewhere.
-            this.RegisterCommandHandlers("SelectAll", "DataEditor", a1O, m1e);
-            this.RegisterCommandHandlers("BestFit", "DataEditor", n14, t1S);
-            this.RegisterCommandHandlers("Print", "Standard", t15, j1N);
-            this.RegisterCommandHandlers("AutoSearchMode", "DataEditor", Hg5, bgL);
-            this.RegisterCommandHandlers("RefreshData", "DataEditor", Jg3, JgJ);
-            this.RegisterCommandHandlers("StopRefreshData", "DataEditor", ogt, JgR);
-            this.RegisterCommandHandlers("PaginalMode", "DataEditor", Ogo, dgr);
+            this.RegisterCommandHandlers("SelectAll", "DataEditor", OnHandlerExecute_SelectAll, OnHandlerGetStatus_SelectAll);
+            this.RegisterCommandHandlers("BestFit", "DataEditor", OnHandlerExecute_AutoColumnWidth, OnHandlerGetStatus_AutoColumnWidth);
+            this.RegisterCommandHandlers("Print", "Standard", t15, OnHandlerGetStatus_OnPrintEnabled);
+            this.RegisterCommandHandlers("AutoSearchMode", "DataEditor", OnHandlerExecute_OnAutoSearchModeChecked, OnHandlerGetStatus_OnAutoSearchModeEnabled);
+            this.RegisterCommandHandlers("RefreshData", "DataEditor", OnHandlerExecute_OnStartRefreshData, OnHandlerGetStatus_OnStartRefreshDataEnabled);
+            this.RegisterCommandHandlers("StopRefreshData", "DataEditor", OnHandlerExecute_OnStopRefreshData, OnHandlerGetStatus_OnStopRefreshDataEnabled);
+            this.RegisterCommandHandlers("PaginalMode", "DataEditor", OnHandlerExecute_OnPagingModeChecked, OnHandlerGetStatus_OnPagingModeChecked);
             this.RegisterCommandHandlers("FirstPage", "DataEditor", zg9, bgp);
             this.RegisterCommandHandlers("PrevPage", "DataEditor", egE, Xgn);
             this.RegisterCommandHandlers("NextPage", "DataEditor", XgQ, Egk);
             this.RegisterCommandHandlers("LastPage", "DataEditor", EgI, ugh);
-            this.RegisterCommandHandlers("GridViewMode", "DataEditor", xge, gg4);
-            this.RegisterCommandHandlers("CardViewMode", "DataEditor", IgS, FgN);
-            // SelectRow and SelectColumn share the second handler PgM but have separate first
+            this.RegisterCommandHandlers("GridViewMode", "DataEditor", OnHandlerExecute_OnTableViewChecked, OnHandlerGetStatus_OnTableViewChecked);
+            this.RegisterCommandHandlers("CardViewMode", "DataEditor", OnHandlerExecute_OnCardViewModeChecked, OnHandlerGetStatus_OnCardViewModeChecked);
+            // SelectRow and SelectColumn share the second handler OnHandlerGetStatus_OpenDetails but have separate first
             // handlers.
-            this.RegisterCommandHandlers("SelectRow", "DataEditor", mga, PgM);
-            this.RegisterCommandHandlers("SelectColumn", "DataEditor", JgK, PgM);
+            this.RegisterCommandHandlers("SelectRow", "DataEditor", OnHandlerExecute_SelectRow, OnHandlerGetStatus_OpenDetails);
+            this.RegisterCommandHandlers("SelectColumn", "DataEditor", JgK, OnHandlerGetStatus_OpenDetails);
             // This must use the same feature check as the ExportData menu item, so the item and
             // its handler are present together.
             if (ServiceManager.Features.IsAvailable("DataExport"))
             {
-                this.RegisterCommandHandlers("ExportData", "DataEditor", rgD, lgO);
+                this.RegisterCommandHandlers("ExportData", "DataEditor", OnHandlerExecute_ExportData, OnHandlerGetStatus_OnExportDataEnabled);
             }
 
             // Handlers are registered whenever the feature is on, even though the menu items exist
             // only on the context menu.
             if (ServiceManager.Features.IsAvailable("DataEditorGenerateScriptAs"))
             {
-                this.RegisterCommandHandlers("GenerateAsWhereIn", "DataEditor", null, Lgl);
-                this.RegisterCommandHandlers("GenerateAsWhereInToFile", "DataEditor", Egi, null);
-                this.RegisterCommandHandlers("GenerateAsWhereInToSqlDocument", "DataEditor", rgY, null);
-                this.RegisterCommandHandlers("GenerateAsWhereInToClipboard", "DataEditor", pgx, null);
+                this.RegisterCommandHandlers("GenerateAsWhereIn", "DataEditor", null, OnHandlerGetStatus_GenerateAsInsertTmpTableButtons);
+                this.RegisterCommandHandlers("GenerateAsWhereInToFile", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeWhereIn, null);
+                this.RegisterCommandHandlers("GenerateAsWhereInToSqlDocument", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeQueryWhereIn, null);
+                this.RegisterCommandHandlers("GenerateAsWhereInToClipboard", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeClipboardWhereIn, null);
                 // WhereAndOr, InsertTmpTable, Insert, BulkInsert and Update submenus all share
-                // FgC, while WhereIn uses Lgl.
-                this.RegisterCommandHandlers("GenerateAsWhereAndOr", "DataEditor", null, FgC);
-                this.RegisterCommandHandlers("GenerateAsWhereAndOrToFile", "DataEditor", wgU, null);
-                this.RegisterCommandHandlers("GenerateAsWhereAndOrToSqlDocument", "DataEditor", mgT, null);
-                this.RegisterCommandHandlers("GenerateAsWhereAndOrToClipboard", "DataEditor", Vg8, null);
+                // OnHandlerGetStatus_GenerateAsUpdate, while WhereIn uses OnHandlerGetStatus_GenerateAsInsertTmpTableButtons.
+                this.RegisterCommandHandlers("GenerateAsWhereAndOr", "DataEditor", null, OnHandlerGetStatus_GenerateAsUpdate);
+                this.RegisterCommandHandlers("GenerateAsWhereAndOrToFile", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeWhereAndOr, null);
+                this.RegisterCommandHandlers("GenerateAsWhereAndOrToSqlDocument", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeQueryWhereAndOr, null);
+                this.RegisterCommandHandlers("GenerateAsWhereAndOrToClipboard", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeClipboardWhereAndOr, null);
                 if (ServiceManager.Features.IsAvailable("DataEditorGenerateScriptAsInsertTmpTable"))
                 {
-                    this.RegisterCommandHandlers("GenerateAsInsertTmpTable", "DataEditor", null, FgC);
-                    this.RegisterCommandHandlers("GenerateAsInsertTmpTableToFile", "DataEditor", Ig1, null);
-                    this.RegisterCommandHandlers("GenerateAsInsertTmpTableToSqlDocument", "DataEditor", agg, null);
+                    this.RegisterCommandHandlers("GenerateAsInsertTmpTable", "DataEditor", null, OnHandlerGetStatus_GenerateAsUpdate);
+                    this.RegisterCommandHandlers("GenerateAsInsertTmpTableToFile", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeInsertTmpTable, null);
+                    this.RegisterCommandHandlers("GenerateAsInsertTmpTableToSqlDocument", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeQueryInsertTmpTable, null);
                     // "Clipbard" must match the menu item name exactly.
-                    this.RegisterCommandHandlers("GenerateAsInsertTmpTableToClipbard", "DataEditor", FgZ, null);
+                    this.RegisterCommandHandlers("GenerateAsInsertTmpTableToClipbard", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeClipboardInsertTmpTable, null);
                 }
 
-                this.RegisterCommandHandlers("GenerateAsInsert", "DataEditor", null, FgC);
-                this.RegisterCommandHandlers("GenerateAsInsertToFile", "DataEditor", pgP, null);
-                this.RegisterCommandHandlers("GenerateAsInsertToSqlDocument", "DataEditor", Ygq, null);
-                this.RegisterCommandHandlers("GenerateAsInsertToClipboard", "DataEditor", WgA, null);
+                this.RegisterCommandHandlers("GenerateAsInsert", "DataEditor", null, OnHandlerGetStatus_GenerateAsUpdate);
+                this.RegisterCommandHandlers("GenerateAsInsertToFile", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeInsert, null);
+                this.RegisterCommandHandlers("GenerateAsInsertToSqlDocument", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeQueryInsert, null);
+                this.RegisterCommandHandlers("GenerateAsInsertToClipboard", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeClipboardInsert, null);
                 if (ServiceManager.Features.IsAvailable("GenerateScriptAsBulkInsert"))
                 {
-                    this.RegisterCommandHandlers("GenerateAsBulkInsert", "DataEditor", null, FgC);
-                    this.RegisterCommandHandlers("GenerateAsBulkInsertToFile", "DataEditor", egF, null);
-                    this.RegisterCommandHandlers("GenerateAsBulkInsertToSqlDocument", "DataEditor", Igc, null);
+                    this.RegisterCommandHandlers("GenerateAsBulkInsert", "DataEditor", null, OnHandlerGetStatus_GenerateAsUpdate);
+                    this.RegisterCommandHandlers("GenerateAsBulkInsertToFile", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeBulkInsert, null);
+                    this.RegisterCommandHandlers("GenerateAsBulkInsertToSqlDocument", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeQueryBulkInsert, null);
                     // "Clibpard" must match the menu item name exactly.
-                    this.RegisterCommandHandlers("GenerateAsBulkInsertToClibpard", "DataEditor", Ig2, null);
+                    this.RegisterCommandHandlers("GenerateAsBulkInsertToClibpard", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeClipboardBulkInsert, null);
                 }
 
-                this.RegisterCommandHandlers("GenerateAsUpdate", "DataEditor", null, FgC);
-                this.RegisterCommandHandlers("GenerateAsUpdateToFile", "DataEditor", tgm, null);
-                this.RegisterCommandHandlers("GenerateAsUpdateToSqlDocument", "DataEditor", UgV, null);
-                this.RegisterCommandHandlers("GenerateAsUpdateToClipboard", "DataEditor", agH, null);
+                this.RegisterCommandHandlers("GenerateAsUpdate", "DataEditor", null, OnHandlerGetStatus_GenerateAsUpdate);
+                this.RegisterCommandHandlers("GenerateAsUpdateToFile", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeUpdate, null);
+                this.RegisterCommandHandlers("GenerateAsUpdateToSqlDocument", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeQueryUpdate, null);
+                this.RegisterCommandHandlers("GenerateAsUpdateToClipboard", "DataEditor", OnHandlerExecuteDataForm_GenerateSourceCodeClipboardUpdate, null);
             }
 
             // The Send To handler is bound under the full per-menu ids, built as "MenuData" and
@@ -371,61 +371,61 @@ namespace Devart.SytaTor
                 ServiceManager.Features.IsAvailable("DataReport") ||
                 ServiceManager.Features.IsAvailable("PivotGrid"))
             {
-                this.RegisterCommandHandlers("MenuDataSendToMenu", "DataEditor", null, iZQ);
-                this.RegisterCommandHandlers("DataViewPopupMenuSendToMenu", "DataEditor", null, iZQ);
+                this.RegisterCommandHandlers("MenuDataSendToMenu", "DataEditor", null, QueryPivotGridStatus);
+                this.RegisterCommandHandlers("DataViewPopupMenuSendToMenu", "DataEditor", null, QueryPivotGridStatus);
             }
 
             if (ServiceManager.Features.IsAvailable("DataReportCharts"))
             {
-                this.RegisterCommandHandlers("GenerateCharts", "DataEditor", NZI, dZk);
+                this.RegisterCommandHandlers("GenerateCharts", "DataEditor", ExecuteGenerateCharts, QueryGenerateChartsStatus);
             }
 
             if (ServiceManager.Features.IsAvailable("QueryBuilder"))
             {
-                this.RegisterCommandHandlers("NewQuery", "DataEditor", eZh, NZn);
+                this.RegisterCommandHandlers("NewQuery", "DataEditor", ExecuteNewQueryBuilder, QueryNewQueryBuilderStatus);
             }
 
             if (ServiceManager.Features.IsAvailable("DataReport"))
             {
-                this.RegisterCommandHandlers("NewReport", "DataEditor", SZi, rZY);
+                this.RegisterCommandHandlers("NewReport", "DataEditor", ExecuteNewReport, QueryNewReportStatus);
             }
 
             if (ServiceManager.Features.IsAvailable("PivotGrid"))
             {
-                this.RegisterCommandHandlers("NewPivotGrid", "DataEditor", PZx, DZU);
+                this.RegisterCommandHandlers("NewPivotGrid", "DataEditor", ExecuteNewPivotGrid, QueryNewPivotGridStatus);
             }
 
-            this.RegisterCommandHandlers("PageLengthCombo", "DataEditor", b1L, Y1a);
-            this.RegisterCommandHandlers("NewRow", "DataEditor", Bg7, hgX);
-            this.RegisterCommandHandlers("DeleteRow", "DataEditor", ngW, hgB);
-            this.RegisterCommandHandlers("SetToNull", "DataEditor", MgG, vgj);
-            this.RegisterCommandHandlers("SetToEmptyString", "DataEditor", Ugf, ag6);
-            this.RegisterCommandHandlers("SetToNow", "DataEditor", Igd, jgy);
-            this.RegisterCommandHandlers("SetToZero", "DataEditor", agw, mg0);
-            this.RegisterCommandHandlers("EndEdit", "DataEditor", Sgz, fgs);
-            this.RegisterCommandHandlers("CancelEdit", "DataEditor", BZv, LZu);
-            this.RegisterCommandHandlers("ClearSorting", "DataEditor", EZo, qZr);
-            this.RegisterCommandHandlers("VisibleColumns", "DataEditor", FZp, eZ9);
+            this.RegisterCommandHandlers("PageLengthCombo", "DataEditor", OnHandlerExecuteDataForm_PageSizeList, OnHandlerGetStatus_PageSizeList);
+            this.RegisterCommandHandlers("NewRow", "DataEditor", OnHandlerExecute_AddRow, OnHandlerGetStatus_AllowAddNewRow);
+            this.RegisterCommandHandlers("DeleteRow", "DataEditor", OnHandlerExecute_DeleteRow, OnHandlerGetStatus_AllowDeleteRow);
+            this.RegisterCommandHandlers("SetToNull", "DataEditor", OnHandlerExecute_SetNull, OnHandlerGetStatus_AllowSetNull);
+            this.RegisterCommandHandlers("SetToEmptyString", "DataEditor", OnHandlerExecute_SetEmptyString, OnHandlerGetStatus_AllowSetEmptyStr);
+            this.RegisterCommandHandlers("SetToNow", "DataEditor", OnHandlerExecute_SetDateTimeNow, OnHandlerGetStatus_AllowSetDateTimeNow);
+            this.RegisterCommandHandlers("SetToZero", "DataEditor", OnHandlerExecute_SetZero, OnHandlerGetStatus_AllowSetZero);
+            this.RegisterCommandHandlers("EndEdit", "DataEditor", OnHandlerExecute_EndEdit, OnHandlerGetStatus_AllowEndEdit);
+            this.RegisterCommandHandlers("CancelEdit", "DataEditor", OnHandlerExecute_CancelEdit, OnHandlerGetStatus_AllowCancelEdit);
+            this.RegisterCommandHandlers("ClearSorting", "DataEditor", ExecuteClearSorting, QueryCommandEnabledStatus);
+            this.RegisterCommandHandlers("VisibleColumns", "DataEditor", ExecuteColumnsCustomization, QueryColumnsCustomizationStatus);
             // QuickFilterMenu is the shared command of every quick filter popup, whatever its menu
             // id.
-            this.RegisterCommandHandlers("QuickFilterMenu", "DataEditor", null, MZb);
+            this.RegisterCommandHandlers("QuickFilterMenu", "DataEditor", null, OnHandlerGetStatus_AllowFilterBySelection);
             // One handler pair serves all six comparisons. The command name is expected to be
             // passed to GetFilterFormat, so these names must stay in sync with its cases.
-            this.RegisterCommandHandlers("FilterEqual", "DataEditor", oZ3, DZJ);
-            this.RegisterCommandHandlers("FilterNotEqual", "DataEditor", oZ3, DZJ);
-            this.RegisterCommandHandlers("FilterMore", "DataEditor", oZ3, DZJ);
-            this.RegisterCommandHandlers("FilterMoreOrEqual", "DataEditor", oZ3, DZJ);
-            this.RegisterCommandHandlers("FilterLess", "DataEditor", oZ3, DZJ);
-            this.RegisterCommandHandlers("FilterLessOrEqual", "DataEditor", oZ3, DZJ);
-            this.RegisterCommandHandlers("FilterCondition", "DataEditor", LZt, sZR);
-            this.RegisterCommandHandlers("Copy", "Standard", S1s, k1K);
+            this.RegisterCommandHandlers("FilterEqual", "DataEditor", OnHandlerExecute_FilterBySelectedValue, OnHandlerGetStatus_FilterBySelectedValue);
+            this.RegisterCommandHandlers("FilterNotEqual", "DataEditor", OnHandlerExecute_FilterBySelectedValue, OnHandlerGetStatus_FilterBySelectedValue);
+            this.RegisterCommandHandlers("FilterMore", "DataEditor", OnHandlerExecute_FilterBySelectedValue, OnHandlerGetStatus_FilterBySelectedValue);
+            this.RegisterCommandHandlers("FilterMoreOrEqual", "DataEditor", OnHandlerExecute_FilterBySelectedValue, OnHandlerGetStatus_FilterBySelectedValue);
+            this.RegisterCommandHandlers("FilterLess", "DataEditor", OnHandlerExecute_FilterBySelectedValue, OnHandlerGetStatus_FilterBySelectedValue);
+            this.RegisterCommandHandlers("FilterLessOrEqual", "DataEditor", OnHandlerExecute_FilterBySelectedValue, OnHandlerGetStatus_FilterBySelectedValue);
+            this.RegisterCommandHandlers("FilterCondition", "DataEditor", OnHandlerExecute_FilterEditorForCurrentColumn, OnHandlerGetStatus_FilterSelectedSupported);
+            this.RegisterCommandHandlers("Copy", "Standard", OnHandlerExecute_Copy, OnHandlerGetStatus_OnExportToFileEnabled);
             // CopySpecial gets a handler, but the Copy Special popups use the per-menu ids built
             // in RegisterMenuCommands, not this name.
-            this.RegisterCommandHandlers("CopySpecial", "DataEditor", null, F1M);
-            // CopyWithHeader shares its second handler F1M with CopySpecial.
-            this.RegisterCommandHandlers("CopyWithHeader", "DataEditor", K17, F1M);
-            this.RegisterCommandHandlers("CopyColNames", "DataEditor", o1B, E1X);
-            this.RegisterCommandHandlers("CopyColNamesTypes", "DataEditor", A1W, E1X);
+            this.RegisterCommandHandlers("CopySpecial", "DataEditor", null, OnHandlerGetStatus_OnCopyAsEnabled);
+            // CopyWithHeader shares its second handler OnHandlerGetStatus_OnCopyAsEnabled with CopySpecial.
+            this.RegisterCommandHandlers("CopyWithHeader", "DataEditor", OnHandlerExecute_OnCopyWithHeader, OnHandlerGetStatus_OnCopyAsEnabled);
+            this.RegisterCommandHandlers("CopyColNames", "DataEditor", OnHandlerExecute_OnCopyColNames, E1X);
+            this.RegisterCommandHandlers("CopyColNamesTypes", "DataEditor", OnHandlerExecute_OnCopyColNamesTypes, E1X);
             this.RegisterCommandHandlers("CopyCsv", "DataEditor", null, E1X);
             this.RegisterCommandHandlers("CopyXml", "DataEditor", null, E1X);
             this.RegisterCommandHandlers("CopyHtml", "DataEditor", null, E1X);
@@ -438,9 +438,9 @@ namespace Devart.SytaTor
             this.RegisterCommandHandlers("CopyHtmlFile", "DataEditor", x1d, null);
             this.RegisterCommandHandlers("CopyJsonClipboard", "DataEditor", D10, null);
             this.RegisterCommandHandlers("CopyJsonFile", "DataEditor", C1w, null);
-            this.RegisterCommandHandlers("Paste", "Standard", Ygu, Q1z);
-            this.RegisterCommandHandlers("PasteAsNewRecords", "DataEditor", rgb, Tgv);
-            this.RegisterCommandHandlers("Options", "Standard", yZE, null);
+            this.RegisterCommandHandlers("Paste", "Standard", OnHandlerExecute_OnPasteFromClipboard, OnHandlerGetStatus_OnCopyToClipboardEnabled);
+            this.RegisterCommandHandlers("PasteAsNewRecords", "DataEditor", OnHandlerExecute_PasteAsNew, OnHandlerGetStatus_OnPasteFromClipboardEnabled);
+            this.RegisterCommandHandlers("Options", "Standard", ExecuteEditOptions, null);
             // Registered with no handlers at all. This id matches the context menu's
             // GenerateScriptAs command only when menuName is "DataViewPopupMenu".
             this.RegisterCommandHandlers("DataViewPopupMenuGenerateScriptAs", "DataEditor", null, null);

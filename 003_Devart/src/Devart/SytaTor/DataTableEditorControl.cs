@@ -435,7 +435,7 @@ namespace Devart.SytaTor
 				// so it has already been disposed above.
 				if (LostFocusTimer != null)
 				{
-					LostFocusTimer.Tick -= LostFocusTimerTick;
+					LostFocusTimer.Tick -= refreshTimer_Tick;
 					LostFocusTimer = null;
 				}
 				ClearCaches();
