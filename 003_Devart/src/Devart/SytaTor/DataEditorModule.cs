@@ -27,9 +27,9 @@ namespace Devart.SytaTor
 			// With the add-in data viewer feature, the add-in handler set is registered instead of
 			// the standard one. InitializeCommands makes the same choice, so both must agree.
 			if( ServiceManager.Features.IsAvailable( "AddInDataViewer" ) )
-				DataTableEditorControl.RegisterAddInCommandHandlers( commandTargetHelper );
+				DataTableEditorControl.RegisterViewerCommands( commandTargetHelper );
 			else
-				DataTableEditorControl.RegisterCommandHandlers( commandTargetHelper );
+				DataTableEditorControl.RegisterCommands( commandTargetHelper );
 			// Set the filter converter once the module is attached, so that later grid filters use
 			// it.
 			FilterHelperBase.CustomConverter = new FilterKindConverter( );
@@ -59,7 +59,7 @@ namespace Devart.SytaTor
 			if( ServiceManager.Features.IsAvailable( "AddInDataViewer" ) )
 				commandService.AddCommand( "ShowDataViewer", "DataEditor", "View", DataEditorSR.ViewDataViewerAddInCmdText, DataEditorSR.ViewDataViewerAddInCmdToolTip, 911 );
 			else
-				DataTableEditorControl.DoInitializeDataEditorCommand( );
+				DataTableEditorControl.SetupCommands( );
 		
 			// The last number passed to each command selects its image. Commands marked
 			// Subscribing use that command behaviour, unlike the rest.

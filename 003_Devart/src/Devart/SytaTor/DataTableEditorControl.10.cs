@@ -231,14 +231,14 @@ namespace Devart.SytaTor
 
 		private void QueryPivotGridStatus(ICommand sender, ref CommandStatus status, object parameter)
 		{
-			// The pivot command shows when either the feature is available or gP1 returns a table.
+			// The pivot command shows when either the feature is available or GetLobDataTable returns a table.
 			// The chart command below requires both.
-			sender.Enabled = (sender.Visible = (ServiceManager.Features.IsAvailable("PivotGrid") || gP1() != null));
+			sender.Enabled = (sender.Visible = (ServiceManager.Features.IsAvailable("PivotGrid") || GetLobDataTable() != null));
 		}
 
 		private void QueryGenerateChartsStatus(ICommand sender, ref CommandStatus status, object parameter)
 		{
-			sender.Visible = (sender.Enabled = (ServiceManager.Features.IsAvailable("DataReportCharts") && gP1() != null));
+			sender.Visible = (sender.Enabled = (ServiceManager.Features.IsAvailable("DataReportCharts") && GetLobDataTable() != null));
 		}
 
 		private void ExecuteGenerateCharts(ICommand sender, ref CommandStatus status, object parameter)
@@ -246,9 +246,9 @@ namespace Devart.SytaTor
 			IDataReportService service = ServiceManager.GetService<IDataReportService>();
 			string database = null;
 			// Only the property lookup checks for null. The CreateReport call below dereferences
-			// dbDataTable, so it throws when gP1 returns null. The status query hides the command
+			// dbDataTable, so it throws when GetLobDataTable returns null. The status query hides the command
 			// in that case.
-			IDbDataTable dbDataTable = gP1();
+			IDbDataTable dbDataTable = GetLobDataTable();
 			if (dbDataTable != null && dbDataTable.ExtendedProperties.Contains("Database"))
 			{
 				database = (string)dbDataTable.ExtendedProperties["Database"];
@@ -260,9 +260,9 @@ namespace Devart.SytaTor
 		private void ExecuteNewQueryBuilder(ICommand sender, ref CommandStatus status, object parameter)
 		{
 			ISqlDocument document = (ISqlDocument)ServiceManager.Documents.CreateDocument(DocumentUtils.GenerateSqlMoniker(string.Empty, "Design"), "Design", connectionSupport.Factory.EditorFactoryId, true, null, null, null);
-			// The SQL is copied from gP1's select command, which the status query requires to be
+			// The SQL is copied from GetLobDataTable's select command, which the status query requires to be
 			// non-null.
-			document.Sql = gP1().SelectCommand.CommandText;
+			document.Sql = GetLobDataTable().SelectCommand.CommandText;
 			((IConnectable)document).ConnectionSupport = ConnectionSupport;
 			((ISupportSplittedLayout)document).IsMainViewProminent = true;
 			ServiceManager.Windows.CreateDocumentWindow(document);
@@ -271,14 +271,14 @@ namespace Devart.SytaTor
 
 		private void QueryNewQueryBuilderStatus(ICommand sender, ref CommandStatus status, object parameter)
 		{
-			sender.Enabled = (sender.Visible = (gP1() != null));
+			sender.Enabled = (sender.Visible = (GetLobDataTable() != null));
 		}
 
 		private void ExecuteNewReport(ICommand sender, ref CommandStatus status, object parameter)
 		{
 			IDataReportService service = ServiceManager.GetService<IDataReportService>();
 			string database = null;
-			IDbDataTable dbDataTable = gP1();
+			IDbDataTable dbDataTable = GetLobDataTable();
 			if (dbDataTable != null && dbDataTable.ExtendedProperties.Contains("Database"))
 			{
 				database = (string)dbDataTable.ExtendedProperties["Database"];
@@ -289,7 +289,7 @@ namespace Devart.SytaTor
 
 		private void QueryNewReportStatus(ICommand sender, ref CommandStatus status, object parameter)
 		{
-			sender.Enabled = (sender.Visible = (gP1() != null));
+			sender.Enabled = (sender.Visible = (GetLobDataTable() != null));
 		}
 
 		private void ExecuteNewPivotGrid(ICommand sender, ref CommandStatus status, object parameter)

@@ -186,8 +186,8 @@ namespace Devart.SytaTor
             IDbDataTable itable = newDataTable as IDbDataTable;
             // Handlers are attached to the new table before the grid reads from it, so
             // fetch-finished and row-updating events are not missed.
-            itable.FetchFinished += bqC;
-            itable.RowUpdating += Vqm;
+            itable.FetchFinished += Adapter_FetchFinished;
+            itable.RowUpdating += rowUpdatingHandler;
 
             // Reads the list item at index 200 and discards the result. Its only use is the side
             // effect of that access, before the grid is initialized.
@@ -247,7 +247,7 @@ namespace Devart.SytaTor
             CheckColumnNames();
             UpdatedColumnInfoSchemaMaped();
 
-            Kql = curCols;
+            savedColumnInfos = curCols;
           }
         }
         catch (Exception ex)
@@ -599,11 +599,11 @@ namespace Devart.SytaTor
       infoLabel.Font = LVDataGridView.Appearance.Row.Font;
       if (e.OptionGroupId == "DataEditor")
       {
-        mqU = this.GetOption<bool>("ShowNumbersInIndicator", false);
-        if (dPW != null)
+        showNumbersInIndicator = this.GetOption<bool>("ShowNumbersInIndicator", false);
+        if (editorColumn != null)
         {
-          dPW.VisibleIndex = 0;
-          dPW.Visible = IsIndicatorColumnVisible();
+          editorColumn.VisibleIndex = 0;
+          editorColumn.Visible = IsIndicatorColumnVisible();
         }
 
         UpdateIndicatorAppearance();

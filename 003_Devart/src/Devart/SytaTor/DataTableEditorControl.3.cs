@@ -645,16 +645,16 @@ namespace Devart.SytaTor
             }
             Vqq = columnView.ActiveFilterEnabled;
             GridColumn focusedColumn = columnView.FocusedColumn;
-            VqP = focusedColumn?.FieldName ?? string.Empty;
-            Gqg = columnView.FocusedRowHandle;
+            focusedColumnFieldName = focusedColumn?.FieldName ?? string.Empty;
+            savedFocusedRowHandle = columnView.FocusedRowHandle;
             // When rows are grouped, the focused handle is remembered only if it is an expanded
             // top-level group row.
             if (columnView == LVDataGridView && LVDataGridView.GroupCount > 0)
             {
-                int parentRowHandle = LVDataGridView.GetParentRowHandle(Gqg);
-                if (!LVDataGridView.IsValidRowHandle(parentRowHandle) && LVDataGridView.GetRowExpanded(Gqg))
+                int parentRowHandle = LVDataGridView.GetParentRowHandle(savedFocusedRowHandle);
+                if (!LVDataGridView.IsValidRowHandle(parentRowHandle) && LVDataGridView.GetRowExpanded(savedFocusedRowHandle))
                 {
-                    IqZ = Gqg;
+                    focusedGroupRowValue = savedFocusedRowHandle;
                 }
             }
         }
@@ -662,7 +662,7 @@ namespace Devart.SytaTor
         private void OnRowFetched(object sender, EventArgs e)
         {
             // Fetching stops once enough rows have arrived to reach the saved focused row.
-            if (EditTable.Rows.Count > Gqg)
+            if (EditTable.Rows.Count > savedFocusedRowHandle)
             {
                 EditTable.SuspendFill();
             }
@@ -670,11 +670,11 @@ namespace Devart.SytaTor
 
         private void RestoreLayout()
         {
-            // A restore asked for during a pending operation is only marked with Cqb and done
+            // A restore asked for during a pending operation is only marked with pendingLayoutUpdate and done
             // later.
             if (uAR)
             {
-                Cqb = true;
+                pendingLayoutUpdate = true;
                 return;
             }
             ColumnView cView = gridControl.MainView as ColumnView;
@@ -688,7 +688,7 @@ namespace Devart.SytaTor
             }
             // If the saved focused row has not been fetched yet, fetching continues and the layout
             // is saved again in a callback instead of being applied now.
-            if ((Gqg > cView.RowCount || uq5) && EditTable != null && !EditTable.IsFetchFinished && !uAR)
+            if ((savedFocusedRowHandle > cView.RowCount || uq5) && EditTable != null && !EditTable.IsFetchFinished && !uAR)
             {
                 if (!uq5)
                 {
@@ -702,13 +702,13 @@ namespace Devart.SytaTor
                     SaveLayout();
                     if (columnInfos != null)
                     {
-                        Kql = GetColumnInfos();
+                        savedColumnInfos = GetColumnInfos();
                     }
                 }, true, false);
             }
             else
             {
-                Cqb = false;
+                pendingLayoutUpdate = false;
                 ApplyLayout(cView);
             }
         }
@@ -728,14 +728,14 @@ namespace Devart.SytaTor
                 // 1000 assumes fewer than 1000 visible positions.
                 columnInfos = new List<ColumnInfo>(Algorithms.Sort(columnInfos, (ColumnInfo t, ColumnInfo b) => (t.SortIndex - b.SortIndex) * 1000 + t.VisibleIndex - b.VisibleIndex));
                 int num = 0;
-                if (Kql != null)
+                if (savedColumnInfos != null)
                 {
                     for (int i = 0; i < columnInfos.Count; i++)
                     {
                         ColumnInfo columnInfo = columnInfos[i];
-                        for (int j = 0; j < Kql.Length; j++)
+                        for (int j = 0; j < savedColumnInfos.Length; j++)
                         {
-                            ColumnInfo columnInfo2 = Kql[j];
+                            ColumnInfo columnInfo2 = savedColumnInfos[j];
                             if (columnInfo2.Name != columnInfo.Name)
                             {
                                 continue;
@@ -764,13 +764,13 @@ namespace Devart.SytaTor
                 {
                     view.ActiveFilterEnabled = Vqq;
                 }
-                // The dPW column stays first. When best fit is off it gets its width from sVX.
-                if (dPW != null && dPW.Visible)
+                // The row number column stays first. When best fit is off it gets its width from sVX.
+                if (editorColumn != null && editorColumn.Visible)
                 {
-                    dPW.VisibleIndex = 0;
+                    editorColumn.VisibleIndex = 0;
                     if (!LVDataGridView.EnableBestFitColumns)
                     {
-                        dPW.Width = LVDataGridView.sVX(dPW);
+                        editorColumn.Width = LVDataGridView.sVX(editorColumn);
                     }
                 }
             }

@@ -35,6 +35,10 @@ namespace Devart.SytaTor
 {
 	public partial class DataTableEditorControl : ToolWindowControlWithToolbar, ILobDataProvider, ITextSearchProvider, IDataTableEditor, IDataAwarable, IErrorProvider, ICommandTarget, IClipboardUser
 	{
+		// The focused column and expanded group row that SaveLayout keeps for FocusView.
+		private string focusedColumnFieldName;
+		private int focusedGroupRowValue;
+
 		private void FocusView()
 		{
 			ColumnView mainView = this.GridControl.MainView as ColumnView;
@@ -43,12 +47,12 @@ namespace Devart.SytaTor
 
 			// int.MinValue marks "no saved focus"; ResetRowFocusParameters sets it, so restoring
 			// only runs after a position was stored.
-			if (this.focusedRowHandle != int.MinValue)
+			if (this.savedFocusedRowHandle != int.MinValue)
 			{
 				// The card view has no group rows, so a saved row handle that belongs to a grouped
 				// grid is applied there only when no group row was saved.
 				if (mainView == this.LVDataGridView || this.focusedGroupRowValue == int.MinValue)
-					mainView.FocusedRowHandle = this.focusedRowHandle;
+					mainView.FocusedRowHandle = this.savedFocusedRowHandle;
 
 				if (mainView.Columns != null && mainView.Columns[this.focusedColumnFieldName] != null)
 					mainView.FocusedColumn = mainView.Columns[this.focusedColumnFieldName];
@@ -56,7 +60,7 @@ namespace Devart.SytaTor
 				if (this.GridControl.MainView == this.LVDataGridView)
 					this.LVDataGridView.SelectCell(this.LVDataGridView.FocusedRowHandle, this.LVDataGridView.FocusedColumn);
 				else
-					mainView.SelectRow(this.focusedRowHandle);
+					mainView.SelectRow(this.savedFocusedRowHandle);
 
 				// The saved group row is expanded after selection so that the restored row is not
 				// hidden inside a collapsed group.
@@ -65,12 +69,12 @@ namespace Devart.SytaTor
 			}
 			// The RowCount check keeps MakeRowVisible away from a handle that no longer exists
 			// after the data changed.
-			if (this.focusedRowHandle != -1 && this.focusedRowHandle < mainView.RowCount )
+			if (this.savedFocusedRowHandle != -1 && this.savedFocusedRowHandle < mainView.RowCount )
 			{
 				if (mainView == this.LVDataGridView)
-					this.LVDataGridView.MakeRowVisible(this.focusedRowHandle, true);
+					this.LVDataGridView.MakeRowVisible(this.savedFocusedRowHandle, true);
 				else if (mainView == this.CVDataGridView)
-					this.CVDataGridView.MakeRowVisible(this.focusedRowHandle, true);
+					this.CVDataGridView.MakeRowVisible(this.savedFocusedRowHandle, true);
 			}
 			// The saved state is cleared before the fallback selection below, so a later call does
 			// not restore the same position again.
@@ -90,7 +94,7 @@ namespace Devart.SytaTor
 
 			focusedColumnFieldName = String.Empty;
 			focusedGroupRowValue = int.MinValue;
-			focusedRowHandle = int.MinValue;
+			savedFocusedRowHandle = int.MinValue;
 
 			if(foundCells != null)
 				foundCells = null;
@@ -609,31 +613,31 @@ namespace Devart.SytaTor
 			ColumnView mainView = (ColumnView)this.GridControl.MainView;
 			// The row number column is found by a fixed name, so running this again reuses the
 			// column rather than inserting another.
-			this.rowNumberColumn = mainView.Columns.ColumnByName("{17ECA200-FCD7-4e61-8082-C85F16EDCB60}");
+			this.editorColumn = mainView.Columns.ColumnByName("{17ECA200-FCD7-4e61-8082-C85F16EDCB60}");
 
-			if (this.rowNumberColumn == null)
-				this.rowNumberColumn = mainView.Columns.Insert(0);
+			if (this.editorColumn == null)
+				this.editorColumn = mainView.Columns.Insert(0);
 
-			this.rowNumberColumn.Name = "{17ECA200-FCD7-4e61-8082-C85F16EDCB60}";
-			this.rowNumberColumn.Caption = DataEditorSR.RowNumberColumnCaption;
-			this.rowNumberColumn.ToolTip = DataEditorSR.RowNumberColumnTooltip;
-			this.rowNumberColumn.VisibleIndex = 0;
-			this.rowNumberColumn.Visible = IsRowNumberColumnVisibleByDefault();
-			this.rowNumberColumn.OptionsFilter.AllowAutoFilter = false;
-			this.rowNumberColumn.OptionsFilter.AllowFilter = false;
-			this.rowNumberColumn.AppearanceHeader.TextOptions.HAlignment = HorzAlignment.Center;
+			this.editorColumn.Name = "{17ECA200-FCD7-4e61-8082-C85F16EDCB60}";
+			this.editorColumn.Caption = DataEditorSR.RowNumberColumnCaption;
+			this.editorColumn.ToolTip = DataEditorSR.RowNumberColumnTooltip;
+			this.editorColumn.VisibleIndex = 0;
+			this.editorColumn.Visible = IsRowNumberColumnVisibleByDefault();
+			this.editorColumn.OptionsFilter.AllowAutoFilter = false;
+			this.editorColumn.OptionsFilter.AllowFilter = false;
+			this.editorColumn.AppearanceHeader.TextOptions.HAlignment = HorzAlignment.Center;
 
-			this.rowNumberColumn.OptionsColumn.AllowEdit = false;
-			this.rowNumberColumn.OptionsColumn.AllowFocus = false;
-			this.rowNumberColumn.OptionsColumn.AllowGroup = DefaultBoolean.False;
-			this.rowNumberColumn.OptionsColumn.AllowMerge = DefaultBoolean.False;
-			this.rowNumberColumn.OptionsColumn.AllowSort = DefaultBoolean.False;
-			this.rowNumberColumn.OptionsColumn.ShowInCustomizationForm = false;
+			this.editorColumn.OptionsColumn.AllowEdit = false;
+			this.editorColumn.OptionsColumn.AllowFocus = false;
+			this.editorColumn.OptionsColumn.AllowGroup = DefaultBoolean.False;
+			this.editorColumn.OptionsColumn.AllowMerge = DefaultBoolean.False;
+			this.editorColumn.OptionsColumn.AllowSort = DefaultBoolean.False;
+			this.editorColumn.OptionsColumn.ShowInCustomizationForm = false;
 			// Cells take the header panel appearance so the number column looks like a row header
 			// and not like data.
-			this.rowNumberColumn.AppearanceCell.Assign(this.LVDataGridView.ViewInfo.PaintAppearance.HeaderPanel);
-			this.rowNumberColumn.AppearanceCell.TextOptions.HAlignment = HorzAlignment.Center;
-			this.rowNumberColumn.Width = 40;
+			this.editorColumn.AppearanceCell.Assign(this.LVDataGridView.ViewInfo.PaintAppearance.HeaderPanel);
+			this.editorColumn.AppearanceCell.TextOptions.HAlignment = HorzAlignment.Center;
+			this.editorColumn.Width = 40;
 
 			this.technicalColumnList.Clear();
 

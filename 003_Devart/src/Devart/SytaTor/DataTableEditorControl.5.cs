@@ -40,7 +40,7 @@ namespace Devart.SytaTor
 
         private DataEditorTableAdapter TableAdapter
         {
-            get { return this.zAv; }
+            get { return this.tableAdapter; }
         }
 
         private void InitializeComponent()
@@ -442,7 +442,7 @@ namespace Devart.SytaTor
         private void dataGridView_CustomColumnDisplayText(object sender,
           CustomColumnDisplayTextEventArgs e)
         {
-            if (e.Column == this.dPW && e.ListSourceRowIndex >= 0)
+            if (e.Column == this.editorColumn && e.ListSourceRowIndex >= 0)
             {
                 // Row numbers start at 1; in paginal mode they continue from the page offset, e.g.
                 // offset 100 shows the first row as 101.
@@ -475,7 +475,7 @@ namespace Devart.SytaTor
             // apart from a drag, which ends at another point.
             if (e.Button != MouseButtons.Right)
             {
-                this.Iqr = e.Location;
+                this.tipLocation = e.Location;
             }
         }
 
@@ -491,12 +491,12 @@ namespace Devart.SytaTor
                 BaseHitInfo bhi = this.gridControl.FocusedView.CalcHitInfo(e.Location);
                 // The current row is committed only after a cell value has changed, when the user
                 // clicks the empty row indicator or clicks a card caption without moving.
-                if (gqi && bhi != null)
+                if (hasPendingChanges && bhi != null)
                 {
                     GridHitInfo ghi = bhi as GridHitInfo;
                     CardHitInfo chi = bhi as CardHitInfo;
                     if ((ghi != null && ghi.HitTest == GridHitTest.EmptyRowIndicator)
-                        || (chi != null && chi.HitTest == CardHitTest.CardCaption && this.Iqr == e.Location))
+                        || (chi != null && chi.HitTest == CardHitTest.CardCaption && this.tipLocation == e.Location))
                     {
                         this.gridControl.FocusedView.PostEditor();
                         this.gridControl.FocusedView.UpdateCurrentRow();
@@ -586,14 +586,14 @@ namespace Devart.SytaTor
 
         private void RaiseUnderlyingDataComparisonStatusChanged()
         {
-            if (this.Tqj != null)
-                this.Tqj(this, System.EventArgs.Empty);
+            if (this.Dismiss != null)
+                this.Dismiss(this, System.EventArgs.Empty);
         }
 
         private void RaiseDataValueChanged()
         {
-            if (this.uqG != null)
-                this.uqG(this, new LobDataChangedEventArgs(false));
+            if (this.LobDataChanged != null)
+                this.LobDataChanged(this, new LobDataChangedEventArgs(false));
         }
 
         #region ILobDataSource Members
@@ -629,10 +629,10 @@ namespace Devart.SytaTor
 
         private T ReadSetting<T>(string name, T @default)
         {
-            if (this.MqX == null || !this.MqX.IsOptionSupported(name))
+            if (this.optionGroup == null || !this.optionGroup.IsOptionSupported(name))
                 return @default;
 
-            object value = this.MqX.GetValue(name);
+            object value = this.optionGroup.GetValue(name);
             // Cast without conversion; the stored option must already be of type T or an
             // InvalidCastException is thrown.
             return (T)value;
@@ -640,11 +640,11 @@ namespace Devart.SytaTor
 
         private void WriteSetting(string name, object value)
         {
-            // Settings are written only when qq7 is set and the option is supported, so
+            // Settings are written only when canSaveOptions is set and the option is supported, so
             // unsupported names are ignored silently.
-            if (this.qq7 && this.MqX != null && this.MqX.IsOptionSupported(name))
+            if (this.canSaveOptions && this.optionGroup != null && this.optionGroup.IsOptionSupported(name))
             {
-                this.MqX.SetValue(name, value);
+                this.optionGroup.SetValue(name, value);
             }
         }
 
@@ -652,7 +652,7 @@ namespace Devart.SytaTor
         {
             // Marks that the data was edited, which enables the commit-on-click behaviour in
             // dataGrid_MouseUp.
-            this.gqi = true;
+            this.hasPendingChanges = true;
             RaiseDataValueChanged();
         }
 
@@ -668,7 +668,7 @@ namespace Devart.SytaTor
             if (grid != null)
             {
                 grid.Helper.BarManager = this.barManager;
-                grid.CustomColumnDisplayText += this.eq2;
+                grid.CustomColumnDisplayText += this.customColumnDisplayTextHandler;
             }
             else
             {
@@ -676,15 +676,15 @@ namespace Devart.SytaTor
                     card.Helper.BarManager = this.barManager;
             }
 
-            view.FocusedColumnChanged += this.QqF;
-            view.FocusedRowChanged += this.Fqc;
+            view.FocusedColumnChanged += this.focusedColumnChangedHandler;
+            view.FocusedRowChanged += this.focusedRowChangedHandler;
             view.SelectionChanged += new DevExpress.Data.SelectionChangedEventHandler(DataView_SelectionChanged);
             // Every newly registered view, including detail views, takes the control's read-only
             // state.
             view.OptionsBehavior.Editable = !ReadOnly;
 
             if (card != null)
-                card.CustomDrawCardCaption += TqD;
+                card.CustomDrawCardCaption += cardCaptionCustomDrawHandler;
         }
 
         private void dataGrid_ViewRemoved(object sender, DevExpress.XtraGrid.ViewOperationEventArgs e)
@@ -695,16 +695,16 @@ namespace Devart.SytaTor
 
             // Handlers attached on registration are detached here so removed views do not keep
             // raising events on this control.
-            view.FocusedColumnChanged -= this.QqF;
-            view.FocusedRowChanged -= this.Fqc;
+            view.FocusedColumnChanged -= this.focusedColumnChangedHandler;
+            view.FocusedRowChanged -= this.focusedRowChangedHandler;
 
             CardView card = view as CardView;
             if (card != null)
-                card.CustomDrawCardCaption -= TqD;
+                card.CustomDrawCardCaption -= cardCaptionCustomDrawHandler;
 
             GridView grid = view as GridView;
             if (grid != null)
-                grid.CustomColumnDisplayText -= this.eq2;
+                grid.CustomColumnDisplayText -= this.customColumnDisplayTextHandler;
         }
 
         private void dataGridView_ColumnFilterChanged(object sender, EventArgs e)

@@ -771,7 +771,7 @@ namespace Devart.SytaTor
             if (jqE)
                 return false;
 
-            if (column == dPW)
+            if (column == editorColumn)
                 return false;
 
             if (editTableIsBroken())

@@ -36,6 +36,15 @@ namespace Devart.SytaTor
 
 		#region Events
 		/// <summary>
+		/// Raised by PaginalMode's setter on a real change; the data view controls follow it.
+		/// </summary>
+		public event EventHandler PaginalModeChanged
+		{
+			add { paginalModeChanged += value; }
+			remove { paginalModeChanged -= value; }
+		}
+
+		/// <summary>
 		/// Lock-free add and remove: the handler list is rebuilt and swapped in with
 		/// CompareExchange, retrying until no other thread changed WAI in between. Concurrent
 		/// subscribers are never lost and no lock is taken.
@@ -364,8 +373,8 @@ namespace Devart.SytaTor
 			if (replacedDataTable != null)
 			{
 				Devart.SytaTor.Data.IDbDataTable dbDataTable = (Devart.SytaTor.Data.IDbDataTable)replacedDataTable;
-				dbDataTable.FetchFinished -= bqC;
-				dbDataTable.RowUpdating -= Vqm;
+				dbDataTable.FetchFinished -= Adapter_FetchFinished;
+				dbDataTable.RowUpdating -= rowUpdatingHandler;
 				if (gridWrapper != null)
 					gridWrapper.Active = false;
 				uAR = false;
@@ -449,7 +458,7 @@ namespace Devart.SytaTor
 			// BAt records whether the completion event has been deferred. When set, the event is
 			// raised later by the background fill continuation.
 			BAt = Aqn;
-			if (Cqb)
+			if (pendingLayoutUpdate)
 				ShowFetchedData();
 			if (!BAt)
 				SendEventCompleteExecution();
@@ -458,8 +467,8 @@ namespace Devart.SytaTor
 		void SendEventCompleteExecution()
 		{
 			BAt = false;
-			if (yqA != null)
-				yqA(this, System.EventArgs.Empty);
+			if (FetchFinished != null)
+				FetchFinished(this, System.EventArgs.Empty);
 		}
 
 		private void StopFetchSet(object sender, EventArgs e)
@@ -523,7 +532,7 @@ namespace Devart.SytaTor
 
 				string saveFormat = gridControl.EmbeddedNavigator.TextStringFormat;
 				gridControl.EmbeddedNavigator.TextStringFormat = "...";
-				EditTable.FetchFinished -= bqC;
+				EditTable.FetchFinished -= Adapter_FetchFinished;
 				uAR = true;
 				EditTable.RowFetched += new EventHandler(tableAdapter_RowFetched);
 
@@ -754,18 +763,18 @@ namespace Devart.SytaTor
 		{
 			if (ServiceManager.Features.IsAvailable("DataWindow"))
 			{
-				target.RegisterCommandHandlers("ShowDataWindow", "DataEditor", ShowDataWindowCmd, null);
+				target.RegisterCommandHandlers("ShowDataWindow", "DataEditor", OnHandlerExecuteShowDataWindow, null);
 			}
-			target.RegisterCommandHandlers("ShowDataViewer", "DataEditor", ShowDataViewerCmd, ShowDataViewerCmdCanExec);
+			target.RegisterCommandHandlers("ShowDataViewer", "DataEditor", OnHandlerGetStatus_ShowDataViewer, OnHandlerGetStatusDataForm_DisableIfMainWindowDisabled);
 			if (ServiceManager.Features.IsAvailable("DataExport"))
 			{
-                target.RegisterCommandHandlers("ExportDataMenu", "DataEditor", ExportDataMenuCmd, null);
+                target.RegisterCommandHandlers("ExportDataMenu", "DataEditor", OnHandlerExecute_ExportResultSetAsTable, null);
             }
 		}
 
 		internal static void RegisterViewerCommands(ICommandTarget target)
 		{
-			target.RegisterCommandHandlers("ShowDataViewer", "DataEditor", ShowDataViewerCmd, GoFullScreenViewCanExec);
+			target.RegisterCommandHandlers("ShowDataViewer", "DataEditor", OnHandlerGetStatus_ShowDataViewer, OnHandlerGetStatusDataForm_EnableIfMainWindowDisabled);
 		}
 
 		/// <summary>
@@ -785,10 +794,10 @@ namespace Devart.SytaTor
 			cmdService.AddCommand("CopyJson", "DataEditor", "DataEditor", DataEditorSR.CopyJsonCmdText, DataEditorSR.CopyJsonCmdToolTip, 4019, CommandBehaviour.None);
 
 			commandBarService.AddCommandBar(CommandBarType.CommandBar, "MenuData", DataEditorSR.DataMenu, "CRMainMenu", 560, false, null, null, Guid.Empty);
-			InitCommandList("MenuData");
+			RegisterMenuCommands("MenuData");
 
 			commandBarService.AddCommandBar(CommandBarType.Popup, "DataViewPopupMenu", string.Empty, string.Empty, 0, true, string.Empty, string.Empty, Guid.Empty);
-			InitCommandList("DataViewPopupMenu");
+			RegisterMenuCommands("DataViewPopupMenu");
 
 			if (ServiceManager.Features.IsAvailable("DataWindow"))
 			{

@@ -165,12 +165,12 @@ namespace Devart.SytaTor
 
 		/// <summary>
 		/// Returns the database column type shared by every selected cell in the focused row plus
-		/// the focused column. It returns null if Kql is null, if the focused view is not LVDataGridView, if a
-		/// column has no entry in Kql, or if the columns differ in type.
+		/// the focused column. It returns null if savedColumnInfos is null, if the focused view is not LVDataGridView, if a
+		/// column has no entry in savedColumnInfos, or if the columns differ in type.
 		/// </summary>
 		private IDbColumnType GetColumnTypeOfFocusedColumn()
 		{
-			if (Kql == null)
+			if (savedColumnInfos == null)
 				return null;
 
 			GridColumn[] cols = null;
@@ -189,7 +189,7 @@ namespace Devart.SytaTor
 			{
 				bool hasName = false;
 
-				foreach (Devart.Shell.Controls.ColumnInfo ci in Kql)
+				foreach (Devart.Shell.Controls.ColumnInfo ci in savedColumnInfos)
 					if (c.FieldName == ci.Name)
 					{
 						if (commonType == null)
@@ -199,7 +199,7 @@ namespace Devart.SytaTor
 						hasName = true;
 						break;
 					}
-				// A column missing from Kql makes the common type unknown, so the whole result is
+				// A column missing from savedColumnInfos makes the common type unknown, so the whole result is
 				// null.
 				if (!hasName)
 					return null;
