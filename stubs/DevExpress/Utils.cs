@@ -243,6 +243,7 @@ namespace DevExpress.Utils
     public object Object { get; set; }
     public string Text { get; set; }
     public string Title { get; set; }
+    public Image ToolTipImage { get; set; }
   }
 
   public class ToolTipControllerGetActiveObjectInfoEventArgs : EventArgs
@@ -260,6 +261,7 @@ namespace DevExpress.Utils
   /// <summary>Shows tool tips for the controls that use it, over a WinForms ToolTip.</summary>
   public class ToolTipController : Component
   {
+    public ToolTipLocation ToolTipLocation { get; set; }
 
     private readonly ToolTip toolTip = new ToolTip();
 

@@ -51,6 +51,8 @@ namespace DevExpress.XtraEditors.Controls
     public EditorButton() : this(ButtonPredefines.Ellipsis) { }
     public EditorButton(ButtonPredefines kind) { Kind = kind; }
     public EditorButton(ButtonPredefines kind, string caption) { Kind = kind; Caption = caption; }
+    public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft, EditorButtonImageOptions imageOptions)
+      : this(kind, caption) { Width = width; Enabled = enabled; Visible = visible; IsLeft = isLeft; ImageOptions = imageOptions; }
 
     public ButtonPredefines Kind { get; set; }
     public string Caption { get; set; }
@@ -64,12 +66,14 @@ namespace DevExpress.XtraEditors.Controls
     public int Index { get; internal set; } = -1;
     public Keys Shortcut { get; set; }
     public AppearanceObject Appearance { get; } = new AppearanceObject();
-    public EditorButtonImageOptions ImageOptions { get; } = new EditorButtonImageOptions();
+    public EditorButtonImageOptions ImageOptions { get; private set; } = new EditorButtonImageOptions();
   }
 
   public class EditorButtonImageOptions
   {
     public Image Image { get; set; }
+    public object ImageList { get; set; }
+    public int ImageIndex { get; set; } = -1;
   }
 
   public class EditorButtonCollection : NotifyingCollection<EditorButton>
@@ -148,6 +152,7 @@ namespace DevExpress.XtraEditors.Controls
     public ImageComboBoxItem(object value) : this(value?.ToString(), value, -1) { }
     public ImageComboBoxItem(string description, object value) : this(description, value, -1) { }
     public ImageComboBoxItem(string description, int imageIndex) : this(description, null, imageIndex) { }
+    public ImageComboBoxItem(object value, int imageIndex) : this(value?.ToString(), value, imageIndex) { }
     public ImageComboBoxItem(string description, object value, int imageIndex) { Description = description; Value = value; ImageIndex = imageIndex; }
 
     public string Description { get; set; }
@@ -508,6 +513,8 @@ namespace DevExpress.XtraEditors.Repository
 
     public RepositoryItemButtonEdit() { Buttons.Add(new EditorButton()); }
 
+    public event CustomDrawButtonEventHandler CustomDrawButton;
+
     public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
     public BorderStyles ButtonsStyle { get; set; }
     protected TextEditStyles fTextEditStyle;
@@ -560,6 +567,9 @@ namespace DevExpress.XtraEditors.Repository
 
     public RepositoryItemComboBox() { Buttons[0].Kind = ButtonPredefines.Combo; }
 
+    /// <summary>The index of the button that opens the list.</summary>
+    public int ActionButtonIndex => 0;
+
     private ComboBoxItemCollection items;
     public ComboBoxItemCollection Items => items ?? (items = CreateItemCollection());
     protected virtual ComboBoxItemCollection CreateItemCollection() => new ComboBoxItemCollection();
@@ -581,6 +591,7 @@ namespace DevExpress.XtraEditors.Repository
 
   public class RepositoryItemImageComboBox : RepositoryItemComboBox
   {
+    public HorzAlignment GlyphAlignment { get; set; }
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new ImageComboBoxEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new ImageComboBoxEdit();
     public RepositoryItemImageComboBox() { }
@@ -646,6 +657,7 @@ namespace DevExpress.XtraEditors.Repository
 
   public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
   {
+    public bool ValidateOnEnterKey { get; set; }
     internal override BaseEdit CreateDefaultEditor() => new SpinEdit();
     public decimal MinValue { get; set; }
     public decimal MaxValue { get; set; }
@@ -1266,6 +1278,7 @@ namespace DevExpress.XtraEditors.Mask
 
   public class MaskProperties
   {
+    public bool ShowPlaceHolders { get; set; } = true;
     public string EditMask { get; set; } = string.Empty;
     public bool BeepOnError { get; set; }
     public MaskType MaskType { get; set; }

@@ -34,11 +34,11 @@ namespace Devart.SytaTor
 
     public int ColumnIndex { get; set; }
 
-    public int ColumnLength { get; set; }
+    public int? ColumnLength { get; set; }
 
-    public int ColumnPrecision { get; set; }
+    public int? ColumnPrecision { get; set; }
 
-    public int ColumnScale { get; set; }
+    public int? ColumnScale { get; set; }
 
     public string DefaultValue { get; set; }
 
