@@ -1,3 +1,4 @@
+using Devart.SytaTor.Data.Interfaces;
 using System;
 using Devart.Shell;
 using Devart.Shell.Controls;
@@ -299,21 +300,21 @@ namespace Devart.SytaTor
             // here but have no menu item in RegisterMenuCommands. They are reached from elsewhere.
             this.RegisterCommandHandlers("SelectAll", "DataEditor", OnHandlerExecute_SelectAll, OnHandlerGetStatus_SelectAll);
             this.RegisterCommandHandlers("BestFit", "DataEditor", OnHandlerExecute_AutoColumnWidth, OnHandlerGetStatus_AutoColumnWidth);
-            this.RegisterCommandHandlers("Print", "Standard", t15, OnHandlerGetStatus_OnPrintEnabled);
+            this.RegisterCommandHandlers("Print", "Standard", (ICommand c, ref CommandStatus s, object p) => ShowPrintPreview(), OnHandlerGetStatus_OnPrintEnabled);
             this.RegisterCommandHandlers("AutoSearchMode", "DataEditor", OnHandlerExecute_OnAutoSearchModeChecked, OnHandlerGetStatus_OnAutoSearchModeEnabled);
             this.RegisterCommandHandlers("RefreshData", "DataEditor", OnHandlerExecute_OnStartRefreshData, OnHandlerGetStatus_OnStartRefreshDataEnabled);
             this.RegisterCommandHandlers("StopRefreshData", "DataEditor", OnHandlerExecute_OnStopRefreshData, OnHandlerGetStatus_OnStopRefreshDataEnabled);
             this.RegisterCommandHandlers("PaginalMode", "DataEditor", OnHandlerExecute_OnPagingModeChecked, OnHandlerGetStatus_OnPagingModeChecked);
-            this.RegisterCommandHandlers("FirstPage", "DataEditor", zg9, bgp);
-            this.RegisterCommandHandlers("PrevPage", "DataEditor", egE, Xgn);
-            this.RegisterCommandHandlers("NextPage", "DataEditor", XgQ, Egk);
-            this.RegisterCommandHandlers("LastPage", "DataEditor", EgI, ugh);
+            this.RegisterCommandHandlers("FirstPage", "DataEditor", (ICommand c, ref CommandStatus s, object p) => MoveFirstPage(true), (ICommand c, ref CommandStatus s, object p) => c.Enabled = CanMoveFirstPage());
+            this.RegisterCommandHandlers("PrevPage", "DataEditor", (ICommand c, ref CommandStatus s, object p) => MovePreviousPage(), (ICommand c, ref CommandStatus s, object p) => c.Enabled = CanMovePreviousPage());
+            this.RegisterCommandHandlers("NextPage", "DataEditor", (ICommand c, ref CommandStatus s, object p) => MoveNextPage(), (ICommand c, ref CommandStatus s, object p) => c.Enabled = CanMoveNextPage());
+            this.RegisterCommandHandlers("LastPage", "DataEditor", (ICommand c, ref CommandStatus s, object p) => MoveLastPage(), (ICommand c, ref CommandStatus s, object p) => c.Enabled = CanMoveLastPage());
             this.RegisterCommandHandlers("GridViewMode", "DataEditor", OnHandlerExecute_OnTableViewChecked, OnHandlerGetStatus_OnTableViewChecked);
             this.RegisterCommandHandlers("CardViewMode", "DataEditor", OnHandlerExecute_OnCardViewModeChecked, OnHandlerGetStatus_OnCardViewModeChecked);
             // SelectRow and SelectColumn share the second handler OnHandlerGetStatus_OpenDetails but have separate first
             // handlers.
             this.RegisterCommandHandlers("SelectRow", "DataEditor", OnHandlerExecute_SelectRow, OnHandlerGetStatus_OpenDetails);
-            this.RegisterCommandHandlers("SelectColumn", "DataEditor", JgK, OnHandlerGetStatus_OpenDetails);
+            this.RegisterCommandHandlers("SelectColumn", "DataEditor", (ICommand c, ref CommandStatus s, object p) => SelectFocusedColumnCells(), OnHandlerGetStatus_OpenDetails);
             // This must use the same feature check as the ExportData menu item, so the item and
             // its handler are present together.
             if (ServiceManager.Features.IsAvailable("DataExport"))
@@ -430,14 +431,14 @@ namespace Devart.SytaTor
             this.RegisterCommandHandlers("CopyXml", "DataEditor", null, E1X);
             this.RegisterCommandHandlers("CopyHtml", "DataEditor", null, E1X);
             this.RegisterCommandHandlers("CopyJson", "DataEditor", null, E1X);
-            this.RegisterCommandHandlers("CopyCsvToClipboard", "DataEditor", I1j, null);
-            this.RegisterCommandHandlers("CopyCsvToFile", "DataEditor", U1G, null);
-            this.RegisterCommandHandlers("CopyXmlClipboard", "DataEditor", W16, null);
-            this.RegisterCommandHandlers("CopyXmlFile", "DataEditor", N1f, null);
-            this.RegisterCommandHandlers("CopyHtmlClipboard", "DataEditor", W1y, null);
-            this.RegisterCommandHandlers("CopyHtmlFile", "DataEditor", x1d, null);
-            this.RegisterCommandHandlers("CopyJsonClipboard", "DataEditor", D10, null);
-            this.RegisterCommandHandlers("CopyJsonFile", "DataEditor", C1w, null);
+            this.RegisterCommandHandlers("CopyCsvToClipboard", "DataEditor", (ICommand c, ref CommandStatus s, object p) => ExportSelectedRows(FileFormats.Csv), null);
+            this.RegisterCommandHandlers("CopyCsvToFile", "DataEditor", (ICommand c, ref CommandStatus s, object p) => ExportSelectedRows(FileFormats.Csv, true), null);
+            this.RegisterCommandHandlers("CopyXmlClipboard", "DataEditor", (ICommand c, ref CommandStatus s, object p) => ExportSelectedRows(FileFormats.Xml), null);
+            this.RegisterCommandHandlers("CopyXmlFile", "DataEditor", (ICommand c, ref CommandStatus s, object p) => ExportSelectedRows(FileFormats.Xml, true), null);
+            this.RegisterCommandHandlers("CopyHtmlClipboard", "DataEditor", (ICommand c, ref CommandStatus s, object p) => ExportSelectedRows(FileFormats.Html), null);
+            this.RegisterCommandHandlers("CopyHtmlFile", "DataEditor", (ICommand c, ref CommandStatus s, object p) => ExportSelectedRows(FileFormats.Html, true), null);
+            this.RegisterCommandHandlers("CopyJsonClipboard", "DataEditor", (ICommand c, ref CommandStatus s, object p) => ExportSelectedRows(FileFormats.Json), null);
+            this.RegisterCommandHandlers("CopyJsonFile", "DataEditor", (ICommand c, ref CommandStatus s, object p) => ExportSelectedRows(FileFormats.Json, true), null);
             this.RegisterCommandHandlers("Paste", "Standard", OnHandlerExecute_OnPasteFromClipboard, OnHandlerGetStatus_OnCopyToClipboardEnabled);
             this.RegisterCommandHandlers("PasteAsNewRecords", "DataEditor", OnHandlerExecute_PasteAsNew, OnHandlerGetStatus_OnPasteFromClipboardEnabled);
             this.RegisterCommandHandlers("Options", "Standard", ExecuteEditOptions, null);

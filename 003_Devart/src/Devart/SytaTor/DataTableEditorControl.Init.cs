@@ -1,3 +1,4 @@
+using Devart.SytaTor.Data.Interfaces;
 #region Using Directives
 
 using Devart.Shell;
