@@ -1,3 +1,4 @@
+using Devart.SytaTor.Data;
 using Devart.SytaTor.Data.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Devart.SytaTor.Data;
 using System;
 using System.Collections.Generic;
 using System.Data;
