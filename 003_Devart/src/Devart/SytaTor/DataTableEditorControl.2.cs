@@ -29,6 +29,17 @@ namespace Devart.SytaTor
   public partial class DataTableEditorControl : ToolWindowControlWithToolbar,
     ILobDataProvider, ITextSearchProvider, IDataTableEditor, IDataAwarable, IErrorProvider, ICommandTarget, IClipboardUser
   {
+    // The control's state that the pieces use and no file declares, under the names they use.
+    private bool Aqn, BAt, DAr, GA3, HqT, IqK, IqL, Lqv, LqN, Pqx, RqO, Sq6, UqS, Vqq, aq9, cAb, fqp, hqR, jqE, lqo, mq1,
+      oqY, sAu, uAR, uq5, zqa;
+    private int Aqh, JqI;
+    private string RAh, gAJ;
+    private object Xqk;
+    private DataTable Fqt;
+    private System.Drawing.Color Iq0;
+    private EventHandler WAI;
+    private readonly Dictionary<LookUpColumnInfo, List<GridColumn>> wqz = new Dictionary<LookUpColumnInfo, List<GridColumn>>();
+
     /// <summary>
     /// Resolves whether the editor opens read-only or editable. A read-only control or an empty
     /// select command always yields ReadOnly. The per-table mode and the "Ask" prompt are consulted
@@ -97,7 +108,7 @@ namespace Devart.SytaTor
       SytaTorUtils.AddReferenceToDataTable(newDataTable, this);
 
       if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
-        Qqf.Enabled = true;
+        filterConditionsBarEditItem.Enabled = true;
 
       GetBottomEditor().SetAdditionalProperties((IDbDataTable)newDataTable);
       GetBottomEditor().Reset();

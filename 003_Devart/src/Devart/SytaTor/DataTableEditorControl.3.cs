@@ -630,8 +630,8 @@ namespace Devart.SytaTor
                 columnInfos = new List<ColumnInfo>(columnView.Columns.Count);
                 for (int i = 0; i < columnView.Columns.Count; i++)
                 {
-                    // Columns named in YqB are kept only while they are visible.
-                    if (!YqB.Contains(columnView.Columns[i].FieldName) || columnView.Columns[i].Visible)
+                    // Columns named in hiddenColumnNames are kept only while they are visible.
+                    if (!hiddenColumnNames.Contains(columnView.Columns[i].FieldName) || columnView.Columns[i].Visible)
                     {
                         columnInfos.Add(new ColumnInfo(columnView.Columns[i]));
                     }
@@ -749,7 +749,7 @@ namespace Devart.SytaTor
                                     break;
                                 }
                                 columnInfo.Update(gridColumn, mq1, CardViewMode || !HZs() || IqL);
-                                if (YqB.Contains(columnInfo.Name))
+                                if (hiddenColumnNames.Contains(columnInfo.Name))
                                 {
                                     break;
                                 }
@@ -760,8 +760,8 @@ namespace Devart.SytaTor
                     }
                 }
                 // The saved filter is turned back on only when every ordinary column was matched.
-                // The count leaves out one service column and the YqB columns.
-                if (num == view.Columns.Count - 1 - YqB.Count)
+                // The count leaves out one service column and the hiddenColumnNames columns.
+                if (num == view.Columns.Count - 1 - hiddenColumnNames.Count)
                 {
                     view.ActiveFilterEnabled = Vqq;
                 }
