@@ -867,10 +867,10 @@ namespace Devart.SytaTor
                     sqlExecutor.ConnectionSupport = connectionSupport;
                     sqlExecutor.ErrorProvider = this;
                     sqlExecutor.SetProperty("OutputLevel", OutputLevel.None);
-                    sqlExecutor.ShowData += new EventHandler<ShowDataEventArgs>(SqlExecutor_ShowData);
-                    sqlExecutor.Done += new EventHandler<AsyncOperationEventArgs>(SqlExecutor_Done);
+                    sqlExecutor.ShowData += new EventHandler<ShowDataEventArgs>(ResetData);
+                    sqlExecutor.Done += new EventHandler<AsyncOperationEventArgs>(SqlExecutorExecuteFinished);
                     sqlExecutor.Failed += new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
-                    sqlExecutor.StartOperation += new EventHandler<CancelEventArgs>(SqlExecutor_StartOperation);
+                    sqlExecutor.StartOperation += new EventHandler<CancelEventArgs>(SqlExecutorExecuteStarted);
                 }
                 return sqlExecutor;
             }
@@ -887,10 +887,10 @@ namespace Devart.SytaTor
                 if (sqlExecutor != null)
                 {
                     sqlExecutor.ErrorProvider = null;
-                    sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(SqlExecutor_ShowData);
-                    sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(SqlExecutor_Done);
+                    sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(ResetData);
+                    sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(SqlExecutorExecuteFinished);
                     sqlExecutor.Failed -= new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
-                    sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(SqlExecutor_StartOperation);
+                    sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(SqlExecutorExecuteStarted);
                 }
                 sqlExecutor = value;
             }

@@ -486,7 +486,7 @@ namespace Devart.SytaTor
 		{
 			if (sqlExecutor != null)
 			{
-				sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(sqlExecuter_ShowData);
+				sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(ResetData);
 				sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(sqlExecuter_Done);
 				sqlExecutor.Failed -= new EventHandler<AsyncExceptionEventArgs>(sqlExecuter_Failed);
 				sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(sqlExecuter_StartOperation);

@@ -301,8 +301,8 @@ namespace Devart.SytaTor
 			UpdateFiltersVisibility(false);
 
 			#region bind event handlers
-			focusedColumnChangedHandler = LVDataGridView_FocusedColumnChanged;
-			focusedRowChangedHandler = LVDataGridView_FocusedRowChanged;
+			focusedColumnChangedHandler = OnFocusedColumnChanged;
+			focusedRowChangedHandler = OnFocusedRowChanged;
 			customColumnDisplayTextHandler = LVDataGridView_CustomColumnDisplayText;
 			columnFilterChangedHandler = ActiveView_ColumnFilterChanged;
 			rowUpdatingHandler = DataTableRowUpdating;
@@ -315,7 +315,7 @@ namespace Devart.SytaTor
 			UpdateControls();
 
 			LVDataGridView.CustomColumnDisplayText += customColumnDisplayTextHandler;
-			LVDataGridView.CustomDrawColumnHeader += DataGridView_CustomDrawColumnHeader;
+			LVDataGridView.CustomDrawColumnHeader += tablesDataGridView_CustomDrawColumnHeader;
 			LVDataGridView.ShowFilterPopupListBoxEvent += LVDataGridView_ShowFilterPopupListBoxEvent;
 			LVDataGridView.FocusedColumnChanged += focusedColumnChangedHandler;
 			LVDataGridView.FocusedRowChanged += focusedRowChangedHandler;
@@ -323,18 +323,18 @@ namespace Devart.SytaTor
 			LVDataGridView.OptionsBehavior.Editable = false;
 			LVDataGridView.OptionsDetail.AllowExpandEmptyDetails = true;
 			LVDataGridView.ColumnPopulated += dataGridView_ColumnPopulated;
-			LVDataGridView.PopupMenuShowing += LVDataGridView_PopupMenuShowing;
-			((INotifyPropertyChanged) LVDataGridView.OptionsView).PropertyChanged += OnGridViewOptionsViewPropertyChanged;
-			LVDataGridView.MasterRowGetLevelDefaultView += LVDataGridView_MasterRowGetLevelDefaultView;
-			LVDataGridView.MasterRowExpanded += new CustomMasterRowEventHandler(LVDataGridView_MasterRowExpanded);
+			LVDataGridView.PopupMenuShowing += OnPopupMenuShowing;
+			((INotifyPropertyChanged) LVDataGridView.OptionsView).PropertyChanged += OnGridViewPropertyChanged;
+			LVDataGridView.MasterRowGetLevelDefaultView += dataGridView_MasterRowGetLevelDefaultView;
+			LVDataGridView.MasterRowExpanded += new CustomMasterRowEventHandler(dataGridView_CustomMasterRowBound);
 
 			CVDataGridView.FocusedColumnChanged += focusedColumnChangedHandler;
 			CVDataGridView.FocusedRowChanged += focusedRowChangedHandler;
 			CVDataGridView.OptionsBehavior.Editable = false;
 			GridView_FilterBoxean();
 
-			((DataGridNavigator) gridControl.EmbeddedNavigator).ButtonClick += NavigatorButtonClick;
-			gridControl.LastRowRequested += GridControlLastRowRequestedEventHandler;
+			((DataGridNavigator) gridControl.EmbeddedNavigator).ButtonClick += NavigatorButtonsClick;
+			gridControl.LastRowRequested += GridControl_LastRowRequested;
 
 			// Cleared before the caption drawing handler is attached and the indicator option is
 			// read. Those steps are the only ones that see construction as finished.
@@ -345,7 +345,7 @@ namespace Devart.SytaTor
 
 			showNumbersInIndicator = GetValue<bool>("ShowNumbersInIndicator", false);
 
-			((DataGridNavigator) GridControl.EmbeddedNavigator).WarningImageControl.MouseLeave += WarningImageControl_MouseLeave;
+			((DataGridNavigator) GridControl.EmbeddedNavigator).WarningImageControl.MouseLeave += OnHideHint;
 
 			notificatorTooltipController.HyperlinkClick += (s, e) =>
 			{
