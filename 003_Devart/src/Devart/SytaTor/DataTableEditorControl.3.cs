@@ -35,7 +35,7 @@ namespace Devart.SytaTor
         private void ExportSelectedRows(FileFormats format, bool saveToFile = false)
         {
             DataRow[] item = GetSelectedInfoFromView((DataTable)EditTable, ActiveView, Fqt, false).Item1;
-            List<int> list = ActiveView.GetSelectedRows().Select(WZq).ToList();
+            List<int> list = ActiveView.GetSelectedRows().Select(GetDataSourceRowIndex).ToList();
             Export export = new Export(ServiceManager.GetContainer(ConnectionSupport.Provider));
             export.ConnectionSupport = ConnectionSupport;
             ((DataExportGeneralGroup)export.GeneralOptions).Rows = list;
@@ -464,9 +464,9 @@ namespace Devart.SytaTor
             vPH.Checked = LVDataGridView.OptionsView.ShowGroupPanel;
             if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
             {
-                ald();
+                ApplyEditTableCommandEnabled();
             }
-            q8w();
+            SetNavigatorColumns();
             UpdateEditable();
             miExecuteQueryPageLength.Enabled = HPO.Checked;
             LVDataGridView.OptionsCustomization.AllowGroup = !IqL;
@@ -546,7 +546,7 @@ namespace Devart.SytaTor
                 cView.PopulateColumns();
                 if (gridControl.MainView == LVDataGridView)
                 {
-                    C8h();
+                    InitializeRowIndicatorColumn();
                 }
             }
             LVDataGridView.CollapseAllDetails();

@@ -687,24 +687,24 @@ namespace Devart.SytaTor
 
 		private void InitNavigatorPanel()
 		{
-			this.blockControl = new UserControl();
-			this.Controls.Add(this.blockControl);
-			this.blockControl.TabStop = true;
+			this.editorHost = new UserControl();
+			this.Controls.Add(this.editorHost);
+			this.editorHost.TabStop = true;
 			// The block control stays behind the grid; Lock and Unlock switch which of the two is
 			// enabled and takes input.
-			this.blockControl.Location = new Point(50, 50);
-			this.blockControl.SendToBack();
+			this.editorHost.Location = new Point(50, 50);
+			this.editorHost.SendToBack();
 		}
 
 		private void LockNavigatorControls()
 		{
 			this.gridControl.Enabled = true;
-			this.blockControl.Enabled = false;
+			this.editorHost.Enabled = false;
 		}
 		
 		private void UnlockNavigatorControls()
 		{
-			this.blockControl.Enabled = true;
+			this.editorHost.Enabled = true;
 			this.gridControl.Enabled = false;
 		}
 	}
