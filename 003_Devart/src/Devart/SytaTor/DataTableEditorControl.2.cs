@@ -611,7 +611,7 @@ namespace Devart.SytaTor
       infoLabel.Font = LVDataGridView.Appearance.Row.Font;
       if (e.OptionGroupId == "DataEditor")
       {
-        showNumbersInIndicator = this.GetOption<bool>("ShowNumbersInIndicator", false);
+        showNumbersInIndicator = ReadSetting<bool>("ShowNumbersInIndicator", false);
         if (editorColumn != null)
         {
           editorColumn.VisibleIndex = 0;

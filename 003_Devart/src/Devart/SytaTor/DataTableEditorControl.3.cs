@@ -506,7 +506,7 @@ namespace Devart.SytaTor
                 // The "plus" navigator format is used while the total row count is still unknown,
                 // which means the count is not queried, paging is off and fetching is unfinished.
                 gridControl.EmbeddedNavigator.TextStringFormat = ((dbDataTable.QueryRecordCount || PaginalMode || dbDataTable.IsFetchFinished) ? DataEditorSR.NavigatorTextFormat : DataEditorSR.NavigatorTextFormatPlus);
-                o8l(dataTable);
+                BindDataSource(dataTable);
             }
         }
 

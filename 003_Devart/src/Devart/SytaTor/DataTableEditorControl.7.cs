@@ -143,7 +143,7 @@ namespace Devart.SytaTor
 					StartRefreshData();
 			}
 			miExecuteQueryPageLength.EditValue = pageLength.ToString(CultureInfo.CurrentCulture);
-			SaveProperty("PageLength", pageLength);
+			WriteSetting("PageLength", pageLength);
 			return result;
 		}
 
@@ -426,7 +426,7 @@ namespace Devart.SytaTor
 				}
 				UpdateToolbarState(false);
 			}
-			SaveProperty("PaginalMode", PaginalMode);
+			WriteSetting("PaginalMode", PaginalMode);
 		}
 
 		private void ViewRefreshQueryChanged(object sender, QueryChangedEventArgs e)

@@ -290,11 +290,11 @@ namespace Devart.SytaTor
 
 			// Saved options are read before the event handlers are bound, so applying them raises
 			// no grid events that would reach this control.
-			PaginalMode = GetValue<bool>("PaginalMode", true);
-			AutoSearchMode = GetValue<bool>("AutoSearchMode", false);
-			PageLength = GetValue<int>("PageLength", DefaultPageSize);
+			PaginalMode = ReadSetting<bool>("PaginalMode", true);
+			AutoSearchMode = ReadSetting<bool>("AutoSearchMode", false);
+			PageLength = ReadSetting<int>("PageLength", DefaultPageSize);
 
-			cardViewMode = GetValue<bool>("CardViewMode", false);
+			cardViewMode = ReadSetting<bool>("CardViewMode", false);
 			gridViewModeBarButtonItem.Down = !cardViewMode;
 			miCardViewMode.Down = cardViewMode;
 
@@ -303,8 +303,8 @@ namespace Devart.SytaTor
 			#region bind event handlers
 			focusedColumnChangedHandler = OnFocusedColumnChanged;
 			focusedRowChangedHandler = OnFocusedRowChanged;
-			customColumnDisplayTextHandler = LVDataGridView_CustomColumnDisplayText;
-			columnFilterChangedHandler = ActiveView_ColumnFilterChanged;
+			customColumnDisplayTextHandler = dataGridView_CustomColumnDisplayText;
+			columnFilterChangedHandler = dataGridView_ColumnFilterChanged;
 			rowUpdatingHandler = DataTableRowUpdating;
 			dataSourceChangedHandler = OnDataSourceChanged;
 			dataLoadedHandler = OnDataLoaded;
@@ -340,10 +340,10 @@ namespace Devart.SytaTor
 			// read. Those steps are the only ones that see construction as finished.
 			constructing = false;
 
-			cardCaptionCustomDrawHandler = CCardView_CustomDrawRowCaption;
+			cardCaptionCustomDrawHandler = viewDataGridView_CustomDrawCardCaption;
 			CVDataGridView.CustomDrawCardCaption += cardCaptionCustomDrawHandler;
 
-			showNumbersInIndicator = GetValue<bool>("ShowNumbersInIndicator", false);
+			showNumbersInIndicator = ReadSetting<bool>("ShowNumbersInIndicator", false);
 
 			((DataGridNavigator) GridControl.EmbeddedNavigator).WarningImageControl.MouseLeave += OnHideHint;
 
@@ -617,7 +617,7 @@ namespace Devart.SytaTor
 			{
 				LVDataGridView.OptionsBehavior.AllowIncrementalSearch = value;
 				miIncrementalSearch.Checked = value;
-				StoreOption("AutoSearchMode", value);
+				WriteSetting("AutoSearchMode", value);
 			}
 		}
 
@@ -662,7 +662,7 @@ namespace Devart.SytaTor
 
 						cardViewMode = value;
 						cardViewModeWasSetManually = false;
-						StoreOption("CardViewMode", cardViewMode);
+						WriteSetting("CardViewMode", cardViewMode);
 
 						miCardViewMode.Down = cardViewMode;
 
