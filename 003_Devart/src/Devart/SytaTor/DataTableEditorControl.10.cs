@@ -323,7 +323,7 @@ namespace Devart.SytaTor
 		{
 			if (e.PropertyName == "ShowGroupPanel")
 			{
-				vPH.Checked = ((GridView)LVDataGridView).OptionsView.ShowGroupPanel;
+				showFilterRowCommand.Checked = ((GridView)LVDataGridView).OptionsView.ShowGroupPanel;
 			}
 		}
 

@@ -108,7 +108,7 @@ namespace Devart.SytaTor
       SytaTorUtils.AddReferenceToDataTable(newDataTable, this);
 
       if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
-        filterConditionsBarEditItem.Enabled = true;
+        Qqf.Enabled = true;
 
       GetBottomEditor().SetAdditionalProperties((IDbDataTable)newDataTable);
       GetBottomEditor().Reset();

@@ -458,17 +458,17 @@ namespace Devart.SytaTor
             {
                 return;
             }
-            aPC.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
-            UPm.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
-            vPH.Enabled = !IqL && !HqT;
-            vPH.Checked = LVDataGridView.OptionsView.ShowGroupPanel;
+            refreshCommand.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
+            refreshCancelCommand.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
+            showFilterRowCommand.Enabled = !IqL && !HqT;
+            showFilterRowCommand.Checked = LVDataGridView.OptionsView.ShowGroupPanel;
             if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
             {
                 ApplyEditTableCommandEnabled();
             }
             SetNavigatorColumns();
             UpdateEditable();
-            miExecuteQueryPageLength.Enabled = HPO.Checked;
+            miExecuteQueryPageLength.Enabled = paginalModeCommand.Checked;
             LVDataGridView.OptionsCustomization.AllowGroup = !IqL;
             LVDataGridView.OptionsView.ShowGroupPanel &= !IqL;
         }

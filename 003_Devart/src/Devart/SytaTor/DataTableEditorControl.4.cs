@@ -147,7 +147,7 @@ namespace Devart.SytaTor
 			{
 				// Server-side filtering is active only while the runner rewrites the query,
 				// meaning its current query differs from the original.
-				return this.literalParametersRunner != null && this.literalParametersRunner.Active && this.literalParametersRunner.OriginalQuery != this.literalParametersRunner.Query;
+				return this.gridWrapper != null && this.gridWrapper.Active && this.gridWrapper.OriginalQuery != this.gridWrapper.Query;
 			}
 		}
 
@@ -228,12 +228,12 @@ namespace Devart.SytaTor
 
 				this.DoButtonClick(NavigatorButtonType.CancelEdit);
 
-				if (this.literalParametersRunner != null)
+				if (this.gridWrapper != null)
 				{
 					// The handler is detached before the runner is dropped so it cannot keep
 					// calling back into this control.
-					this.literalParametersRunner.QueryChanged -= QueryChanged;
-					this.literalParametersRunner = null;
+					this.gridWrapper.QueryChanged -= TableGridWrapper_QueryChanged;
+					this.gridWrapper = null;
 				}
 
 				if (this.CurrentTable != null)
@@ -257,9 +257,9 @@ namespace Devart.SytaTor
 
 				if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
 				{
-					this.customExpressionEditor.Items.Clear();
-					this.customExpressions.EditValue = null;
-					this.customExpressions.Enabled = false;
+					this.filterConditionsComboBox.Items.Clear();
+					this.filterConditionsBarEditItem.EditValue = null;
+					this.filterConditionsBarEditItem.Enabled = false;
 				}
 			}
 			finally 
@@ -489,7 +489,7 @@ namespace Devart.SytaTor
 			var result = new List<string>();
 			if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
 			{
-				var expression = (string)this.customExpressions.EditValue;
+				var expression = (string)this.filterConditionsBarEditItem.EditValue;
 				if (expression == DataEditorSR.ReadOnly)
 				{
 					if (readOnlyState || ignoreExceptions)
@@ -672,13 +672,13 @@ namespace Devart.SytaTor
 			this.BindButton(this.prevPageCommand, "PrevPage", "DataEditor", true, true);
 			this.BindButton(this.nextPageCommand, "NextPage", "DataEditor", true, true);
 			this.BindButton(this.lastPageCommand, "LastPage", "DataEditor", true, true);
-			this.BindButton(this.gridViewModeMenuItem, "GridViewMode", "DataEditor", true, true);
-			this.BindButton(this.cardViewModeMenuItem, "CardViewMode", "DataEditor", true, true);
-			this.BindButton(this.autoSearchCommand, "AutoSearchMode", "DataEditor", true, true);
+			this.BindButton(this.gridViewModeBarButtonItem, "GridViewMode", "DataEditor", true, true);
+			this.BindButton(this.miCardViewMode, "CardViewMode", "DataEditor", true, true);
+			this.BindButton(this.miIncrementalSearch, "AutoSearchMode", "DataEditor", true, true);
 			if (ServiceManager.Features.IsAvailable("DataExport"))
-				this.BindButton(this.exportDataCommand, "ExportData", "DataEditor", true, true);
+				this.BindButton(this.exportToolBarButtonItem, "ExportData", "DataEditor", true, true);
 			else
-				this.exportDataCommand.Visibility = BarItemVisibility.Never;
+				this.exportToolBarButtonItem.Visibility = BarItemVisibility.Never;
 
 			this.showFilterRowCommand.Hint = DataEditorSR.ShowGroupPanelCmdTooltip;
 			this.showFilterRowCommand.Caption = DataEditorSR.ShowGroupPanelCmdText;

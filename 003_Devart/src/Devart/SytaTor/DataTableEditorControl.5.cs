@@ -36,9 +36,9 @@ namespace Devart.SytaTor
     {
         private bool isShowErrorMessage;
         private bool isProcessNavigationButton;
-        // The toolbar's refresh, paging and group-box buttons (InitializeComponent names them).
-        private DevExpress.XtraBars.BarButtonItem aPC, UPm, APe, DP4, GP5, cPL;
-        private DevExpress.XtraBars.BarCheckItem vPH, HPO;
+        // The toolbar's refresh, paging and group-box buttons (InitializeComponent creates them).
+        private DevExpress.XtraBars.BarButtonItem refreshCommand, refreshCancelCommand, firstPageCommand, prevPageCommand, nextPageCommand, lastPageCommand;
+        private DevExpress.XtraBars.BarCheckItem showFilterRowCommand, paginalModeCommand;
 
         private DataEditorTableAdapter TableAdapter
         {
@@ -48,18 +48,18 @@ namespace Devart.SytaTor
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.aPC = new DevExpress.XtraBars.BarButtonItem();
-            this.UPm = new DevExpress.XtraBars.BarButtonItem();
+            this.refreshCommand = new DevExpress.XtraBars.BarButtonItem();
+            this.refreshCancelCommand = new DevExpress.XtraBars.BarButtonItem();
             this.miIncrementalSearch = new DevExpress.XtraBars.BarCheckItem();
-            this.vPH = new DevExpress.XtraBars.BarCheckItem();
+            this.showFilterRowCommand = new DevExpress.XtraBars.BarCheckItem();
             this.exportToolBarButtonItem = new DevExpress.XtraBars.BarButtonItem();
-            this.HPO = new DevExpress.XtraBars.BarCheckItem();
-            this.APe = new DevExpress.XtraBars.BarButtonItem();
-            this.DP4 = new DevExpress.XtraBars.BarButtonItem();
+            this.paginalModeCommand = new DevExpress.XtraBars.BarCheckItem();
+            this.firstPageCommand = new DevExpress.XtraBars.BarButtonItem();
+            this.prevPageCommand = new DevExpress.XtraBars.BarButtonItem();
             this.miExecuteQueryPageLength = new DevExpress.XtraBars.BarEditItem();
             this.lblPageLength = new DevExpress.XtraEditors.Repository.RepositoryItemComboBox();
-            this.GP5 = new DevExpress.XtraBars.BarButtonItem();
-            this.cPL = new DevExpress.XtraBars.BarButtonItem();
+            this.nextPageCommand = new DevExpress.XtraBars.BarButtonItem();
+            this.lastPageCommand = new DevExpress.XtraBars.BarButtonItem();
             this.gridViewModeBarButtonItem = new DevExpress.XtraBars.BarButtonItem();
             this.miCardViewMode = new DevExpress.XtraBars.BarButtonItem();
 
@@ -84,13 +84,13 @@ namespace Devart.SytaTor
             // 
             // btStartRefresh
             // 
-            this.aPC.Id = 0;
-            this.aPC.Name = "btStartRefresh";
+            this.refreshCommand.Id = 0;
+            this.refreshCommand.Name = "btStartRefresh";
             // 
             // btStopRefresh
             // 
-            this.UPm.Id = 1;
-            this.UPm.Name = "btStopRefresh";
+            this.refreshCancelCommand.Id = 1;
+            this.refreshCancelCommand.Name = "btStopRefresh";
             // 
             // btExportData
             // 
@@ -99,18 +99,18 @@ namespace Devart.SytaTor
             // 
             // btPaginalMode
             // 
-            this.HPO.Id = 7;
-            this.HPO.Name = "btPaginalMode";
+            this.paginalModeCommand.Id = 7;
+            this.paginalModeCommand.Name = "btPaginalMode";
             // 
             // btFirstPage
             // 
-            this.APe.Id = 8;
-            this.APe.Name = "btFirstPage";
+            this.firstPageCommand.Id = 8;
+            this.firstPageCommand.Name = "btFirstPage";
             // 
             // btPrevPage
             // 
-            this.DP4.Id = 9;
-            this.DP4.Name = "btPrevPage";
+            this.prevPageCommand.Id = 9;
+            this.prevPageCommand.Name = "btPrevPage";
             // 
             // edPageLength
             // 
@@ -132,13 +132,13 @@ namespace Devart.SytaTor
             // 
             // btNextPage
             // 
-            this.GP5.Id = 11;
-            this.GP5.Name = "btNextPage";
+            this.nextPageCommand.Id = 11;
+            this.nextPageCommand.Name = "btNextPage";
             // 
             // btLastPage
             // 
-            this.cPL.Id = 12;
-            this.cPL.Name = "btLastPage";
+            this.lastPageCommand.Id = 12;
+            this.lastPageCommand.Name = "btLastPage";
             // 
             // btAutoSearchMode
             // 
@@ -147,9 +147,9 @@ namespace Devart.SytaTor
             // 
             // btShowGroupBox
             // 
-            this.vPH.Id = 15;
-            this.vPH.Name = "btShowGroupBox";
-            this.vPH.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btShowGroupBox_ItemClick);
+            this.showFilterRowCommand.Id = 15;
+            this.showFilterRowCommand.Name = "btShowGroupBox";
+            this.showFilterRowCommand.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btShowGroupBox_ItemClick);
             // 
             // btGridView
             // 
@@ -172,18 +172,18 @@ namespace Devart.SytaTor
             this.barManager.DockControls.Add(this.barDockControl1);
 
             this.barManager.Items.AddRange(new DevExpress.XtraBars.BarItem[] {
-            this.aPC,
-            this.UPm,
-            this.HPO,
-            this.APe,
-            this.DP4,
+            this.refreshCommand,
+            this.refreshCancelCommand,
+            this.paginalModeCommand,
+            this.firstPageCommand,
+            this.prevPageCommand,
             this.miExecuteQueryPageLength,
-            this.GP5,
-            this.cPL,
+            this.nextPageCommand,
+            this.lastPageCommand,
             this.gridViewModeBarButtonItem,
             this.miCardViewMode,
             this.miIncrementalSearch,
-            this.vPH});
+            this.showFilterRowCommand});
             this.barManager.MaxItemId = 15;
             this.barManager.MenuAnimationType = DevExpress.XtraBars.AnimationType.System;
             this.barManager.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.BarManager_ItemClick);
@@ -192,17 +192,17 @@ namespace Devart.SytaTor
             // 
             this.toolBar.Text = "Tool Bar";
             this.toolBar.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-            new DevExpress.XtraBars.LinkPersistInfo(this.aPC),
-            new DevExpress.XtraBars.LinkPersistInfo(this.UPm),
-            new DevExpress.XtraBars.LinkPersistInfo(this.HPO, true),
-            new DevExpress.XtraBars.LinkPersistInfo(this.APe),
-            new DevExpress.XtraBars.LinkPersistInfo(this.DP4),
+            new DevExpress.XtraBars.LinkPersistInfo(this.refreshCommand),
+            new DevExpress.XtraBars.LinkPersistInfo(this.refreshCancelCommand),
+            new DevExpress.XtraBars.LinkPersistInfo(this.paginalModeCommand, true),
+            new DevExpress.XtraBars.LinkPersistInfo(this.firstPageCommand),
+            new DevExpress.XtraBars.LinkPersistInfo(this.prevPageCommand),
             new DevExpress.XtraBars.LinkPersistInfo(this.miExecuteQueryPageLength),
-            new DevExpress.XtraBars.LinkPersistInfo(this.GP5),
-            new DevExpress.XtraBars.LinkPersistInfo(this.cPL),
+            new DevExpress.XtraBars.LinkPersistInfo(this.nextPageCommand),
+            new DevExpress.XtraBars.LinkPersistInfo(this.lastPageCommand),
             new DevExpress.XtraBars.LinkPersistInfo(this.gridViewModeBarButtonItem, true),
             new DevExpress.XtraBars.LinkPersistInfo(this.miCardViewMode),
-            new DevExpress.XtraBars.LinkPersistInfo(this.vPH, true),
+            new DevExpress.XtraBars.LinkPersistInfo(this.showFilterRowCommand, true),
             new DevExpress.XtraBars.LinkPersistInfo(this.miIncrementalSearch)});
             // 
             // tipController
@@ -563,10 +563,10 @@ namespace Devart.SytaTor
 
         private void btShowGroupBox_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            this.LVDataGridView.OptionsView.ShowGroupPanel = vPH.Checked;
+            this.LVDataGridView.OptionsView.ShowGroupPanel = showFilterRowCommand.Checked;
             // Passes the inverse of the checked state; keeps the view's own group-panel permission
             // in step with the toolbar button.
-            this.LVDataGridView.SetCanShowGroupPanelPrimitive(!vPH.Checked);
+            this.LVDataGridView.SetCanShowGroupPanelPrimitive(!showFilterRowCommand.Checked);
             UpdateControls();
         }
 

@@ -455,11 +455,11 @@ namespace Devart.SytaTor
 
         private void FillChooseEditTableCombo()
         {
-            filterConditionsComboBox.Items.Clear();
-            filterConditionsComboBox.Items.Add(DataEditorSR.ReadOnly);
+            iqy.Items.Clear();
+            iqy.Items.Add(DataEditorSR.ReadOnly);
             // The last chosen table is kept across refills, so a previous editable choice triggers
             // the metadata query.
-            gAJ = gAJ ?? filterConditionsBarEditItem.EditValue as string;
+            gAJ = gAJ ?? Qqf.EditValue as string;
             bool hasLastCorrectUpdateTable = !string.IsNullOrEmpty(gAJ) && gAJ != DataEditorSR.ReadOnly;
             bool tablesFilled = hasLastCorrectUpdateTable || GetMetadataRetrievingMode() == DataEditorInitialMode.RetrieveMetadata;
             if (tablesFilled)
@@ -471,19 +471,19 @@ namespace Devart.SytaTor
                 {
                     foreach (string key in columnIndexesByName.Keys)
                     {
-                        filterConditionsComboBox.Items.Add(key);
+                        iqy.Items.Add(key);
                     }
                 }
             }
 
-            if (!filterConditionsComboBox.Items.Contains(filterConditionsBarEditItem.EditValue))
+            if (!iqy.Items.Contains(Qqf.EditValue))
             {
                 bool needEditMode = !IsReadOnlyRequested() && columnIndexesByName != null && columnIndexesByName.Keys.Count > 0;
                 // Item 1 is the first real table, since index 0 always holds the read-only entry.
                 if (!ReadOnly && needEditMode && tablesFilled && !string.IsNullOrEmpty(EditTable.SelectCommand?.CommandText))
-                    filterConditionsBarEditItem.EditValue = filterConditionsComboBox.Items[1].ToString();
+                    Qqf.EditValue = iqy.Items[1].ToString();
                 else
-                    filterConditionsBarEditItem.EditValue = DataEditorSR.ReadOnly;
+                    Qqf.EditValue = DataEditorSR.ReadOnly;
             }
             else
             {
@@ -499,14 +499,14 @@ namespace Devart.SytaTor
             if (editTable == null) return;
 
             // Lqv is true exactly when the read-only entry is selected.
-            Lqv = filterConditionsComboBox.Items.IndexOf(filterConditionsBarEditItem.EditValue) == 0;
+            Lqv = iqy.Items.IndexOf(Qqf.EditValue) == 0;
 
             // While the top-level window is disabled, for example under a modal dialog, the column
             // editing state is left untouched.
             if (!UnsafeNativeMethods.IsWindowEnabled(UnsafeNativeMethods.GetAncestor(Handle, GA_ROOT)))
                 return;
 
-            string tableName = filterConditionsBarEditItem.EditValue as string;
+            string tableName = Qqf.EditValue as string;
             gAJ = null;
             if (!string.IsNullOrWhiteSpace(tableName) && tableName != DataEditorSR.ReadOnly)
             {
@@ -641,43 +641,47 @@ namespace Devart.SytaTor
             }
         }
 
+        // The edit-table chooser on the toolbar (edChooseEditTable) and its list of tables.
+        private BarEditItem Qqf;
+        private RepositoryItemComboBox iqy;
+
         private void CreateChooseEditTableCommands()
         {
-            filterConditionsBarEditItem = new BarEditItem();
-            filterConditionsComboBox = new RepositoryItemComboBox();
-            filterConditionsBarEditItem.Id = 15;
-            filterConditionsBarEditItem.Name = "edChooseEditTable";
-            filterConditionsBarEditItem.Edit = filterConditionsComboBox;
-            filterConditionsBarEditItem.PaintStyle = BarItemPaintStyle.Caption;
-            filterConditionsBarEditItem.Width = 250;
-            filterConditionsBarEditItem.EditValueChanged += new EventHandler(ChooseEditTable_EditValueChanged);
-            filterConditionsBarEditItem.ShowingEditor += new ItemCancelEventHandler(repositoryEditChooseEditTable_ShowingEditor);
-            filterConditionsComboBox.AutoComplete = false;
-            filterConditionsComboBox.AllowFocused = true;
-            filterConditionsComboBox.AllowNullInput = DefaultBoolean.False;
-            filterConditionsComboBox.TextEditStyle = TextEditStyles.DisableTextEditor;
-            filterConditionsComboBox.EditValueChanging += new ChangingEventHandler(edChooseEditTableEdit_EditValueChanging);
-            barManager.Items.Add(filterConditionsBarEditItem);
-            toolBar.LinksPersistInfo.Add(new LinkPersistInfo(filterConditionsBarEditItem, true));
-            filterConditionsBarEditItem.Hint = DataEditorSR.ChooseEditTableCmdTooltip;
-            filterConditionsBarEditItem.Caption = DataEditorSR.ChooseEditTableCmdText;
+            Qqf = new BarEditItem();
+            iqy = new RepositoryItemComboBox();
+            Qqf.Id = 15;
+            Qqf.Name = "edChooseEditTable";
+            Qqf.Edit = iqy;
+            Qqf.PaintStyle = BarItemPaintStyle.Caption;
+            Qqf.Width = 250;
+            Qqf.EditValueChanged += new EventHandler(ChooseEditTable_EditValueChanged);
+            Qqf.ShowingEditor += new ItemCancelEventHandler(repositoryEditChooseEditTable_ShowingEditor);
+            iqy.AutoComplete = false;
+            iqy.AllowFocused = true;
+            iqy.AllowNullInput = DefaultBoolean.False;
+            iqy.TextEditStyle = TextEditStyles.DisableTextEditor;
+            iqy.EditValueChanging += new ChangingEventHandler(edChooseEditTableEdit_EditValueChanging);
+            barManager.Items.Add(Qqf);
+            toolBar.LinksPersistInfo.Add(new LinkPersistInfo(Qqf, true));
+            Qqf.Hint = DataEditorSR.ChooseEditTableCmdTooltip;
+            Qqf.Caption = DataEditorSR.ChooseEditTableCmdText;
             LVDataGridView.RowCellStyle += new RowCellStyleEventHandler(gridView_RowCellStyle);
 
-            filterConditionsComboBox.Tag = DataEditorSR.ReadOnly;
-            components.Add(filterConditionsComboBox);
+            iqy.Tag = DataEditorSR.ReadOnly;
+            components.Add(iqy);
         }
 
         private KeyValuePair<string, string> GetChooseEditTableBaloonMessage()
         {
-            if ((string)filterConditionsBarEditItem.EditValue == DataEditorSR.ReadOnly)
+            if ((string)Qqf.EditValue == DataEditorSR.ReadOnly)
                 return new KeyValuePair<string, string>(DataEditorSR.BaloonReadOnlyTitle, DataEditorSR.BaloonReadOnlyText);
 
-            return new KeyValuePair<string, string>(DataEditorSR.BaloonEditableTitle, string.Format(CultureInfo.CurrentCulture, DataEditorSR.BaloonEditableText, filterConditionsBarEditItem.EditValue));
+            return new KeyValuePair<string, string>(DataEditorSR.BaloonEditableTitle, string.Format(CultureInfo.CurrentCulture, DataEditorSR.BaloonEditableText, Qqf.EditValue));
         }
 
         private KeyValuePair<string, string> GetChooseEditTableBaloonErrorMessage()
         {
-            if ((string)filterConditionsBarEditItem.EditValue == DataEditorSR.ReadOnly)
+            if ((string)Qqf.EditValue == DataEditorSR.ReadOnly)
                 throw new InvalidOperationException();
 
             return new KeyValuePair<string, string>(DataEditorSR.BaloonEditableTitle, DataEditorSR.BaloonTableInJoinText);
@@ -689,7 +693,7 @@ namespace Devart.SytaTor
         private void ApplyEditTableCommandEnabled()
         {
             // The command is disabled during the fetching operation.
-            filterConditionsBarEditItem.Enabled = !IsRefreshing;
+            Qqf.Enabled = !IsRefreshing;
         }
 
         private void repositoryEditChooseEditTable_ShowingEditor(object sender, ItemCancelEventArgs e)
@@ -697,13 +701,13 @@ namespace Devart.SytaTor
             if (!ProceedMetadataQuery())
                 return;
 
-            filterConditionsComboBox.Items.Clear();
-            filterConditionsComboBox.Items.Add(DataEditorSR.ReadOnly);
+            iqy.Items.Clear();
+            iqy.Items.Add(DataEditorSR.ReadOnly);
             if (columnIndexesByName != null && columnIndexesByName.Count > 0)
             {
                 foreach (string tableName in columnIndexesByName.Keys)
                 {
-                    filterConditionsComboBox.Items.Add(tableName);
+                    iqy.Items.Add(tableName);
                 }
             }
         }
@@ -722,12 +726,12 @@ namespace Devart.SytaTor
                 // Deferred so that the command state is updated after the combo finishes its value
                 // change.
                 BeginInvoke(new MethodInvoker(UpdateEditTableCommandState));
-                filterConditionsBarEditItem.EditValue = gAJ = (string)e.NewValue;
+                Qqf.EditValue = gAJ = (string)e.NewValue;
             }
             catch (Exception ex)
             {
                 e.Cancel = true;
-                filterConditionsBarEditItem.EditValue = e.OldValue;
+                Qqf.EditValue = e.OldValue;
                 ServiceManager.HandleException(this, ex);
             }
         }
@@ -777,7 +781,7 @@ namespace Devart.SytaTor
             if (editTableIsBroken())
                 return false;
 
-            string table = filterConditionsBarEditItem.EditValue as string;
+            string table = Qqf.EditValue as string;
             if (table == DataEditorSR.ReadOnly)
                 return false;
             if (string.IsNullOrEmpty(table))
