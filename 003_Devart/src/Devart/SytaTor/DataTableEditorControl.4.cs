@@ -106,7 +106,7 @@ namespace Devart.SytaTor
 		{
 			get 
 			{
-				if (this.IsRefreshing || this.connection == null || this.CurrentTable == null || IsSQLResultsetView() || IsTableInGroupingContent())
+				if (this.IsRefreshing || this.connectionSupport == null || this.dataTable == null || IsSQLResultsetView() || IsTableInGroupingContent())
 					return false;
 
 				return true;
@@ -117,7 +117,7 @@ namespace Devart.SytaTor
 		{
 			get 
 			{
-				if (this.connection == null || this.CurrentTable == null || this.IsRefreshing)
+				if (this.connectionSupport == null || this.dataTable == null || this.IsRefreshing)
 					return false;
 
 				ColumnView mainView = this.GridControl.FocusedView as ColumnView;
@@ -165,7 +165,7 @@ namespace Devart.SytaTor
 
 		private void ClearNavigator() 
 		{
-			this.CurrentTable = null;
+			this.dataTable = null;
 
 			SetMode();
 			SetPaginalMode(true);
@@ -190,7 +190,7 @@ namespace Devart.SytaTor
 
 		public void CancelChanges()
 		{
-			if (this.CurrentTable != null)
+			if (this.dataTable != null)
 			{
 				this.DoButtonClick(NavigatorButtonType.CancelEdit);
 				((ColumnView)this.GridControl.FocusedView).CancelUpdateCurrentRow();
@@ -236,7 +236,7 @@ namespace Devart.SytaTor
 					this.gridWrapper = null;
 				}
 
-				if (this.CurrentTable != null)
+				if (this.dataTable != null)
 				{
 					this.gridControl.Tag = null;
 					this.dataSourceObject = null;
@@ -247,8 +247,8 @@ namespace Devart.SytaTor
 					// The data source is detached before the table is cleared so the grid does not
 					// react to each removed row.
 					this.gridControl.DataSource = null;
-					this.ClearTable(this.CurrentTable);
-					this.CurrentTable = null;
+					this.ClearTable(this.dataTable);
+					this.dataTable = null;
 
 					ClearNavigator();
 
@@ -641,7 +641,7 @@ namespace Devart.SytaTor
 			this.editorColumn.AppearanceCell.TextOptions.HAlignment = HorzAlignment.Center;
 			this.editorColumn.Width = 40;
 
-			this.technicalColumnList.Clear();
+			this.hiddenColumnNames.Clear();
 
 			// Columns flagged IsTechnical in the edit table are hidden and listed, so they can be
 			// found again later.
@@ -654,7 +654,7 @@ namespace Devart.SytaTor
 						if(this.EditTable.Columns[column.FieldName].ExtendedProperties.ContainsKey("IsTechnical")) 
 						{
 							column.Visible = false;
-							this.technicalColumnList.Add(column.FieldName);
+							this.hiddenColumnNames.Add(column.FieldName);
 						}
 					}
 				}
