@@ -1,3 +1,4 @@
+using Devart.SytaTor.Data.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -28,6 +29,17 @@ namespace Devart.SytaTor
   public partial class DataTableEditorControl : ToolWindowControlWithToolbar,
     ILobDataProvider, ITextSearchProvider, IDataTableEditor, IDataAwarable, IErrorProvider, ICommandTarget, IClipboardUser
   {
+    // The control's state that the pieces use and no file declares, under the names they use.
+    private bool Aqn, BAt, DAr, GA3, HqT, IqK, IqL, Lqv, LqN, Pqx, RqO, Sq6, UqS, Vqq, aq9, cAb, fqp, hqR, jqE, lqo, mq1,
+      oqY, sAu, uAR, uq5, zqa;
+    private int Aqh, JqI;
+    private string RAh, gAJ;
+    private object Xqk;
+    private DataTable Fqt;
+    private System.Drawing.Color Iq0;
+    private EventHandler WAI;
+    private readonly Dictionary<LookUpColumnInfo, List<GridColumn>> wqz = new Dictionary<LookUpColumnInfo, List<GridColumn>>();
+
     /// <summary>
     /// Resolves whether the editor opens read-only or editable. A read-only control or an empty
     /// select command always yields ReadOnly. The per-table mode and the "Ask" prompt are consulted
@@ -186,8 +198,8 @@ namespace Devart.SytaTor
             IDbDataTable itable = newDataTable as IDbDataTable;
             // Handlers are attached to the new table before the grid reads from it, so
             // fetch-finished and row-updating events are not missed.
-            itable.FetchFinished += bqC;
-            itable.RowUpdating += Vqm;
+            itable.FetchFinished += Adapter_FetchFinished;
+            itable.RowUpdating += rowUpdatingHandler;
 
             // Reads the list item at index 200 and discards the result. Its only use is the side
             // effect of that access, before the grid is initialized.
@@ -247,7 +259,7 @@ namespace Devart.SytaTor
             CheckColumnNames();
             UpdatedColumnInfoSchemaMaped();
 
-            Kql = curCols;
+            savedColumnInfos = curCols;
           }
         }
         catch (Exception ex)
@@ -596,14 +608,14 @@ namespace Devart.SytaTor
 
     private void OptionsChanged(object sender, OptionsChangedEventArgs e)
     {
-      aPB.Font = LVDataGridView.Appearance.Row.Font;
+      infoLabel.Font = LVDataGridView.Appearance.Row.Font;
       if (e.OptionGroupId == "DataEditor")
       {
-        mqU = this.GetOption<bool>("ShowNumbersInIndicator", false);
-        if (dPW != null)
+        showNumbersInIndicator = ReadSetting<bool>("ShowNumbersInIndicator", false);
+        if (editorColumn != null)
         {
-          dPW.VisibleIndex = 0;
-          dPW.Visible = IsIndicatorColumnVisible();
+          editorColumn.VisibleIndex = 0;
+          editorColumn.Visible = IsIndicatorColumnVisible();
         }
 
         UpdateIndicatorAppearance();

@@ -1,3 +1,4 @@
+using Devart.SytaTor.Data.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -34,7 +35,7 @@ namespace Devart.SytaTor
         private void ExportSelectedRows(FileFormats format, bool saveToFile = false)
         {
             DataRow[] item = GetSelectedInfoFromView((DataTable)EditTable, ActiveView, Fqt, false).Item1;
-            List<int> list = ActiveView.GetSelectedRows().Select(WZq).ToList();
+            List<int> list = ActiveView.GetSelectedRows().Select(GetDataSourceRowIndex).ToList();
             Export export = new Export(ServiceManager.GetContainer(ConnectionSupport.Provider));
             export.ConnectionSupport = ConnectionSupport;
             ((DataExportGeneralGroup)export.GeneralOptions).Rows = list;
@@ -225,7 +226,7 @@ namespace Devart.SytaTor
             IDbDataTable tempTable = EditTable;
             Guard.ArgumentNotNull(ConnectionSupport, "ConnectionSupport");
             ConnectionSupport.Open();
-            bool keepConnection = DataTableExtensions.GetInfo(EditTable).KeepConnection;
+            bool keepConnection = DataTableInfoExtensions.GetInfo(EditTable).KeepConnection;
             // A table that keeps its connection may not have taken the connection from its select
             // command yet, so that connection is adopted here before its state is checked.
             if (keepConnection && EditTable.Connection == null)
@@ -252,9 +253,9 @@ namespace Devart.SytaTor
                 tempTable = ConnectionSupport.CreateDataTable();
                 tempTable.SelectCommand = (IDbCommandExtension)((ICloneable)EditTable.SelectCommand).Clone();
             }
-            if (!string.IsNullOrEmpty(DataTableExtensions.GetInfo(EditTable).Database))
+            if (!string.IsNullOrEmpty(DataTableInfoExtensions.GetInfo(EditTable).Database))
             {
-                string database = DataTableExtensions.GetInfo(EditTable).Database;
+                string database = DataTableInfoExtensions.GetInfo(EditTable).Database;
                 Guard.ArgumentNotNull(((IDbCommand)tempTable.SelectCommand).Connection, "tempTable.SelectCommand.Connection");
                 if (!string.IsNullOrEmpty(database) && ((IDbCommand)tempTable.SelectCommand).Connection.Database != database)
                 {
@@ -281,7 +282,7 @@ namespace Devart.SytaTor
             }
             finally
             {
-                if (!DataTableExtensions.GetInfo(EditTable).KeepConnection)
+                if (!DataTableInfoExtensions.GetInfo(EditTable).KeepConnection)
                 {
                     ConnectionSupport.UnlockIDbConnection((IDbConnection)EditTable.Connection, true, false);
                 }
@@ -457,17 +458,17 @@ namespace Devart.SytaTor
             {
                 return;
             }
-            aPC.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
-            UPm.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
-            vPH.Enabled = !IqL && !HqT;
-            vPH.Checked = LVDataGridView.OptionsView.ShowGroupPanel;
+            refreshCommand.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
+            refreshCancelCommand.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
+            showFilterRowCommand.Enabled = !IqL && !HqT;
+            showFilterRowCommand.Checked = LVDataGridView.OptionsView.ShowGroupPanel;
             if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
             {
-                ald();
+                ApplyEditTableCommandEnabled();
             }
-            q8w();
+            SetNavigatorColumns();
             UpdateEditable();
-            KPS.Enabled = HPO.Checked;
+            miExecuteQueryPageLength.Enabled = paginalModeCommand.Checked;
             LVDataGridView.OptionsCustomization.AllowGroup = !IqL;
             LVDataGridView.OptionsView.ShowGroupPanel &= !IqL;
         }
@@ -505,7 +506,7 @@ namespace Devart.SytaTor
                 // The "plus" navigator format is used while the total row count is still unknown,
                 // which means the count is not queried, paging is off and fetching is unfinished.
                 gridControl.EmbeddedNavigator.TextStringFormat = ((dbDataTable.QueryRecordCount || PaginalMode || dbDataTable.IsFetchFinished) ? DataEditorSR.NavigatorTextFormat : DataEditorSR.NavigatorTextFormatPlus);
-                o8l(dataTable);
+                BindDataSource(dataTable);
             }
         }
 
@@ -545,7 +546,7 @@ namespace Devart.SytaTor
                 cView.PopulateColumns();
                 if (gridControl.MainView == LVDataGridView)
                 {
-                    C8h();
+                    InitializeRowIndicatorColumn();
                 }
             }
             LVDataGridView.CollapseAllDetails();
@@ -629,8 +630,8 @@ namespace Devart.SytaTor
                 columnInfos = new List<ColumnInfo>(columnView.Columns.Count);
                 for (int i = 0; i < columnView.Columns.Count; i++)
                 {
-                    // Columns named in YqB are kept only while they are visible.
-                    if (!YqB.Contains(columnView.Columns[i].FieldName) || columnView.Columns[i].Visible)
+                    // Columns named in hiddenColumnNames are kept only while they are visible.
+                    if (!hiddenColumnNames.Contains(columnView.Columns[i].FieldName) || columnView.Columns[i].Visible)
                     {
                         columnInfos.Add(new ColumnInfo(columnView.Columns[i]));
                     }
@@ -645,16 +646,16 @@ namespace Devart.SytaTor
             }
             Vqq = columnView.ActiveFilterEnabled;
             GridColumn focusedColumn = columnView.FocusedColumn;
-            VqP = focusedColumn?.FieldName ?? string.Empty;
-            Gqg = columnView.FocusedRowHandle;
+            focusedColumnFieldName = focusedColumn?.FieldName ?? string.Empty;
+            savedFocusedRowHandle = columnView.FocusedRowHandle;
             // When rows are grouped, the focused handle is remembered only if it is an expanded
             // top-level group row.
             if (columnView == LVDataGridView && LVDataGridView.GroupCount > 0)
             {
-                int parentRowHandle = LVDataGridView.GetParentRowHandle(Gqg);
-                if (!LVDataGridView.IsValidRowHandle(parentRowHandle) && LVDataGridView.GetRowExpanded(Gqg))
+                int parentRowHandle = LVDataGridView.GetParentRowHandle(savedFocusedRowHandle);
+                if (!LVDataGridView.IsValidRowHandle(parentRowHandle) && LVDataGridView.GetRowExpanded(savedFocusedRowHandle))
                 {
-                    IqZ = Gqg;
+                    focusedGroupRowValue = savedFocusedRowHandle;
                 }
             }
         }
@@ -662,7 +663,7 @@ namespace Devart.SytaTor
         private void OnRowFetched(object sender, EventArgs e)
         {
             // Fetching stops once enough rows have arrived to reach the saved focused row.
-            if (EditTable.Rows.Count > Gqg)
+            if (EditTable.Rows.Count > savedFocusedRowHandle)
             {
                 EditTable.SuspendFill();
             }
@@ -670,11 +671,11 @@ namespace Devart.SytaTor
 
         private void RestoreLayout()
         {
-            // A restore asked for during a pending operation is only marked with Cqb and done
+            // A restore asked for during a pending operation is only marked with pendingLayoutUpdate and done
             // later.
             if (uAR)
             {
-                Cqb = true;
+                pendingLayoutUpdate = true;
                 return;
             }
             ColumnView cView = gridControl.MainView as ColumnView;
@@ -688,7 +689,7 @@ namespace Devart.SytaTor
             }
             // If the saved focused row has not been fetched yet, fetching continues and the layout
             // is saved again in a callback instead of being applied now.
-            if ((Gqg > cView.RowCount || uq5) && EditTable != null && !EditTable.IsFetchFinished && !uAR)
+            if ((savedFocusedRowHandle > cView.RowCount || uq5) && EditTable != null && !EditTable.IsFetchFinished && !uAR)
             {
                 if (!uq5)
                 {
@@ -702,13 +703,13 @@ namespace Devart.SytaTor
                     SaveLayout();
                     if (columnInfos != null)
                     {
-                        Kql = GetColumnInfos();
+                        savedColumnInfos = GetColumnInfos();
                     }
                 }, true, false);
             }
             else
             {
-                Cqb = false;
+                pendingLayoutUpdate = false;
                 ApplyLayout(cView);
             }
         }
@@ -728,14 +729,14 @@ namespace Devart.SytaTor
                 // 1000 assumes fewer than 1000 visible positions.
                 columnInfos = new List<ColumnInfo>(Algorithms.Sort(columnInfos, (ColumnInfo t, ColumnInfo b) => (t.SortIndex - b.SortIndex) * 1000 + t.VisibleIndex - b.VisibleIndex));
                 int num = 0;
-                if (Kql != null)
+                if (savedColumnInfos != null)
                 {
                     for (int i = 0; i < columnInfos.Count; i++)
                     {
                         ColumnInfo columnInfo = columnInfos[i];
-                        for (int j = 0; j < Kql.Length; j++)
+                        for (int j = 0; j < savedColumnInfos.Length; j++)
                         {
-                            ColumnInfo columnInfo2 = Kql[j];
+                            ColumnInfo columnInfo2 = savedColumnInfos[j];
                             if (columnInfo2.Name != columnInfo.Name)
                             {
                                 continue;
@@ -748,7 +749,7 @@ namespace Devart.SytaTor
                                     break;
                                 }
                                 columnInfo.Update(gridColumn, mq1, CardViewMode || !HZs() || IqL);
-                                if (YqB.Contains(columnInfo.Name))
+                                if (hiddenColumnNames.Contains(columnInfo.Name))
                                 {
                                     break;
                                 }
@@ -759,18 +760,18 @@ namespace Devart.SytaTor
                     }
                 }
                 // The saved filter is turned back on only when every ordinary column was matched.
-                // The count leaves out one service column and the YqB columns.
-                if (num == view.Columns.Count - 1 - YqB.Count)
+                // The count leaves out one service column and the hiddenColumnNames columns.
+                if (num == view.Columns.Count - 1 - hiddenColumnNames.Count)
                 {
                     view.ActiveFilterEnabled = Vqq;
                 }
-                // The dPW column stays first. When best fit is off it gets its width from sVX.
-                if (dPW != null && dPW.Visible)
+                // The row number column stays first. When best fit is off it gets its width from sVX.
+                if (editorColumn != null && editorColumn.Visible)
                 {
-                    dPW.VisibleIndex = 0;
+                    editorColumn.VisibleIndex = 0;
                     if (!LVDataGridView.EnableBestFitColumns)
                     {
-                        dPW.Width = LVDataGridView.sVX(dPW);
+                        editorColumn.Width = LVDataGridView.sVX(editorColumn);
                     }
                 }
             }

@@ -1,3 +1,5 @@
+using Devart.SytaTor.Data;
+using Devart.SytaTor.Data.Interfaces;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,6 +37,10 @@ namespace Devart.SytaTor
 {
 	public partial class DataTableEditorControl : ToolWindowControlWithToolbar, ILobDataProvider, ITextSearchProvider, IDataTableEditor, IDataAwarable, IErrorProvider, ICommandTarget, IClipboardUser
 	{
+		// The focused column and expanded group row that SaveLayout keeps for FocusView.
+		private string focusedColumnFieldName;
+		private int focusedGroupRowValue;
+
 		private void FocusView()
 		{
 			ColumnView mainView = this.GridControl.MainView as ColumnView;
@@ -43,45 +49,45 @@ namespace Devart.SytaTor
 
 			// int.MinValue marks "no saved focus"; ResetRowFocusParameters sets it, so restoring
 			// only runs after a position was stored.
-			if (this.focusedRowHandle != int.MinValue)
+			if (this.savedFocusedRowHandle != int.MinValue)
 			{
 				// The card view has no group rows, so a saved row handle that belongs to a grouped
 				// grid is applied there only when no group row was saved.
-				if (mainView == this.gridView || this.focusedGroupRowValue == int.MinValue)
-					mainView.FocusedRowHandle = this.focusedRowHandle;
+				if (mainView == this.LVDataGridView || this.focusedGroupRowValue == int.MinValue)
+					mainView.FocusedRowHandle = this.savedFocusedRowHandle;
 
 				if (mainView.Columns != null && mainView.Columns[this.focusedColumnFieldName] != null)
 					mainView.FocusedColumn = mainView.Columns[this.focusedColumnFieldName];
 
-				if (this.GridControl.MainView == this.gridView)
-					this.gridView.SelectCell(this.gridView.FocusedRowHandle, this.gridView.FocusedColumn);
+				if (this.GridControl.MainView == this.LVDataGridView)
+					this.LVDataGridView.SelectCell(this.LVDataGridView.FocusedRowHandle, this.LVDataGridView.FocusedColumn);
 				else
-					mainView.SelectRow(this.focusedRowHandle);
+					mainView.SelectRow(this.savedFocusedRowHandle);
 
 				// The saved group row is expanded after selection so that the restored row is not
 				// hidden inside a collapsed group.
-				if (this.gridView.IsGroupRow(this.focusedGroupRowValue))
-					this.gridView.ExpandGroupRow(this.focusedGroupRowValue);
+				if (this.LVDataGridView.IsGroupRow(this.focusedGroupRowValue))
+					this.LVDataGridView.ExpandGroupRow(this.focusedGroupRowValue);
 			}
 			// The RowCount check keeps MakeRowVisible away from a handle that no longer exists
 			// after the data changed.
-			if (this.focusedRowHandle != -1 && this.focusedRowHandle < mainView.RowCount )
+			if (this.savedFocusedRowHandle != -1 && this.savedFocusedRowHandle < mainView.RowCount )
 			{
-				if (mainView == this.gridView)
-					this.gridView.MakeRowVisible(this.focusedRowHandle, true);
-				else if (mainView == this.cardView)
-					this.cardView.MakeRowVisible(this.focusedRowHandle, true);
+				if (mainView == this.LVDataGridView)
+					this.LVDataGridView.MakeRowVisible(this.savedFocusedRowHandle, true);
+				else if (mainView == this.CVDataGridView)
+					this.CVDataGridView.MakeRowVisible(this.savedFocusedRowHandle, true);
 			}
 			// The saved state is cleared before the fallback selection below, so a later call does
 			// not restore the same position again.
 			ResetRowFocusParameters();
-			if (this.GridControl.MainView == this.cardView && this.cardView.SelectedRowsCount == 0)
-				this.cardView.SelectRow(this.cardView.FocusedRowHandle);
+			if (this.GridControl.MainView == this.CVDataGridView && this.CVDataGridView.SelectedRowsCount == 0)
+				this.CVDataGridView.SelectRow(this.CVDataGridView.FocusedRowHandle);
 
 			// If nothing is selected in table layout, the first visible cell is selected so the
 			// grid always shows a current cell.
-			if (this.GridControl.MainView == this.gridView && this.gridView.VisibleColumns.Count > 0 && this.gridView.RowCount > 0 && this.gridView.GetSelectedCells().Length == 0)
-				this.gridView.SelectCell(0, this.gridView.VisibleColumns[0]);
+			if (this.GridControl.MainView == this.LVDataGridView && this.LVDataGridView.VisibleColumns.Count > 0 && this.LVDataGridView.RowCount > 0 && this.LVDataGridView.GetSelectedCells().Length == 0)
+				this.LVDataGridView.SelectCell(0, this.LVDataGridView.VisibleColumns[0]);
 		}
 
 		private void ResetRowFocusParameters() 
@@ -90,7 +96,7 @@ namespace Devart.SytaTor
 
 			focusedColumnFieldName = String.Empty;
 			focusedGroupRowValue = int.MinValue;
-			focusedRowHandle = int.MinValue;
+			savedFocusedRowHandle = int.MinValue;
 
 			if(foundCells != null)
 				foundCells = null;
@@ -100,7 +106,7 @@ namespace Devart.SytaTor
 		{
 			get 
 			{
-				if (this.IsRefreshing || this.connection == null || this.CurrentTable == null || IsSQLResultsetView() || IsTableInGroupingContent())
+				if (this.IsRefreshing || this.connectionSupport == null || this.dataTable == null || IsSQLResultsetView() || IsTableInGroupingContent())
 					return false;
 
 				return true;
@@ -111,7 +117,7 @@ namespace Devart.SytaTor
 		{
 			get 
 			{
-				if (this.connection == null || this.CurrentTable == null || this.IsRefreshing)
+				if (this.connectionSupport == null || this.dataTable == null || this.IsRefreshing)
 					return false;
 
 				ColumnView mainView = this.GridControl.FocusedView as ColumnView;
@@ -141,7 +147,7 @@ namespace Devart.SytaTor
 			{
 				// Server-side filtering is active only while the runner rewrites the query,
 				// meaning its current query differs from the original.
-				return this.literalParametersRunner != null && this.literalParametersRunner.Active && this.literalParametersRunner.OriginalQuery != this.literalParametersRunner.Query;
+				return this.gridWrapper != null && this.gridWrapper.Active && this.gridWrapper.OriginalQuery != this.gridWrapper.Query;
 			}
 		}
 
@@ -159,7 +165,7 @@ namespace Devart.SytaTor
 
 		private void ClearNavigator() 
 		{
-			this.CurrentTable = null;
+			this.dataTable = null;
 
 			SetMode();
 			SetPaginalMode(true);
@@ -184,7 +190,7 @@ namespace Devart.SytaTor
 
 		public void CancelChanges()
 		{
-			if (this.CurrentTable != null)
+			if (this.dataTable != null)
 			{
 				this.DoButtonClick(NavigatorButtonType.CancelEdit);
 				((ColumnView)this.GridControl.FocusedView).CancelUpdateCurrentRow();
@@ -212,27 +218,27 @@ namespace Devart.SytaTor
 
 			// BeginInit and EndInit wrap the teardown so the grid does not redraw against a
 			// half-cleared data source.
-			this.dataGrid.BeginInit();
+			this.gridControl.BeginInit();
 			try
 			{
-				this.toolTipController.HideHint();
+				this.notificatorTooltipController.HideHint();
 			
 				if (this.EditTable != null)
 					this.AbortFetch(false);
 
 				this.DoButtonClick(NavigatorButtonType.CancelEdit);
 
-				if (this.literalParametersRunner != null)
+				if (this.gridWrapper != null)
 				{
 					// The handler is detached before the runner is dropped so it cannot keep
 					// calling back into this control.
-					this.literalParametersRunner.QueryChanged -= QueryChanged;
-					this.literalParametersRunner = null;
+					this.gridWrapper.QueryChanged -= TableGridWrapper_QueryChanged;
+					this.gridWrapper = null;
 				}
 
-				if (this.CurrentTable != null)
+				if (this.dataTable != null)
 				{
-					this.dataGrid.Tag = null;
+					this.gridControl.Tag = null;
 					this.dataSourceObject = null;
 
 					if(this.sqlExecutor != null && !this.SqlExecutor.IsDone)
@@ -240,9 +246,9 @@ namespace Devart.SytaTor
 
 					// The data source is detached before the table is cleared so the grid does not
 					// react to each removed row.
-					this.dataGrid.DataSource = null;
-					this.ClearTable(this.CurrentTable);
-					this.CurrentTable = null;
+					this.gridControl.DataSource = null;
+					this.ClearTable(this.dataTable);
+					this.dataTable = null;
 
 					ClearNavigator();
 
@@ -251,14 +257,14 @@ namespace Devart.SytaTor
 
 				if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
 				{
-					this.customExpressionEditor.Items.Clear();
-					this.customExpressions.EditValue = null;
-					this.customExpressions.Enabled = false;
+					this.filterConditionsComboBox.Items.Clear();
+					this.filterConditionsBarEditItem.EditValue = null;
+					this.filterConditionsBarEditItem.Enabled = false;
 				}
 			}
 			finally 
 			{
-				this.dataGrid.EndInit();
+				this.gridControl.EndInit();
 			}
 			this.UpdateControls();
 		}
@@ -337,18 +343,18 @@ namespace Devart.SytaTor
 
 		private void SetNavigatorColumns()
 		{
-			this.dataGrid.EmbeddedNavigator.Buttons.Append.Enabled = this.CanAddNewRow;
-			this.dataGrid.EmbeddedNavigator.Buttons.Remove.Enabled = this.CanDeleteRow;
+			this.gridControl.EmbeddedNavigator.Buttons.Append.Enabled = this.CanAddNewRow;
+			this.gridControl.EmbeddedNavigator.Buttons.Remove.Enabled = this.CanDeleteRow;
 		}
 
 		private void SqlExecutorExecuteFinished(object sender, EventArgs e)
 		{
-			this.dataGrid.Cursor = Cursors.Default;
+			this.gridControl.Cursor = Cursors.Default;
 		}
 
 		private void SqlExecutorExecuteStarted(object sender, EventArgs e)
 		{
-			this.dataGrid.Cursor = Cursors.WaitCursor;
+			this.gridControl.Cursor = Cursors.WaitCursor;
 		}
 
 		private void GridControl_LastRowRequested(object sender, LastRowRequestedEventArgs e)
@@ -363,7 +369,7 @@ namespace Devart.SytaTor
 			ColumnView view = this.GridControl.FocusedView as ColumnView;
 			if (view == null)
 				return;
-			if (e.Button == this.dataGrid.EmbeddedNavigator.Buttons.Remove)
+			if (e.Button == this.gridControl.EmbeddedNavigator.Buttons.Remove)
 			{
 				// The native focus is saved because the confirmation dialog and the delete move
 				// focus; it is put back at the end.
@@ -382,7 +388,7 @@ namespace Devart.SytaTor
 						{
 							if (dataRow != null && dataRow.RowState == DataRowState.Detached)
 							{
-								this.dataGrid.EmbeddedNavigator.Buttons.CancelEdit.DoClick();
+								this.gridControl.EmbeddedNavigator.Buttons.CancelEdit.DoClick();
 								view.MoveLastVisible();
 							}
 							else if (view.SelectedRowsCount > 0 && dataRow == null)
@@ -390,7 +396,7 @@ namespace Devart.SytaTor
 								// A selected row with no DataRow behind it is removed through the
 								// view, and the pending edit is then cancelled.
 								view.DeleteSelectedRows();
-								this.dataGrid.EmbeddedNavigator.Buttons.CancelEdit.DoClick();
+								this.gridControl.EmbeddedNavigator.Buttons.CancelEdit.DoClick();
 							}
 							else 
 							{
@@ -418,7 +424,7 @@ namespace Devart.SytaTor
 				}
 				UnsafeNativeMethods.SetFocus(focus);
 			}
-			else if (e.Button == this.dataGrid.EmbeddedNavigator.Buttons.Append)
+			else if (e.Button == this.gridControl.EmbeddedNavigator.Buttons.Append)
 			{
 				this.currentState = State.Appending;
 				// The new row is appended only after the last row is fetched, so it goes at the
@@ -439,17 +445,17 @@ namespace Devart.SytaTor
 			base.OnSizeChanged(e);
 			// The grid is resized only when it is off by more than its left margin, so the same
 			// value is used as margin right and bottom.
-			if (Math.Abs(this.dataGrid.Height - (this.ClientSize.Height - this.dataGrid.Location.Y)) > this.dataGrid.Location.X)
+			if (Math.Abs(this.gridControl.Height - (this.ClientSize.Height - this.gridControl.Location.Y)) > this.gridControl.Location.X)
 			{
-				this.dataGrid.Height = this.ClientSize.Height - this.dataGrid.Location.Y - this.dataGrid.Location.X;
+				this.gridControl.Height = this.ClientSize.Height - this.gridControl.Location.Y - this.gridControl.Location.X;
 			}
-			if (Math.Abs(this.dataGrid.Width - this.ClientSize.Width) > this.dataGrid.Location.X)
+			if (Math.Abs(this.gridControl.Width - this.ClientSize.Width) > this.gridControl.Location.X)
 			{
 				// Width takes the left margin twice so the right margin matches it, for example
 				// 300 client width with X 4 gives 292.
-				this.dataGrid.Width = this.ClientSize.Width - this.dataGrid.Location.X*2;
+				this.gridControl.Width = this.ClientSize.Width - this.gridControl.Location.X*2;
 			}
-			PositionMessageControl(this.waitControl);
+			PositionMessageControl(this.fetchingProgressIndicator);
 			PositionMessageControl(this.serverSideActiveLabel);
 		}
 
@@ -457,24 +463,24 @@ namespace Devart.SytaTor
 		{
 			// The message control sits at half height, but never above the top of the grid.
 			int halfHeight = this.Height/2;
-			if (halfHeight > this.dataGrid.Top)
+			if (halfHeight > this.gridControl.Top)
 			{
 				control.Top = halfHeight;
 			}
 			else
 			{
-				control.Top = this.dataGrid.Top;
+				control.Top = this.gridControl.Top;
 			}
 			// Centered horizontally, for example 400 width and a 100 wide control give Left 150,
 			// never left of the grid.
 			int halfWidth = this.Width/2 - control.Width/2;
-			if (halfWidth > this.dataGrid.Left)
+			if (halfWidth > this.gridControl.Left)
 			{
 				control.Left = halfWidth;
 			}
 			else
 			{
-				control.Left = this.dataGrid.Left;
+				control.Left = this.gridControl.Left;
 			}
 		}
 
@@ -483,7 +489,7 @@ namespace Devart.SytaTor
 			var result = new List<string>();
 			if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
 			{
-				var expression = (string)this.customExpressions.EditValue;
+				var expression = (string)this.filterConditionsBarEditItem.EditValue;
 				if (expression == DataEditorSR.ReadOnly)
 				{
 					if (readOnlyState || ignoreExceptions)
@@ -500,7 +506,7 @@ namespace Devart.SytaTor
 			}
 			// Paging is reported once it has been flagged, or when asked for it and the current
 			// page is full or is not the first.
-			if (hasSizeState || (ignoreExceptions && hasSizeProperty && (this.GridControl.MainView.RowCount >= this.PageLength || this.dataGrid.CurrentPageOffset > 0)))
+			if (hasSizeState || (ignoreExceptions && hasSizeProperty && (this.GridControl.MainView.RowCount >= this.PageLength || this.gridControl.CurrentPageOffset > 0)))
 				result.Add("PaginalMode");
 			return result;
 		}
@@ -599,9 +605,9 @@ namespace Devart.SytaTor
 				ToolTipLocation = ToolTipLocation.RightCenter,
 				ShowBeak = true
 			};
-			this.toolTipController.AutoPopDelay = 3000;
-			this.toolTipController.KeepWhileHovered = true;
-			this.toolTipController.ShowHint(showEventArgs, (this.GridControl.EmbeddedNavigator as DataGridNavigator).WarningImageControl);			
+			this.notificatorTooltipController.AutoPopDelay = 3000;
+			this.notificatorTooltipController.KeepWhileHovered = true;
+			this.notificatorTooltipController.ShowHint(showEventArgs, (this.GridControl.EmbeddedNavigator as DataGridNavigator).WarningImageControl);			
 		}
 
 		private void InitializeRowIndicatorColumn()
@@ -609,33 +615,33 @@ namespace Devart.SytaTor
 			ColumnView mainView = (ColumnView)this.GridControl.MainView;
 			// The row number column is found by a fixed name, so running this again reuses the
 			// column rather than inserting another.
-			this.rowNumberColumn = mainView.Columns.ColumnByName("{17ECA200-FCD7-4e61-8082-C85F16EDCB60}");
+			this.editorColumn = mainView.Columns.ColumnByName("{17ECA200-FCD7-4e61-8082-C85F16EDCB60}");
 
-			if (this.rowNumberColumn == null)
-				this.rowNumberColumn = mainView.Columns.Insert(0);
+			if (this.editorColumn == null)
+				this.editorColumn = mainView.Columns.Insert(0);
 
-			this.rowNumberColumn.Name = "{17ECA200-FCD7-4e61-8082-C85F16EDCB60}";
-			this.rowNumberColumn.Caption = DataEditorSR.RowNumberColumnCaption;
-			this.rowNumberColumn.ToolTip = DataEditorSR.RowNumberColumnTooltip;
-			this.rowNumberColumn.VisibleIndex = 0;
-			this.rowNumberColumn.Visible = IsRowNumberColumnVisibleByDefault();
-			this.rowNumberColumn.OptionsFilter.AllowAutoFilter = false;
-			this.rowNumberColumn.OptionsFilter.AllowFilter = false;
-			this.rowNumberColumn.AppearanceHeader.TextOptions.HAlignment = HorzAlignment.Center;
+			this.editorColumn.Name = "{17ECA200-FCD7-4e61-8082-C85F16EDCB60}";
+			this.editorColumn.Caption = DataEditorSR.RowNumberColumnCaption;
+			this.editorColumn.ToolTip = DataEditorSR.RowNumberColumnTooltip;
+			this.editorColumn.VisibleIndex = 0;
+			this.editorColumn.Visible = IsRowNumberColumnVisibleByDefault();
+			this.editorColumn.OptionsFilter.AllowAutoFilter = false;
+			this.editorColumn.OptionsFilter.AllowFilter = false;
+			this.editorColumn.AppearanceHeader.TextOptions.HAlignment = HorzAlignment.Center;
 
-			this.rowNumberColumn.OptionsColumn.AllowEdit = false;
-			this.rowNumberColumn.OptionsColumn.AllowFocus = false;
-			this.rowNumberColumn.OptionsColumn.AllowGroup = DefaultBoolean.False;
-			this.rowNumberColumn.OptionsColumn.AllowMerge = DefaultBoolean.False;
-			this.rowNumberColumn.OptionsColumn.AllowSort = DefaultBoolean.False;
-			this.rowNumberColumn.OptionsColumn.ShowInCustomizationForm = false;
+			this.editorColumn.OptionsColumn.AllowEdit = false;
+			this.editorColumn.OptionsColumn.AllowFocus = false;
+			this.editorColumn.OptionsColumn.AllowGroup = DefaultBoolean.False;
+			this.editorColumn.OptionsColumn.AllowMerge = DefaultBoolean.False;
+			this.editorColumn.OptionsColumn.AllowSort = DefaultBoolean.False;
+			this.editorColumn.OptionsColumn.ShowInCustomizationForm = false;
 			// Cells take the header panel appearance so the number column looks like a row header
 			// and not like data.
-			this.rowNumberColumn.AppearanceCell.Assign(this.gridView.ViewInfo.PaintAppearance.HeaderPanel);
-			this.rowNumberColumn.AppearanceCell.TextOptions.HAlignment = HorzAlignment.Center;
-			this.rowNumberColumn.Width = 40;
+			this.editorColumn.AppearanceCell.Assign(this.LVDataGridView.ViewInfo.PaintAppearance.HeaderPanel);
+			this.editorColumn.AppearanceCell.TextOptions.HAlignment = HorzAlignment.Center;
+			this.editorColumn.Width = 40;
 
-			this.technicalColumnList.Clear();
+			this.hiddenColumnNames.Clear();
 
 			// Columns flagged IsTechnical in the edit table are hidden and listed, so they can be
 			// found again later.
@@ -648,7 +654,7 @@ namespace Devart.SytaTor
 						if(this.EditTable.Columns[column.FieldName].ExtendedProperties.ContainsKey("IsTechnical")) 
 						{
 							column.Visible = false;
-							this.technicalColumnList.Add(column.FieldName);
+							this.hiddenColumnNames.Add(column.FieldName);
 						}
 					}
 				}
@@ -666,13 +672,13 @@ namespace Devart.SytaTor
 			this.BindButton(this.prevPageCommand, "PrevPage", "DataEditor", true, true);
 			this.BindButton(this.nextPageCommand, "NextPage", "DataEditor", true, true);
 			this.BindButton(this.lastPageCommand, "LastPage", "DataEditor", true, true);
-			this.BindButton(this.gridViewModeMenuItem, "GridViewMode", "DataEditor", true, true);
-			this.BindButton(this.cardViewModeMenuItem, "CardViewMode", "DataEditor", true, true);
-			this.BindButton(this.autoSearchCommand, "AutoSearchMode", "DataEditor", true, true);
+			this.BindButton(this.gridViewModeBarButtonItem, "GridViewMode", "DataEditor", true, true);
+			this.BindButton(this.miCardViewMode, "CardViewMode", "DataEditor", true, true);
+			this.BindButton(this.miIncrementalSearch, "AutoSearchMode", "DataEditor", true, true);
 			if (ServiceManager.Features.IsAvailable("DataExport"))
-				this.BindButton(this.exportDataCommand, "ExportData", "DataEditor", true, true);
+				this.BindButton(this.exportToolBarButtonItem, "ExportData", "DataEditor", true, true);
 			else
-				this.exportDataCommand.Visibility = BarItemVisibility.Never;
+				this.exportToolBarButtonItem.Visibility = BarItemVisibility.Never;
 
 			this.showFilterRowCommand.Hint = DataEditorSR.ShowGroupPanelCmdTooltip;
 			this.showFilterRowCommand.Caption = DataEditorSR.ShowGroupPanelCmdText;
@@ -681,25 +687,25 @@ namespace Devart.SytaTor
 
 		private void InitNavigatorPanel()
 		{
-			this.blockControl = new UserControl();
-			this.Controls.Add(this.blockControl);
-			this.blockControl.TabStop = true;
+			this.editorHost = new UserControl();
+			this.Controls.Add(this.editorHost);
+			this.editorHost.TabStop = true;
 			// The block control stays behind the grid; Lock and Unlock switch which of the two is
 			// enabled and takes input.
-			this.blockControl.Location = new Point(50, 50);
-			this.blockControl.SendToBack();
+			this.editorHost.Location = new Point(50, 50);
+			this.editorHost.SendToBack();
 		}
 
 		private void LockNavigatorControls()
 		{
-			this.dataGrid.Enabled = true;
-			this.blockControl.Enabled = false;
+			this.gridControl.Enabled = true;
+			this.editorHost.Enabled = false;
 		}
 		
 		private void UnlockNavigatorControls()
 		{
-			this.blockControl.Enabled = true;
-			this.dataGrid.Enabled = false;
+			this.editorHost.Enabled = true;
+			this.gridControl.Enabled = false;
 		}
 	}
 }

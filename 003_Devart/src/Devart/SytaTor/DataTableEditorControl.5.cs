@@ -1,3 +1,5 @@
+using Devart.SytaTor.Data;
+using Devart.SytaTor.Data.Interfaces;
 namespace Devart.SytaTor
 {
     using Devart.Common.Grid;
@@ -34,43 +36,46 @@ namespace Devart.SytaTor
     {
         private bool isShowErrorMessage;
         private bool isProcessNavigationButton;
+        // The toolbar's refresh, paging and group-box buttons (InitializeComponent creates them).
+        private DevExpress.XtraBars.BarButtonItem refreshCommand, refreshCancelCommand, firstPageCommand, prevPageCommand, nextPageCommand, lastPageCommand;
+        private DevExpress.XtraBars.BarCheckItem showFilterRowCommand, paginalModeCommand;
 
         private DataEditorTableAdapter TableAdapter
         {
-            get { return this.zAv; }
+            get { return this.tableAdapter; }
         }
 
         private void InitializeComponent()
         {
-            this.JP2 = new System.ComponentModel.Container();
-            this.aPC = new DevExpress.XtraBars.BarButtonItem();
-            this.UPm = new DevExpress.XtraBars.BarButtonItem();
-            this.uPV = new DevExpress.XtraBars.BarCheckItem();
-            this.vPH = new DevExpress.XtraBars.BarCheckItem();
-            this.KPD = new DevExpress.XtraBars.BarButtonItem();
-            this.HPO = new DevExpress.XtraBars.BarCheckItem();
-            this.APe = new DevExpress.XtraBars.BarButtonItem();
-            this.DP4 = new DevExpress.XtraBars.BarButtonItem();
-            this.KPS = new DevExpress.XtraBars.BarEditItem();
-            this.FPN = new DevExpress.XtraEditors.Repository.RepositoryItemComboBox();
-            this.GP5 = new DevExpress.XtraBars.BarButtonItem();
-            this.cPL = new DevExpress.XtraBars.BarButtonItem();
-            this.UPa = new DevExpress.XtraBars.BarButtonItem();
-            this.RPK = new DevExpress.XtraBars.BarButtonItem();
+            this.components = new System.ComponentModel.Container();
+            this.refreshCommand = new DevExpress.XtraBars.BarButtonItem();
+            this.refreshCancelCommand = new DevExpress.XtraBars.BarButtonItem();
+            this.miIncrementalSearch = new DevExpress.XtraBars.BarCheckItem();
+            this.showFilterRowCommand = new DevExpress.XtraBars.BarCheckItem();
+            this.exportToolBarButtonItem = new DevExpress.XtraBars.BarButtonItem();
+            this.paginalModeCommand = new DevExpress.XtraBars.BarCheckItem();
+            this.firstPageCommand = new DevExpress.XtraBars.BarButtonItem();
+            this.prevPageCommand = new DevExpress.XtraBars.BarButtonItem();
+            this.miExecuteQueryPageLength = new DevExpress.XtraBars.BarEditItem();
+            this.lblPageLength = new DevExpress.XtraEditors.Repository.RepositoryItemComboBox();
+            this.nextPageCommand = new DevExpress.XtraBars.BarButtonItem();
+            this.lastPageCommand = new DevExpress.XtraBars.BarButtonItem();
+            this.gridViewModeBarButtonItem = new DevExpress.XtraBars.BarButtonItem();
+            this.miCardViewMode = new DevExpress.XtraBars.BarButtonItem();
 
-            this.FPM = new DevExpress.XtraBars.BarDockControl();
-            this.gPX = new DevExpress.XtraBars.BarDockControl();
-            this.LP7 = new DevExpress.XtraBars.BarDockControl();
+            this.barDockControl3 = new DevExpress.XtraBars.BarDockControl();
+            this.barDockControl4 = new DevExpress.XtraBars.BarDockControl();
+            this.barDockControl1 = new DevExpress.XtraBars.BarDockControl();
 
             this.gridControl = new DataGridControl();
-            this.DP6 = new DevExpress.Utils.ToolTipController();
+            this.toolTipController1 = new DevExpress.Utils.ToolTipController();
             this.LVDataGridView = new DataGridView();
             this.CVDataGridView = new Devart.SytaTor.DataCardView();
 
             this.fetchingProgressIndicator = new Devart.Shell.Controls.WaitControl();
 
-            this.aPB = new DevExpress.XtraEditors.LabelControl();
-            this.iPj = new DevExpress.Utils.ToolTipController();
+            this.infoLabel = new DevExpress.XtraEditors.LabelControl();
+            this.notificatorTooltipController = new DevExpress.Utils.ToolTipController();
             ((System.ComponentModel.ISupportInitialize)(this.barManager)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.gridControl)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.LVDataGridView)).BeginInit();
@@ -79,106 +84,106 @@ namespace Devart.SytaTor
             // 
             // btStartRefresh
             // 
-            this.aPC.Id = 0;
-            this.aPC.Name = "btStartRefresh";
+            this.refreshCommand.Id = 0;
+            this.refreshCommand.Name = "btStartRefresh";
             // 
             // btStopRefresh
             // 
-            this.UPm.Id = 1;
-            this.UPm.Name = "btStopRefresh";
+            this.refreshCancelCommand.Id = 1;
+            this.refreshCancelCommand.Name = "btStopRefresh";
             // 
             // btExportData
             // 
-            this.KPD.Id = 6;
-            this.KPD.Name = "btExportData";
+            this.exportToolBarButtonItem.Id = 6;
+            this.exportToolBarButtonItem.Name = "btExportData";
             // 
             // btPaginalMode
             // 
-            this.HPO.Id = 7;
-            this.HPO.Name = "btPaginalMode";
+            this.paginalModeCommand.Id = 7;
+            this.paginalModeCommand.Name = "btPaginalMode";
             // 
             // btFirstPage
             // 
-            this.APe.Id = 8;
-            this.APe.Name = "btFirstPage";
+            this.firstPageCommand.Id = 8;
+            this.firstPageCommand.Name = "btFirstPage";
             // 
             // btPrevPage
             // 
-            this.DP4.Id = 9;
-            this.DP4.Name = "btPrevPage";
+            this.prevPageCommand.Id = 9;
+            this.prevPageCommand.Name = "btPrevPage";
             // 
             // edPageLength
             // 
-            this.KPS.Id = 10;
-            this.KPS.Name = "edPageLength";
-            this.KPS.Edit = this.FPN;
-            this.KPS.EditWidth = 64;
+            this.miExecuteQueryPageLength.Id = 10;
+            this.miExecuteQueryPageLength.Name = "edPageLength";
+            this.miExecuteQueryPageLength.Edit = this.lblPageLength;
+            this.miExecuteQueryPageLength.EditWidth = 64;
             // 
             // cbPageLength
             // 
-            this.FPN.AutoComplete = false;
-            this.FPN.AllowFocused = true;
-            this.FPN.Items.AddRange(new object[] {
+            this.lblPageLength.AutoComplete = false;
+            this.lblPageLength.AllowFocused = true;
+            this.lblPageLength.Items.AddRange(new object[] {
             "10",
             "100",
             "1000"});
-            this.FPN.AllowNullInput = DefaultBoolean.False;
-            this.FPN.Validating += new System.ComponentModel.CancelEventHandler(cbPageLength_Validating);
+            this.lblPageLength.AllowNullInput = DefaultBoolean.False;
+            this.lblPageLength.Validating += new System.ComponentModel.CancelEventHandler(cbPageLength_Validating);
             // 
             // btNextPage
             // 
-            this.GP5.Id = 11;
-            this.GP5.Name = "btNextPage";
+            this.nextPageCommand.Id = 11;
+            this.nextPageCommand.Name = "btNextPage";
             // 
             // btLastPage
             // 
-            this.cPL.Id = 12;
-            this.cPL.Name = "btLastPage";
+            this.lastPageCommand.Id = 12;
+            this.lastPageCommand.Name = "btLastPage";
             // 
             // btAutoSearchMode
             // 
-            this.uPV.Id = 14;
-            this.uPV.Name = "btAutoSearchMode";
+            this.miIncrementalSearch.Id = 14;
+            this.miIncrementalSearch.Name = "btAutoSearchMode";
             // 
             // btShowGroupBox
             // 
-            this.vPH.Id = 15;
-            this.vPH.Name = "btShowGroupBox";
-            this.vPH.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btShowGroupBox_ItemClick);
+            this.showFilterRowCommand.Id = 15;
+            this.showFilterRowCommand.Name = "btShowGroupBox";
+            this.showFilterRowCommand.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btShowGroupBox_ItemClick);
             // 
             // btGridView
             // 
-            this.UPa.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Check;
-            this.UPa.GroupIndex = 1;
-            this.UPa.Id = 13;
-            this.UPa.Name = "btGridView";
+            this.gridViewModeBarButtonItem.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Check;
+            this.gridViewModeBarButtonItem.GroupIndex = 1;
+            this.gridViewModeBarButtonItem.Id = 13;
+            this.gridViewModeBarButtonItem.Name = "btGridView";
             // 
             // btCardView
             // 
-            this.RPK.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Check;
-            this.RPK.GroupIndex = 1;
-            this.RPK.Id = 13;
-            this.RPK.Name = "btCardView";
+            this.miCardViewMode.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Check;
+            this.miCardViewMode.GroupIndex = 1;
+            this.miCardViewMode.Id = 13;
+            this.miCardViewMode.Name = "btCardView";
             // 
             // barManager
             // 
-            this.barManager.DockControls.Add(this.FPM);
-            this.barManager.DockControls.Add(this.gPX);
-            this.barManager.DockControls.Add(this.LP7);
+            this.barManager.DockControls.Add(this.barDockControl3);
+            this.barManager.DockControls.Add(this.barDockControl4);
+            this.barManager.DockControls.Add(this.barDockControl1);
 
             this.barManager.Items.AddRange(new DevExpress.XtraBars.BarItem[] {
-            this.aPC,
-            this.UPm,
-            this.HPO,
-            this.APe,
-            this.DP4,
-            this.KPS,
-            this.GP5,
-            this.cPL,
-            this.UPa,
-            this.RPK,
-            this.uPV,
-            this.vPH});
+            this.refreshCommand,
+            this.refreshCancelCommand,
+            this.paginalModeCommand,
+            this.firstPageCommand,
+            this.prevPageCommand,
+            this.miExecuteQueryPageLength,
+            this.nextPageCommand,
+            this.lastPageCommand,
+            this.gridViewModeBarButtonItem,
+            this.miCardViewMode,
+            this.miIncrementalSearch,
+            this.showFilterRowCommand});
             this.barManager.MaxItemId = 15;
             this.barManager.MenuAnimationType = DevExpress.XtraBars.AnimationType.System;
             this.barManager.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.BarManager_ItemClick);
@@ -187,36 +192,36 @@ namespace Devart.SytaTor
             // 
             this.toolBar.Text = "Tool Bar";
             this.toolBar.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-            new DevExpress.XtraBars.LinkPersistInfo(this.aPC),
-            new DevExpress.XtraBars.LinkPersistInfo(this.UPm),
-            new DevExpress.XtraBars.LinkPersistInfo(this.HPO, true),
-            new DevExpress.XtraBars.LinkPersistInfo(this.APe),
-            new DevExpress.XtraBars.LinkPersistInfo(this.DP4),
-            new DevExpress.XtraBars.LinkPersistInfo(this.KPS),
-            new DevExpress.XtraBars.LinkPersistInfo(this.GP5),
-            new DevExpress.XtraBars.LinkPersistInfo(this.cPL),
-            new DevExpress.XtraBars.LinkPersistInfo(this.UPa, true),
-            new DevExpress.XtraBars.LinkPersistInfo(this.RPK),
-            new DevExpress.XtraBars.LinkPersistInfo(this.vPH, true),
-            new DevExpress.XtraBars.LinkPersistInfo(this.uPV)});
+            new DevExpress.XtraBars.LinkPersistInfo(this.refreshCommand),
+            new DevExpress.XtraBars.LinkPersistInfo(this.refreshCancelCommand),
+            new DevExpress.XtraBars.LinkPersistInfo(this.paginalModeCommand, true),
+            new DevExpress.XtraBars.LinkPersistInfo(this.firstPageCommand),
+            new DevExpress.XtraBars.LinkPersistInfo(this.prevPageCommand),
+            new DevExpress.XtraBars.LinkPersistInfo(this.miExecuteQueryPageLength),
+            new DevExpress.XtraBars.LinkPersistInfo(this.nextPageCommand),
+            new DevExpress.XtraBars.LinkPersistInfo(this.lastPageCommand),
+            new DevExpress.XtraBars.LinkPersistInfo(this.gridViewModeBarButtonItem, true),
+            new DevExpress.XtraBars.LinkPersistInfo(this.miCardViewMode),
+            new DevExpress.XtraBars.LinkPersistInfo(this.showFilterRowCommand, true),
+            new DevExpress.XtraBars.LinkPersistInfo(this.miIncrementalSearch)});
             // 
             // tipController
             // 
-            this.iPj.AutoPopDelay = 2000;
-            this.iPj.ToolTipLocation = DevExpress.Utils.ToolTipLocation.TopCenter;
-            this.iPj.ToolTipType = DevExpress.Utils.ToolTipType.Default;
+            this.notificatorTooltipController.AutoPopDelay = 2000;
+            this.notificatorTooltipController.ToolTipLocation = DevExpress.Utils.ToolTipLocation.TopCenter;
+            this.notificatorTooltipController.ToolTipType = DevExpress.Utils.ToolTipType.Default;
             // 
             // emptyPageLabel
             // 
-            this.aPB.Appearance.TextOptions.VAlignment = VertAlignment.Center;
-            this.aPB.Appearance.TextOptions.HAlignment = HorzAlignment.Center;
-            this.aPB.Visible = false;
-            this.aPB.AutoSize = true;
-            this.aPB.AutoSizeMode = LabelAutoSizeMode.Vertical;
-            this.aPB.Text = "This page has no records matching the filter criterion";
-            this.aPB.Name = "emptyPageLabel";
-            this.aPB.Font = this.LVDataGridView.Appearance.Row.Font;
-            this.DP6.BeforeShow += new DevExpress.Utils.ToolTipControllerBeforeShowEventHandler(this.toolTipController_BeforeShow);
+            this.infoLabel.Appearance.TextOptions.VAlignment = VertAlignment.Center;
+            this.infoLabel.Appearance.TextOptions.HAlignment = HorzAlignment.Center;
+            this.infoLabel.Visible = false;
+            this.infoLabel.AutoSize = true;
+            this.infoLabel.AutoSizeMode = LabelAutoSizeMode.Vertical;
+            this.infoLabel.Text = "This page has no records matching the filter criterion";
+            this.infoLabel.Name = "emptyPageLabel";
+            this.infoLabel.Font = this.LVDataGridView.Appearance.Row.Font;
+            this.toolTipController1.BeforeShow += new DevExpress.Utils.ToolTipControllerBeforeShowEventHandler(this.toolTipController_BeforeShow);
             // 
             // dataGrid
             // 
@@ -224,9 +229,9 @@ namespace Devart.SytaTor
             this.gridControl.Name = "dataGrid";
             this.gridControl.Size = new System.Drawing.Size(150, 127);
             this.gridControl.TabIndex = 4;
-            this.gridControl.ToolTipController = this.DP6;
+            this.gridControl.ToolTipController = this.toolTipController1;
             this.gridControl.UseEmbeddedNavigator = true;
-            this.gridControl.Controls.Add(this.aPB);
+            this.gridControl.Controls.Add(this.infoLabel);
             this.gridControl.MouseUp += new System.Windows.Forms.MouseEventHandler(this.dataGrid_MouseUp);
             this.gridControl.MouseDown += new System.Windows.Forms.MouseEventHandler(this.dataGrid_MouseDown);
             this.gridControl.KeyDown += new System.Windows.Forms.KeyEventHandler(this.dataGrid_KeyDown);
@@ -262,20 +267,20 @@ namespace Devart.SytaTor
             // 
             // refreshTimer
             // 
-            this.LPw = new System.Windows.Forms.Timer();
-            this.LPw.Interval = 200;
-            this.LPw.Tick += new System.EventHandler(this.refreshTimer_Tick);
+            this.LostFocusTimer = new System.Windows.Forms.Timer();
+            this.LostFocusTimer.Interval = 200;
+            this.LostFocusTimer.Tick += new System.EventHandler(this.refreshTimer_Tick);
             // 
             // DataViewControl
             // 
             this.BackColor = System.Drawing.SystemColors.ControlDark;
             this.Controls.Add(this.fetchingProgressIndicator);
             this.Controls.Add(this.gridControl);
-            this.Controls.Add(this.gPX);
-            this.Controls.Add(this.LP7);
-            this.Controls.Add(this.FPM);
+            this.Controls.Add(this.barDockControl4);
+            this.Controls.Add(this.barDockControl1);
+            this.Controls.Add(this.barDockControl3);
             this.Name = "DataViewControl";
-            this.JP2.Add(this.iPj);
+            this.components.Add(this.notificatorTooltipController);
             ((System.ComponentModel.ISupportInitialize)(this.barManager)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.gridControl)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.LVDataGridView)).EndInit();
@@ -286,7 +291,7 @@ namespace Devart.SytaTor
         private void InitializeComponentText()
         {
             this.fetchingProgressIndicator.Text = DataEditorRes.DataTableEditorControl_waitControl_Text;
-            this.aPB.Text = DataEditorRes.DataTableEditorControl_emptyPageLabel_Text;
+            this.infoLabel.Text = DataEditorRes.DataTableEditorControl_emptyPageLabel_Text;
             this.toolBar.Text = DataEditorRes.DataTableEditorControl_toolBar_Text;
         }
         #region IDataEditor Members
@@ -439,7 +444,7 @@ namespace Devart.SytaTor
         private void dataGridView_CustomColumnDisplayText(object sender,
           CustomColumnDisplayTextEventArgs e)
         {
-            if (e.Column == this.dPW && e.ListSourceRowIndex >= 0)
+            if (e.Column == this.editorColumn && e.ListSourceRowIndex >= 0)
             {
                 // Row numbers start at 1; in paginal mode they continue from the page offset, e.g.
                 // offset 100 shows the first row as 101.
@@ -472,7 +477,7 @@ namespace Devart.SytaTor
             // apart from a drag, which ends at another point.
             if (e.Button != MouseButtons.Right)
             {
-                this.Iqr = e.Location;
+                this.tipLocation = e.Location;
             }
         }
 
@@ -488,12 +493,12 @@ namespace Devart.SytaTor
                 BaseHitInfo bhi = this.gridControl.FocusedView.CalcHitInfo(e.Location);
                 // The current row is committed only after a cell value has changed, when the user
                 // clicks the empty row indicator or clicks a card caption without moving.
-                if (gqi && bhi != null)
+                if (hasPendingChanges && bhi != null)
                 {
                     GridHitInfo ghi = bhi as GridHitInfo;
                     CardHitInfo chi = bhi as CardHitInfo;
                     if ((ghi != null && ghi.HitTest == GridHitTest.EmptyRowIndicator)
-                        || (chi != null && chi.HitTest == CardHitTest.CardCaption && this.Iqr == e.Location))
+                        || (chi != null && chi.HitTest == CardHitTest.CardCaption && this.tipLocation == e.Location))
                     {
                         this.gridControl.FocusedView.PostEditor();
                         this.gridControl.FocusedView.UpdateCurrentRow();
@@ -558,10 +563,10 @@ namespace Devart.SytaTor
 
         private void btShowGroupBox_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            this.LVDataGridView.OptionsView.ShowGroupPanel = vPH.Checked;
+            this.LVDataGridView.OptionsView.ShowGroupPanel = showFilterRowCommand.Checked;
             // Passes the inverse of the checked state; keeps the view's own group-panel permission
             // in step with the toolbar button.
-            this.LVDataGridView.SetCanShowGroupPanelPrimitive(!vPH.Checked);
+            this.LVDataGridView.SetCanShowGroupPanelPrimitive(!showFilterRowCommand.Checked);
             UpdateControls();
         }
 
@@ -583,14 +588,14 @@ namespace Devart.SytaTor
 
         private void RaiseUnderlyingDataComparisonStatusChanged()
         {
-            if (this.Tqj != null)
-                this.Tqj(this, System.EventArgs.Empty);
+            if (this.Dismiss != null)
+                this.Dismiss(this, System.EventArgs.Empty);
         }
 
         private void RaiseDataValueChanged()
         {
-            if (this.uqG != null)
-                this.uqG(this, new LobDataChangedEventArgs(false));
+            if (this.LobDataChanged != null)
+                this.LobDataChanged(this, new LobDataChangedEventArgs(false));
         }
 
         #region ILobDataSource Members
@@ -626,10 +631,10 @@ namespace Devart.SytaTor
 
         private T ReadSetting<T>(string name, T @default)
         {
-            if (this.MqX == null || !this.MqX.IsOptionSupported(name))
+            if (this.optionGroup == null || !this.optionGroup.IsOptionSupported(name))
                 return @default;
 
-            object value = this.MqX.GetValue(name);
+            object value = this.optionGroup.GetValue(name);
             // Cast without conversion; the stored option must already be of type T or an
             // InvalidCastException is thrown.
             return (T)value;
@@ -637,11 +642,11 @@ namespace Devart.SytaTor
 
         private void WriteSetting(string name, object value)
         {
-            // Settings are written only when qq7 is set and the option is supported, so
+            // Settings are written only when canSaveOptions is set and the option is supported, so
             // unsupported names are ignored silently.
-            if (this.qq7 && this.MqX != null && this.MqX.IsOptionSupported(name))
+            if (this.canSaveOptions && this.optionGroup != null && this.optionGroup.IsOptionSupported(name))
             {
-                this.MqX.SetValue(name, value);
+                this.optionGroup.SetValue(name, value);
             }
         }
 
@@ -649,7 +654,7 @@ namespace Devart.SytaTor
         {
             // Marks that the data was edited, which enables the commit-on-click behaviour in
             // dataGrid_MouseUp.
-            this.gqi = true;
+            this.hasPendingChanges = true;
             RaiseDataValueChanged();
         }
 
@@ -665,7 +670,7 @@ namespace Devart.SytaTor
             if (grid != null)
             {
                 grid.Helper.BarManager = this.barManager;
-                grid.CustomColumnDisplayText += this.eq2;
+                grid.CustomColumnDisplayText += this.customColumnDisplayTextHandler;
             }
             else
             {
@@ -673,15 +678,15 @@ namespace Devart.SytaTor
                     card.Helper.BarManager = this.barManager;
             }
 
-            view.FocusedColumnChanged += this.QqF;
-            view.FocusedRowChanged += this.Fqc;
+            view.FocusedColumnChanged += this.focusedColumnChangedHandler;
+            view.FocusedRowChanged += this.focusedRowChangedHandler;
             view.SelectionChanged += new DevExpress.Data.SelectionChangedEventHandler(DataView_SelectionChanged);
             // Every newly registered view, including detail views, takes the control's read-only
             // state.
             view.OptionsBehavior.Editable = !ReadOnly;
 
             if (card != null)
-                card.CustomDrawCardCaption += TqD;
+                card.CustomDrawCardCaption += cardCaptionCustomDrawHandler;
         }
 
         private void dataGrid_ViewRemoved(object sender, DevExpress.XtraGrid.ViewOperationEventArgs e)
@@ -692,16 +697,16 @@ namespace Devart.SytaTor
 
             // Handlers attached on registration are detached here so removed views do not keep
             // raising events on this control.
-            view.FocusedColumnChanged -= this.QqF;
-            view.FocusedRowChanged -= this.Fqc;
+            view.FocusedColumnChanged -= this.focusedColumnChangedHandler;
+            view.FocusedRowChanged -= this.focusedRowChangedHandler;
 
             CardView card = view as CardView;
             if (card != null)
-                card.CustomDrawCardCaption -= TqD;
+                card.CustomDrawCardCaption -= cardCaptionCustomDrawHandler;
 
             GridView grid = view as GridView;
             if (grid != null)
-                grid.CustomColumnDisplayText -= this.eq2;
+                grid.CustomColumnDisplayText -= this.customColumnDisplayTextHandler;
         }
 
         private void dataGridView_ColumnFilterChanged(object sender, EventArgs e)
@@ -709,7 +714,7 @@ namespace Devart.SytaTor
             ColumnView grid = (ColumnView)this.gridControl.MainView;
             // The notice is shown only in paginal mode with an active filter and nothing visible,
             // neither rows nor group rows, on the current page.
-            this.aPB.Visible = this.PaginalMode && !grid.ActiveFilter.IsEmpty && (((BaseView)grid).RowCount + grid.GroupCount == 0);
+            this.infoLabel.Visible = this.PaginalMode && !grid.ActiveFilter.IsEmpty && (((BaseView)grid).RowCount + grid.GroupCount == 0);
         }
 
         private void dataGridView_CustomMasterRowBound(object sender, CustomMasterRowEventArgs e)
@@ -752,7 +757,7 @@ namespace Devart.SytaTor
         {
             // One-shot timer: the wait control appears only if fetching lasts past the 200 ms
             // interval, avoiding a flicker on fast loads.
-            this.LPw.Enabled = false;
+            this.LostFocusTimer.Enabled = false;
             this.fetchingProgressIndicator.Visible = true;
         }
         #endregion

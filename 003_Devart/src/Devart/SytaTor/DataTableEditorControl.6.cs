@@ -641,6 +641,10 @@ namespace Devart.SytaTor
             }
         }
 
+        // The edit-table chooser on the toolbar (edChooseEditTable) and its list of tables.
+        private BarEditItem Qqf;
+        private RepositoryItemComboBox iqy;
+
         private void CreateChooseEditTableCommands()
         {
             Qqf = new BarEditItem();
@@ -664,7 +668,7 @@ namespace Devart.SytaTor
             LVDataGridView.RowCellStyle += new RowCellStyleEventHandler(gridView_RowCellStyle);
 
             iqy.Tag = DataEditorSR.ReadOnly;
-            JP2.Add(iqy);
+            components.Add(iqy);
         }
 
         private KeyValuePair<string, string> GetChooseEditTableBaloonMessage()
@@ -771,7 +775,7 @@ namespace Devart.SytaTor
             if (jqE)
                 return false;
 
-            if (column == dPW)
+            if (column == editorColumn)
                 return false;
 
             if (editTableIsBroken())
@@ -867,10 +871,10 @@ namespace Devart.SytaTor
                     sqlExecutor.ConnectionSupport = connectionSupport;
                     sqlExecutor.ErrorProvider = this;
                     sqlExecutor.SetProperty("OutputLevel", OutputLevel.None);
-                    sqlExecutor.ShowData += new EventHandler<ShowDataEventArgs>(SqlExecutor_ShowData);
-                    sqlExecutor.Done += new EventHandler<AsyncOperationEventArgs>(SqlExecutor_Done);
+                    sqlExecutor.ShowData += new EventHandler<ShowDataEventArgs>(ResetData);
+                    sqlExecutor.Done += new EventHandler<AsyncOperationEventArgs>(SqlExecutorExecuteFinished);
                     sqlExecutor.Failed += new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
-                    sqlExecutor.StartOperation += new EventHandler<CancelEventArgs>(SqlExecutor_StartOperation);
+                    sqlExecutor.StartOperation += new EventHandler<CancelEventArgs>(SqlExecutorExecuteStarted);
                 }
                 return sqlExecutor;
             }
@@ -887,10 +891,10 @@ namespace Devart.SytaTor
                 if (sqlExecutor != null)
                 {
                     sqlExecutor.ErrorProvider = null;
-                    sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(SqlExecutor_ShowData);
-                    sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(SqlExecutor_Done);
+                    sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(ResetData);
+                    sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(SqlExecutorExecuteFinished);
                     sqlExecutor.Failed -= new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
-                    sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(SqlExecutor_StartOperation);
+                    sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(SqlExecutorExecuteStarted);
                 }
                 sqlExecutor = value;
             }
@@ -898,8 +902,8 @@ namespace Devart.SytaTor
 
         internal IDbConnectionSource ConnectionSource
         {
-            get { return QAk; }
-            set { QAk = value; }
+            get { return connectionSource; }
+            set { connectionSource = value; }
         }
 
         private IDbConnection FetchConnection

@@ -1,3 +1,5 @@
+using Devart.SytaTor.Data;
+using Devart.SytaTor.Data.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -35,6 +37,15 @@ namespace Devart.SytaTor
 		}
 
 		#region Events
+		/// <summary>
+		/// Raised by PaginalMode's setter on a real change; the data view controls follow it.
+		/// </summary>
+		public event EventHandler PaginalModeChanged
+		{
+			add { paginalModeChanged += value; }
+			remove { paginalModeChanged -= value; }
+		}
+
 		/// <summary>
 		/// Lock-free add and remove: the handler list is rebuilt and swapped in with
 		/// CompareExchange, retrying until no other thread changed WAI in between. Concurrent
@@ -131,8 +142,8 @@ namespace Devart.SytaTor
 				if (allowRefreshData && PaginalMode && IsControlReady())
 					StartRefreshData();
 			}
-			KPS.EditValue = pageLength.ToString(CultureInfo.CurrentCulture);
-			SaveProperty("PageLength", pageLength);
+			miExecuteQueryPageLength.EditValue = pageLength.ToString(CultureInfo.CurrentCulture);
+			WriteSetting("PageLength", pageLength);
 			return result;
 		}
 
@@ -364,8 +375,8 @@ namespace Devart.SytaTor
 			if (replacedDataTable != null)
 			{
 				Devart.SytaTor.Data.IDbDataTable dbDataTable = (Devart.SytaTor.Data.IDbDataTable)replacedDataTable;
-				dbDataTable.FetchFinished -= bqC;
-				dbDataTable.RowUpdating -= Vqm;
+				dbDataTable.FetchFinished -= Adapter_FetchFinished;
+				dbDataTable.RowUpdating -= rowUpdatingHandler;
 				if (gridWrapper != null)
 					gridWrapper.Active = false;
 				uAR = false;
@@ -415,7 +426,7 @@ namespace Devart.SytaTor
 				}
 				UpdateToolbarState(false);
 			}
-			SaveProperty("PaginalMode", PaginalMode);
+			WriteSetting("PaginalMode", PaginalMode);
 		}
 
 		private void ViewRefreshQueryChanged(object sender, QueryChangedEventArgs e)
@@ -449,7 +460,7 @@ namespace Devart.SytaTor
 			// BAt records whether the completion event has been deferred. When set, the event is
 			// raised later by the background fill continuation.
 			BAt = Aqn;
-			if (Cqb)
+			if (pendingLayoutUpdate)
 				ShowFetchedData();
 			if (!BAt)
 				SendEventCompleteExecution();
@@ -458,8 +469,8 @@ namespace Devart.SytaTor
 		void SendEventCompleteExecution()
 		{
 			BAt = false;
-			if (yqA != null)
-				yqA(this, System.EventArgs.Empty);
+			if (FetchFinished != null)
+				FetchFinished(this, System.EventArgs.Empty);
 		}
 
 		private void StopFetchSet(object sender, EventArgs e)
@@ -475,7 +486,7 @@ namespace Devart.SytaTor
 		{
 			if (sqlExecutor != null)
 			{
-				sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(sqlExecuter_ShowData);
+				sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(ResetData);
 				sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(sqlExecuter_Done);
 				sqlExecutor.Failed -= new EventHandler<AsyncExceptionEventArgs>(sqlExecuter_Failed);
 				sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(sqlExecuter_StartOperation);
@@ -500,7 +511,7 @@ namespace Devart.SytaTor
 
 			if (EditTable != null && !PaginalMode && !EditTable.IsFetchFinished)
 			{
-				LPw.Enabled = true;
+				LostFocusTimer.Enabled = true;
 
 				gridControl.DataSource = null;
 				IDisposable defaultLiveView = ((DataTable)EditTable).DefaultView;
@@ -523,7 +534,7 @@ namespace Devart.SytaTor
 
 				string saveFormat = gridControl.EmbeddedNavigator.TextStringFormat;
 				gridControl.EmbeddedNavigator.TextStringFormat = "...";
-				EditTable.FetchFinished -= bqC;
+				EditTable.FetchFinished -= Adapter_FetchFinished;
 				uAR = true;
 				EditTable.RowFetched += new EventHandler(tableAdapter_RowFetched);
 
@@ -677,14 +688,14 @@ namespace Devart.SytaTor
 			UpdateControls();
             if (!this.uAR)
             {
-                LPw.Enabled = false;
+                LostFocusTimer.Enabled = false;
                 fetchingProgressIndicator.Visible = false;
             }
 		}
 
 		private void sqlExecuter_StartOperation(object sender, CancelEventArgs args)
 		{
-			LPw.Enabled = true;
+			LostFocusTimer.Enabled = true;
 			UpdateControls();
 		}
 		#endregion
@@ -754,18 +765,18 @@ namespace Devart.SytaTor
 		{
 			if (ServiceManager.Features.IsAvailable("DataWindow"))
 			{
-				target.RegisterCommandHandlers("ShowDataWindow", "DataEditor", ShowDataWindowCmd, null);
+				target.RegisterCommandHandlers("ShowDataWindow", "DataEditor", OnHandlerExecuteShowDataWindow, null);
 			}
-			target.RegisterCommandHandlers("ShowDataViewer", "DataEditor", ShowDataViewerCmd, ShowDataViewerCmdCanExec);
+			target.RegisterCommandHandlers("ShowDataViewer", "DataEditor", OnHandlerGetStatus_ShowDataViewer, OnHandlerGetStatusDataForm_DisableIfMainWindowDisabled);
 			if (ServiceManager.Features.IsAvailable("DataExport"))
 			{
-                target.RegisterCommandHandlers("ExportDataMenu", "DataEditor", ExportDataMenuCmd, null);
+                target.RegisterCommandHandlers("ExportDataMenu", "DataEditor", OnHandlerExecute_ExportResultSetAsTable, null);
             }
 		}
 
 		internal static void RegisterViewerCommands(ICommandTarget target)
 		{
-			target.RegisterCommandHandlers("ShowDataViewer", "DataEditor", ShowDataViewerCmd, GoFullScreenViewCanExec);
+			target.RegisterCommandHandlers("ShowDataViewer", "DataEditor", OnHandlerGetStatus_ShowDataViewer, OnHandlerGetStatusDataForm_EnableIfMainWindowDisabled);
 		}
 
 		/// <summary>
@@ -785,10 +796,10 @@ namespace Devart.SytaTor
 			cmdService.AddCommand("CopyJson", "DataEditor", "DataEditor", DataEditorSR.CopyJsonCmdText, DataEditorSR.CopyJsonCmdToolTip, 4019, CommandBehaviour.None);
 
 			commandBarService.AddCommandBar(CommandBarType.CommandBar, "MenuData", DataEditorSR.DataMenu, "CRMainMenu", 560, false, null, null, Guid.Empty);
-			InitCommandList("MenuData");
+			RegisterMenuCommands("MenuData");
 
 			commandBarService.AddCommandBar(CommandBarType.Popup, "DataViewPopupMenu", string.Empty, string.Empty, 0, true, string.Empty, string.Empty, Guid.Empty);
-			InitCommandList("DataViewPopupMenu");
+			RegisterMenuCommands("DataViewPopupMenu");
 
 			if (ServiceManager.Features.IsAvailable("DataWindow"))
 			{

@@ -1,3 +1,4 @@
+using Devart.SytaTor.Data.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -289,21 +290,21 @@ namespace Devart.SytaTor
 
 			// Saved options are read before the event handlers are bound, so applying them raises
 			// no grid events that would reach this control.
-			PaginalMode = GetValue<bool>("PaginalMode", true);
-			AutoSearchMode = GetValue<bool>("AutoSearchMode", false);
-			PageLength = GetValue<int>("PageLength", DefaultPageSize);
+			PaginalMode = ReadSetting<bool>("PaginalMode", true);
+			AutoSearchMode = ReadSetting<bool>("AutoSearchMode", false);
+			PageLength = ReadSetting<int>("PageLength", DefaultPageSize);
 
-			cardViewMode = GetValue<bool>("CardViewMode", false);
+			cardViewMode = ReadSetting<bool>("CardViewMode", false);
 			gridViewModeBarButtonItem.Down = !cardViewMode;
 			miCardViewMode.Down = cardViewMode;
 
 			UpdateFiltersVisibility(false);
 
 			#region bind event handlers
-			focusedColumnChangedHandler = LVDataGridView_FocusedColumnChanged;
-			focusedRowChangedHandler = LVDataGridView_FocusedRowChanged;
-			customColumnDisplayTextHandler = LVDataGridView_CustomColumnDisplayText;
-			columnFilterChangedHandler = ActiveView_ColumnFilterChanged;
+			focusedColumnChangedHandler = OnFocusedColumnChanged;
+			focusedRowChangedHandler = OnFocusedRowChanged;
+			customColumnDisplayTextHandler = dataGridView_CustomColumnDisplayText;
+			columnFilterChangedHandler = dataGridView_ColumnFilterChanged;
 			rowUpdatingHandler = DataTableRowUpdating;
 			dataSourceChangedHandler = OnDataSourceChanged;
 			dataLoadedHandler = OnDataLoaded;
@@ -314,7 +315,7 @@ namespace Devart.SytaTor
 			UpdateControls();
 
 			LVDataGridView.CustomColumnDisplayText += customColumnDisplayTextHandler;
-			LVDataGridView.CustomDrawColumnHeader += DataGridView_CustomDrawColumnHeader;
+			LVDataGridView.CustomDrawColumnHeader += tablesDataGridView_CustomDrawColumnHeader;
 			LVDataGridView.ShowFilterPopupListBoxEvent += LVDataGridView_ShowFilterPopupListBoxEvent;
 			LVDataGridView.FocusedColumnChanged += focusedColumnChangedHandler;
 			LVDataGridView.FocusedRowChanged += focusedRowChangedHandler;
@@ -322,29 +323,29 @@ namespace Devart.SytaTor
 			LVDataGridView.OptionsBehavior.Editable = false;
 			LVDataGridView.OptionsDetail.AllowExpandEmptyDetails = true;
 			LVDataGridView.ColumnPopulated += dataGridView_ColumnPopulated;
-			LVDataGridView.PopupMenuShowing += LVDataGridView_PopupMenuShowing;
-			((INotifyPropertyChanged) LVDataGridView.OptionsView).PropertyChanged += OnGridViewOptionsViewPropertyChanged;
-			LVDataGridView.MasterRowGetLevelDefaultView += LVDataGridView_MasterRowGetLevelDefaultView;
-			LVDataGridView.MasterRowExpanded += new CustomMasterRowEventHandler(LVDataGridView_MasterRowExpanded);
+			LVDataGridView.PopupMenuShowing += OnPopupMenuShowing;
+			((INotifyPropertyChanged) LVDataGridView.OptionsView).PropertyChanged += OnGridViewPropertyChanged;
+			LVDataGridView.MasterRowGetLevelDefaultView += dataGridView_MasterRowGetLevelDefaultView;
+			LVDataGridView.MasterRowExpanded += new CustomMasterRowEventHandler(dataGridView_CustomMasterRowBound);
 
 			CVDataGridView.FocusedColumnChanged += focusedColumnChangedHandler;
 			CVDataGridView.FocusedRowChanged += focusedRowChangedHandler;
 			CVDataGridView.OptionsBehavior.Editable = false;
 			GridView_FilterBoxean();
 
-			((DataGridNavigator) gridControl.EmbeddedNavigator).ButtonClick += NavigatorButtonClick;
-			gridControl.LastRowRequested += GridControlLastRowRequestedEventHandler;
+			((DataGridNavigator) gridControl.EmbeddedNavigator).ButtonClick += NavigatorButtonsClick;
+			gridControl.LastRowRequested += GridControl_LastRowRequested;
 
 			// Cleared before the caption drawing handler is attached and the indicator option is
 			// read. Those steps are the only ones that see construction as finished.
 			constructing = false;
 
-			cardCaptionCustomDrawHandler = CCardView_CustomDrawRowCaption;
+			cardCaptionCustomDrawHandler = viewDataGridView_CustomDrawCardCaption;
 			CVDataGridView.CustomDrawCardCaption += cardCaptionCustomDrawHandler;
 
-			showNumbersInIndicator = GetValue<bool>("ShowNumbersInIndicator", false);
+			showNumbersInIndicator = ReadSetting<bool>("ShowNumbersInIndicator", false);
 
-			((DataGridNavigator) GridControl.EmbeddedNavigator).WarningImageControl.MouseLeave += WarningImageControl_MouseLeave;
+			((DataGridNavigator) GridControl.EmbeddedNavigator).WarningImageControl.MouseLeave += OnHideHint;
 
 			notificatorTooltipController.HyperlinkClick += (s, e) =>
 			{
@@ -435,7 +436,7 @@ namespace Devart.SytaTor
 				// so it has already been disposed above.
 				if (LostFocusTimer != null)
 				{
-					LostFocusTimer.Tick -= LostFocusTimerTick;
+					LostFocusTimer.Tick -= refreshTimer_Tick;
 					LostFocusTimer = null;
 				}
 				ClearCaches();
@@ -616,7 +617,7 @@ namespace Devart.SytaTor
 			{
 				LVDataGridView.OptionsBehavior.AllowIncrementalSearch = value;
 				miIncrementalSearch.Checked = value;
-				StoreOption("AutoSearchMode", value);
+				WriteSetting("AutoSearchMode", value);
 			}
 		}
 
@@ -661,7 +662,7 @@ namespace Devart.SytaTor
 
 						cardViewMode = value;
 						cardViewModeWasSetManually = false;
-						StoreOption("CardViewMode", cardViewMode);
+						WriteSetting("CardViewMode", cardViewMode);
 
 						miCardViewMode.Down = cardViewMode;
 
