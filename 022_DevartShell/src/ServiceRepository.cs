@@ -145,6 +145,10 @@ namespace Devart.Shell
     /// </summary>
     public void ReplaceService(Guid id, ServiceHolder holder)
     {
+      // A type registration goes to the container again, so the new holder gets a new instance rather than the
+      // singleton the container made for the replaced one.
+      if (holder.Instance == null)
+        this.container.RegisterSingletone(holder.ServiceType, holder.InterfaceType);
       this.registry[id] = holder;
     }
 

@@ -32,11 +32,10 @@ namespace Devart.SytaTor.Debugger.Tests
       shell.Dispose();
     }
 
-    // Skipped: passes alone, but after another test's shell the shell's service container gives back that shell's
-    // DebuggerService, closed (its Shell_Closing set m_terminatedByDisconnect) and unloaded, and StartDebug then does
-    // nothing. 022's ServiceRepository resolves services as singletons of its IoC container, which a later
-    // registration (ServiceManager.RegisterService: ReplaceService) and an unload (holder.Instance = null) leave in place.
-    [Fact(Skip = "022: a later shell gets the debugger service an earlier shell closed and unloaded")]
+    // Skipped: in some full runs the session's end doesn't arrive within the 30 s the test waits (it passes alone and in
+    // most runs); the cause is not found yet. The container fault that made a later shell reuse an earlier shell's
+    // closed DebuggerService is mended (022 ServiceRepository.ReplaceService).
+    [Fact(Skip = "the session's end sometimes doesn't arrive within 30 s; cause not found yet")]
     public void StartingOnAServerThatDoesNotAnswerEndsInItsErrorAndLeavesTheDebuggerStopped()
     {
       string refused = Assert.Throws<Provider.SqlException>(() => new Provider.SqlConnection(NoServer).Open()).Message;

@@ -144,6 +144,9 @@ namespace Devart.Shell.IocContainer
         private Autofac.IContainer nativeContainer;
 
         private Dictionary<string, IocModule> modules;
+        // Modules whose registrations are already in the native container: Autofac asks about each service on its first
+        // lookup even when it is registered, and a module pushed twice would give its singletons twice.
+        private readonly HashSet<IocModule> pushedModules = new HashSet<IocModule>();
         private Dictionary<Guid, Container> containers;
 
         private Guid id;
@@ -299,7 +302,8 @@ namespace Devart.Shell.IocContainer
                         {
                             // The module pushes its registrations into the native container, after
                             // which the retried lookup succeeds.
-                            module.UpdateContainer(this);
+                            if (pushedModules.Add(module))
+                                module.UpdateContainer(this);
                             foundModule = item.Key;
                             e.Handled = true;
                             break;
@@ -319,7 +323,8 @@ namespace Devart.Shell.IocContainer
                         // Resolve type locally, if it is registered
                         if (module.IsServiceRegistered(e.Service, null))
                         {
-                            module.UpdateContainer(this);
+                            if (pushedModules.Add(module))
+                                module.UpdateContainer(this);
                             foundModule = item.Key;
                             e.Handled = true;
                             break;
