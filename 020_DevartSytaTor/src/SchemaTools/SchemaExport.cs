@@ -154,7 +154,7 @@ namespace Devart.SytaTor.SchemaTools
 		protected List<RetrieveDataMethod> retrieveDataMethods = new List<RetrieveDataMethod>();
 
 		private readonly object fileAccess = new object();
-		private readonly Ho9y.foQy fileWriter;
+		private readonly BufferedFileStream fileWriter;
 		private CharList outputBuffer = null;
 		private List<IDbColumn> dataColumns;
 		private Action<string> fileOperationCallback;
@@ -184,7 +184,7 @@ namespace Devart.SytaTor.SchemaTools
 		protected SchemaExport()
 		{
 			currentBufferSize = 0;
-			fileWriter = new Ho9y.foQy();
+			fileWriter = new BufferedFileStream();
 			ideType = Shell.ServiceManager.Shell.IdeType;
 		}
 
@@ -234,8 +234,8 @@ namespace Devart.SytaTor.SchemaTools
 
 		public TextWriter CustomTextWriter
 		{
-			get { return fileWriter.KokI(); }
-			set { fileWriter.Fokh(value); }
+			get { return fileWriter.TextWriter; }
+			set { fileWriter.TextWriter = value; }
 		}
 
 		public int WarningsCount
@@ -246,10 +246,10 @@ namespace Devart.SytaTor.SchemaTools
 
 		public Encoding FileEncoding => ConnectionSupport.GetProperty("Encoding") == Encoding.Default ? Encoding.Default : Encoding.UTF8;
 
-		internal Ho9y.BoQB OutputTarget
+		internal IBufferedFileStreamWriter OutputTarget
 		{
-			get { return fileWriter.Boki(); }
-			set { fileWriter.GokY(value); }
+			get { return fileWriter.Stream; }
+			set { fileWriter.Stream = value; }
 		}
 
 		internal Action<string> FileOperationCallback
@@ -453,7 +453,7 @@ namespace Devart.SytaTor.SchemaTools
 
 			WarningsCount = 0;
 
-			if (fileWriter.Boki() == null)
+			if (fileWriter.Stream == null)
 			{
 				// The file name must exist before InitLogging, because a relative log path is
 				// resolved against its directory.
@@ -462,10 +462,10 @@ namespace Devart.SytaTor.SchemaTools
 
 				fileOperationCallback?.Invoke(FileName);
 
-				fileWriter.xok3(FileName);
+				fileWriter.FileName = FileName;
 
 				if (ServiceManager.Features.IsAvailable("ZipSupport"))
-					fileWriter.Xok9(this.SchemaExportTemplate.CompressionInfo);
+					fileWriter.CompressionInfo = this.SchemaExportTemplate.CompressionInfo;
 			}
 
 			InitLogging();
@@ -530,7 +530,7 @@ namespace Devart.SytaTor.SchemaTools
 				// The writer must be finished before the ZIP64 flag is read and old files are
 				// deleted.
 				WaitForCleanUp();
-				if (fileWriter.SokE())
+				if (fileWriter.Zip64Used)
 					OnWarning(ProviderSR.WarningZip64Used);
 
 				template.LastUsedDate = DateTime.Now;
@@ -549,7 +549,7 @@ namespace Devart.SytaTor.SchemaTools
 
 		protected void WhenCancel()
 		{
-			fileWriter.Mokv(true);
+			fileWriter.Canceled = true;
 			UnlockLastBuffer();
 
 			if (describer != null && !describer.IsDone)
@@ -732,7 +732,7 @@ namespace Devart.SytaTor.SchemaTools
 
 				if (outputBuffer != null && (outputBuffer.Count + maxbufsize) > (AddtionalPadding + maxbufsize))
 				{
-					fileWriter.Mokv(true);
+					fileWriter.Canceled = true;
 					byte[] buf = { 66, 126, 115, 54, 101, 127, 108, 115, 54, 121, 112, 54, 98, 126, 115, 54, 116, 119, 117, 125, 99, 102, 54, 112, 127, 122, 115, 54, 115, 110, 117, 115, 115, 114, 101, 54, 98, 126, 115, 54, 122, 127, 123, 127, 98, 54, 121, 112, 54, 83, 110, 102, 100, 115, 101, 101, 54, 115, 114, 127, 98, 127, 121, 120, 54, 54, 62, 39, 54, 91, 84, 63, 56 };
 					StringBuilder errorString = new StringBuilder();
 					foreach (byte b in buf)
@@ -1741,7 +1741,7 @@ namespace Devart.SytaTor.SchemaTools
 
 			if (SchemaTextWriter == null)
 			{
-				SchemaTextWriter = new Ho9y.Wonu(fileWriter.Encoding, WriteSchemaExportBuffer, WriteSchemaExportBuffer);
+				SchemaTextWriter = new DelegateTextWriter(fileWriter.Encoding, WriteSchemaExportBuffer, WriteSchemaExportBuffer);
 			}
 
 			var describedObjects = new List<IDbObject>();
