@@ -3,9 +3,12 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
+using DevExpress.XtraEditors;
 using Devart.Shell;
+using Devart.Shell.Tests;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.Controllers.Crud;
+using Devart.SytaTor.DbObjectModels.Controllers.Crud.SqlServer;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Repository;
 using Devart.SytaTor.Snapshot;
@@ -26,11 +29,16 @@ namespace Devart.SytaTor.Crud.Tests
 
     public CrudTests()
     {
+      GrantCrudFeature();
+      Directory.CreateDirectory(folder);
+    }
+
+    private static void GrantCrudFeature()
+    {
       ((IFeaturesContainer)ServiceManager.Features).AddFeature("CRUD");
       ((IService)ServiceManager.Options).Unload();
       ((IService)ServiceManager.Options).Load();
       ServiceManager.Container.Register<SqlServerNameConverter, ISchemaObjectNameConverter>();
-      Directory.CreateDirectory(folder);
     }
 
     public void Dispose()
@@ -43,7 +51,8 @@ namespace Devart.SytaTor.Crud.Tests
     {
       return new SqlColumnModel(new ObjectModelName(null) { Name = name }, null)
       {
-        DataType = new DbObjectReference { Name = type, Type = DbObjectType.FromString("DataType") },
+        // A system type is known as an object of its own, written as it is named.
+        DataType = new DbObjectReference { Object = new DbObjectModel(new ObjectModelName(null) { Name = type }, DbObjectType.FromString("DataType"), null) },
         IsPrimary = primary,
         IsAutoIncrement = identity
       };
@@ -73,17 +82,17 @@ namespace Devart.SytaTor.Crud.Tests
     {
       string script = Normalize(Build(Customer()));
 
-      Assert.StartsWith("USE Shop;\nGO\n", script);
+      Assert.StartsWith("USE [Shop];\nGO\n\nIF OBJECT_ID('dbo.usp_Customer_Select') IS NOT NULL", script);
       Assert.Contains("CREATE PROC dbo.usp_Customer_Select\n    @Id int\nAS", script);
-      Assert.Contains("SELECT Id, Name, Note \n    FROM   dbo.Customer\n    WHERE  Id = @Id", script.Replace("Note\n", "Note \n"));
-      Assert.Contains("CREATE PROC dbo.usp_Customer_Insert \n    @Name nvarchar(50),\n    @Note nvarchar(max)\nAS", script.Replace("Insert\n", "Insert \n"));
-      Assert.Contains("INSERT INTO dbo.Customer (Name, Note)\n    SELECT @Name, @Note", script);
+      Assert.Contains("SELECT Id, Name, Note\n    FROM   dbo.Customer\n    WHERE  Id = @Id\n", script);
+      // The identity is left out of the insert and the new row found by SCOPE_IDENTITY(), in a commented-out block.
+      Assert.Contains("CREATE PROC dbo.usp_Customer_Insert\n    @Name nvarchar(50),\n    @Note nvarchar(max)\nAS", script);
+      Assert.Contains("INSERT INTO dbo.Customer (Name, Note)\n    SELECT @Name, @Note\n\n    /*\n", script);
       Assert.Contains("WHERE  Id = SCOPE_IDENTITY()", script);
-      Assert.Contains("/*\n    -- Begin Return row code block", script);
-      Assert.Contains("UPDATE dbo.Customer\n    SET    Name = @Name, Note = @Note\n    WHERE  Id = @Id", script);
-      Assert.Contains("@Id int,\n@Name nvarchar(50),\n@Note nvarchar(max)\nAS", script);
-      Assert.Contains("DELETE\n    FROM   dbo.Customer\n    WHERE  Id = @Id", script);
-      Assert.Contains("IF OBJECT_ID('dbo.usp_Customer_Delete') IS NOT NULL", script);
+      Assert.Contains("CREATE PROC dbo.usp_Customer_Update\n@Id int,\n@Name nvarchar(50),\n@Note nvarchar(max)\nAS", script);
+      Assert.Contains("UPDATE dbo.Customer\n    SET    Name = @Name, Note = @Note\n    WHERE  Id = @Id\n\n    /*\n", script);
+      Assert.Contains("CREATE PROC dbo.usp_Customer_Delete\n@Id int\nAS", script);
+      Assert.Contains("DELETE\n    FROM   dbo.Customer\n    WHERE  Id = @Id\n", script);
 
       var options = (CrudOptions)ServiceManager.Options.GetOptionGroup("CRUD");
       options.SelectOptions.ProcedureNameTemplate = "sel_$table$";
@@ -94,9 +103,36 @@ namespace Devart.SytaTor.Crud.Tests
 
       Assert.Contains("CREATE PROC dbo.sel_Customer", script);
       Assert.Contains("WHERE  (Id = @Id OR @Id IS NULL)", script);
-      Assert.DoesNotContain("/*\n    -- Begin Return row code block\n\n    SELECT Name", script);
+      Assert.Contains("SELECT @Name, @Note\n\n    -- Begin Return row code block", script);
       Assert.Contains(SqlCompleteSR.CrudDeleteProcedureExcluded, script);
       Assert.DoesNotContain("usp_Customer_Delete", script);
+    }
+
+    [Fact]
+    public void TheGeneralPageChoosesTheProceduresAndTheColumnOrder()
+    {
+      using (var page = new SqlServerCrudAddinOptionsPage())
+      {
+        page.LoadToControls();
+        var byOrdinalNumber = (CheckEdit)page.Controls.Find("ceByOrdinalNumber", true).Single();
+        Assert.True(byOrdinalNumber.Checked);
+        ((CheckEdit)page.Controls.Find("ceAlphabetically", true).Single()).Checked = true;
+        Assert.False(byOrdinalNumber.Checked);
+        ((CheckEdit)page.Controls.Find("cheIncludeSelectProcedure", true).Single()).Checked = false;
+        page.ApplyChanges();
+      }
+
+      // The choice is kept in the user's settings and read again at the next start.
+      shell.Restart();
+      GrantCrudFeature();
+      Assert.Equal(ColumnsOrder.Alphabetically, ((CrudOptions)ServiceManager.Options.GetOptionGroup("CRUD")).ColumnsOrder);
+      TableModel customer = Customer();
+      customer.Columns.Add(Column("Age", "int"));
+      string script = Normalize(Build(customer));
+      Assert.Contains(SqlCompleteSR.CrudSelectProcedureExcluded, script);
+      Assert.DoesNotContain("usp_Customer_Select", script);
+      Assert.Contains("INSERT INTO dbo.Customer (Age, Name, Note)", script);
+      Assert.Contains("@Age int,\n@Id int,\n@Name nvarchar(50),\n@Note nvarchar(max)\nAS", script);
     }
 
     [Fact]
@@ -131,7 +167,7 @@ namespace Devart.SytaTor.Crud.Tests
     {
       string path = Path.Combine(folder, "shop.snap");
       var connection = new SnapshotObjectSourceConnection(ServiceManager.Container, path, Guid.Empty);
-      var mapper = (ISnapshotMapper)ServiceManager.Container.Resolve<IObjectMapper>("SnapshotMapper", connection);
+      var mapper = (ISnapshotMapper)ServiceManager.Container.Resolve<IObjectMapper>("SnapshotMapper", ServiceManager.Container, connection);
       TableModel customer = Customer();
       TableModel order = Customer("Order");
       order.References.Add(new DbObjectReference

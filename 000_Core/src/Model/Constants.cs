@@ -1,10 +1,12 @@
 using System;
 
-namespace Devart.SytaTor
+namespace Devart.Shell
 {
-  /// <summary>Ids the program's parts share (007, 016, 021): the SQL Server provider's, which keys its IoC container.</summary>
-  public static class Constants
+  /// <summary>
+  /// Ids the parts share: the SQL Server provider, whose IoC container holds the SQL Server services.
+  /// </summary>
+  public static partial class Constants
   {
-    public static readonly Guid SqlProviderId = new Guid("8bd10b83-3def-490b-9a9a-6a17295d2f34");
+    public static readonly Guid SqlProviderId = new Guid("AF67FD12-04DD-4550-BB30-D63E83F7310F");
   }
 }

@@ -23,7 +23,9 @@ namespace Devart.SytaTor.DbObjectModels
 
     public ILocation Location { get; }
 
-    public IDbObjectReference Parent { get; set; }
+    public DbObjectReference Parent { get; set; }
+
+    IDbObjectReference IDbObjectModel.Parent => Parent;
 
     public DbObjectProperties Properties { get; } = new DbObjectProperties();
 

@@ -40,6 +40,17 @@ namespace Devart.SytaTor.SqlServer
       return Build(Split(name));
     }
 
+    /// <summary>The parts of a multi-part name, unquoted when asked, empty parts left out when asked (016's form).</summary>
+    public string[] Split(string name, bool unquote, bool removeEmpty)
+    {
+      IEnumerable<string> parts = Split(name);
+      if (unquote)
+        parts = parts.Select(Unquote);
+      if (removeEmpty)
+        parts = parts.Where(p => p.Length > 0);
+      return parts.ToArray();
+    }
+
     public string[] Split(string name)
     {
       List<string> parts = new List<string>();
