@@ -35,7 +35,7 @@ namespace Devart.SytaTor.Snapshot
 			}
 		}
 
-		public Dictionary<DbObjectType, string> DefaultOwners
+		public IDictionary<DbObjectType, string> DefaultOwners
 		{
 			get { throw new NotSupportedException(); }
 		}
