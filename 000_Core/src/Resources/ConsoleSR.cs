@@ -12,6 +12,9 @@ namespace Devart.SytaTor
     public static string CommandLineProvider_DataImportOperationDescription { get { return "Data import operation description"; } }
     public static string CommandLineProvider_DatabaseBackupOperationDescription { get { return "Database backup operation description"; } }
     public static string CommandLineProvider_ExecutionOperationDescription { get { return "Execution operation description"; } }
+    public static string CommandLineOptionConnection { get { return "The connection string of the database."; } }
+    public static string CommandLineOptionDuplicated { get { return "The /{0} option is given more than once for /{1}."; } }
+    public static string CommandLineOptionPassword { get { return "The password of the connection."; } }
     public static string ErrorCodesExecutionError { get { return "Error codes execution error"; } }
   }
 }
