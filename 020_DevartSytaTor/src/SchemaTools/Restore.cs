@@ -10,16 +10,10 @@ using Devart;
 using Devart.Common;
 using Devart.SytaTor;
 using Devart.SytaTor.Data;
-using Devart.SytaTor.SchemaTools.Resources;
-using Devart.SytaTor.UI;
-using Devart.SytaTor.UI.Extensions;
-using Devart.SytaTor.UI.Forms;
-using Devart.SytaTor.UI.Forms.Shell;
 using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common;
 using Devart.Shell.Common.AsyncOperation;
-using Devart.Shell.Extensions;
 using Ionic.Zip;
 
 namespace Devart.SytaTor.SchemaTools
