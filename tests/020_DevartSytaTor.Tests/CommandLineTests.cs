@@ -9,6 +9,42 @@ namespace Devart.SytaTor.SchemaTools.Tests
 {
   public class CommandLineTests
   {
+    /// <summary>The program's shell, with the SchemaExportCmd feature that the `execute` and `script` providers ask for.</summary>
+    private sealed class SchemaExportCmdApp : CommandLineApp
+    {
+      public SchemaExportCmdApp(ShellInitParameters parameters) : base(parameters)
+      {
+      }
+
+      protected override void InitializeFeatures(IFeaturesContainer c)
+      {
+        base.InitializeFeatures(c);
+        c.AddFeature("SchemaExportCmd");
+      }
+    }
+
+    private static int Run(string argument, bool schemaExportCmd, out string text)
+    {
+      CommandLine commandLine = new CommandLine('/', ':');
+      commandLine.Parse("App.exe " + argument);
+      StringWriter output = new StringWriter();
+      TextWriter stdout = Console.Out, stderr = Console.Error;
+      Console.SetOut(output);
+      Console.SetError(output);
+      try
+      {
+        ShellInitParameters parameters = new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine };
+        using (CommandLineApp shell = schemaExportCmd ? new SchemaExportCmdApp(parameters) : new CommandLineApp(parameters))
+          return shell.Start();
+      }
+      finally
+      {
+        Console.SetOut(stdout);
+        Console.SetError(stderr);
+        text = output.ToString();
+      }
+    }
+
     /// <summary>
     /// The `execute` and `script` providers need the SchemaExportCmd feature, which this edition does not register:
     /// the shell answers them as unknown arguments, with its help and the usage exit code.
@@ -18,27 +54,29 @@ namespace Devart.SytaTor.SchemaTools.Tests
     {
       foreach (string argument in new[] { "/execute /inputfile:none.sql", "/script /database:db" })
       {
-        CommandLine commandLine = new CommandLine('/', ':');
-        commandLine.Parse("App.exe " + argument);
-        StringWriter output = new StringWriter();
-        TextWriter stdout = Console.Out, stderr = Console.Error;
-        Console.SetOut(output);
-        Console.SetError(output);
-        int exitCode;
-        try
-        {
-          using (CommandLineApp shell = new CommandLineApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine }))
-            exitCode = shell.Start();
-        }
-        finally
-        {
-          Console.SetOut(stdout);
-          Console.SetError(stderr);
-        }
-        Assert.Equal(CommandLineExitCodes.UsageError, exitCode);
-        Assert.Contains("Unknown argument", output.ToString());
-        Assert.Contains("Arguments:", output.ToString());
+        Assert.Equal(CommandLineExitCodes.UsageError, Run(argument, false, out string output));
+        Assert.Contains("Unknown argument", output);
+        Assert.Contains("Arguments:", output);
       }
+    }
+
+    /// <summary>
+    /// With the feature, `execute` is found and reads its options: the script file and the connection are required,
+    /// and an option given twice (under its long or short name) is refused before any work starts.
+    /// </summary>
+    [Fact]
+    public void ExecuteRefusesMissingAndRepeatedOptions()
+    {
+      Assert.Equal(CommandLineExitCodes.UsageError, Run("/execute /connection:\"Data Source=127.0.0.1,1\"", true, out string output));
+      Assert.Contains("/inputfile", output);
+      Assert.Contains("Usage:", output);
+      Assert.DoesNotContain("Unknown argument", output);
+
+      Assert.Equal(CommandLineExitCodes.UsageError, Run("/execute /inputfile:a.sql", true, out output));
+      Assert.Contains("/connection", output);
+
+      Assert.Equal(CommandLineExitCodes.IllegalArgumentDuplication, Run("/execute /inputfile:a.sql /encoding:65001 /e:1252 /connection:x", true, out output));
+      Assert.Contains("/encoding", output);
     }
   }
 }

@@ -12,7 +12,7 @@ namespace Devart.Export.CommandLine
   internal class ExecuteExportCommandLineProvider : Devart.SytaTor.SchemaTools.ExecuteCommandLineProvider
   {
     public ExecuteExportCommandLineProvider()
-      : base(Devart.SytaTor.Constants.SqlProviderId)
+      : base(Devart.Shell.Constants.SqlProviderId)
     {
     }
 
