@@ -128,6 +128,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     public bool EnableFooterMenu { get; set; } = true;
     public bool EnableGroupPanelMenu { get; set; } = true;
     public bool EnableColumnMenu { get; set; } = true;
+    public bool ShowAutoFilterRowItem { get; set; } = true;
   }
 
   public class GridOptionsCustomization
@@ -135,6 +136,8 @@ namespace DevExpress.XtraGrid.Views.Grid
     public bool AllowFilter { get; set; } = true;
     public bool AllowGroup { get; set; } = true;
     public bool AllowColumnMoving { get; set; } = true;
+    public bool AllowQuickHideColumns { get; set; } = true;
+    public bool AllowSort { get; set; } = true;
   }
 
   public class GridOptionsNavigation

@@ -5,7 +5,7 @@ namespace Devart.SytaTor.Data
   /// <summary>The events of a script that Execute Script (020's Restore) follows statement by statement.</summary>
   public partial interface IDbScript
   {
-    /// <summary>Raised before each statement runs; the handler may mark it Ignored.</summary>
+    /// <summary>Raised before each statement runs; a handler that runs it itself marks it Executed, or skips it as Ignored.</summary>
     event EventHandler<DbStatementExecuteEventArgs> StatementExecute;
 
     /// <summary>Raised when a statement fails; the handler sets Ignore to go on with the next one.</summary>
@@ -26,9 +26,10 @@ namespace Devart.SytaTor.Data
     UseDatabase
   }
 
-  /// <summary>What became of a statement of a script.</summary>
+  /// <summary>What became of a statement of a script: None leaves it to the script to run.</summary>
   public enum SqlStatementStatus
   {
+    None,
     Executed,
     Ignored
   }

@@ -30,9 +30,6 @@ namespace Devart.SytaTor.SqlServer
       return name == ScriptSeparator;
     }
 
-    /// <summary>The properties here take no arguments (006's form of the call).</summary>
-    public object GetProperty(string name, params object[] args) => GetProperty(name);
-
     public object GetProperty(string name)
     {
       if (name == ScriptSeparator)
