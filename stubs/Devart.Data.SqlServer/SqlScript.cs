@@ -1,7 +1,8 @@
 // Stand-in for Devart.Data.SqlServer (the maker's SQL Server provider, not served): a script, written from the
 // callers in 011 (the debugger's target session reads its statements). The text is split into statements on
 // the separator GO (a line of its own); Execute runs them in order on the connection through its commands,
-// which hand on to System.Data.SqlClient.
+// which hand on to System.Data.SqlClient. Before each statement StatementExecute lets a handler (020's Restore)
+// take it over or skip it; a failing statement raises Error, whose handler may let the script go on.
 using System;
 using System.Collections;
 using System.Data;
@@ -29,6 +30,10 @@ namespace Devart.Data.SqlServer
 
     public IDbConnection Connection { get; set; }
 
+    public event EventHandler<DbStatementExecuteEventArgs> StatementExecute;
+
+    public event EventHandler<ScriptErrorEventArgs> Error;
+
     /// <summary>The time each statement may run, in seconds; 0 means no limit.</summary>
     public int CommandTimeout { get; set; } = 30;
 
@@ -52,11 +57,25 @@ namespace Devart.Data.SqlServer
     {
       foreach (SqlStatement statement in Statements)
       {
-        using (IDbCommand command = Connection.CreateCommand())
+        DbStatementExecuteEventArgs args = new DbStatementExecuteEventArgs(statement, SqlStatementType.Unknown);
+        StatementExecute?.Invoke(this, args);
+        if (args.StatementStatus != SqlStatementStatus.None)
+          continue;
+        try
         {
-          command.CommandText = statement.Text;
-          command.CommandTimeout = CommandTimeout;
-          command.ExecuteNonQuery();
+          using (IDbCommand command = Connection.CreateCommand())
+          {
+            command.CommandText = statement.Text;
+            command.CommandTimeout = CommandTimeout;
+            command.ExecuteNonQuery();
+          }
+        }
+        catch (Exception ex) when (Error != null)
+        {
+          ScriptErrorEventArgs error = new ScriptErrorEventArgs(ex, statement.LineNumber, statement.LinePosition);
+          Error(this, error);
+          if (!error.Ignore)
+            throw;
         }
       }
     }
