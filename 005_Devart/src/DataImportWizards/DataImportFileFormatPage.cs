@@ -56,7 +56,7 @@ namespace DataImportWizards
                 if (canContinue && cbFileName.Visible == true)
                     canContinue &= !string.IsNullOrEmpty(cbFileName.Text);
 
-                if (canContinue && GetSelectedTemplate().Format == FileFormats.GoogleSpreadsheets)
+                if (canContinue && GetSelectedTemplate().Format == FileFormats.GoogleSheets)
                     canContinue &= !String.IsNullOrEmpty(edGoogleSpreadsheetsUrl.Text);
                 return canContinue;
             }
@@ -68,7 +68,7 @@ namespace DataImportWizards
         /// </summary>
         public override async Task BeforeLeavePageAsync(CancellationToken cancellationToken)
         {
-            if (dataWizard.GetFormatItem().Format == FileFormats.GoogleSpreadsheets)
+            if (dataWizard.GetFormatItem().Format == FileFormats.GoogleSheets)
             {
                 // This cast assumes the wizard is a DataImportWizard2 whose reader for this format
                 // is a SheetDataReader; anything else throws InvalidCastException.
@@ -97,7 +97,7 @@ namespace DataImportWizards
         public override void SaveState()
         {
             base.SaveState();
-            if (dataWizard.GetFormatItem().Format == FileFormats.GoogleSpreadsheets)
+            if (dataWizard.GetFormatItem().Format == FileFormats.GoogleSheets)
             {
                 dataWizard.SetSourceFileName(edGoogleSpreadsheetsUrl.Text);
                 return;
@@ -186,12 +186,12 @@ namespace DataImportWizards
                                 cbFileName.SelectedIndex = cbFileName.Properties.Items.IndexOf(cbFileName.Text);
                         }
                     }
-                    if (format.Format == FileFormats.GoogleSpreadsheets)
+                    if (format.Format == FileFormats.GoogleSheets)
                     {
                         edGoogleSpreadsheetsUrl.EditValue = ((GoogleSheetsImportOptions)((DataImportWizard2)dataWizard).DataImport.Options).ClientId ?? string.Empty;
                     }
                 }
-                lbGoogleSpreadsheetsUrl.Visible = edGoogleSpreadsheetsUrl.Visible = (format.Format == FileFormats.GoogleSpreadsheets);
+                lbGoogleSpreadsheetsUrl.Visible = edGoogleSpreadsheetsUrl.Visible = (format.Format == FileFormats.GoogleSheets);
             }
             else
             {
@@ -340,7 +340,7 @@ namespace DataImportWizards
             string fileName = cbFileName.Text;
             // A folder is browsed instead of a file when the format is not XmlData, there are
             // multiple results, and export to one file is not forced.
-            bool folderWasSelected = dataWizard.GetFormatItem().Format != FileFormats.XmlData
+            bool folderWasSelected = dataWizard.GetFormatItem().Format != FileFormats.GoogleSheets
                 && dataWizard.MultipleResults
                 && !(bool)((Devart.Shell.Wizards.Wizard)dataWizard).GetProperty("WizardPropertyForceExportToOneFile");
             if (folderWasSelected ? dataWizard.BrowseFolder(ref fileName) : dataWizard.BrowseFile(ref fileName, importFolder))

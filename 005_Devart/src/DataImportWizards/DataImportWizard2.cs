@@ -303,7 +303,7 @@ namespace DataImportWizards
 
             // Google Sheets sources cannot be expressed on the command line, so the editor is not
             // shown for them.
-            if (DataImport.Format == FileFormats.WebService || GetFormatItem().Format == FileFormats.WebService)
+            if (DataImport.Format == FileFormats.GoogleSheets || GetFormatItem().Format == FileFormats.GoogleSheets)
             {
                 ServiceManager.Messages.ShowInformation(Window, DataExportImportSR.GoogleCmdNotSupported);
                 return;
@@ -323,7 +323,7 @@ namespace DataImportWizards
                 errorAction = ErrorAction.Cancel;
 
             // The && binds tighter than ||, so for ODBC the Options null check is not applied.
-            if (DataImport.Options != null && DataImport.Format == FileFormats.Access || DataImport.Format == FileFormats.ODBC)
+            if (DataImport.Options != null && DataImport.Format == FileFormats.Access || DataImport.Format == FileFormats.Odbc)
                 table = (DataImport.Options as DbImportOptions).SourceTableName;
 
             CmdSettingsEditorForm form = new CmdSettingsEditorForm(Container, 2303, DataExportImportSR.DataImportWizardCaption);
@@ -377,7 +377,7 @@ namespace DataImportWizards
             // any other format throws.
             if (key == "WizardPropertyOdbcConnectionString")
             {
-                if(GetFormatItem() != null && GetFormatItem().Format == FileFormats.ODBC)
+                if(GetFormatItem() != null && GetFormatItem().Format == FileFormats.Odbc)
                     return GetSourceConnectionString();
                 else
                     throw new InvalidOperationException();
@@ -419,7 +419,7 @@ namespace DataImportWizards
         {
             if (key == "WizardPropertyOdbcConnectionString")
             {
-                if(GetFormatItem() != null && GetFormatItem().Format == FileFormats.ODBC)
+                if(GetFormatItem() != null && GetFormatItem().Format == FileFormats.Odbc)
                     SetSourceConnectionString((string) value);
                 else
                     throw new InvalidOperationException();
@@ -747,9 +747,9 @@ namespace DataImportWizards
             if (forward)
             {
                 if (pageId == "PageOdbcOptions")
-                    return GetFormatItem() != null && GetFormatItem().Format == FileFormats.ODBC;
+                    return GetFormatItem() != null && GetFormatItem().Format == FileFormats.Odbc;
                 if (pageId == "PageDataImportOptions")
-                    return ((GetFormatItem() != null) && GetFormatItem().Format != FileFormats.ODBC && GetFormatItem().Format != FileFormats.Access);
+                    return ((GetFormatItem() != null) && GetFormatItem().Format != FileFormats.Odbc && GetFormatItem().Format != FileFormats.Access);
             }
 
             // Moving forward, any other named page is shown; moving back is left to the base
@@ -1046,7 +1046,7 @@ namespace DataImportWizards
                     return false;
                 }
             }
-            else if (DataImport.Format == FileFormats.XML && ShouldCheckFileName())
+            else if (DataImport.Format == FileFormats.Xml && ShouldCheckFileName())
             {
                 XmlDocument document = new XmlDocument();
                 try
@@ -1059,7 +1059,7 @@ namespace DataImportWizards
                     return false;
                 }
             }
-            else if (DataImport.Format == FileFormats.WebService)
+            else if (DataImport.Format == FileFormats.GoogleSheets)
             {
                 string sheetName;
                 int sheetId;
@@ -1089,7 +1089,7 @@ namespace DataImportWizards
             }
 
             // ODBC and Web sources have no file name to store.
-            if (DataImport.Format != FileFormats.ODBC && DataImport.Format != FileFormats.WebService)
+            if (DataImport.Format != FileFormats.Odbc && DataImport.Format != FileFormats.GoogleSheets)
                 DataImport.Options.SetValue("FileName", FileName);
 
             if (DataImport.Format == FileFormats.Access)
@@ -1179,7 +1179,7 @@ namespace DataImportWizards
                 return false;
             }
 
-            if (DataImport.Format == FileFormats.ODBC)
+            if (DataImport.Format == FileFormats.Odbc)
                 DataImport.GetDataSource().Initialize();
 
             return true;
@@ -1203,7 +1203,7 @@ namespace DataImportWizards
 
         bool ValidateSourceTargetOptions()
         {
-            if (DataImport.Format == FileFormats.ODBC || DataImport.Format == FileFormats.Access)
+            if (DataImport.Format == FileFormats.Odbc || DataImport.Format == FileFormats.Access)
             {
                 // Database sources need a source query or table before the target can be chosen.
                 if (string.IsNullOrEmpty(((DbImportOptions)(object)DataImport.Options).Query))

@@ -20,13 +20,13 @@ namespace DataImportWizards
 			var typedParameters = (DataImportCommandLineParameters)model.Parameters;
 			List<string> filter = new List<string>()
 			{
-				DataWizard.GetFilterForType(FileFormats.CSV),
+				DataWizard.GetFilterForType(FileFormats.Csv),
 				DataWizard.GetFilterForType(FileFormats.Excel),
-				DataWizard.GetFilterForType(FileFormats.JSON),
-				DataWizard.GetFilterForType(FileFormats.ODataFeed),
+				DataWizard.GetFilterForType(FileFormats.Json),
+				DataWizard.GetFilterForType(FileFormats.Excel2007),
 				DataWizard.GetFilterForType(FileFormats.Text),
-				DataWizard.GetFilterForType(FileFormats.XMLSchema),
-				DataWizard.GetFilterForType(FileFormats.HTML),
+				DataWizard.GetFilterForType(FileFormats.Xml),
+				DataWizard.GetFilterForType(FileFormats.Html),
 				GlossaryRes.AnyFileFilter
 			};
 

@@ -215,7 +215,7 @@ namespace DataImportWizards {
         public string HelpKeyword => DbHelpKeywords.DataImportExcelOptions;
 
         private bool IsXlsx() {
-            return DataImport.Format == FileFormats.XLSX;
+            return DataImport.Format == FileFormats.Excel2007;
         }
 
         private IDataImport DataImport { get; set; }
@@ -399,7 +399,7 @@ namespace DataImportWizards {
                 SheetName = tcSheets.SelectedTabPage.Text,
                 AutoDetectRange = false,
                 ConsiderEmptyAsNull = chkBlankAsNull.Checked,
-                ExcelVersion = (DataImport.Format == FileFormats.XLSX) ? ExcelVersion.Xlsx : ExcelVersion.Xls
+                ExcelVersion = (DataImport.Format == FileFormats.Excel2007) ? ExcelVersion.Xlsx : ExcelVersion.Xls
             }, DataImport, -1);
             // For XLSX, every loader gets the same state object, which is kept for the lifetime of
             // the control.
@@ -442,7 +442,7 @@ namespace DataImportWizards {
         private ExcelWorkbookReader CreateWorkbookReader() {
             ExcelImportOptions excelImportOptions = (ExcelImportOptions) DataImport.Options;
             try {
-                if (DataImport.Format == FileFormats.XLSX) {
+                if (DataImport.Format == FileFormats.Excel2007) {
                     return OpenXmlExcelReader.Create(excelImportOptions.FileName);
                 }
                 return BiffExcelReader.Create(excelImportOptions.FileName);

@@ -122,7 +122,7 @@ namespace DataImportWizards
 
 			// For online spreadsheets the source file name carries the spreadsheet ID or URL from
 			// the edit box.
-			if (dataExportWizard.GetFormatItem().Format == FileFormats.GoogleSpreadsheets)
+			if (dataExportWizard.GetFormatItem().Format == FileFormats.GoogleSheets)
 				dataExportWizard.SetSourceFileName(this.SpreadsheetIdEdit.Text);
 		}
 
@@ -248,7 +248,7 @@ namespace DataImportWizards
 			bool isSingleFileVisible = false;
 			if (formatOptions != null)
 			{
-				this.lbGoogleSpreadsheetId.Visible = this.SpreadsheetIdEdit.Visible = formatOptions.Format == FileFormats.GoogleSpreadsheets;
+				this.lbGoogleSpreadsheetId.Visible = this.SpreadsheetIdEdit.Visible = formatOptions.Format == FileFormats.GoogleSheets;
 				if (formatOptions.GetResourceTitle() == null)
 				{
 					this.lbFileName.Visible = isSingleFileVisible = this.FileNameComboEdit.Visible = this.Visible = formatOptions.GetShowFileName();
@@ -256,7 +256,7 @@ namespace DataImportWizards
 				else
 				{
 					this.lbFileName.Visible = this.FileNameComboEdit.Visible = false;
-					this.Visible = formatOptions.Format == FileFormats.GoogleSpreadsheets;
+					this.Visible = formatOptions.Format == FileFormats.GoogleSheets;
 				}
 			}
 			else
@@ -276,9 +276,9 @@ namespace DataImportWizards
 			if (formatOptions != null)
 			{
 				// Single-file output applies only to compound files with more than one table.
-				chkSingleFile.Enabled = formatOptions.Format == FileFormats.CompoundFile && selectedCount > 1;
+				chkSingleFile.Enabled = formatOptions.Format == FileFormats.Sql && selectedCount > 1;
 				if (isSingleFileVisible)
-					isSingleFileVisible = formatOptions.Format == FileFormats.CompoundFile;
+					isSingleFileVisible = formatOptions.Format == FileFormats.Sql;
 			}
 
 			if (FileNameComboEdit.Visible)
@@ -291,7 +291,7 @@ namespace DataImportWizards
 					chkSingleFile.Checked = dataExportWizard.Export.GeneralOptions.ExportToSingleFile;
 					if (!chkSingleFile.Checked && selectedCount > 1)
 					{
-						if (formatOptions == null || formatOptions.Format != FileFormats.EmbeddedDatabase)
+						if (formatOptions == null || formatOptions.Format != FileFormats.Access)
 							this.lbFileName.Text = DataExportImportSR.FileFormatPage_FolderNameText;
 					}
 					return;
@@ -300,7 +300,7 @@ namespace DataImportWizards
 				string text = DataExportImportRes.ExportDestinationOptionsControl_lbFileName_Text;
 				if (!chkSingleFile.Checked && selectedCount > 1)
 				{
-					if (formatOptions == null || formatOptions.Format != FileFormats.EmbeddedDatabase)
+					if (formatOptions == null || formatOptions.Format != FileFormats.Access)
 						text = DataExportImportSR.FileFormatPage_FolderNameText;
 				}
 
@@ -319,7 +319,7 @@ namespace DataImportWizards
 				EndUpdate();
 			}
 
-			if (formatOptions != null && formatOptions.Format == FileFormats.GoogleSpreadsheets
+			if (formatOptions != null && formatOptions.Format == FileFormats.GoogleSheets
 				&& !String.IsNullOrEmpty(dataExportWizard.Export.GeneralOptions.SpreadsheetIdUrl))
 			{
 				this.SpreadsheetIdEdit.Text = dataExportWizard.Export.GeneralOptions.SpreadsheetIdUrl;
@@ -338,10 +338,10 @@ namespace DataImportWizards
 			// or one compound file.
 			if (this.lastChecked > 1)
 			{
-				if (formatOptions.Format == FileFormats.EmbeddedDatabase)
+				if (formatOptions.Format == FileFormats.Access)
 					return false;
 
-				if (formatOptions.Format == FileFormats.CompoundFile && this.chkSingleFile.Checked)
+				if (formatOptions.Format == FileFormats.Sql && this.chkSingleFile.Checked)
 					return false;
 
 				return true;
@@ -366,16 +366,16 @@ namespace DataImportWizards
 			// "C:\Out\a.db" becomes "C:\Out\dbo.<ext>" for owner "dbo".
 			if (selectedCount > 1)
 			{
-				if (formatOptions.Format == FileFormats.EmbeddedDatabase)
+				if (formatOptions.Format == FileFormats.Access)
 				{
 					bool? isFile = SytaTorUtils.HasExtension(FileNameComboEdit.Text);
 					if (isFile.HasValue && isFile.Value)
 						SetFileName(Path.Combine(Path.GetDirectoryName(FileNameComboEdit.Text),
-							ownerName + "." + DataWizard.GetFileExtension(FileFormats.EmbeddedDatabase)));
+							ownerName + "." + DataWizard.GetFileExtension(FileFormats.Access)));
 					else if (isFile.HasValue && isFile.Value == false)
-						SetFileName(Path.Combine(FileNameComboEdit.Text, ownerName + "." + DataWizard.GetFileExtension(FileFormats.EmbeddedDatabase)));
+						SetFileName(Path.Combine(FileNameComboEdit.Text, ownerName + "." + DataWizard.GetFileExtension(FileFormats.Access)));
 				}
-				else if (formatOptions.Format == FileFormats.CompoundFile && this.chkSingleFile.Checked)
+				else if (formatOptions.Format == FileFormats.Sql && this.chkSingleFile.Checked)
 				{
 					bool? isFile = SytaTorUtils.HasExtension(this.FileNameComboEdit.Text);
 					if (isFile.HasValue && isFile.Value == false)
@@ -578,7 +578,7 @@ namespace DataImportWizards
 			string path = this.FileNameComboEdit.Text;
 			// A folder is browsed only when several files are produced; embedded databases and
 			// single-file output browse for a file.
-			bool folderSelect = this.dataExportWizard.GetFormatItem().Format != FileFormats.EmbeddedDatabase
+			bool folderSelect = this.dataExportWizard.GetFormatItem().Format != FileFormats.Access
 				&& this.dataExportWizard.MultipleResults && !(bool)this.dataExportWizard.GetProperty("WizardPropertyForceExportToOneFile");
 			bool result = folderSelect ? this.dataExportWizard.BrowseFolder(ref path) : this.dataExportWizard.BrowseFile(ref path, this.globalsDirectory);
 			if (result)
@@ -590,7 +590,7 @@ namespace DataImportWizards
 				int index = this.FileNameComboEdit.Properties.Items.Add(path);
 				this.FileNameComboEdit.SelectedIndex = index;
 				// For DBF and text, a browsed name skips the later file-name check.
-				if (this.dataExportWizard.GetFormatItem().Format == FileFormats.DBF || this.dataExportWizard.GetFormatItem().Format == FileFormats.Text)
+				if (this.dataExportWizard.GetFormatItem().Format == FileFormats.Dbf || this.dataExportWizard.GetFormatItem().Format == FileFormats.Text)
 				{
 					this.checkFileName = false;
 				}

@@ -199,7 +199,7 @@ namespace DataImportWizards
                 case FileFormats.GoogleSheets:
                     return Devart.Shell.ServiceManager.Images.GetImage(4020, SkinColors.ForeColor);
 
-                case FileFormats.Dbase:
+                case FileFormats.Dbf:
                     return Devart.Shell.ServiceManager.Images.GetImage(4002, SkinColors.ForeColor);
 
                 case FileFormats.Access:
@@ -250,7 +250,7 @@ namespace DataImportWizards
                 case FileFormats.GoogleSheets:
                     return FileTypesLarge.GoogleSheets_32;
 
-                case FileFormats.Dbase:
+                case FileFormats.Dbf:
                     return FileTypesLarge.Dbf_32;
 
                 case FileFormats.Access:
@@ -293,7 +293,7 @@ namespace DataImportWizards
                 case FileFormats.Json:
                     return DataExportImportSR.FileFormatPage_rbJson_Text;
 
-                case FileFormats.Dbase:
+                case FileFormats.Dbf:
                     return DataExportImportSR.FileFormatPage_rbDbf_Text;
 
                 case FileFormats.Odbc:

@@ -442,7 +442,7 @@ namespace DataImportWizards
 		{
 			if (dataWizard.LimitedRows)
 			{
-				lbExpressLimitation.Visible = format != null && format.Format != FileFormats.TextFile;
+				lbExpressLimitation.Visible = format != null && format.Format != FileFormats.Access;
 			}
 		}
 

@@ -28,9 +28,9 @@ namespace DataImportWizards
         {
             switch (format)
             {
-                case FileFormats.DelimitedText:
+                case FileFormats.Csv:
                     return new TextImportOptions(false);
-                case FileFormats.FixedWidth:
+                case FileFormats.Text:
                     var options = new TextImportOptions(true);
                     options.LoadFromRegistry();
                     return options;
@@ -44,9 +44,9 @@ namespace DataImportWizards
                     return new ExcelImportOptions() { ExcelVersion = ExcelVersion.Xlsx };
                 case FileFormats.GoogleSheets:
                     return new GoogleSheetsImportOptions();
-                case FileFormats.Database:
+                case FileFormats.Odbc:
                     return new DbImportOptions();
-                case FileFormats.MsAccess:
+                case FileFormats.Access:
                     return new AccessImportOptions();
                 case FileFormats.Dbf:
                     return new DbfImportOptions();

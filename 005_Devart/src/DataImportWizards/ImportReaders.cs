@@ -61,7 +61,7 @@ namespace DataImportWizards
         {
             // Bulk-copy and batch formats have no data source reader, so reader stays null and
             // GetReader builds it later.
-            if (dataImport.Format != FileFormats.MSSQLBULKCOPY && dataImport.Format != FileFormats.ORACLEBATCH)
+            if (dataImport.Format != FileFormats.Dbf && dataImport.Format != FileFormats.Excel)
             {
                 this.reader = ((Import)dataImport).GetDataSource().GetReader();
             }
@@ -74,7 +74,7 @@ namespace DataImportWizards
         {
 			// JSON and bulk formats are rejected here; JSON previews are read by JsonImportTask
 			// instead.
-			if (dataImport.Format == FileFormats.JSON || dataImport.Format == FileFormats.MSSQLBULKCOPY || dataImport.Format == FileFormats.ORACLEBATCH)
+			if (dataImport.Format == FileFormats.Json || dataImport.Format == FileFormats.Dbf || dataImport.Format == FileFormats.Excel)
             {
                 throw new InvalidOperationException();
             }

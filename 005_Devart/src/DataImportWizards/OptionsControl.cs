@@ -161,8 +161,8 @@ namespace DataImportWizards {
 					control = new TextOptionsControl(DataImport);
 					((Control)control).Name = "textOptions";
 					break;
-				case FileFormats.Excel97:
-				case FileFormats.Excel200X:
+				case FileFormats.Excel:
+				case FileFormats.Excel2007:
 					control = new ExcelOptionsControl(DataImport);
 					((Control)control).Name = "excelOptions";
 					break;
@@ -170,7 +170,7 @@ namespace DataImportWizards {
 					control = new GoogleSheetsOptionsControl(DataImport);
 					((Control)control).Name = "googleSheetsOptions";
 					break;
-				case FileFormats.DBF:
+				case FileFormats.Dbf:
 					control = new DbfImportOptionsControl(DataImport);
 					((Control)control).Name = "dbfOptions";
 					break;

@@ -114,7 +114,7 @@ namespace DataImportWizards
             {
                 this._wizard.SetLastException(e);
             }
-            if (this._wizard.DataImport.Format == FileFormats.Odbc || this._wizard.DataImport.Format == FileFormats.Google_Sheets)
+            if (this._wizard.DataImport.Format == FileFormats.Odbc || this._wizard.DataImport.Format == FileFormats.GoogleSheets)
 			{
 				var options = (DbImportOptions)this._wizard.DataImport.Options;
 				options.SourceTableName = this._sourceTable;
@@ -167,7 +167,7 @@ namespace DataImportWizards
 			if (isForward)
 			{
                 FileFormats format = this._wizard.DataImport.Format;
-				this._isDbSource = format == FileFormats.Odbc || format == FileFormats.Google_Sheets;
+				this._isDbSource = format == FileFormats.Odbc || format == FileFormats.GoogleSheets;
 
 				this._inputTargetName = false;
 				bool targetLoaded = false;
@@ -396,7 +396,7 @@ namespace DataImportWizards
 
         private void SetTargetTable()
         {
-            if ((this._wizard.DataImport.Format == FileFormats.Odbc || this._wizard.DataImport.Format == FileFormats.Google_Sheets)
+            if ((this._wizard.DataImport.Format == FileFormats.Odbc || this._wizard.DataImport.Format == FileFormats.GoogleSheets)
                 && lbxSource.SelectedItems.Count > 0)
             {
                 // The name of the first selected source item becomes the target name; with no

@@ -44,7 +44,7 @@ namespace DataImportWizards
 				}
 				if (result)
 				{
-					result &= (destinationOptionsControl.IsFileNameValid() || exportWizard.GetFormatItem().Format == FileFormats.Google);
+					result &= (destinationOptionsControl.IsFileNameValid() || exportWizard.GetFormatItem().Format == FileFormats.GoogleSheets);
 				}
 				return result;
 			}
@@ -64,7 +64,7 @@ namespace DataImportWizards
 		public override async Task BeforeLeavePageAsync(CancellationToken cancellationToken)
 		{
 			// For Google the base leave step is skipped and spreadsheet info is loaded instead.
-			if (exportWizard.GetFormatItem().Format == FileFormats.Google)
+			if (exportWizard.GetFormatItem().Format == FileFormats.GoogleSheets)
 			{
 				await exportWizard.GetGoogleAdapter().LoadSpreadsheetInfoAsync(cancellationToken);
 			}

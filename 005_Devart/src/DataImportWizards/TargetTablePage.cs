@@ -101,7 +101,7 @@ namespace DataImportWizards
 				tableName = this.edNewTableName.Text;
 
 			Boolean optionsChanged = false;
-			if (this.exportWizard.Export.ExportFormat == FileFormats.MicrosoftAccess)
+			if (this.exportWizard.Export.ExportFormat == FileFormats.Access)
 			{
 				AccessOptions options = (AccessOptions) this.exportWizard.Export.FormatOptions;
 				// OnTargetTableChanged is raised only when CreateTable actually flips, not on
@@ -139,7 +139,7 @@ namespace DataImportWizards
 
 				this.lbxTables.Clear();
 				Boolean exportingToFile = false;
-				if (this.exportWizard.Export.ExportFormat == FileFormats.MicrosoftAccess)
+				if (this.exportWizard.Export.ExportFormat == FileFormats.Access)
 				{
 					AccessOptions options = this.exportWizard.Export.FormatOptions as AccessOptions;
 					// Existing tables are listed only when the Access file already exists;

@@ -240,7 +240,7 @@ namespace Devart.SytaTor.SchemaTools
       }
       else if (outputType == OutputType.File)
       {
-        SytaTorUtils.SaveToFile(script, FileFormats.SqlScriptFile);
+        SytaTorUtils.SaveToFile(script, FileFormats.Sql);
       }
       else
       {

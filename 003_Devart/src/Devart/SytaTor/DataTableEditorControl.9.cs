@@ -438,12 +438,12 @@ namespace Devart.SytaTor
 
 		private void OnHandlerExecute_OnXLSXFileExport(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_FileExport(FileFormats.Xlsx, false);
+			OnHandlerExecute_FileExport(FileFormats.Excel2007, false);
 		}
 
 		private void OnHandlerExecute_OnXLSXFileExportAppend(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_FileExport(FileFormats.Xlsx, true);
+			OnHandlerExecute_FileExport(FileFormats.Excel2007, true);
 		}
 
 		private void OnHandlerExecute_OnDBFFileExport(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)

@@ -139,7 +139,7 @@ namespace Devart.SytaTor
 				}
 			}
 
-			if (m_export.ExportFormat == FileFormats.ODBC || m_export.ExportFormat == FileFormats.Access)
+			if (m_export.ExportFormat == FileFormats.Odbc || m_export.ExportFormat == FileFormats.Access)
 			{
 				// For ODBC and Access, a target table name is required when exactly one source is
 				// exported, and rejected when more than one is.
@@ -151,7 +151,7 @@ namespace Devart.SytaTor
 			}
 			// For formats other than ODBC, a single source must have an output file. With several
 			// sources, the target may stay empty or be a folder.
-			if (m_export.ExportFormat != FileFormats.ODBC && string.IsNullOrEmpty(m_targetFile) && tablesCount == 1)
+			if (m_export.ExportFormat != FileFormats.Odbc && string.IsNullOrEmpty(m_targetFile) && tablesCount == 1)
 			{
 				return "outputfile";
 			}
@@ -159,7 +159,7 @@ namespace Devart.SytaTor
 			// This check runs only for SQL with the single-file switch set and no output-file
 			// switch. In that case the target path taken from the template must not be an existing
 			// directory.
-			if (m_export.ExportFormat == FileFormats.SQL && !string.IsNullOrEmpty(m_singleFile))
+			if (m_export.ExportFormat == FileFormats.Sql && !string.IsNullOrEmpty(m_singleFile))
 			{
 				if (!m_fileOptionSpecified)
 				{
@@ -265,7 +265,7 @@ namespace Devart.SytaTor
 					m_sourceTables[i] = converter.Validate(m_sourceTables[i], ValidateOptions.ExcludeInvalidPrefix);
 				}
 			}
-			if (m_export.ExportFormat == FileFormats.SQL && !string.IsNullOrEmpty(m_targetTableName))
+			if (m_export.ExportFormat == FileFormats.Sql && !string.IsNullOrEmpty(m_targetTableName))
 			{
 				((DbExportOptionGroup)m_export.FormatOptions).TargetTableName = converter.Validate(m_targetTableName, ValidateOptions.ExcludeInvalidPrefix);
 			}
@@ -339,7 +339,7 @@ namespace Devart.SytaTor
 			{
 				// ODBC and Access write into a table rather than a file, so the table name takes
 				// the place of the file name.
-				var fileName = m_export.ExportFormat == FileFormats.ODBC || m_export.ExportFormat == FileFormats.Access ? m_targetTableName : m_targetFile;
+				var fileName = m_export.ExportFormat == FileFormats.Odbc || m_export.ExportFormat == FileFormats.Access ? m_targetTableName : m_targetFile;
 
 				// A cancel that arrives before Execute starts is turned into an exception. It then
 				// takes the general failure path.
@@ -441,7 +441,7 @@ namespace Devart.SytaTor
 				RestoreDataSources();
 			}
 
-			if (!m_fileOptionSpecified && m_export.ExportFormat != FileFormats.ODBC && m_export.ExportFormat != FileFormats.Access)
+			if (!m_fileOptionSpecified && m_export.ExportFormat != FileFormats.Odbc && m_export.ExportFormat != FileFormats.Access)
 			{
 				int currentTablesCount = tables == null ? 0 : tables.Count;
 
@@ -640,7 +640,7 @@ namespace Devart.SytaTor
 
 			if (string.IsNullOrEmpty(m_targetTableName))
 			{
-				if (export.ExportFormat == FileFormats.ODBC || export.ExportFormat == FileFormats.Access)
+				if (export.ExportFormat == FileFormats.Odbc || export.ExportFormat == FileFormats.Access)
 				{
 					// Without a switch, ODBC and Access take the target table from the template's
 					// format options.
@@ -859,19 +859,19 @@ namespace DataImportWizards
 			if (formatMap == null)
 			{
 				formatMap = new Dictionary<string, FileFormats>();
-				formatMap.Add("DbfOptions", FileFormats.DBF);
-				formatMap.Add("CsvOptions", FileFormats.CSV);
+				formatMap.Add("DbfOptions", FileFormats.Dbf);
+				formatMap.Add("CsvOptions", FileFormats.Csv);
 				formatMap.Add("AccessOptions", FileFormats.Access);
 				formatMap.Add("ExcelOptions", FileFormats.Excel);
-				formatMap.Add("Excel2007Options", FileFormats.Excel2);
-				formatMap.Add("HtmlOptions", FileFormats.HTML);
-				formatMap.Add("OdbcOptions", FileFormats.ODBC);
-				formatMap.Add("PdfOptions", FileFormats.PDF);
-				formatMap.Add("RtfOptions", FileFormats.RTF);
+				formatMap.Add("Excel2007Options", FileFormats.Excel2007);
+				formatMap.Add("HtmlOptions", FileFormats.Html);
+				formatMap.Add("OdbcOptions", FileFormats.Odbc);
+				formatMap.Add("PdfOptions", FileFormats.Pdf);
+				formatMap.Add("RtfOptions", FileFormats.Rtf);
 				formatMap.Add("TextOptions", FileFormats.Text);
-				formatMap.Add("JsonOptions", FileFormats.JSON);
-				formatMap.Add("XmlOptions", FileFormats.XML);
-				formatMap.Add("SqlOptions", FileFormats.SQL);
+				formatMap.Add("JsonOptions", FileFormats.Json);
+				formatMap.Add("XmlOptions", FileFormats.Xml);
+				formatMap.Add("SqlOptions", FileFormats.Sql);
 			}
 			return formatMap;
 		}
@@ -931,7 +931,7 @@ namespace DataImportWizards
 
 				// ODBC and Google Sheets templates pass an empty string as an extra argument. They
 				// have no output file.
-				if (format == FileFormats.ODBC || format == FileFormats.GoogleSheets)
+				if (format == FileFormats.Odbc || format == FileFormats.GoogleSheets)
 				{
 					templateInfo = new TemplateInfo(format, true, false, description, string.Empty);
 				}
@@ -977,31 +977,31 @@ namespace DataImportWizards
 		{
 			switch (format)
 			{
-				case FileFormats.CSV:
+				case FileFormats.Csv:
 					return DataEditorSR.FormatDescriptionCsv;
 				case FileFormats.Text:
 					return DataEditorSR.FormatDescriptionText;
-				case FileFormats.XML:
+				case FileFormats.Xml:
 					return DataEditorSR.FormatDescriptionXml;
-				case FileFormats.JSON:
+				case FileFormats.Json:
 					return DataEditorSR.FormatDescriptionJson;
 				case FileFormats.Excel:
 					return DataEditorSR.FormatDescriptionExcel;
-				case FileFormats.Excel2:
+				case FileFormats.Excel2007:
 					return DataEditorSR.FormatDescriptionExcel2007;
-				case FileFormats.DBF:
+				case FileFormats.Dbf:
 					return DataEditorSR.FormatDescriptionDbf;
 				case FileFormats.Access:
 					return DataEditorSR.FormatDescriptionAccess;
-				case FileFormats.ODBC:
+				case FileFormats.Odbc:
 					return DataEditorSR.FormatDescriptionOdbc;
-				case FileFormats.HTML:
+				case FileFormats.Html:
 					return DataEditorSR.FormatDescriptionHtml;
-				case FileFormats.RTF:
+				case FileFormats.Rtf:
 					return DataEditorSR.FormatDescriptionRtf;
-				case FileFormats.PDF:
+				case FileFormats.Pdf:
 					return DataEditorSR.FormatDescriptionPdf;
-				case FileFormats.SQL:
+				case FileFormats.Sql:
 					return DataEditorSR.FormatDescriptionSql;
 				case FileFormats.GoogleSheets:
 					return DataEditorSR.FormatDescriptionGoogleSheets;

@@ -121,7 +121,7 @@ namespace Devart.SytaTor
 					formatStrings.Add("CsvOptions", FileFormats.Csv);
 					formatStrings.Add("AccessOptions", FileFormats.Access);
 					formatStrings.Add("ExcelOptions", FileFormats.Excel);
-					formatStrings.Add("Excel2007Options", FileFormats.Xlsx);
+					formatStrings.Add("Excel2007Options", FileFormats.Excel2007);
 					formatStrings.Add("HtmlOptions",FileFormats.Html);
 					formatStrings.Add("OdbcOptions", FileFormats.Odbc);
 					formatStrings.Add("PdfOptions", FileFormats.Pdf);
@@ -152,7 +152,7 @@ namespace Devart.SytaTor
 					return DataEditorSR.FormatDescriptionJson;
 				case FileFormats.Excel:
 					return DataEditorSR.FormatDescriptionExcel;
-				case FileFormats.Xlsx:
+				case FileFormats.Excel2007:
 					return DataEditorSR.FormatDescriptionExcel2007;
 				case FileFormats.Dbf:
 					return DataEditorSR.FormatDescriptionDbf;

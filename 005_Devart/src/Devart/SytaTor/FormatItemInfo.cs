@@ -210,7 +210,7 @@ namespace Devart.SytaTor
                     return ServiceManager.Images.GetImage(4020, ImageSkinColor);
                 case FileFormats.Html:
                     return ServiceManager.Images.GetImage(4004, ImageSkinColor);
-                case FileFormats.Xlsx:
+                case FileFormats.Excel2007:
                     return ServiceManager.Images.GetImage(4011, ImageSkinColor);
                 case FileFormats.Json:
                     return ServiceManager.Images.GetImage(4019, ImageSkinColor);
@@ -251,7 +251,7 @@ namespace Devart.SytaTor
                     return Resources.FileTypesLarge.GoogleSheets_32;
                 case FileFormats.Html:
                     return Resources.FileTypesLarge.Html_32;
-                case FileFormats.Xlsx:
+                case FileFormats.Excel2007:
                     return Resources.FileTypesLarge.Xlsx_32;
                 case FileFormats.Json:
                     return Resources.FileTypesLarge.Json_32;
@@ -305,7 +305,7 @@ namespace Devart.SytaTor
                     return DataExportImportSR.FileFormatPage_rbAccess_Text;
                 case FileFormats.Excel:
                     return DataExportImportSR.FileFormatPage_rbExcel_Text;
-                case FileFormats.Xlsx:
+                case FileFormats.Excel2007:
                     // Xlsx reuses the Excel caption with " 2007" appended to tell it apart from
                     // the older Excel format.
                     return DataExportImportSR.FileFormatPage_rbExcel_Text + " 2007";

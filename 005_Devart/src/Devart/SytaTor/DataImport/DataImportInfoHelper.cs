@@ -95,9 +95,9 @@ namespace Devart.SytaTor.DataImport
 			{
 				case FileFormats.Text:
 					return R.FormatDescriptionText;
-				case FileFormats.CSV:
+				case FileFormats.Csv:
 					return R.FormatDescriptionCsv;
-				case FileFormats.XML:
+				case FileFormats.Xml:
 					return R.FormatDescriptionXml;
 				case FileFormats.Excel:
 					return R.FormatDescriptionExcel;

@@ -22,7 +22,7 @@ namespace Devart.SytaTor.DataImport
         /// </summary>
         public GridPreviewLoader(IDataImport import, int rowsCount)
         {
-            if (import.Format != FileFormats.DbfFile && import.Format != FileFormats.XlsFile)
+            if (import.Format != FileFormats.Dbf && import.Format != FileFormats.Excel)
             {
                 reader = ((Import)import).DataAdapter.GetReader();
             }
@@ -35,7 +35,7 @@ namespace Devart.SytaTor.DataImport
         {
             // JSON, XLS and DBF imports are rejected here because this constructor prepares no
             // reader for them.
-            if (import.Format == FileFormats.JsonFile || import.Format == FileFormats.XlsFile || import.Format == FileFormats.DbfFile)
+            if (import.Format == FileFormats.Json || import.Format == FileFormats.Excel || import.Format == FileFormats.Dbf)
                 throw new InvalidOperationException();
 
             _options = previewOptions;

@@ -57,7 +57,7 @@ namespace Devart.SytaTor.DataImport
 
 		private static readonly Dictionary<FileFormats, ReadRowsDelegate> _formatFactories = new Dictionary<FileFormats, ReadRowsDelegate>()
 			{
-				{ FileFormats.Txt, ColumnTypeInferrer.InferColumns },
+				{ FileFormats.Text, ColumnTypeInferrer.InferColumns },
 				{ FileFormats.Csv, ColumnTypeInferrer.InferColumns },
 				{ FileFormats.Xml, ColumnTypeInferrer.InferColumns },
 				{ FileFormats.Json, ColumnTypeInferrer.InferColumns },
@@ -868,7 +868,7 @@ namespace Devart.SytaTor.DataImport
 		{
 			get
 			{
-				return ((Format == FileFormats.Csv) || (Format == FileFormats.Txt) || (Format == FileFormats.Rb) || (Format == FileFormats.Excel) || (Format == FileFormats.GoogleSheets));
+				return ((Format == FileFormats.Csv) || (Format == FileFormats.Text) || (Format == FileFormats.Excel2007) || (Format == FileFormats.Excel) || (Format == FileFormats.GoogleSheets));
 			}
 		}
 		#endregion
@@ -964,7 +964,7 @@ namespace Devart.SytaTor.DataImport
 
 		internal bool IsTextFormat()
 		{
-			return (Format == FileFormats.Csv) || (Format == FileFormats.Txt);
+			return (Format == FileFormats.Csv) || (Format == FileFormats.Text);
 		}
 
 		private object ReadValue(IDataReader reader, ColumnMapping mapping)
@@ -1060,7 +1060,7 @@ namespace Devart.SytaTor.DataImport
 				DmlColumnInfo info = new DmlColumnInfo(_targMetadata.GetNameConverter().Validate(column.Name, ValidateOptions.Column | ValidateOptions.Quote), column.DataType.Name, column.DataType.Name, null, map.IsKey);
 				// Numeric and binary values from text files are marked as already formatted, so
 				// the strategy uses the source text as it stands.
-				if (Format == FileFormats.Txt || Format == FileFormats.Csv)
+				if (Format == FileFormats.Text || Format == FileFormats.Csv)
 				{
 					if (column.DataType.IsNumeric || column.DataType.IsBinary)
 						info.IsAlreadyFormatted = true;

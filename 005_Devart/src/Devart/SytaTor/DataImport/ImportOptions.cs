@@ -42,7 +42,7 @@ namespace Devart.SytaTor.DataImport
 		{
 			switch (format)
 			{
-				case FileFormats.Txt:
+				case FileFormats.Text:
 					return new TextImportOptions(false);
 				case FileFormats.Csv:
 					TextImportOptions options = new TextImportOptions(true);
@@ -54,11 +54,11 @@ namespace Devart.SytaTor.DataImport
 					return new JsonImportOptions();
 				case FileFormats.Excel:
 					return new ExcelImportOptions();
-				case FileFormats.ExcelOpenXml:
+				case FileFormats.Excel2007:
 					return new ExcelImportOptions { ExcelVersion = ExcelVersion.Xlsx };
 				case FileFormats.GoogleSheets:
 					return new GoogleSheetsImportOptions();
-				case FileFormats.Data:
+				case FileFormats.Odbc:
 					return new DbImportOptions();
 				case FileFormats.Access:
 					return new AccessImportOptions();

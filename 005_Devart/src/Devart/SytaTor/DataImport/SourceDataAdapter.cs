@@ -23,30 +23,30 @@ namespace Devart.SytaTor.DataImport
 		{
 			switch (format)
 			{
-				case FileFormats.TEXT:
-				case FileFormats.TEXTFILE:
+				case FileFormats.Text:
+				case FileFormats.Csv:
 					return new TextImportDataAdapter((TextImportOptions)options);
 
-				case FileFormats.EXCEL:
-				case FileFormats.EXCEL2007:
+				case FileFormats.Excel:
+				case FileFormats.Excel2007:
 					return new ExcelImportDataAdapter((ExcelImportOptions)options);
 
-				case FileFormats.GOOGLESHEET:
+				case FileFormats.GoogleSheets:
 					return new GoogleSheetsDataAdapter((GoogleSheetsImportOptions)options);
 					
-				case FileFormats.ODBC:
+				case FileFormats.Odbc:
 					return new OdbcImportDataAdapter((DbImportOptions)options);
 					
-				case FileFormats.XML:
+				case FileFormats.Xml:
 					return new XmlImportDataAdapter((XmlImportOptions)options);
 					
-				case FileFormats.JSON:
+				case FileFormats.Json:
 					return new JsonImportDataAdapter((JsonImportOptions)options);
 					
-				case FileFormats.DBF:
+				case FileFormats.Dbf:
 					return new DbfImportDataAdapter((DbfImportOptions)options);
 					
-				case FileFormats.OLEDB:
+				case FileFormats.Access:
 					return new OleDbImportDataAdapter((DbImportOptions)options);
 			}
 
@@ -92,22 +92,22 @@ namespace Devart.SytaTor.DataImport
 		{
 			switch (importFormat)
 			{
-				case FileFormats.EXCEL:
-				case FileFormats.EXCEL2007:
+				case FileFormats.Excel:
+				case FileFormats.Excel2007:
 					return new ExcelFileReader((ExcelImportOptions)options);
 
-				case FileFormats.GOOGLESHEET:
+				case FileFormats.GoogleSheets:
 					return ((GoogleSheetsDataAdapter)this.dataAdapter).GetReader((GoogleSheetsImportOptions)options);
 
-				case FileFormats.TEXT:
-				case FileFormats.TEXTFILE:
+				case FileFormats.Text:
+				case FileFormats.Csv:
 					return new TextFileReader((TextImportOptions)options);
 
-				case FileFormats.DBF:
+				case FileFormats.Dbf:
 					return new DbfFileReader((DbfImportOptions)options);
 					
-				case FileFormats.OLEDB:
-				case FileFormats.ODBC:
+				case FileFormats.Access:
+				case FileFormats.Odbc:
 					return this.GetReader();
 
 				default:
@@ -151,7 +151,7 @@ namespace Devart.SytaTor.DataImport
 			this.dataAdapter = Create(this.options.Format, this.options.GetOptionGroup());
 
 			// In editions with limited rows every source except TEXTFILE is capped at 50 reads.
-			if (this.options.Format != FileFormats.TEXTFILE && ServiceManager.Features.IsAvailable("DataImportLimitedRows"))
+			if (this.options.Format != FileFormats.Csv && ServiceManager.Features.IsAvailable("DataImportLimitedRows"))
 				this.dataAdapter.MaxAllowedReadsCount = 50;
 
 			if (this.dataAdapter is OleDbImportDataAdapter)

@@ -176,7 +176,7 @@ namespace Devart.SytaTor.DataImport
 						numericScale.GetValueOrDefault());
 					break;
 				}
-				case FileFormats.OleDb:
+				case FileFormats.Access:
 				{
 					providerTypesMap.SetType(
 						column.DataType,

@@ -144,7 +144,7 @@ namespace Devart.SytaTor.DataImport
 
 			if (type.IsTimeSpan) {
 				// Fixed-width files use the XML duration form. Other formats use TimeSpan.Parse.
-				return ToTimeSpan(value, fileFormat == FileFormats.Fixed);
+				return ToTimeSpan(value, fileFormat == FileFormats.Text);
 			}
 
 			if (type.IsDateTime) {
@@ -156,7 +156,7 @@ namespace Devart.SytaTor.DataImport
 
 			// Hex decoding applies only to Fixed files. Binary text from other formats is passed
 			// on unchanged.
-			if (type.IsBinary && fileFormat == FileFormats.Fixed) {
+			if (type.IsBinary && fileFormat == FileFormats.Text) {
 				try {
 					return MiscUtils.FromHex(value);
 				}
@@ -237,7 +237,7 @@ namespace Devart.SytaTor.DataImport
 			}
 
 			if (targetType.IsTimeSpan) {
-				return ToTimeSpan(data, fileFormat == FileFormats.Fixed);
+				return ToTimeSpan(data, fileFormat == FileFormats.Text);
 			}
 
 			if (targetType.IsDateTime) {
@@ -254,7 +254,7 @@ namespace Devart.SytaTor.DataImport
 				return ToDateTime(data, targetType, actualFormat, providerTypesMap);
 			}
 
-			if (targetType.IsBinary && fileFormat == FileFormats.Fixed) {
+			if (targetType.IsBinary && fileFormat == FileFormats.Text) {
 				try {
 					return MiscUtils.FromHex(data);
 				}

@@ -374,7 +374,7 @@ namespace Devart.SytaTor.Wizards {
         internal override bool CheckFileName {
             set {
                 if (!ShouldCheckFileName() && value && (GetFormatItem() != null)) {
-                    if(GetFormatItem().Format == FileFormats.Access || GetFormatItem().Format == FileFormats.ODBC)
+                    if(GetFormatItem().Format == FileFormats.Access || GetFormatItem().Format == FileFormats.Odbc)
                         ChangeSequence();
                 }
                 base.CheckFileName = value;
@@ -519,7 +519,7 @@ namespace Devart.SytaTor.Wizards {
         /// </summary>
         public override void SaveAsCommandLine()
         {
-            if (Export.ExportFormat == FileFormats.Google || GetFormatItem().Format == FileFormats.Google) {
+            if (Export.ExportFormat == FileFormats.GoogleSheets || GetFormatItem().Format == FileFormats.GoogleSheets) {
                 ServiceManager.Messages.ShowInformation(this.Window, DataExportImportSR.GoogleCmdNotSupported);
                 return;
             }
@@ -563,9 +563,9 @@ namespace Devart.SytaTor.Wizards {
             };
 
             if (!MultipleResults) {
-                if (Export.ExportFormat == FileFormats.SQL)
+                if (Export.ExportFormat == FileFormats.Sql)
                     data.TargetTable = targetTableByUser;
-                else if (Export.ExportFormat == FileFormats.ODBC || Export.ExportFormat == FileFormats.Access)
+                else if (Export.ExportFormat == FileFormats.Odbc || Export.ExportFormat == FileFormats.Access)
                     data.TargetTable = targetTable;
             }
 
@@ -587,7 +587,7 @@ namespace Devart.SytaTor.Wizards {
         {
             defaultOverwritePrompt = true;
 
-            if (Export.ExportFormat == FileFormats.Access || Export.ExportFormat == FileFormats.ODBC)
+            if (Export.ExportFormat == FileFormats.Access || Export.ExportFormat == FileFormats.Odbc)
             {
                 if (Export.ExportFormat == FileFormats.Access)
                     ForcePagesReload(DataExportPageIds.AccessOptionsPageId, DataExportPageIds.ExportTargetTablePageId);
@@ -751,13 +751,13 @@ namespace Devart.SytaTor.Wizards {
             if(export.ExportFormat == FileFormats.Access) {
                 export.GeneralOptions.FileName = FileName;
                 ((DbExportOptionGroup) export.FormatOptions).TargetTableName = targetTable;
-            } else if(export.ExportFormat == FileFormats.ODBC) {
+            } else if(export.ExportFormat == FileFormats.Odbc) {
                 export.GeneralOptions.FileName = targetTable;
                 ((DbExportOptionGroup) export.FormatOptions).TargetTableName = targetTable;
-            } else if(export.ExportFormat == FileFormats.Google) {
+            } else if(export.ExportFormat == FileFormats.GoogleSheets) {
                 export.GeneralOptions.SpreadsheetIdUrl = GetSourceFileName();
             } else {
-                if(Export.ExportFormat == FileFormats.SQL) {
+                if(Export.ExportFormat == FileFormats.Sql) {
                    SaveSqlExportOptions();
                 }
                 export.GeneralOptions.FileName = FileName;
@@ -787,7 +787,7 @@ namespace Devart.SytaTor.Wizards {
         protected override bool CanExecuteNow() {
             if((CurrentPageId == DataExportPageIds.TableSelectPageId && GetFormatItem() == null) ||
                GetFormatItem() != null &&
-               (GetFormatItem().Format == FileFormats.Access || GetFormatItem().Format == FileFormats.ODBC) &&
+               (GetFormatItem().Format == FileFormats.Access || GetFormatItem().Format == FileFormats.Odbc) &&
                !MultipleResults && !IsTableSelectionDone())
                 return false;
             return base.CanExecuteNow();
@@ -837,54 +837,54 @@ namespace Devart.SytaTor.Wizards {
                 if(candidateId == DataExportPageIds.AccessOptionsPageId)
                     return currentFormats == FileFormats.Access;
                 if(candidateId == DataExportPageIds.CSVOptionsPageId)
-                    return currentFormats == FileFormats.CSV;
+                    return currentFormats == FileFormats.Csv;
                 if(candidateId == DataExportPageIds.DBFOptionsPageId)
-                    return currentFormats == FileFormats.DBF;
+                    return currentFormats == FileFormats.Dbf;
                 if(candidateId == DataExportPageIds.ExcelOptionsPageId)
                     return currentFormats == FileFormats.Excel || currentFormats == FileFormats.Excel2007;
                 if(candidateId == DataExportPageIds.GoogleSheetsOptionsPageId)
-                    return currentFormats == FileFormats.Google;
+                    return currentFormats == FileFormats.GoogleSheets;
                 if(candidateId == DataExportPageIds.HtmlOptionsPageId)
-                    return currentFormats == FileFormats.HTML;
+                    return currentFormats == FileFormats.Html;
                 if(candidateId == DataExportPageIds.OdbcOptionsPageId)
-                    return currentFormats == FileFormats.ODBC;
+                    return currentFormats == FileFormats.Odbc;
                 if(candidateId == DataExportPageIds.PDFOptionsPageId)
-                    return currentFormats == FileFormats.PDF;
+                    return currentFormats == FileFormats.Pdf;
                 if(candidateId == DataExportPageIds.RtfOptionsPageId)
-                    return currentFormats == FileFormats.RTF;
+                    return currentFormats == FileFormats.Rtf;
                 if(candidateId == DataExportPageIds.TextOptionsPageId)
                     return currentFormats == FileFormats.Text;
                 if(candidateId == DataExportPageIds.XmlOptionsPageId)
-                    return currentFormats == FileFormats.XML;
+                    return currentFormats == FileFormats.Xml;
                 if(candidateId == DataExportPageIds.OutputOptionsPageId)
-                    return currentFormats == FileFormats.JSON || currentFormats == FileFormats.Text
-                           || currentFormats == FileFormats.CSV || currentFormats == FileFormats.XML;
+                    return currentFormats == FileFormats.Json || currentFormats == FileFormats.Text
+                           || currentFormats == FileFormats.Csv || currentFormats == FileFormats.Xml;
                 if(candidateId == DataExportPageIds.SQLOptionsPageId)
-                    return currentFormats == FileFormats.SQL;
+                    return currentFormats == FileFormats.Sql;
                 if(candidateId == DataExportPageIds.GridPageId) {
                     switch(currentFormats) {
                         case FileFormats.Excel:
                         case FileFormats.Excel2007:
-                        case FileFormats.PDF:
-                        case FileFormats.RTF:
+                        case FileFormats.Pdf:
+                        case FileFormats.Rtf:
                             return true;
                     }
                     return false;
                 }
                 if (candidateId == DataExportPageIds.ExportTargetTablePageId)
-                    return !MultipleResults && (currentFormats == FileFormats.Access || currentFormats == FileFormats.ODBC);
+                    return !MultipleResults && (currentFormats == FileFormats.Access || currentFormats == FileFormats.Odbc);
                 if(candidateId == DataExportPageIds.ExportColumnsPageId)
-                    return !(currentFormats == FileFormats.SQL);
+                    return !(currentFormats == FileFormats.Sql);
                 if (candidateId == DataExportPageIds.SqlExportColumnsPageId)
-                    return currentFormats == FileFormats.SQL;
+                    return currentFormats == FileFormats.Sql;
                 // When exporting from a grid, the source page is skipped for ODBC and for the
                 // formats with output options.
                 if(candidateId == DataExportPageIds.TableSelectPageId)
-                    return !properties.ContainsKey("WizardPropertyGridView") || (currentFormats != FileFormats.ODBC &&
-                        currentFormats != FileFormats.JSON &&
+                    return !properties.ContainsKey("WizardPropertyGridView") || (currentFormats != FileFormats.Odbc &&
+                        currentFormats != FileFormats.Json &&
                         currentFormats != FileFormats.Text &&
-                        currentFormats != FileFormats.CSV &&
-                        currentFormats != FileFormats.XML);
+                        currentFormats != FileFormats.Csv &&
+                        currentFormats != FileFormats.Xml);
                 return true;
             }
             return base.CanShowPage(forward, currentPageId, candidateId);
@@ -971,14 +971,14 @@ namespace Devart.SytaTor.Wizards {
 
             // Access and ODBC have no single output file; the log shows the format name for
             // several tables, otherwise the target table.
-            if (Export.ExportFormat == FileFormats.Access || Export.ExportFormat == FileFormats.ODBC)
+            if (Export.ExportFormat == FileFormats.Access || Export.ExportFormat == FileFormats.Odbc)
                 outputPath = multipleResults ? Export.ExportFormat.ToString() : targetTable;
-            else if (Export.ExportFormat == FileFormats.Google)
+            else if (Export.ExportFormat == FileFormats.GoogleSheets)
                 outputPath = GetSourceFileName();
             else
                 outputPath = FileName;
 
-            if (Export.ExportFormat == FileFormats.SQL)
+            if (Export.ExportFormat == FileFormats.Sql)
                 SaveSqlExportOptions();
 
             // In config-only mode the connection encoding is copied into the SQL options when it
@@ -1079,7 +1079,7 @@ namespace Devart.SytaTor.Wizards {
         /// </summary>
         protected override bool IsWizardValid() {
             if(base.IsWizardValid()) {
-                if(Export.ExportFormat == FileFormats.ODBC || Export.ExportFormat == FileFormats.Google)
+                if(Export.ExportFormat == FileFormats.Odbc || Export.ExportFormat == FileFormats.GoogleSheets)
                     return true;
                 if(Export.ExportFormat == FileFormats.Access) {
                     AccessOptions options = (AccessOptions) Export.FormatOptions;
@@ -1088,7 +1088,7 @@ namespace Devart.SytaTor.Wizards {
                     if(!String.IsNullOrEmpty(options.Path) && File.Exists(options.Path))
                         return true;
                 }
-                if(Export.ExportFormat == FileFormats.SQL) {
+                if(Export.ExportFormat == FileFormats.Sql) {
                     if (GetMappingState() != ColumnLoadMode.None) {
                         string message = DescribeAndRefreshMappings(null);
                         if (!string.IsNullOrEmpty(message))
@@ -1102,7 +1102,7 @@ namespace Devart.SytaTor.Wizards {
                 }
                 string fileName = FileName;
                 bool exportToOneFile = Export.ExportFormat == FileFormats.Access ||
-                                       (Export.ExportFormat == FileFormats.SQL
+                                       (Export.ExportFormat == FileFormats.Sql
                                         && Export.GeneralOptions.ExportToSingleFile && MultipleResults);
                 var tables = DataSource as IList<IDbTable>;
 
@@ -1166,7 +1166,7 @@ namespace Devart.SytaTor.Wizards {
         /// Get flag indicating whether export file(s) can be opened after the end of export.
         /// </summary>
         internal bool SupportsOpenResult() {
-            return Export.ExportFormat != FileFormats.ODBC && Export.ExportFormat != FileFormats.Google;
+            return Export.ExportFormat != FileFormats.Odbc && Export.ExportFormat != FileFormats.GoogleSheets;
         }
 
         internal bool IsExecutionSuccessful() {
@@ -1201,8 +1201,8 @@ namespace Devart.SytaTor.Wizards {
 
         public bool IsOpenExportedFileEnabled {
             get {
-                if(string.IsNullOrEmpty(lastException) && GetFormatItem() != null && GetFormatItem().Format != FileFormats.ODBC
-                   && GetFormatItem().Format != FileFormats.Google && !Aborted
+                if(string.IsNullOrEmpty(lastException) && GetFormatItem() != null && GetFormatItem().Format != FileFormats.Odbc
+                   && GetFormatItem().Format != FileFormats.GoogleSheets && !Aborted
                     && (!MultipleResults || Export.GeneralOptions.ExportToSingleFile))
                     return CanOpenFile;
                 return false;
@@ -1235,7 +1235,7 @@ namespace Devart.SytaTor.Wizards {
                 case "WizardPropertySqlTableName":
                     return GetDefaultTargetTableName();
                 case "WizardPropertyOdbcConnectionString":
-                    if(Export.ExportFormat != FileFormats.ODBC)
+                    if(Export.ExportFormat != FileFormats.Odbc)
                         throw new InvalidOperationException();
                     return ((OdbcOptions) Export.FormatOptions).ConnectionString;
                 case "WizardPropertyForceExportToOneFile":
@@ -1301,7 +1301,7 @@ namespace Devart.SytaTor.Wizards {
                     isConfigOnly = true;
                     // The SQL-file property switches the wizard to config-only SQL export, which
                     // runs synchronously and has no wizard UI.
-                    FormatItem = new FileFormatItem(new TemplateInfo(FileFormats.SQL, false, false, string.Empty), 0);
+                    FormatItem = new FileFormatItem(new TemplateInfo(FileFormats.Sql, false, false, string.Empty), 0);
                     break;
                 case "WizardPropertySqlTableName":
                     SetTargetTable((string) value, false);
@@ -1316,7 +1316,7 @@ namespace Devart.SytaTor.Wizards {
                     includeDbName = (bool) value;
                     break;
                 case "WizardPropertyOdbcConnectionString":
-                    if(Export.ExportFormat != FileFormats.ODBC)
+                    if(Export.ExportFormat != FileFormats.Odbc)
                         throw new InvalidOperationException();
                     OdbcOptions odbcOptions = (OdbcOptions) Export.FormatOptions;
                     string str = (string) value;
@@ -1369,7 +1369,7 @@ namespace Devart.SytaTor.Wizards {
         /// checks can ask for defaults.
         /// </summary>
         internal void ApplyCustomColumnMapping() {
-            if (Export.ExportFormat != FileFormats.SQL || MultipleResults || GetSelectedTable() == null || Export.Mappings.Count != 1)
+            if (Export.ExportFormat != FileFormats.Sql || MultipleResults || GetSelectedTable() == null || Export.Mappings.Count != 1)
                 return;
 
             DataExportTableMap map = Export.Mappings[0];
@@ -1440,7 +1440,7 @@ namespace Devart.SytaTor.Wizards {
             // SQL results open in a text editor when the wizard is modal, otherwise in the shell's
             // own editor with the export encoding. If that fails they fall back to the shell
             // association.
-            if (Export.ExportFormat == FileFormats.SQL) {
+            if (Export.ExportFormat == FileFormats.Sql) {
                 if (IsModal) {
                     if (OpenInTextEditor(filename))
                         return;
@@ -1472,7 +1472,7 @@ namespace Devart.SytaTor.Wizards {
         /// table.
         /// </summary>
         private bool OptionsPageValidate() {
-            if (Export.ExportFormat == FileFormats.CSV) {
+            if (Export.ExportFormat == FileFormats.Csv) {
                 if (((CsvOptions) Export.FormatOptions).ColumnSeparator == 0) {
                     ServiceManager.Messages.ShowWarning((IWin32Window) null, DbErrorsRes.ColumnSeparatorNotSpecified);
                     return false;
@@ -1492,7 +1492,7 @@ namespace Devart.SytaTor.Wizards {
                         options.Path = path;
                     return !needsPathValidation;
                 }
-            } else if (Export.ExportFormat == FileFormats.ODBC) {
+            } else if (Export.ExportFormat == FileFormats.Odbc) {
                 OdbcOptions options = (OdbcOptions) Export.FormatOptions;
                 if (string.IsNullOrEmpty(options.ConnectionString)) {
                     ServiceManager.Messages.ShowWarning(Window, ErrorsRes.EmptyConnectionString);
@@ -1500,7 +1500,7 @@ namespace Devart.SytaTor.Wizards {
                 }
                 GetProviderAdapter().ConnectionString = options.ConnectionString;
                 GetProviderAdapter().Connect();
-            } else if (Export.ExportFormat == FileFormats.SQL) {
+            } else if (Export.ExportFormat == FileFormats.Sql) {
                 if (!MultipleResults && GetSelectedTable() == null) {
                     if (string.IsNullOrEmpty(GetDefaultTargetTableName()))
                         throw new MessageException(DbErrorsRes.EmptyTableName);
@@ -1538,7 +1538,7 @@ namespace Devart.SytaTor.Wizards {
                         }
                     }
                 }
-            } else if (Export.ExportFormat == FileFormats.Google && ((SheetsExportOptions) Export.FormatOptions).SheetId < 0) {
+            } else if (Export.ExportFormat == FileFormats.GoogleSheets && ((SheetsExportOptions) Export.FormatOptions).SheetId < 0) {
                 ServiceManager.Messages.ShowWarning(Window, DataExportImportSR.ErrorNoGoogleSheetToExport);
                 return false;
             }
@@ -1596,20 +1596,20 @@ namespace Devart.SytaTor.Wizards {
                             FileName = export.GeneralOptions.FileName;
                             targetTable = ((DbExportOptionGroup) export.FormatOptions).TargetTableName;
                         }
-                        else if (export.ExportFormat == FileFormats.ODBC)
+                        else if (export.ExportFormat == FileFormats.Odbc)
                         {
                             // The first assignment is overwritten at once; the table name from the
                             // format options wins.
                             targetTable = export.GeneralOptions.FileName;
                             targetTable = ((DbExportOptionGroup) export.FormatOptions).TargetTableName;
                         }
-                        else if (export.ExportFormat == FileFormats.Google)
+                        else if (export.ExportFormat == FileFormats.GoogleSheets)
                         {
                             SetSourceFileName(export.GeneralOptions.SpreadsheetIdUrl);
                         }
                         else
                         {
-                            if (Export.ExportFormat == FileFormats.SQL)
+                            if (Export.ExportFormat == FileFormats.Sql)
                             {
                                 SetTargetTable(((SqlExportOptionGroup)Export.FormatOptions).TargetTableName, true);
                                 modifiedByUser = false;
@@ -1697,11 +1697,11 @@ namespace Devart.SytaTor.Wizards {
         private bool ValidateFileWriteAccess() {
             if(ShouldCheckFileName()) {
                 try {
-                    if(Export.ExportFormat == FileFormats.ODBC) {
+                    if(Export.ExportFormat == FileFormats.Odbc) {
                         return true;
                     }
 
-                    if(GetFormatItem().Format == FileFormats.Google) {
+                    if(GetFormatItem().Format == FileFormats.GoogleSheets) {
                         SheetsExportOptions sheetsOptions = (SheetsExportOptions) Export.FormatOptions;
                         try {
                             string id;
@@ -1787,7 +1787,7 @@ namespace Devart.SytaTor.Wizards {
         private bool CheckTargetTable() {
             bool flag = false;
             if(!MultipleResults) {
-                if(Export.ExportFormat == FileFormats.SQL) {
+                if(Export.ExportFormat == FileFormats.Sql) {
                     flag = string.IsNullOrEmpty(targetTableByUser);
                 } else {
                     flag = string.IsNullOrEmpty(targetTable);
@@ -1861,7 +1861,7 @@ namespace Devart.SytaTor.Wizards {
                 }
             }
 
-            if (Export.ExportFormat == FileFormats.SQL)
+            if (Export.ExportFormat == FileFormats.Sql)
             {
                 SqlExportOptionGroup exportOptions = (SqlExportOptionGroup) Export.FormatOptions;
                 if (exportOptions.ExportType == DmlType.Update || exportOptions.ExportType == DmlType.Merge || exportOptions.ExportType == DmlType.Delete)
@@ -1983,7 +1983,7 @@ namespace Devart.SytaTor.Wizards {
                     columnCount++;
                     alias = columnMap.ExportColumnName;
                     if(string.IsNullOrEmpty(alias)) {
-                        if(Export.ExportFormat == FileFormats.SQL)
+                        if(Export.ExportFormat == FileFormats.Sql)
                             return string.Format(CultureInfo.InvariantCulture, DbErrorsRes.DestinationColumnIsNotSpecified, columnMap.SourceColumnName);
                         return string.Format(CultureInfo.InvariantCulture, DbErrorsRes.AliasIsNotSpecified, columnMap.SourceColumnName);
                     }
@@ -2011,8 +2011,8 @@ namespace Devart.SytaTor.Wizards {
             FileFormats format = Export.ExportFormat;
             if(format == FileFormats.Excel ||
                format == FileFormats.Excel2007 ||
-               format == FileFormats.PDF ||
-               format == FileFormats.RTF) {
+               format == FileFormats.Pdf ||
+               format == FileFormats.Rtf) {
                 if(GetValidationMessage().Length > 0) {
                     ServiceManager.Messages.ShowWarning(Window, GetValidationMessage());
                 }
@@ -2060,7 +2060,7 @@ namespace Devart.SytaTor.Wizards {
                 return false;
             }
 
-            if(selectedCount > 1 && GetFormatItem().Format == FileFormats.Google) {
+            if(selectedCount > 1 && GetFormatItem().Format == FileFormats.GoogleSheets) {
                 ServiceManager.Messages.ShowWarning(Window, DataExportImportSR.GoogleSpreadsheetsExportTooManySources);
                 return false;
             }
@@ -2114,7 +2114,7 @@ namespace Devart.SytaTor.Wizards {
 
         private void FilterRowsCount()
         {
-            if (GetFormatItem().Format != FileFormats.CSV && LimitedRows && exportCount > 50) 
+            if (GetFormatItem().Format != FileFormats.Csv && LimitedRows && exportCount > 50) 
                 exportCount = 50;
         }
 
@@ -2196,30 +2196,30 @@ namespace Devart.SytaTor.Wizards {
             switch(format) {
                 case FileFormats.Access:
                     return "Access";
-                case FileFormats.CSV:
+                case FileFormats.Csv:
                     return "CSV";
-                case FileFormats.DBF:
+                case FileFormats.Dbf:
                     return "DBF";
                 case FileFormats.Excel:
                 case FileFormats.Excel2007:
                     return "Excel";
-                case FileFormats.HTML:
+                case FileFormats.Html:
                     return "HTML";
-                case FileFormats.ODBC:
+                case FileFormats.Odbc:
                     return "ODBC";
-                case FileFormats.PDF:
+                case FileFormats.Pdf:
                     return "PDF";
-                case FileFormats.RTF:
+                case FileFormats.Rtf:
                     return "RTF";
                 case FileFormats.Text:
                     return "Text";
-                case FileFormats.JSON:
+                case FileFormats.Json:
                     return "JSON";
-                case FileFormats.XML:
+                case FileFormats.Xml:
                     return "XML";
-                case FileFormats.SQL:
+                case FileFormats.Sql:
                     return "SQL";
-                case FileFormats.Google:
+                case FileFormats.GoogleSheets:
                     return "Google Spreadsheets";
                 default:
                     return string.Empty;
@@ -2232,7 +2232,7 @@ namespace Devart.SytaTor.Wizards {
         /// </summary>
         internal void OpenExportResult(bool openFile)
         {
-            if (this.lastException == null && Export.ExportFormat != FileFormats.ODBC)
+            if (this.lastException == null && Export.ExportFormat != FileFormats.Odbc)
             {
                 IExportOutputOptions exportOutputOptions = Export.FormatOptions as IExportOutputOptions;
                 string parent;
@@ -2394,7 +2394,7 @@ namespace Devart.SytaTor.Wizards {
             // In the limited-rows mode every format except CSV stops at 50 rows; the same cap is
             // applied to exportCount in FilterRowsCount so the percentage stays consistent with
             // the cut-off.
-            if (GetFormatItem().Format != FileFormats.CSV && LimitedRows && counter >= 50)
+            if (GetFormatItem().Format != FileFormats.Csv && LimitedRows && counter >= 50)
                 Export.Cancel();
 
             // timeGetTime returns milliseconds as an unsigned value; the difference is the time

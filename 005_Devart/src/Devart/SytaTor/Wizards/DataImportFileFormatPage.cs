@@ -58,7 +58,7 @@ namespace Devart.SytaTor.Wizards
 
 				// For Google Sheets, the ID/URL box alone decides. This overrides the result of
 				// the file name check.
-				if (canContinue && (SelectedFormatItemInfo.Format == FileFormats.GoogleSpreadsheet))
+				if (canContinue && (SelectedFormatItemInfo.Format == FileFormats.GoogleSheets))
 				{
 					return !string.IsNullOrEmpty(edGoogleSpreadsheetsUrl.Text);
 				}
@@ -74,7 +74,7 @@ namespace Devart.SytaTor.Wizards
 		/// </summary>
 		public async override Task BeforeLeavePageAsync(System.Threading.CancellationToken cancellationToken)
 		{
-            if (dataWizard.FormatItem.Format == FileFormats.GoogleSpreadsheet)
+            if (dataWizard.FormatItem.Format == FileFormats.GoogleSheets)
             {
                 // Assumes the adapter for this format always returns a GoogleSheetsReader; any
                 // other reader type throws here.
@@ -101,7 +101,7 @@ namespace Devart.SytaTor.Wizards
 
 			// A Google Sheets import keeps only the ID/URL. It writes no folder and no recent-file
 			// entry, and it leaves CheckFileName unchanged.
-			if (dataWizard.FormatItem.Format == FileFormats.GoogleSpreadsheet)
+			if (dataWizard.FormatItem.Format == FileFormats.GoogleSheets)
 			{
 				dataWizard.SpreadsheetIdUrl = edGoogleSpreadsheetsUrl.Text;
 				return;
@@ -183,13 +183,13 @@ namespace Devart.SytaTor.Wizards
 						}
 					}
 
-					if (formatItemInfo.Format == FileFormats.GoogleSpreadsheet)
+					if (formatItemInfo.Format == FileFormats.GoogleSheets)
 					{
                         edGoogleSpreadsheetsUrl.EditValue = ((GoogleSheetsImportOptions)((DataImportWizard)dataWizard).DataImport.Options).SpreadsheetUrl ?? string.Empty;
 					}
 				}
 
-                edGoogleSpreadsheetsUrl.Visible = lbGoogleSpreadsheetsUrl.Visible = formatItemInfo.Format == FileFormats.GoogleSpreadsheet;
+                edGoogleSpreadsheetsUrl.Visible = lbGoogleSpreadsheetsUrl.Visible = formatItemInfo.Format == FileFormats.GoogleSheets;
 			}
 			else
 			{
@@ -264,7 +264,7 @@ namespace Devart.SytaTor.Wizards
 			string fileName = cbFileName.Text;
 			// Folder browsing is used only for several results that are not forced into one file.
 			// Link formats always browse for a file.
-			bool browseFolder = dataWizard.FormatItem.Format != FileFormats.Link &&
+			bool browseFolder = dataWizard.FormatItem.Format != FileFormats.GoogleSheets &&
 								dataWizard.MultipleResults &&
 								!(bool)dataWizard.GetProperty("WizardPropertyForceExportToOneFile");
 
@@ -278,7 +278,7 @@ namespace Devart.SytaTor.Wizards
 				// appear more than once in the dropdown.
 				int i = cbFileName.Properties.Items.Add(fileName);
 				cbFileName.SelectedIndex = i;
-				if (dataWizard.FormatItem.Format == FileFormats.Csv || dataWizard.FormatItem.Format == FileFormats.Txt)
+				if (dataWizard.FormatItem.Format == FileFormats.Csv || dataWizard.FormatItem.Format == FileFormats.Text)
 				{
 					// Choosing a CSV or TXT file through the dialog turns off the rename check.
 					// Setting Text above has already fired TextChanged, so this assignment must

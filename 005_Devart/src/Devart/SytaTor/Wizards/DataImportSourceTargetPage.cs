@@ -81,7 +81,7 @@ namespace Devart.SytaTor.Wizards {
 			}
 
 			FileFormats fileFormat = wizard.DataImport.Format;
-			if (fileFormat == FileFormats.ODBC || fileFormat == FileFormats.DBF) {
+			if (fileFormat == FileFormats.Odbc || fileFormat == FileFormats.Dbf) {
 				DbImportOptions dbOptions = (DbImportOptions)wizard.DataImport.Options;
 				dbOptions.SourceTableName = tableName;
 				// The source is only reported as changed when the query text really differs, so
@@ -118,7 +118,7 @@ namespace Devart.SytaTor.Wizards {
 			base.LoadStateInternal(reload);
 			if (reload) {
 				FileFormats fileFormat = wizard.DataImport.Format;
-				exportToDbTargetSelected = fileFormat == FileFormats.DBF || fileFormat == FileFormats.ODBC;
+				exportToDbTargetSelected = fileFormat == FileFormats.Dbf || fileFormat == FileFormats.Odbc;
 				selectionChanged = false;
 
 				bool isDbTarget = false;
@@ -249,7 +249,7 @@ namespace Devart.SytaTor.Wizards {
 		}
 
 		private void SetFolderName() {
-			if (wizard.DataImport.Format == FileFormats.ODBC || wizard.DataImport.Format == FileFormats.DBF) {
+			if (wizard.DataImport.Format == FileFormats.Odbc || wizard.DataImport.Format == FileFormats.Dbf) {
 				if (lbxSource.SelectedItems.Count > 0) {
 					dbDestination.SetProperty(DestinationProperty.TableName, ((ImageListBoxItem)lbxSource.SelectedItems[0]).Text);
 					return;
@@ -432,7 +432,7 @@ namespace Devart.SytaTor.Wizards {
 			catch (Devart.Shell.ExpectedException ex)
 			{
 				int dialogResult = 0;
-				string messageText = wizard.DataImport.Format == FileFormats.ODBC ? string.Format(CultureInfo.CurrentCulture, DataExportImportSR.OdbcDriverError, ex.Message)
+				string messageText = wizard.DataImport.Format == FileFormats.Odbc ? string.Format(CultureInfo.CurrentCulture, DataExportImportSR.OdbcDriverError, ex.Message)
 					: ex.Message;
 				// The message box is shown on the UI thread while this worker thread waits for the
 				// choice. Button 0 (Abort) cancels quietly; any other choice rethrows wrapped, so

@@ -257,7 +257,7 @@ namespace Devart.SytaTor.Wizards {
           return "xml";
         case FileFormats.Html:
           return "html";
-        case FileFormats.RichText:
+        case FileFormats.Rtf:
           return "rtf";
         case FileFormats.Pdf:
           return "pdf";
@@ -299,7 +299,7 @@ namespace Devart.SytaTor.Wizards {
           return GlossaryRes.HtmlFileFilter;
         case FileFormats.Pdf:
           return GlossaryRes.PdfFileFilter; 
-        case FileFormats.RichText:
+        case FileFormats.Rtf:
           return GlossaryRes.RichTextFileFilter;
         case FileFormats.Sql:
           return DbStringsRes.SqlFileFilter;

@@ -276,7 +276,7 @@ namespace Devart.SytaTor.Wizards
     [MethodImpl(MethodImplOptions.NoInlining)]
     private bool IsExcel2007()
     {
-      return DataImport.Format == FileFormats.Xlsx;
+      return DataImport.Format == FileFormats.Excel2007;
     }
 
     private IDataImport DataImport
@@ -524,7 +524,7 @@ namespace Devart.SytaTor.Wizards
         SheetName = tcSheets.SelectedTabPage.Text, 
         AutoDetectRange = false,
         ConsiderEmptyAsNull = chkBlankAsNull.Checked,
-        ExcelVersion = DataImport.Format == FileFormats.Xlsx ? ExcelVersion.Excel2007 : ExcelVersion.Excel97To2003,
+        ExcelVersion = DataImport.Format == FileFormats.Excel2007 ? ExcelVersion.Excel2007 : ExcelVersion.Excel97To2003,
       }, DataImport, -1);
 
       if (IsExcel2007())
@@ -576,7 +576,7 @@ namespace Devart.SytaTor.Wizards
       var options = (ExcelImportOptions) DataImport.Options;
       try
       {
-        if (DataImport.Format == FileFormats.Xlsx)
+        if (DataImport.Format == FileFormats.Excel2007)
         {
           return Excel2007Reader.Create(options.FileName);
         }

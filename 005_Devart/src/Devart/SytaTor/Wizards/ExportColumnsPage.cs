@@ -366,7 +366,7 @@ namespace Devart.SytaTor.Wizards
       {
         FileFormats fileFormat = wizardContext.Export.ExportFormat;
         return fileFormat != FileFormats.Dbf && fileFormat != FileFormats.Excel2007 &&
-          fileFormat != FileFormats.Excel2016 && fileFormat != FileFormats.Parquet;
+          fileFormat != FileFormats.Excel && fileFormat != FileFormats.Access;
       }
     }
 
@@ -461,7 +461,7 @@ namespace Devart.SytaTor.Wizards
       DataExport.Export exp = wizardContext.Export;
       // The FormatHexString value shows as "Binary" for these formats and as "HexString"
       // otherwise. The stored value does not change.
-      if (exp.ExportFormat == FileFormats.Excel2007 || exp.ExportFormat == FileFormats.Excel2016 || exp.ExportFormat == FileFormats.Parquet)
+      if (exp.ExportFormat == FileFormats.Excel2007 || exp.ExportFormat == FileFormats.Excel || exp.ExportFormat == FileFormats.Access)
         unicode = "Binary";
       else
         unicode = "HexString";
@@ -510,7 +510,7 @@ namespace Devart.SytaTor.Wizards
       FileFormats fileFormat = wizardContext.Export.ExportFormat;
       // The Insert formats always show every format field, and the encoding selector when a hex
       // column exists.
-      if (fileFormat == FileFormats.InsertText || fileFormat == FileFormats.InsertFile)
+      if (fileFormat == FileFormats.Sql || fileFormat == FileFormats.Sql)
       {
         UpdateL1L2();
         return;
@@ -518,10 +518,10 @@ namespace Devart.SytaTor.Wizards
 
       // True for every format except Parquet, Excel and Insert. Only these formats show the
       // number, date and null-text fields.
-      bool isDBFsv = !(fileFormat == FileFormats.Parquet || fileFormat == FileFormats.InsertText || fileFormat == FileFormats.InsertFile ||
-        fileFormat == FileFormats.Excel2016 || fileFormat == FileFormats.Excel2007);
-      bool isHeaderVisible = fileFormat == FileFormats.Excel2007 || fileFormat == FileFormats.Excel2016 ||
-                             fileFormat == FileFormats.Parquet;
+      bool isDBFsv = !(fileFormat == FileFormats.Access || fileFormat == FileFormats.Sql || fileFormat == FileFormats.Sql ||
+        fileFormat == FileFormats.Excel || fileFormat == FileFormats.Excel2007);
+      bool isHeaderVisible = fileFormat == FileFormats.Excel2007 || fileFormat == FileFormats.Excel ||
+                             fileFormat == FileFormats.Access;
       if (isDBFsv)
         tabControl.SelectedTabPageIndex = 0;
 
@@ -1170,7 +1170,7 @@ namespace Devart.SytaTor.Wizards
       {
         FileFormats fileFormat = wizardContext.Export.ExportFormat;
         bool isDBFFormat = (fileFormat != FileFormats.Dbf)
-          && (fileFormat != FileFormats.Parquet);
+          && (fileFormat != FileFormats.Access);
         // For Dbf and Parquet, the DataType editor opens only for binary columns.
         e.Cancel |= !isDBFFormat && !IsBinaryColumn;
       }

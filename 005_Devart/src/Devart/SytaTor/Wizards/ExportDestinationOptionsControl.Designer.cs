@@ -96,7 +96,7 @@ namespace Devart.SytaTor.Wizards
                 m_wizard.CheckFileName = fCheckFileName;
                 SaveMruItems();
             }
-            if (m_wizard.FormatItem.Format == FileFormats.GoogleSpreadsheet)
+            if (m_wizard.FormatItem.Format == FileFormats.GoogleSheets)
                 m_wizard.SpreadsheetIdUrl = this.edGoogleSpreadsheetId.Text;
         }
 
@@ -199,7 +199,7 @@ namespace Devart.SytaTor.Wizards
 			bool show = false;
 			if (formatItem != null)
 			{
-				lbGoogleSpreadsheetId.Visible = edGoogleSpreadsheetId.Visible = formatItem.Format == FileFormats.GoogleSpreadsheet;
+				lbGoogleSpreadsheetId.Visible = edGoogleSpreadsheetId.Visible = formatItem.Format == FileFormats.GoogleSheets;
 				if (formatItem.ResourceTitle == null)
 				{
 					lbFileName.Visible = show = gcFileName.Visible = Visible = formatItem.ShowFileName;
@@ -207,7 +207,7 @@ namespace Devart.SytaTor.Wizards
 				else
 				{
 					lbFileName.Visible = gcFileName.Visible = false;
-					Visible = formatItem.Format == FileFormats.GoogleSpreadsheet;
+					Visible = formatItem.Format == FileFormats.GoogleSheets;
 				}
 			}
 			else
@@ -224,9 +224,9 @@ namespace Devart.SytaTor.Wizards
 
 			if (formatItem != null)
 			{
-				chkSingleFile.Enabled = (formatItem.Format == FileFormats.Excel_07Formula) && (m_nExportCount > 1);
+				chkSingleFile.Enabled = (formatItem.Format == FileFormats.Sql) && (m_nExportCount > 1);
 				if (show)
-					show = (formatItem.Format == FileFormats.Excel_07Formula);
+					show = (formatItem.Format == FileFormats.Sql);
 			}
 
 			if (gcFileName.Visible)
@@ -237,14 +237,14 @@ namespace Devart.SytaTor.Wizards
 					chkSingleFile.Checked = m_wizard.Export.GeneralOptions.ExportToSingleFile;
 					if (!chkSingleFile.Checked)
 						if (m_nExportCount > 1)
-							if (formatItem == null || formatItem.Format !=FileFormats.DIFF)
+							if (formatItem == null || formatItem.Format !=FileFormats.Access)
 								lbFileName.Text = DataExportImportSR.FileFormatPage_FolderNameText;
 					return; // we have it predefined in FileFormatPage combo
 				}
 				string txt = DataExportImportRes.ExportDestinationOptionsControl_lbFileName_Text; 
 				if (!this.chkSingleFile.Checked)
 					if (m_nExportCount > 1)
-						if (formatItem == null || formatItem.Format != FileFormats.DIFF)
+						if (formatItem == null || formatItem.Format != FileFormats.Access)
 							txt = DataExportImportSR.FileFormatPage_FolderNameText;
 				if (!lbFileName.Text.Equals(txt))
 					lbFileName.Text = txt;
@@ -257,7 +257,7 @@ namespace Devart.SytaTor.Wizards
 				m_wizard.SetProperty("WizardPropertyForceExportToOneFile", this.chkSingleFile.Checked);
 				Unlock();
 			}
-			if (formatItem != null && formatItem.Format == FileFormats.GoogleSpreadsheet && !string.IsNullOrEmpty(m_wizard.Export.GeneralOptions.SpreadsheetIdUrl))
+			if (formatItem != null && formatItem.Format == FileFormats.GoogleSheets && !string.IsNullOrEmpty(m_wizard.Export.GeneralOptions.SpreadsheetIdUrl))
 				this.edGoogleSpreadsheetId.Text = m_wizard.Export.GeneralOptions.SpreadsheetIdUrl;
 
 			fCheckFileName = true;
@@ -271,9 +271,9 @@ namespace Devart.SytaTor.Wizards
 				FormatItemInfo formatItem = m_wizard.FormatItem;
 				if (m_nExportCount > 1)
 				{
-					if (formatItem.Format == FileFormats.DIFF)
+					if (formatItem.Format == FileFormats.Access)
 						return false;
-					if (formatItem.Format == FileFormats.Excel_07Formula && this.chkSingleFile.Checked)
+					if (formatItem.Format == FileFormats.Sql && this.chkSingleFile.Checked)
 						return false;
 					return true;
 				}
@@ -296,16 +296,16 @@ namespace Devart.SytaTor.Wizards
 			if (tableCount > 1)
 			{
 				bool? hasExtension;
-				if (formatItem.Format == FileFormats.DIFF)
+				if (formatItem.Format == FileFormats.Access)
 				{
 					hasExtension = SytaTorUtils.HasExtension(gcFileName.Text);
 					if (hasExtension.GetValueOrDefault() == true & hasExtension.HasValue)
-						IndicateChange(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(gcFileName.Text), tableOwner + "." + DataWizard.GetExtension(FileFormats.DIFF)));
+						IndicateChange(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(gcFileName.Text), tableOwner + "." + DataWizard.GetExtension(FileFormats.Access)));
 					else if (hasExtension.GetValueOrDefault() == false & hasExtension.HasValue)
 						// specified filename contains path
-						IndicateChange(System.IO.Path.Combine(gcFileName.Text, tableOwner + "." + DataWizard.GetExtension(FileFormats.DIFF)));
+						IndicateChange(System.IO.Path.Combine(gcFileName.Text, tableOwner + "." + DataWizard.GetExtension(FileFormats.Access)));
 				}
-				else if (formatItem.Format == FileFormats.Excel_07Formula && this.chkSingleFile.Checked)
+				else if (formatItem.Format == FileFormats.Sql && this.chkSingleFile.Checked)
 				{
 					hasExtension = SytaTorUtils.HasExtension(gcFileName.Text);
 					if (hasExtension.GetValueOrDefault() == false & hasExtension.HasValue) // specified filename contains path or empty path
@@ -501,14 +501,14 @@ namespace Devart.SytaTor.Wizards
 		private void gcFileName_ButtonPressed(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
 		{
 			string filename = gcFileName.Text;
-			bool folderMask = m_wizard.FormatItem.Format != FileFormats.DIFF && m_wizard.MultipleResults && !(bool)m_wizard.GetProperty("WizardPropertyForceExportToOneFile");
+			bool folderMask = m_wizard.FormatItem.Format != FileFormats.Access && m_wizard.MultipleResults && !(bool)m_wizard.GetProperty("WizardPropertyForceExportToOneFile");
             if (folderMask ? m_wizard.BrowseFolder(ref filename) : m_wizard.BrowseFile(ref filename, dirExportFolder))
 			{
 				gcFileName.Text = folderMask ? (filename + "\\") : filename;
 				dirExportFolder = folderMask ? filename : FileFormatPage.GetDirectoryName(filename);
 				int index = gcFileName.Properties.Items.Add(filename);
 				gcFileName.SelectedIndex = index;
-				if (m_wizard.FormatItem.Format == FileFormats.eSQL || m_wizard.FormatItem.Format == FileFormats.SQL)
+				if (m_wizard.FormatItem.Format == FileFormats.Sql || m_wizard.FormatItem.Format == FileFormats.Sql)
 					this.fCheckFileName = false;
 			}
 		}

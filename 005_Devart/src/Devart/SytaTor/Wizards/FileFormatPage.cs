@@ -392,7 +392,7 @@ namespace Devart.SytaTor.Wizards
 			{
                 // The row limit warning shows only in the limited edition, and only while the
                 // selected format is not MSAccess.
-                this.lbExpressLimitation.Visible = itemInfo != null && itemInfo.Format != FileFormats.MSAccess;
+                this.lbExpressLimitation.Visible = itemInfo != null && itemInfo.Format != FileFormats.Access;
 			}
 		}
 		#endregion

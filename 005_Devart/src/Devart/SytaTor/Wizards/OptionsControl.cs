@@ -257,7 +257,7 @@ namespace Devart.SytaTor.Wizards
 			IOptionsView ofCtrl = null;
 			switch (type)
 			{
-				case FileFormats.CSV:
+				case FileFormats.Csv:
 					{
 						ofCtrl = new CsvOptionsControl(DataImport);
 						((Control)ofCtrl).Name = "csvOptions";
@@ -269,8 +269,8 @@ namespace Devart.SytaTor.Wizards
 						((Control)ofCtrl).Name = "textOptions";
 					}
 					break;
-				case FileFormats.XLS:
-				case FileFormats.XLSX:
+				case FileFormats.Excel:
+				case FileFormats.Excel2007:
 					{
 						ofCtrl = new ExcelOptionsControl(DataImport);
 						((Control)ofCtrl).Name = "excelOptions";
@@ -282,19 +282,19 @@ namespace Devart.SytaTor.Wizards
 						((Control)ofCtrl).Name = "googleSheetsOptions";
 					}
 					break;
-				case FileFormats.DBF:
+				case FileFormats.Dbf:
 					{
 						ofCtrl = new DbfOptionsControl(DataImport);
 						((Control)ofCtrl).Name = "dbfOptions";
 					}
 					break;
-				case FileFormats.XML:
+				case FileFormats.Xml:
 					{
 						ofCtrl = new XmlOptionsControl(DataImport);
 						((Control)ofCtrl).Name = "xmlOptions";
 					}
 					break;
-				case FileFormats.JSON:
+				case FileFormats.Json:
 					{
 						ofCtrl = new JsonOptionsControl(DataImport);
 						((Control)ofCtrl).Name = "jsonOptions";

@@ -59,7 +59,7 @@ namespace Devart.SytaTor.Wizards
                 {
                     // The Google format bypasses the options check. Its target is validated when
                     // leaving the page instead.
-                    retVal &= this.destinationOptionsControl.CanContinue || _wizard.FormatItem.Format == FileFormats.Google;
+                    retVal &= this.destinationOptionsControl.CanContinue || _wizard.FormatItem.Format == FileFormats.GoogleSheets;
                 }
 
                 return retVal;
@@ -71,7 +71,7 @@ namespace Devart.SytaTor.Wizards
             // For the Google format, fetching the spreadsheet info replaces the base leave logic.
             // Any exception it throws, including cancellation, propagates and keeps the wizard on
             // this page.
-            if (_wizard.FormatItem.Format == FileFormats.Google)
+            if (_wizard.FormatItem.Format == FileFormats.GoogleSheets)
             {
                 var info = await _wizard.GoogleAdapter.GetSpreadsheetInfoAsync(cancellationToken);
             }

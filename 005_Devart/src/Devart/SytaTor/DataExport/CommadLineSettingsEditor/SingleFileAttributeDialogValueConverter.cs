@@ -19,15 +19,15 @@ namespace Devart.SytaTor.DataExport.CommadLineSettingsEditor
 			var filters = new List<string>()
 				{
 					DataWizard.GetFilterForType(FileFormats.Csv),
-					DataWizard.GetFilterForType(FileFormats.Excel2003),
+					DataWizard.GetFilterForType(FileFormats.Excel),
 					DataWizard.GetFilterForType(FileFormats.Excel2007),
 					DataWizard.GetFilterForType(FileFormats.Html),
 					DataWizard.GetFilterForType(FileFormats.Text),
 					DataWizard.GetFilterForType(FileFormats.Xml),
 					DataWizard.GetFilterForType(FileFormats.Json),
 					DataWizard.GetFilterForType(FileFormats.Pdf),
-					DataWizard.GetFilterForType(FileFormats.Xhtml),
-					DataWizard.GetFilterForType(FileFormats.NativeXml),
+					DataWizard.GetFilterForType(FileFormats.Rtf),
+					DataWizard.GetFilterForType(FileFormats.Sql),
 				};
 			// Filter entries are joined with "|", the separator the standard Windows Forms file
 			// dialogs expect.

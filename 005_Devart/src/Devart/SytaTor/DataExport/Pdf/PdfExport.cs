@@ -7,7 +7,7 @@ namespace Devart.SytaTor.DataExport.Pdf
 {
 	public class PdfExport : ExportBase<PdfOptions>
 	{
-		private PdfDocumentWriter documentWriter;
+		private PdfDocument documentWriter;
 
 		private int rowIndex;
 
@@ -64,9 +64,9 @@ namespace Devart.SytaTor.DataExport.Pdf
 			{
 				// The writer is closed if setup fails here, because EndExport might not run to
 				// close it.
-				this.documentWriter = new PdfDocumentWriter(this.writer, base.Options, this, base.CultureInfo);
+				this.documentWriter = new PdfDocument(this.writer, base.Options, this, base.CultureInfo);
 				this.AddFonts();
-				this.documentWriter.StartFirstPage();
+				this.documentWriter.AddPage();
 			}
 			catch
 			{
@@ -79,7 +79,7 @@ namespace Devart.SytaTor.DataExport.Pdf
 		{
 			if (this.documentWriter != null)
 			{
-				this.documentWriter.FinishDocument();
+				this.documentWriter.EndDocument();
 			}
 			base.EndExport();
 		}
@@ -90,29 +90,29 @@ namespace Devart.SytaTor.DataExport.Pdf
 			// and ForeColor.
 			Color backColor = (this.rowIndex % 2 == 0) ? base.Options.TableStyle.BackColor : base.Options.TableStyle.AlternatingBackColor;
 			Color foreColor = (this.rowIndex % 2 == 0) ? base.Options.TableStyle.ForeColor : base.Options.TableStyle.AlternatingForeColor;
-			this.documentWriter.GetCurrentPage().DrawTable(values, this.documentWriter.GetColumnWidths(), false, backColor, foreColor);
+			this.documentWriter.Page.DrawRow(values, this.documentWriter.ColumnWidths, false, backColor, foreColor);
 			this.rowIndex++;
 		}
 
 		/// <summary>
 		/// The order fonts are added in sets their indexes in the resources, which the fixed font
-		/// ids in PdfDocumentWriter depend on. The header and footer fonts both come from the
+		/// ids in PdfConfigRes depend on. The header and footer fonts both come from the
 		/// paragraph font but are added as separate resources.
 		/// </summary>
 		private void AddFonts()
 		{
-			DataImportWizards.PdfFont pageHeaderFont = DataImportWizards.PdfFont.FromFont(base.Options.PageOptions.PageHeader.Font, "PageHeaderFont");
-			DataImportWizards.PdfFont pageFooterFont = DataImportWizards.PdfFont.FromFont(base.Options.PageOptions.PageFooter.Font, "PageFooterFont");
-			DataImportWizards.PdfFont captionFont = DataImportWizards.PdfFont.FromFont(base.Options.TableStyle.HeaderFont, "CaptionFont");
-			DataImportWizards.PdfFont dataFont = DataImportWizards.PdfFont.FromFont(base.Options.TableStyle.Font, "DataFont");
-			DataImportWizards.PdfFont headerFont = DataImportWizards.PdfFont.FromFont(base.Options.Paragraph.Font, "HeaderFont");
-			DataImportWizards.PdfFont footerFont = DataImportWizards.PdfFont.FromFont(base.Options.Paragraph.Font, "FooterFont");
-			this.documentWriter.GetFonts().AddFont(pageHeaderFont);
-			this.documentWriter.GetFonts().AddFont(pageFooterFont);
-			this.documentWriter.GetFonts().AddFont(dataFont);
-			this.documentWriter.GetFonts().AddFont(headerFont);
-			this.documentWriter.GetFonts().AddFont(footerFont);
-			this.documentWriter.GetFonts().AddFont(captionFont);
+			PdfFont pageHeaderFont = PdfFont.FromGdi(base.Options.PageOptions.PageHeader.Font, "PageHeaderFont");
+			PdfFont pageFooterFont = PdfFont.FromGdi(base.Options.PageOptions.PageFooter.Font, "PageFooterFont");
+			PdfFont captionFont = PdfFont.FromGdi(base.Options.TableStyle.HeaderFont, "CaptionFont");
+			PdfFont dataFont = PdfFont.FromGdi(base.Options.TableStyle.Font, "DataFont");
+			PdfFont headerFont = PdfFont.FromGdi(base.Options.Paragraph.Font, "HeaderFont");
+			PdfFont footerFont = PdfFont.FromGdi(base.Options.Paragraph.Font, "FooterFont");
+			this.documentWriter.Resources.AddFont(pageHeaderFont);
+			this.documentWriter.Resources.AddFont(pageFooterFont);
+			this.documentWriter.Resources.AddFont(dataFont);
+			this.documentWriter.Resources.AddFont(headerFont);
+			this.documentWriter.Resources.AddFont(footerFont);
+			this.documentWriter.Resources.AddFont(captionFont);
 		}
 	}
 }

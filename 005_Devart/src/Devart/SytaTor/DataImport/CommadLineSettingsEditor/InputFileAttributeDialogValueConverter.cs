@@ -25,8 +25,8 @@ namespace Devart.SytaTor.DataImport.CommadLineSettingsEditor
         DataWizard.GetFilterForType(FileFormats.Excel),
         DataWizard.GetFilterForType(FileFormats.Excel2007),
         DataWizard.GetFilterForType(FileFormats.Access),
-        DataWizard.GetFilterForType(FileFormats.Parquet),
-        DataWizard.GetFilterForType(FileFormats.ExcelWorkbookXml),
+        DataWizard.GetFilterForType(FileFormats.Dbf),
+        DataWizard.GetFilterForType(FileFormats.Csv),
         Devart.Shell.GlossaryRes.AnyFileFilter
       };
 

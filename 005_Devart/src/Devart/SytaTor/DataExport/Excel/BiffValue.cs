@@ -1,12 +1,10 @@
 using System.IO;
-using Devart.SytaTor.DataExport.Excel;
-
-namespace DataImportWizards
+namespace Devart.SytaTor.DataExport.Excel
 {
 	/// <summary>
 	/// Record holding a single 16-bit, boolean or double value.
 	/// </summary>
-	internal class ValueRecord : BiffRecord
+	internal class BiffValue : BiffRecord
 	{
 		/// <summary>
 		/// Only one of these two values is used, chosen by _kind. The other stays at its default
@@ -14,22 +12,22 @@ namespace DataImportWizards
 		/// </summary>
 		private ushort _shortValue;
 		private double _doubleValue;
-		private BoolRecordKind _kind;
+		private ValueTypes _kind;
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="ValueRecord"/> class.
+		/// Initializes a new instance of the <see cref="BiffValue"/> class.
 		/// </summary>
 		/// <param name="kind">Kind of the stored value.</param>
-		public ValueRecord(BoolRecordKind kind)
+		public BiffValue(ValueTypes kind)
 		{
 			_kind = kind;
 		}
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="ValueRecord"/> class.
+		/// Initializes a new instance of the <see cref="BiffValue"/> class.
 		/// </summary>
 		/// <param name="record">The record.</param>
-		internal ValueRecord(BiffRecord record) : base( record )
+		internal BiffValue(BiffRecord record) : base( record )
 		{
 			// The base copy constructor has already set Data, so the body can be parsed here.
 			// _kind is still the default at this point, which decides the branch taken in Read.
@@ -37,58 +35,30 @@ namespace DataImportWizards
 		}
 
 		/// <summary>
-		/// Gets the 16-bit value.
+		/// Gets or sets the 16-bit value.
 		/// </summary>
-		/// <returns>The value.</returns>
-		public ushort GetShortValue()
+		public ushort ValueInt
 		{
-			return _shortValue;
+			get { return _shortValue; }
+			set { _shortValue = value; }
 		}
 
 		/// <summary>
-		/// Sets the 16-bit value.
+		/// Gets or sets the value as boolean: only 1 counts as set; 0 and every other value count as unset.
 		/// </summary>
-		/// <param name="value">The value.</param>
-		public void SetShortValue(ushort value)
+		public bool ValueBool
 		{
-			_shortValue = value;
+			get { return _shortValue == 1; }
+			set { _shortValue = value ? (ushort)1 : (ushort)0; }
 		}
 
 		/// <summary>
-		/// Gets the value as boolean.
+		/// Gets or sets the double value.
 		/// </summary>
-		/// <returns><c>true</c> if value equals 1; otherwise, <c>false</c>.</returns>
-		public bool IsSet()
+		public double ValueDouble
 		{
-			// Only 1 counts as set; 0 and every other value count as unset.
-			return _shortValue == 1;
-		}
-
-		/// <summary>
-		/// Sets the value as boolean.
-		/// </summary>
-		/// <param name="value">if set to <c>true</c> the value is 1; otherwise 0.</param>
-		public void SetFlag(bool value)
-		{
-			_shortValue = value ? (ushort)1 : (ushort)0;
-		}
-
-		/// <summary>
-		/// Gets the double value.
-		/// </summary>
-		/// <returns>The value.</returns>
-		public double GetDoubleValue()
-		{
-			return _doubleValue;
-		}
-
-		/// <summary>
-		/// Sets the double value.
-		/// </summary>
-		/// <param name="value">The value.</param>
-		public void SetDoubleValue(double value)
-		{
-			_doubleValue = value;
+			get { return _doubleValue; }
+			set { _doubleValue = value; }
 		}
 
 		/// <summary>
@@ -99,7 +69,7 @@ namespace DataImportWizards
 		{
 			// A double body takes 8 bytes and every other kind takes 2. These sizes must match the
 			// branches in WriteBody and Read.
-			if (_kind == BoolRecordKind.Double)
+			if (_kind == ValueTypes.Double)
 			{
 				return (ushort)(base.ComputeSize() + 8);
 			}
@@ -113,7 +83,7 @@ namespace DataImportWizards
 		internal override void WriteBody(BinaryWriter writer)
 		{
 			base.WriteBody(writer);
-			if (_kind == BoolRecordKind.Double)
+			if (_kind == ValueTypes.Double)
 			{
 				// A double is written as 8 little-endian IEEE 754 bytes by BinaryWriter.
 				writer.Write(_doubleValue);
@@ -130,7 +100,7 @@ namespace DataImportWizards
 			// The reader must follow the same _kind branching as WriteBody so that a record reads
 			// back to the value it was written with.
 			BinaryReader reader = new BinaryReader(new MemoryStream(this.Data));
-			if (_kind == BoolRecordKind.Double)
+			if (_kind == ValueTypes.Double)
 			{
 				_doubleValue = reader.ReadDouble();
 				return;
