@@ -5,19 +5,19 @@ namespace DataImportWizards
 	/// <summary>
 	/// Cell type Backup.
 	/// </summary>
-	internal class BackupRecord : ValueRecord
+	internal class BackupRecord : BiffValue
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="BackupRecord"/> class.
 		/// </summary>
-		public BackupRecord() : base(BoolRecordKind.Boolean)
+		public BackupRecord() : base(ValueTypes.Bool)
 		{
 			// The constructor pins the record type, so a record built this way always serializes
 			// as BACKUP whatever the caller does next.
 			Type = RecordTypes.BACKUP;
 			// The default is 0, which ToString reports as not creating a backup. Any value other
 			// than 1 also reads as unset, because IsSet compares with exactly 1.
-			SetFlag(false);
+			ValueBool = false;
 		}
 
 		/// <summary>
@@ -41,7 +41,7 @@ namespace DataImportWizards
 
 			// IsSet is true only for the value 1, so a stored 2 or more is described the same way
 			// as 0.
-			if (!IsSet())
+			if (!ValueBool)
 			{
 				sbuilder.AppendLine("Value = 0: Not create backup");
 			}

@@ -23,19 +23,19 @@ namespace DataImportWizards
                 case RecordTypes.WRITEACCESS:
                     return new WriteAccessRecord();
                 case RecordTypes.CODEPAGE:
-                    return new CodePageRecord();
+                    return new CodePage();
                 case RecordTypes.DSF:
-                    return new DsfRecord();
+                    return new Dsf();
                 case RecordTypes.FNGROUPCOUNT:
-                    return new FnGroupCountRecord();
+                    return new FnGroupCount();
                 case RecordTypes.WINDOWPROTECT:
-                    return new WindowProtectRecord();
+                    return new WindowProtect();
                 case RecordTypes.PROTECT:
-                    return new ProtectRecord();
+                    return new Protect();
                 case RecordTypes.PROT4REV:
-                    return new Prot4RevRecord();
+                    return new Prot4Rev();
                 case RecordTypes.PROT4REVPASS:
-                    return new Prot4RevPassRecord();
+                    return new Prot4RevPass();
                 case RecordTypes.PASSWORD:
                     return new PasswordRecord();
                 case RecordTypes.WINDOW1:
@@ -43,15 +43,15 @@ namespace DataImportWizards
                 case RecordTypes.BACKUP:
                     return new BackupRecord();
                 case RecordTypes.HIDEOBJ:
-                    return new HideObjRecord();
+                    return new HideObj();
                 case RecordTypes.DATEMODE:
-                    return new DateModeRecord();
+                    return new DateMode();
                 case RecordTypes.PRECISION:
                     return new PrecisionRecord();
                 case RecordTypes.REFRESHALL:
-                    return new RefreshAllRecord();
+                    return new RefResHall();
                 case RecordTypes.BOOKBOOL:
-                    return new BookBoolRecord();
+                    return new BookBool();
                 case RecordTypes.STYLE:
                     return new StyleRecord();
                 case RecordTypes.PALETTE:
@@ -66,35 +66,35 @@ namespace DataImportWizards
                     // The shared string table uses SharedStringTableRecord2.
                     return new SharedStringTableRecord2();
                 case RecordTypes.CALCMODE:
-                    return new CalcModeRecord();
+                    return new CalcMode();
                 case RecordTypes.CALCCOUNT:
-                    return new CalcCountRecord();
+                    return new CalcCount();
                 case RecordTypes.REFMODE:
-                    return new RefModeRecord();
+                    return new RefMode();
                 case RecordTypes.ITERATION:
-                    return new IterationRecord();
+                    return new Iteration();
                 case RecordTypes.DELTA:
-                    return new DeltaRecord();
+                    return new Delta();
                 case RecordTypes.SAVERECALC:
-                    return new SaveRecalcRecord();
+                    return new SaveRecalc();
                 case RecordTypes.PRINTHEADERS:
-                    return new PrintHeadersRecord();
+                    return new PrintHeaders();
                 case RecordTypes.PRINTGRIDLINES:
                     return new PrintGridLinesRecord();
                 case RecordTypes.GRIDSET:
-                    return new GridSetRecord();
+                    return new GridSet();
                 case RecordTypes.GUTS:
                     return new GutsRecord();
                 case RecordTypes.DEFCOLWIDTH:
-                    return new DefColWidthRecord();
+                    return new DefColWidth();
                 case RecordTypes.HEADER:
                     return new Header();
                 case RecordTypes.FOOTER:
                     return new Footer();
                 case RecordTypes.HCENTER:
-                    return new HCenterRecord();
+                    return new HCenter();
                 case RecordTypes.VCENTER:
-                    return new VCenterRecord();
+                    return new VCenter();
                 case RecordTypes.COLINFO:
                     return new ColInfo();
                 case RecordTypes.DIMENSIONS:
@@ -104,11 +104,11 @@ namespace DataImportWizards
                 case RecordTypes.NUMBER:
                     return new NumberRecord();
                 case RecordTypes.WSBOOL:
-                    return new WsBoolRecord();
+                    return new WsBool();
                 case RecordTypes.WINDOW2:
                     return new Window2Record();
                 case RecordTypes.SELECTION:
-                    return new SelectionRecord();
+                    return new Selection();
                 case RecordTypes.DEFAULTROWHEIGHT:
                     return new DefaultRowHeightRecord();
                 case RecordTypes.SETUP:
@@ -126,7 +126,7 @@ namespace DataImportWizards
                 case RecordTypes.INTERFACEEND:
                     return new InterfaceEndRecord();
                 case RecordTypes.ROW:
-                    return new RowRecord();
+                    return new Row();
                 case RecordTypes.MMS:
                     return new MmsRecord();
                 case RecordTypes.EXCEL9FILE:

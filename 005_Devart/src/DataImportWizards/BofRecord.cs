@@ -48,12 +48,12 @@ namespace DataImportWizards
 			get { return _version; }
 		}
 
-		public BofType GetStreamType()
+		public StreamTypes GetStreamType()
 		{
-			return (BofType)_streamType;
+			return (StreamTypes)_streamType;
 		}
 
-		public void SetStreamType(BofType value)
+		public void SetStreamType(StreamTypes value)
 		{
 			_streamType = (ushort)value;
 		}

@@ -32,12 +32,12 @@ namespace DataImportWizards
 
 
 		
-		public SheetType GetSheetType()
+		public SheetTypes GetSheetType()
 		{
-			return (SheetType)_type;
+			return (SheetTypes)_type;
 		}
 		
-		public void SetSheetType(SheetType value)
+		public void SetSheetType(SheetTypes value)
 		{
 			_type = (byte)value;
 		}
@@ -63,12 +63,12 @@ namespace DataImportWizards
 			return _offsetToBOF;
 		}
 
-		public SheetVisibility GetVisibility()
+		public Visibility GetVisibility()
 		{
-			return (SheetVisibility)_attr;
+			return (Visibility)_attr;
 		}
 
-		public void SetVisibility(SheetVisibility value)
+		public void SetVisibility(Visibility value)
 		{
 			_attr = (byte)value;
 		}

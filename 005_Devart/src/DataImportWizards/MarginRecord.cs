@@ -8,19 +8,19 @@ namespace DataImportWizards
 	/// <summary>
 	/// Specifies the margin at the top or bottom of a page in inches for TopMargin and BottomMargin.
 	/// </summary>
-	internal class MarginRecord : ValueRecord
+	internal class MarginRecord : BiffValue
 	{
 		/// <summary>
 		/// Initializes a new instance of the MarginRecord class.
 		/// </summary>
 		public MarginRecord(RecordTypes type)
-			: base(BoolRecordKind.Double)
+			: base(ValueTypes.Double)
 		{
 			// The record type is a parameter because one class serves several margin records; only
 			// the identifier tells them apart.
 			Type = type;
 			// Margin defaults to zero inches until a value is set.
-			SetDoubleValue(0d);
+			ValueDouble = 0d;
 		}
 
 		/// <summary>
@@ -42,7 +42,7 @@ namespace DataImportWizards
 		{
 			StringBuilder b = new StringBuilder();
 			b.AppendLine("[Margin]");
-			b.AppendLine(string.Format(CultureInfo.InvariantCulture, "Value = {0}", GetDoubleValue()));
+			b.AppendLine(string.Format(CultureInfo.InvariantCulture, "Value = {0}", ValueDouble));
 
 			return base.ToString() + b.ToString();
 		}

@@ -21,12 +21,12 @@ namespace DataImportWizards
             Read();
         }
         #region Properties
-        public SheetKind Kind()
+        public SheetTypes Kind()
         {
-            return (SheetKind)mSheetState;
+            return (SheetTypes)mSheetState;
         }
 
-        public void SetKind(SheetKind value)
+        public void SetKind(SheetTypes value)
         {
             mSheetState = (byte)value;
         }
@@ -46,12 +46,12 @@ namespace DataImportWizards
             return mOffset;
         }
 
-        public SheetVisibility Visibility()
+        public Visibility Visibility()
         {
-            return (SheetVisibility)visState;
+            return (Visibility)visState;
         }
 
-        public void SetVisibility(SheetVisibility value)
+        public void SetVisibility(Visibility value)
         {
             visState = (byte)value;
         }

@@ -230,7 +230,7 @@ namespace Devart.SytaTor.DataExport.Excel
 				case RecordTypes.DELTA: return new DeltaRecord(brecord);
 				case RecordTypes.SAVERECALC: return new SaveRecalcRecord(brecord);
 				case RecordTypes.PRINTHEADERS: return new PrintHeadersRecord(brecord);
-				case RecordTypes.PRINTGRIDLINES: return new PrintGridlinesRecord(brecord);
+				case RecordTypes.PRINTGRIDLINES: return new PrintGridLinesRecord(brecord);
 				case RecordTypes.GRIDSET: return new GridSetRecord(brecord);
 				case RecordTypes.GUTS: return new GutsRecord(brecord);
 				case RecordTypes.DEFCOLWIDTH: return new DefColWidthRecord(brecord);

@@ -111,19 +111,19 @@ namespace Devart.SytaTor.DataExport.Excel
 		}
 
 		[MethodImpl]
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
 			// 16 is 4 × 2 bytes for the ushort fields plus 2 × 4 bytes for the uint fields. It
 			// must match the field count in ProcessWrite and Read.
-			return (ushort)(base.CalcSize() + 16);
+			return (ushort)(base.ComputeSize() + 16);
 		}
 
 		[MethodImpl]
-		internal override void ProcessWrite(BinaryWriter writer)
+		internal override void WriteBody(BinaryWriter writer)
 		{
 			// The base header is written first, then the fields in exactly the order Read consumes
 			// them.
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			writer.Write(version);
 			writer.Write(streamType);
 			writer.Write(buildId);

@@ -89,17 +89,17 @@ namespace Devart.SytaTor.DataExport.Excel
 		}
 
 		[MethodImpl]
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
 			// The 6 fixed bytes are the 4-byte offset plus the visible and type bytes. The name is
 			// measured with an 8-bit length prefix in Unicode form.
-			return (ushort)(base.CalcSize() + BiffRecord.GetStringLength(sheetName, LengthSize.Bit8, unicodeStrings: true) + 6);
+			return (ushort)(base.ComputeSize() + BiffRecord.GetStringLength(sheetName, LengthSize.Bit8, unicodeStrings: true) + 6);
 		}
 
 		[MethodImpl]
-		internal override void ProcessWrite(BinaryWriter writer)
+		internal override void WriteBody(BinaryWriter writer)
 		{
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			writer.Write(bofOffset);
 			writer.Write(visible);
 			writer.Write(sheetType);

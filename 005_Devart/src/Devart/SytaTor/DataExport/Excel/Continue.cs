@@ -57,7 +57,7 @@ namespace Devart.SytaTor.DataExport.Excel
 			Read();
 		}
 
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
 			int num = 0;
 			foreach (string item in strings)
@@ -66,27 +66,27 @@ namespace Devart.SytaTor.DataExport.Excel
 			}
 			// Each string is measured with a 16-bit prefix, including the first. ProcessWrite
 			// corrects for the first string's prefix when it omits it.
-			return (ushort)(base.CalcSize() + num);
+			return (ushort)(base.ComputeSize() + num);
 		}
 
-		internal override void Write(Stream stream)
+		internal override void Save(Stream stream)
 		{
 			Write(stream, null);
 		}
 
 		internal void Write(Stream stream, ExtSstInfo extSstInfo)
 		{
-			base.Size = CalcSize();
+			base.Size = ComputeSize();
 			// The record is built in memory at its computed size and only then copied to the
 			// target stream.
 			MemoryStream memoryStream = new MemoryStream((int)base.Size);
 			BinaryWriter writer = new BinaryWriter(memoryStream, Encoding.Unicode);
-			ProcessWrite(writer, extSstInfo);
+			WriteBody(writer, extSstInfo);
 			memoryStream.WriteTo(stream);
 			memoryStream.Dispose();
 		}
 
-		internal void ProcessWrite(BinaryWriter writer, ExtSstInfo extSstInfo)
+		internal void WriteBody(BinaryWriter writer, ExtSstInfo extSstInfo)
 		{
 			if (hasOtherPart)
 			{
@@ -94,7 +94,7 @@ namespace Devart.SytaTor.DataExport.Excel
 				// taken off the size that CalcSize counted.
 				base.Size -= 2;
 			}
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			for (int i = 0; i < strings.Count; i++)
 			{
 				string text = strings[i];

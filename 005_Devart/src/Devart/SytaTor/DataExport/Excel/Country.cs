@@ -63,16 +63,16 @@ namespace Devart.SytaTor.DataExport.Excel
 		}
 
 		[MethodImpl]
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
 			// The 4 bytes are two ushort fields, written and read in the same order.
-			return (ushort)(base.CalcSize() + 4);
+			return (ushort)(base.ComputeSize() + 4);
 		}
 
 		[MethodImpl]
-		internal override void ProcessWrite(BinaryWriter writer)
+		internal override void WriteBody(BinaryWriter writer)
 		{
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			// Excel's identifier comes first and the Windows identifier second. Read depends on
 			// this order.
 			writer.Write(idExcel);

@@ -56,17 +56,17 @@ namespace Devart.SytaTor.DataExport.Excel
 		}
 
 		[MethodImpl]
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
 			// The size is 4 bytes for the first-row offset plus 2 bytes per entry. For example, 3
 			// offsets give 4 + 6 = 10.
-			return (ushort)(base.CalcSize() + MiscUtils.SizeOf(offsetToFirstRow) + offsets.Count * 2);
+			return (ushort)(base.ComputeSize() + MiscUtils.SizeOf(offsetToFirstRow) + offsets.Count * 2);
 		}
 
 		[MethodImpl]
-		internal override void ProcessWrite(BinaryWriter writer)
+		internal override void WriteBody(BinaryWriter writer)
 		{
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			writer.Write(offsetToFirstRow);
 			for (int i = 0; i < offsets.Count; i++)
 			{

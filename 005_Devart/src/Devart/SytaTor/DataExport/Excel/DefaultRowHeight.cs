@@ -62,16 +62,16 @@ namespace Devart.SytaTor.DataExport.Excel
 		}
 
 		[MethodImpl]
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
 			// The 4 bytes are two ushort fields: the flags first, then the height.
-			return (ushort)(base.CalcSize() + 4);
+			return (ushort)(base.ComputeSize() + 4);
 		}
 
 		[MethodImpl]
-		internal override void ProcessWrite(BinaryWriter writer)
+		internal override void WriteBody(BinaryWriter writer)
 		{
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			writer.Write(optionFlags);
 			// Written after optionFlags, because Read expects the same order.
 			writer.Write(defaultHeight);

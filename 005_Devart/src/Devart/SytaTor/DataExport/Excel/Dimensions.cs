@@ -62,17 +62,17 @@ namespace Devart.SytaTor.DataExport.Excel
         /// 14 = 4 + 4 + 2 + 2 + 2, which must match the fields written by ProcessWrite and read by
         /// Read.
         /// </summary>
-        internal override ushort CalcSize()
+        internal override ushort ComputeSize()
         {
-            return (ushort)(base.CalcSize() + 14);
+            return (ushort)(base.ComputeSize() + 14);
         }
 
         /// <summary>
         /// Field order must match Read, because the reader has no tags and relies only on position.
         /// </summary>
-        internal override void ProcessWrite(System.IO.BinaryWriter writer)
+        internal override void WriteBody(System.IO.BinaryWriter writer)
         {
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
             writer.Write(firstUsedRow);
             writer.Write(lastUsedRow);
             writer.Write(firstUsedColumn);

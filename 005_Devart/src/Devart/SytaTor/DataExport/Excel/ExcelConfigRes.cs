@@ -1,4 +1,3 @@
-using Devart.Shell.Helpers;
 
 namespace Devart.SytaTor.DataExport.Excel
 {

@@ -5,7 +5,6 @@ using System.Data;
 using System.IO;
 using DataImportWizards;
 using Devart.Common;
-using Devart.Data.Utility;
 using Devart.SytaTor;
 using Devart.SytaTor.DataExport.Excel;
 using Devart.Shell;
@@ -465,7 +464,7 @@ namespace Devart.SytaTor.DataExport.Excel
 		
 		/// <summary>
 		/// The three shared styles are registered first, followed by two styles per column (plain
-		/// and Alt). Each Xf takes the current list count as its index, so the order of
+		/// and Alt). Each CellFormat2 takes the current list count as its index, so the order of
 		/// registration defines the indices.
 		/// </summary>
 		private void InitXfStructs()
@@ -474,7 +473,7 @@ namespace Devart.SytaTor.DataExport.Excel
 			this._document.Workbook.XfList.Add(ExcelStrings.XfFooterKey, CreateFooterXF());
 			this._document.Workbook.XfList.Add(ExcelStrings.CaptionLabel, CreateHeaderXF());
 
-			Xf currentXf = null;
+			CellFormat2 currentXf = null;
 
 			for (int i = 0; i < MetaData.Count; i++)
 			{
@@ -490,7 +489,7 @@ namespace Devart.SytaTor.DataExport.Excel
 				{
 		
 					//odd row cell style with leftmost border
-					currentXf = new Xf(_document.Workbook.XfList.Count);
+					currentXf = new CellFormat2(_document.Workbook.XfList.Count);
 				
 					currentXf.UsedAttributes.SetFlag(UsedAttrib.CellProtection, true);
 					currentXf.CellProt.SetFlag(CellProtection.Locked, true);
@@ -521,7 +520,7 @@ namespace Devart.SytaTor.DataExport.Excel
 					_document.Workbook.XfList.Add(string.Format(ExcelStrings.ColumnNameFormat, i), currentXf);
 				
 					//even row cell style with leftmost border
-					currentXf = new Xf(_document.Workbook.XfList.Count);
+					currentXf = new CellFormat2(_document.Workbook.XfList.Count);
 				
 					currentXf.UsedAttributes.SetFlag(UsedAttrib.CellProtection, true);
 					currentXf.CellProt.SetFlag(CellProtection.Locked, true);
@@ -555,7 +554,7 @@ namespace Devart.SytaTor.DataExport.Excel
 					if (i == this.MetaData.Count - 1)
 					{
 						//odd row cell style with rightmost border
-						currentXf = new Xf(_document.Workbook.XfList.Count);
+						currentXf = new CellFormat2(_document.Workbook.XfList.Count);
 				
 						currentXf.UsedAttributes.SetFlag(UsedAttrib.CellProtection, true);
 						currentXf.CellProt.SetFlag(CellProtection.Locked, true);
@@ -586,7 +585,7 @@ namespace Devart.SytaTor.DataExport.Excel
 						_document.Workbook.XfList.Add(string.Format(ExcelStrings.ColumnNameFormat, i), currentXf);
 				
 						//even row cell style with rightmost border
-						currentXf = new Xf(_document.Workbook.XfList.Count);
+						currentXf = new CellFormat2(_document.Workbook.XfList.Count);
 				
 						currentXf.UsedAttributes.SetFlag(UsedAttrib.CellProtection, true);
 						currentXf.CellProt.SetFlag(CellProtection.Locked, true);
@@ -619,7 +618,7 @@ namespace Devart.SytaTor.DataExport.Excel
 					else
 					{
 						//odd row cell style
-						currentXf = new Xf(_document.Workbook.XfList.Count);
+						currentXf = new CellFormat2(_document.Workbook.XfList.Count);
 				
 						currentXf.UsedAttributes.SetFlag(UsedAttrib.CellProtection, true);
 						currentXf.CellProt.SetFlag(CellProtection.Locked, true);
@@ -650,7 +649,7 @@ namespace Devart.SytaTor.DataExport.Excel
 						_document.Workbook.XfList.Add(string.Format(ExcelStrings.ColumnNameFormat, i), currentXf);
 				
 						//even row cell style
-						currentXf = new Xf(_document.Workbook.XfList.Count);
+						currentXf = new CellFormat2(_document.Workbook.XfList.Count);
 				
 						currentXf.UsedAttributes.SetFlag(UsedAttrib.CellProtection, true);
 						currentXf.CellProt.SetFlag(CellProtection.Locked, true);
@@ -699,9 +698,9 @@ namespace Devart.SytaTor.DataExport.Excel
             }
 		}
 		
-		private Xf CreateHeaderXF()
+		private CellFormat2 CreateHeaderXF()
 		{
-			Xf headerStyle = new Xf(_document.Workbook.XfList.Count);
+			CellFormat2 headerStyle = new CellFormat2(_document.Workbook.XfList.Count);
 
 			headerStyle.UsedAttributes.SetFlag(UsedAttrib.CellProtection, true);
 			headerStyle.CellProt.SetFlag(CellProtection.Locked, true);
@@ -736,9 +735,9 @@ namespace Devart.SytaTor.DataExport.Excel
 		/// The footer style has no number format or background; only the font and border flags are
 		/// set.
 		/// </summary>
-		private Xf CreateFooterXF()
+		private CellFormat2 CreateFooterXF()
 		{
-			Xf footerStyle = new Xf(_document.Workbook.XfList.Count);
+			CellFormat2 footerStyle = new CellFormat2(_document.Workbook.XfList.Count);
 
 			footerStyle.UsedAttributes.SetFlag(UsedAttrib.CellProtection, true);
 			footerStyle.CellProt.SetFlag(CellProtection.Locked, true);
@@ -754,9 +753,9 @@ namespace Devart.SytaTor.DataExport.Excel
 		/// <summary>
 		/// The title style sets only the font and protection flags.
 		/// </summary>
-		private Xf CreateBaseXF()
+		private CellFormat2 CreateBaseXF()
 		{
-			Xf baseStyle = new Xf(_document.Workbook.XfList.Count);
+			CellFormat2 baseStyle = new CellFormat2(_document.Workbook.XfList.Count);
 
 			baseStyle.UsedAttributes.SetFlag(UsedAttrib.CellProtection, true);
 			baseStyle.CellProt.SetFlag(CellProtection.Locked, true);

@@ -68,19 +68,19 @@ namespace Devart.SytaTor.DataExport.Excel
         /// <summary>
         /// See <see cref="BiffRecord.CalcSize"/>.
         /// </summary>
-        internal override ushort CalcSize()
+        internal override ushort ComputeSize()
         {
             // Each item takes 8 bytes: a 4-byte absolute position, a 2-byte relative position and
             // 2 reserved bytes. For example, 3 items give 2 + 24 = 26 bytes plus the base size.
-            return (ushort)(base.CalcSize() + sizeof(ushort) + 8 * strings_.Count);
+            return (ushort)(base.ComputeSize() + sizeof(ushort) + 8 * strings_.Count);
         }
 
         /// <summary>
         /// See <see cref="BiffRecord.ProcessWrite"/>.
         /// </summary>
-        internal override void ProcessWrite(BinaryWriter writer)
+        internal override void WriteBody(BinaryWriter writer)
         {
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
             writer.Write(stringsInPortion);
             foreach (ExtSstItem item in strings_)
             {

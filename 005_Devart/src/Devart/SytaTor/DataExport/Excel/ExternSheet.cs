@@ -27,19 +27,19 @@ namespace Devart.SytaTor.DataExport.Excel
         /// <summary>
         /// See <see cref="BiffRecord.CalcSize"/>.
         /// </summary>
-        internal override ushort CalcSize()
+        internal override ushort ComputeSize()
         {
             // The size follows the fixed array, so changing the array keeps CalcSize and
             // ProcessWrite consistent.
-            return (ushort)(base.CalcSize() + data.Length);
+            return (ushort)(base.ComputeSize() + data.Length);
         }
 
         /// <summary>
         /// See <see cref="BiffRecord.ProcessWrite"/>.
         /// </summary>
-        internal override void ProcessWrite(BinaryWriter writer)
+        internal override void WriteBody(BinaryWriter writer)
         {
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
             writer.Write(data);
         }
     }

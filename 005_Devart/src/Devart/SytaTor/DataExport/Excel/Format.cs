@@ -77,19 +77,19 @@ namespace Devart.SytaTor.DataExport.Excel
         /// <summary>
         /// See <see cref="BiffRecord.CalcSize"/>.
         /// </summary>
-        internal override ushort CalcSize()
+        internal override ushort ComputeSize()
         {
             // The extra 2 bytes are the 16-bit index written ahead of the string. The string
             // length uses a 16-bit character count.
-            return (ushort)(base.CalcSize() + GetStringLength(format, LengthSize.Bit16, true) + 2);
+            return (ushort)(base.ComputeSize() + GetStringLength(format, LengthSize.Bit16, true) + 2);
         }
 
         /// <summary>
         /// See <see cref="BiffRecord.ProcessWrite"/>.
         /// </summary>
-        internal override void ProcessWrite(BinaryWriter writer)
+        internal override void WriteBody(BinaryWriter writer)
         {
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
             writer.Write(index);
             // Writing the whole string keeps the byte count in step with GetStringLength in
             // CalcSize.

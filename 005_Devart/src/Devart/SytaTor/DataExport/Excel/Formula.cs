@@ -76,7 +76,7 @@ namespace Devart.SytaTor.DataExport.Excel
         /// <summary>
         /// See <see cref="BiffRecord.CalcSize"/>.
         /// </summary>
-        internal override ushort CalcSize()
+        internal override ushort ComputeSize()
         {
             throw new NotSupportedException();
         }
@@ -84,7 +84,7 @@ namespace Devart.SytaTor.DataExport.Excel
         /// <summary>
         /// See <see cref="BiffRecord.ProcessWrite"/>.
         /// </summary>
-        internal override void ProcessWrite(BinaryWriter writer)
+        internal override void WriteBody(BinaryWriter writer)
         {
             throw new NotSupportedException();
         }

@@ -50,17 +50,17 @@ namespace Devart.SytaTor.DataExport.Excel
             get { return visibleLevels; }
         }
 
-        internal override ushort CalcSize()
+        internal override ushort ComputeSize()
         {
-            return (ushort)(base.CalcSize() + 8);
+            return (ushort)(base.ComputeSize() + 8);
         }
 
         /// <summary>
         /// Field order must match Read, since the fields are stored by position only.
         /// </summary>
-        internal override void ProcessWrite(System.IO.BinaryWriter writer)
+        internal override void WriteBody(System.IO.BinaryWriter writer)
         {
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
             writer.Write(rowOutlinesWidth);
             writer.Write(colOutlinesHeight);
             writer.Write(outlinesLevels);

@@ -79,13 +79,13 @@ namespace Devart.SytaTor.DataExport.Excel
 		#region Methods
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
 			// Fixed body is 16 bytes (reserved word, first row, last row, default column width
 			// offset) plus 4 per row block offset. Example: 3 offsets give 16 + 12 = 28 bytes over
 			// the base size. The cast to ushort wraps silently if the offsets list grows very
 			// large.
-			return (ushort)(base.CalcSize() + 16 + this.mOffsets.Count * 4);
+			return (ushort)(base.ComputeSize() + 16 + this.mOffsets.Count * 4);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -113,11 +113,11 @@ namespace Devart.SytaTor.DataExport.Excel
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal override void ProcessWrite(BinaryWriter writer)
+		internal override void WriteBody(BinaryWriter writer)
 		{
 			// The base header must be written before the body, and field order here must mirror
 			// Read exactly.
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			/* unused: */
 			writer.Write((uint)0);
 			writer.Write(_FirstRow);

@@ -29,16 +29,16 @@ namespace Devart.SytaTor.DataExport.Excel
         #region Methods
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal override ushort CalcSize()
+        internal override ushort ComputeSize()
         {
             // Body is exactly one ushort, so this adds 2 bytes to the base size.
-            return (ushort)(base.CalcSize() + MiscUtils.SizeOf(this.cv_nCodePage));
+            return (ushort)(base.ComputeSize() + MiscUtils.SizeOf(this.cv_nCodePage));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal override void ProcessWrite(BinaryWriter writer)
+        internal override void WriteBody(BinaryWriter writer)
         {
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
             writer.Write(this.cv_nCodePage);
         }
 

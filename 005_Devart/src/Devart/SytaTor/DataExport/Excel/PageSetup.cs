@@ -1,3 +1,5 @@
+using DataImportWizards;
+
 namespace Devart.SytaTor.DataExport.Excel
 {
   using System.IO;
@@ -7,10 +9,10 @@ namespace Devart.SytaTor.DataExport.Excel
   /// </summary>
   internal class PageSetup
   {
-    private Margin fLeftMargin = new Margin(RecordTypes.LEFTMARGIN);
-    private Margin fRightMargin = new Margin(RecordTypes.RIGHTMARGIN);
-    private Margin fTopMargin = new Margin(RecordTypes.TOPMARGIN);
-    private Margin fBottomMargin = new Margin(RecordTypes.BOTTOMMARGIN);
+    private MarginRecord fLeftMargin = new MarginRecord(RecordTypes.LEFTMARGIN);
+    private MarginRecord fRightMargin = new MarginRecord(RecordTypes.RIGHTMARGIN);
+    private MarginRecord fTopMargin = new MarginRecord(RecordTypes.TOPMARGIN);
+    private MarginRecord fBottomMargin = new MarginRecord(RecordTypes.BOTTOMMARGIN);
     private Setup fSetup = new Setup();
 
 
@@ -21,7 +23,7 @@ namespace Devart.SytaTor.DataExport.Excel
     }
 
     // property MarginLeft getter
-    public Margin MarginLeft
+    public MarginRecord MarginLeft
     {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       get
@@ -31,7 +33,7 @@ namespace Devart.SytaTor.DataExport.Excel
     }
 
     // property MarginRight getter
-    public Margin MarginRight
+    public MarginRecord MarginRight
     {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       get
@@ -41,7 +43,7 @@ namespace Devart.SytaTor.DataExport.Excel
     }
 
     // property MarginTop getter
-    public Margin MarginTop
+    public MarginRecord MarginTop
     {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       get
@@ -51,7 +53,7 @@ namespace Devart.SytaTor.DataExport.Excel
     }
 
     // property MarginBottom getter
-    public Margin MarginBottom
+    public MarginRecord MarginBottom
     {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       get

@@ -138,16 +138,16 @@ namespace Devart.SytaTor.DataExport.Excel
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
 			// 2+2+2+2+4+2+2 bytes of body follow the base header, giving 16.
-			return (ushort)(base.CalcSize() + 16);
+			return (ushort)(base.ComputeSize() + 16);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal override void ProcessWrite(BinaryWriter writer)
+		internal override void WriteBody(BinaryWriter writer)
 		{
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			writer.Write(this.index);
 			writer.Write(this.firstCol);
 			writer.Write(this.lastCol);

@@ -56,17 +56,17 @@ namespace Devart.SytaTor.DataExport.Excel
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
 			// 1+2+2+2+2 header bytes plus one 6-byte range make 15; this holds only while refs has
 			// exactly one entry.
-			return (ushort)(base.CalcSize() + 15);
+			return (ushort)(base.ComputeSize() + 15);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal override void ProcessWrite(BinaryWriter writer)
+		internal override void WriteBody(BinaryWriter writer)
 		{
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			writer.Write(this.pane);
 			writer.Write(this.row);
 			writer.Write(this.col);

@@ -88,17 +88,17 @@ namespace Devart.SytaTor.DataExport.Excel
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
 			// Six option-word fields (12), two resolutions (4), two double margins (16) and the
 			// copy count (2) make 34.
-			return (ushort)(base.CalcSize() + 34);
+			return (ushort)(base.ComputeSize() + 34);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal override void ProcessWrite(BinaryWriter writer)
+		internal override void WriteBody(BinaryWriter writer)
 		{
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			writer.Write(this.paperSize);
 			writer.Write(this.scaling);
 			writer.Write(this.startPage);

@@ -156,7 +156,7 @@ namespace Devart.SytaTor.DataExport.Excel
             {
                 uint dataCacheSize = reader.ReadUInt32();
                 var tmp = BiffRecordFactory.CreateRecord(RecordTypes.BOF);
-                ((BofRecord)tmp).SetStreamType(BofType.Worksheet);
+                ((BofRecord)tmp).SetStreamType(StreamTypes.Sheet);
                 tmp.Save(stream);
                 // Remember where the INDEX record sits so WriteIndex can overwrite it later with
                 // the real DBCELL offsets.

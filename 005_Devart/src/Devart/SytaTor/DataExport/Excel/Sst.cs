@@ -146,12 +146,12 @@ namespace Devart.SytaTor.DataExport.Excel
 		/// The result is cut to 16 bits, so a large table wraps here; Write uses it only as the
 		/// initial capacity of the memory stream.
 		/// </summary>
-		internal override UInt16 CalcSize()
+		internal override UInt16 ComputeSize()
 		{
             Int32 addSize = MiscUtils.SizeOf(this.uniqueStringCount)
                           + MiscUtils.SizeOf(this.stringCount);
 
-			return (UInt16)( base.CalcSize() + addSize + this.chCharSize);
+			return (UInt16)( base.ComputeSize() + addSize + this.chCharSize);
 		}
 
         internal void Write(Stream stream)
@@ -161,12 +161,12 @@ namespace Devart.SytaTor.DataExport.Excel
             this.extSstInfo = new ExtSstInfo((UInt32)sharedStrings.Count);
             this.extSstInfo.SetBaseOffset(stream.Position);
 
-            this.Size = CalcSize();
+            this.Size = ComputeSize();
 
             MemoryStream recordStream = new MemoryStream((int)this.Size);
             BinaryWriter recordWriter = new BinaryWriter(recordStream, System.Text.Encoding.Unicode);
 
-            ProcessWrite(recordWriter);
+            WriteBody(recordWriter);
 
             recordStream.WriteTo(stream);
             recordStream.Dispose();
@@ -176,11 +176,11 @@ namespace Devart.SytaTor.DataExport.Excel
         /// Strings are written to the main record until one overflows it; every later string then
         /// goes to continuation records.
         /// </summary>
-        internal override void ProcessWrite(BinaryWriter writer)
+        internal override void WriteBody(BinaryWriter writer)
         {
             Int64 currentPos = 0;
 
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
 
             // Taken from the dictionary here, so a value loaded by Read is replaced on write.
             this.uniqueStringCount = (UInt32)this.sharedStrings.Count;
@@ -229,7 +229,7 @@ namespace Devart.SytaTor.DataExport.Excel
                             // with the length of the part actually in the main record, less the
                             // 4-byte record header.
                             writer.BaseStream.Position = 0;
-                            base.ProcessWrite(writer);
+                            base.WriteBody(writer);
 
                             // restore the position
                             writer.BaseStream.Position = currentPos;
@@ -407,7 +407,7 @@ namespace Devart.SytaTor.DataExport.Excel
             Int32 currentLength = BiffRecord.GetStringLength(str, LengthSize.Bit16, true);
 
             // calculate the current size
-            Int32 chPastSize = this.current.CalcSize();
+            Int32 chPastSize = this.current.ComputeSize();
 
             if (chPastSize + currentLength > ExcelConfigRes.BiffMaxSize)
             {

@@ -72,16 +72,16 @@ namespace Devart.SytaTor.DataExport.Excel
 
 		#region Methods
 
-		internal override UInt16 CalcSize()
+		internal override UInt16 ComputeSize()
 		{
 			// A fixed 4 bytes, which matches only the built-in form; a user-style name makes the
 			// body longer than this.
-			return (UInt16)( base.CalcSize() + 4 );
+			return (UInt16)( base.ComputeSize() + 4 );
 		}
 
-		internal override void ProcessWrite( BinaryWriter writer )
+		internal override void WriteBody( BinaryWriter writer )
 		{
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
 
             UInt16 ixfe = this.styleIndex;
             // The top bit marks a built-in style, so the index must stay below 0x8000.

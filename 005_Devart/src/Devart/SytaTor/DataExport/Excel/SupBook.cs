@@ -22,14 +22,14 @@ namespace Devart.SytaTor.DataExport.Excel
 
 		#region Methods
 
-		internal override UInt16 CalcSize()
+		internal override UInt16 ComputeSize()
 		{
-			return (UInt16)( base.CalcSize() + 4 );
+			return (UInt16)( base.ComputeSize() + 4 );
 		}
 
-		internal override void ProcessWrite( BinaryWriter writer )
+		internal override void WriteBody( BinaryWriter writer )
 		{
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
 
             writer.Write(this.data);
 		}

@@ -44,15 +44,15 @@ namespace Devart.SytaTor.DataExport.Excel
         }
 
 		[System.Diagnostics.DebuggerNonUserCode]
-        internal override UInt16 CalcSize()
+        internal override UInt16 ComputeSize()
         {
-            return (UInt16)(base.CalcSize() + 2 * tabIds.Length);
+            return (UInt16)(base.ComputeSize() + 2 * tabIds.Length);
         }
 
 		[System.Diagnostics.DebuggerNonUserCode]
-        internal override void ProcessWrite(BinaryWriter writer)
+        internal override void WriteBody(BinaryWriter writer)
         {
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
             foreach (UInt16 i in tabIds)
                 writer.Write(i);
         }

@@ -32,16 +32,16 @@ namespace Devart.SytaTor.DataExport.Excel
 
 		#region Methods
 		[System.Diagnostics.DebuggerNonUserCode]
-        internal override UInt16 CalcSize()
+        internal override UInt16 ComputeSize()
         {
             // Body is the 2-byte flag after the base record part.
-            return (UInt16)(base.CalcSize() + MiscUtils.SizeOf(this.usesElfs));
+            return (UInt16)(base.ComputeSize() + MiscUtils.SizeOf(this.usesElfs));
         }
 
 		[System.Diagnostics.DebuggerNonUserCode]
-        internal override void ProcessWrite(BinaryWriter writer)
+        internal override void WriteBody(BinaryWriter writer)
         {
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
             writer.Write(this.usesElfs);
         }
 

@@ -114,16 +114,16 @@ namespace Devart.SytaTor.DataExport.Excel
 
 		#region Not Static Methods
 		[System.Diagnostics.DebuggerNonUserCode]
-        internal override ushort CalcSize()
+        internal override ushort ComputeSize()
         {
             // Nine 16-bit fields make 18 bytes.
-            return (ushort)(base.CalcSize() + 18);
+            return (ushort)(base.ComputeSize() + 18);
         }
 
 		[System.Diagnostics.DebuggerNonUserCode]
-        internal override void ProcessWrite(BinaryWriter writer)
+        internal override void WriteBody(BinaryWriter writer)
         {
-            base.ProcessWrite(writer);
+            base.WriteBody(writer);
 
             // Fields are written in this fixed order; Read takes them back in the same order.
             writer.Write(xWn);

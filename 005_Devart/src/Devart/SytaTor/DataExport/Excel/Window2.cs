@@ -53,19 +53,19 @@ namespace Devart.SytaTor.DataExport.Excel
 		/// Payload is 18 bytes: seven ushorts (14 bytes) plus one trailing uint (4 bytes). The
 		/// result must match what ProcessWrite emits.
 		/// </summary>
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
-			return (ushort)(base.CalcSize() + 18);
+			return (ushort)(base.ComputeSize() + 18);
 		}
 
-		internal override void ProcessWrite(BinaryWriter writer)
+		internal override void WriteBody(BinaryWriter writer)
 		{
 			ushort reserved = 0;
 			uint previewMagnificationNormalMagnificationReserved = 0;
 
 			// The base header is written first. The fields then follow in offset order, so
 			// reordering these writes would shift every later offset.
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			
 			writer.Write(_optionFlags);
 			writer.Write(_firstVisibleRow);

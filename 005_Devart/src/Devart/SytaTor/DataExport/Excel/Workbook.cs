@@ -296,8 +296,8 @@ namespace Devart.SytaTor.DataExport.Excel
             {
                 var bounshetRec = (BoundSheetRecord)BiffRecordFactory.CreateRecord(RecordTypes.BOUNDSHEET);
                 bounshetRec.SetSheetName(sheet.Name);
-                bounshetRec.SetSheetType(SheetType.Worksheet);
-                bounshetRec.SetVisibility(SheetVisibility.Visible);
+                bounshetRec.SetSheetType(SheetTypes.Workheet);
+                bounshetRec.SetVisibility(Visibility.Visible);
                 // Points past the 4-byte record header at the stream-offset field, which
                 // Sheet.Write later fills in. This assumes that field comes first in the record
                 // body.

@@ -33,15 +33,15 @@ namespace Devart.SytaTor.DataExport.Excel
 			Read();
 		}
 
-		internal override ushort CalcSize()
+		internal override ushort ComputeSize()
 		{
 			// 112 = 2-byte length + 1 flag byte + 109 single-byte characters.
-			return (ushort)(base.CalcSize() + 112);
+			return (ushort)(base.ComputeSize() + 112);
 		}
 
-		internal override void ProcessWrite(BinaryWriter writer)
+		internal override void WriteBody(BinaryWriter writer)
         {
-			base.ProcessWrite(writer);
+			base.WriteBody(writer);
 			
 			// The length prefix keeps the real name length, while the padded text fills the whole
 			// field.
