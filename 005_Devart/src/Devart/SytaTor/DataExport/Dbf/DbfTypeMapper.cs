@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
-using Devart.SytaTor.DataExport.Dbf.Configuration.Settings;
 using Devart.Shell.Common.Utils;
 
 namespace Devart.SytaTor.DataExport.Dbf

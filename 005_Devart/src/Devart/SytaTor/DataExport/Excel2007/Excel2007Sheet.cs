@@ -6,6 +6,8 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using System;
 using System.Drawing;
 using System.Linq;
+using PageSetup = DocumentFormat.OpenXml.Spreadsheet.PageSetup;
+using Row = DocumentFormat.OpenXml.Spreadsheet.Row;
 
 namespace Devart.SytaTor.DataExport.Excel2007
 {

@@ -63,7 +63,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public static HexBinaryValue GetHexColor(Color color)
+    public static HexBinaryValue GetHexColor(System.Drawing.Color color)
     {
       // Produces ARGB as eight uppercase hex digits. For example, opaque red (255,255,0,0) becomes
       // FFFF0000.

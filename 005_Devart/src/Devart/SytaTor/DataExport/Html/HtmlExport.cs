@@ -190,7 +190,7 @@ namespace Devart.SytaTor.DataExport.Html
                                        "font-size:{1}pt;", font.FontFamily.Name, (int)Math.Round(font.SizeInPoints)));
         }
 
-        private void WriteRowStyle(Color bkgColor, Color color, Font font, System.Windows.Forms.HorizontalAlignment align, System.Windows.Forms.VerticalAlignment valign)
+        private void WriteRowStyle(Color bkgColor, Color color, Font font, System.Windows.Forms.HorizontalAlignment align, VerticalAlignment valign)
         {
             _writer.WriteLine(String.Format(System.Globalization.CultureInfo.InvariantCulture, "background-color:{0};", ColorTranslator.ToHtml(bkgColor)));
             _writer.WriteLine(String.Format(System.Globalization.CultureInfo.InvariantCulture, "vertical-align:{0};", valign.ToString()));
