@@ -80,14 +80,14 @@ namespace DataImportWizards
         /// Writes the length prefix (skipped unless lengthSize is one of the two sizes), then an
         /// option byte (1 for UTF-16, 0 for ASCII), then the characters.
         /// </summary>
-        protected static void WriteString(string value, int length, BinaryWriter writer, CharCountSize lengthSize, bool unicode)
+        protected static void WriteString(string value, int length, BinaryWriter writer, LengthSize lengthSize, bool unicode)
         {
             byte[] bytes = null;
             Encoding encoding = Encoding.ASCII;
 
-            if (lengthSize == CharCountSize.ByteLength) // byte length
+            if (lengthSize == LengthSize.Bit8) // byte length
                 writer.Write((byte)(length));
-            else if (lengthSize == CharCountSize.UShortLength) // ushort length
+            else if (lengthSize == LengthSize.Bit16) // ushort length
                 writer.Write((ushort)(length));
 
             if (unicode)
@@ -104,14 +104,14 @@ namespace DataImportWizards
             writer.Write(bytes);
         }
 
-        protected static string ReadString(BinaryReader reader, CharCountSize lengthSize)
+        protected static string ReadString(BinaryReader reader, LengthSize lengthSize)
         {
             StringReadState emptyState = default(StringReadState);
             return ReadStringContinued(reader, lengthSize, ref emptyState);
         }
 
         // Excel string reader
-        protected static string ReadStringContinued(BinaryReader reader, CharCountSize lengthSize, ref StringReadState info)
+        protected static string ReadStringContinued(BinaryReader reader, LengthSize lengthSize, ref StringReadState info)
         {
             if (reader.BaseStream.Length == 0)
                 return string.Empty;
@@ -120,7 +120,7 @@ namespace DataImportWizards
 
             if (info.IsEmpty())
             {
-                if (lengthSize == CharCountSize.ByteLength)
+                if (lengthSize == LengthSize.Bit8)
                     length = reader.ReadByte();
                 else
                     length = reader.ReadUInt16();
@@ -209,7 +209,7 @@ namespace DataImportWizards
             return true;
         }
 
-        protected static int GetStringRecordSize(string str, CharCountSize lengthSize, bool unicode)
+        protected static int GetStringRecordSize(string str, LengthSize lengthSize, bool unicode)
         {
             if (str == null)
                 return 0;
@@ -223,7 +223,7 @@ namespace DataImportWizards
             // "ab" written as Unicode with a ushort prefix takes 4 + 1 + 2 = 7 bytes.
             res += 1; // flag
 
-            if (lengthSize == CharCountSize.UShortLength)
+            if (lengthSize == LengthSize.Bit16)
                 res += 2;
             else
                 res += 1;

@@ -15,29 +15,29 @@ namespace DataImportWizards {
 			// as substrings instead, because their product names can vary.
 			string value = provider["DataSourceProductName"].ToString().ToUpper();
 			if (value == "EXCEL")
-				connectionDatabaseType = DatabaseKind.MS_EXCEL;
+				connectionDatabaseType = DatabaseKind.Excel;
 			else if (value == "TEXT")
-				connectionDatabaseType = DatabaseKind.TEXT;
+				connectionDatabaseType = DatabaseKind.Text;
 			else if (value == "PARADOX")
-				connectionDatabaseType = DatabaseKind.PARADOX;
+				connectionDatabaseType = DatabaseKind.Paradox;
 			else if (value == "DBASE")
-				connectionDatabaseType = DatabaseKind.DBF;
+				connectionDatabaseType = DatabaseKind.Dbf;
 			else if (value == "ACCESS")
-				connectionDatabaseType = DatabaseKind.MS_ACCESS;
+				connectionDatabaseType = DatabaseKind.Access;
 			else if (value == "MYSQL")
-				connectionDatabaseType = DatabaseKind.MYSQL;
+				connectionDatabaseType = DatabaseKind.MySql;
 			else if (value == "MICROSOFT SQL SERVER")
-				connectionDatabaseType = DatabaseKind.MSSQL;
+				connectionDatabaseType = DatabaseKind.SqlServer;
 			else if (value == "ORACLE")
-				connectionDatabaseType = DatabaseKind.ORACLE;
+				connectionDatabaseType = DatabaseKind.Oracle;
 			else if (value == "POSTGRESQL")
-				connectionDatabaseType = DatabaseKind.PGSQL;
+				connectionDatabaseType = DatabaseKind.PostgreSql;
 			else if (value.IndexOf("FIREBIRD", System.StringComparison.OrdinalIgnoreCase) > -1 || value.IndexOf("INTERBASE", System.StringComparison.OrdinalIgnoreCase) > -1)
-				connectionDatabaseType = DatabaseKind.IBFB;
+				connectionDatabaseType = DatabaseKind.InterBase;
 			else if (value.IndexOf("DB2", System.StringComparison.OrdinalIgnoreCase) > -1)
-				connectionDatabaseType = DatabaseKind.DB2;
+				connectionDatabaseType = DatabaseKind.Db2;
 			else
-				connectionDatabaseType = DatabaseKind.UNKNOWN;
+				connectionDatabaseType = DatabaseKind.Unknown;
 			return connectionDatabaseType;
 		}
 
@@ -46,7 +46,7 @@ namespace DataImportWizards {
 		/// other kind uses a double quote.
 		/// </summary>
 		public static char[] GetIdentifierQuotes(DatabaseKind dbType) {
-			char quote = dbType == DatabaseKind.MYSQL ? '`' : '"';
+			char quote = dbType == DatabaseKind.MySql ? '`' : '"';
 			return new char[] { quote, quote };
 		}
 	}

@@ -26,7 +26,7 @@ namespace DataImportWizards {
 		public override void Read() {
 			BinaryReader reader = new BinaryReader(new MemoryStream(Data), System.Text.Encoding.Unicode);
 			index = reader.ReadUInt16();
-			formatString = ReadString(reader, CharCountSize.TwoBytes);
+			formatString = ReadString(reader, Devart.SytaTor.Excel.LengthSize.Bit16);
 		}
 	}
 }

@@ -151,7 +151,7 @@ namespace DataImportWizards {
 		}
 
 		public override void Read(BinaryReader reader) {
-			constant = ReadString(reader, CharCountSize.TwoBytes);
+			constant = ReadString(reader, Devart.SytaTor.Excel.LengthSize.Bit16);
 		}
 	}
 
@@ -397,7 +397,7 @@ namespace DataImportWizards {
 		}
 
 		public override void Read(BinaryReader reader) {
-			text = ReadString(reader, CharCountSize.TwoBytes);
+			text = ReadString(reader, Devart.SytaTor.Excel.LengthSize.Bit16);
 			crun = reader.ReadUInt16();
 
 			// Each formatting run takes 4 bytes. They are read only to move past them, and the
@@ -482,7 +482,7 @@ namespace DataImportWizards {
 			stringList = new Dictionary<int, string>((int)Math.Min((long)uniqueStringsInDocument, availableBytes / 3));
 			int counter = -1;
 			for (int i = 0; i < uniqueStringsInDocument; i++) {
-				sb = new StringBuilder(ReadStringContinued(reader, CharCountSize.TwoBytes, ref info));
+				sb = new StringBuilder(ReadStringContinued(reader, Devart.SytaTor.Excel.LengthSize.Bit16, ref info));
 
 				// The SST may continue in CONTINUE records, so we must check if we have read all the data in the current record, then move to the next one
 				while ((continueRecords.Count > 0) && (!info.IsEmpty() || (reader.BaseStream.Position >= reader.BaseStream.Length))) {
@@ -498,7 +498,7 @@ namespace DataImportWizards {
 					// The string may be continued if overflow happens if this is the case, then the first byte of the next record's data block repeats 
 					// the option flags byte from the first record. This byte is counted in the Length field of the continued record
 					if (!info.IsEmpty())
-						sb.Append(ReadStringContinued(reader, CharCountSize.TwoBytes, ref info));
+						sb.Append(ReadStringContinued(reader, Devart.SytaTor.Excel.LengthSize.Bit16, ref info));
 				}
 
 				// Keys are consecutive from 0 in reading order, so they match the SST indexes used
@@ -537,7 +537,7 @@ namespace DataImportWizards {
 		public override void Read() {
 			using (MemoryStream stream = new MemoryStream(Data)) {
 				using (BinaryReader reader = new BinaryReader(stream)) {
-					constant = ReadString(reader, CharCountSize.TwoBytes);
+					constant = ReadString(reader, Devart.SytaTor.Excel.LengthSize.Bit16);
 				}
 			}
 		}
@@ -600,8 +600,8 @@ namespace DataImportWizards {
 		/// </summary>
 		private ushort foregroundColorIndex = 64;
 		private ushort backgroundColorIndex = 65;
-		private BitFlags<ProtectionKind> protection = new BitFlags<ProtectionKind>();
-		private BitFlags<AlignmentKind> alignment = new BitFlags<AlignmentKind>();
+		private BitFlags<Devart.SytaTor.Excel.CellProtection> protection = new BitFlags<Devart.SytaTor.Excel.CellProtection>();
+		private BitFlags<Devart.SytaTor.Excel.HorAlign> alignment = new BitFlags<Devart.SytaTor.Excel.HorAlign>();
 		private BitFlags<BorderKind> border = new BitFlags<BorderKind>();
 		private BitFlags<PatternKind> pattern = new BitFlags<PatternKind>();
 
@@ -640,7 +640,7 @@ namespace DataImportWizards {
 			return styleIndex;
 		}
 
-		public BitFlags<ProtectionKind> Protection() {
+		public BitFlags<Devart.SytaTor.Excel.CellProtection> Protection() {
 			return protection;
 		}
 
@@ -652,7 +652,7 @@ namespace DataImportWizards {
 			return pattern;
 		}
 
-		public BitFlags<AlignmentKind> Alignment() {
+		public BitFlags<Devart.SytaTor.Excel.HorAlign> Alignment() {
 			return alignment;
 		}
 

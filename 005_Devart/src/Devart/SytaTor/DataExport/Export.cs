@@ -619,7 +619,7 @@ namespace Devart.SytaTor.DataExport
                     // CommandText produce "SELECT cols FROM name", while Data runs the stored text
                     // as is.
                     ExportData((IList) selectedTables ?? dataList,
-                               selectedTables == null ? (exportData ? DataSourceKind.Data : DataSourceKind.CommandText) : DataSourceKind.DatabaseObjects,
+                               selectedTables == null ? (exportData ? DataSourceType.Query : DataSourceType.TableName) : DataSourceType.DbTable,
                                destination,
                                options);
                 }
@@ -850,7 +850,7 @@ namespace Devart.SytaTor.DataExport
         /// unlocked and the shared writer closed when the loop ends. Mappings[i] must correspond to
         /// data[i].
         /// </summary>
-        private void ExportData(IList data, DataSourceKind dataType, 
+        private void ExportData(IList data, DataSourceType dataType, 
                                 string destination, DataExportOptionGroup options)
         {
             IDataConnectionSupport dataSupport = this.ConnectionSupport;
@@ -873,7 +873,7 @@ namespace Devart.SytaTor.DataExport
                     if (dbTable == null)
                     {
                         dataName = (string)data[i];
-                        if (dataType == DataSourceKind.CommandText)
+                        if (dataType == DataSourceType.TableName)
                         {
                             // A CommandText name is split into parts. The last part is the table,
                             // and the one before it, if present, is the schema. For example,
@@ -923,7 +923,7 @@ namespace Devart.SytaTor.DataExport
                     bool isSubQuery = (this.ExportFormat == FileFormats.Sql) && !( ((SqlExportOptionGroup)this.FormatOptions).ExportType == DmlType.Insert);
 
                     var commandText = new StringBuilder();
-                    if (dataType == DataSourceKind.Data)
+                    if (dataType == DataSourceType.Query)
                     {
                         commandText.Append(dataName);
                     }

@@ -6,6 +6,7 @@ namespace Devart.SytaTor
   /// </summary>
   public static class DataExportImportRes
   {
+    public static string OptionsForm_DataExport { get { return "Data Export"; } }
     public static string AccessOptionsPage_lbDescription_Text { get { return "Description:"; } }
     public static string AccessOptionsPage_lbPassword_Text { get { return "Password:"; } }
     public static string CsvOptionsPage_chShowTableHeader_Properties_Caption { get { return "Show table header"; } }

@@ -181,7 +181,6 @@ namespace Devart.SytaTor
     public static string OdbcDriverError { get { return "Odbc driver error {0}"; } }
     public static string OdbcOptionsPage_Caption { get { return "Caption"; } }
     public static string OdbcOptionsPage_Description { get { return "Description"; } }
-    public static string OptionsForm_DataExport { get { return "Data Export"; } }
     public static string PasswordFormCaption { get { return "Password form caption"; } }
     public static string PositionColumnCaption { get { return "Position column caption"; } }
     public static string ProgressTemplatePercents { get { return "Progress template percents"; } }

@@ -12,7 +12,7 @@ namespace Devart.SytaTor.DataExportImport.OptionPages
 		public DataExportOptionPageCategoryAttribute() : base(Category)
 		{
 			Name = "OptionsForm_DataExport";
-			Resource = typeof(DataExportImportSR);
+			Resource = typeof(DataExportImportRes);
 		}
 	}
 }

@@ -237,3 +237,20 @@ namespace DataImportWizards
 		}
 	}
 }
+
+namespace DataImportWizards
+{
+	/// <summary>
+	/// Border line style bits of an XF record, kept raw by the low-level reader.
+	/// </summary>
+	internal enum BorderKind : byte
+	{
+	}
+
+	/// <summary>
+	/// Fill pattern bits of an XF record, kept raw by the low-level reader.
+	/// </summary>
+	internal enum PatternKind : byte
+	{
+	}
+}
