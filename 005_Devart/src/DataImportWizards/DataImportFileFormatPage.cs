@@ -169,7 +169,7 @@ namespace DataImportWizards
 
                 // A file-based template is loaded into the importer, and its stored file name and
                 // Google ClientId are copied into the controls.
-                if (format.GetKind() == FileSourceKind.File && !string.IsNullOrEmpty(format.GetResourceName()))
+                if (format.GetKind() == FormatItemType.Custom && !string.IsNullOrEmpty(format.GetResourceName()))
                 {
                     var importer = (DataImportWizard2)dataWizard;
 

@@ -867,10 +867,10 @@ namespace DataImportWizards
         {
             switch (GetFormatItem().GetSourceKind())
             {
-                case FileSourceKind.Embedded:
+                case FormatItemType.Embedded:
                     DataImport.LoadManifestResource(GetFormatItem().GetData());
                     break;
-                case FileSourceKind.File:
+                case FormatItemType.Custom:
                     DataImport.Load(GetFormatItem().GetData());
                     // A template that names a target table recreates it on its own connection.
                     if (!string.IsNullOrEmpty(DataImport.TargetInfo.TargetTable))
@@ -935,7 +935,7 @@ namespace DataImportWizards
                     // The detected encoding is applied only for built-in formats, so a user
                     // template keeps its saved encoding.
                     Encoding encoding = TextPreviewLoader.GetFileEncoding(FileName, true);
-                    if (GetFormatItem().GetSourceKind() == FileSourceKind.Embedded &&
+                    if (GetFormatItem().GetSourceKind() == FormatItemType.Embedded &&
                         DataImport.Options.IsOptionSupported("Encoding"))
                         DataImport.Options.SetValue("Encoding", encoding);
                 }

@@ -51,7 +51,7 @@ namespace DataImportWizards
 			InitializeComponent();
 			LocalizeComponent();
 			encodingControl.DataImport = dataImport;
-			PreviewControl = PreviewControlFactory.CreatePreviewControl(PreviewControlKind.Table);
+			PreviewControl = PreviewControlFactory.CreatePreviewControl(PreviewControlKind.Workbook);
 		}
 
 		public BackgroundTask CreatePreviewLoader()

@@ -510,7 +510,7 @@ namespace DataImportWizards {
         /// beneath it.
         /// </summary>
         private Control CreatePreview() {
-            CustomGridControl customGridControl = (CustomGridControl) PreviewControlFactory.CreatePreviewControl(PreviewControlKind.Grid);
+            CustomGridControl customGridControl = (CustomGridControl) PreviewControlFactory.CreatePreviewControl(PreviewControlKind.Worksheet);
             customGridControl.Margin = new Padding(0);
             gridView = (PreviewGridView) customGridControl.MainView;
             gridView.DoubleClick += OnGridDoubleClick;

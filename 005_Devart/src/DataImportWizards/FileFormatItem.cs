@@ -27,7 +27,7 @@ namespace DataImportWizards
         /// Readonly and set only in a constructor: Button for the parameterless "load template"
         /// item, FileName for external templates, and left at its default for embedded ones.
         /// </summary>
-        private readonly FileSourceKind controlType;
+        private readonly FormatItemType controlType;
         private readonly FileFormats format;
         private readonly bool showFileName;
         private readonly string resourceName;
@@ -41,7 +41,7 @@ namespace DataImportWizards
             // The parameterless constructor builds the single "load template" entry, which has no
             // format or resource, so Format keeps the enum's default value.
             DisplayName = DataExportImportSR.LoadTemplateDisplayText;
-            controlType = FileSourceKind.Button;
+            controlType = FormatItemType.Special;
             Description = DataExportImportSR.LoadTemplateDescription;
         }
 
@@ -73,14 +73,14 @@ namespace DataImportWizards
             Name = templateInfo.ResourceName;
             DisplayName = Path.GetFileName(this.GetResourceName());
             Description = this.GetResourceName();
-            controlType = FileSourceKind.FileName;
+            controlType = FormatItemType.Custom;
         }
 
         /// <summary>
-        /// Gets a value of <see cref="FileSourceKind"/> .
+        /// Gets a value of <see cref="FormatItemType"/> .
         /// </summary>
-        /// <returns>A value of <see cref="FileSourceKind"/>.</returns>
-        public FileSourceKind GetKind()
+        /// <returns>A value of <see cref="FormatItemType"/>.</returns>
+        public FormatItemType GetKind()
         {
             return controlType;
         }
@@ -131,7 +131,7 @@ namespace DataImportWizards
                 if (this.images != null) return base.Images;
                 // The Button item has no meaningful Format, so it must not be looked up in the
                 // per-format dictionary.
-                return GetKind() == FileSourceKind.Button 
+                return GetKind() == FormatItemType.Special 
                     ? GetLoadTemplateImage() 
                     : ExportFormatImages[this.Format];
             }

@@ -77,7 +77,7 @@ namespace DataImportWizards
 					return false;
 				// The Browse entry is a command for adding templates, not a format, so selecting
 				// it must not let the wizard move on.
-				if (GetSelectedTemplate() == null || GetSelectedTemplate().GetKind() == FileSourceKind.Browse)
+				if (GetSelectedTemplate() == null || GetSelectedTemplate().GetKind() == FormatItemType.Special)
 					return false;
 				return true;
 			}
@@ -156,7 +156,7 @@ namespace DataImportWizards
 		private void LvFormats_ItemChosen(object sender, CategoryListEventArgs e)
 		{
 			FileFormatItem item = e.SelectedItem as FileFormatItem;
-			if (item != null && item.GetKind() == FileSourceKind.Browse)
+			if (item != null && item.GetKind() == FormatItemType.Special)
 			{
 				BrowseForTemplates();
 			}
@@ -173,7 +173,7 @@ namespace DataImportWizards
 
 		private void LvFormats_ItemDoubleClick(object sender, CategoryListEventArgs e)
 		{
-			if (e.SelectedItem != null && ((FileFormatItem)e.SelectedItem).GetKind() == FileSourceKind.Browse)
+			if (e.SelectedItem != null && ((FileFormatItem)e.SelectedItem).GetKind() == FormatItemType.Special)
 			{
 				BrowseForTemplates();
 			}
@@ -186,7 +186,7 @@ namespace DataImportWizards
 				FileFormatItem item = (FileFormatItem)e.Item;
 				// Only custom templates can be removed, and only after the user confirms; anything
 				// else cancels the delete.
-				if (item.GetKind() != FileSourceKind.Custom ||
+				if (item.GetKind() != FormatItemType.Custom ||
 				    !ServiceManager.Messages.AskQuestion(this, DataExportImportSR.QuestionRemoveCustomTemplate))
 				{
 					e.Cancel = true;

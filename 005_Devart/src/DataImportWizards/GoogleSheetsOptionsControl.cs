@@ -407,7 +407,7 @@ namespace DataImportWizards
     {
       // The grid is not part of this control's own layout. It is stacked above the sheet tabs and
       // exposed through PreviewControl, and the host places it.
-      var gridControl = (CustomGridControl)PreviewControlFactory.CreatePreviewControl(PreviewControlKind.Grid);
+      var gridControl = (CustomGridControl)PreviewControlFactory.CreatePreviewControl(PreviewControlKind.Worksheet);
       gridControl.Margin = new Padding(0);
       this.gridViewPreview = (PreviewGridView)gridControl.MainView;
       this.gridViewPreview.DoubleClick += new EventHandler(this.OnPreviewDoubleClick);

@@ -226,7 +226,7 @@ namespace DataImportWizards
 
     private void CreatePreviewControl()
     {
-      CustomGridControl grid = (CustomGridControl)(object)PreviewControlFactory.CreatePreviewControl(PreviewControlKind.Grid);
+      CustomGridControl grid = (CustomGridControl)(object)PreviewControlFactory.CreatePreviewControl(PreviewControlKind.Worksheet);
       gridView = (CustomGridView)grid.MainView;
 
       PreviewControl = grid;

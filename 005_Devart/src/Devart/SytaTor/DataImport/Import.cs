@@ -906,14 +906,14 @@ namespace Devart.SytaTor.DataImport
 			GetColumnMappings().BuildMappings();
 		}
 
-		internal void DetectDelimiter(object sender, FileSourceKind fileSourceKind)
+		internal void DetectDelimiter(object sender, FormatItemType fileSourceKind)
 		{
 			char delimiter = ((TextFileReader)GetDataSource().GetReader()).DetectDelimiter();
 			Options.SetValue("AutoDefinedDelimiter", delimiter);
 
 			// char.MinValue means no delimiter was found. Excel sources keep their own delimiter
 			// option, and only the detected value is stored.
-			if (fileSourceKind != FileSourceKind.Excel && delimiter != char.MinValue)
+			if (fileSourceKind != FormatItemType.Special && delimiter != char.MinValue)
 				((TextImportOptions)Options).Delimiter = (delimiter).ToString();
 		}
 

@@ -22,8 +22,8 @@ namespace Devart.SytaTor.DataImport
         private static readonly Color rangeColorConst = Color.FromArgb(100, Color.LightGreen);
 
         private System.ComponentModel.IContainer components;
-        private MarkerRuler previewRuler;
-        private RangeHeader previewColumnsBar;
+        private Ruler previewRuler;
+        private ColumnHeader previewColumnsBar;
         private DevExpress.XtraEditors.HScrollBar scrollBarHorizontal;
         private DevExpress.XtraEditors.VScrollBar scrollBarVerical;
         private PanelControl panelHScroll;
@@ -1252,9 +1252,9 @@ namespace Devart.SytaTor.DataImport
         #region InitializeComponent
         private void InitializeComponent()
         {
-            previewRuler = new MarkerRuler(this);
+            previewRuler = new Ruler(this);
             tooltipController = new DevExpress.Utils.ToolTipController();
-            previewColumnsBar = new RangeHeader(this);
+            previewColumnsBar = new ColumnHeader(this);
             backgroundTable = new TextPreviewGrid(this);
             scrollBarHorizontal = new DevExpress.XtraEditors.HScrollBar();
             this.scrollBarVerical = new DevExpress.XtraEditors.VScrollBar();

@@ -1553,7 +1553,7 @@ namespace Devart.SytaTor.Wizards {
         protected override void LoadFormat() {
             Export.ResetOptions(false);
             switch(GetFormatItem().GetKind()) {               
-                case FileSourceKind.Embedded: {
+                case FormatItemType.Embedded: {
                     if(!(Export.DataSource is IDictionary<string, IList<string>>))
                         Export.ResetColumnMappings();
 
@@ -1569,7 +1569,7 @@ namespace Devart.SytaTor.Wizards {
                     break;
                 }
 
-                case FileSourceKind.Serialized: {
+                case FormatItemType.Custom: {
                     Export.ResetColumnMappings();
                     dataTableSource = null;
                     object oldDataSource = Export.DataSource;

@@ -322,7 +322,7 @@ namespace Devart.SytaTor.Wizards {
     protected override void SaveTemplate() {
       SaveFileDialog saveFileDialog = this.CreateSaveDialog();
       // A generated template is offered for overwrite by starting the dialog at its own path.
-      if(this.GetFormatItem() != null && this.GetFormatItem().GetKind() == FileSourceKind.Generated) {
+      if(this.GetFormatItem() != null && this.GetFormatItem().GetKind() == FormatItemType.Custom) {
         saveFileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(this.GetFormatItem().GetResourceName());
         saveFileDialog.FileName = this.GetFormatItem().GetResourceName();
       }
@@ -367,7 +367,7 @@ namespace Devart.SytaTor.Wizards {
         this.checkFileName = true;
         // An item that is just a file extension carries no template, so the user is asked to pick
         // a template file.
-        if(this.GetFormatItem().GetKind() == FileSourceKind.Extension) {
+        if(this.GetFormatItem().GetKind() == FormatItemType.Special) {
           ServiceManager.Messages.ShowWarning(this.Window, DataExportImportSR.LoadTemplateDescription);
           return false;
         } else {
