@@ -15,7 +15,6 @@ using Devart.Shell.Common.AsyncOperation;
 using Devart.Shell.Common.Document;
 using Devart.Shell.Controls;
 using Devart.SytaTor;
-using Devart.SytaTor.Utils;
 using Devart.SytaTor.Interfaces;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DataImport;

@@ -1,6 +1,5 @@
 using Devart.SytaTor;
 using Devart.SytaTor.DataImport;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Wizards;
 using System;

@@ -10,7 +10,6 @@ using Devart.SytaTor;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.DataImport;
 using Devart.SytaTor.DbObjects;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 
 namespace DataImportWizards

@@ -1,5 +1,4 @@
 using Devart.Shell;
-using Devart.Shell.Resources;
 using System;
 using System.Text;
 using System.Windows.Forms;

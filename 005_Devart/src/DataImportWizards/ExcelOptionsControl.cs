@@ -13,7 +13,6 @@ using DevExpress.XtraTab;
 using Devart.SytaTor;
 using Devart.SytaTor.DataImport;
 using Devart.SytaTor.Excel;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;

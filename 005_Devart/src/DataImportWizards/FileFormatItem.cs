@@ -6,7 +6,6 @@ namespace DataImportWizards
     using System.Globalization;
     using System.IO;
     using Devart.SytaTor;
-    using Devart.SytaTor.Resources;
     using Devart.Shell;
     using Devart.Shell.Common;
     using Devart.Shell.Common.Utils;

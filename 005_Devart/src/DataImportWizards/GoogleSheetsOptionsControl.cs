@@ -17,7 +17,6 @@ using Devart.Shell.Controls;
 
 using Devart.SytaTor.DataImport;
 using Devart.SytaTor.Excel;
-using Devart.SytaTor.Utils;
 
 namespace DataImportWizards
 {

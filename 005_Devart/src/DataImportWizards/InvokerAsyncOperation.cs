@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using Devart.Shell.Common.AsyncOperation;
+using AsyncOperation = Devart.Shell.Common.AsyncOperation.AsyncOperation;
 
 namespace DataImportWizards
 {

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Text;
 
 using Devart.SytaTor.CompoundFile;
-using Devart.SytaTor.Utils;
 using Devart.SytaTor;
 using Devart.SytaTor.DataExport;
 using Devart.SytaTor.DataExport.Rtf;

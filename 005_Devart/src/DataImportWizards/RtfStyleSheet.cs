@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 
-using Devart.SytaTor.Utils;
 using Devart.SytaTor.DataExport.Rtf;
 
 namespace DataImportWizards

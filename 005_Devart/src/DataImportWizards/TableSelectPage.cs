@@ -1,7 +1,6 @@
 namespace DataImportWizards
 {
 	using Devart.SytaTor;
-	using Devart.SytaTor.Controls;
 	using Devart.SytaTor.DataExport;
 	using Devart.SytaTor.Wizards;
 	using Devart.Shell;

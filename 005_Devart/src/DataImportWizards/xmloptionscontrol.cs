@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Devart.SytaTor.DataImport;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Controls;
 

@@ -10,7 +10,6 @@ namespace Devart.SytaTor
 	using Devart.SytaTor.DataExport;
 	using Devart.SytaTor.DataExport.Access;
 	using Devart.SytaTor.DbObjects;
-	using Devart.SytaTor.Utils;
 	using Devart.SytaTor.Wizards;
 
 	using Devart.Shell;

@@ -1,7 +1,6 @@
 namespace Devart.SytaTor.DataExport
 {
 	using DataImportWizards;
-	using Devart.SytaTor.Data.Interfaces;
 	using Devart.Shell;
 	using Devart.Shell.Common.ObjectSerializer;
 	using Devart.Shell.Common.OptionGroup;

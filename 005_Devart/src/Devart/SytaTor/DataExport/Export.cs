@@ -25,7 +25,6 @@ using Devart.SytaTor.DataExport.Sql;
 using Devart.SytaTor.DataExport.Text;
 using Devart.SytaTor.DataExport.Xml;
 using Devart.SytaTor.DbObjects;
-using Devart.SytaTor.Utils;
 using Devart.SytaTor.Wizards;
 using Devart.Shell;
 using Devart.Shell.Common;

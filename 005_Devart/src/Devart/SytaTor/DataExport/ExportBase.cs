@@ -8,7 +8,6 @@ using System.IO;
 using System.Xml;
 using DataImportWizards;
 using Devart.SytaTor;
-using Devart.SytaTor.DataReport;
 using Devart.Shell;
 using Devart.Shell.Common.OptionGroup;
 using Devart.Shell.Common.Utils;

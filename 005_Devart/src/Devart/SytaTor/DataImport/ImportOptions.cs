@@ -2,13 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 
-using Devart.SytaTor.DataImport.AccessImport;
-using Devart.SytaTor.DataImport.CSV.Import;
-using Devart.SytaTor.DataImport.ExcelImport;
-using Devart.SytaTor.DataImport.JsonImport;
-using Devart.SytaTor.DataImport.LiveDataImport.GoogleSheetsImport;
-using Devart.SytaTor.DataImport.TxtImport;
-using Devart.SytaTor.DataImport.XmlImport;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 

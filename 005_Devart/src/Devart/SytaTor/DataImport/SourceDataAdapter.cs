@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using Devart.SytaTor.Interfaces;
-using Devart.SytaTor.Utils;
-using Devart.SytaTor.Utils.Extension;
 using Devart.Shell;
 
 namespace Devart.SytaTor.DataImport

@@ -1,6 +1,5 @@
 using System.Data;
 using Devart.SytaTor.Data;
-using Devart.SytaTor.Utils.Extension;
 
 namespace Devart.SytaTor.DataImport
 {

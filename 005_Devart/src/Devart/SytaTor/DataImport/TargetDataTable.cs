@@ -8,8 +8,6 @@ using System.Text;
 using Devart.SytaTor;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.DbObjects;
-using Devart.SytaTor.Resources;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 
 namespace Devart.SytaTor.DataImport

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Devart.Shell.Wizards;
 using Devart.Shell.Controls;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.SytaTor;
 using DevExpress.XtraEditors;

@@ -28,7 +28,6 @@ using Devart.SytaTor.DataExport.Csv;
 using Devart.SytaTor.DataExport.Odbc;
 using Devart.SytaTor.DataExport.Sql;
 using Devart.SytaTor.DbObjects;
-using Devart.SytaTor.Utils;
 using Devart.SytaTor.Data;
 using Devart.SytaTor;
 using Devart.SytaTor.Interfaces;

@@ -25,10 +25,7 @@ using DevExpress.XtraEditors.Repository;
 
 using Devart.Shell;
 using Devart.Shell.Controls;
-using Devart.Shell.Wizard;
 using Devart.Shell.Common.Utils;
-using Devart.Shell.Extensions;
-using Devart.Shell.Dlg;
 
 using Devart.SytaTor.DataImport;
 using Devart.SytaTor.DbObjects;

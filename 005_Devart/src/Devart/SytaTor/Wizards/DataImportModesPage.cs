@@ -9,9 +9,6 @@ namespace Devart.SytaTor.Wizards
 
 	using Devart.SytaTor.DataImport;
 	using Devart.SytaTor.DbObjects;
-    using Devart.SytaTor.Resources;
-    using Devart.SytaTor.Utils;
-    using Devart.SytaTor.UI;
     using Devart.Shell;
     using Devart.Shell.UI;
     using Devart.Shell.Wizards;

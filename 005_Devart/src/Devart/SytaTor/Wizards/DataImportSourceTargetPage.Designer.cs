@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using Devart.SytaTor.Controls;
 using Devart.Shell;
 using Devart.Shell.Controls;
 

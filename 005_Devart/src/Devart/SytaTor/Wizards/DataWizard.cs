@@ -9,12 +9,9 @@ using Devart.SytaTor;
 using Devart.Shell.Common;
 using Devart.SytaTor.Data;
 using Devart.Shell;
-using Devart.Shell.Options;
 using Devart.Shell.Wizards;
 using Microsoft.Win32;
-using Devart.SytaTor.Gui;
 using Devart.SytaTor.Wizards;
-using Devart.SytaTor.Wizards.Sheets;
 
 namespace Devart.SytaTor.Wizards {
   using DataImportWizards;

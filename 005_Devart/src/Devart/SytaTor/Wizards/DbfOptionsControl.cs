@@ -6,7 +6,6 @@ using DevExpress.XtraEditors;
 using Devart.SytaTor.DataExportImport.DataImport.Interfaces;
 using Devart.SytaTor.DataExportImport.DataImport.Wizards.Controls;
 using Devart.SytaTor.DataImport;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Controls;
 using DevExpress.XtraGrid.Views.Base;

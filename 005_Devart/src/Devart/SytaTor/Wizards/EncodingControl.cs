@@ -6,7 +6,6 @@ using Devart.Shell;
 using Devart.Shell.Controls;
 using Devart.Shell.Common.Utils;
 using Devart.SytaTor.DataImport;
-using DevExpress.Utils.Win;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using System.ComponentModel;

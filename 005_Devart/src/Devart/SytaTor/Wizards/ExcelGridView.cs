@@ -11,7 +11,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Base.ViewInfo;
 using Devart.Shell.Common.Utils;
-using Devart.SytaTor.Resources;
 using Devart.Shell;
 using Devart.Shell.Controls;
 

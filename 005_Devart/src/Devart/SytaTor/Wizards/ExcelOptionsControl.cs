@@ -15,7 +15,6 @@ using Devart.SytaTor.DataExportImport.DataImport.Interfaces;
 using Devart.SytaTor.DataExportImport.DataImport.Wizards.Controls;
 using Devart.SytaTor.DataImport;
 using Devart.SytaTor.Excel;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;

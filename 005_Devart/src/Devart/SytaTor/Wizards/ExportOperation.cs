@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Devart.Shell.Common.AsyncOperation;
+using AsyncOperation = Devart.Shell.Common.AsyncOperation.AsyncOperation;
 using System.ComponentModel;
 
 namespace Devart.SytaTor.Wizards

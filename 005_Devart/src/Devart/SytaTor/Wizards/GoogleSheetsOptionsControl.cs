@@ -9,7 +9,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
 using Devart.SytaTor;
 using Devart.SytaTor.DataImport;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Controls;
 

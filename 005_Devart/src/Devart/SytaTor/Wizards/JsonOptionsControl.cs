@@ -9,13 +9,11 @@ using DevExpress.Utils;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Base;
 
-using Devart.SytaTor.DataExportImport.CustomControls;
 using Devart.SytaTor.DataExportImport.DataImport.Interfaces;
 using Devart.SytaTor.DataExportImport.DataImport.Wizards.Controls;
 
 using Devart.SytaTor.DataImport;
 using Devart.Shell;
-using Devart.SytaTor.Utils;
 
 namespace Devart.SytaTor.Wizards
 {

@@ -1,4 +1,3 @@
-using Devart.SytaTor.Controls;
 using Devart.SytaTor.DataExport;
 using Devart.SytaTor.DataExport.Excel;
 using Devart.SytaTor.DataExport.Pdf;

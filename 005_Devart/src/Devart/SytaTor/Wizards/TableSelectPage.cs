@@ -10,9 +10,7 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 
 using Devart.Common;
-using Devart.Common.UI;
 
-using Devart.SytaTor.Controls;
 using Devart.SytaTor.DataExport;
 using Devart.Shell;
 using Devart.Shell.Wizards;

@@ -3,7 +3,6 @@ using Devart.SytaTor;
 using Devart.SytaTor.DataImport;
 using Devart.SytaTor.DataExportImport.DataImport.Interfaces;
 using Devart.Shell;
-using Devart.SytaTor.Utils;
 using System.Windows.Forms;
 using Devart.Shell.Common;
 using Devart.Shell.Controls;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Text;
 
 
-using Devart.Shell.Data;
 
 using Devart.SytaTor;
 namespace Devart.SytaTor.DataExport.Dbf

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Devart.Shell.Data;
 
 namespace Devart.SytaTor.DataExport.Dbf
 {	

@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 
 using System.Text;
 
-using Devart.Shell.Data;
 
 namespace Devart.SytaTor.DataExport.Dbf
 {

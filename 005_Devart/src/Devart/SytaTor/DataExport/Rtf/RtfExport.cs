@@ -4,7 +4,6 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Text;
 
-using Devart.SytaTor.Utils;
 
 using Devart.SytaTor.DataExport.Rtf;
 using DataImportWizards;

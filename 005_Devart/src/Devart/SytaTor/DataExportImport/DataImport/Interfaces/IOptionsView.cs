@@ -4,8 +4,6 @@ using System.Windows.Forms;
 
 using Devart.Shell;
 using Devart.SytaTor.DataImport;
-using Devart.SytaTor.DataImport.Mapping;
-using Devart.SytaTor.DataImport.Options;
 
 namespace Devart.SytaTor.DataExportImport.DataImport.Interfaces
 {
