@@ -549,6 +549,8 @@ namespace DevExpress.XtraEditors.Repository
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new ComboBoxViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new ComboBoxEdit();
     public event EventHandler SelectedIndexChanged;
+    /// <summary>Lets the owner give an item of the drop-down list its text.</summary>
+    public event CustomItemDisplayTextEventHandler CustomItemDisplayText;
 
     public RepositoryItemComboBox() { Buttons[0].Kind = ButtonPredefines.Combo; }
 

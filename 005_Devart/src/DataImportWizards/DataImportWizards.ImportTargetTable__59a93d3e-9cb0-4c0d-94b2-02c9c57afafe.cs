@@ -96,7 +96,7 @@ namespace DataImportWizards
             return table.ObjectState == 0 && ((ICollection)table.Columns).Count == 0;
         }
 
-        public IDbColumnCollection Columns => table?.Columns;
+        public IDbColumnCollection Columns => (IDbColumnCollection)table?.Columns;
 
         public void ResetTarget()
         {

@@ -84,10 +84,10 @@ namespace DataImportWizards
 			for (var i = 0; i < values.Length; i++)
 			{
 				var dataColumnMapping = MetaData[MetaData[i]];
-				var columnProviderType = Columns.GetProviderType(dataColumnMapping);
+				var columnProviderType = Columns.ResolveFormatString(dataColumnMapping);
 
 				var value = ExportHelpers.Format(values[i], columnProviderType, CultureInfo,
-					Columns.Options.NullText, Columns.Options.BooleanTextRepresentations, Columns.Options.NumberFormatInfo, Columns.Options.BinaryEncoding);
+					Columns.Options.NullText, Columns.Options.GetTrueText(), Columns.Options.GetFalseText(), Columns.Options.BinaryEncoding);
 				// The formatted text overwrites the caller's array, which is then buffered as the
 				// row.
 				values[i] = value;

@@ -719,7 +719,7 @@ namespace Devart.SytaTor.DataExport
                 // With ExportDataIntoSingleFile set, a standalone call is treated as a complete
                 // single object, so the writer opens and closes the whole file.
                 if (commonOptions.ExportDataIntoSingleFile && sequence == DestinationSequence.None)
-                    sequence = DestinationSequence.SingleObject;
+                    sequence = DestinationSequence.First | DestinationSequence.Last;
                 if (commonOptions.AllowAppendTimestamp)
                 {
                     destination = OutdatedFilesHelper.AddDateToFullFileName(destination, DateTime.Now);
@@ -728,7 +728,7 @@ namespace Devart.SytaTor.DataExport
 
             if (sequence == DestinationSequence.None && (DataSource is IDbDataTable))
             {
-                sequence = DestinationSequence.SingleObject;
+                sequence = DestinationSequence.First | DestinationSequence.Last;
             }
 
             this.ExportInstance.Columns = columns;
@@ -1033,7 +1033,7 @@ namespace Devart.SytaTor.DataExport
                             {
                                 if (data.Count == 1)
                                 {
-                                    sequence = DestinationSequence.SingleObject;
+                                    sequence = DestinationSequence.First | DestinationSequence.Last;
                                 }
                                 else if (i == data.Count - 1)
                                 {

@@ -652,7 +652,7 @@ namespace Devart.SytaTor.DataExport
                           destinationValues[index] = (object) obj.ToString();
                         else if (columnInfo.ColumnInfoType == ColumnInfoType.TypeConvertertable)
                           destinationValues[index] = columnInfo.TryGetFrameworkValue(obj, !this.NeedsTextRepresentation, this.CultureInfo);
-                        else if (columnInfo.ColumnInfoType == ColumnInfoType.Unknown && columnInfo.FetchType == ReaderReturnType.CharArray && columnInfo.DataType == typeof (string) || columnInfo.FetchType == ReaderReturnType.ByteArray)
+                        else if (columnInfo.ColumnInfoType == ColumnInfoType.Default && columnInfo.FetchType == ReaderReturnType.CharArray && columnInfo.DataType == typeof (string) || columnInfo.FetchType == ReaderReturnType.ByteArray)
                         {
                           byte[] data = obj as byte[];
                           if (data != null)
@@ -719,7 +719,7 @@ namespace Devart.SytaTor.DataExport
               {
                 // Any action other than Retry, Cancel or Fail skips the row and continues with the
                 // next one.
-                if (e.Action != RowErrorAction.Fail)
+                if (e.Action != RowErrorAction.ThrowException)
                   break;
                 if (flag2)
                   throw;
@@ -768,7 +768,7 @@ namespace Devart.SytaTor.DataExport
     {
       // Both boolean texts must be set before export, because boolean values are written using
       // them.
-      if (columnsMap.Options.GetTrueValue() == null || columnsMap.Options.GetFalseValue() == null)
+      if (columnsMap.Options.GetTrueText() == null || columnsMap.Options.GetFalseText() == null)
         throw new ArgumentException(DataExportImportSR.InvalidColumnBooleanMapping, "BooleanFormat");
       for (int index = 0; index < columnsMap.Count; ++index)
       {

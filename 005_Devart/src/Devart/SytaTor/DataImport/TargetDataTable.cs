@@ -75,7 +75,7 @@ namespace Devart.SytaTor.DataImport
 		}
 		public IDbColumnCollection Columns {
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (table != null) ? table.Columns : null; }
+			get { return (table != null) ? (IDbColumnCollection)table.Columns : null; }
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

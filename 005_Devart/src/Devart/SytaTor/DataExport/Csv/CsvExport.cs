@@ -81,7 +81,7 @@ namespace Devart.SytaTor.DataExport.Csv
 
 					// The table name heads each section only when more than one table shares the
 					// file.
-					if (DestinationSequence != DestinationSequence.Only && !string.IsNullOrEmpty(Options.TargetTableName))
+					if (DestinationSequence != (DestinationSequence.First | DestinationSequence.Last) && !string.IsNullOrEmpty(Options.TargetTableName))
 						_writer.WriteLine($"{Options.TargetTableName}:"); //Ignore[SR]
 				}
 				if (Options.ShowTableHeader)
@@ -107,7 +107,7 @@ namespace Devart.SytaTor.DataExport.Csv
 			for (int i = 0; i < values.Length; i++)
 			{
 				var colMapping = MetaData[MetaData[i]];
-				string res = ExportHelpers.Format(values[i], Columns[colMapping], CultureInfo, Columns.Options.NullText, Columns.Options.NvI0(), Columns.Options.wvIs(), false, Options.Encoding);
+				string res = ExportHelpers.Format(values[i], Columns.ResolveFormatString(colMapping), CultureInfo, Columns.Options.NullText, Columns.Options.GetTrueText(), Columns.Options.GetFalseText(), false, Options.Encoding);
 				Print(res);
 				if (i < values.Length - 1)
 					_writer.Write(Options.ColumnSeparator);

@@ -479,7 +479,7 @@ namespace Devart.SytaTor.DataExport.Excel
 			{
 				DataColumnMapping ColumnMapping = MetaData[MetaData[i]];
 				
-				string columnFormatString = Columns.GetFormatString(ColumnMapping);
+				string columnFormatString = Columns.ResolveFormatString(ColumnMapping);
 				_document.Workbook.ExcelFormats.AddNewFormat(columnFormatString); 
 
 				// The first column gets the outer border on its left side, the last column on its

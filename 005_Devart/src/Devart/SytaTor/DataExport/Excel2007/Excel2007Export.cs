@@ -26,7 +26,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
         /// BeginExport, and it is always closed in EndExport.
         /// </summary>
         private Stream stream;
-        private SpreadsheetWriter xlDoc;
+        private Excel2007Document xlDoc;
         /// <summary>
         /// Count of rows written to the current workbook. It includes the header text, column
         /// caption and footer rows as well as data rows, and RowExport compares it with the sheet
@@ -77,7 +77,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
             alternating = 0;
             index = 0;
 
-            xlDoc = new SpreadsheetWriter(stream);
+            xlDoc = new Excel2007Document(stream);
 
             // This must run before NewWorksheet and the header rows, because those cells look up
             // style indexes that FormatWorkbook registers.
@@ -156,7 +156,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
             if (string.IsNullOrEmpty(Options.HeaderText)) return;
 
             int shareStringId;
-            shareStringId = xlDoc.Workbook.WriteSharedString(Options.HeaderText);
+            shareStringId = xlDoc.Workbook.AddStringToSst(Options.HeaderText);
 
             Row headerRow = new Row();
             Cell headerCell = new Cell();
@@ -164,13 +164,13 @@ namespace Devart.SytaTor.DataExport.Excel2007
             headerCell.DataType = new EnumValue<CellValues>(CellValues.SharedString);
             // The header paragraph uses the style registered under XfHeaderKey, which takes its
             // font from the paragraph options.
-            headerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.GetStyles().GetCellFormats().GetStyleNameIndex(ExcelStrings.XfHeaderKey);
+            headerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleNameIndex(ExcelStrings.XfHeaderKey);
             // The reference is built from the sheet's last row index before the row is appended,
             // so it must be computed first. The text goes into column A.
-            headerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(0, xlDoc.Workbook.GetCurrentWorksheet().GetLastRowIndex()), true));
+            headerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(0, xlDoc.Workbook.ActiveSheet.GetLastRowIndex()), true));
             headerRow.AppendChild(headerCell);
 
-            xlDoc.Workbook.GetCurrentWorksheet().AppendRow(headerRow);
+            xlDoc.Workbook.ActiveSheet.AppendRow(headerRow);
 
             // The header row counts toward the per-sheet row limit.
             index++;
@@ -185,7 +185,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
             if (string.IsNullOrEmpty(Options.FooterText)) return;
 
             int shareStringId;
-            shareStringId = xlDoc.Workbook.WriteSharedString(Options.FooterText);
+            shareStringId = xlDoc.Workbook.AddStringToSst(Options.FooterText);
 
             Row footerRow = new Row();
             Cell footerCell = new Cell();
@@ -193,11 +193,11 @@ namespace Devart.SytaTor.DataExport.Excel2007
             footerCell.DataType = new EnumValue<CellValues>(CellValues.SharedString);
             // The footer uses the header paragraph style. The format built for XfFooterKey has the
             // same font and settings.
-            footerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.GetStyles().GetCellFormats().GetStyleNameIndex(ExcelStrings.XfHeaderKey);
-            footerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(0, xlDoc.Workbook.GetCurrentWorksheet().GetLastRowIndex()), true));
+            footerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleNameIndex(ExcelStrings.XfHeaderKey);
+            footerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(0, xlDoc.Workbook.ActiveSheet.GetLastRowIndex()), true));
             footerRow.AppendChild(footerCell);
 
-            xlDoc.Workbook.GetCurrentWorksheet().AppendRow(footerRow);
+            xlDoc.Workbook.ActiveSheet.AppendRow(footerRow);
 
             index++;
         }
@@ -216,15 +216,15 @@ namespace Devart.SytaTor.DataExport.Excel2007
                 int shareStringId;
                 // Each caption goes into the shared string table, and the cell holds that table's
                 // index, not the text itself.
-                shareStringId = xlDoc.Workbook.WriteSharedString(this.MetaData[i].ColumnName);
+                shareStringId = xlDoc.Workbook.AddStringToSst(this.MetaData[i].ColumnName);
 
                 headerCell.CellValue = new CellValue(shareStringId.ToString());
-                headerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.GetStyles().GetCellFormats().GetStyleNameIndex(ExcelStrings.CaptionLabel);
+                headerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleNameIndex(ExcelStrings.CaptionLabel);
                 headerCell.DataType = new EnumValue<CellValues>(CellValues.SharedString);
-                headerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(i, xlDoc.Workbook.GetCurrentWorksheet().GetLastRowIndex()), true));
+                headerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(i, xlDoc.Workbook.ActiveSheet.GetLastRowIndex()), true));
                 headerRow.AppendChild(headerCell);
             }
-            xlDoc.Workbook.GetCurrentWorksheet().AppendRow(headerRow);
+            xlDoc.Workbook.ActiveSheet.AppendRow(headerRow);
 
             index++;
         }
@@ -278,7 +278,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
                     bool bValue = (bool)values[i];
                     xlCell = new Cell
                     {
-                        CellValue = new CellValue(xlDoc.Workbook.WriteSharedString(bValue ? Columns.Options.GetTrueText() : Columns.Options.GetFalseText()).ToString()),
+                        CellValue = new CellValue(xlDoc.Workbook.AddStringToSst(bValue ? Columns.Options.GetTrueText() : Columns.Options.GetFalseText()).ToString()),
                         DataType = new EnumValue<CellValues>(CellValues.SharedString)
                     };
                 }
@@ -301,7 +301,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
                     else
                         xlCell = new Cell
                         {
-                            CellValue = new CellValue(xlDoc.Workbook.WriteSharedString(s).ToString()),
+                            CellValue = new CellValue(xlDoc.Workbook.AddStringToSst(s).ToString()),
                             DataType = new EnumValue<CellValues>(CellValues.SharedString)
                         };
                 }
@@ -334,19 +334,19 @@ namespace Devart.SytaTor.DataExport.Excel2007
                     // string.
                     xlCell = new Cell
                     {
-                        CellValue = new CellValue(xlDoc.Workbook.WriteSharedString(values[i].ToString()).ToString()),
+                        CellValue = new CellValue(xlDoc.Workbook.AddStringToSst(values[i].ToString()).ToString()),
                         DataType = new EnumValue<CellValues>(CellValues.SharedString)
                     };
                 }
-                xlCell.StyleIndex = (UInt32Value)xlDoc.Workbook.GetStyles().GetCellFormats().GetStyleNameIndex(string.Format(activeStyleitem, i));
+                xlCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleNameIndex(string.Format(activeStyleitem, i));
                 // The column index i maps to the column letter, and the row comes from the sheet's
                 // last row index before this row is appended.
-                xlCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(i, xlDoc.Workbook.GetCurrentWorksheet().GetLastRowIndex()), true));
+                xlCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(i, xlDoc.Workbook.ActiveSheet.GetLastRowIndex()), true));
 
                 xlRow.AppendChild(xlCell);
             }
 
-            xlDoc.Workbook.GetCurrentWorksheet().AppendRow(xlRow);
+            xlDoc.Workbook.ActiveSheet.AppendRow(xlRow);
         }
 
         /// <summary>
@@ -356,55 +356,55 @@ namespace Devart.SytaTor.DataExport.Excel2007
         {
             // Finishes the page setup of the sheet being left. On the first call there is no
             // current sheet yet.
-            if (xlDoc.Workbook.GetCurrentWorksheet() != null)
-                xlDoc.Workbook.GetCurrentWorksheet().FormatPageSetUp();
+            if (xlDoc.Workbook.ActiveSheet != null)
+                xlDoc.Workbook.ActiveSheet.FormatPageSetUp();
 
             // Sheet names are numbered from 1, using the sheet count before the new sheet is
             // added.
-            xlDoc.Workbook.AddWorksheet(string.Format(ExcelStrings.PartLabelFormat, xlDoc.Workbook.GetSheetCount() + 1u));
+            xlDoc.Workbook.AddSheet(string.Format(ExcelStrings.PartLabelFormat, xlDoc.Workbook.SheetsCount + 1u));
             #region SheetView
-            xlDoc.Workbook.GetCurrentWorksheet().Columns.AppendColumns();
+            xlDoc.Workbook.ActiveSheet.Columns.AppendColumns();
             for (int i = 0; i < this.MetaData.Count; i++)
             {
                 // Adds one column definition per column, using the caption name and the header
                 // font.
-                xlDoc.Workbook.GetCurrentWorksheet().Columns.AppendColumn(this.MetaData[i].ColumnName, (uint)i, Options.TableStyle.HeaderFont);
+                xlDoc.Workbook.ActiveSheet.Columns.AppendColumn(this.MetaData[i].ColumnName, (uint)i, Options.TableStyle.HeaderFont);
             }
             #endregion SheetView
 
             #region PageOption
             // Margins are set per sheet from the page options, in inches.
-            xlDoc.Workbook.GetCurrentWorksheet().GetPageMargins().Top = (DoubleValue)Options.PageOptions.GetTopMarginInches();
-            xlDoc.Workbook.GetCurrentWorksheet().GetPageMargins().Bottom = (DoubleValue)Options.PageOptions.GetBottomMarginInches();
-            xlDoc.Workbook.GetCurrentWorksheet().GetPageMargins().Left = (DoubleValue)Options.PageOptions.GetLeftMarginInches();
-            xlDoc.Workbook.GetCurrentWorksheet().GetPageMargins().Right = (DoubleValue)Options.PageOptions.GetRightMarginInches();
-            xlDoc.Workbook.GetCurrentWorksheet().GetPageMargins().Header = (DoubleValue)Options.PageOptions.GetHeaderMarginInches();
-            xlDoc.Workbook.GetCurrentWorksheet().GetPageMargins().Footer = (DoubleValue)Options.PageOptions.GetFooterMarginInches();
-            xlDoc.Workbook.GetCurrentWorksheet().GetPageSetup().Orientation = (EnumValue<OrientationValues>)(Options.PageOptions.Orientation == PageOrientation.Portrait ? OrientationValues.Portrait : OrientationValues.Landscape);
+            xlDoc.Workbook.ActiveSheet.PageMargins.Top = (DoubleValue)Options.PageOptions.GetTopMarginInches();
+            xlDoc.Workbook.ActiveSheet.PageMargins.Bottom = (DoubleValue)Options.PageOptions.GetBottomMarginInches();
+            xlDoc.Workbook.ActiveSheet.PageMargins.Left = (DoubleValue)Options.PageOptions.GetLeftMarginInches();
+            xlDoc.Workbook.ActiveSheet.PageMargins.Right = (DoubleValue)Options.PageOptions.GetRightMarginInches();
+            xlDoc.Workbook.ActiveSheet.PageMargins.Header = (DoubleValue)Options.PageOptions.GetHeaderMarginInches();
+            xlDoc.Workbook.ActiveSheet.PageMargins.Footer = (DoubleValue)Options.PageOptions.GetFooterMarginInches();
+            xlDoc.Workbook.ActiveSheet.PageSetup.Orientation = (EnumValue<OrientationValues>)(Options.PageOptions.Orientation == PageOrientation.Portrait ? OrientationValues.Portrait : OrientationValues.Landscape);
             // The page header and footer are set only when their text is not empty.
             if (!string.IsNullOrEmpty(Options.PageOptions.PageHeader.Text))
-                xlDoc.Workbook.GetCurrentWorksheet().GetHeaderFooter().OddHeader = new OddHeader(Options.PageOptions.PageHeader.Text);
+                xlDoc.Workbook.ActiveSheet.HeaderFooter.OddHeader = new OddHeader(Options.PageOptions.PageHeader.Text);
             if (!string.IsNullOrEmpty(Options.PageOptions.PageFooter.Text))
-                xlDoc.Workbook.GetCurrentWorksheet().GetHeaderFooter().OddFooter = new OddFooter(Options.PageOptions.PageFooter.Text);
+                xlDoc.Workbook.ActiveSheet.HeaderFooter.OddFooter = new OddFooter(Options.PageOptions.PageFooter.Text);
 
             // These are SpreadsheetML paperSize codes. A format not listed leaves the paper size
             // unset.
             switch (Options.PageOptions.Format)
             {
                 case PageFormat.A3:
-                    xlDoc.Workbook.GetCurrentWorksheet().GetPageSetup().PaperSize = 8u;
+                    xlDoc.Workbook.ActiveSheet.PageSetup.PaperSize = 8u;
                     break;
                 case PageFormat.A4:
-                    xlDoc.Workbook.GetCurrentWorksheet().GetPageSetup().PaperSize = 9u;
+                    xlDoc.Workbook.ActiveSheet.PageSetup.PaperSize = 9u;
                     break;
                 case PageFormat.Executive:
-                    xlDoc.Workbook.GetCurrentWorksheet().GetPageSetup().PaperSize = 7u;
+                    xlDoc.Workbook.ActiveSheet.PageSetup.PaperSize = 7u;
                     break;
                 case PageFormat.Legal:
-                    xlDoc.Workbook.GetCurrentWorksheet().GetPageSetup().PaperSize = 5u;
+                    xlDoc.Workbook.ActiveSheet.PageSetup.PaperSize = 5u;
                     break;
                 case PageFormat.Letter:
-                    xlDoc.Workbook.GetCurrentWorksheet().GetPageSetup().PaperSize = 1u;
+                    xlDoc.Workbook.ActiveSheet.PageSetup.PaperSize = 1u;
                     break;
             }
 
@@ -418,18 +418,18 @@ namespace Devart.SytaTor.DataExport.Excel2007
         {
             // Fonts and fills are registered under keys. The cell formats below look them up by
             // key, so this order matters.
-            xlDoc.Workbook.GetStyles().GetFonts().AddFont(ExcelStrings.TableFontKey, Options.TableStyle.Font, Options.TableStyle.ForeColor);
-            xlDoc.Workbook.GetStyles().GetFonts().AddFont(ExcelStrings.TableAltFontKey, Options.TableStyle.Font, Options.TableStyle.AlternatingForeColor);
-            xlDoc.Workbook.GetStyles().GetFonts().AddFont(ExcelStrings.TableCaptionFontKey, Options.TableStyle.HeaderFont, Options.TableStyle.HeaderForeColor);
-            xlDoc.Workbook.GetStyles().GetFonts().AddFont(ExcelStrings.HeaderKey, Options.Paragraph.Font, Options.TableStyle.ForeColor);
+            xlDoc.Workbook.Styles.Fonts.AddFont(ExcelStrings.TableFontKey, Options.TableStyle.Font, Options.TableStyle.ForeColor);
+            xlDoc.Workbook.Styles.Fonts.AddFont(ExcelStrings.TableAltFontKey, Options.TableStyle.Font, Options.TableStyle.AlternatingForeColor);
+            xlDoc.Workbook.Styles.Fonts.AddFont(ExcelStrings.TableCaptionFontKey, Options.TableStyle.HeaderFont, Options.TableStyle.HeaderForeColor);
+            xlDoc.Workbook.Styles.Fonts.AddFont(ExcelStrings.HeaderKey, Options.Paragraph.Font, Options.TableStyle.ForeColor);
 
-            xlDoc.Workbook.GetStyles().GetFills().AddFill(ExcelStrings.TableOddRowsFillKey, Options.TableStyle.BackColor);
-            xlDoc.Workbook.GetStyles().GetFills().AddFill(ExcelStrings.TableEvenRowsFillKey, Options.TableStyle.AlternatingBackColor);
-            xlDoc.Workbook.GetStyles().GetFills().AddFill(ExcelStrings.TableHeaderFillKey, Options.TableStyle.HeaderBackColor);
+            xlDoc.Workbook.Styles.Fills.AddFill(ExcelStrings.TableOddRowsFillKey, Options.TableStyle.BackColor);
+            xlDoc.Workbook.Styles.Fills.AddFill(ExcelStrings.TableEvenRowsFillKey, Options.TableStyle.AlternatingBackColor);
+            xlDoc.Workbook.Styles.Fills.AddFill(ExcelStrings.TableHeaderFillKey, Options.TableStyle.HeaderBackColor);
 
-            xlDoc.Workbook.GetStyles().GetCellFormats().AddCellFormat(ExcelStrings.XfHeaderKey, CreateParagraphCellFormat());
-            xlDoc.Workbook.GetStyles().GetCellFormats().AddCellFormat(ExcelStrings.XfFooterKey, CreateFooterCellFormat());
-            xlDoc.Workbook.GetStyles().GetCellFormats().AddCellFormat(ExcelStrings.CaptionLabel, CreateHeaderCellFormat());
+            xlDoc.Workbook.Styles.CellFormats.AddCellFormat(ExcelStrings.XfHeaderKey, CreateParagraphCellFormat());
+            xlDoc.Workbook.Styles.CellFormats.AddCellFormat(ExcelStrings.XfFooterKey, CreateFooterCellFormat());
+            xlDoc.Workbook.Styles.CellFormats.AddCellFormat(ExcelStrings.CaptionLabel, CreateHeaderCellFormat());
 
             CellFormat ExcelCellFormat = null;
 
@@ -457,7 +457,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
                 border.BottomBorder.Color = new Color();
                 border.BottomBorder.Color.Rgb = StyleValueMapper.ToOpenXmlHexColor(Options.TableStyle.GridLineColor);
 
-                xlDoc.Workbook.GetStyles().Borders.AddBorder(ExcelStrings.TableLeftRowBorderKey, border);
+                xlDoc.Workbook.Styles.Borders.AddBorder(ExcelStrings.TableLeftRowBorderKey, border);
 
                 // Right-edge border for the last column. Its right side uses the outer style and
                 // border colour.
@@ -478,7 +478,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
                 border.BottomBorder.Color = new Color();
                 border.BottomBorder.Color.Rgb = StyleValueMapper.ToOpenXmlHexColor(Options.TableStyle.GridLineColor);
 
-                xlDoc.Workbook.GetStyles().Borders.AddBorder(ExcelStrings.TableRightRowBorderKey, border);
+                xlDoc.Workbook.Styles.Borders.AddBorder(ExcelStrings.TableRightRowBorderKey, border);
 
                 // Border for middle columns. All sides use the inner grid styles and grid colour.
                 border = new Border();
@@ -498,7 +498,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
                 border.BottomBorder.Color = new Color();
                 border.BottomBorder.Color.Rgb = StyleValueMapper.ToOpenXmlHexColor(Options.TableStyle.GridLineColor);
 
-                xlDoc.Workbook.GetStyles().Borders.AddBorder(ExcelStrings.TableRowBorderKey, border);
+                xlDoc.Workbook.Styles.Borders.AddBorder(ExcelStrings.TableRowBorderKey, border);
             }
 
             // Registers two cell formats per column: a plain one and an alternate one, named by
@@ -512,7 +512,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
 
                 // The column's number format string is registered before SetNumberType asks for
                 // its index.
-                xlDoc.Workbook.GetStyles().GetNumberFormats().AddNumberFormat(formatStyle);
+                xlDoc.Workbook.Styles.GetNumberFormats().AddNumberFormat(formatStyle);
                 // The first column takes the left-edge border and the last takes the right-edge
                 // border. With a single column, only the first-column branch runs.
                 if (i == 0)
@@ -521,98 +521,98 @@ namespace Devart.SytaTor.DataExport.Excel2007
 
                     ExcelCellFormat = new CellFormat();
                     ExcelCellFormat.ApplyFill = true;
-                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFills().GetFillIndex(ExcelStrings.TableOddRowsFillKey);
+                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.Styles.Fills.GetFillIndex(ExcelStrings.TableOddRowsFillKey);
 
                     ExcelCellFormat.ApplyFont = true;
-                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFonts().GetFontIndex(ExcelStrings.TableFontKey);
+                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.Styles.Fonts.GetFontIndex(ExcelStrings.TableFontKey);
 
                     SetNumberType(ExcelCellFormat, formatStyle, this.MetaData[i].DataType);
                     SetCellAlignment(ExcelCellFormat, Options.TableStyle.HorizontalAlignment, Options.TableStyle.VerticalAlignment);
 
-                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.GetStyles().Borders.GetBorderIndex(ExcelStrings.TableLeftRowBorderKey);
+                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableLeftRowBorderKey);
 
-                    xlDoc.Workbook.GetStyles().GetCellFormats().AddCellFormat(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
 
                     // BodyAlternate
                     ExcelCellFormat = new CellFormat();
                     ExcelCellFormat.ApplyFill = true;
-                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFills().GetFillIndex(ExcelStrings.TableEvenRowsFillKey);
+                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.Styles.Fills.GetFillIndex(ExcelStrings.TableEvenRowsFillKey);
 
                     ExcelCellFormat.ApplyFont = true;
-                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFonts().GetFontIndex(ExcelStrings.TableAltFontKey);
+                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.Styles.Fonts.GetFontIndex(ExcelStrings.TableAltFontKey);
 
                     SetNumberType(ExcelCellFormat, formatStyle, this.MetaData[i].DataType);
                     SetCellAlignment(ExcelCellFormat, Options.TableStyle.HorizontalAlignment, Options.TableStyle.VerticalAlignment);
 
-                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.GetStyles().Borders.GetBorderIndex(ExcelStrings.TableLeftRowBorderKey);
+                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableLeftRowBorderKey);
 
-                    xlDoc.Workbook.GetStyles().GetCellFormats().AddCellFormat(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
                 }
                 else if (i == this.MetaData.Count - 1)
                 {
                     // Body
                     ExcelCellFormat = new CellFormat();
                     ExcelCellFormat.ApplyFill = true;
-                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFills().GetFillIndex(ExcelStrings.TableOddRowsFillKey);
+                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.Styles.Fills.GetFillIndex(ExcelStrings.TableOddRowsFillKey);
 
                     ExcelCellFormat.ApplyFont = true;
-                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFonts().GetFontIndex(ExcelStrings.TableFontKey);
+                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.Styles.Fonts.GetFontIndex(ExcelStrings.TableFontKey);
 
                     SetNumberType(ExcelCellFormat, formatStyle, this.MetaData[i].DataType);
                     SetCellAlignment(ExcelCellFormat, Options.TableStyle.HorizontalAlignment, Options.TableStyle.VerticalAlignment);
 
-                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.GetStyles().Borders.GetBorderIndex(ExcelStrings.TableRightRowBorderKey);
+                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableRightRowBorderKey);
 
-                    xlDoc.Workbook.GetStyles().GetCellFormats().AddCellFormat(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
 
                     // BodyAlternate
                     ExcelCellFormat = new CellFormat();
                     ExcelCellFormat.ApplyFill = true;
-                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFills().GetFillIndex(ExcelStrings.TableEvenRowsFillKey);
+                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.Styles.Fills.GetFillIndex(ExcelStrings.TableEvenRowsFillKey);
 
                     ExcelCellFormat.ApplyFont = true;
-                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFonts().GetFontIndex(ExcelStrings.TableAltFontKey);
+                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.Styles.Fonts.GetFontIndex(ExcelStrings.TableAltFontKey);
 
                     SetNumberType(ExcelCellFormat, formatStyle, this.MetaData[i].DataType);
                     SetCellAlignment(ExcelCellFormat, Options.TableStyle.HorizontalAlignment, Options.TableStyle.VerticalAlignment);
 
                     ExcelCellFormat.NumberFormatId = (UInt32Value)(uint)ExcelBinaryHelpers.GetCellTypeCode(this.MetaData[i].DataType);
 
-                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.GetStyles().Borders.GetBorderIndex(ExcelStrings.TableRightRowBorderKey);
+                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableRightRowBorderKey);
 
-                    xlDoc.Workbook.GetStyles().GetCellFormats().AddCellFormat(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
                 }
                 else
                 {
                     // Body
                     ExcelCellFormat = new CellFormat();
                     ExcelCellFormat.ApplyFill = true;
-                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFills().GetFillIndex(ExcelStrings.TableOddRowsFillKey);
+                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.Styles.Fills.GetFillIndex(ExcelStrings.TableOddRowsFillKey);
 
                     ExcelCellFormat.ApplyFont = true;
-                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFonts().GetFontIndex(ExcelStrings.TableFontKey);
+                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.Styles.Fonts.GetFontIndex(ExcelStrings.TableFontKey);
 
                     SetNumberType(ExcelCellFormat, formatStyle, this.MetaData[i].DataType);
                     SetCellAlignment(ExcelCellFormat, Options.TableStyle.HorizontalAlignment, Options.TableStyle.VerticalAlignment);
 
-                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.GetStyles().Borders.GetBorderIndex(ExcelStrings.TableRowBorderKey);
+                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableRowBorderKey);
 
-                    xlDoc.Workbook.GetStyles().GetCellFormats().AddCellFormat(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
 
                     // BodyAlternate
                     ExcelCellFormat = new CellFormat();
                     ExcelCellFormat.ApplyFill = true;
-                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFills().GetFillIndex(ExcelStrings.TableEvenRowsFillKey);
+                    ExcelCellFormat.FillId = (UInt32Value)xlDoc.Workbook.Styles.Fills.GetFillIndex(ExcelStrings.TableEvenRowsFillKey);
 
                     ExcelCellFormat.ApplyFont = true;
-                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFonts().GetFontIndex(ExcelStrings.TableAltFontKey);
+                    ExcelCellFormat.FontId = (UInt32Value)xlDoc.Workbook.Styles.Fonts.GetFontIndex(ExcelStrings.TableAltFontKey);
 
                     SetNumberType(ExcelCellFormat, formatStyle, this.MetaData[i].DataType);
                     SetCellAlignment(ExcelCellFormat, Options.TableStyle.HorizontalAlignment, Options.TableStyle.VerticalAlignment);
 
-                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.GetStyles().Borders.GetBorderIndex(ExcelStrings.TableRowBorderKey);
+                    ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableRowBorderKey);
 
-                    xlDoc.Workbook.GetStyles().GetCellFormats().AddCellFormat(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
                 }
             }
         }
@@ -624,7 +624,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
         private void SetNumberType(CellFormat excelCellFormat, string formatStyle, Type dataType)
         {
             excelCellFormat.ApplyNumberFormat = true;
-            excelCellFormat.NumberFormatId = (UInt32Value)(!string.IsNullOrEmpty(formatStyle) ? (uint)xlDoc.Workbook.GetStyles().GetNumberFormats().GetNumberFormatIndex(formatStyle) : (uint)ExcelBinaryHelpers.GetCellTypeCode(dataType));
+            excelCellFormat.NumberFormatId = (UInt32Value)(!string.IsNullOrEmpty(formatStyle) ? (uint)xlDoc.Workbook.Styles.GetNumberFormats().GetNumberFormatIndex(formatStyle) : (uint)ExcelBinaryHelpers.GetCellTypeCode(dataType));
         }
 
         private void SetCellAlignment(CellFormat excelCellFormat, HorizontalAlignment horizontalAlignment, VerticalAlignment verticalAlignment)
@@ -667,18 +667,18 @@ namespace Devart.SytaTor.DataExport.Excel2007
                 border.BottomBorder.Style = (DocumentFormat.OpenXml.EnumValue<BorderStyleValues>)StyleValueMapper.ToOpenXmlBorderStyle(Options.TableStyle.LineWidth);
                 border.BottomBorder.Color.Rgb = StyleValueMapper.ToOpenXmlHexColor(Options.TableStyle.BorderColor);
 
-                xlDoc.Workbook.GetStyles().Borders.AddBorder(ExcelStrings.TableHeaderBorderKey, border);
+                xlDoc.Workbook.Styles.Borders.AddBorder(ExcelStrings.TableHeaderBorderKey, border);
             }
             // The caption format uses the header fill and caption font, with number format 0.
             CellFormat ExcelHeaderCellFormat = new CellFormat
             {
                 ApplyFill = true,
-                FillId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFills().GetFillIndex(ExcelStrings.TableHeaderFillKey),
+                FillId = (UInt32Value)xlDoc.Workbook.Styles.Fills.GetFillIndex(ExcelStrings.TableHeaderFillKey),
                 ApplyFont = true,
-                FontId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFonts().GetFontIndex(ExcelStrings.TableCaptionFontKey),
+                FontId = (UInt32Value)xlDoc.Workbook.Styles.Fonts.GetFontIndex(ExcelStrings.TableCaptionFontKey),
                 FormatId = 0u,
                 NumberFormatId = 0u,
-                BorderId = (UInt32Value)xlDoc.Workbook.GetStyles().Borders.GetBorderIndex(ExcelStrings.TableHeaderBorderKey)
+                BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableHeaderBorderKey)
             };
 
             return ExcelHeaderCellFormat;
@@ -693,7 +693,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
             {
                 ApplyFill = false,
                 ApplyFont = true,
-                FontId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFonts().GetFontIndex(ExcelStrings.HeaderKey),
+                FontId = (UInt32Value)xlDoc.Workbook.Styles.Fonts.GetFontIndex(ExcelStrings.HeaderKey),
                 FormatId = 0u,
                 NumberFormatId = 0u,
                 ApplyAlignment = false
@@ -711,7 +711,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
             {
                 ApplyFill = false,
                 ApplyFont = true,
-                FontId = (UInt32Value)xlDoc.Workbook.GetStyles().GetFonts().GetFontIndex(ExcelStrings.HeaderKey),
+                FontId = (UInt32Value)xlDoc.Workbook.Styles.Fonts.GetFontIndex(ExcelStrings.HeaderKey),
                 FormatId = 0u,
                 NumberFormatId = 0u,
                 ApplyAlignment = false

@@ -167,7 +167,7 @@ namespace Devart.SytaTor.DataExport.Html
         private void WriteCell(object val, int index)
         {
             var columnMapping = MetaData[MetaData[index]];
-            _writer.WriteLine(String.Format(System.Globalization.CultureInfo.InvariantCulture, "<td>{0}</td>", HtmlText(ExportHelpers.Format(val, Columns.GetColumnOptions(columnMapping), CultureInfo, Columns.Options.NullText, Columns.Options.GetGuidEncoding(), Columns.Options.GetBinaryNumericFormat(), Columns.Options.BinaryEncoding))));
+            _writer.WriteLine(String.Format(System.Globalization.CultureInfo.InvariantCulture, "<td>{0}</td>", HtmlText(ExportHelpers.Format(val, Columns.ResolveFormatString(columnMapping), CultureInfo, Columns.Options.NullText, Columns.Options.GetTrueText(), Columns.Options.GetFalseText(), Columns.Options.BinaryEncoding))));
         }
 
         private void WriteFontStyle(Color color, Font font)
@@ -190,7 +190,7 @@ namespace Devart.SytaTor.DataExport.Html
                                        "font-size:{1}pt;", font.FontFamily.Name, (int)Math.Round(font.SizeInPoints)));
         }
 
-        private void WriteRowStyle(Color bkgColor, Color color, Font font, System.Windows.Forms.HorizontalAlignment align, VerticalAlignment valign)
+        private void WriteRowStyle(Color bkgColor, Color color, Font font, HorizontalAlignment align, VerticalAlignment valign)
         {
             _writer.WriteLine(String.Format(System.Globalization.CultureInfo.InvariantCulture, "background-color:{0};", ColorTranslator.ToHtml(bkgColor)));
             _writer.WriteLine(String.Format(System.Globalization.CultureInfo.InvariantCulture, "vertical-align:{0};", valign.ToString()));

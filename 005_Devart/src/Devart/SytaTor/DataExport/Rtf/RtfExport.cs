@@ -174,7 +174,7 @@ namespace Devart.SytaTor.DataExport.Rtf
 				// MetaData is indexed by position and then by its ColumnInfo to get the mapping.
 				DataColumnMapping mapping = this.MetaData[this.MetaData[i]];
 				string val = ExportHelpers.Format(values[i],
-					this.Columns.GetFormatString(mapping), CultureInfo,
+					this.Columns.ResolveFormatString(mapping), CultureInfo,
 					Columns.Options.NullText, Columns.Options.GetDateTimeNullText(), 
 					Columns.Options.GetBlobText(), Options.UseUnicode ? Encoding.UTF8 : Encoding.Default);
 				table[i].Text = Encode(val, this.Options.UseUnicode);

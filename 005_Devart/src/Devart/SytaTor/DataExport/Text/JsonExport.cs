@@ -97,8 +97,8 @@ namespace Devart.SytaTor.DataExport.Text
                 // not by the index itself.
                 var columnMapping = MetaData[MetaData[i]];
                 var colName = EscapeSpecialCharacters(MetaData[i].ColumnName);
-                var formattedValue = ExportHelpers.Format(values[i], Columns.GetColumnOptions(columnMapping), CultureInfo,
-                    Columns.Options.NullText, Columns.Options.GetGuidEncoding(), Columns.Options.GetBinaryNumericFormat(), Columns.Options.BinaryEncoding);
+                var formattedValue = ExportHelpers.Format(values[i], Columns.ResolveFormatString(columnMapping), CultureInfo,
+                    Columns.Options.NullText, Columns.Options.GetTrueText(), Columns.Options.GetFalseText(), Columns.Options.BinaryEncoding);
 
                 // Nulls, booleans and numbers whose formatted text is already a valid JSON literal
                 // are written bare; anything else becomes a quoted JSON string.

@@ -121,7 +121,7 @@ namespace Devart.SytaTor.DataExport.Text
             for (int i = 0; i < values.Length; i++)
             {
                 var columnMapping = MetaData[MetaData[i]];
-                tValues[i] = ExportHelpers.Format(values[i], Columns.GetColumnOptions(columnMapping), CultureInfo, Columns.Options.NullText, Columns.Options.GetGuidEncoding(), Columns.Options.GetBinaryNumericFormat(), Columns.Options.BinaryEncoding);
+                tValues[i] = ExportHelpers.Format(values[i], Columns.ResolveFormatString(columnMapping), CultureInfo, Columns.Options.NullText, Columns.Options.GetTrueText(), Columns.Options.GetFalseText(), Columns.Options.BinaryEncoding);
             }
             if (Options.ShowGrid)
             {

@@ -85,9 +85,9 @@ namespace Devart.SytaTor.DataExport.Xml
 				// column to get its mapping.
 				DataColumnMapping dataColumnMapping = MetaData[MetaData[i]];
 				string columnName = GetValidXmlName(MetaData[i].ColumnName);
-				var value = ExportHelpers.Format(values[i], Columns.GetProviderType(dataColumnMapping),
-					CultureInfo, Columns.Options.NullText, Columns.Options.BooleanTextRepresentations,
-					Columns.Options.NumberFormatInfo, false, Columns.Options.BinaryEncoding);
+				var value = ExportHelpers.Format(values[i], Columns.ResolveFormatString(dataColumnMapping),
+					CultureInfo, Columns.Options.NullText, Columns.Options.GetTrueText(),
+					Columns.Options.GetFalseText(), false, Columns.Options.BinaryEncoding);
 
 				xmlWriter.WriteAttributeString(columnName, value);
 			}

@@ -1,0 +1,1 @@
+namespace Devart.SytaTor.Wizards { class ZzTmp {} }
