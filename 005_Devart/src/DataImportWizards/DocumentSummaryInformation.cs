@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using Devart.SytaTor.DataExport.Excel;
 
 namespace DataImportWizards
 {
@@ -45,7 +46,7 @@ namespace DataImportWizards
         {
             // The code page is stored as a 16-bit value, so code pages above 32767 wrap around:
             // 65001 is stored as -535.
-            this.SetProperty(SectionFormatId, (uint)DocumentPropertyId.GKPIDDSI_CODEPAGE, PropertyType.Short, (short)Encoding.Default.CodePage);
+            this.SetProperty(SectionFormatId, (uint)DocumentPropertyId.GKPIDDSI_CODEPAGE, PropertyType.VT_I2, (short)Encoding.Default.CodePage);
         }
 
         protected override string GetPropertyName(uint id)

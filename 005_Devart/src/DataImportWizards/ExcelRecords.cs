@@ -158,6 +158,12 @@ namespace DataImportWizards
 				_colors[i] = Color.FromArgb(rgb[i] >> 16, (rgb[i] >> 8) & 0xFF, rgb[i] & 0xFF);
 		}
 
+		public Palette(BiffRecord record) : this()
+		{
+			Data = record.Data;
+			SetSize(record.GetSize());
+		}
+
 		/// <summary>
 		/// The colours of indexes 8 to 63; element 0 is index 8.
 		/// </summary>

@@ -345,28 +345,28 @@ namespace DataImportWizards
 
             private static object ReadValue(BinaryReader reader, PropertyType type)
             {
-                if (type == PropertyType.Unicode)
+                if (type == PropertyType.VT_LPWSTR)
                 {
                     // Trims the leading '\0' that WriteData adds in front of the text.
                     return ExcelBinaryHelpers.ReadString(reader, LengthSize.Bit16).Trim('\0');
                 }
 
-                if (type == PropertyType.Short)
+                if (type == PropertyType.VT_I2)
                 {
                     return reader.ReadInt16();
                 }
 
-                if (type == PropertyType.Int)
+                if (type == PropertyType.VT_I4)
                 {
                     return reader.ReadInt32();
                 }
 
-                if (type == PropertyType.Boolean)
+                if (type == PropertyType.VT_BOOL)
                 {
                     return reader.ReadBoolean();
                 }
 
-                if (type == PropertyType.DateTime)
+                if (type == PropertyType.VT_FILETIME)
                 {
                     // Dates are stored as file-time ticks and are converted back to local time.
                     return DateTime.FromFileTime(reader.ReadInt64());
@@ -377,25 +377,25 @@ namespace DataImportWizards
 
             private static void WriteData(BinaryWriter writer, PropertyType type, object value)
             {
-                if (type == PropertyType.Unicode)
+                if (type == PropertyType.VT_LPWSTR)
                 {
                     // A '\0' is prepended to the text, and the written length includes it.
                     string text = "\0" + value.ToString();
                     ExcelBinaryHelpers.WriteString(text, text.Length, writer, LengthSize.Bit16, false);
                 }
-                else if (type == PropertyType.Short)
+                else if (type == PropertyType.VT_I2)
                 {
                     writer.Write((short)value);
                 }
-                else if (type == PropertyType.Int)
+                else if (type == PropertyType.VT_I4)
                 {
                     writer.Write((int)value);
                 }
-                else if (type == PropertyType.Boolean)
+                else if (type == PropertyType.VT_BOOL)
                 {
                     writer.Write((bool)value);
                 }
-                else if (type == PropertyType.DateTime)
+                else if (type == PropertyType.VT_FILETIME)
                 {
                     // ToFileTime converts from local time; values earlier than 1601 cannot be
                     // represented.

@@ -67,7 +67,7 @@ namespace DataImportWizards
             mOffset = reader.ReadUInt32();
             visState = reader.ReadByte();
             mSheetState = reader.ReadByte();
-            mSheetTitle = ReadString(reader, CharCountSize.ByteLength);
+            mSheetTitle = ReadString(reader, Devart.SytaTor.Excel.LengthSize.Bit8);
         }
         #region Fieds
         private uint mOffset;

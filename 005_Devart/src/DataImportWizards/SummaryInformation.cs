@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using Devart.SytaTor.DataExport.Excel;
 
 namespace DataImportWizards
 {
@@ -35,27 +36,27 @@ namespace DataImportWizards
 
         public void PopulateProperties()
         {
-            this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_CODEPAGE, PropertyType.Short, (short)Encoding.Default.CodePage);
+            this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_CODEPAGE, PropertyType.VT_I2, (short)Encoding.Default.CodePage);
 
             // Under autotesting, fixed author names and timestamps keep the exported files
             // identical from run to run.
             if (Devart.Shell.ServiceManager.Features.IsAvailable("Autotest"))
             {
-                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_AUTHOR, PropertyType.Unicode, "UserName");
-                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_CREATE_DTM, PropertyType.DateTime, DateTime.Parse("2000-01-01 10:10:10"));
-                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_LASTSAVE_DTM, PropertyType.DateTime, DateTime.Parse("2000-01-01 10:10:10"));
-                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_LASTAUTHOR, PropertyType.Unicode,  "UserName");
+                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_AUTHOR, PropertyType.VT_LPWSTR, "UserName");
+                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_CREATE_DTM, PropertyType.VT_FILETIME, DateTime.Parse("2000-01-01 10:10:10"));
+                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_LASTSAVE_DTM, PropertyType.VT_FILETIME, DateTime.Parse("2000-01-01 10:10:10"));
+                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_LASTAUTHOR, PropertyType.VT_LPWSTR,  "UserName");
             }
             else
             {
-                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_AUTHOR, PropertyType.Unicode, System.Environment.UserName);
-                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_CREATE_DTM, PropertyType.DateTime, DateTime.Now);
-                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_LASTSAVE_DTM, PropertyType.DateTime, DateTime.Now);
-                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_LASTAUTHOR, PropertyType.Unicode, System.Environment.UserName);
+                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_AUTHOR, PropertyType.VT_LPWSTR, System.Environment.UserName);
+                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_CREATE_DTM, PropertyType.VT_FILETIME, DateTime.Now);
+                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_LASTSAVE_DTM, PropertyType.VT_FILETIME, DateTime.Now);
+                this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_LASTAUTHOR, PropertyType.VT_LPWSTR, System.Environment.UserName);
             }
 
             // A document security value of 0 is always written, in both branches.
-            this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_DOC_SECURITY, PropertyType.Int, (int)0);
+            this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_DOC_SECURITY, PropertyType.VT_I4, (int)0);
         }
 
         protected override string GetPropertyName(uint id)

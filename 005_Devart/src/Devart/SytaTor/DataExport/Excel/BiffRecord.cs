@@ -201,21 +201,21 @@ namespace Devart.SytaTor.DataExport.Excel
 			{
 				case RecordTypes.BOF: return new BofRecord(brecord);
 				case RecordTypes.WRITEACCESS: return new WriteAccessRecord(brecord);
-				case RecordTypes.CODEPAGE: return new CodePageRecord(brecord);
-				case RecordTypes.DSF: return new DsfRecord(brecord);
-				case RecordTypes.FNGROUPCOUNT: return new FnGroupCountRecord(brecord);
-				case RecordTypes.WINDOWPROTECT: return new WindowProtectRecord(brecord);
-				case RecordTypes.PROTECT: return new ProtectRecord(brecord);
+				case RecordTypes.CODEPAGE: return new CodePage(brecord);
+				case RecordTypes.DSF: return new Dsf(brecord);
+				case RecordTypes.FNGROUPCOUNT: return new FnGroupCount(brecord);
+				case RecordTypes.WINDOWPROTECT: return new WindowProtect(brecord);
+				case RecordTypes.PROTECT: return new Protect(brecord);
 				case RecordTypes.PASSWORD: return new PasswordRecord(brecord);
-				case RecordTypes.PROT4REV: return new Prot4RevRecord(brecord);
-				case RecordTypes.PROT4REVPASS: return new Prot4RevPassRecord(brecord);
+				case RecordTypes.PROT4REV: return new Prot4Rev(brecord);
+				case RecordTypes.PROT4REVPASS: return new Prot4RevPass(brecord);
 				case RecordTypes.WINDOW1: return new Window1Record(brecord);
 				case RecordTypes.BACKUP: return new BackupRecord(brecord);
-				case RecordTypes.HIDEOBJ: return new HideObjRecord(brecord);
-				case RecordTypes.DATEMODE: return new DateModeRecord(brecord);
+				case RecordTypes.HIDEOBJ: return new HideObj(brecord);
+				case RecordTypes.DATEMODE: return new DateMode(brecord);
 				case RecordTypes.PRECISION: return new PrecisionRecord(brecord);
-				case RecordTypes.REFRESHALL: return new RefreshAllRecord(brecord);
-				case RecordTypes.BOOKBOOL: return new BookBoolRecord(brecord);
+				case RecordTypes.REFRESHALL: return new RefResHall(brecord);
+				case RecordTypes.BOOKBOOL: return new BookBool(brecord);
 				case RecordTypes.FONT: return new ExcelFont(brecord);
 				case RecordTypes.FORMATNUMBER: return new FormatRecord(brecord);
 				case RecordTypes.STYLE: return new StyleRecord(brecord);
@@ -223,32 +223,32 @@ namespace Devart.SytaTor.DataExport.Excel
 				case RecordTypes.BOUNDSHEET: return new BoundSheetRecord(brecord);
 				case RecordTypes.COUNTRY: return new CountryRecord(brecord);
 				case RecordTypes.SST: return new SharedStringTableRecord2(brecord);
-				case RecordTypes.CALCMODE: return new CalcModeRecord(brecord);
-				case RecordTypes.CALCCOUNT: return new CalcCountRecord(brecord);
-				case RecordTypes.REFMODE: return new RefModeRecord(brecord);
-				case RecordTypes.ITERATION: return new IterationRecord(brecord);
-				case RecordTypes.DELTA: return new DeltaRecord(brecord);
-				case RecordTypes.SAVERECALC: return new SaveRecalcRecord(brecord);
-				case RecordTypes.PRINTHEADERS: return new PrintHeadersRecord(brecord);
+				case RecordTypes.CALCMODE: return new CalcMode(brecord);
+				case RecordTypes.CALCCOUNT: return new CalcCount(brecord);
+				case RecordTypes.REFMODE: return new RefMode(brecord);
+				case RecordTypes.ITERATION: return new Iteration(brecord);
+				case RecordTypes.DELTA: return new Delta(brecord);
+				case RecordTypes.SAVERECALC: return new SaveRecalc(brecord);
+				case RecordTypes.PRINTHEADERS: return new PrintHeaders(brecord);
 				case RecordTypes.PRINTGRIDLINES: return new PrintGridLinesRecord(brecord);
-				case RecordTypes.GRIDSET: return new GridSetRecord(brecord);
+				case RecordTypes.GRIDSET: return new GridSet(brecord);
 				case RecordTypes.GUTS: return new GutsRecord(brecord);
-				case RecordTypes.DEFCOLWIDTH: return new DefColWidthRecord(brecord);
+				case RecordTypes.DEFCOLWIDTH: return new DefColWidth(brecord);
 				case RecordTypes.XF: return new CellFormat2(brecord);
 				case RecordTypes.HEADER: return new Header(brecord);
 				case RecordTypes.FOOTER: return new Footer(brecord);
-				case RecordTypes.HCENTER: return new HCenterRecord(brecord);
-				case RecordTypes.VCENTER: return new VCenterRecord(brecord);
+				case RecordTypes.HCENTER: return new HCenter(brecord);
+				case RecordTypes.VCENTER: return new VCenter(brecord);
 				case RecordTypes.COLINFO: return new ColInfo(brecord);
 				case RecordTypes.DIMENSIONS: return new DimensionsRecord(brecord);
 				case RecordTypes.LABELSST: return new LabelSstRecord(brecord);
 				case RecordTypes.NUMBER: return new NumberRecord(brecord);
 				case RecordTypes.WINDOW2:return new Window2Record(brecord);
-				case RecordTypes.WSBOOL:return new WsBoolRecord(brecord);
-				case RecordTypes.SELECTION:return new SelectionRecord(brecord);
+				case RecordTypes.WSBOOL:return new WsBool(brecord);
+				case RecordTypes.SELECTION:return new Selection(brecord);
 				case RecordTypes.DEFAULTROWHEIGHT:return new DefaultRowHeightRecord(brecord);
 				case RecordTypes.RK: return new RkRecord(brecord);
-				case RecordTypes.ROW: return new RowRecord(brecord);
+				case RecordTypes.ROW: return new Row(brecord);
 				case RecordTypes.SETUP: return new PrintSetupRecord(brecord);
 				case RecordTypes.INTERFACEHDR: return new InterfaceHdrRecord(brecord);
 				case RecordTypes.INTERFACEEND: return new InterfaceEndRecord(brecord);
@@ -258,7 +258,7 @@ namespace Devart.SytaTor.DataExport.Excel
 				case RecordTypes.DBCELL: return new DbCellRecord(brecord);
 				case RecordTypes.INDEX: return new IndexRecord(brecord);
 				case RecordTypes.EOF: return new EofRecord(brecord);
-				case RecordTypes.FORMULA: return new FormulaRecord2(brecord);
+				case RecordTypes.FORMULA: return new Formula(brecord);
 				case RecordTypes.MULRK: return new MulRkRecord2(brecord);
 				// Types without a case here are returned as the plain BiffRecord with their raw
 				// Data intact, so unknown records still survive a read.
@@ -270,13 +270,13 @@ namespace Devart.SytaTor.DataExport.Excel
 		/// <summary>
 		/// Writes string to Excel.
 		/// <param name="lensize">Size of string length to be written</param>
-		/// <param name="ccomp">Are string characters compressed into one-byte</param>
+		/// <param name="unicodeStrings">Whether the characters are written as two-byte Unicode</param>
 		/// </summary>
-		protected static void WriteString(string str, int length, BinaryWriter writer, LengthSize lensize, bool ccomp)
+		protected static void WriteString(string str, int length, BinaryWriter writer, LengthSize lensize, bool unicodeStrings)
 		{
-			// Both lensize and ccomp must match what GetStringLength is given for the same string;
+			// Both lensize and unicodeStrings must match what GetStringLength is given for the same string;
 			// otherwise ComputeSize and the bytes actually written disagree.
-			ExcelBinaryHelpers.WriteString(str, length, writer, lensize, ccomp);
+			ExcelBinaryHelpers.WriteString(str, length, writer, lensize, unicodeStrings);
 		}
 		
 		/// <summary>
@@ -292,13 +292,13 @@ namespace Devart.SytaTor.DataExport.Excel
 		/// </summary>
 		/// <param name="str">The src string.</param>
 		/// <param name="lensize">Size of string length to be written</param>
-		/// <param name="ccomp">Are string characters compressed into one-byte</param>
+		/// <param name="unicodeStrings">Whether the characters are written as two-byte Unicode</param>
 		/// <returns>The length of string.</returns>
-		protected static int GetStringLength(string str, LengthSize lensize, bool ccomp)
+		protected static int GetStringLength(string str, LengthSize lensize, bool unicodeStrings)
 		{
 			// This is a byte count that includes the length prefix selected by lensize. It is not
 			// the number of characters.
-			return ExcelBinaryHelpers.GetStringByteCount(str, lensize, ccomp);
+			return ExcelBinaryHelpers.GetStringByteCount(str, lensize, unicodeStrings);
 		}
 
 
