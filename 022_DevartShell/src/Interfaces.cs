@@ -304,7 +304,9 @@ namespace Devart.Shell
         Context = Popup,
         Toolbar = ToolBar,
         MenuSubmenu = 5,
-        SubMenu = MenuSubmenu
+        SubMenu = MenuSubmenu,
+        // Members the parts (003) use.
+        CommandBar = 9
     }
 
     /// <summary>
@@ -327,7 +329,21 @@ namespace Devart.Shell
         GrayedCheckable = 256,
         ShowAvailabilityOnMenu = 512,
         // Member the program (027) uses.
-        RadioCheck = 1024
+        RadioCheck = 1024,
+        // Members the parts (003, 010-012, 017, 020, 023) use.
+        Default = None,
+        Hidden = DefaultInvisible,
+        Check = 2048,
+        Combo = 4096,
+        Popup = 8192,
+        New = 16384,
+        Subscribing = 32768,
+        KeyboardEnabled = 65536,
+        NoBoldText = 131072,
+        RecentlyUsed = 262144,
+        Persistent = 524288,
+        Favorite = 1048576,
+        AlternativeText = 2097152
     }
 
     /// <summary>
@@ -344,7 +360,19 @@ namespace Devart.Shell
         Ok = Handled,
         NotSupported = Unhandled,
         // Member the program (027) uses.
-        Default = Handled
+        Default = Handled,
+        // Members the parts (003, 010, 012, 015, 017) use: other names of the members above, then new ones.
+        Supported = Handled,
+        Processed = Handled,
+        Done = Handled,
+        Executed = Handled,
+        Unsupported = Unhandled,
+        Unprocessed = Unhandled,
+        Ignored = Unhandled,
+        None = 8,
+        Disabled = 9,
+        IndeterminateState = 10,
+        Updated = 11
     }
 
     public enum CommandTargetType
@@ -1405,6 +1433,8 @@ namespace Devart.Shell
         Beta,
         Release,
         CTP,
+        // Members the parts (020) use.
+        Debug = 4
     }
 
     /// <summary>
@@ -1464,7 +1494,12 @@ namespace Devart.Shell
     {
         IgnoreAll = 0,
         Abort = 1,
-        Ignore = 2
+        Ignore = 2,
+        // Members the parts (020) use: other names of the members above, then new ones.
+        Continue = Ignore,
+        Stop = Abort,
+        None = 3,
+        Retry = 4
     }
     #endregion
 
@@ -1560,7 +1595,17 @@ namespace Devart.Shell
         SyntaxError = 2,
         Warning = 3,
         Info = 4,
-        ThirdPartyError = 5
+        ThirdPartyError = 5,
+        // Members the parts (005, 006, 010, 011, 020) use: other names of the members above, then new ones.
+        Error = GeneralError,
+        Message = Info,
+        Messages = Info,
+        Severe = 6,
+        Catastrophe = 10,
+        Debug = 11,
+        Internal = 12,
+        Note = 13,
+        Other = 14
     }
 
     public interface IError
@@ -1663,7 +1708,10 @@ namespace Devart.Shell
         Specific = 5,
         System = 6,
         Miscellaneous = 7,
-        Thread = 8
+        Thread = 8,
+        // Members the parts (012) use.
+        FeatureStates = 9,
+        PluginInfo = 10
     }
 
     [Guid("A89DC0CD-E2C3-4f9d-B37F-A1E691141CFB")]
