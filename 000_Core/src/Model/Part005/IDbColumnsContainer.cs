@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+namespace Devart.SytaTor
+{
+  /// <summary>
+  /// The columns of a table as a list (parts 005, 006); a table's column list is one (IDbTable.Columns).
+  /// </summary>
+  public interface IDbColumnCollection : IList<IDbColumn>
+  {
+  }
+
+  /// <summary>
+  /// An object that holds columns: a table, or the target table of a data import (parts 005, 006).
+  /// </summary>
+  public interface IDbColumnsContainer
+  {
+    IDbColumnCollection Columns { get; }
+  }
+}
