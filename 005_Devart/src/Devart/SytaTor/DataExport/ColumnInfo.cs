@@ -168,7 +168,7 @@ namespace Devart.SytaTor.DataExport
 		/// </summary>
 		public object TryGetFrameworkValue(object realValue, bool force, CultureInfo culture)
 		{
-			if (MiscUtils.IsNull(realValue))
+			if (Devart.Shell.Common.Utils.MiscUtils.IsNull(realValue))
 				return DBNull.Value;
 
 			IFormattable formattable = realValue as IFormattable;

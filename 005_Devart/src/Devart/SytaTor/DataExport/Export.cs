@@ -1545,7 +1545,7 @@ namespace Devart.SytaTor.DataExport
                 {
                     try
                     {
-                        ((IOptionGroup)MiscUtils.Deserialize(reader, this.ExportInstance.Options.GetType())).CopyTo(this.ExportInstance.Options);
+                        ((IOptionGroup)Devart.Shell.Common.Utils.MiscUtils.Deserialize(reader, this.ExportInstance.Options.GetType())).CopyTo(this.ExportInstance.Options);
                     }
                     catch (Exception ex)
                     {

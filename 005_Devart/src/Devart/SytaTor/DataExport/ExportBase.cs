@@ -625,7 +625,7 @@ namespace Devart.SytaTor.DataExport
                   object obj = destinationValues[index];
                   if (obj != DBNull.Value)
                   {
-                    if (MiscUtils.IsNull(obj))
+                    if (Devart.Shell.Common.Utils.MiscUtils.IsNull(obj))
                     {
                       destinationValues[index] = (object) DBNull.Value;
                     }

@@ -104,7 +104,7 @@ namespace Devart.SytaTor.DataExport.Odbc
 				// LONGTEXT type from GetSqlDataType.
 				if (_textProvider && column.DataType == typeof(byte[]))
 				{
-					result = MiscUtils.ToHex((byte[])initialValue, true);
+					result = Devart.Shell.Common.Utils.MiscUtils.ToHex((byte[])initialValue, true);
 				}
 				else if (column.DataType == typeof(TimeSpan) ||
 				         (column.DataType == typeof(decimal) && _typedProvider))

@@ -1,0 +1,43 @@
+using System;
+using System.Data;
+using System.Globalization;
+
+namespace Devart.SytaTor
+{
+  /// <summary>Members of the provider's type map that the data export and import (005) call.</summary>
+  public partial interface IProviderTypesMap
+  {
+    /// <summary>The provider's type name of a column, from its schema row or, without one, from its type.</summary>
+    string GetColumnTypeName(DataRow schemaRow, Type type);
+
+    /// <summary>How a column's values are to be read, from its schema row.</summary>
+    ReaderReturnType GetFetchType(DataRow schemaRow);
+
+    /// <summary>The format alias of a column's type, from its type or its schema row.</summary>
+    string MapType(IDbColumnType type, DataRow schemaRow = null);
+
+    /// <summary>Whether a column of the type can be written back with a DML statement.</summary>
+    bool IsTypeUpdatable(IDbColumnType type, DataRow schemaRow = null);
+
+    bool IsTypeSupported(IDbColumnType type);
+
+    /// <summary>The value of a text in the provider's type.</summary>
+    object StringToSpecificType(IDbColumnType type, string value, CultureInfo culture);
+
+    /// <summary>Sets a column type from a source column's type (a CLR type, an OLE DB or ODBC type) and its size.</summary>
+    void SetType(IDbColumnType type, object sourceType, int size, int precision, int scale);
+  }
+}
+
+namespace Devart.SytaTor.Data
+{
+  /// <summary>Members of a data table filled from a database that the data export (005) calls.</summary>
+  public partial interface IDbDataTable
+  {
+    /// <summary>The command the table was filled with.</summary>
+    System.Data.IDbCommand SelectCommand { get; }
+
+    /// <summary>Whether the values are the provider's own types rather than framework types.</summary>
+    bool ReturnProviderSpecificTypes { get; }
+  }
+}
