@@ -255,7 +255,7 @@ namespace Devart.SytaTor.DataExport.Excel
 				if(valueType == typeof(bool))
 				{
 					bool value = (bool) values[i];
-					newCell = new XlsCell((object)(_document.Workbook.AddStringToSst(value ? Columns.Options.TrueText: Columns.Options.FalseText)), _document.Workbook.GetIndex(WorkbookList.Xf, string.Format(rowAlias, i)), CellTypes.SST);
+					newCell = new XlsCell((object)(_document.Workbook.AddStringToSst(value ? Columns.Options.GetTrueText(): Columns.Options.GetFalseText())), _document.Workbook.GetIndex(WorkbookList.Xf, string.Format(rowAlias, i)), CellTypes.SST);
 				}
 				else if (valueType == typeof(char) ||
 				         valueType == typeof(string) ||

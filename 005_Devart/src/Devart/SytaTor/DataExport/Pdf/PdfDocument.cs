@@ -188,9 +188,9 @@ namespace Devart.SytaTor.DataExport.Pdf
 
             const int MinColumnWidth = 20;
 
-            Rectangle trimBox = new Rectangle((int)Options.PageOptions.MarginLeftDot, (int)Options.PageOptions.MarginTopDot,
-                (int)(Options.PageOptions.WidthDot - (Options.PageOptions.MarginRightDot + Options.PageOptions.MarginLeftDot)),
-                (int)(Options.PageOptions.HeightDot - (Options.PageOptions.MarginBottomDot + Options.PageOptions.MarginTopDot)));
+            Rectangle trimBox = new Rectangle((int)Options.PageOptions.GetMarginLeftValue(), (int)Options.PageOptions.GetMarginTopValue(),
+                (int)(Options.PageOptions.GetWidthValue() - (Options.PageOptions.GetMarginRightValue() + Options.PageOptions.GetMarginLeftValue())),
+                (int)(Options.PageOptions.GetHeightValue() - (Options.PageOptions.GetMarginBottomValue() + Options.PageOptions.GetMarginTopValue())));
 
             int NumericColumnCount = 0;
             _columnWidths = new Dictionary<ColumnInfo, float>(_metaData.Count);
@@ -348,12 +348,12 @@ namespace Devart.SytaTor.DataExport.Pdf
 
             newPage.Index = this.GetNewIndex();
 
-            newPage.MediaBox = new Rectangle(0, 0, (int)Options.PageOptions.WidthDot, (int)Options.PageOptions.HeightDot);
+            newPage.MediaBox = new Rectangle(0, 0, (int)Options.PageOptions.GetWidthValue(), (int)Options.PageOptions.GetHeightValue());
 
             // table rectangul size (to draw lines)
-            newPage.TrimBox = new Rectangle((int)Options.PageOptions.MarginLeftDot, (int)Options.PageOptions.MarginTopDot,
-                (int)(Options.PageOptions.WidthDot - (Options.PageOptions.MarginRightDot + Options.PageOptions.MarginLeftDot)),
-                (int)(Options.PageOptions.HeightDot - (Options.PageOptions.MarginBottomDot + Options.PageOptions.MarginTopDot)));
+            newPage.TrimBox = new Rectangle((int)Options.PageOptions.GetMarginLeftValue(), (int)Options.PageOptions.GetMarginTopValue(),
+                (int)(Options.PageOptions.GetWidthValue() - (Options.PageOptions.GetMarginRightValue() + Options.PageOptions.GetMarginLeftValue())),
+                (int)(Options.PageOptions.GetHeightValue() - (Options.PageOptions.GetMarginBottomValue() + Options.PageOptions.GetMarginTopValue())));
 
             _currentPage = newPage;
             // The footer is drawn with the page-header font and the header with the page-footer

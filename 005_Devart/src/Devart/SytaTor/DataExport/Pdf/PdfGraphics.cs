@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Drawing;
+using DataImportWizards;
 
 namespace Devart.SytaTor.DataExport.Pdf
 {
@@ -265,7 +266,7 @@ namespace Devart.SytaTor.DataExport.Pdf
 				else
 				{
 					DataColumnMapping colInfo = metaData[metaData[i]];
-					val = MiscUtils.Format(values[i], columns.GetFormat(colInfo), culture, columns.Options.NullText, columns.Options.TrueValueText, columns.Options.FalseValueText, encoding);
+					val = ExportHelpers.Format(values[i], columns.ResolveFormatString(colInfo), culture, columns.Options.NullText, columns.Options.GetTrueText(), columns.Options.GetFalseText(), encoding);
 				}			
 				List<string> value_lines = MiscUtils.SplitLines(val, gx, ft.FontGDI, Math.Max((int)w, 1));
 				rowHeight = Math.Max(rowHeight, value_lines.Count * sym_height);

@@ -175,8 +175,8 @@ namespace Devart.SytaTor.DataExport.Rtf
 				DataColumnMapping mapping = this.MetaData[this.MetaData[i]];
 				string val = ExportHelpers.Format(values[i],
 					this.Columns.ResolveFormatString(mapping), CultureInfo,
-					Columns.Options.NullText, Columns.Options.GetDateTimeNullText(), 
-					Columns.Options.GetBlobText(), Options.UseUnicode ? Encoding.UTF8 : Encoding.Default);
+					Columns.Options.NullText, Columns.Options.GetTrueText(), 
+					Columns.Options.GetFalseText(), Options.UseUnicode ? Encoding.UTF8 : Encoding.Default);
 				table[i].Text = Encode(val, this.Options.UseUnicode);
 
 				table[i].SetAlignment(Options.TableStyle.HorizontalAlignment);

@@ -13,12 +13,12 @@ namespace Devart.SytaTor.DataExport.Rtf
 	{
 		public RtfHeader(RtfOptions Options)
 		{
-			_paperWidth = Options.PageOptions.WidthTwips;
-			_paperHeight = Options.PageOptions.HeightTwips;
-			_marginLeft = Options.PageOptions.MarginLeftTwips;
-			_marginRight = Options.PageOptions.MarginRightTwips;
-			_marginBottom = Options.PageOptions.MarginBottomTwips;
-			_marginTop = Options.PageOptions.MarginTopTwips;
+			_paperWidth = Options.PageOptions.GetWidthValue();
+			_paperHeight = Options.PageOptions.GetHeightValue();
+			_marginLeft = Options.PageOptions.GetMarginLeftValue();
+			_marginRight = Options.PageOptions.GetMarginRightValue();
+			_marginBottom = Options.PageOptions.GetMarginBottomValue();
+			_marginTop = Options.PageOptions.GetMarginTopValue();
 			_orientation = Options.PageOptions.Orientation;
 		}
 
