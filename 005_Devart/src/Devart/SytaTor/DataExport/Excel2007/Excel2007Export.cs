@@ -13,6 +13,10 @@ using Devart.SytaTor.DataExport.Excel;
 using Devart.SytaTor.DataExport;
 using DataImportWizards;
 using Color = DocumentFormat.OpenXml.Spreadsheet.Color;
+using Row = DocumentFormat.OpenXml.Spreadsheet.Row;
+using Sheet = DocumentFormat.OpenXml.Spreadsheet.Sheet;
+using CellFormats = DocumentFormat.OpenXml.Spreadsheet.CellFormats;
+using LineStyles = Devart.SytaTor.DataExport.Excel.LineStyles;
 
 namespace Devart.SytaTor.DataExport.Excel2007
 {
@@ -108,7 +112,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
             {
                 if (xlDoc != null)
                 {
-                    xlDoc.SaveAndClose();
+                    xlDoc.Close();
                     xlDoc.Dispose();
                 }
             }
@@ -164,13 +168,13 @@ namespace Devart.SytaTor.DataExport.Excel2007
             headerCell.DataType = new EnumValue<CellValues>(CellValues.SharedString);
             // The header paragraph uses the style registered under XfHeaderKey, which takes its
             // font from the paragraph options.
-            headerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleNameIndex(ExcelStrings.XfHeaderKey);
+            headerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleIndex(ExcelStrings.XfHeaderKey);
             // The reference is built from the sheet's last row index before the row is appended,
             // so it must be computed first. The text goes into column A.
-            headerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(0, xlDoc.Workbook.ActiveSheet.GetLastRowIndex()), true));
+            headerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(0, xlDoc.Workbook.ActiveSheet.RowsCount), true));
             headerRow.AppendChild(headerCell);
 
-            xlDoc.Workbook.ActiveSheet.AppendRow(headerRow);
+            xlDoc.Workbook.ActiveSheet.AddRow(headerRow);
 
             // The header row counts toward the per-sheet row limit.
             index++;
@@ -193,11 +197,11 @@ namespace Devart.SytaTor.DataExport.Excel2007
             footerCell.DataType = new EnumValue<CellValues>(CellValues.SharedString);
             // The footer uses the header paragraph style. The format built for XfFooterKey has the
             // same font and settings.
-            footerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleNameIndex(ExcelStrings.XfHeaderKey);
-            footerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(0, xlDoc.Workbook.ActiveSheet.GetLastRowIndex()), true));
+            footerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleIndex(ExcelStrings.XfHeaderKey);
+            footerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(0, xlDoc.Workbook.ActiveSheet.RowsCount), true));
             footerRow.AppendChild(footerCell);
 
-            xlDoc.Workbook.ActiveSheet.AppendRow(footerRow);
+            xlDoc.Workbook.ActiveSheet.AddRow(footerRow);
 
             index++;
         }
@@ -219,12 +223,12 @@ namespace Devart.SytaTor.DataExport.Excel2007
                 shareStringId = xlDoc.Workbook.AddStringToSst(this.MetaData[i].ColumnName);
 
                 headerCell.CellValue = new CellValue(shareStringId.ToString());
-                headerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleNameIndex(ExcelStrings.CaptionLabel);
+                headerCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleIndex(ExcelStrings.CaptionLabel);
                 headerCell.DataType = new EnumValue<CellValues>(CellValues.SharedString);
-                headerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(i, xlDoc.Workbook.ActiveSheet.GetLastRowIndex()), true));
+                headerCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(i, xlDoc.Workbook.ActiveSheet.RowsCount), true));
                 headerRow.AppendChild(headerCell);
             }
-            xlDoc.Workbook.ActiveSheet.AppendRow(headerRow);
+            xlDoc.Workbook.ActiveSheet.AddRow(headerRow);
 
             index++;
         }
@@ -338,15 +342,15 @@ namespace Devart.SytaTor.DataExport.Excel2007
                         DataType = new EnumValue<CellValues>(CellValues.SharedString)
                     };
                 }
-                xlCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleNameIndex(string.Format(activeStyleitem, i));
+                xlCell.StyleIndex = (UInt32Value)xlDoc.Workbook.Styles.CellFormats.GetStyleIndex(string.Format(activeStyleitem, i));
                 // The column index i maps to the column letter, and the row comes from the sheet's
                 // last row index before this row is appended.
-                xlCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(i, xlDoc.Workbook.ActiveSheet.GetLastRowIndex()), true));
+                xlCell.CellReference = new StringValue(ExcelHelper.PointToExcelCoordinate(new Point(i, xlDoc.Workbook.ActiveSheet.RowsCount), true));
 
                 xlRow.AppendChild(xlCell);
             }
 
-            xlDoc.Workbook.ActiveSheet.AppendRow(xlRow);
+            xlDoc.Workbook.ActiveSheet.AddRow(xlRow);
         }
 
         /// <summary>
@@ -357,29 +361,29 @@ namespace Devart.SytaTor.DataExport.Excel2007
             // Finishes the page setup of the sheet being left. On the first call there is no
             // current sheet yet.
             if (xlDoc.Workbook.ActiveSheet != null)
-                xlDoc.Workbook.ActiveSheet.FormatPageSetUp();
+                xlDoc.Workbook.ActiveSheet.Save();
 
             // Sheet names are numbered from 1, using the sheet count before the new sheet is
             // added.
             xlDoc.Workbook.AddSheet(string.Format(ExcelStrings.PartLabelFormat, xlDoc.Workbook.SheetsCount + 1u));
             #region SheetView
-            xlDoc.Workbook.ActiveSheet.Columns.AppendColumns();
+            xlDoc.Workbook.ActiveSheet.Columns.Clear();
             for (int i = 0; i < this.MetaData.Count; i++)
             {
                 // Adds one column definition per column, using the caption name and the header
                 // font.
-                xlDoc.Workbook.ActiveSheet.Columns.AppendColumn(this.MetaData[i].ColumnName, (uint)i, Options.TableStyle.HeaderFont);
+                xlDoc.Workbook.ActiveSheet.Columns.Add(this.MetaData[i].ColumnName, (uint)i, Options.TableStyle.HeaderFont);
             }
             #endregion SheetView
 
             #region PageOption
             // Margins are set per sheet from the page options, in inches.
-            xlDoc.Workbook.ActiveSheet.PageMargins.Top = (DoubleValue)Options.PageOptions.GetTopMarginInches();
-            xlDoc.Workbook.ActiveSheet.PageMargins.Bottom = (DoubleValue)Options.PageOptions.GetBottomMarginInches();
-            xlDoc.Workbook.ActiveSheet.PageMargins.Left = (DoubleValue)Options.PageOptions.GetLeftMarginInches();
-            xlDoc.Workbook.ActiveSheet.PageMargins.Right = (DoubleValue)Options.PageOptions.GetRightMarginInches();
-            xlDoc.Workbook.ActiveSheet.PageMargins.Header = (DoubleValue)Options.PageOptions.GetHeaderMarginInches();
-            xlDoc.Workbook.ActiveSheet.PageMargins.Footer = (DoubleValue)Options.PageOptions.GetFooterMarginInches();
+            xlDoc.Workbook.ActiveSheet.PageMargins.Top = (DoubleValue)Options.PageOptions.ReadMarginTop();
+            xlDoc.Workbook.ActiveSheet.PageMargins.Bottom = (DoubleValue)Options.PageOptions.ReadMarginBottom();
+            xlDoc.Workbook.ActiveSheet.PageMargins.Left = (DoubleValue)Options.PageOptions.ReadMarginLeft();
+            xlDoc.Workbook.ActiveSheet.PageMargins.Right = (DoubleValue)Options.PageOptions.ReadMarginRight();
+            xlDoc.Workbook.ActiveSheet.PageMargins.Header = (DoubleValue)Options.PageOptions.ReadHeaderOffset();
+            xlDoc.Workbook.ActiveSheet.PageMargins.Footer = (DoubleValue)Options.PageOptions.ReadFooterOffset();
             xlDoc.Workbook.ActiveSheet.PageSetup.Orientation = (EnumValue<OrientationValues>)(Options.PageOptions.Orientation == PageOrientation.Portrait ? OrientationValues.Portrait : OrientationValues.Landscape);
             // The page header and footer are set only when their text is not empty.
             if (!string.IsNullOrEmpty(Options.PageOptions.PageHeader.Text))
@@ -418,18 +422,18 @@ namespace Devart.SytaTor.DataExport.Excel2007
         {
             // Fonts and fills are registered under keys. The cell formats below look them up by
             // key, so this order matters.
-            xlDoc.Workbook.Styles.Fonts.AddFont(ExcelStrings.TableFontKey, Options.TableStyle.Font, Options.TableStyle.ForeColor);
-            xlDoc.Workbook.Styles.Fonts.AddFont(ExcelStrings.TableAltFontKey, Options.TableStyle.Font, Options.TableStyle.AlternatingForeColor);
-            xlDoc.Workbook.Styles.Fonts.AddFont(ExcelStrings.TableCaptionFontKey, Options.TableStyle.HeaderFont, Options.TableStyle.HeaderForeColor);
-            xlDoc.Workbook.Styles.Fonts.AddFont(ExcelStrings.HeaderKey, Options.Paragraph.Font, Options.TableStyle.ForeColor);
+            xlDoc.Workbook.Styles.Fonts.Add(ExcelStrings.TableFontKey, Options.TableStyle.Font, Options.TableStyle.ForeColor);
+            xlDoc.Workbook.Styles.Fonts.Add(ExcelStrings.TableAltFontKey, Options.TableStyle.Font, Options.TableStyle.AlternatingForeColor);
+            xlDoc.Workbook.Styles.Fonts.Add(ExcelStrings.TableCaptionFontKey, Options.TableStyle.HeaderFont, Options.TableStyle.HeaderForeColor);
+            xlDoc.Workbook.Styles.Fonts.Add(ExcelStrings.HeaderKey, Options.Paragraph.Font, Options.TableStyle.ForeColor);
 
-            xlDoc.Workbook.Styles.Fills.AddFill(ExcelStrings.TableOddRowsFillKey, Options.TableStyle.BackColor);
-            xlDoc.Workbook.Styles.Fills.AddFill(ExcelStrings.TableEvenRowsFillKey, Options.TableStyle.AlternatingBackColor);
-            xlDoc.Workbook.Styles.Fills.AddFill(ExcelStrings.TableHeaderFillKey, Options.TableStyle.HeaderBackColor);
+            xlDoc.Workbook.Styles.Fills.Add(ExcelStrings.TableOddRowsFillKey, Options.TableStyle.BackColor);
+            xlDoc.Workbook.Styles.Fills.Add(ExcelStrings.TableEvenRowsFillKey, Options.TableStyle.AlternatingBackColor);
+            xlDoc.Workbook.Styles.Fills.Add(ExcelStrings.TableHeaderFillKey, Options.TableStyle.HeaderBackColor);
 
-            xlDoc.Workbook.Styles.CellFormats.AddCellFormat(ExcelStrings.XfHeaderKey, CreateParagraphCellFormat());
-            xlDoc.Workbook.Styles.CellFormats.AddCellFormat(ExcelStrings.XfFooterKey, CreateFooterCellFormat());
-            xlDoc.Workbook.Styles.CellFormats.AddCellFormat(ExcelStrings.CaptionLabel, CreateHeaderCellFormat());
+            xlDoc.Workbook.Styles.CellFormats.Add(ExcelStrings.XfHeaderKey, CreateParagraphCellFormat());
+            xlDoc.Workbook.Styles.CellFormats.Add(ExcelStrings.XfFooterKey, CreateFooterCellFormat());
+            xlDoc.Workbook.Styles.CellFormats.Add(ExcelStrings.CaptionLabel, CreateHeaderCellFormat());
 
             CellFormat ExcelCellFormat = null;
 
@@ -457,7 +461,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
                 border.BottomBorder.Color = new Color();
                 border.BottomBorder.Color.Rgb = StyleValueMapper.ToOpenXmlHexColor(Options.TableStyle.GridLineColor);
 
-                xlDoc.Workbook.Styles.Borders.AddBorder(ExcelStrings.TableLeftRowBorderKey, border);
+                xlDoc.Workbook.Styles.Borders.Add(ExcelStrings.TableLeftRowBorderKey, border);
 
                 // Right-edge border for the last column. Its right side uses the outer style and
                 // border colour.
@@ -478,7 +482,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
                 border.BottomBorder.Color = new Color();
                 border.BottomBorder.Color.Rgb = StyleValueMapper.ToOpenXmlHexColor(Options.TableStyle.GridLineColor);
 
-                xlDoc.Workbook.Styles.Borders.AddBorder(ExcelStrings.TableRightRowBorderKey, border);
+                xlDoc.Workbook.Styles.Borders.Add(ExcelStrings.TableRightRowBorderKey, border);
 
                 // Border for middle columns. All sides use the inner grid styles and grid colour.
                 border = new Border();
@@ -498,7 +502,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
                 border.BottomBorder.Color = new Color();
                 border.BottomBorder.Color.Rgb = StyleValueMapper.ToOpenXmlHexColor(Options.TableStyle.GridLineColor);
 
-                xlDoc.Workbook.Styles.Borders.AddBorder(ExcelStrings.TableRowBorderKey, border);
+                xlDoc.Workbook.Styles.Borders.Add(ExcelStrings.TableRowBorderKey, border);
             }
 
             // Registers two cell formats per column: a plain one and an alternate one, named by
@@ -508,11 +512,11 @@ namespace Devart.SytaTor.DataExport.Excel2007
                 // The column mapping is looked up through MetaData's own indexer, using the item
                 // at position i.
                 DataColumnMapping dataColumn = this.MetaData[this.MetaData[i]];
-                string formatStyle = Columns.GetFormatStyle(dataColumn);
+                string formatStyle = Columns.ResolveFormatString(dataColumn);
 
                 // The column's number format string is registered before SetNumberType asks for
                 // its index.
-                xlDoc.Workbook.Styles.GetNumberFormats().AddNumberFormat(formatStyle);
+                xlDoc.Workbook.Styles.DataFormats.Add(formatStyle);
                 // The first column takes the left-edge border and the last takes the right-edge
                 // border. With a single column, only the first-column branch runs.
                 if (i == 0)
@@ -531,7 +535,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
 
                     ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableLeftRowBorderKey);
 
-                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.Add(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
 
                     // BodyAlternate
                     ExcelCellFormat = new CellFormat();
@@ -546,7 +550,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
 
                     ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableLeftRowBorderKey);
 
-                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.Add(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
                 }
                 else if (i == this.MetaData.Count - 1)
                 {
@@ -563,7 +567,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
 
                     ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableRightRowBorderKey);
 
-                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.Add(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
 
                     // BodyAlternate
                     ExcelCellFormat = new CellFormat();
@@ -580,7 +584,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
 
                     ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableRightRowBorderKey);
 
-                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.Add(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
                 }
                 else
                 {
@@ -597,7 +601,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
 
                     ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableRowBorderKey);
 
-                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.Add(string.Format(ExcelStrings.ColumnNameFormat, i), ExcelCellFormat);
 
                     // BodyAlternate
                     ExcelCellFormat = new CellFormat();
@@ -612,7 +616,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
 
                     ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableRowBorderKey);
 
-                    xlDoc.Workbook.Styles.CellFormats.AddCellFormat(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
+                    xlDoc.Workbook.Styles.CellFormats.Add(string.Format(ExcelStrings.ColumnAltNameFormat, i), ExcelCellFormat);
                 }
             }
         }
@@ -624,7 +628,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
         private void SetNumberType(CellFormat excelCellFormat, string formatStyle, Type dataType)
         {
             excelCellFormat.ApplyNumberFormat = true;
-            excelCellFormat.NumberFormatId = (UInt32Value)(!string.IsNullOrEmpty(formatStyle) ? (uint)xlDoc.Workbook.Styles.GetNumberFormats().GetNumberFormatIndex(formatStyle) : (uint)ExcelBinaryHelpers.GetCellTypeCode(dataType));
+            excelCellFormat.NumberFormatId = (UInt32Value)(!string.IsNullOrEmpty(formatStyle) ? (uint)xlDoc.Workbook.Styles.DataFormats.GetDataFormatIndex(formatStyle) : (uint)ExcelBinaryHelpers.GetCellTypeCode(dataType));
         }
 
         private void SetCellAlignment(CellFormat excelCellFormat, HorizontalAlignment horizontalAlignment, VerticalAlignment verticalAlignment)
@@ -667,7 +671,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
                 border.BottomBorder.Style = (DocumentFormat.OpenXml.EnumValue<BorderStyleValues>)StyleValueMapper.ToOpenXmlBorderStyle(Options.TableStyle.LineWidth);
                 border.BottomBorder.Color.Rgb = StyleValueMapper.ToOpenXmlHexColor(Options.TableStyle.BorderColor);
 
-                xlDoc.Workbook.Styles.Borders.AddBorder(ExcelStrings.TableHeaderBorderKey, border);
+                xlDoc.Workbook.Styles.Borders.Add(ExcelStrings.TableHeaderBorderKey, border);
             }
             // The caption format uses the header fill and caption font, with number format 0.
             CellFormat ExcelHeaderCellFormat = new CellFormat

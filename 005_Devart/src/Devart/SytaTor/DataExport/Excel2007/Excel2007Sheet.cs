@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Linq;
 using PageSetup = DocumentFormat.OpenXml.Spreadsheet.PageSetup;
 using Row = DocumentFormat.OpenXml.Spreadsheet.Row;
+using Sheet = DocumentFormat.OpenXml.Spreadsheet.Sheet;
 
 namespace Devart.SytaTor.DataExport.Excel2007
 {

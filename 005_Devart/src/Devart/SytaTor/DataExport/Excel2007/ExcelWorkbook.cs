@@ -5,6 +5,7 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using Devart.SytaTor.DataExport.Xml;
 using System.Collections.Generic;
 using System.Text;
+using Text = DocumentFormat.OpenXml.Spreadsheet.Text;
 
 namespace Devart.SytaTor.DataExport.Excel2007
 {
