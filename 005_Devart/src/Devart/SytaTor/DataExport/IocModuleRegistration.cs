@@ -13,7 +13,7 @@ namespace Devart.SytaTor.DataExport
             // IDbProviderAdapter by name must use these exact keys.
             ServiceManager.Container.Register<OdbcProviderAdapter, IDbProviderAdapter>("Odbc");
             ServiceManager.Container.Register<OleDbProviderAdapter, IDbProviderAdapter>("Oledb");
-            ServiceManager.RegisterService<DataImport.IDataImportService, DataImport.DataImportService>();
+            ServiceManager.RegisterService<DataImport.IDataImportService, DataImportWizards.DataImportService>();
         }
     }
 }

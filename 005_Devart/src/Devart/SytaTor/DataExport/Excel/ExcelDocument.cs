@@ -151,7 +151,7 @@ namespace Devart.SytaTor.DataExport.Excel
             workbook.GetSharedStrings().GetStrings().Clear();
             workbook.XfList.Clear();
             workbook.Fonts.Clear();
-            workbook.ExcelFormats.Reset();
+            workbook.ExcelFormats.ClearFormats();
 
             System.GC.Collect();
         }
@@ -170,7 +170,7 @@ namespace Devart.SytaTor.DataExport.Excel
 
             workbook.InitFilePath(fileName);
 
-            workbook.GetSharedStrings().InitCacheFile(System.IO.Path.Combine(excelDir, excelFile + ExcelExport.TempFileExtension));
+            workbook.GetSharedStrings().SetTempFile(System.IO.Path.Combine(excelDir, excelFile + ExcelExport.TempFileExtension));
         }
     }
 }

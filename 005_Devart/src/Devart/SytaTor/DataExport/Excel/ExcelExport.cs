@@ -480,7 +480,7 @@ namespace Devart.SytaTor.DataExport.Excel
 				DataColumnMapping ColumnMapping = MetaData[MetaData[i]];
 				
 				string columnFormatString = Columns.ResolveFormatString(ColumnMapping);
-				_document.Workbook.ExcelFormats.AddNewFormat(columnFormatString); 
+				_document.Workbook.ExcelFormats.AddFormat(columnFormatString); 
 
 				// The first column gets the outer border on its left side, the last column on its
 				// right, and middle columns get grid lines on both sides. With a single column
@@ -694,7 +694,7 @@ namespace Devart.SytaTor.DataExport.Excel
 			}
             else
             {
-                return (ushort)_document.Workbook.ExcelFormats.GetIndex(formatString);
+                return (ushort)_document.Workbook.ExcelFormats.GetFormatIndex(formatString);
             }
 		}
 		

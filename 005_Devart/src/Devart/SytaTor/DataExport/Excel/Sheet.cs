@@ -289,7 +289,7 @@ namespace Devart.SytaTor.DataExport.Excel
                 for (int j = 0; j < row.Count; j++)
                 {
                     XlsCell cell = row[j];
-                    if (cell.GetCellType() == CellTypes.String)
+                    if (cell.GetCellType() == CellTypes.SST)
                     {
                         var lsst = (LabelSstRecord)BiffRecordFactory.CreateRecord(RecordTypes.LABELSST);
                         lsst.SetRow((ushort)(rowIndex + i));

@@ -48,7 +48,7 @@ namespace Devart.SytaTor.DataExport.Excel
                 // machine's locale.
                 writer.Write(Convert.ToDouble(_val, CultureInfo.InvariantCulture));
             }
-            else if (_cellType == CellTypes.String)
+            else if (_cellType == CellTypes.SST)
             {
                 writer.Write((int)_val);
             }
@@ -64,7 +64,7 @@ namespace Devart.SytaTor.DataExport.Excel
             {
                 _val = reader.ReadDouble();
             }
-            else if (_cellType == CellTypes.String)
+            else if (_cellType == CellTypes.SST)
             {
                 _val = reader.ReadInt32();
             }

@@ -5,7 +5,6 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using Devart.SytaTor.DataExport.Xml;
 using System.Collections.Generic;
 using System.Text;
-using Text = DocumentFormat.OpenXml.Spreadsheet.Text;
 
 namespace Devart.SytaTor.DataExport.Excel2007
 {
@@ -68,7 +67,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
 				pos = cache.Count;
 				cache.Add(hashedStr, pos);
 				str = XmlConverter.ToXml(str);
-				sharedStringTablePart.SharedStringTable.AppendChild(new SharedStringItem(new Text(str)));
+				sharedStringTablePart.SharedStringTable.AppendChild(new SharedStringItem(new DocumentFormat.OpenXml.Spreadsheet.Text(str)));
 			}
 			return pos;
 		}
