@@ -35,6 +35,13 @@ namespace DevExpress.XtraBars
     public BarShortcut(Keys key1, Keys key2) { Key = key1; SecondKey = key2; }
     public Keys SecondKey { get; }
     public Keys Key { get; }
+
+    /// <summary>The keys as a menu shows them ("Ctrl+S", "Ctrl+K, Ctrl+C").</summary>
+    public override string ToString()
+    {
+      KeysConverter converter = new KeysConverter();
+      return SecondKey == Keys.None ? converter.ConvertToString(Key) : converter.ConvertToString(Key) + ", " + converter.ConvertToString(SecondKey);
+    }
   }
 
   /// <summary>A command of a bar or menu; each bar or menu shows it through a link.</summary>
@@ -93,11 +100,24 @@ namespace DevExpress.XtraBars
     public event ItemClickEventHandler DownChanged;
 
     public BarButtonStyle ButtonStyle { get; set; }
+    /// <summary>Check buttons of one group (non-zero) are down one at a time.</summary>
+    public int GroupIndex { get; set; }
+    /// <summary>The menu a drop-down button opens.</summary>
+    public PopupMenu DropDownControl { get; set; }
 
     public bool Down
     {
       get => down;
-      set { if (down == value) return; down = value; OnChanged(); DownChanged?.Invoke(this, new ItemClickEventArgs(this, null)); }
+      set
+      {
+        if (down == value) return;
+        down = value;
+        if (down && GroupIndex != 0 && Manager != null)
+          foreach (BarButtonItem other in Manager.Items.OfType<BarButtonItem>().Where(i => i != this && i.GroupIndex == GroupIndex).ToList())
+            other.Down = false;
+        OnChanged();
+        DownChanged?.Invoke(this, new ItemClickEventArgs(this, null));
+      }
     }
 
     protected internal override void OnClick(BarItemLink link)
@@ -295,7 +315,10 @@ namespace DevExpress.XtraBars
     public int MaxItemId { get; set; }
     public AnimationType MenuAnimationType { get; set; }
     public bool ShowScreenTipsInToolbars { get; set; }
+    public bool ShowShortcutInScreenTips { get; set; } = true;
     public Bar StatusBar { get; set; }
+    public Utils.ToolTipController ToolTipController { get; set; }
+    public Font DockWindowTabFont { get; set; }
 
     public Control Form
     {

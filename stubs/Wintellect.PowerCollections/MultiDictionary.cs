@@ -1,19 +1,21 @@
-// Stand-in for Wintellect.PowerCollections (not served): MultiDictionary<TKey, TValue>, a dictionary that holds several
-// values for a key, as its callers (005, 010) use it.
-using System;
+// Stand-in for Wintellect.PowerCollections (not served): MultiDictionary<TKey, TValue>, a dictionary holding
+// several values per key, as the debugger's variable cache (010) and the object type map (016) use it, written from those callers.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Wintellect.PowerCollections
 {
-  /// <summary>A dictionary of keys to several values each.</summary>
+  /// <summary>
+  /// Several values per key. Without allowDuplicateValues a key holds each value once. The indexer
+  /// answers an empty collection for a key that holds nothing.
+  /// </summary>
   public class MultiDictionary<TKey, TValue>
   {
     private readonly bool allowDuplicateValues;
     private readonly Dictionary<TKey, List<TValue>> items;
 
-    /// <param name="allowDuplicateValues">Whether one key may hold the same value more than once.</param>
-    public MultiDictionary(bool allowDuplicateValues) : this(allowDuplicateValues, EqualityComparer<TKey>.Default)
+    public MultiDictionary(bool allowDuplicateValues)
+      : this(allowDuplicateValues, EqualityComparer<TKey>.Default)
     {
     }
 
@@ -23,27 +25,29 @@ namespace Wintellect.PowerCollections
       items = new Dictionary<TKey, List<TValue>>(keyComparer);
     }
 
-    /// <summary>The values of a key; empty for a key that holds none.</summary>
     public ICollection<TValue> this[TKey key]
     {
-      get { return items.TryGetValue(key, out List<TValue> values) ? values.AsReadOnly() : (ICollection<TValue>)new TValue[0]; }
+      get { return items.TryGetValue(key, out List<TValue> values) ? values.ToList() : new List<TValue>(); }
     }
 
-    /// <summary>All values of all keys.</summary>
-    public ICollection<TValue> Values
+    public IEnumerable<TValue> Values
     {
-      get { return items.Values.SelectMany(v => v).ToList(); }
+      get { return items.Values.SelectMany(values => values); }
+    }
+
+    public bool ContainsKey(TKey key)
+    {
+      return items.ContainsKey(key);
     }
 
     public void Add(TKey key, TValue value)
     {
       if (!items.TryGetValue(key, out List<TValue> values))
-        items.Add(key, values = new List<TValue>());
+        items[key] = values = new List<TValue>();
       if (allowDuplicateValues || !values.Contains(value))
         values.Add(value);
     }
 
-    /// <summary>Removes one value of a key; the key goes when its last value does.</summary>
     public bool Remove(TKey key, TValue value)
     {
       if (!items.TryGetValue(key, out List<TValue> values) || !values.Remove(value))

@@ -8,6 +8,10 @@ namespace DataImportWizards
 	/// </summary>
 	public class ConversionException : Exception
 	{
+		public ConversionException()
+		{
+		}
+
 		public ConversionException(string message, Exception innerException) : base(message, innerException)
 		{
 		}

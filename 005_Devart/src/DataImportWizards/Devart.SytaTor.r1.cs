@@ -68,7 +68,6 @@ namespace DataImportWizards
 
     internal delegate System.Collections.Generic.List<ColumnTypeInfo> ReadRowsDelegate(System.Data.IDataReader reader, System.Collections.Generic.List<Devart.SytaTor.DataImport.SourceColumnInfo> columnInfo, System.Text.Encoding encoding);
 
-    internal delegate object[] ReadValuesDelegate();
 
     internal interface IStringLookup
     {

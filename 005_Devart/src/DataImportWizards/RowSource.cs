@@ -333,7 +333,7 @@ namespace DataImportWizards
 							if (basedDataReader != null)
 							{
 								object value = basedDataReader.GetProviderSpecificValue(i);
-								if (MiscUtils.IsNull(value))
+								if (Devart.Shell.Common.Utils.MiscUtils.IsNull(value))
 								{
 									row[i] = DBNull.Value;
 									continue;
