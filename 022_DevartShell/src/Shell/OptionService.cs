@@ -47,8 +47,10 @@ namespace Devart.Shell
     {
       if (groups.TryGetValue(groupId, out IOptionGroup group))
         return group;
+      // A group that no available feature declares has no value: callers fall back to their defaults (the CSV export builds
+      // new CsvOptions when its group is not there).
       if (!groupTypes.TryGetValue(groupId, out Type type))
-        throw new ArgumentException(string.Format("Unknown option group: {0}.", groupId), nameof(groupId));
+        return null;
       group = (IOptionGroup)Activator.CreateInstance(type, true);
       group.SetDefaults();
       string path = GetFilePath(groupId);
