@@ -1,10 +1,8 @@
 using Devart.SytaTor;
 using Devart.SytaTor.Compare;
-using Devart.SytaTor.Compare.Cache;
 using Devart.SytaTor.DbObjectControllers;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DbObjects.SqlServer;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Microsoft.SqlServer.Types;
@@ -661,7 +659,7 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 		{
 			// Resolves the column type from the value's CLR type, then formats the value again
 			// with a cloned column, so the shared column info is not changed.
-			IProviderTypesMap providerTypesMap = Devart.Shell.IocContainerExtentions.Resolve<IProviderTypesMap>(ServiceManager.GetContainer(SytaTor.Constants.SqlProviderId), parameters.ServerInformation);
+			IProviderTypesMap providerTypesMap = Devart.Shell.IocContainerExtentions.Resolve<IProviderTypesMap>(ServiceManager.GetContainer(Devart.Shell.Constants.SqlProviderId), parameters.ServerInformation);
 			SqlColumnType sqlColumnType = new SqlColumnType();
 			Type type = val.GetType();
 			providerTypesMap.SetType(sqlColumnType, type, 0, 0, 0);
