@@ -7,25 +7,31 @@ namespace Devart.SytaTor
   /// <summary>Members of the provider's type map that the data export and import (005) call.</summary>
   public partial interface IProviderTypesMap
   {
-    /// <summary>The provider's type name of a column, from its schema row or, without one, from its type.</summary>
-    string GetColumnTypeName(DataRow schemaRow, Type type);
+    /// <summary>The provider's type name of a column, from its schema row or, without one, from its framework type.</summary>
+    string GetColumnTypeName(DataRow schemaTableDescription, Type alternativeDataType = null);
 
     /// <summary>How a column's values are to be read, from its schema row.</summary>
-    ReaderReturnType GetFetchType(DataRow schemaRow);
+    ReaderReturnType GetFetchType(DataRow schemaTableDescription);
 
-    /// <summary>The format alias of a column's type, from its type or its schema row.</summary>
-    string MapType(IDbColumnType type, DataRow schemaRow = null);
+    /// <summary>The format alias of a column's type, from its framework type or its schema row.</summary>
+    string MapType(Type type, DataRow schemaTableDescription);
+
+    string MapType(IDbColumnType type);
 
     /// <summary>Whether a column of the type can be written back with a DML statement.</summary>
-    bool IsTypeUpdatable(IDbColumnType type, DataRow schemaRow = null);
+    bool IsTypeUpdatable(Type type, DataRow schemaTableDescription);
+
+    bool IsTypeUpdatable(IDbColumnType type);
 
     bool IsTypeSupported(IDbColumnType type);
 
     /// <summary>The value of a text in the provider's type.</summary>
-    object StringToSpecificType(IDbColumnType type, string value, CultureInfo culture);
+    object StringToSpecificType(IDbColumnType destinationType, string source, CultureInfo culture);
 
-    /// <summary>Sets a column type from a source column's type (a CLR type, an OLE DB or ODBC type) and its size.</summary>
-    void SetType(IDbColumnType type, object sourceType, int size, int precision, int scale);
+    /// <summary>Sets a column type from a source column's ODBC or OLE DB type and its size.</summary>
+    void SetType(IDbColumnType destination, System.Data.Odbc.OdbcType odbcType, int length, int precision, int scale);
+
+    void SetType(IDbColumnType destination, System.Data.OleDb.OleDbType oleDbtype, int length, int precision, int scale);
   }
 }
 
