@@ -26,6 +26,10 @@ namespace App.Features
 			c.AddFeature("Debugger");
 			c.AddFeature("DocumentHistory");
 			c.AddFeature("FindInvalidObjects");
+			c.AddFeature("ExecutionHistory");
+			c.AddFeature("ExecutionListener");
+			c.AddFeature("ExecutionWarningsIgnoreCodeFragments");
+			c.AddFeature("ExecutionWarningsDynamicCategory");
 		}
 	}
 }
