@@ -38,6 +38,13 @@ namespace Wintellect.PowerCollections
 
   public static class Algorithms
   {
+    /// <summary>The items of an untyped collection as items of type T (each cast on reading).</summary>
+    public static IEnumerable<T> TypedAs<T>(System.Collections.IEnumerable untypedCollection)
+    {
+      foreach (object item in untypedCollection)
+        yield return (T)item;
+    }
+
     public static IComparer<T> GetComparerFromComparison<T>(Comparison<T> comparison)
     {
       return Comparer<T>.Create(comparison);

@@ -15,7 +15,6 @@ using Devart.Shell.Common.AsyncOperation;
 using Devart.Shell.Common.Document;
 using Devart.Shell.Controls;
 using Devart.SytaTor;
-using Devart.SytaTor.Utils;
 using Devart.SytaTor.Interfaces;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DataImport;
@@ -303,7 +302,7 @@ namespace DataImportWizards
 
             // Google Sheets sources cannot be expressed on the command line, so the editor is not
             // shown for them.
-            if (DataImport.Format == FileFormats.WebService || GetFormatItem().Format == FileFormats.WebService)
+            if (DataImport.Format == FileFormats.GoogleSheets || GetFormatItem().Format == FileFormats.GoogleSheets)
             {
                 ServiceManager.Messages.ShowInformation(Window, DataExportImportSR.GoogleCmdNotSupported);
                 return;
@@ -323,7 +322,7 @@ namespace DataImportWizards
                 errorAction = ErrorAction.Cancel;
 
             // The && binds tighter than ||, so for ODBC the Options null check is not applied.
-            if (DataImport.Options != null && DataImport.Format == FileFormats.Access || DataImport.Format == FileFormats.ODBC)
+            if (DataImport.Options != null && DataImport.Format == FileFormats.Access || DataImport.Format == FileFormats.Odbc)
                 table = (DataImport.Options as DbImportOptions).SourceTableName;
 
             CmdSettingsEditorForm form = new CmdSettingsEditorForm(Container, 2303, DataExportImportSR.DataImportWizardCaption);
@@ -377,7 +376,7 @@ namespace DataImportWizards
             // any other format throws.
             if (key == "WizardPropertyOdbcConnectionString")
             {
-                if(GetFormatItem() != null && GetFormatItem().Format == FileFormats.ODBC)
+                if(GetFormatItem() != null && GetFormatItem().Format == FileFormats.Odbc)
                     return GetSourceConnectionString();
                 else
                     throw new InvalidOperationException();
@@ -419,7 +418,7 @@ namespace DataImportWizards
         {
             if (key == "WizardPropertyOdbcConnectionString")
             {
-                if(GetFormatItem() != null && GetFormatItem().Format == FileFormats.ODBC)
+                if(GetFormatItem() != null && GetFormatItem().Format == FileFormats.Odbc)
                     SetSourceConnectionString((string) value);
                 else
                     throw new InvalidOperationException();
@@ -747,9 +746,9 @@ namespace DataImportWizards
             if (forward)
             {
                 if (pageId == "PageOdbcOptions")
-                    return GetFormatItem() != null && GetFormatItem().Format == FileFormats.ODBC;
+                    return GetFormatItem() != null && GetFormatItem().Format == FileFormats.Odbc;
                 if (pageId == "PageDataImportOptions")
-                    return ((GetFormatItem() != null) && GetFormatItem().Format != FileFormats.ODBC && GetFormatItem().Format != FileFormats.Access);
+                    return ((GetFormatItem() != null) && GetFormatItem().Format != FileFormats.Odbc && GetFormatItem().Format != FileFormats.Access);
             }
 
             // Moving forward, any other named page is shown; moving back is left to the base
@@ -867,10 +866,10 @@ namespace DataImportWizards
         {
             switch (GetFormatItem().GetSourceKind())
             {
-                case FileSourceKind.Embedded:
+                case FormatItemType.Embedded:
                     DataImport.LoadManifestResource(GetFormatItem().GetData());
                     break;
-                case FileSourceKind.File:
+                case FormatItemType.Custom:
                     DataImport.Load(GetFormatItem().GetData());
                     // A template that names a target table recreates it on its own connection.
                     if (!string.IsNullOrEmpty(DataImport.TargetInfo.TargetTable))
@@ -935,7 +934,7 @@ namespace DataImportWizards
                     // The detected encoding is applied only for built-in formats, so a user
                     // template keeps its saved encoding.
                     Encoding encoding = TextPreviewLoader.GetFileEncoding(FileName, true);
-                    if (GetFormatItem().GetSourceKind() == FileSourceKind.Embedded &&
+                    if (GetFormatItem().GetSourceKind() == FormatItemType.Embedded &&
                         DataImport.Options.IsOptionSupported("Encoding"))
                         DataImport.Options.SetValue("Encoding", encoding);
                 }
@@ -1046,7 +1045,7 @@ namespace DataImportWizards
                     return false;
                 }
             }
-            else if (DataImport.Format == FileFormats.XML && ShouldCheckFileName())
+            else if (DataImport.Format == FileFormats.Xml && ShouldCheckFileName())
             {
                 XmlDocument document = new XmlDocument();
                 try
@@ -1059,7 +1058,7 @@ namespace DataImportWizards
                     return false;
                 }
             }
-            else if (DataImport.Format == FileFormats.WebService)
+            else if (DataImport.Format == FileFormats.GoogleSheets)
             {
                 string sheetName;
                 int sheetId;
@@ -1089,7 +1088,7 @@ namespace DataImportWizards
             }
 
             // ODBC and Web sources have no file name to store.
-            if (DataImport.Format != FileFormats.ODBC && DataImport.Format != FileFormats.WebService)
+            if (DataImport.Format != FileFormats.Odbc && DataImport.Format != FileFormats.GoogleSheets)
                 DataImport.Options.SetValue("FileName", FileName);
 
             if (DataImport.Format == FileFormats.Access)
@@ -1179,7 +1178,7 @@ namespace DataImportWizards
                 return false;
             }
 
-            if (DataImport.Format == FileFormats.ODBC)
+            if (DataImport.Format == FileFormats.Odbc)
                 DataImport.GetDataSource().Initialize();
 
             return true;
@@ -1203,7 +1202,7 @@ namespace DataImportWizards
 
         bool ValidateSourceTargetOptions()
         {
-            if (DataImport.Format == FileFormats.ODBC || DataImport.Format == FileFormats.Access)
+            if (DataImport.Format == FileFormats.Odbc || DataImport.Format == FileFormats.Access)
             {
                 // Database sources need a source query or table before the target can be chosen.
                 if (string.IsNullOrEmpty(((DbImportOptions)(object)DataImport.Options).Query))

@@ -10,7 +10,6 @@ using Devart.SytaTor;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.DataImport;
 using Devart.SytaTor.DbObjects;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 
 namespace DataImportWizards
@@ -97,7 +96,7 @@ namespace DataImportWizards
             return table.ObjectState == 0 && ((ICollection)table.Columns).Count == 0;
         }
 
-        public IDbColumnCollection Columns => table?.Columns;
+        public IDbColumnCollection Columns => (IDbColumnCollection)table?.Columns;
 
         public void ResetTarget()
         {

@@ -6,7 +6,6 @@ namespace DataImportWizards
     using System.Globalization;
     using System.IO;
     using Devart.SytaTor;
-    using Devart.SytaTor.Resources;
     using Devart.Shell;
     using Devart.Shell.Common;
     using Devart.Shell.Common.Utils;
@@ -27,7 +26,7 @@ namespace DataImportWizards
         /// Readonly and set only in a constructor: Button for the parameterless "load template"
         /// item, FileName for external templates, and left at its default for embedded ones.
         /// </summary>
-        private readonly FileSourceKind controlType;
+        private readonly FormatItemType controlType;
         private readonly FileFormats format;
         private readonly bool showFileName;
         private readonly string resourceName;
@@ -41,7 +40,7 @@ namespace DataImportWizards
             // The parameterless constructor builds the single "load template" entry, which has no
             // format or resource, so Format keeps the enum's default value.
             DisplayName = DataExportImportSR.LoadTemplateDisplayText;
-            controlType = FileSourceKind.Button;
+            controlType = FormatItemType.Special;
             Description = DataExportImportSR.LoadTemplateDescription;
         }
 
@@ -73,14 +72,14 @@ namespace DataImportWizards
             Name = templateInfo.ResourceName;
             DisplayName = Path.GetFileName(this.GetResourceName());
             Description = this.GetResourceName();
-            controlType = FileSourceKind.FileName;
+            controlType = FormatItemType.Custom;
         }
 
         /// <summary>
-        /// Gets a value of <see cref="FileSourceKind"/> .
+        /// Gets a value of <see cref="FormatItemType"/> .
         /// </summary>
-        /// <returns>A value of <see cref="FileSourceKind"/>.</returns>
-        public FileSourceKind GetKind()
+        /// <returns>A value of <see cref="FormatItemType"/>.</returns>
+        public FormatItemType GetKind()
         {
             return controlType;
         }
@@ -131,7 +130,7 @@ namespace DataImportWizards
                 if (this.images != null) return base.Images;
                 // The Button item has no meaningful Format, so it must not be looked up in the
                 // per-format dictionary.
-                return GetKind() == FileSourceKind.Button 
+                return GetKind() == FormatItemType.Special 
                     ? GetLoadTemplateImage() 
                     : ExportFormatImages[this.Format];
             }
@@ -199,7 +198,7 @@ namespace DataImportWizards
                 case FileFormats.GoogleSheets:
                     return Devart.Shell.ServiceManager.Images.GetImage(4020, SkinColors.ForeColor);
 
-                case FileFormats.Dbase:
+                case FileFormats.Dbf:
                     return Devart.Shell.ServiceManager.Images.GetImage(4002, SkinColors.ForeColor);
 
                 case FileFormats.Access:
@@ -250,7 +249,7 @@ namespace DataImportWizards
                 case FileFormats.GoogleSheets:
                     return FileTypesLarge.GoogleSheets_32;
 
-                case FileFormats.Dbase:
+                case FileFormats.Dbf:
                     return FileTypesLarge.Dbf_32;
 
                 case FileFormats.Access:
@@ -293,7 +292,7 @@ namespace DataImportWizards
                 case FileFormats.Json:
                     return DataExportImportSR.FileFormatPage_rbJson_Text;
 
-                case FileFormats.Dbase:
+                case FileFormats.Dbf:
                     return DataExportImportSR.FileFormatPage_rbDbf_Text;
 
                 case FileFormats.Odbc:

@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using Devart.SytaTor.DataImport;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
@@ -226,7 +225,7 @@ namespace DataImportWizards
 
     private void CreatePreviewControl()
     {
-      CustomGridControl grid = (CustomGridControl)(object)PreviewControlFactory.CreatePreviewControl(PreviewControlKind.Grid);
+      CustomGridControl grid = (CustomGridControl)(object)PreviewControlFactory.CreatePreviewControl(PreviewControlKind.Worksheet);
       gridView = (CustomGridView)grid.MainView;
 
       PreviewControl = grid;

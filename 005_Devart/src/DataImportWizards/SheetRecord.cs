@@ -21,12 +21,12 @@ namespace DataImportWizards
             Read();
         }
         #region Properties
-        public SheetKind Kind()
+        public SheetTypes Kind()
         {
-            return (SheetKind)mSheetState;
+            return (SheetTypes)mSheetState;
         }
 
-        public void SetKind(SheetKind value)
+        public void SetKind(SheetTypes value)
         {
             mSheetState = (byte)value;
         }
@@ -46,12 +46,12 @@ namespace DataImportWizards
             return mOffset;
         }
 
-        public SheetVisibility Visibility()
+        public Visibility Visibility()
         {
-            return (SheetVisibility)visState;
+            return (Visibility)visState;
         }
 
-        public void SetVisibility(SheetVisibility value)
+        public void SetVisibility(Visibility value)
         {
             visState = (byte)value;
         }
@@ -67,7 +67,7 @@ namespace DataImportWizards
             mOffset = reader.ReadUInt32();
             visState = reader.ReadByte();
             mSheetState = reader.ReadByte();
-            mSheetTitle = ReadString(reader, CharCountSize.ByteLength);
+            mSheetTitle = ReadString(reader, Devart.SytaTor.Excel.LengthSize.Bit8);
         }
         #region Fieds
         private uint mOffset;

@@ -5,9 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using Devart.SytaTor;
-using Devart.SytaTor.Controls;
 using Devart.SytaTor.DataImport;
-using Devart.SytaTor.Utils;
 using Devart.SytaTor.Wizards;
 using Devart.Shell;
 using Devart.Shell.Controls;
@@ -114,7 +112,7 @@ namespace DataImportWizards
             {
                 this._wizard.SetLastException(e);
             }
-            if (this._wizard.DataImport.Format == FileFormats.Odbc || this._wizard.DataImport.Format == FileFormats.Google_Sheets)
+            if (this._wizard.DataImport.Format == FileFormats.Odbc || this._wizard.DataImport.Format == FileFormats.GoogleSheets)
 			{
 				var options = (DbImportOptions)this._wizard.DataImport.Options;
 				options.SourceTableName = this._sourceTable;
@@ -167,7 +165,7 @@ namespace DataImportWizards
 			if (isForward)
 			{
                 FileFormats format = this._wizard.DataImport.Format;
-				this._isDbSource = format == FileFormats.Odbc || format == FileFormats.Google_Sheets;
+				this._isDbSource = format == FileFormats.Odbc || format == FileFormats.GoogleSheets;
 
 				this._inputTargetName = false;
 				bool targetLoaded = false;
@@ -396,7 +394,7 @@ namespace DataImportWizards
 
         private void SetTargetTable()
         {
-            if ((this._wizard.DataImport.Format == FileFormats.Odbc || this._wizard.DataImport.Format == FileFormats.Google_Sheets)
+            if ((this._wizard.DataImport.Format == FileFormats.Odbc || this._wizard.DataImport.Format == FileFormats.GoogleSheets)
                 && lbxSource.SelectedItems.Count > 0)
             {
                 // The name of the first selected source item becomes the target name; with no

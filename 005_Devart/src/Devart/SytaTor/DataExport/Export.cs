@@ -25,7 +25,6 @@ using Devart.SytaTor.DataExport.Sql;
 using Devart.SytaTor.DataExport.Text;
 using Devart.SytaTor.DataExport.Xml;
 using Devart.SytaTor.DbObjects;
-using Devart.SytaTor.Utils;
 using Devart.SytaTor.Wizards;
 using Devart.Shell;
 using Devart.Shell.Common;
@@ -619,7 +618,7 @@ namespace Devart.SytaTor.DataExport
                     // CommandText produce "SELECT cols FROM name", while Data runs the stored text
                     // as is.
                     ExportData((IList) selectedTables ?? dataList,
-                               selectedTables == null ? (exportData ? DataSourceKind.Data : DataSourceKind.CommandText) : DataSourceKind.DatabaseObjects,
+                               selectedTables == null ? (exportData ? DataSourceType.Query : DataSourceType.TableName) : DataSourceType.DbTable,
                                destination,
                                options);
                 }
@@ -720,7 +719,7 @@ namespace Devart.SytaTor.DataExport
                 // With ExportDataIntoSingleFile set, a standalone call is treated as a complete
                 // single object, so the writer opens and closes the whole file.
                 if (commonOptions.ExportDataIntoSingleFile && sequence == DestinationSequence.None)
-                    sequence = DestinationSequence.SingleObject;
+                    sequence = DestinationSequence.First | DestinationSequence.Last;
                 if (commonOptions.AllowAppendTimestamp)
                 {
                     destination = OutdatedFilesHelper.AddDateToFullFileName(destination, DateTime.Now);
@@ -729,7 +728,7 @@ namespace Devart.SytaTor.DataExport
 
             if (sequence == DestinationSequence.None && (DataSource is IDbDataTable))
             {
-                sequence = DestinationSequence.SingleObject;
+                sequence = DestinationSequence.First | DestinationSequence.Last;
             }
 
             this.ExportInstance.Columns = columns;
@@ -850,7 +849,7 @@ namespace Devart.SytaTor.DataExport
         /// unlocked and the shared writer closed when the loop ends. Mappings[i] must correspond to
         /// data[i].
         /// </summary>
-        private void ExportData(IList data, DataSourceKind dataType, 
+        private void ExportData(IList data, DataSourceType dataType, 
                                 string destination, DataExportOptionGroup options)
         {
             IDataConnectionSupport dataSupport = this.ConnectionSupport;
@@ -873,7 +872,7 @@ namespace Devart.SytaTor.DataExport
                     if (dbTable == null)
                     {
                         dataName = (string)data[i];
-                        if (dataType == DataSourceKind.CommandText)
+                        if (dataType == DataSourceType.TableName)
                         {
                             // A CommandText name is split into parts. The last part is the table,
                             // and the one before it, if present, is the schema. For example,
@@ -923,7 +922,7 @@ namespace Devart.SytaTor.DataExport
                     bool isSubQuery = (this.ExportFormat == FileFormats.Sql) && !( ((SqlExportOptionGroup)this.FormatOptions).ExportType == DmlType.Insert);
 
                     var commandText = new StringBuilder();
-                    if (dataType == DataSourceKind.Data)
+                    if (dataType == DataSourceType.Query)
                     {
                         commandText.Append(dataName);
                     }
@@ -1034,7 +1033,7 @@ namespace Devart.SytaTor.DataExport
                             {
                                 if (data.Count == 1)
                                 {
-                                    sequence = DestinationSequence.SingleObject;
+                                    sequence = DestinationSequence.First | DestinationSequence.Last;
                                 }
                                 else if (i == data.Count - 1)
                                 {
@@ -1546,7 +1545,7 @@ namespace Devart.SytaTor.DataExport
                 {
                     try
                     {
-                        ((IOptionGroup)MiscUtils.Deserialize(reader, this.ExportInstance.Options.GetType())).CopyTo(this.ExportInstance.Options);
+                        ((IOptionGroup)Devart.Shell.Common.Utils.MiscUtils.Deserialize(reader, this.ExportInstance.Options.GetType())).CopyTo(this.ExportInstance.Options);
                     }
                     catch (Exception ex)
                     {

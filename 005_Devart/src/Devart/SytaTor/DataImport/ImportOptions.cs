@@ -2,13 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 
-using Devart.SytaTor.DataImport.AccessImport;
-using Devart.SytaTor.DataImport.CSV.Import;
-using Devart.SytaTor.DataImport.ExcelImport;
-using Devart.SytaTor.DataImport.JsonImport;
-using Devart.SytaTor.DataImport.LiveDataImport.GoogleSheetsImport;
-using Devart.SytaTor.DataImport.TxtImport;
-using Devart.SytaTor.DataImport.XmlImport;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 
@@ -42,7 +35,7 @@ namespace Devart.SytaTor.DataImport
 		{
 			switch (format)
 			{
-				case FileFormats.Txt:
+				case FileFormats.Text:
 					return new TextImportOptions(false);
 				case FileFormats.Csv:
 					TextImportOptions options = new TextImportOptions(true);
@@ -54,11 +47,11 @@ namespace Devart.SytaTor.DataImport
 					return new JsonImportOptions();
 				case FileFormats.Excel:
 					return new ExcelImportOptions();
-				case FileFormats.ExcelOpenXml:
+				case FileFormats.Excel2007:
 					return new ExcelImportOptions { ExcelVersion = ExcelVersion.Xlsx };
 				case FileFormats.GoogleSheets:
 					return new GoogleSheetsImportOptions();
-				case FileFormats.Data:
+				case FileFormats.Odbc:
 					return new DbImportOptions();
 				case FileFormats.Access:
 					return new AccessImportOptions();

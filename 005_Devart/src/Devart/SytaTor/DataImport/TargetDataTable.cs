@@ -8,8 +8,6 @@ using System.Text;
 using Devart.SytaTor;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.DbObjects;
-using Devart.SytaTor.Resources;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 
 namespace Devart.SytaTor.DataImport
@@ -77,7 +75,7 @@ namespace Devart.SytaTor.DataImport
 		}
 		public IDbColumnCollection Columns {
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (table != null) ? table.Columns : null; }
+			get { return (table != null) ? (IDbColumnCollection)table.Columns : null; }
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -176,7 +174,7 @@ namespace Devart.SytaTor.DataImport
 						numericScale.GetValueOrDefault());
 					break;
 				}
-				case FileFormats.OleDb:
+				case FileFormats.Access:
 				{
 					providerTypesMap.SetType(
 						column.DataType,

@@ -9,12 +9,9 @@ using Devart.SytaTor;
 using Devart.Shell.Common;
 using Devart.SytaTor.Data;
 using Devart.Shell;
-using Devart.Shell.Options;
 using Devart.Shell.Wizards;
 using Microsoft.Win32;
-using Devart.SytaTor.Gui;
 using Devart.SytaTor.Wizards;
-using Devart.SytaTor.Wizards.Sheets;
 
 namespace Devart.SytaTor.Wizards {
   using DataImportWizards;
@@ -257,7 +254,7 @@ namespace Devart.SytaTor.Wizards {
           return "xml";
         case FileFormats.Html:
           return "html";
-        case FileFormats.RichText:
+        case FileFormats.Rtf:
           return "rtf";
         case FileFormats.Pdf:
           return "pdf";
@@ -299,7 +296,7 @@ namespace Devart.SytaTor.Wizards {
           return GlossaryRes.HtmlFileFilter;
         case FileFormats.Pdf:
           return GlossaryRes.PdfFileFilter; 
-        case FileFormats.RichText:
+        case FileFormats.Rtf:
           return GlossaryRes.RichTextFileFilter;
         case FileFormats.Sql:
           return DbStringsRes.SqlFileFilter;
@@ -322,7 +319,7 @@ namespace Devart.SytaTor.Wizards {
     protected override void SaveTemplate() {
       SaveFileDialog saveFileDialog = this.CreateSaveDialog();
       // A generated template is offered for overwrite by starting the dialog at its own path.
-      if(this.GetFormatItem() != null && this.GetFormatItem().GetKind() == FileSourceKind.Generated) {
+      if(this.GetFormatItem() != null && this.GetFormatItem().GetKind() == FormatItemType.Custom) {
         saveFileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(this.GetFormatItem().GetResourceName());
         saveFileDialog.FileName = this.GetFormatItem().GetResourceName();
       }
@@ -367,7 +364,7 @@ namespace Devart.SytaTor.Wizards {
         this.checkFileName = true;
         // An item that is just a file extension carries no template, so the user is asked to pick
         // a template file.
-        if(this.GetFormatItem().GetKind() == FileSourceKind.Extension) {
+        if(this.GetFormatItem().GetKind() == FormatItemType.Special) {
           ServiceManager.Messages.ShowWarning(this.Window, DataExportImportSR.LoadTemplateDescription);
           return false;
         } else {

@@ -15,7 +15,6 @@ using Devart.SytaTor.DataExportImport.DataImport.Interfaces;
 using Devart.SytaTor.DataExportImport.DataImport.Wizards.Controls;
 using Devart.SytaTor.DataImport;
 using Devart.SytaTor.Excel;
-using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
@@ -276,7 +275,7 @@ namespace Devart.SytaTor.Wizards
     [MethodImpl(MethodImplOptions.NoInlining)]
     private bool IsExcel2007()
     {
-      return DataImport.Format == FileFormats.Xlsx;
+      return DataImport.Format == FileFormats.Excel2007;
     }
 
     private IDataImport DataImport
@@ -524,7 +523,7 @@ namespace Devart.SytaTor.Wizards
         SheetName = tcSheets.SelectedTabPage.Text, 
         AutoDetectRange = false,
         ConsiderEmptyAsNull = chkBlankAsNull.Checked,
-        ExcelVersion = DataImport.Format == FileFormats.Xlsx ? ExcelVersion.Excel2007 : ExcelVersion.Excel97To2003,
+        ExcelVersion = DataImport.Format == FileFormats.Excel2007 ? ExcelVersion.Excel2007 : ExcelVersion.Excel97To2003,
       }, DataImport, -1);
 
       if (IsExcel2007())
@@ -576,7 +575,7 @@ namespace Devart.SytaTor.Wizards
       var options = (ExcelImportOptions) DataImport.Options;
       try
       {
-        if (DataImport.Format == FileFormats.Xlsx)
+        if (DataImport.Format == FileFormats.Excel2007)
         {
           return Excel2007Reader.Create(options.FileName);
         }

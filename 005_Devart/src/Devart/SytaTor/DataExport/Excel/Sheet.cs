@@ -156,7 +156,7 @@ namespace Devart.SytaTor.DataExport.Excel
             {
                 uint dataCacheSize = reader.ReadUInt32();
                 var tmp = BiffRecordFactory.CreateRecord(RecordTypes.BOF);
-                ((BofRecord)tmp).SetStreamType(BofType.Worksheet);
+                ((BofRecord)tmp).SetStreamType(StreamTypes.Sheet);
                 tmp.Save(stream);
                 // Remember where the INDEX record sits so WriteIndex can overwrite it later with
                 // the real DBCELL offsets.
@@ -289,7 +289,7 @@ namespace Devart.SytaTor.DataExport.Excel
                 for (int j = 0; j < row.Count; j++)
                 {
                     XlsCell cell = row[j];
-                    if (cell.GetCellType() == CellTypes.String)
+                    if (cell.GetCellType() == CellTypes.SST)
                     {
                         var lsst = (LabelSstRecord)BiffRecordFactory.CreateRecord(RecordTypes.LABELSST);
                         lsst.SetRow((ushort)(rowIndex + i));

@@ -4,7 +4,6 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Text;
 
-using Devart.SytaTor.Utils;
 
 using Devart.SytaTor.DataExport.Rtf;
 using DataImportWizards;
@@ -175,9 +174,9 @@ namespace Devart.SytaTor.DataExport.Rtf
 				// MetaData is indexed by position and then by its ColumnInfo to get the mapping.
 				DataColumnMapping mapping = this.MetaData[this.MetaData[i]];
 				string val = ExportHelpers.Format(values[i],
-					this.Columns.GetFormatString(mapping), CultureInfo,
-					Columns.Options.NullText, Columns.Options.GetDateTimeNullText(), 
-					Columns.Options.GetBlobText(), Options.UseUnicode ? Encoding.UTF8 : Encoding.Default);
+					this.Columns.ResolveFormatString(mapping), CultureInfo,
+					Columns.Options.NullText, Columns.Options.GetTrueText(), 
+					Columns.Options.GetFalseText(), Options.UseUnicode ? Encoding.UTF8 : Encoding.Default);
 				table[i].Text = Encode(val, this.Options.UseUnicode);
 
 				table[i].SetAlignment(Options.TableStyle.HorizontalAlignment);
