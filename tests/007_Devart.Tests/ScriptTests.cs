@@ -9,14 +9,27 @@ using Devart.SytaTor.DbObjects.SqlServer;
 using Devart.Shell.Common.OptionGroup;
 using Devart.SytaTor.DataImport.Strategies;
 using Devart.SytaTor.SqlServer;
+using Devart.Shell;
+using Devart.Shell.Tests;
 using Xunit;
-using SqlServerScriptBuilder = Devart.SytaTor.DbObjectControllers.Internal.ScriptBuilder;
-using SqlServerDependencySorter = Devart.SytaTor.DbObjectControllers.Internal.DependencySorter;
 
 namespace Devart.SytaTor.Tests
 {
-  public class ScriptTests
+  /// <summary>
+  /// The generators, the sorter and the import strategy come from the SQL Server provider's container of the program's
+  /// shell, as 007's IocModuleRegistration registers them.
+  /// </summary>
+  public class ScriptTests : IDisposable
   {
+    private readonly ProgramShell shell = new ProgramShell();
+
+    private static IIocContainer Container => ServiceManager.GetContainer(Constants.SqlProviderId);
+
+    public void Dispose()
+    {
+      shell.Dispose();
+    }
+
     [Fact]
     public void TableGivesTheCreateAndDropTextOfSqlServer()
     {
@@ -48,7 +61,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void DmlForRowsWritesQuotesNullsDatesAndBinaryAsSqlServerLiterals()
     {
-      SqlDmlGenerator generator = new SqlDmlGenerator(SqlServerModel.Container());
+      IDmlGenerator generator = Container.Resolve<IDmlGenerator>();
       DmlParameters parameters = new DmlParameters("[dbo].[Customers]") { ObjectColumnsCount = 0 };
       List<DmlColumnInfo> first = Columns(1, "O'Brien", DBNull.Value, new DateTime(2024, 1, 31, 10, 20, 30), new byte[] { 1, 2, 255 });
       List<DmlColumnInfo> second = Columns(2, "Smith", "it's", new DateTime(1999, 12, 31), new byte[0]);
@@ -72,7 +85,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void TablesComeOutAfterTheTablesTheyReferenceAndACycleWithoutItsForeignKeysFollowedByThem()
     {
-      SqlServerDependencySorter sorter = new SqlServerDependencySorter(SqlServerModel.Container());
+      IDependencySorter sorter = Container.Resolve<IDependencySorter>();
       SqlTable customers = SqlServerModel.Table("Customers", 1);
       SqlTable orders = SqlServerModel.Table("Orders", 2);
       SqlTable lines = SqlServerModel.Table("Lines", 3);
@@ -103,9 +116,6 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void ToScriptImportStrategyWritesTheNewTableAndTheRowsItIsGiven()
     {
-      var container = SqlServerModel.Container();
-      container.Register(typeof(SqlDmlGenerator), typeof(IDmlGenerator));
-      container.Register(typeof(SqlServerScriptBuilder), typeof(IScriptBuilder), "ScriptBuilder");
       string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".sql");
       SimpleOptionGroup options = new SimpleOptionGroup();
       options.AddOption("SynchronizeType", SynchronizeType.SaveToFile);
@@ -122,7 +132,10 @@ namespace Devart.SytaTor.Tests
       customers.ObjectState = DbObjectState.Inserted;
       try
       {
-        using (SqlServerDataImportFileStrategy strategy = new SqlServerDataImportFileStrategy(container))
+        // The script strategy stands under the registration's keys AppendUpdate and Update (005's Import resolves the
+        // strategy by its option SynchronizeType, whose ToFile is neither: see the README).
+        IDataImportSynchronizationStrategy strategy = Container.Resolve<IDataImportSynchronizationStrategy>(SynchronizeType.AppendUpdate.ToString());
+        using ((IDisposable)strategy)
         {
           strategy.Initialize(options, null, null, true);
           strategy.BeginScript(customers);

@@ -1,23 +1,12 @@
-using Devart.Shell.IocContainer;
 using Devart.SytaTor.DbObjects.SqlServer;
-using Devart.SytaTor.SqlServer;
 
 namespace Devart.SytaTor.Tests
 {
   /// <summary>
-  /// Tables built in the SQL Server model, and a container holding the SQL Server name converter that the generators
-  /// resolve (the provider's container; 007's IocModuleRegistration, which registers the generators, is not built yet).
+  /// Tables built in the SQL Server model.
   /// </summary>
   internal static class SqlServerModel
   {
-    public static Container Container()
-    {
-      Container container = new Container();
-      container.SetDefaultNativeContainer();
-      container.Register(typeof(SqlServerNameConverter), typeof(ISchemaObjectNameConverter));
-      return container;
-    }
-
     /// <summary>A table with an identity primary key "Id" and the given id.</summary>
     public static SqlTable Table(string name, long objectId)
     {

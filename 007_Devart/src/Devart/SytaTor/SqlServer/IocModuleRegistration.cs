@@ -14,26 +14,28 @@ namespace Devart.SytaTor.SqlServer
       // The schema-comparison script helper is registered only when that feature is available.
       if (ServiceManager.Features.IsAvailable("SchemaComparer"))
         builder.Register<DbObjectScriptGenerationHelper, IDbObjectScriptGenerationHelper>();
+#if SQL_SCRIPT_GENERATOR // SqlServerScriptGenerator builds once 006's SqlScriptGenerator can (it needs 008's CrudDirector)
       builder.Register<DbObjectControllers.SqlServer.SqlServerScriptGenerator, ISqlScriptGenerator>();
+#endif
       builder.Register<CommonTypeConverter, IProviderTypesMap>();
       // Without the Dependencies feature no dependency extractor is registered, though the sorter
       // still is.
+#if DEPENDENCY_EXTRACTOR // DependencyExtractorForSqlServer builds once the catalog queries (SqlMetadataSql) stand
       if (ServiceManager.Features.IsAvailable("Dependencies"))
         builder.Register<global::SytaTor.DbObjectControllers.SqlServer.Devart.Interops.DependencyExtractorForSqlServer, IDependencyExtractor>();
+#endif
       builder.Register<DbObjectControllers.Internal.DependencySorter, IDependencySorter>();
       builder.Register<DbObjectControllers.Internal.DdlGenerator, IDdlGenerator>();
       // Import strategies are keyed by synchronize type name; AppendUpdate and Update share one
-      // implementation.
+      // implementation, the script strategy (to a file or to an editor).
       builder.Register<SqlServerDataImportDirectStrategy, IDataImportSynchronizationStrategy>(SynchronizeType.Append.ToString());
-      builder.Register<ebUU.zb11, IDataImportSynchronizationStrategy>(SynchronizeType.AppendUpdate.ToString());
-      builder.Register<ebUU.zb11, IDataImportSynchronizationStrategy>(SynchronizeType.Update.ToString());
-      builder.Register<ebUU.vblV, ISourceObjectDecryptor>();
+      builder.Register<SqlServerDataImportFileStrategy, IDataImportSynchronizationStrategy>(SynchronizeType.AppendUpdate.ToString());
+      builder.Register<SqlServerDataImportFileStrategy, IDataImportSynchronizationStrategy>(SynchronizeType.Update.ToString());
       builder.Register<SqlDmlGeneratorHelper, IDmlGeneratorHelper>();
       builder.Register<DbObjectControllers.SqlServer.SqlDmlGenerator, IDmlGenerator>();
       builder.Register<DmlParameters, DmlParameters>();
-      // Two script builders share one interface, so callers pick one by name.
+      // Callers pick the script builder by name.
       builder.Register<DbObjectControllers.Internal.ScriptBuilder, IScriptBuilder>("ScriptBuilder");
-      builder.Register<ebUU.GblY, IScriptBuilder>("SQLiteScriptBuilder");
       // The value converter is registered as a single shared instance.
       builder.RegisterSingletone<DbObjectControllers.Internal.DbValueConverter, IDbValueConverter>();
     }

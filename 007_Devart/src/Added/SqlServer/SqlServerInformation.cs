@@ -4,12 +4,14 @@ using Devart.Shell;
 namespace Devart.SytaTor.SqlServer
 {
   /// <summary>
-  /// What a SQL Server connection knows of its server: the provider, the version ("15.00.2000" gives 15002000), and the
-  /// script separator between batches.
+  /// What a SQL Server connection knows of its server: the provider, the version ("15.00.2000" gives 15002000), the
+  /// script separator between batches, and whether it is Azure SQL Database (IsSqlAzure: a server known by its version
+  /// alone is taken for none).
   /// </summary>
   public class SqlServerInformation : IServerInformation, IPropertyProvider
   {
     public const string ScriptSeparator = "ScriptSeparator";
+    public const string IsSqlAzure = "IsSqlAzure";
 
     public SqlServerInformation(string serverVersion)
     {
@@ -27,13 +29,15 @@ namespace Devart.SytaTor.SqlServer
 
     public bool IsPropertySupported(string name)
     {
-      return name == ScriptSeparator;
+      return name == ScriptSeparator || name == IsSqlAzure;
     }
 
     public object GetProperty(string name)
     {
       if (name == ScriptSeparator)
         return Environment.NewLine + "GO";
+      if (name == IsSqlAzure)
+        return false;
       throw new NotSupportedException(name);
     }
 

@@ -1,0 +1,20 @@
+using Devart.Shell;
+
+namespace Devart.SytaTor.SqlServer
+{
+  /// <summary>
+  /// SQL Server's naming rules, and the SQL Server provider's container (ServiceManager.GetContainer(
+  /// Constants.SqlProviderId)) that callers resolve the provider's services from. The shell runs every registration on
+  /// its own container, so the SQL Server layer's classes (007's IocModuleRegistration ...) stand there, and the
+  /// provider's container reaches them, and the name converter they are made with, through its parent.
+  /// </summary>
+  [IocRegistration]
+  internal class SqlServerProviderRegistration : IIocModuleRegistration
+  {
+    public void Register(IIocContainerBuilder builder)
+    {
+      builder.RegisterSingletone<SqlServerNameConverter, ISchemaObjectNameConverter>();
+      builder.CreateContainer(Constants.SqlProviderId);
+    }
+  }
+}
