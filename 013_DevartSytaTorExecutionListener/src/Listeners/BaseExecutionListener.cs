@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 
 using Devart.Common;
-using Devart.SytaTor.Shell;
 using Devart.Shell;
 using ShellUtils = System.Windows.Forms.Control;
 
