@@ -138,6 +138,7 @@ namespace DevExpress.XtraGrid.Columns
     public AppearanceObjectEx AppearanceHeader { get; } = new AppearanceObjectEx();
     public void ClearFilter() => FilterInfo = new ColumnFilterInfo();
     public int GetBestWidth() => View?.CalcColumnBestWidth(this) ?? Width;
+    public int ImageIndex { get; set; } = -1;
     public void Group() => GroupIndex = View?.Columns.Max(c => c.GroupIndex) + 1 ?? 0;
   }
 }
@@ -284,6 +285,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
   public partial class GridView
   {
+    public object Images { get; set; }
     private readonly Dictionary<int, BaseView> expandedDetails = new Dictionary<int, BaseView>();
     private string findFilterText = string.Empty;
     private string incrementalText = string.Empty;

@@ -67,6 +67,38 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     }
 
     [Fact]
+    public void FoundObjectsShowOneRowAnErrorAndExportToCsv()
+    {
+      using (new ProgramShell())
+      {
+        var viewModel = new SqlServer.ViewModel.SqlServerInvalidObjectResultViewModel();
+        BuildResults().ForEach(viewModel.AddResult);
+
+        Assert.Equal(new[] { "Sales|dbo|vOrders|View|Invalid object name 'dbo.Orders2'",
+            "Stock|order|pMove|Procedure|Invalid object name 'dbo.Items'",
+            "Stock|order|pMove|Procedure|Could not find stored procedure 'dbo.pLog'" },
+          viewModel.Items.Cast<SqlServer.ViewModel.SqlServerInvalidObjectResultViewModelItem>()
+            .Select(i => string.Join("|", i.Database, i.Schema, i.Name, i.Type, i.InvalidReason)));
+
+        string file = System.IO.Path.GetTempFileName();
+        try
+        {
+          Assert.True(Wait(viewModel.ExportDataToCsv(file).ContinueWith(t => t.IsCompleted && !t.IsFaulted)));
+          // Each row writes its object's type, full name and first error, in the export's own column separator.
+          char separator = new DataExport.Csv.CsvExport().Options.ColumnSeparator;
+          Assert.Equal(new[] { "View|[Sales].[dbo].[vOrders]|Invalid object name 'dbo.Orders2'",
+              "Procedure|[Stock].[order].[pMove]|Invalid object name 'dbo.Items'",
+              "Procedure|[Stock].[order].[pMove]|Invalid object name 'dbo.Items'" },
+            System.IO.File.ReadAllLines(file).Select(l => string.Join("|", l.Split(separator))));
+        }
+        finally
+        {
+          System.IO.File.Delete(file);
+        }
+      }
+    }
+
+    [Fact]
     public void SearchOfAServerThatDoesNotAnswerEndsInTheProvidersError()
     {
       using (new ProgramShell())

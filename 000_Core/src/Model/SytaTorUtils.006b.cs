@@ -9,5 +9,9 @@ namespace Devart.SytaTor
     {
       return name == null ? null : new string(name.Select(c => c == '\r' || c == '\n' ? ' ' : c).ToArray()).Trim();
     }
+
+    /// <summary>The image id of an object type. The host's object-type images and their ids are not among these files:
+    /// every type gets -1, which the image repository gives back as no image.</summary>
+    public static int GetImageByType(string type) => -1;
   }
 }

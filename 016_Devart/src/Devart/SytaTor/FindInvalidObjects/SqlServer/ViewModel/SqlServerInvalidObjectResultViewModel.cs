@@ -6,7 +6,6 @@ using Devart.SytaTor.FindInvalidObjects.ViewModel;
 using Devart.SytaTor.FindInvalidObjects.Models;
 using Devart.Shell;
 using Devart.Shell.Controls;
-using Devart.SytaTor.FindInvalidObjects.SqlServer.Utility;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.Utils;
 using Devart.SytaTor;
