@@ -2,6 +2,7 @@ using System;
 
 using Devart.Shell;
 using Devart.SytaTor.Compare;
+using Devart.SytaTor.DbObjectControllers;
 using Devart.SytaTor.DbObjects;
 
 namespace Devart.SytaTor.SummaryControllers

@@ -42,7 +42,7 @@ namespace Devart.SytaTor.SummaryControllers
 
       // Inside an AsyncOperation the describe runs as an injected operation so progress and
       // cancellation apply to it.
-      var actualOperation = asyncOperation as AsyncOperation;
+      var actualOperation = asyncOperation as Devart.Shell.Common.AsyncOperation.AsyncOperation;
       if (actualOperation != null)
       {
         actualOperation.InjectOperation(describer,

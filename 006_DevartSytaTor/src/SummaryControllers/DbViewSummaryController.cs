@@ -6,6 +6,7 @@ using System.Threading;
 using Devart;
 using Devart.SytaTor;
 using Devart.SytaTor.Compare;
+using Devart.SytaTor.Data;
 using Devart.SytaTor.DbObjects;
 using Devart.Shell;
 using Devart.Shell.Common;

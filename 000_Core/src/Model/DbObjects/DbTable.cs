@@ -13,15 +13,27 @@ namespace Devart.SytaTor.DbObjects
     protected DbTable(string name, string owner, string schemaName)
       : base("Table", name, owner, schemaName)
     {
+      Columns = new DbColumnCollection(this, Devart.Shell.GlossaryRes.Columns);
+      Constraints = new DbObjectCollection(this, "Constraint", Devart.Shell.GlossaryRes.Constraints);
+      Indexes = new DbObjectCollection(this, "Index", Devart.Shell.GlossaryRes.Indexes);
+      Triggers = new DbObjectCollection(this, "Trigger", Devart.Shell.GlossaryRes.Triggers);
     }
 
-    public IList<IDbColumn> Columns { get; private set; } = new List<IDbColumn>();
+    public DbColumnCollection Columns { get; private set; }
 
-    public IList Constraints { get; private set; } = new ArrayList();
+    public DbObjectCollection Constraints { get; private set; }
 
-    public IList Indexes { get; private set; } = new ArrayList();
+    public DbObjectCollection Indexes { get; private set; }
 
-    public IList Triggers { get; private set; } = new ArrayList();
+    public DbObjectCollection Triggers { get; private set; }
+
+    IList<IDbColumn> IDbTable.Columns => Columns;
+
+    IList IDbTable.Constraints => Constraints;
+
+    IList IDbTable.Indexes => Indexes;
+
+    IList IDbTable.Triggers => Triggers;
 
     public abstract IDbColumn CreateColumn();
 
@@ -33,10 +45,10 @@ namespace Devart.SytaTor.DbObjects
     public override object Clone()
     {
       DbTable copy = (DbTable)base.Clone();
-      copy.Columns = new List<IDbColumn>(Columns);
-      copy.Constraints = new ArrayList(Constraints);
-      copy.Indexes = new ArrayList(Indexes);
-      copy.Triggers = new ArrayList(Triggers);
+      copy.Columns = (DbColumnCollection)Columns.CloneFor(copy);
+      copy.Constraints = Constraints.CloneFor(copy);
+      copy.Indexes = Indexes.CloneFor(copy);
+      copy.Triggers = Triggers.CloneFor(copy);
       return copy;
     }
   }

@@ -107,6 +107,9 @@ namespace Devart.SytaTor.SqlServer
       get { return null; }
     }
 
+    /// <summary>The node factory of the host's explorer that shows this connection (null: none).</summary>
+    public INodeFactory DbObjectNodeFactory { get; set; }
+
     public void Open()
     {
       if (IsOpen)

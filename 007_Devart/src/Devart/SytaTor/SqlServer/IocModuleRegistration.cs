@@ -18,6 +18,8 @@ namespace Devart.SytaTor.SqlServer
       builder.Register<DbObjectControllers.SqlServer.SqlServerScriptGenerator, ISqlScriptGenerator>();
 #endif
       builder.Register<CommonTypeConverter, IProviderTypesMap>();
+      // The summary describes the object it shows (a table's groups: columns, constraints, indexes, triggers).
+      builder.Register<DbObjects.DbObjectDescriber, DbObjects.IDbObjectDescriber>();
       // Without the Dependencies feature no dependency extractor is registered, though the sorter
       // still is.
 #if DEPENDENCY_EXTRACTOR // DependencyExtractorForSqlServer builds once the catalog queries (SqlMetadataSql) stand

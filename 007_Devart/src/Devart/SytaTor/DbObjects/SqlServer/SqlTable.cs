@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
 using Devart.Shell;
+using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.SqlServer;
 
 namespace Devart.SytaTor.DbObjects.SqlServer
@@ -23,6 +25,40 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     /// <summary>The server tracks the table's changes (ALTER TABLE ... ENABLE CHANGE_TRACKING).</summary>
     public bool ChangeTracking { get; set; }
+
+    /// <summary>The table's owner when it is not the schema's (null: the schema's owner).</summary>
+    public string PrincipalName { get; set; }
+
+    public bool Partitioned { get; set; }
+
+    public DateTime CreateDate { get; set; }
+
+    public DateTime ModifyDate { get; set; }
+
+    public string Filegroup { get; set; }
+
+    /// <summary>LOCK_ESCALATION: TABLE, AUTO or DISABLE.</summary>
+    public string LockEscalation { get; set; } = "TABLE";
+
+    /// <summary>The statistics of the table's columns.</summary>
+    public DbObjectCollection Statistics => statistics ?? (statistics = new DbObjectCollection(this, "Statistics", "Statistics"));
+
+    /// <summary>The table's primary and unique keys, from its constraints.</summary>
+    public DbObjectCollection Keys => Select("Key", GlossaryRes.Keys, true);
+
+    /// <summary>The table's other constraints (foreign keys, checks, defaults).</summary>
+    public DbObjectCollection ConstraintsWithoutKeys => Select("Constraint", GlossaryRes.Constraints, false);
+
+    private DbObjectCollection statistics;
+
+    private DbObjectCollection Select(string itemType, string name, bool keys)
+    {
+      var result = new DbObjectCollection(this, itemType, name);
+      foreach (IDbObject constraint in Constraints)
+        if (constraint is SqlUniqueKey == keys)
+          result.Add(constraint);
+      return result;
+    }
 
     public override string NameWithSchema => Names.Build(Quote(SchemaName), Quote(Name));
 

@@ -1,0 +1,49 @@
+using System.Collections;
+using System.Linq;
+using Devart.Shell;
+using Devart.Shell.Tests;
+using Devart.SytaTor.DbObjects;
+using Devart.SytaTor.DbObjects.SqlServer;
+using Devart.SytaTor.SqlServer;
+using Devart.SytaTor.SummaryControllers;
+using Devart.SytaTor.SummaryControllers.SqlServer;
+using Xunit;
+
+namespace Devart.SytaTor.Tests
+{
+  /// <summary>
+  /// The summary of a SQL Server table, as its controller gives it: the table is described by the describer of the SQL
+  /// Server provider's container of the program's shell, and its folders carry the images of the host explorer's types.
+  /// </summary>
+  public class SummaryTests : System.IDisposable
+  {
+    private readonly ProgramShell shell = new ProgramShell();
+
+    public void Dispose()
+    {
+      shell.Dispose();
+    }
+
+    [Fact]
+    public void TableSummaryListsItsColumnsKeysAndOtherConstraints()
+    {
+      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop") { DbObjectNodeFactory = new Ssms.ExplorerNodeFactory() };
+      SqlTable customers = SqlServerModel.Table("Customers", 1);
+      SqlTable orders = SqlServerModel.Table("Orders", 2);
+      orders.ConnectionSupport = connection;
+      orders.ServerInformation = connection.ServerInformation;
+      SqlServerModel.Reference(orders, customers);
+      orders.AddColumn("Note", new SqlColumnType("nvarchar", 200));
+
+      ISummaryInfo summary = new TableSummaryController().GetSummaryInfo(orders, SummaryTypes.Properties, false);
+
+      // Each row: the folder, its image, its caption and the number of its objects.
+      Assert.Equal(new[] { "Columns", "Keys", "Constraints", "Indexes" }, summary.Properties.Values.Select(row => (string)row[2]));
+      Assert.Equal(new object[] { 3, 1, 1, 0 }, summary.Properties.Values.Select(row => row[3]));
+      Assert.Same(orders.Columns, summary.Properties.Values[0][0]);
+      Assert.Equal("PK_Orders", ((DbObjectCollection)summary.Properties.Values[1][0])[0].Name);
+      Assert.IsType<SqlForeignKey>(((DbObjectCollection)summary.Properties.Values[2][0])[0]);
+      Assert.Null(summary.Text);
+    }
+  }
+}
