@@ -127,7 +127,9 @@ namespace Devart.Data.SQLite
 
     public override object ExecuteScalar()
     {
-      return Bind().ExecuteScalar();
+      // Through this provider's reader, so that a scalar has the type its column gives.
+      using (SQLiteDataReader reader = ExecuteReader())
+        return reader.Read() ? reader.GetValue(0) : null;
     }
 
     public new SQLiteDataReader ExecuteReader()

@@ -74,8 +74,11 @@ namespace Devart.SqlBackupReader.Tests
             Assert.True(reader.Read());
             Assert.Equal("Id", reader.GetString(0));
           }
-          Assert.Equal(56L, Scalar(connection, "select system_type_id from sys.types where user_type_id = 56"));
-          Assert.Equal(245575913L, Scalar(connection, "SELECT object_id FROM sys.objects o JOIN sys.schemas s ON s.schema_id = o.schema_id WHERE s.name = 'dbo' AND o.name = 'Orders'"));
+          // Columns declared INTEGER give Int32, as the catalog's readers unbox them; a user table found by its name.
+          Assert.Equal(56, Scalar(connection, "select system_type_id from sys.types where user_type_id = 56"));
+          SqlBackupMetadata.MetadataMaintenance.LoadAttachedResources(connection);
+          Assert.Equal(245575913L, Scalar(connection, "SELECT OBJECT_ID('dbo.Orders')"));
+          Assert.Equal("dbo", Scalar(connection, "SELECT SCHEMA_NAME(Schema_Id('DBO'))"));
           Assert.Equal("CHECKSUM", Scalar(connection, "select name from sys.syspalvalues where class = 'DBPV' and value = 2"));
           if (version.Key > 2005)
           {

@@ -11,3 +11,7 @@ CREATE VIEW types AS
   SELECT name, xtype AS system_type_id, id AS user_type_id, schid AS schema_id, length AS max_length,
     prec AS precision, scale, collationid, id > 256 AS is_user_defined
   FROM sysscalartypes;
+-- The XML schema collections and their namespaces, which XML_SCHEMA_NAMESPACE's schema cache loads with the catalog:
+-- the XML schema system tables are not read from the backup, so they hold no collection.
+CREATE TABLE xml_schema_collections (xml_collection_id INTEGER, schema_id INTEGER, principal_id INTEGER, name TEXT);
+CREATE TABLE xml_schema_namespaces (xml_collection_id INTEGER, name TEXT, xml_namespace_id INTEGER);
