@@ -16,7 +16,8 @@ namespace Devart.Data.SQLite
     }
 
     // A table's column declared INT or INTEGER gives its values as Int32, as 025 reads its ids ((int)reader[0]);
-    // Microsoft.Data.Sqlite gives every integer as Int64. An expression (no table column behind it) stays Int64.
+    // Microsoft.Data.Sqlite gives every integer as Int64. An expression (no table column behind it) stays Int64; a table
+    // column declared with no type is named INTEGER by Microsoft.Data.Sqlite when it holds one, so it gives Int32 too.
     public override object this[int ordinal] => GetValue(ordinal);
     public override object this[string name] => GetValue(GetOrdinal(name));
 
