@@ -25,7 +25,7 @@ namespace Devart.SytaTor.Tests
     }
 
     [Fact]
-    public void TableSummaryListsItsColumnsKeysAndOtherConstraints()
+    public void TableSummaryListsItsColumnsKeysOtherConstraintsIndexesAndTriggers()
     {
       var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop") { DbObjectNodeFactory = new Ssms.ExplorerNodeFactory() };
       SqlTable customers = SqlServerModel.Table("Customers", 1);
@@ -38,8 +38,8 @@ namespace Devart.SytaTor.Tests
       ISummaryInfo summary = new TableSummaryController().GetSummaryInfo(orders, SummaryTypes.Properties, false);
 
       // Each row: the folder, its image, its caption and the number of its objects.
-      Assert.Equal(new[] { "Columns", "Keys", "Constraints", "Indexes" }, summary.Properties.Values.Select(row => (string)row[2]));
-      Assert.Equal(new object[] { 3, 1, 1, 0 }, summary.Properties.Values.Select(row => row[3]));
+      Assert.Equal(new[] { "Columns", "Keys", "Constraints", "Indexes", "Triggers" }, summary.Properties.Values.Select(row => (string)row[2]));
+      Assert.Equal(new object[] { 3, 1, 1, 0, 0 }, summary.Properties.Values.Select(row => row[3]));
       Assert.Same(orders.Columns, summary.Properties.Values[0][0]);
       Assert.Equal("PK_Orders", ((DbObjectCollection)summary.Properties.Values[1][0])[0].Name);
       Assert.IsType<SqlForeignKey>(((DbObjectCollection)summary.Properties.Values[2][0])[0]);

@@ -5,13 +5,14 @@ namespace Devart.SytaTor.SqlServer
 {
   /// <summary>
   /// What a SQL Server connection knows of its server: the provider, the version ("15.00.2000" gives 15002000), the
-  /// script separator between batches, and whether it is Azure SQL Database (IsSqlAzure: a server known by its version
-  /// alone is taken for none).
+  /// script separator between batches, whether it is Azure SQL Database (IsSqlAzure: a server known by its version
+  /// alone is taken for none), and that its tables have triggers (Trigger).
   /// </summary>
   public class SqlServerInformation : IServerInformation, IPropertyProvider
   {
     public const string ScriptSeparator = "ScriptSeparator";
     public const string IsSqlAzure = "IsSqlAzure";
+    public const string Trigger = "Trigger";
 
     public SqlServerInformation(string serverVersion)
     {
@@ -29,7 +30,7 @@ namespace Devart.SytaTor.SqlServer
 
     public bool IsPropertySupported(string name)
     {
-      return name == ScriptSeparator || name == IsSqlAzure;
+      return name == ScriptSeparator || name == IsSqlAzure || name == Trigger;
     }
 
     public object GetProperty(string name)
@@ -38,6 +39,8 @@ namespace Devart.SytaTor.SqlServer
         return Environment.NewLine + "GO";
       if (name == IsSqlAzure)
         return false;
+      if (name == Trigger)
+        return true;
       throw new NotSupportedException(name);
     }
 
