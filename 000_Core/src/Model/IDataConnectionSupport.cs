@@ -75,6 +75,6 @@ namespace Devart.SytaTor
 
     Devart.SytaTor.Data.IDbDataTable CreateDataTable();
 
-    IDbObject CreateObjectByType(string typeName, bool firstFlag, bool secondFlag, bool thirdFlag, string name, params string[] types);
+    IDbObject CreateObjectByType(string typeName, bool isReferenceCreate, bool withPropWarn, bool throwExceptions, string name, params string[] types);
   }
 }

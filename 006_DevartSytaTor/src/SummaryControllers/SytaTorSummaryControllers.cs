@@ -6,6 +6,7 @@ using System.Data.Common;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using DbColumn = Devart.SytaTor.DbObjects.DbColumn;
 using Devart.Shell;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.DbObjects;

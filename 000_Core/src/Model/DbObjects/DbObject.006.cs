@@ -74,7 +74,7 @@ namespace Devart.SytaTor.DbObjects
     }
 
     /// <summary>An object built in the model holds its definition already; one read from a server is described by its provider.</summary>
-    public virtual void Describe(bool full, IAsyncOperation operation = null)
+    public virtual void Describe(bool forceRefresh, IAsyncOperation operation = null)
     {
     }
 

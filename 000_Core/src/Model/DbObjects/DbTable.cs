@@ -15,7 +15,7 @@ namespace Devart.SytaTor.DbObjects
     {
       Columns = new DbColumnCollection(this, Devart.Shell.GlossaryRes.Columns);
       Constraints = new DbObjectCollection(this, "Constraint", Devart.Shell.GlossaryRes.Constraints);
-      Indexes = new DbObjectCollection(this, "Index", Devart.Shell.GlossaryRes.Indexes);
+      Indexes = new DbIndexCollection(this, Devart.Shell.GlossaryRes.Indexes);
       Triggers = new DbObjectCollection(this, "Trigger", Devart.Shell.GlossaryRes.Triggers);
     }
 
@@ -23,7 +23,7 @@ namespace Devart.SytaTor.DbObjects
 
     public DbObjectCollection Constraints { get; private set; }
 
-    public DbObjectCollection Indexes { get; private set; }
+    public DbIndexCollection Indexes { get; private set; }
 
     public DbObjectCollection Triggers { get; private set; }
 
@@ -47,14 +47,14 @@ namespace Devart.SytaTor.DbObjects
       DbTable copy = (DbTable)base.Clone();
       copy.Columns = (DbColumnCollection)Columns.CloneFor(copy);
       copy.Constraints = Constraints.CloneFor(copy);
-      copy.Indexes = Indexes.CloneFor(copy);
+      copy.Indexes = (DbIndexCollection)Indexes.CloneFor(copy);
       copy.Triggers = Triggers.CloneFor(copy);
       return copy;
     }
   }
 
   /// <summary>A foreign key of a table: its columns and the table (name, schema, database) and columns they reference.</summary>
-  public abstract class DbForeignKey : DbObject, IDbForeignKey
+  public abstract partial class DbForeignKey : DbObject, IDbForeignKey
   {
     protected DbForeignKey(string name, DbTable table)
       : base("ForeignKey", name, table.Owner, table.SchemaName)

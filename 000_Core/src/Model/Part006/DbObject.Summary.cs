@@ -50,7 +50,7 @@ namespace Devart.SytaTor.DbObjects
   }
 
   /// <summary>A dependency of an object, shown as the object it references (parts 006, 020).</summary>
-  public abstract class DbDependency : DbObject
+  public abstract class DbDependency : DbObject, IDbDependency
   {
     protected DbDependency(DbObject referencedObject)
       : base("Dependency", referencedObject.Name, referencedObject.Owner, referencedObject.SchemaName)

@@ -1,5 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
+using Devart.Shell;
+using Devart.SytaTor.Data;
 using Devart.SytaTor.SummaryControllers;
 
 namespace Devart.SytaTor.DbObjects
@@ -15,13 +17,22 @@ namespace Devart.SytaTor.DbObjects
     IServerInformation ServerInformation { get; }
   }
 
-  public class DbObjectCollection : CollectionBase, IDbObjectCollection, ISummaryObject
+  public class DbObjectCollection : CollectionBase, IDbObjectCollection, ISummaryObject, IContainerObject
   {
+    private readonly IDataConnectionSupport connectionSupport;
+
     public DbObjectCollection(IDbObject ownerObject, string itemType, string name)
     {
       OwnerObject = ownerObject;
       ItemType = itemType;
       Name = name;
+    }
+
+    /// <summary>A folder of a connection's objects, owned by no object.</summary>
+    protected DbObjectCollection(IDataConnectionSupport connectionSupport, string itemType, string name)
+      : this((IDbObject)null, itemType, name)
+    {
+      this.connectionSupport = connectionSupport;
     }
 
     public IDbObject OwnerObject { get; }
@@ -31,9 +42,21 @@ namespace Devart.SytaTor.DbObjects
     /// <summary>The folder's caption.</summary>
     public string Name { get; }
 
-    public IDataConnectionSupport ConnectionSupport => OwnerObject?.ConnectionSupport;
+    public IDataConnectionSupport ConnectionSupport => connectionSupport ?? OwnerObject?.ConnectionSupport;
 
-    public IServerInformation ServerInformation => OwnerObject?.ServerInformation;
+    public IServerInformation ServerInformation => OwnerObject?.ServerInformation ?? ConnectionSupport?.ServerInformation;
+
+    /// <summary>The items were listed (CreateChildren ran).</summary>
+    public bool Filled { get; private set; }
+
+    /// <summary>The folder's children are its items, which it holds.</summary>
+    public virtual void CreateChildren(IList children, IDbCommandExtension command, bool forceRefresh, SchemaType schemaType, IAsyncOperation operation)
+    {
+      if (children != null)
+        foreach (object item in List)
+          children.Add(item);
+      Filled = true;
+    }
 
     public SummaryTypes SupportedTypes => SummaryTypes.Properties;
 

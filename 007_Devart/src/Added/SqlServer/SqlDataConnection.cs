@@ -261,6 +261,12 @@ namespace Devart.SytaTor.SqlServer
       throw new NotSupportedException();
     }
 
+    /// <summary>A connection's children are its databases as objects of the model (SqlDatabase), which no part declares.</summary>
+    public void CreateChildren(System.Collections.IList children, IDbCommandExtension command, bool forceRefresh, SchemaType schemaType, IAsyncOperation operation)
+    {
+      throw new NotSupportedException();
+    }
+
     public void OpenFromAsyncOperation(IAsyncOperation operation)
     {
       Open();

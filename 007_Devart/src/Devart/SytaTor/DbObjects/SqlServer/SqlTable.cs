@@ -202,7 +202,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   }
 
   /// <summary>A primary key (IsPrimary) or unique key of a SQL Server table, clustered or not.</summary>
-  public class SqlUniqueKey : DbObject, SqlConstraint
+  public class SqlUniqueKey : DbUniqueKey, SqlConstraint
   {
     public SqlUniqueKey(string name, SqlTable table, bool isPrimary, params string[] columns)
       : base(isPrimary ? "PrimaryKey" : "UniqueKey", name, table.Owner, table.SchemaName)
@@ -213,7 +213,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
       Columns = new List<string>(columns);
     }
 
-    public bool IsPrimary { get; }
+    public override bool IsPrimary { get; }
 
     public bool IsClustered { get; set; }
 
