@@ -1,4 +1,5 @@
 using System;
+using Devart.Shell;
 using System.Runtime.CompilerServices;
 using Devart.SytaTor;
 using Devart.SytaTor.SummaryControllers;

@@ -119,6 +119,8 @@ namespace Devart.SytaTor.DbObjects
     {
       return new DbIndexCollection(ownerObject, Name);
     }
+
+    public new DbIndex this[string name] => (DbIndex)base[name];
   }
 }
 

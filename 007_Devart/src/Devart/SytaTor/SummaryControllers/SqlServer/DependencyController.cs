@@ -1,4 +1,5 @@
 using System;
+using Devart.Shell;
 using Devart.SytaTor.SummaryControllers;
 
 namespace Devart.SytaTor.SummaryControllers.SqlServer
