@@ -26,11 +26,11 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     {
       using (new ProgramShell())
       {
-        var generator = new SqlFixScriptGenerator(ServiceManager.GetContainer(Constants.SqlProviderId));
         var connection = new SqlDataConnection(DeadServer);
         List<InvalidObjectModel> results = BuildResults();
 
-        generator.AlterScriptToClipboard(connection, results);
+        // The action asks the connection's provider for its fix script generator.
+        Actions.FixScriptGenerator.AlterScriptToClipboard(connection, results);
         string alter = Clipboard.GetText();
 
         Assert.Equal(Lines(
@@ -48,7 +48,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
         foreach (InvalidObjectError error in results.SelectMany(r => r.Errors))
           Assert.Contains(error.BrokenObjectName, lines[error.ScriptPosition.Top]);
 
-        generator.DropScriptToClipboard(connection, results);
+        Actions.FixScriptGenerator.DropScriptToClipboard(connection, results);
 
         Assert.Equal(Lines(
           "USE Sales;", "GO", "",
@@ -71,7 +71,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     {
       using (new ProgramShell())
       {
-        var viewModel = new SqlServer.ViewModel.SqlServerInvalidObjectResultViewModel();
+        var viewModel = ServiceManager.GetContainer(Constants.SqlProviderId).Resolve<IInvalidObjectResultViewModel>();
         BuildResults().ForEach(viewModel.AddResult);
 
         Assert.Equal(new[] { "Sales|dbo|vOrders|View|Invalid object name 'dbo.Orders2'",
@@ -84,11 +84,11 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
         try
         {
           Assert.True(Wait(viewModel.ExportDataToCsv(file).ContinueWith(t => t.IsCompleted && !t.IsFaulted)));
-          // Each row writes its object's type, full name and first error, in the export's own column separator.
+          // Each row writes its object's type, full name and error, in the export's own column separator.
           char separator = new DataExport.Csv.CsvExport().Options.ColumnSeparator;
           Assert.Equal(new[] { "View|[Sales].[dbo].[vOrders]|Invalid object name 'dbo.Orders2'",
               "Procedure|[Stock].[order].[pMove]|Invalid object name 'dbo.Items'",
-              "Procedure|[Stock].[order].[pMove]|Invalid object name 'dbo.Items'" },
+              "Procedure|[Stock].[order].[pMove]|Could not find stored procedure 'dbo.pLog'" },
             System.IO.File.ReadAllLines(file).Select(l => string.Join("|", l.Split(separator))));
         }
         finally

@@ -15,7 +15,7 @@ namespace Devart.SytaTor
 
     ObjectModelName ModelName { get; }
 
-    IDbObjectReference Parent { get; }
+    IDbObjectReference Parent { get; set; }
 
     DbObjectProperties Properties { get; }
 

@@ -12,6 +12,8 @@ namespace Devart.SytaTor.DbObjectModels
     string Name { get; }
 
     IDataConnectionSupport ConnectionSupport { get; }
+
+    IDataConnectionSupport Connection { get; }
   }
 
   public class ServerLocation : IServerLocation
@@ -25,6 +27,8 @@ namespace Devart.SytaTor.DbObjectModels
     public string Name { get; private set; }
 
     public IDataConnectionSupport ConnectionSupport { get; private set; }
+
+    public IDataConnectionSupport Connection => ConnectionSupport;
 
     public string Moniker => Name;
 

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using Devart.SytaTor.DbObjectModels;
 
 namespace Devart.SytaTor.Repository
 {
   /// <summary>
-  /// Objects read from an object source (a script, a server) with their members and references, as 016 walks them.
+  /// Objects read from an object source (a script, a server) with their members and references, as 016 walks them: its
+  /// mapper fills it with the root objects, loads up the members of the objects asked for, and finds or resolves an object
+  /// by its full name or by a reference.
   /// </summary>
   public interface IObjectRepository : IDisposable
   {
@@ -12,21 +15,30 @@ namespace Devart.SytaTor.Repository
 
     void Fill(object filter);
 
-    IEnumerable<IRepositoryObject> GetRootObjects(DbObjectType type);
+    IEnumerable<IDbObjectModel> GetRootObjects(DbObjectType type);
+
+    void LoadUp(IList<ModelLoadUpInfo> models);
+
+    IDbObjectModel GetObject(string fullName);
+
+    DbObjectModel Resolve(IDbObjectReference reference);
   }
 
   /// <summary>
-  /// An object of a repository: its members by type and the references it makes.
+  /// An object whose members a repository is to load.
   /// </summary>
-  public interface IRepositoryObject
+  public class ModelLoadUpInfo
   {
-    IDictionary<DbObjectType, IList<IRepositoryObject>> Members { get; }
+    public ModelLoadUpInfo(IDbObjectModel model)
+    {
+      Model = model;
+    }
 
-    IList<IDbObjectReference> References { get; }
+    public IDbObjectModel Model { get; private set; }
   }
 
   /// <summary>
-  /// What a repository reads and how.
+  /// What a repository reads and how, and who is told of the errors it meets on the way.
   /// </summary>
   public class RepositoryOptions
   {
@@ -38,5 +50,18 @@ namespace Devart.SytaTor.Repository
     public IDbObjectSourceConnection Source { get; private set; }
 
     public bool DetectDependencies { get; set; }
+
+    public IErrorHandler ErrorHandler { get; set; }
+  }
+}
+
+namespace Devart.SytaTor
+{
+  /// <summary>
+  /// Is told of an error a repository meets while it reads, and answers whether the reading goes on (016's describer).
+  /// </summary>
+  public interface IErrorHandler
+  {
+    bool ProcessException(Exception exception, Devart.Shell.ErrorCategory category);
   }
 }

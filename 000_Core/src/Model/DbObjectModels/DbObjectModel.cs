@@ -6,7 +6,7 @@ namespace Devart.SytaTor.DbObjectModels
   /// The base of the object models (parts 008, 015, 016): a named object of a kind, from a location, inside its parent
   /// reference, with its properties, references and members.
   /// </summary>
-  public class DbObjectModel : IDbObjectModel
+  public partial class DbObjectModel : IDbObjectModel
   {
     public DbObjectModel(ObjectModelName name, DbObjectType type, ILocation location)
     {
@@ -17,7 +17,7 @@ namespace Devart.SytaTor.DbObjectModels
 
     public ObjectModelName ModelName { get; }
 
-    public string Name => ModelName.Name;
+    public string Name { get => ModelName.Name; set => ModelName.Name = value; }
 
     public DbObjectType Type { get; }
 
@@ -25,7 +25,7 @@ namespace Devart.SytaTor.DbObjectModels
 
     public DbObjectReference Parent { get; set; }
 
-    IDbObjectReference IDbObjectModel.Parent => Parent;
+    IDbObjectReference IDbObjectModel.Parent { get => Parent; set => Parent = (DbObjectReference)value; }
 
     public DbObjectProperties Properties { get; } = new DbObjectProperties();
 

@@ -82,18 +82,15 @@ namespace Devart.SytaTor.FindInvalidObjects.Actions
 
 			foreach (InvalidObjectModel model in models)
 			{
-				// Objects without errors are left out, and only the first error's message is
-				// written per object.
-				if (model.Errors.Count == 0)
+				// Objects without errors are left out; an object writes a row per error, as the result list shows it.
+				foreach (InvalidObjectError error in model.Errors)
 				{
-					continue;
+					System.Data.DataRow row = table.NewRow();
+					table.Rows.Add(row);
+					row[0] = model.Type;
+					row[1] = model.FullName;
+					row[2] = error.Message;
 				}
-
-				System.Data.DataRow row = table.NewRow();
-				table.Rows.Add(row);
-				row[0] = model.Type;
-				row[1] = model.FullName;
-				row[2] = model.Errors[0].Message;
 			}
 			return table;
 		}

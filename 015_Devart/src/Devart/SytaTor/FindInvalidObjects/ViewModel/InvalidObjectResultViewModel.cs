@@ -55,7 +55,7 @@ namespace Devart.SytaTor.FindInvalidObjects.ViewModel
 			// InvalidObjectModel through the explicit cast.
 			return Items.OfType<ResultViewModelItem>()
 				.Where(i => i.Checked)
-				.Select(i => (InvalidObjectModel) i);
+				.Select(i => (InvalidObjectModel) i).Distinct();
 		}
 
 		public void ClearAll()
@@ -91,10 +91,11 @@ namespace Devart.SytaTor.FindInvalidObjects.ViewModel
 			if (Items.Count == 0)
 				throw new ArgumentException("No items to export");
 
-			// Unlike GetSelectedResults, this exports every row whether or not it is checked.
+			// Unlike GetSelectedResults, this exports every row whether or not it is checked; an object's rows are its
+			// errors, so each object is handed on once.
 			IEnumerable<InvalidObjectModel> invalidObjects =
 				Items.OfType<ResultViewModelItem>()
-				.Select(i => (InvalidObjectModel) i);
+				.Select(i => (InvalidObjectModel) i).Distinct();
 
 			await ExportToCsv.ExportAsync(fileName, invalidObjects);
 		}

@@ -1,5 +1,4 @@
 using Devart.SytaTor.DbObjectModels.SqlServer;
-using Devart.SytaTor.FindInvalidObjects.SqlServer.Descriptor;
 using Devart.SytaTor.FindInvalidObjects.SqlServer.Actions;
 using Devart.SytaTor.FindInvalidObjects.Interfaces;
 using Devart.SytaTor.FindInvalidObjects.Srategies.FastStrategy;
@@ -18,7 +17,7 @@ namespace Devart.SytaTor.FindInvalidObjects.SqlServer
         {
             // Named registration; consumers resolve the reader provider by this key.
             builder.Register<SqlServerReaderProvider, IServerReaderProvider>("FindInvalidObjectsReaderProvider");
-            builder.Register<SqlDbObjectModelDescriber, Devart.SytaTor.FindInvalidObjects.SqlServer.Interfaces.IDbObjectModelDescriber>();
+            builder.Register<ServerObjectModelDescriber, Devart.SytaTor.FindInvalidObjects.SqlServer.Interfaces.IDbObjectModelDescriber>();
             builder.Register<SqlInvalidObjectsCreator, IDbObjectModelCreator>();
             builder.Register<SqlFindInvalidObjectFastStrategy, IFindInvalidObjectStrategy>();
             builder.Register<SqlInvalidObjectsSearcher, IInvalidObjectsSearcher>();
