@@ -809,7 +809,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>A panel on a WinForms Panel.</summary>
-  public class PanelControl : Panel
+  public partial class PanelControl : Panel
   {
     public AppearanceObject Appearance { get; } = new AppearanceObject();
     public new BorderStyles BorderStyle { get; set; }

@@ -21,6 +21,7 @@ namespace Ssms
       ServiceManager.RegisterService<ICommandBarService, CommandBarService>();
       ServiceManager.RegisterService<IErrorListService, ErrorListService>();
       ServiceManager.RegisterService<IToolWindowManager, ToolWindowManager>();
+      StandardCommands.Add();
     }
 
     private sealed class UIThreadDispatcher : Control, IDispatcher

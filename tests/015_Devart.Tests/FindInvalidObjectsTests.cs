@@ -115,6 +115,17 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
         Assert.Empty(results);
         Assert.Equal(FindInvalidObjectsSR.SearcherNamePrimary, searcher.GetFriendlyName());
 
+        // The search the window runs, as the provider's container gives it (strategy, searcher, object model creator and
+        // its describer on the server source): the error ends the database's search, goes to the progress, and nothing
+        // is found.
+        IIocContainer container = ServiceManager.GetContainer(Constants.SqlProviderId);
+        using (var progress = ServiceManager.Container.Resolve<IFindInvalidObjectProgress>())
+        {
+          progress.InvalidObjectFound += (sender, e) => results.Add(e.Value);
+          container.Resolve<IFindInvalidObjectStrategy>().Find(container, progress, parameters);
+        }
+        Assert.Empty(results);
+
         // Asked for the server's databases, the search hands the error to the shell and offers none.
         Assert.Empty(new SqlFindInvalidObjectTypesProvider().GetDatabases(connection));
         Assert.False(connection.IsOpen);

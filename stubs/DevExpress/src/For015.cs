@@ -380,3 +380,18 @@ namespace DevExpress.XtraBars
     public StandaloneBarDockControl() { Dock = System.Windows.Forms.DockStyle.None; }
   }
 }
+
+namespace DevExpress.XtraEditors
+{
+  /// <summary>A panel takes the designer's BeginInit/EndInit (015's window), which change nothing here.</summary>
+  public partial class PanelControl : System.ComponentModel.ISupportInitialize
+  {
+    void System.ComponentModel.ISupportInitialize.BeginInit()
+    {
+    }
+
+    void System.ComponentModel.ISupportInitialize.EndInit()
+    {
+    }
+  }
+}
