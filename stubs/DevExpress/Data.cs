@@ -239,7 +239,7 @@ namespace DevExpress.Data.Filtering
   public enum GroupOperatorType { And, Or }
 
   /// <summary>A filter expression that tests a row through a value getter.</summary>
-  public abstract class CriteriaOperator
+  public abstract partial class CriteriaOperator
   {
     internal abstract object Evaluate(Func<string, object> getValue);
 
@@ -249,7 +249,7 @@ namespace DevExpress.Data.Filtering
 
   }
 
-  public class OperandValue : CriteriaOperator
+  public partial class OperandValue : CriteriaOperator
   {
     public OperandValue() { }
     public OperandValue(object value) { Value = value; }
@@ -258,7 +258,7 @@ namespace DevExpress.Data.Filtering
     public override string ToString() => Value is string s ? "'" + s.Replace("'", "''") + "'" : Convert.ToString(Value, CultureInfo.InvariantCulture);
   }
 
-  public class OperandProperty : CriteriaOperator
+  public partial class OperandProperty : CriteriaOperator
   {
     public OperandProperty() { }
     public OperandProperty(string propertyName) { PropertyName = propertyName; }
@@ -267,14 +267,14 @@ namespace DevExpress.Data.Filtering
     public override string ToString() => "[" + PropertyName + "]";
   }
 
-  public class BinaryOperator : CriteriaOperator
+  public partial class BinaryOperator : CriteriaOperator
   {
     public BinaryOperator(CriteriaOperator left, CriteriaOperator right, BinaryOperatorType type) { LeftOperand = left; RightOperand = right; OperatorType = type; }
     public BinaryOperator(string propertyName, object value, BinaryOperatorType type) : this(new OperandProperty(propertyName), new OperandValue(value), type) { }
     public BinaryOperator(string propertyName, object value) : this(propertyName, value, BinaryOperatorType.Equal) { }
 
-    public CriteriaOperator LeftOperand { get; }
-    public CriteriaOperator RightOperand { get; }
+    public CriteriaOperator LeftOperand { get; set; }
+    public CriteriaOperator RightOperand { get; set; }
     public BinaryOperatorType OperatorType { get; }
 
     internal override object Evaluate(Func<string, object> getValue)
@@ -306,11 +306,11 @@ namespace DevExpress.Data.Filtering
     }
   }
 
-  public class FunctionOperator : CriteriaOperator
+  public partial class FunctionOperator : CriteriaOperator
   {
-    public FunctionOperator(FunctionOperatorType type, params CriteriaOperator[] operands) { OperatorType = type; Operands = operands.ToList(); }
+    public FunctionOperator(FunctionOperatorType type, params CriteriaOperator[] operands) { OperatorType = type; Operands = new CriteriaOperatorCollection(operands); }
     public FunctionOperatorType OperatorType { get; }
-    public List<CriteriaOperator> Operands { get; }
+    public CriteriaOperatorCollection Operands { get; }
 
     internal override object Evaluate(Func<string, object> getValue)
     {
@@ -330,11 +330,11 @@ namespace DevExpress.Data.Filtering
     public override string ToString() => OperatorType + "(" + string.Join(", ", Operands.Select(o => o.ToString())) + ")";
   }
 
-  public class GroupOperator : CriteriaOperator
+  public partial class GroupOperator : CriteriaOperator
   {
-    public GroupOperator(GroupOperatorType type, params CriteriaOperator[] operands) { OperatorType = type; Operands = operands.Where(o => !ReferenceEquals(o, null)).ToList(); }
+    public GroupOperator(GroupOperatorType type, params CriteriaOperator[] operands) { OperatorType = type; Operands = new CriteriaOperatorCollection(operands.Where(o => !ReferenceEquals(o, null))); }
     public GroupOperatorType OperatorType { get; }
-    public List<CriteriaOperator> Operands { get; }
+    public CriteriaOperatorCollection Operands { get; }
 
     internal override object Evaluate(Func<string, object> getValue) =>
       OperatorType == GroupOperatorType.And ? Operands.All(o => o.Fit(getValue)) : Operands.Any(o => o.Fit(getValue));

@@ -20,22 +20,22 @@ namespace Devart.Shell.LanguageService
   /// <summary>A token of code: its kind and text; the last token of a text is its end.</summary>
   public partial interface ICodeToken
   {
-    CodeTokenType Type { get; }
+    int Type { get; }
 
     string Text { get; }
 
     bool IsEof { get; }
   }
 
-  /// <summary>Kinds of tokens of code.</summary>
-  public enum CodeTokenType
+  /// <summary>Kinds of tokens of code: a token's Type is a number, which a provider's syntax schema also gives for its words.</summary>
+  public static class CodeTokenType
   {
-    Unknown,
-    Identifier,
-    Keyword,
-    Literal,
-    Operator,
-    Comment,
-    WhiteSpace
+    public const int Unknown = 0;
+    public const int Identifier = 1;
+    public const int Keyword = 2;
+    public const int Literal = 3;
+    public const int Operator = 4;
+    public const int Comment = 5;
+    public const int WhiteSpace = 6;
   }
 }

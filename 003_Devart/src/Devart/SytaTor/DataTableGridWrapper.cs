@@ -10,8 +10,6 @@ using System.Text;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using Devart.SytaTor.Data;
-using Devart.SytaTor.Data.Design;
-using Devart.SytaTor.DataExportImport;
 using Devart.SytaTor.LanguageService;
 using Devart.SytaTor.LanguageService.Lexer;
 using Devart.SytaTor.Utils;
