@@ -8,6 +8,10 @@ using System.Net;
 using System.Text;
 using System.Xml.Linq;
 using Devart.Shell.Tests;
+using Devart.SytaTor.CompoundFile;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+using Tuple = System.Tuple;
 using Devart.SytaTor.DataExport;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -102,8 +106,84 @@ namespace Devart.SytaTor.DataExportImport.Tests
         Assert.Equal(Name, values[0].TrimEnd());
         Assert.Equal(12.5m, decimal.Parse(values[1].Trim(), CultureInfo.InvariantCulture));
         Assert.Equal("20240305", values[2]);
+
+        // XLS: the workbook stream of the compound file (002's reader), its shared strings and cells.
+        var xls = new CompoundDocument();
+        xls.OpenDocfile(new MemoryStream(File.ReadAllBytes(Export(new DataExport.Excel.ExcelExport(), folder))));
+        Dictionary<Tuple<int, int>, object> xlsCells = ReadBiffCells(xls.GetDirectoryData("Workbook"));
+        AssertCells(xlsCells);
+
+        // XLSX: the first sheet's cells through OpenXml, shared strings looked up.
+        using (SpreadsheetDocument xlsx = SpreadsheetDocument.Open(Export(new DataExport.Excel2007.Excel2007Export(), folder), false))
+        {
+          WorkbookPart book = xlsx.WorkbookPart;
+          var strings = book.SharedStringTablePart.SharedStringTable.Elements<SharedStringItem>().Select(i => i.InnerText).ToList();
+          var xlsxCells = new Dictionary<Tuple<int, int>, object>();
+          foreach (Cell cell in book.WorksheetParts.First().Worksheet.Descendants<Cell>())
+          {
+            string reference = cell.CellReference.Value;
+            int column = reference[0] - 'A', line = int.Parse(reference.Substring(1)) - 1;
+            string value = cell.CellValue?.Text;
+            xlsxCells[Tuple.Create(line, column)] = cell.DataType?.Value == CellValues.SharedString ? strings[int.Parse(value)]
+              : cell.DataType?.Value == CellValues.String ? value : (object)double.Parse(value, CultureInfo.InvariantCulture);
+          }
+          AssertCells(xlsxCells);
+        }
       }
       Directory.Delete(folder, true);
+    }
+
+    // The header row and the row of a spreadsheet (XLS or XLSX), by row and column: text, a number, a date as its OLE number
+    // (XLSX writes it with 15 digits, to the millisecond).
+    private static void AssertCells(Dictionary<Tuple<int, int>, object> cells)
+    {
+      int header = cells.First(c => "Name".Equals(c.Value)).Key.Item1;
+      Func<int, object> at = column => cells.TryGetValue(Tuple.Create(header + 1, column), out object v) ? v : null;
+      Assert.Equal(new object[] { "Name", "Amount", "Created", "Note" }, Enumerable.Range(0, 4).Select(c => cells[Tuple.Create(header, c)]));
+      Assert.Equal(Name, ((string)at(0)).Replace("\r\n", "\n"));
+      Assert.Equal(12.5, at(1));
+      Assert.Equal(Created, DateTime.FromOADate((double)at(2)));
+      Assert.True(at(3) == null || "".Equals(at(3)));
+    }
+
+    // Reads the cells of a BIFF8 workbook stream: the shared strings (SST) and the LABELSST, NUMBER and RK cells.
+    private static Dictionary<Tuple<int, int>, object> ReadBiffCells(byte[] stream)
+    {
+      var strings = new List<string>();
+      var cells = new Dictionary<Tuple<int, int>, object>();
+      for (int at = 0; at + 4 <= stream.Length;)
+      {
+        int type = BitConverter.ToUInt16(stream, at), length = BitConverter.ToUInt16(stream, at + 2), data = at + 4;
+        at = data + length;
+        if (type == 0xFC)
+        {
+          int count = BitConverter.ToInt32(stream, data + 4);
+          for (int i = 0, p = data + 8; i < count; i++)
+          {
+            int chars = BitConverter.ToUInt16(stream, p);
+            byte flags = stream[p + 2];
+            p += 3;
+            int runs = (flags & 8) != 0 ? BitConverter.ToUInt16(stream, p) : 0;
+            if ((flags & 8) != 0) p += 2;
+            int ext = (flags & 4) != 0 ? BitConverter.ToInt32(stream, p) : 0;
+            if ((flags & 4) != 0) p += 4;
+            bool wide = (flags & 1) != 0;
+            strings.Add(wide ? Encoding.Unicode.GetString(stream, p, chars * 2) : Encoding.GetEncoding(28591).GetString(stream, p, chars));
+            p += (wide ? chars * 2 : chars) + runs * 4 + ext;
+          }
+        }
+        else if (type == 0xFD)
+          cells[Tuple.Create((int)BitConverter.ToUInt16(stream, data), (int)BitConverter.ToUInt16(stream, data + 2))] = strings[BitConverter.ToInt32(stream, data + 6)];
+        else if (type == 0x203)
+          cells[Tuple.Create((int)BitConverter.ToUInt16(stream, data), (int)BitConverter.ToUInt16(stream, data + 2))] = BitConverter.ToDouble(stream, data + 6);
+        else if (type == 0x27E)
+        {
+          int rk = BitConverter.ToInt32(stream, data + 6);
+          double value = (rk & 2) != 0 ? rk >> 2 : BitConverter.Int64BitsToDouble((long)(rk & ~3) << 32);
+          cells[Tuple.Create((int)BitConverter.ToUInt16(stream, data), (int)BitConverter.ToUInt16(stream, data + 2))] = (rk & 1) != 0 ? value / 100 : value;
+        }
+      }
+      return cells;
     }
 
     // Splits CSV text into rows of fields: a field in quotes may hold separators, line breaks and doubled quotes.

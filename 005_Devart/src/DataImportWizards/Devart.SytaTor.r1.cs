@@ -83,15 +83,6 @@ namespace DataImportWizards
     }
 
     /// <summary>
-    /// Revision and Flags are plain fields with no rules enforced here.
-    /// </summary>
-    internal struct RevisionStamp
-    {
-        public uint Revision;
-        public ushort Flags;
-    }
-
-    /// <summary>
     /// Every field starts at offset 0, so all of them share the same bytes. Writing one overwrites
     /// the others, and reading a field other than the one last written reinterprets those bytes.
     /// The struct is as large as its largest member, the 16-byte decimal.

@@ -102,4 +102,13 @@ namespace DataImportWizards
             return builder.ToString();
         }
     }
+
+    /// <summary>
+    /// Revision and Flags are plain fields with no rules enforced here.
+    /// </summary>
+    internal struct RevisionStamp
+    {
+        public uint Revision;
+        public ushort Flags;
+    }
 }

@@ -247,7 +247,6 @@ namespace Devart.SytaTor.DataExport.Excel
 				case RecordTypes.WSBOOL:return new WsBool(brecord);
 				case RecordTypes.SELECTION:return new Selection(brecord);
 				case RecordTypes.DEFAULTROWHEIGHT:return new DefaultRowHeightRecord(brecord);
-				case RecordTypes.RK: return new RkRecord(brecord);
 				case RecordTypes.ROW: return new Row(brecord);
 				case RecordTypes.SETUP: return new PrintSetupRecord(brecord);
 				case RecordTypes.INTERFACEHDR: return new InterfaceHdrRecord(brecord);

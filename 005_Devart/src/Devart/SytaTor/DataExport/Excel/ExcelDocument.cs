@@ -148,7 +148,7 @@ namespace Devart.SytaTor.DataExport.Excel
         public void Clear()
         {
             workbook.Sheets.Clear();
-            workbook.GetSharedStrings().GetStrings().Clear();
+            workbook.GetSharedStrings().GetStringIndexes().Clear();
             workbook.XfList.Clear();
             workbook.Fonts.Clear();
             workbook.ExcelFormats.ClearFormats();

@@ -353,37 +353,38 @@ namespace Devart.SytaTor.DataExport.Excel
 		{
 		    _document.Workbook.AddSheet(string.Format(ExcelStrings.PartLabelFormat, _document.Workbook.Sheets.Count + 1));
 
-			_document.Workbook.ActiveSheet.PageSetup().Paper().SetValue(Options.PageOptions.GetPaperSize());
-			_document.Workbook.ActiveSheet.PageSetup().Scale().SetValue(Options.PageOptions.GetScale());
-			_document.Workbook.ActiveSheet.PageSetup().HorMargin().SetValue(Options.PageOptions.GetHorMargin());
-			_document.Workbook.ActiveSheet.PageSetup().VerMargin().SetValue(Options.PageOptions.GetVerMargin());
+			PrintSettings print = _document.Workbook.ActiveSheet.GetColumnSettings();
+			print.LeftMargin.ValueDouble = Options.PageOptions.ReadMarginLeft();
+			print.RightMargin.ValueDouble = Options.PageOptions.ReadMarginRight();
+			print.TopMargin.ValueDouble = Options.PageOptions.ReadMarginTop();
+			print.BottomMargin.ValueDouble = Options.PageOptions.ReadMarginBottom();
+			print.PageSetup.SetHeaderMargin(Options.PageOptions.ReadHeaderOffset());
+			print.PageSetup.SetFooterMargin(Options.PageOptions.ReadFooterOffset());
 
-			_document.Workbook.ActiveSheet.PageSetup().Setup().SetLandscape(Options.PageOptions.Orientation == PageOrientation.Landscape);
-			_document.Workbook.ActiveSheet.PageSetup().Setup().SetNoPls(false);
-			_document.Workbook.ActiveSheet.PageSetup().Setup().SetFitToPage(Options.PageOptions.FitToPage);
-			_document.Workbook.ActiveSheet.PageSetup().Setup().SetManualPageNumbering(Options.PageOptions.FirstPageNumber);
+			print.PageSetup.SetPortrait(Options.PageOptions.Orientation != PageOrientation.Landscape);
+			print.PageSetup.SetOptionsNotInit(false);
 
 			_document.Workbook.ActiveSheet.Header.HeaderString = Options.PageOptions.PageHeader.Text;
 			_document.Workbook.ActiveSheet.Footer.FooterString = Options.PageOptions.PageFooter.Text;
 			
 			// The paper size codes are set explicitly per format. Any other format leaves the
-			// value from the Paper() setting above.
+			// paper size of the setup record.
 			switch (Options.PageOptions.Format)
 			{
 				case PageFormat.A4:
-				_document.Workbook.ActiveSheet.PageSetup().Setup().SetPaperSize(8);
+				print.PageSetup.SetPaperSize(8);
 				break;
 				case PageFormat.A5:
-				_document.Workbook.ActiveSheet.PageSetup().Setup().SetPaperSize(9);
+				print.PageSetup.SetPaperSize(9);
 				break;
 				case PageFormat.A3:
-				_document.Workbook.ActiveSheet.PageSetup().Setup().SetPaperSize(7);
+				print.PageSetup.SetPaperSize(7);
 				break;
 				case PageFormat.Letter:
-				_document.Workbook.ActiveSheet.PageSetup().Setup().SetPaperSize(5);
+				print.PageSetup.SetPaperSize(5);
 				break;
 				case PageFormat.Executive:
-				_document.Workbook.ActiveSheet.PageSetup().Setup().SetPaperSize(1);
+				print.PageSetup.SetPaperSize(1);
 				break;
 			}
 		}

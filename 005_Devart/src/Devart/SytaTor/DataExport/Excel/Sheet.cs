@@ -265,14 +265,14 @@ namespace Devart.SytaTor.DataExport.Excel
                 // Offsets are collected per block and cleared by WriteDbCellRecord.
                 _indexingInfo.RowsOffsets.Add(stream.Position);
                 XlsRowCollection row = batch[i];
-                var rowRecord = (RowRecord)BiffRecordFactory.CreateRecord(RecordTypes.ROW);
+                var rowRecord = (Row)BiffRecordFactory.CreateRecord(RecordTypes.ROW);
                 rowRecord.Index = (ushort)(rowIndex + i);
-                rowRecord.SetMinCol(0);
+                rowRecord.FirstCol = 0;
                 // The max column is the row's cell count, one past the last column index.
-                rowRecord.SetMaxCol((ushort)row.Count);
+                rowRecord.LastCol = (ushort)row.Count;
                 if (row.Count > 0)
                 {
-                    rowRecord.SetXfIndex((ushort)row[0].XfStyle);
+                    rowRecord.XfIndex = (ushort)row[0].XfStyle;
                 }
 
                 rowRecord.Save(stream);

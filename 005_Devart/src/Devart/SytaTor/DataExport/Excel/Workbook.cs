@@ -253,7 +253,7 @@ namespace Devart.SytaTor.DataExport.Excel
                 case WorkbookList.Font:
                     return (ushort)_fonts[name].ListIndex;
                 case WorkbookList.Format:
-                    return (ushort)ExcelFormats.GetFormat(name).GetFormatId();
+                    return ExcelFormats[name].Index;
                 case WorkbookList.Sheet:
                     return (ushort)_sheets[name].ListIndex;
                 case WorkbookList.Xf:
