@@ -132,9 +132,8 @@ namespace Devart.SytaTor.Tests
       customers.ObjectState = DbObjectState.Inserted;
       try
       {
-        // The script strategy stands under the registration's keys AppendUpdate and Update (005's Import resolves the
-        // strategy by its option SynchronizeType, whose ToFile is neither: see the README).
-        IDataImportSynchronizationStrategy strategy = Container.Resolve<IDataImportSynchronizationStrategy>(SynchronizeType.AppendUpdate.ToString());
+        // The script strategy, as 005's Import resolves it by its option SynchronizeType (ToFile).
+        IDataImportSynchronizationStrategy strategy = Container.Resolve<IDataImportSynchronizationStrategy>(SynchronizeType.ToFile.ToString());
         using ((IDisposable)strategy)
         {
           strategy.Initialize(options, null, null, true);

@@ -26,11 +26,11 @@ namespace Devart.SytaTor.SqlServer
 #endif
       builder.Register<DbObjectControllers.Internal.DependencySorter, IDependencySorter>();
       builder.Register<DbObjectControllers.Internal.DdlGenerator, IDdlGenerator>();
-      // Import strategies are keyed by synchronize type name; AppendUpdate and Update share one
-      // implementation, the script strategy (to a file or to an editor).
-      builder.Register<SqlServerDataImportDirectStrategy, IDataImportSynchronizationStrategy>(SynchronizeType.Append.ToString());
-      builder.Register<SqlServerDataImportFileStrategy, IDataImportSynchronizationStrategy>(SynchronizeType.AppendUpdate.ToString());
-      builder.Register<SqlServerDataImportFileStrategy, IDataImportSynchronizationStrategy>(SynchronizeType.Update.ToString());
+      // Import strategies are keyed by the name of the import option SynchronizeType, which 005's Import resolves: the
+      // direct one for 0 (execute to the database, the option's default), the script one for ToFile and ToEditor.
+      builder.Register<SqlServerDataImportDirectStrategy, IDataImportSynchronizationStrategy>(SynchronizeType.None.ToString());
+      builder.Register<SqlServerDataImportFileStrategy, IDataImportSynchronizationStrategy>(SynchronizeType.ToFile.ToString());
+      builder.Register<SqlServerDataImportFileStrategy, IDataImportSynchronizationStrategy>(SynchronizeType.ToEditor.ToString());
       builder.Register<SqlDmlGeneratorHelper, IDmlGeneratorHelper>();
       builder.Register<DbObjectControllers.SqlServer.SqlDmlGenerator, IDmlGenerator>();
       builder.Register<DmlParameters, DmlParameters>();
