@@ -74,7 +74,7 @@ namespace DataImportWizards
             schemaTable = null;
             columns.ClearColumns();
             targetTable.ClearColumnsIfNew();
-            dataImporter.GetColumnMappings().gws();
+            dataImporter.GetColumnMappings().ResetIfNotLoaded();
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace DataImportWizards
             dataImporter.GetDataSource().Recreate();
             targetTable.ResetTarget();
             columns.ClearColumns();
-            dataImporter.GetColumnMappings().Xww();
+            dataImporter.GetColumnMappings().Reset();
         }
 
         internal void ClearTargetColumns()

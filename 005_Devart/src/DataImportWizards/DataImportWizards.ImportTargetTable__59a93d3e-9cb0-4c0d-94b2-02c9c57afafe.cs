@@ -7,6 +7,7 @@ using System.Data.OleDb;
 using System.Globalization;
 using System.Text;
 using Devart.SytaTor;
+using Devart.SytaTor.Utils;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.DataImport;
 using Devart.SytaTor.DbObjects;
@@ -272,7 +273,7 @@ namespace DataImportWizards
                 typesMap = ServiceManager.GetContainer(provider).Resolve<IProviderTypesMap>(table.ConnectionSupport.ServerInformation);
             }
             // Column mappings are refreshed even when the new table is null.
-            dataImport.GetColumnMappings().Qwz();
+            dataImport.GetColumnMappings().ResetValidated();
         }
 
         /// <summary>

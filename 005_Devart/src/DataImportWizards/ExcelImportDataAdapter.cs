@@ -42,7 +42,7 @@ namespace DataImportWizards
         {
             // Column names are real only when the sheet has a header; otherwise the reader makes
             // them up.
-            get { return options.HeaderLocation != Devart.Shell.Common.Office.HeaderLocation.NoHeader; }
+            get { return options.HeaderLocation != Devart.SytaTor.DataImport.HeaderLocation.None; }
         }
 
         public int MaxAllowedReadsCount

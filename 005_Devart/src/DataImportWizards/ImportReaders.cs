@@ -11,6 +11,7 @@ using Devart.SytaTor;
 using Devart.SytaTor.DataImport;
 using Newtonsoft.Json;
 using System.ComponentModel;
+using ErrorEventArgs = System.IO.ErrorEventArgs;
 
 namespace DataImportWizards
 {
@@ -150,7 +151,7 @@ namespace DataImportWizards
                 return reader;
             else
             {
-                return ((Import)dataImport).GetDataSource().GetReader(dataImport.Format, options);
+                return ((Import)dataImport).GetDataSource().GetFileReader(dataImport.Format, options);
             }
         }
 

@@ -16,7 +16,7 @@ namespace DataImportWizards {
 		private double? doubleValue;
 
 		public FormulaRecord() : base() {
-			SetId(Devart.SytaTor.Excel.RecordTypes.FORMULA);
+			SetRecordKind(Devart.SytaTor.Excel.RecordTypes.FORMULA);
 		}
 
 		internal FormulaRecord(BiffRecord2 record) : base(record) {
@@ -134,7 +134,7 @@ namespace DataImportWizards {
 
 		public LabelRecord()
 			: base() {
-				SetId(Devart.SytaTor.Excel.RecordTypes.LABEL);
+				SetRecordKind(Devart.SytaTor.Excel.RecordTypes.LABEL);
 		}
 
 		public LabelRecord(BiffRecord2 record)
@@ -160,7 +160,7 @@ namespace DataImportWizards {
 
 		public LabelSstRecord2()
 			: base() {
-			SetId(Devart.SytaTor.Excel.RecordTypes.LABELSST);
+			SetRecordKind(Devart.SytaTor.Excel.RecordTypes.LABELSST);
 		}
 
 		public LabelSstRecord2(BiffRecord2 record)
@@ -286,7 +286,7 @@ namespace DataImportWizards {
 
 		public NumberRecord2()
 			: base() {
-			SetId(Devart.SytaTor.Excel.RecordTypes.NUMBER);
+			SetRecordKind(Devart.SytaTor.Excel.RecordTypes.NUMBER);
 		}
 
 		public NumberRecord2(BiffRecord2 record)
@@ -314,7 +314,7 @@ namespace DataImportWizards {
 
 		public RkRecord()
 			: base() {
-				SetId(Devart.SytaTor.Excel.RecordTypes.RK);
+				SetRecordKind(Devart.SytaTor.Excel.RecordTypes.RK);
 		}
 
 		public RkRecord(BiffRecord2 record)
@@ -380,7 +380,7 @@ namespace DataImportWizards {
 
 		public RichStringRecord()
 			: base() {
-				SetId(Devart.SytaTor.Excel.RecordTypes.RSTRING);
+				SetRecordKind(Devart.SytaTor.Excel.RecordTypes.RSTRING);
 		}
 
 		public RichStringRecord(BiffRecord2 record)
@@ -415,7 +415,7 @@ namespace DataImportWizards {
 
 		public SharedStringTableRecord()
 			: base() {
-				SetId(Devart.SytaTor.Excel.RecordTypes.SST);
+				SetRecordKind(Devart.SytaTor.Excel.RecordTypes.SST);
 				stringList = new Dictionary<int, string>();
 		}
 
@@ -515,12 +515,12 @@ namespace DataImportWizards {
 
 		public StringRecord()
 			: base() {
-				SetId(Devart.SytaTor.Excel.RecordTypes.STRING);
+				SetRecordKind(Devart.SytaTor.Excel.RecordTypes.STRING);
 		}
 
 		public StringRecord(BiffRecord2 record)
 			: base(record) {
-				SetId(Devart.SytaTor.Excel.RecordTypes.STRING);
+				SetRecordKind(Devart.SytaTor.Excel.RecordTypes.STRING);
 				Read();
 		}
 
@@ -626,7 +626,7 @@ namespace DataImportWizards {
 
 		public ExtendedFormatRecord(int number)
 			: base() {
-			SetId(Devart.SytaTor.Excel.RecordTypes.XF);
+			SetRecordKind(Devart.SytaTor.Excel.RecordTypes.XF);
 			styleIndex = number;
 			SetIsCellStyle(true);
 		}

@@ -12,6 +12,7 @@ using Devart.SytaTor.Excel;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
+using CellFormats = DocumentFormat.OpenXml.Spreadsheet.CellFormats;
 
 namespace DataImportWizards
 {
@@ -315,7 +316,7 @@ namespace DataImportWizards
                             else if (dateType.Value == CellValues.Error)
                             {
                                 BoolErrorCellRecord recordBoolerr = new BoolErrorCellRecord();
-                                recordBoolerr.SetIsError(true);
+                                recordBoolerr.SetIsBoolean(false);
                                 if (cell.CellValue.Text == BoolErrorCellRecord.NullErrorText)
                                     recordBoolerr.SetValue(System.DBNull.Value);
                                 record = recordBoolerr;
@@ -323,7 +324,7 @@ namespace DataImportWizards
                             else if (dateType.Value == CellValues.Boolean)
                             {
                                 BoolErrorCellRecord recordBoolerr = new BoolErrorCellRecord();
-                                recordBoolerr.SetIsError(false);
+                                recordBoolerr.SetIsBoolean(true);
                                 byte booleanValue;
                                 if (byte.TryParse(cell.CellValue.Text, out booleanValue))
                                     recordBoolerr.SetValue(booleanValue);
@@ -339,10 +340,10 @@ namespace DataImportWizards
                                 record = recordNumber;
                             }
                         }
-                        record.SetRow((uint)pt.Y);
-                        record.SetColumn((uint)pt.X);
+                        record.SetRowIndex((uint)pt.Y);
+                        record.SetColumnIndex((uint)pt.X);
                         // The style index is truncated to 16 bits to fit the BIFF-shaped record.
-                        record.SetXfIndex((ushort)styleIndex);
+                        record.SetFormatIndex((ushort)styleIndex);
                         columnIndex++;
                         return record;
                     }

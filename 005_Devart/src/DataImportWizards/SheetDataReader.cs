@@ -116,15 +116,15 @@ namespace DataImportWizards
         {
             var sheetsService = await GetSheetsServiceAsync(cancellationToken).ConfigureAwait(false);
 
-            var response = await SheetsHelper.LoadSpreadsheetAsync(sheetsService, settings.SpreadsheetId, cancellationToken).ConfigureAwait(false);
+            var response = await Devart.SytaTor.DataExportImport.GoogleSheetsUtils.GetSheetsInfoAsync(sheetsService, settings.SpreadsheetId, cancellationToken).ConfigureAwait(false);
             
             var spreadsheet = response;
-            _actualSheetName = spreadsheet.GetTitle();
+            _actualSheetName = spreadsheet.Title;
 
             var sheetNames = new Dictionary<int, string>();
-            foreach (var id in spreadsheet.SheetProperties().Keys)
+            foreach (var id in spreadsheet.SheetProperties.Keys)
             {
-                sheetNames[id] = spreadsheet.SheetProperties()[id].Title;
+                sheetNames[id] = spreadsheet.SheetProperties[id].Title;
             }
 
             GetSheetState().SetHeaderNames(sheetNames);
@@ -146,7 +146,7 @@ namespace DataImportWizards
             {
                 var dataReadersmeter = GetSheetState();
                 dataReadersmeter.SetSheetsService(
-                    await SheetsHelper.GetAuthorizedSheetsServiceAsync(true, cancellationToken).ConfigureAwait(false)
+                    await Devart.SytaTor.DataExportImport.GoogleSheetsUtils.GetGoogleSheetsServiceAsync(true, cancellationToken).ConfigureAwait(false)
                 );
 
             }
@@ -197,7 +197,7 @@ namespace DataImportWizards
                     // ReadHeadersAsync fetch the header cells separately from the sheet.
                     if (!SettingsRange().IsEmpty && !SettingsRange().Contains(settings.HeaderPosition))
                         return -1;
-                    var byRows = settings.Direction == DataDirection.Rows;
+                    var byRows = settings.Direction == DataDirection.DataInRows;
                     var actualPositionOnRow = byRows ? settings.HeaderPosition.Y : settings.HeaderPosition.X;
                     var firstCaptionOnRowNumber = byRows ? SettingsRange().Top : SettingsRange().Left;
                     // The header offset is measured from the start of the range: with rows as
@@ -211,7 +211,7 @@ namespace DataImportWizards
 
         private IList<object> GetRow(int rowNumber)
         {
-            if(settings.Direction == DataDirection.Rows)
+            if(settings.Direction == DataDirection.DataInRows)
                 return GetSheetState().Values[rowNumber];
 
             // With columns as records, a record is built across all sheet rows at one index; rows
@@ -232,7 +232,7 @@ namespace DataImportWizards
 
             // The record count follows the direction: with columns as records it is the length of
             // the longest sheet row, since shorter rows are padded in GetRow.
-            return settings.Direction == DataDirection.Rows
+            return settings.Direction == DataDirection.DataInRows
                 ? GetSheetState().Values.Count
                 : GetSheetState().Values.Max(row => row.Count);
         }
@@ -245,7 +245,7 @@ namespace DataImportWizards
             if (GetSheetState().Values.Count == 0)
                 return 0;
 
-            return settings.Direction == DataDirection.Rows
+            return settings.Direction == DataDirection.DataInRows
                 ? GetSheetState().Values.Max(row => row.Count)
                 : GetSheetState().Values.Count;
         }
@@ -716,11 +716,11 @@ namespace DataImportWizards
             // the first returned row or column supplies the names.
             if (settings.HeaderPlacement == global::Devart.SytaTor.DataImport.HeaderLocation.ByPosition && headerRowIndex < 0)
             {
-                var byRows = settings.Direction == DataDirection.Rows;
+                var byRows = settings.Direction == DataDirection.DataInRows;
                 var rangeRead = byRows
                     ? SpreadsheetsResource.ValuesResource.GetRequest.MajorDimensionEnum.ROWS
                     : SpreadsheetsResource.ValuesResource.GetRequest.MajorDimensionEnum.COLUMNS;
-                var sheetCells = await SheetsHelper.GetValuesFromCellAsync(
+                var sheetCells = await Devart.SytaTor.DataExportImport.GoogleSheetsUtils.DownloadValuesAsync(
                         await GetSheetsServiceAsync(cancellationToken).ConfigureAwait(false),
                         settings.SpreadsheetId,
                         UnqualifiedTableName(),
@@ -777,7 +777,7 @@ namespace DataImportWizards
                 var sheetsService = await GetSheetsServiceAsync(cancellationToken).ConfigureAwait(false);
                 var currentCookie = GetSheetState();
 
-                var values = await SheetsHelper.GetRangeValuesAsync(
+                var values = await Devart.SytaTor.DataExportImport.GoogleSheetsUtils.DownloadValuesAsync(
                         sheetsService,
                         settings.SpreadsheetId,
                         currentCookie.GetSheetName(),

@@ -15,7 +15,7 @@ namespace Devart.SytaTor.DbObjects
     {
     }
 
-    public IList<IDbColumn> Columns { get; private set; } = new List<IDbColumn>();
+    public IList<IDbColumn> Columns { get; private set; } = new DbColumnCollection();
 
     public IList Constraints { get; private set; } = new ArrayList();
 
@@ -33,7 +33,7 @@ namespace Devart.SytaTor.DbObjects
     public override object Clone()
     {
       DbTable copy = (DbTable)base.Clone();
-      copy.Columns = new List<IDbColumn>(Columns);
+      copy.Columns = new DbColumnCollection(Columns);
       copy.Constraints = new ArrayList(Constraints);
       copy.Indexes = new ArrayList(Indexes);
       copy.Triggers = new ArrayList(Triggers);

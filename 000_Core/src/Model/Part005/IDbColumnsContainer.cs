@@ -7,6 +7,10 @@ namespace Devart.SytaTor
   /// </summary>
   public interface IDbColumnCollection : IList<IDbColumn>
   {
+    void Move(int oldIndex, int newIndex);
+
+    /// <summary>The column of that name; null when there is none.</summary>
+    IDbColumn this[string name] { get; }
   }
 
   /// <summary>

@@ -196,7 +196,7 @@ namespace DataImportWizards
 
             SaveOptions(writer);
             SaveMode(writer);
-            this._import.GetColumnMappings().Save(writer);
+            this._import.GetColumnMappings().WriteXml(writer);
 
             writer.WriteEndElement();
             writer.WriteEndDocument();
@@ -265,11 +265,11 @@ namespace DataImportWizards
         {
             // Mappings are cleared even when the template has none, so the previous state never
             // carries over.
-            this._import.GetColumnMappings().Clear();
+            this._import.GetColumnMappings().Reset();
 
             if (reader.Name == "ColumnMappings")
             {
-                this._import.GetColumnMappings().Load(reader, version);
+                this._import.GetColumnMappings().ReadXml(reader, version);
             }
         }
 
@@ -414,66 +414,6 @@ namespace DataImportWizards
 	}
     #endregion
 
-	#region DataImportService
-	class DataImportService : IDataImportService
-	{
-		public IDataImport CreateImport(FileFormats format)
-		{
-			Import import = new Import();
-			import.Format = format;
-
-			return import;
-		}
-
-		public IWizard ShowImportWizard(IDataConnectionSupport dataConnection, 
-			string database, IDbTable dbTable)
-		{
-			DataImportWizard2 impWizard = new DataImportWizard2();
-			if (dataConnection != null)
-				impWizard.SetProviderId(dataConnection.Provider);
-			else
-			{
-				// With no connection, the first registered provider is taken. If none is
-				// registered, no provider is set.
-				foreach (IDatabaseProvider provider in ServiceManager.GetService<IDatabaseProviderService>())
-				{
-					impWizard.SetProviderId(provider.Guid);
-					break;
-				}
-			}
-			impWizard.ConnectionSupport = dataConnection;
-			impWizard.Database = database;
-			impWizard.SetTargetTable(dbTable);
-
-			impWizard.Execute();
-
-			return impWizard;
-		}
-
-		public void ShowImportWizard(Guid provider)
-		{
-			DataImportWizard2 wizard = new DataImportWizard2();
-
-			if (provider != Guid.Empty)
-				wizard.SetProviderId(provider);
-			else
-			{
-				foreach (IDatabaseProvider p in ServiceManager.GetService<IDatabaseProviderService>())
-				{
-					wizard.SetProviderId(p.Guid);
-					break;
-				}
-			}
-
-			IDataConnection connection = SytaTorUtils.GetCurrentConnection(true);
-			if (connection != null)
-				wizard.SetProperty("ConnectionSupport", connection.ConnectionSupport);
-
-			wizard.Execute();
-			return;
-		}
-	}
-	#endregion
 
 	#region DataImportCommands
 

@@ -46,7 +46,7 @@ namespace Devart.SytaTor.DataImport
 			{
 				names[i] = dataTable.Rows[i][SchemaTableColumn.ColumnName] as string;
 			}
-			FileReader.BuildSchemaTableInfoTableNames(names);
+			FileReader.MakeColumnNamesUnique(names);
 			dataTable.Columns[SchemaTableColumn.ColumnName].ReadOnly = false;
 			for (int j = 0; j < names.Length; j++)
 			{

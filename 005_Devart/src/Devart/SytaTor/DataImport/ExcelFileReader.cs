@@ -93,7 +93,7 @@ namespace Devart.SytaTor.DataImport
 
 		private int GetRecordCount()
 		{
-			if (importOptions.DataDirection != DataDirection.Horizontal)
+			if (importOptions.DataDirection != DataDirection.DataInRows)
 			{
 				return dataBounds.Width;
 			}
@@ -102,7 +102,7 @@ namespace Devart.SytaTor.DataImport
 
 		private int GetFieldCount()
 		{
-			if (importOptions.DataDirection != DataDirection.Horizontal)
+			if (importOptions.DataDirection != DataDirection.DataInRows)
 			{
 				return dataBounds.Height;
 			}
@@ -505,7 +505,7 @@ namespace Devart.SytaTor.DataImport
 			int num = 0;
 			workbookReader.BeginSheet(currentSheet);
 			CellRecord[] array = null;
-			if (importOptions.DataDirection == DataDirection.Horizontal)
+			if (importOptions.DataDirection == DataDirection.DataInRows)
 			{
 				num = Math.Min(bounds.Width, sheetTable.Columns.Count);
 				array = new CellRecord[num];
@@ -551,7 +551,7 @@ namespace Devart.SytaTor.DataImport
 			int num2 = index;
 			int num3 = 0;
 			int num4 = 0;
-			if (importOptions.DataDirection == DataDirection.Horizontal)
+			if (importOptions.DataDirection == DataDirection.DataInRows)
 			{
 				num4 = Math.Min(bounds.Width, sheetTable.Columns.Count);
 				num2 = index + bounds.Top;
@@ -749,7 +749,7 @@ namespace Devart.SytaTor.DataImport
 			else if (importOptions.HeaderLocation == HeaderLocation.ByPosition)
 			{
 				Rectangle rectangle = Rectangle.Empty;
-				if (importOptions.DataDirection == DataDirection.Horizontal)
+				if (importOptions.DataDirection == DataDirection.DataInRows)
 				{
 					// In Horizontal mode the header is a row of the data width at HeaderPosition;
 					// a header that partly overlaps the data still gives an offset, and one fully

@@ -179,8 +179,8 @@ namespace Devart.SytaTor.DataImport
                 // In horizontal mode records are rows, so the header is picked by its Y; in
                 // vertical mode records are columns, so by its X. The result is relative to the
                 // range start, e.g. header Y 5 with range Top 2 gives index 3.
-                int position = options.DataDirection == DataDirection.Horizontal ? options.HeaderPosition.Y : options.HeaderPosition.X;
-                int min = options.DataDirection == DataDirection.Horizontal ? Range.Top : Range.Left;
+                int position = options.DataDirection == DataDirection.DataInRows ? options.HeaderPosition.Y : options.HeaderPosition.X;
+                int min = options.DataDirection == DataDirection.DataInRows ? Range.Top : Range.Left;
                 return position - min;
             default:
                 return -1;
@@ -198,7 +198,7 @@ namespace Devart.SytaTor.DataImport
             // on its own from HeaderPosition in the same direction as the data.
             if (options.HeaderLocation == HeaderLocation.ByPosition && headerRowIndex < 0)
             {
-                var dataDirection = options.DataDirection == DataDirection.Horizontal
+                var dataDirection = options.DataDirection == DataDirection.DataInRows
                     ? SpreadsheetsResource.ValuesResource.GetRequest.MajorDimensionEnum.ROWS
                     : SpreadsheetsResource.ValuesResource.GetRequest.MajorDimensionEnum.COLUMNS;
                 SheetsService sheetsService = await GetGoogleSheetsService(cancellationToken).ConfigureAwait(false);
@@ -223,7 +223,7 @@ namespace Devart.SytaTor.DataImport
 
         private IList<object> GetValues(int index)
         {
-            if (options.DataDirection == DataDirection.Horizontal)
+            if (options.DataDirection == DataDirection.DataInRows)
             {
                 return Cache.Values[index];
             }
@@ -248,7 +248,7 @@ namespace Devart.SytaTor.DataImport
             {
                 return 0;
             }
-            if (options.DataDirection != DataDirection.Horizontal)
+            if (options.DataDirection != DataDirection.DataInRows)
             {
                 return Cache.Values.Max(row => row.Count);
             }
@@ -267,7 +267,7 @@ namespace Devart.SytaTor.DataImport
                 return 0;
             }
 
-            if (options.DataDirection != DataDirection.Horizontal)
+            if (options.DataDirection != DataDirection.DataInRows)
             {
                 return Cache.Values.Count;
             }

@@ -19,6 +19,7 @@ using Devart.SytaTor;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DataImport.Strategies;
+using DbColumn = Devart.SytaTor.DbObjects.DbColumn;
 
 namespace Devart.SytaTor.DataImport
 {

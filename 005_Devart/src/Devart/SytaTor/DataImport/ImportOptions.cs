@@ -39,7 +39,7 @@ namespace Devart.SytaTor.DataImport
 					return new TextImportOptions(false);
 				case FileFormats.Csv:
 					TextImportOptions options = new TextImportOptions(true);
-					options.LoadDelimiterOptions();
+					options.LoadFromRegistry();
 					return options;
 				case FileFormats.Xml:
 					return new XmlImportOptions();

@@ -135,32 +135,32 @@ namespace Devart.SytaTor.DataImport
       }
     }
 
-    private EventHandler<ErrorEventArgs> fError;
-    public event EventHandler<ErrorEventArgs> Error
+    private EventHandler<System.IO.ErrorEventArgs> fError;
+    public event EventHandler<System.IO.ErrorEventArgs> Error
     {
       [MethodImpl(MethodImplOptions.NoInlining)]
       add
       {
-        EventHandler<ErrorEventArgs> getVal = fError;
-        EventHandler<ErrorEventArgs> setVal;
+        EventHandler<System.IO.ErrorEventArgs> getVal = fError;
+        EventHandler<System.IO.ErrorEventArgs> setVal;
         do
         {
           setVal = getVal;
-          EventHandler<ErrorEventArgs> newVal = (EventHandler<ErrorEventArgs>)Delegate.Combine(setVal, value);
-          getVal = System.Threading.Interlocked.CompareExchange<EventHandler<ErrorEventArgs>>(ref fError, newVal, setVal);
+          EventHandler<System.IO.ErrorEventArgs> newVal = (EventHandler<System.IO.ErrorEventArgs>)Delegate.Combine(setVal, value);
+          getVal = System.Threading.Interlocked.CompareExchange<EventHandler<System.IO.ErrorEventArgs>>(ref fError, newVal, setVal);
         }
         while (getVal != setVal);
       }
       [MethodImpl(MethodImplOptions.NoInlining)]
       remove
       {
-        EventHandler<ErrorEventArgs> getVal = fError;
-        EventHandler<ErrorEventArgs> setVal;
+        EventHandler<System.IO.ErrorEventArgs> getVal = fError;
+        EventHandler<System.IO.ErrorEventArgs> setVal;
         do
         {
           setVal = getVal;
-          EventHandler<ErrorEventArgs> newVal = (EventHandler<ErrorEventArgs>)Delegate.Remove(setVal, value);
-          getVal = System.Threading.Interlocked.CompareExchange<EventHandler<ErrorEventArgs>>(ref fError, newVal, setVal);
+          EventHandler<System.IO.ErrorEventArgs> newVal = (EventHandler<System.IO.ErrorEventArgs>)Delegate.Remove(setVal, value);
+          getVal = System.Threading.Interlocked.CompareExchange<EventHandler<System.IO.ErrorEventArgs>>(ref fError, newVal, setVal);
         }
         while (getVal != setVal);
       }
@@ -314,7 +314,7 @@ namespace Devart.SytaTor.DataImport
           DisposeWorker(worker);
 
           if (error != null && fError != null)
-            fError(this, new ErrorEventArgs(error));
+            fError(this, new System.IO.ErrorEventArgs(error));
 
           // An exception thrown from DoWork wins over a registered one; Result is withheld
           // whenever either exists.

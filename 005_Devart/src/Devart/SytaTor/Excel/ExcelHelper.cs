@@ -50,6 +50,17 @@ namespace Devart.SytaTor.Excel
 			return point;
 		}
 
+		/// <summary>The cells of an A1 range ("A1:C5", or one cell "B2"): X, Y the first column and row, Width and Height
+		/// the counts of columns and rows ("A1:C5" is 0, 0, 3, 5).</summary>
+		/// <exception cref="ArgumentException">A corner is no cell name, or lies outside the sheet.</exception>
+		public static Rectangle ParseExcelRange(string range, bool isXlsx)
+		{
+			string[] corners = (range ?? string.Empty).Split(':');
+			Point first = ExcelCoordinateToPoint(corners[0], isXlsx);
+			Point last = corners.Length > 1 ? ExcelCoordinateToPoint(corners[1], isXlsx) : first;
+			return Rectangle.FromLTRB(Math.Min(first.X, last.X), Math.Min(first.Y, last.Y), Math.Max(first.X, last.X) + 1, Math.Max(first.Y, last.Y) + 1);
+		}
+
 		/// <summary>The names of the first columns: A, B, ..., Z, AA ...</summary>
 		public static string[] GetExcelColumnNames(int count)
 		{

@@ -1,0 +1,8 @@
+namespace Devart.SytaTor.DbObjects
+{
+  public abstract partial class DbObject
+  {
+    /// <summary>The object is not on the server yet (a table the data import creates, 005, until its DDL has run).</summary>
+    public bool IsNotCreated { get; set; }
+  }
+}
