@@ -21,16 +21,16 @@ namespace DataImportWizards
         }
         
         /// <summary>
-        /// Creates a new option set for the given format. Only fixed-width text loads saved values
-        /// from the registry. An unknown format throws ArgumentException.
+        /// Creates a new option set for the given format. Only CSV loads its saved delimiter from
+        /// the registry. An unknown format throws ArgumentException.
         /// </summary>
         public static DataImportOptions Create(FileFormats format)
         {
             switch (format)
             {
-                case FileFormats.Csv:
-                    return new TextImportOptions(false);
                 case FileFormats.Text:
+                    return new TextImportOptions(false);
+                case FileFormats.Csv:
                     var options = new TextImportOptions(true);
                     options.LoadFromRegistry();
                     return options;

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using Devart.Shell.Tests;
+using Devart.SytaTor.DataExport;
+using Devart.SytaTor.DataImport;
+using Xunit;
+
+namespace Devart.SytaTor.DataExportImport.Tests
+{
+  public class ImportTests
+  {
+    // Writes the table to a file with the program's export of that format (its options at their defaults).
+    private static string Export<TOptions>(ExportBase<TOptions> export, DataTable table, string file) where TOptions : ExportOptionGroup, new()
+    {
+      export.Options.SetDefaults();
+      export.DataSource = table;
+      export.Execute(file);
+      return file;
+    }
+
+    // Reads a file the way the import does: the source columns its schema gives, then the rows of its reader.
+    private static List<object[]> ReadRows(Import import, out string[] columns)
+    {
+      columns = import.GetTargetColumns().Select(c => c.Name).ToArray();
+      var rows = new List<object[]>();
+      using (IDataReader reader = import.GetDataSource().GetReader())
+        while (reader.Read())
+        {
+          var values = new object[reader.FieldCount];
+          reader.GetValues(values);
+          rows.Add(values);
+        }
+      return rows;
+    }
+
+    [Fact]
+    public void RowsImportFromCsvXlsxAndJsonFilesAndAFileThatIsNoWorkbookGivesTheReadersError()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var table = new DataTable("Items");
+      table.Columns.Add("Name", typeof(string));
+      table.Columns.Add("Amount", typeof(decimal));
+      table.Rows.Add("a, \"quoted\"", 12.5m);
+      table.Rows.Add("plain", 3m);
+      using (new ProgramShell())
+      {
+        var csv = new Import { Format = FileFormats.Csv };
+        var text = (TextImportOptions)csv.Options;
+        text.FileName = Export(new DataExport.Csv.CsvExport(), table, Path.Combine(folder, "items.csv"));
+        // The text options page sets the delimiter the user picks.
+        text.DelimiterMode = DelimiterMode.Comma;
+        text.Delimiter = ",";
+        List<object[]> rows = ReadRows(csv, out string[] columns);
+        Assert.Equal(new[] { "Name", "Amount" }, columns);
+        Assert.Equal(new[] { "a, \"quoted\"", "12.5" }, rows[0].Select(Convert.ToString));
+        Assert.Equal(new[] { "plain", "3" }, rows[1].Select(Convert.ToString));
+        Assert.Equal(2, rows.Count);
+
+        var xlsx = new Import { Format = FileFormats.Excel2007 };
+        var excel = (ExcelImportOptions)xlsx.Options;
+        // The Excel options page: the column names in the range's first row.
+        excel.HeaderLocation = HeaderLocation.FirstRowInRange;
+        excel.FileName = Export(new DataExport.Excel2007.Excel2007Export(), table, Path.Combine(folder, "items.xlsx"));
+        rows = ReadRows(xlsx, out columns);
+        Assert.Equal(new[] { "Name", "Amount" }, columns);
+        Assert.Equal(new object[] { "a, \"quoted\"", 12.5 }, rows[0].Select(v => v is double d ? (object)d : Convert.ToString(v)));
+        Assert.Equal(2, rows.Count);
+
+        var json = new Import { Format = FileFormats.Json };
+        var jsonOptions = (JsonImportOptions)json.Options;
+        jsonOptions.FileName = Export(new DataExport.Text.JsonExport(), table, Path.Combine(folder, "items.json"));
+        rows = ReadRows(json, out columns);
+        Assert.Equal(new[] { "Name", "Amount" }, columns);
+        Assert.Equal(new[] { "a, \"quoted\"", "12.5" }, rows[0].Select(Convert.ToString));
+        Assert.Equal(2, rows.Count);
+
+        // A file that is no workbook: the reader's own message.
+        File.WriteAllText(excel.FileName, "not a workbook");
+        var error = Assert.IsType<Devart.Shell.MessageException>(Record.Exception(() => xlsx.GetDataSource().GetReader()));
+        Assert.Equal(DataExportImportSR.InvalidExcelFile, error.Message);
+      }
+      Directory.Delete(folder, true);
+    }
+  }
+}
