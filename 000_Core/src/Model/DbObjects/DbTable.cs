@@ -8,7 +8,7 @@ namespace Devart.SytaTor.DbObjects
   /// indexes and triggers. A copy holds its own lists, so a key removed from the copy stays in the original (the
   /// dependency sorter scripts a table of a cycle without its foreign keys that way). The server's table writes the scripts.
   /// </summary>
-  public abstract partial class DbTable : DbObject, IDbTable
+  public abstract partial class DbTable : DbObject, IDbTable, IDbColumnsContainer
   {
     protected DbTable(string name, string owner, string schemaName)
       : base("Table", name, owner, schemaName)
@@ -28,6 +28,8 @@ namespace Devart.SytaTor.DbObjects
     public DbObjectCollection Triggers { get; private set; }
 
     IList<IDbColumn> IDbTable.Columns => Columns;
+
+    IDbColumnCollection IDbColumnsContainer.Columns => Columns;
 
     IList IDbTable.Constraints => Constraints;
 

@@ -76,6 +76,16 @@ namespace Devart.SytaTor.DbObjects
       return List.Add(item);
     }
 
+    void IDbObjectCollection.Add(IDbObject item)
+    {
+      Add(item);
+    }
+
+    int IDbObjectCollection.IndexOf(IDbObject item)
+    {
+      return List.IndexOf(item);
+    }
+
     public int IndexOf(string name)
     {
       for (int i = 0; i < Count; i++)
@@ -104,8 +114,8 @@ namespace Devart.SytaTor.DbObjects
     }
   }
 
-  /// <summary>A table's columns, in order.</summary>
-  public class DbColumnCollection : DbObjectCollection, IList<IDbColumn>
+  /// <summary>A table's columns, in order; the data import (005) moves a column to another place and finds one by name.</summary>
+  public class DbColumnCollection : DbObjectCollection, IDbColumnCollection
   {
     public DbColumnCollection(IDbObject ownerObject, string name)
       : base(ownerObject, "Column", name)
@@ -123,7 +133,16 @@ namespace Devart.SytaTor.DbObjects
       set { List[index] = value; }
     }
 
+    public new IDbColumn this[string name] => (IDbColumn)base[name];
+
     public bool IsReadOnly => false;
+
+    public void Move(int oldIndex, int newIndex)
+    {
+      IDbColumn column = this[oldIndex];
+      RemoveAt(oldIndex);
+      Insert(newIndex, column);
+    }
 
     public void Add(IDbColumn item)
     {
