@@ -8,7 +8,6 @@ using Devart.Common;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjects.SqlServer;
 using Devart.SytaTor.SqlServer;
-using Devart.Drawing;
 using Devart.Shell;
 
 namespace Devart.SytaTor.SummaryControllers
