@@ -9,12 +9,12 @@ namespace Devart.SytaTor.DbObjects
   /// <summary>
   /// Describes objects (reads their definitions) as an asynchronous operation: one object (DescribeSingleObject), or the
   /// objects of Criteria when the operation runs. Each object is announced (ObjectDescribing, which a handler cancels),
-  /// then each of its groups (GroupDescribing: a table's columns, constraints, indexes and triggers); the object reads
+  /// then each of its groups (GroupDescribing: a table's Column, Constraint, Index and Trigger); the object reads
   /// the groups that no handler cancelled. An object built in the model holds its definition already.
   /// </summary>
   public class DbObjectDescriber : AsyncOperation, IDbObjectDescriber
   {
-    private static readonly string[] tableGroups = { "Columns", "Constraints", "Indexes", "Triggers" };
+    private static readonly string[] tableGroups = { "Column", "Constraint", "Index", "Trigger" };
 
     private readonly List<IDbObject> describedObjects = new List<IDbObject>();
 
