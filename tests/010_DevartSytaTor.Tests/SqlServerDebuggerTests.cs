@@ -32,10 +32,7 @@ namespace Devart.SytaTor.Debugger.Tests
       shell.Dispose();
     }
 
-    // Skipped: in some full runs the session's end doesn't arrive within the 30 s the test waits (it passes alone and in
-    // most runs); the cause is not found yet. The container fault that made a later shell reuse an earlier shell's
-    // closed DebuggerService is mended (022 ServiceRepository.ReplaceService).
-    [Fact(Skip = "the session's end sometimes doesn't arrive within 30 s; cause not found yet")]
+    [Fact]
     public void StartingOnAServerThatDoesNotAnswerEndsInItsErrorAndLeavesTheDebuggerStopped()
     {
       string refused = Assert.Throws<Provider.SqlException>(() => new Provider.SqlConnection(NoServer).Open()).Message;

@@ -32,5 +32,19 @@ namespace Devart.Shell.Tests
       root.CreateContainer(emptyId);
       Assert.Equal("root", ((IGreeter)root[emptyId].Resolve(typeof(IGreeter))).Greet());
     }
+
+    [Fact]
+    public void ASingletonRegisteredAgainAfterItsModuleWasLoadedGivesANewInstance()
+    {
+      // As the service repository's container does when a shell registers a service that an earlier shell unloaded.
+      var root = new Container { RemoveResolvedModule = false };
+      root.SetDefaultNativeContainer();
+      root.RegisterSingletone(typeof(Greeter), typeof(IGreeter));
+      object first = root.Resolve(typeof(IGreeter));
+      root.RegisterSingletone(typeof(Greeter), typeof(IGreeter));
+      Assert.NotSame(first, root.Resolve(typeof(IGreeter)));
+      root.RegisterSingletone(typeof(ChildGreeter), typeof(IGreeter));
+      Assert.Equal("child", ((IGreeter)root.Resolve(typeof(IGreeter))).Greet());
+    }
   }
 }

@@ -256,6 +256,14 @@ namespace Devart.Shell.IocContainer
             }
 
             module.AddRegistration(service, component, singleton, serviceName);
+            // A module already pushed is not pushed again, so a registration added later goes to the native container at
+            // once (the latest registration wins there; a service registered again gets a new singleton).
+            if (pushedModules.Contains(module))
+            {
+                IocModule added = new IocModule(moduleName);
+                added.AddRegistration(service, component, singleton, serviceName);
+                added.UpdateContainer(this);
+            }
         }
 
         /// WORKS LIKE Activator.CreateInstance
