@@ -35,14 +35,19 @@ namespace Devart.SytaTor.Debugger.Tests
     [Fact]
     public void StartingOnAServerThatDoesNotAnswerEndsInItsErrorAndLeavesTheDebuggerStopped()
     {
+      // The shell loaded SqlServerDebuggerModule: its Debug command (which opens the debug wizard) stands in place of the
+      // generic compile commands.
+      Assert.NotNull(ServiceManager.Commands.FindCommand("CodeDebugger", "DebuggerSql"));
+      Assert.Null(ServiceManager.Commands.FindCommand("CompileObject", "Debugger"));
+
       string refused = Assert.Throws<Provider.SqlException>(() => new Provider.SqlConnection(NoServer).Open()).Message;
       SqlDataConnection connection = new SqlDataConnection(NoServer);
       IDebuggerService debugger = ServiceManager.Debugger;
       ManualResetEventSlim ended = new ManualResetEventSlim();
       debugger.AfterTerminate += (sender, e) => ended.Set();
 
-      debugger.StartDebug(new DebugTarget(ServiceManager.GetContainer(Constants.SqlProviderId), typeof(FJX6.SqlServerDebugger).GUID,
-        StepKind.Into, Point.Empty, DebugTargetType.Object, new SqlProcedure(connection, null, "dbo", "GetOrders")));
+      // As the debug wizard starts the procedure that its page gives.
+      debugger.StartDebugObject(new SqlProcedure(connection, null, "dbo", "GetOrders"));
 
       // The debugger's events come to the host's UI thread (this one), which runs them while it waits.
       DateTime limit = DateTime.Now.AddSeconds(30);

@@ -33,7 +33,7 @@ namespace Devart.SytaTor.Wizards
     }
 
     /// <summary>The provider's container the wizard was created with (null when none was given).</summary>
-    protected IIocContainer Container { get; }
+    public IIocContainer Container { get; }
 
     public virtual IDataConnectionSupport ConnectionSupport { get; set; }
 

@@ -2,6 +2,7 @@ namespace Devart.SytaTor.Debugger
 {
 	using System.Collections.Generic;
 	using Devart.SytaTor;
+	using Devart.Shell;
 
 	/// <summary>
 	/// A class that executes a compile operation in a separate thread.

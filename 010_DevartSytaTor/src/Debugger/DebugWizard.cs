@@ -6,7 +6,6 @@ using Devart.Shell;
 using Devart.Shell.Common.AsyncOperation;
 using Devart.Shell.Debugger;
 using Devart.Shell.UI;
-using Devart.Shell.UI.WinForms;
 using Devart.Shell.Wizards;
 
 using Devart.SytaTor;
@@ -14,6 +13,7 @@ using Devart.SytaTor.UI.Interfaces;
 using Devart.SytaTor.Utils;
 using Devart.SytaTor.Wizards;
 using Devart.SytaTor.Debugger;
+using AsyncOperation = Devart.Shell.Common.AsyncOperation.AsyncOperation;
 
 namespace Devart.SytaTor.Debugger
 {
@@ -111,7 +111,8 @@ namespace Devart.SytaTor.Debugger
 				DebuggerSR.DebugWizard_ProgressPageCaption, DebuggerSR.DebugWizard_ProgressPageDescription, DbHelpKeywords.DebugWizardCompilingPage);
 		}
 
-		protected override bool IsAsynchronous
+		// protected internal as in Wizard: 024 lets this assembly see its internals (XmlHelper).
+		protected internal override bool IsAsynchronous
 		{
 			get { return true; }
 		}

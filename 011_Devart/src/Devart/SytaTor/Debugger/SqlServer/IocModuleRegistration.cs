@@ -15,6 +15,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 			builder.RegisterSingletone<Devart.SytaTor.Debugger.Debugger, IDebugger>();
 			builder.Register<SqlServerDebugContext, IDebugContext>();
 			builder.RegisterSingletone<SqlDataTypeHelper, IDataTypeHelper>();
+			builder.Register<SqlTableDestinationPresenter, Devart.SytaTor.UI.Interfaces.ITableDestinationPresenter>();
 		}
 	}
 }

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using Devart.SytaTor.Debugger;
 using Devart.Shell;
 using Devart.Shell.Common;
-using Devart.Shell.Data;
 using Devart.Shell.Wizards;
 using Devart.Shell.Debugger;
 using Devart.SytaTor.DbObjects.SqlServer;

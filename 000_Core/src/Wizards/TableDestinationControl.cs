@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Forms;
+using Devart.Shell;
+using Devart.SytaTor.UI.Interfaces;
+
+namespace Devart.SytaTor.Wizards
+{
+  /// <summary>The values of a TableDestinationControl that its page sets and reads.</summary>
+  public enum DestinationProperty
+  {
+    /// <summary>The provider (a Guid) whose connections the control works with.</summary>
+    AssociateConnection,
+    /// <summary>The connection (an IDataConnection) whose objects are listed.</summary>
+    DataConnection,
+    /// <summary>The database (a string) whose objects are listed.</summary>
+    Owner,
+    /// <summary>The chosen object (an IDbObject).</summary>
+    SelectedItem
+  }
+
+  /// <summary>The kinds of object that a TableDestinationControl lists.</summary>
+  [Flags]
+  public enum ListContentTypes
+  {
+    Procedure = 1,
+    Function = 2
+  }
+
+  /// <summary>
+  /// The object picker of the wizard pages (010's debug wizard; 005 names it too): a database of the connection and,
+  /// below it, the objects of the chosen kinds in that database, which its presenter (the provider's) reads from the
+  /// server, less those that the filter refuses. A change of database or of the chosen object raises PropertyChanged.
+  /// </summary>
+  public class TableDestinationControl : UserControl, ISupportInitialize
+  {
+    private readonly ComboBox owners = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList, Name = "owners" };
+    private readonly ListBox objects = new ListBox { Dock = DockStyle.Fill, Name = "objects", DisplayMember = "FullName" };
+    private IDataConnection connection;
+    private Guid provider;
+    private int initializing;
+    private bool filling;
+
+    public TableDestinationControl(bool multiSelect)
+    {
+      objects.SelectionMode = multiSelect ? SelectionMode.MultiExtended : SelectionMode.One;
+      Controls.Add(objects);
+      Controls.Add(owners);
+      owners.SelectedIndexChanged += (sender, e) => { if (!filling) SetProperty(DestinationProperty.Owner, owners.SelectedItem); };
+      objects.SelectedIndexChanged += (sender, e) => { if (!filling) OnPropertyChanged(DestinationProperty.SelectedItem); };
+    }
+
+    public event EventHandler<PropertyChangedEventArgs<DestinationProperty>> PropertyChanged;
+
+    /// <summary>Reads the databases and objects of a connection (the provider's, from its container).</summary>
+    public ITableDestinationPresenter DestinationPresenter { get; set; }
+
+    /// <summary>Whether a name of an object that doesn't exist yet may be given (this control lists existing ones only).</summary>
+    public bool AllowCreation { get; set; }
+
+    public ListContentTypes ListContentType { get; set; }
+
+    /// <summary>The objects listed: those it accepts (all when null).</summary>
+    public Predicate<IDbObject> DbObjectsFilter { get; set; }
+
+    /// <summary>An object is chosen.</summary>
+    public bool IsReady
+    {
+      get { return objects.SelectedItem != null; }
+    }
+
+    public object GetProperty(DestinationProperty property)
+    {
+      switch (property)
+      {
+        case DestinationProperty.AssociateConnection:
+          return provider;
+        case DestinationProperty.DataConnection:
+          return connection;
+        case DestinationProperty.Owner:
+          return owners.SelectedItem as string;
+        default:
+          return objects.SelectedItem;
+      }
+    }
+
+    public void SetProperty(DestinationProperty property, object value)
+    {
+      switch (property)
+      {
+        case DestinationProperty.AssociateConnection:
+          provider = (Guid)value;
+          return;
+        case DestinationProperty.DataConnection:
+          connection = (IDataConnection)value;
+          FillOwners();
+          break;
+        case DestinationProperty.Owner:
+          filling = true;
+          Select(owners, value as string);
+          filling = false;
+          FillObjects();
+          break;
+        default:
+          IDbObject item = value as IDbObject;
+          if (item != null && item.Owner != (string)GetProperty(DestinationProperty.Owner))
+            SetProperty(DestinationProperty.Owner, item.Owner);
+          filling = true;
+          objects.SelectedIndex = item == null ? -1 : FindObject(item);
+          filling = false;
+          break;
+      }
+      OnPropertyChanged(property);
+    }
+
+    /// <summary>Between BeginInit and EndInit the lists are not read; EndInit reads them for the values set.</summary>
+    public void BeginInit()
+    {
+      initializing++;
+    }
+
+    public void EndInit()
+    {
+      if (initializing > 0 && --initializing == 0)
+      {
+        object selected = objects.SelectedItem;
+        FillOwners();
+        if (selected != null)
+          SetProperty(DestinationProperty.SelectedItem, selected);
+      }
+    }
+
+    private void FillOwners()
+    {
+      if (initializing > 0 || connection == null || DestinationPresenter == null)
+        return;
+      string owner = owners.SelectedItem as string ?? connection.ConnectionSupport.Database;
+      filling = true;
+      try
+      {
+        owners.Items.Clear();
+        foreach (string name in DestinationPresenter.GetOwners(connection))
+          owners.Items.Add(name);
+        Select(owners, owner);
+      }
+      finally
+      {
+        filling = false;
+      }
+      FillObjects();
+    }
+
+    private void FillObjects()
+    {
+      if (initializing > 0 || connection == null || DestinationPresenter == null)
+        return;
+      filling = true;
+      try
+      {
+        objects.Items.Clear();
+        string owner = owners.SelectedItem as string;
+        if (owner == null)
+          return;
+        foreach (IDbObject item in DestinationPresenter.GetObjects(connection, owner, ListContentType))
+          if (DbObjectsFilter == null || DbObjectsFilter(item))
+            objects.Items.Add(item);
+      }
+      finally
+      {
+        filling = false;
+      }
+    }
+
+    private static void Select(ComboBox box, string text)
+    {
+      int index = text == null ? -1 : box.FindStringExact(text);
+      if (index < 0 && text != null)
+        index = box.Items.Add(text);
+      box.SelectedIndex = index;
+    }
+
+    private int FindObject(IDbObject item)
+    {
+      for (int i = 0; i < objects.Items.Count; i++)
+        if (ReferenceEquals(objects.Items[i], item) || ((IDbObject)objects.Items[i]).FullName == item.FullName)
+          return i;
+      // Not listed (yet): it is added, so that the page's object stays chosen.
+      return objects.Items.Add(item);
+    }
+
+    private void OnPropertyChanged(DestinationProperty property)
+    {
+      if (initializing == 0)
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs<DestinationProperty>(property));
+    }
+  }
+}
