@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Devart.Shell;
@@ -8,6 +9,7 @@ using Devart.Shell.Debugger;
 using Devart.Shell.Tests;
 using Devart.SytaTor.DbObjects.SqlServer;
 using Devart.SytaTor.SqlServer;
+using Devart.SytaTor.Wizards;
 using Xunit;
 using Provider = Devart.Data.SqlServer;
 
@@ -57,6 +59,28 @@ namespace Devart.SytaTor.Debugger.Tests
       Assert.Contains(refused, errors.ToString());
       Assert.Equal(DebugStatus.None, debugger.Status);
       Assert.False(connection.IsOpen);
+    }
+
+    [Fact]
+    public void TheDebugWizardsObjectPageShowsTheWizardsProcedureAndGivesBackTheChosenOne()
+    {
+      SqlDataConnection connection = new SqlDataConnection(NoServer);
+      SqlProcedure procedure = new SqlProcedure(connection, "Sales", "dbo", "GetOrders");
+      var wizard = new Devart.SytaTor.Debugger.SqlServer.SqlServerDebugWizard(ServiceManager.GetContainer(Constants.SqlProviderId)) { Procedure = procedure };
+      var page = new DebugObjectPage(wizard);
+      TableDestinationControl picker = page.Controls.OfType<TableDestinationControl>().Single();
+
+      page.LoadState();
+      Assert.Same(procedure, picker.GetProperty(DestinationProperty.SelectedItem));
+      Assert.Equal("Sales", picker.GetProperty(DestinationProperty.Owner));
+      Assert.True(picker.IsReady);
+      SqlProcedure other = new SqlProcedure(connection, "Sales", "dbo", "GetCustomers");
+      picker.SetProperty(DestinationProperty.SelectedItem, other);
+      Assert.Same(other, wizard.Procedure);
+
+      // The picker reads the databases and procedures through the SQL Server provider's presenter, from the server.
+      string refused = Assert.Throws<Provider.SqlException>(() => new Provider.SqlConnection(NoServer).Open()).Message;
+      Assert.Equal(refused, Assert.Throws<Provider.SqlException>(() => picker.DestinationPresenter.GetOwners(connection)).Message);
     }
   }
 }

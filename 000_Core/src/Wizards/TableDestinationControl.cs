@@ -136,11 +136,13 @@ namespace Devart.SytaTor.Wizards
       if (initializing > 0 || connection == null || DestinationPresenter == null)
         return;
       string owner = owners.SelectedItem as string ?? connection.ConnectionSupport.Database;
+      // Read first: when the server can't be read, the lists keep what they show.
+      IList<string> names = DestinationPresenter.GetOwners(connection);
       filling = true;
       try
       {
         owners.Items.Clear();
-        foreach (string name in DestinationPresenter.GetOwners(connection))
+        foreach (string name in names)
           owners.Items.Add(name);
         Select(owners, owner);
       }
@@ -155,14 +157,13 @@ namespace Devart.SytaTor.Wizards
     {
       if (initializing > 0 || connection == null || DestinationPresenter == null)
         return;
+      string owner = owners.SelectedItem as string;
+      IList<IDbObject> found = owner == null ? new IDbObject[0] : DestinationPresenter.GetObjects(connection, owner, ListContentType);
       filling = true;
       try
       {
         objects.Items.Clear();
-        string owner = owners.SelectedItem as string;
-        if (owner == null)
-          return;
-        foreach (IDbObject item in DestinationPresenter.GetObjects(connection, owner, ListContentType))
+        foreach (IDbObject item in found)
           if (DbObjectsFilter == null || DbObjectsFilter(item))
             objects.Items.Add(item);
       }
