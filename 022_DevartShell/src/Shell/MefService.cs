@@ -86,7 +86,9 @@ namespace Devart.Shell
         yield return assembly;
 
       string folder = AppDomain.CurrentDomain.BaseDirectory;
-      IEnumerable<string> files = Directory.GetFiles(folder, "*.dll").Concat(Directory.GetFiles(folder, "*.exe"));
+      // In name order, the same on every file system, so modules load in the same order: one whose assembly extends
+      // another's name (the SQL Server debugger on the debugger) comes after it.
+      IEnumerable<string> files = Directory.GetFiles(folder, "*.dll").OrderBy(f => f, StringComparer.OrdinalIgnoreCase).Concat(Directory.GetFiles(folder, "*.exe"));
       foreach (string file in files)
       {
         Assembly assembly = null;
