@@ -364,7 +364,7 @@ namespace DevExpress.XtraBars
   }
 
   /// <summary>A context menu of bar items; shown as a WinForms ContextMenuStrip.</summary>
-  public class PopupMenu : Component, ISupportInitialize, XtraEditors.IDXDropDownControl
+  public partial class PopupMenu : Component, ISupportInitialize, XtraEditors.IDXDropDownControl
   {
     void XtraEditors.IDXDropDownControl.Show(Control owner, Point location) => ShowPopup(owner.PointToScreen(location));
 

@@ -634,7 +634,7 @@ namespace DevExpress.XtraEditors.Repository
     public virtual PopupContainerControl PopupControl { get; set; }
   }
 
-  public class RepositoryItemDateEdit : RepositoryItemPopupBase
+  public partial class RepositoryItemDateEdit : RepositoryItemPopupBase
   {
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new DateEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new DateEdit();

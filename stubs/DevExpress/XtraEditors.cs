@@ -64,7 +64,7 @@ namespace DevExpress.XtraEditors
   /// The base of every editor: keeps the edit value and the repository item (Properties). Editors that show
   /// text or a check box host the matching WinForms control.
   /// </summary>
-  public class BaseEdit : Control, IDXMenuSupport, ISupportInitialize
+  public partial class BaseEdit : Control, IDXMenuSupport, ISupportInitialize
   {
     private int initCount;
     public bool IsLoading => initCount > 0;
@@ -747,7 +747,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>A button on a WinForms Button.</summary>
-  public class SimpleButton : Button, BaseStyleControl
+  public partial class SimpleButton : Button, BaseStyleControl
   {
     public SimpleButton() { }
 
@@ -873,7 +873,7 @@ namespace DevExpress.XtraEditors
     }
   }
 
-  public class SplitContainerControl : SplitContainer
+  public partial class SplitContainerControl : SplitContainer
   {
     private SplitMovingEventHandler splitterMoving;
 
@@ -896,7 +896,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>One side of a SplitContainerControl: its controls and its smallest size.</summary>
-  public class SplitGroupPanel
+  public partial class SplitGroupPanel
   {
     private readonly SplitContainer owner;
     private readonly SplitterPanel panel;

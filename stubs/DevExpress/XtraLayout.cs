@@ -8,22 +8,8 @@ namespace DevExpress.XtraLayout
   /// <summary>
   /// An item of a layout control: a place with its text, padding and spacing. HideToCustomization takes it off the layout.
   /// </summary>
-  public class LayoutControlItem : Component, ISupportInitialize
+  public partial class LayoutControlItem : BaseLayoutItem, ISupportInitialize
   {
-    public string Name { get; set; }
-
-    public Point Location { get; set; }
-
-    public Size Size { get; set; }
-
-    public Utils.Padding Padding { get; set; }
-
-    public Utils.Padding Spacing { get; set; }
-
-    public Size TextSize { get; set; }
-
-    public bool TextVisible { get; set; } = true;
-
     public bool Visible { get; private set; } = true;
 
     public OptionsTableLayoutItem OptionsTableLayoutItem { get; } = new OptionsTableLayoutItem();

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Devart.SytaTor.Tests
 {
-  public class HistoryTests
+  public partial class HistoryTests
   {
     [Fact]
     public void ExecutionsAreRecordedFoundByWordAndDateAndPurgedByAge()

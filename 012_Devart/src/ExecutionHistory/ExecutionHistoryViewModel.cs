@@ -232,7 +232,7 @@ namespace ExecutionHistory
                 };
 
                 using (StreamWriter stream = new StreamWriter(sdlg.FileName))
-                    exporter.Execute(stream, DestinationSequence.Body);
+                    exporter.Execute(stream, DestinationSequence.First | DestinationSequence.Last);
             }
         }
 

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Devart.Shell;
 
-namespace Devart.Shell.Common.Utils
+namespace Devart.SytaTor.ExecutionHistory
 {
   internal static class TaskUtils
   {

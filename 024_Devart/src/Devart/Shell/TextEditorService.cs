@@ -66,6 +66,8 @@ namespace Devart.Shell
 						editor.HelpContext.Keywords.Add(new HelpKeyword(CommonHelpKeywords.TextEditor, HelpKeywordUsage.F1));
 					editor.SetProperty("PopupMenuBar", ServiceManager.CommandBars["PopupSyntaxEditor"]);
 					return editor;
+				case TextEditorType.Code:
+					return new CodeEditor();
 				case TextEditorType.Hex:
 					return new HexEditor();
 				case TextEditorType.Null:

@@ -33,7 +33,7 @@ namespace Devart.SytaTor.ExecutionHistory
     private LayoutControlItem lciTo;
     private SimpleLabelItem lciQueryExecutionsFound;
     private RepositoryItemImageComboBox riStatus;
-    private RepositoryItemTimeSpanEdit riDuration;
+    private DevExpress.XtraEditors.Repository.RepositoryItemTimeSpanEdit riDuration;
     private PopupMenu popupMenuGrid;
     private BarButtonItem miEditQuery;
     private BarButtonItem miCopyToClipboard;
