@@ -66,7 +66,7 @@ namespace Devart.Shell
 						editor.HelpContext.Keywords.Add(new HelpKeyword(CommonHelpKeywords.TextEditor, HelpKeywordUsage.F1));
 					editor.SetProperty("PopupMenuBar", ServiceManager.CommandBars["PopupSyntaxEditor"]);
 					return editor;
-				case TextEditorType.Code:
+				case TextEditorType.CodeEditor:
 					return new CodeEditor();
 				case TextEditorType.Hex:
 					return new HexEditor();
