@@ -5,8 +5,8 @@ using Devart.SytaTor.ExecutionListener.Listeners;
 namespace Devart.SytaTor.ExecutionListener
 {
 	/// <summary>
-	/// Starts the listener service and registers the listeners on it: the warnings before a script runs,
-	/// the long-run note and the open-transaction reminder after it ran.
+	/// Starts the listener service and registers the listeners on it: the warnings before a script runs (with the
+	/// categories of the connections they run on), the long-run note and the open-transaction reminder after it ran.
 	/// </summary>
 	[Module("D3C7A6E4-74BC-43DA-AC72-C946E0E95EF6", false, Feature = "ExecutionListener")]
 	internal class ExecutionListenerModule : IModule
@@ -18,6 +18,7 @@ namespace Devart.SytaTor.ExecutionListener
 		{
 			service = new ExecutionListenerService();
 			ServiceManager.RegisterService<IExecutionListenerService>(service);
+			ServiceManager.RegisterService<SqlComplete.IConnectionCategoryService, ExecutionWarnings.ConnectionCategoryService>();
 			warningsManager = new ExecutionWarningsManager();
 			ServiceManager.RegisterService<IExecutionWarningsManager>(warningsManager);
 			service.RegistrateListener(warningsManager);

@@ -60,7 +60,7 @@ namespace Devart.SytaTor.Tests
     }
 
     [Fact]
-    public void OptionsPageTurnsARuleOffForACategory()
+    public void OptionsPageTurnsARuleOffForTheDatabasesOfACategory()
     {
       using (new ProgramShell())
       {
@@ -81,6 +81,12 @@ namespace Devart.SytaTor.Tests
         Assert.Equal(new[] { "SqlDrop", "SqlTruncate", "SqlUpdate" },
           options.GetActiveDefinitions(Constants.SqlProviderId, production.Id).Select(d => d.Name).OrderBy(n => n));
         Assert.Equal(4, options.GetActiveDefinitions(Constants.SqlProviderId, Guid.Empty).Count());
+
+        // A script on a database of that category is not warned of a DELETE without WHERE; one on a database
+        // of no category is.
+        ServiceManager.Options.SetValue("ConnectionCategoriesOptions", "Assignments", "127.0.0.1/Sales=" + production.Id);
+        Assert.False(ProgramShell.BeforeExecute("DELETE FROM dbo.Orders").CancelExecution);
+        Assert.True(ProgramShell.BeforeExecute("USE Archive\r\nDELETE FROM dbo.Orders").CancelExecution);
       }
     }
 
