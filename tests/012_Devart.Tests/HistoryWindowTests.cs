@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
 using Devart.Shell;
 using Devart.Shell.Controls;
-using Devart.SytaTor.ExecutionHistory;
 using ExecutionHistory;
 using Xunit;
 
@@ -18,7 +17,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void WindowListsRecordedExecutionsAndAWordNarrowsThem()
     {
-      using (var shell = new ProgramShell())
+      using (new ProgramShell())
       {
         Ssms.SsmsHost.Register();
         SqlLanguageService.SqlLanguageServiceHost.Register();
