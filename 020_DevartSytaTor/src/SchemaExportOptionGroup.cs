@@ -1,5 +1,4 @@
 using Devart.Shell.Common.OptionGroup;
-using Devart.Shell.Common.Graphics;
 using Devart.Shell.UI;
 using Devart.Shell.Common;
 

@@ -36,7 +36,7 @@ namespace Wintellect.PowerCollections
     }
   }
 
-  public static class Algorithms
+  public static partial class Algorithms
   {
     /// <summary>The items of an untyped collection as items of type T (each cast on reading).</summary>
     public static IEnumerable<T> TypedAs<T>(System.Collections.IEnumerable untypedCollection)

@@ -20,8 +20,8 @@ using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common;
 using Devart.Shell.Common.Utils;
-using Devart.Shell.Threading;
 using Wintellect.PowerCollections;
+using DbColumn = Devart.SytaTor.DbObjects.DbColumn;
 
 namespace Devart.SytaTor.SchemaTools
 {
@@ -31,7 +31,7 @@ namespace Devart.SytaTor.SchemaTools
 	{
 		public const int MaxOutputBufferSize = 8388608; // 8*1024*1024
 
-		public static string GenerateExtension(bool extensionOnly, bool compressed, bool appendTime, string originalText)
+		public static string GenerateExtension(bool extensionOnly, bool compressed, bool appendTime, string originalText = null)
 		{
 			string extension = compressed ? ".zip" : ".sql";
 
@@ -1498,7 +1498,7 @@ namespace Devart.SytaTor.SchemaTools
 				// A renamed database cannot be combined with schema-prefixed names.
 				if (SytaTorUtils.GetOptionValue(SchemaExportTemplate.Options, "UseSchemaNamePrefix", false))
 					throw new InvalidOperationException("TargetDatabaseName is not compatible with UseSchemaNamePrefix");
-				dbDatabase.Name = renameTo;
+				((DbObject)dbDatabase).Name = renameTo;
 			}
 
 			object oldInclueUseDbValue = ComparisonOptions.GetValue("IncludeUseDatabase");
@@ -2074,7 +2074,7 @@ namespace Devart.SytaTor.SchemaTools
 				// the clone, so index is decremented to stay aligned.
 				for (int k = 0, index = 0; k < table.Constraints.Count; k++)
 				{
-					IDbObject constraint = table.Constraints[k];
+					IDbObject constraint = (IDbObject)table.Constraints[k];
 					if (constraint.ObjectType == "ForeignKey")
 					{
 						if (newTable == null)

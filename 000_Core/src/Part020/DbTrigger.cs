@@ -1,0 +1,46 @@
+using Devart.Shell;
+
+namespace Devart.SytaTor.DbObjects
+{
+  /// <summary>A trigger of the model (006 rename refactoring, 007 script generator, 020 export): its table and body.</summary>
+  public abstract partial class DbTrigger : DbObject
+  {
+    protected DbTrigger(string name, string owner, string schemaName) : base("Trigger", name, owner, schemaName)
+    {
+    }
+
+    public string TableName { get; set; }
+
+    public string TableOwner { get; set; }
+
+    /// <summary>The type of the object the trigger is on ("Table", "View"); null when unknown.</summary>
+    public string TableObjectType { get; set; }
+
+    public string Body { get; set; }
+  }
+
+  /// <summary>
+  /// A placeholder for an object that doesn't exist (006 script generator, 020 export): its name, type, owner and schema
+  /// only, and no script.
+  /// </summary>
+  public class EmptyDbObject : DbObject
+  {
+    public EmptyDbObject(IIocContainer container, string name, string owner, string schemaName, string objectType,
+      IDataConnectionSupport connectionSupport, IServerInformation serverInformation)
+      : base(objectType, name, owner, schemaName)
+    {
+      ConnectionSupport = connectionSupport;
+      ServerInformation = serverInformation;
+    }
+
+    public override string NameWithSchema => string.IsNullOrEmpty(SchemaName) ? Name : SchemaName + "." + Name;
+
+    public override string FullName => string.IsNullOrEmpty(Owner) ? NameWithSchema : Owner + "." + NameWithSchema;
+
+    public override string GetDdlText(IOptionGroup options) => string.Empty;
+
+    public override string GetDropText(IOptionGroup options) => string.Empty;
+
+    public override string GetAlterText(IDbObject existing, IOptionGroup options) => string.Empty;
+  }
+}
