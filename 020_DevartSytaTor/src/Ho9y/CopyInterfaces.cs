@@ -3,6 +3,7 @@ namespace Ho9y
 	using System.Collections.Generic;
 	using Devart.SytaTor;
 	using Devart.Shell;
+	using Devart.SytaTor.SchemaTools.CopyDatabase.Automation;
 
 	/// <summary>
 	/// Receives text in chunks; EndWriting marks the end of the stream.
@@ -22,16 +23,16 @@ namespace Ho9y
 	/// <summary>
 	/// Receives progress for each source database while a copy runs.
 	/// </summary>
-	internal interface Pol1
+	internal interface CopyDatabasesProgressReporter
 	{
-		void OnProgress(Lolp source, Loln progress);
+		void OnProgress(CopyDatabaseItemModel source, CopyDatabaseProgressInfo progress);
 	}
 
 	/// <summary>
 	/// Receives errors for each source database, tagged by category.
 	/// </summary>
-	internal interface molg
+	internal interface IExport
 	{
-		void ReportError(Lolp source, ErrorCategory errorCategory, string errorMessage);
+		void ReportError(CopyDatabaseItemModel source, ErrorCategory errorCategory, string errorMessage);
 	}
 }

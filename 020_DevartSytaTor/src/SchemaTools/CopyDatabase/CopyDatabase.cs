@@ -5,6 +5,8 @@ using System.Threading;
 using Devart.SytaTor;
 using Devart.Shell;
 using Devart.SytaTor.SchemaTools;
+using Devart.SytaTor.SchemaTools.CopyDatabase.Automation;
+using Ho9y;
 
 namespace Devart.SytaTor.SchemaTools.CopyDatabase
 {
@@ -28,7 +30,7 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase
       this.target = target;
     }
 
-		public Task ExecuteAsync(CancellationToken cancellationToken, IProgress<int> progress, IExport reporter, CopyDatabaseSettings settings)
+		public Task ExecuteAsync(CancellationToken cancellationToken, IProgress<int> progress, IExport reporter, CopyDatabaseItemModel settings)
 		{
 			// The token also stops the task from starting if cancellation comes first.
 			return Task.Run(() => RunCopy(cancellationToken, progress, reporter, settings), cancellationToken);
@@ -40,9 +42,9 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase
 		private class CopyErrorProvider : IErrorProvider
 		{
 			public readonly IExport Reporter;
-			public readonly CopyDatabaseSettings Settings;
+			public readonly CopyDatabaseItemModel Settings;
 
-			public CopyErrorProvider(IExport reporter, CopyDatabaseSettings settings)
+			public CopyErrorProvider(IExport reporter, CopyDatabaseItemModel settings)
 			{
 				Reporter = reporter;
 				Settings = settings;
@@ -52,7 +54,7 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase
 			{
 				Reporter.ReportError(Settings, category, message);
 				// Carries no source location, since console errors have no text position.
-				return new Devart.Shell.Common.Error(null, category, message, subCategory, TextSpan.Empty);
+				return new Devart.Shell.Error(null, category, message, subCategory, TextSpan.Empty);
 			}
 
 			public bool CanNavigate(IError error)

@@ -9,6 +9,8 @@ using System.Threading;
 
 using Devart.SytaTor;
 using Devart.SytaTor.SchemaTools;
+using Devart.SytaTor.SchemaTools.CopyDatabase.Automation;
+using Ho9y;
 using Devart.Shell;
 
 namespace Devart.SytaTor.SchemaTools.CopyDatabase
@@ -38,7 +40,7 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase
 		public const string OptionsKey = "options";
 
 		private CancellationTokenSource cts = new CancellationTokenSource();
-		private CopyDatabaseSettings copyDatabaseOptions = new CopyDatabaseSettings();
+		private CopyDatabaseItemModel copyDatabaseOptions = new CopyDatabaseItemModel();
 
     public CopyDatabaseCommandLineProvider(Guid providerId) : base(providerId)
     {
@@ -290,7 +292,7 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase
     /// <summary>
     /// Errors go to the console only; they do not stop the copy.
     /// </summary>
-    void IExport.ReportError(CopyDatabaseSettings sender, ErrorCategory category, string message)
+    void IExport.ReportError(CopyDatabaseItemModel sender, ErrorCategory category, string message)
     {
       Output.WriteError(message);
     }

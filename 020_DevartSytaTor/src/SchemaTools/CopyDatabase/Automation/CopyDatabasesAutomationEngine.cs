@@ -6,6 +6,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Ho9y;
 
 namespace Devart.SytaTor.SchemaTools.CopyDatabase.Automation
 {
@@ -15,12 +16,12 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase.Automation
         /// The reporter must not be null, because CopyAsync reports through it before any copy
         /// starts.
         /// </summary>
-        public CopyDatabasesAutomationEngine(CopyDatabasesProgressReporter progressReporter, CopyDatabaseContext context)
+        public CopyDatabasesAutomationEngine(CopyDatabasesProgressReporter progressReporter, IExport context)
         {
             ProgressReporter = progressReporter;
             this.context = context;
         }
-        private CopyDatabaseContext context;
+        private IExport context;
 
         private CopyDatabasesProgressReporter progressReporter;
 
@@ -45,7 +46,7 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase.Automation
                 });
 
             // One engine is shared by all copies in this run, so it serves parallel calls.
-            CopyDatabaseEngine engine = new CopyDatabaseEngine(model.Options.GetSchemaExportOptions(), model.SourceConnection, model.TargetConnection);
+            DatabaseCopier engine = new DatabaseCopier(model.Options.GetSchemaExportOptions(), model.SourceConnection, model.TargetConnection);
             await Task.Run(
                 async delegate
                 {
@@ -83,12 +84,12 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase.Automation
                 },
             cancellationToken);
         }
-        private async Task CopyDatabase(CopyDatabaseItemModel copyDatabaseItemModel, CopyDatabaseEngine copyDatabaseEngine, CancellationToken cancellationToken)
+        private async Task CopyDatabase(CopyDatabaseItemModel copyDatabaseItemModel, DatabaseCopier copyDatabaseEngine, CancellationToken cancellationToken)
         {
             ProgressReporter.OnProgress(copyDatabaseItemModel, new CopyDatabaseProgressInfo(CopyDatabaseStatus.InProgress, 0));
             try
             {
-                await copyDatabaseEngine.DoCopyDatabaseAsync(cancellationToken, new Progress<int>(
+                await copyDatabaseEngine.ExecuteAsync(cancellationToken, new Progress<int>(
                     (percent) =>
                     {
                         ProgressReporter.OnProgress(copyDatabaseItemModel, new CopyDatabaseProgressInfo(CopyDatabaseStatus.InProgress, percent));
