@@ -60,3 +60,11 @@ namespace Devart.SytaTor
     void DecryptObjects(string database, IList<IDbObject> objects, IDataConnectionSupport connectionSupport);
   }
 }
+
+namespace Devart.SytaTor
+{
+  /// <summary>The comparison options hold further option groups (021's export options register theirs).</summary>
+  public partial interface ISchemaComparisonOptions : Devart.Shell.IOptionGroupsContainer
+  {
+  }
+}

@@ -1696,7 +1696,7 @@ namespace Devart.Shell.Common.Utils {
       return false;
     }
 
-    public static TRet ReturnIfImplements<T, TRet>(object instance, Func<T, TRet> func, TRet def = default(TRet)) where T : class {
+    public static TRet ReturnIfImplements<T, TRet>(this object instance, Func<T, TRet> func, TRet def = default(TRet)) where T : class {
       T target = instance as T;
       if (target != null)
         return func(target);

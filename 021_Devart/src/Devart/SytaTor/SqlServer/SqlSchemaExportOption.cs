@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Devart.Common;
 using Devart.SytaTor.Compare;
-using Devart.SytaTor.DbObjects.MsSql.SqlSchemeCompare.SchemaComparison.Export;
 using Devart.Shell;
 using Devart.Shell.Common.OptionGroup;
 using Devart.Shell.Common.Utils;
