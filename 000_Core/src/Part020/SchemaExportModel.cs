@@ -68,3 +68,11 @@ namespace Devart.SytaTor
   {
   }
 }
+
+namespace Devart.SytaTor
+{
+  /// <summary>The kept connections can be walked (020's wizards find a connection by its name).</summary>
+  public partial interface IDataConnectionService : System.Collections.Generic.IEnumerable<IDataConnection>
+  {
+  }
+}

@@ -36,7 +36,7 @@ namespace Devart.SytaTor.SchemaTools
           {
             if (item.Name == value)
             {
-              ConnectionSupport = (IConnectionSupport)item.ConnectionSupport;
+              ConnectionSupport = (IDataConnectionSupport)item.ConnectionSupport;
               OnConnectionNameChanged();
               break;
             }
@@ -112,7 +112,7 @@ namespace Devart.SytaTor.SchemaTools
 					else
 						DatabaseName = dbObject.Name;
 
-					ConnectionSupport = (IConnectionSupport)dbObject.ConnectionSupport;
+					ConnectionSupport = (IDataConnectionSupport)dbObject.ConnectionSupport;
 				}
 			}
 		}
