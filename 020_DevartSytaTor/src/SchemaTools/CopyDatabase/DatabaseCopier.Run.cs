@@ -12,7 +12,7 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase
   /// The copy itself: the source database's script (its schema, and its data when asked, under the target's name, with
   /// the statement that creates the database) made by the source provider's Generate Script export, then run on the
   /// target server by its provider's Execute Script (Restore). Progress goes from 0 to 50 while exporting and to 100
-  /// while executing; errors that don't stop the copy go to the reporter.
+  /// while executing (the callers report the end themselves); errors that don't stop the copy go to the reporter.
   /// </summary>
   internal partial class DatabaseCopier
   {
@@ -63,7 +63,6 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase
       if (failure != null)
         ExceptionDispatchInfo.Capture(failure).Throw();
       cancellationToken.ThrowIfCancellationRequested();
-      progress.Report(100);
     }
   }
 }
