@@ -34,6 +34,8 @@ namespace Devart.SytaTor.DbObjects
 
     public object[] Criteria { get; set; }
 
+    public string SchemaCriteria { get; set; }
+
     public bool CriteraContainsAllDatabaseObjects { get; set; }
 
     public bool CacheObjects { get; set; }

@@ -46,6 +46,9 @@ namespace Devart.SytaTor.DbObjects
 
     public IServerInformation ServerInformation => OwnerObject?.ServerInformation ?? ConnectionSupport?.ServerInformation;
 
+    /// <summary>The folder holds the server's own (system) objects.</summary>
+    public bool IsSystem { get; set; }
+
     /// <summary>The items were listed (CreateChildren ran).</summary>
     public bool Filled { get; private set; }
 
