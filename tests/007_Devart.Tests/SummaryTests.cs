@@ -24,14 +24,20 @@ namespace Devart.SytaTor.Tests
       shell.Dispose();
     }
 
+    /// <summary>The table as read from a connection that the host's explorer shows.</summary>
+    private static SqlTable OnConnection(SqlTable table)
+    {
+      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop") { DbObjectNodeFactory = new Ssms.ExplorerNodeFactory() };
+      table.ConnectionSupport = connection;
+      table.ServerInformation = connection.ServerInformation;
+      return table;
+    }
+
     [Fact]
     public void TableSummaryListsItsColumnsKeysOtherConstraintsIndexesAndTriggers()
     {
-      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop") { DbObjectNodeFactory = new Ssms.ExplorerNodeFactory() };
       SqlTable customers = SqlServerModel.Table("Customers", 1);
-      SqlTable orders = SqlServerModel.Table("Orders", 2);
-      orders.ConnectionSupport = connection;
-      orders.ServerInformation = connection.ServerInformation;
+      SqlTable orders = OnConnection(SqlServerModel.Table("Orders", 2));
       SqlServerModel.Reference(orders, customers);
       orders.AddColumn("Note", new SqlColumnType("nvarchar", 200));
 
@@ -44,6 +50,25 @@ namespace Devart.SytaTor.Tests
       Assert.Equal("PK_Orders", ((DbObjectCollection)summary.Properties.Values[1][0])[0].Name);
       Assert.IsType<SqlForeignKey>(((DbObjectCollection)summary.Properties.Values[2][0])[0]);
       Assert.Null(summary.Text);
+    }
+
+    [Fact]
+    public void TableRowInItsFolderLinesUpWithTheFolderColumnsAndShowsChangeTrackingFromSqlServer2008()
+    {
+      var controller = new TableSummaryController();
+      SqlTable table = OnConnection(SqlServerModel.Table("Orders", 1));
+      table.ChangeTracking = true;
+
+      table.ServerInformation = new SqlServerInformation("9.00.1399");
+      Assert.Equal(controller.GetPropertySchema(table).Count, controller.GetDataRow(table).Length);
+      Assert.DoesNotContain(controller.GetPropertySchema(table), column => column.Name == "LOCK_ESCALATION");
+
+      table.ServerInformation = new SqlServerInformation("10.00.1600");
+      var columns = controller.GetPropertySchema(table).Select(column => column.Name).ToList();
+      object[] row = controller.GetDataRow(table);
+      Assert.Equal(columns.Count, row.Length);
+      Assert.Equal(true, row[columns.IndexOf(MsSqlSR.ChangeTracking)]);
+      Assert.Equal("TABLE", row[columns.IndexOf("LOCK_ESCALATION")]);
     }
   }
 }
