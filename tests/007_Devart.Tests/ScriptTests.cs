@@ -51,6 +51,16 @@ namespace Devart.SytaTor.Tests
       Assert.Equal("DROP TABLE [dbo].[Orders]", orders.GetDropText());
     }
 
+    [Fact]
+    public void ViewGivesItsDefinitionAsCreateWithAlterForCreateAndItsDropText()
+    {
+      SqlView view = new SqlView("Recent Orders", "Shop") { Source = "create view [dbo].[Recent Orders] as select Id from [dbo].[Orders] -- created today" };
+
+      Assert.Equal(view.Source, view.GetDdlText());
+      Assert.Equal("ALTER view [dbo].[Recent Orders] as select Id from [dbo].[Orders] -- created today", view.GetAlterText());
+      Assert.Equal("DROP VIEW [dbo].[Recent Orders]", view.GetDropText());
+    }
+
     private static List<DmlColumnInfo> Columns(params object[] row)
     {
       string[] names = { "Id", "Name", "Note", "Created", "Data" };
