@@ -29,9 +29,9 @@ namespace Devart.SytaTor.Tests
           Thread.Sleep(100);
         ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Unsubscribe(token);
 
-        // Opened as the module's ExecutionHistory command opens it.
+        // The user runs the module's ExecutionHistory command, which opens the window.
+        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("ExecutionHistory", "ExecutionHistory", null));
         IToolWindow window = ServiceManager.Windows.FindToolWindow(ToolWindows.ExecutionHistory);
-        window.Activate();
         GridView rows = All(window.HostedControl).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView as GridView;
         Assert.Equal(new[] { "SELECT * FROM dbo.Customers", "SELECT * FROM dbo.Orders" }, Shown(rows, 2));
 

@@ -14,7 +14,7 @@ namespace Devart.Shell
   /// providers the features allow, then runs the provider named by the command-line argument and
   /// returns its exit code (also set as the process exit code).
   /// </summary>
-  public class CommandLineShell : IShell, IDisposable
+  public class CommandLineShell : IShell, IModuleManager, IDisposable
   {
     private static readonly string[] SpecialArguments =
     {
@@ -27,6 +27,7 @@ namespace Devart.Shell
     private readonly ConsoleOutput output = new ConsoleOutput();
     private readonly List<ILogger> loggers = new List<ILogger>();
     private readonly List<IModule> modules = new List<IModule>();
+    private readonly Dictionary<Guid, IModule> moduleIds = new Dictionary<Guid, IModule>();
     private bool disposed;
 
     public CommandLineShell(ShellInitParameters parameters)
@@ -70,6 +71,7 @@ namespace Devart.Shell
     private int Run()
     {
       ServiceManager.RegisterService<IShell>(this);
+      ServiceManager.RegisterService<IModuleManager>(this);
       ServiceManager.RegisterService<IFeaturesService>(features);
       MefService mef = new MefService(GetType().Assembly, ProductInfo.GetType().Assembly);
       ServiceManager.RegisterService<IMefService>(mef);
@@ -160,11 +162,17 @@ namespace Devart.Shell
         // Setup registers the module's services (e.g. the text editor service).
         module.Setup();
         modules.Add(module);
+        moduleIds[new Guid(export.GetProperty<string>("Id"))] = module;
       }
       // Then each module adds its commands to the command service, once every module's services are registered.
       foreach (IModule module in modules)
         module.InitializeCommands();
     }
+
+    public bool IsModuleRegistered(Guid moduleId) => moduleIds.ContainsKey(moduleId);
+
+    /// <summary>The loaded module of that id (its [Module] attribute); null when no such module was loaded.</summary>
+    public IModule LoadModule(Guid moduleId) => moduleIds.TryGetValue(moduleId, out IModule module) ? module : null;
 
     /// <summary>
     /// Parses the process arguments; with /argfile:path the arguments are read from that file.
@@ -322,6 +330,7 @@ namespace Devart.Shell
       foreach (IModule module in modules)
         module.Detach();
       modules.Clear();
+      moduleIds.Clear();
       Unload?.Invoke(this, EventArgs.Empty);
       foreach (ILogger logger in loggers)
         logger.Shutdown();

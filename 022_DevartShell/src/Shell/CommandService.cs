@@ -7,10 +7,10 @@ using Devart.Shell.Common;
 namespace Devart.Shell
 {
   /// <summary>
-  /// The commands that the modules add, found by name and group and run through the given targets, then
-  /// through the handlers registered on the service itself.
+  /// The commands that the modules add, found by name and group and run through the given targets, then the module
+  /// that registered the command's group, then the handlers registered on the service itself.
   /// </summary>
-  public sealed class CommandService : CommandTargetHelper, ICommandService
+  public sealed class CommandService : CommandTargetHelper, ICommandServiceEx
   {
     private readonly Dictionary<string, ICommand> commands = new Dictionary<string, ICommand>(StringComparer.OrdinalIgnoreCase);
     private readonly Dictionary<string, Guid> groups = new Dictionary<string, Guid>(StringComparer.OrdinalIgnoreCase);
@@ -48,20 +48,36 @@ namespace Devart.Shell
 
     public CommandStatus InvokeCommand(ICommand command, object instance, IEnumerable<ICommandTarget> commandTargetChain)
     {
-      return Route(commandTargetChain, target => target.InvokeCommand(command, instance));
+      return Route(command.Group, commandTargetChain, target => target.InvokeCommand(command, instance));
     }
 
     public CommandStatus UpdateCommand(ICommand command, object instance, IEnumerable<ICommandTarget> commandTargetChain)
     {
-      return Route(commandTargetChain, target => target.UpdateCommand(command, instance));
+      return Route(command.Group, commandTargetChain, target => target.UpdateCommand(command, instance));
+    }
+
+    public CommandStatus UpdateCommand(ICommand command, IList<ICommandTargetItem> commandTargetChain)
+    {
+      return UpdateCommand(command, null, commandTargetChain?.Select(item => item.Instance));
+    }
+
+    /// <summary>The module that registered the group (RegisterCommandGroup) handles its commands.</summary>
+    public IList<ICommandTargetItem> GetCommandTargetChain(string commandGroup)
+    {
+      var chain = new List<ICommandTargetItem>();
+      if (commandGroup != null && groups.TryGetValue(commandGroup, out Guid moduleId)
+        && ServiceManager.TryGetService<IModuleManager>()?.LoadModule(moduleId) is ICommandTarget module)
+        chain.Add(new CommandTargetItem(module, CommandTargetType.Module));
+      return chain;
     }
 
     /// <summary>
     /// The first target that handles the command answers; the service's own handlers come last.
     /// </summary>
-    private CommandStatus Route(IEnumerable<ICommandTarget> chain, Func<ICommandTarget, CommandStatus> call)
+    private CommandStatus Route(string commandGroup, IEnumerable<ICommandTarget> chain, Func<ICommandTarget, CommandStatus> call)
     {
-      foreach (ICommandTarget target in (chain ?? Enumerable.Empty<ICommandTarget>()).Where(t => t != null && t != this))
+      IEnumerable<ICommandTarget> targets = (chain ?? Enumerable.Empty<ICommandTarget>()).Concat(GetCommandTargetChain(commandGroup).Select(item => item.Instance));
+      foreach (ICommandTarget target in targets.Where(t => t != null && t != this).Distinct())
       {
         CommandStatus status = call(target);
         if (status != CommandStatus.Unhandled && status != CommandStatus.UnknownGroup)
@@ -73,6 +89,19 @@ namespace Devart.Shell
     private CommandStatus Unknown(string commandGroup) => groups.ContainsKey(commandGroup) ? CommandStatus.Unhandled : CommandStatus.UnknownGroup;
 
     private static string Key(string commandName, string commandGroup) => commandGroup + "\n" + commandName;
+
+    private sealed class CommandTargetItem : ICommandTargetItem
+    {
+      public CommandTargetItem(ICommandTarget instance, CommandTargetType type)
+      {
+        Instance = instance;
+        Type = type;
+      }
+
+      public ICommandTarget Instance { get; }
+
+      public CommandTargetType Type { get; }
+    }
 
     private sealed class Command : ICommand
     {
