@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Devart.SytaTor.DataEditor;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
-using ArgumentHelper = Devart.Shell.Controls.ArgumentHelper;
 
 namespace Devart.SytaTor
 { // class
@@ -38,7 +37,7 @@ namespace Devart.SytaTor
 
 		public TextDataControl() : base()
 		{ // TextDataControl
-			_textEditor = ServiceManager.TextEditors.CreateEditor(TextEditorType.Sql);
+			_textEditor = (ITextEditor)ServiceManager.TextEditors.CreateEditor(TextEditorType.Sql);
 			_textEditor.ReadOnly = true;
 
 			if (_textEditor.IsPropertySupported("Inplaced"))
