@@ -182,7 +182,7 @@ namespace DataImportWizards
 
 		protected override void AutoFill()
 		{
-			DataImportWizard.DataImport.uvbu(previewDataTable);
+			DataImportWizard.DataImport.InitImportColumns(previewDataTable);
 		}
 
 		protected override object[] GetColumnRow(Devart.SytaTor.IDbColumn column)

@@ -484,7 +484,7 @@ namespace DataImportWizards {
 		}
 
 		protected virtual void AutoFill() {
-			DataImportWizard.DataImport.AutoFillMapping(null);
+			DataImportWizard.DataImport.InitImportColumns(null);
 		}
 
 		// Required by the Designer

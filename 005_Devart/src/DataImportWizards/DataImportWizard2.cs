@@ -1145,7 +1145,7 @@ namespace DataImportWizards
             // replacing manual ones.
             if (DataImport.AutoFill)
             {
-                DataImport.AutoMap(null);
+                DataImport.InitImportColumns(null);
                 if (DataImport.GetColumnMappings().Count == 0)
                 {
                     ServiceManager.Messages.ShowWarning(Window, DataExportImportSR.ErrorCannotAutoMapColumns);

@@ -484,7 +484,7 @@ namespace Devart.SytaTor.DataImport
 			// with a different message.
 			if (import.AutoFill)
 			{
-				import.AutoFillColumnMappings(null);
+				import.InitImportColumns(null);
 				if (import.GetColumnMappings().Count == 0)
 				{
                     throw new MessageException(DataExportImportSR.ErrorCannotAutoMapColumns); 
