@@ -6,6 +6,8 @@ using System.Linq;
 using Devart.Shell.Tests;
 using Devart.SytaTor.DataExport;
 using Devart.SytaTor.DataImport;
+using Devart.SytaTor.DbObjects.SqlServer;
+using Devart.SytaTor.SqlServer;
 using Xunit;
 
 namespace Devart.SytaTor.DataExportImport.Tests
@@ -59,6 +61,15 @@ namespace Devart.SytaTor.DataExportImport.Tests
         Assert.Equal(new[] { "a, \"quoted\"", "12.5" }, rows[0].Select(Convert.ToString));
         Assert.Equal(new[] { "plain", "3" }, rows[1].Select(Convert.ToString));
         Assert.Equal(2, rows.Count);
+
+        // Into a new SQL Server table: its columns made from the source's (types inferred from the values, in SQL Server's
+        // types), each source column mapped onto its own.
+        var target = new SqlTable("Items", "Shop") { ConnectionSupport = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop") };
+        csv.TargetTable = target;
+        csv.InitImportColumns(null);
+        Assert.Equal(new[] { "Name", "Amount" }, target.Columns.Select(c => c.Name));
+        Assert.Equal(new[] { Tuple.Create(0, 0), Tuple.Create(1, 1) }, csv.Mapping.Select(m => Tuple.Create(m.SourceColumnIndex, m.TargetColumnIndex)));
+        Assert.Equal(new[] { "nvarchar(50)", "float" }, target.Columns.Select(c => c.DataType.ToString()));
 
         var xlsx = new Import { Format = FileFormats.Excel2007 };
         var excel = (ExcelImportOptions)xlsx.Options;
