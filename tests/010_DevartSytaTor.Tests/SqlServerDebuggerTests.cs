@@ -32,20 +32,22 @@ namespace Devart.SytaTor.Debugger.Tests
       shell.Dispose();
     }
 
-    // Skipped: in some full runs the session's end doesn't arrive within the 30 s the test waits (it passes alone and in
-    // most runs); the cause is not found yet. The container fault that made a later shell reuse an earlier shell's
-    // closed DebuggerService is mended (022 ServiceRepository.ReplaceService).
-    [Fact(Skip = "the session's end sometimes doesn't arrive within 30 s; cause not found yet")]
+    [Fact]
     public void StartingOnAServerThatDoesNotAnswerEndsInItsErrorAndLeavesTheDebuggerStopped()
     {
+      // The shell loaded SqlServerDebuggerModule: its Debug command (which opens the debug wizard) stands in place of the
+      // generic compile commands.
+      Assert.NotNull(ServiceManager.Commands.FindCommand("CodeDebugger", "DebuggerSql"));
+      Assert.Null(ServiceManager.Commands.FindCommand("CompileObject", "Debugger"));
+
       string refused = Assert.Throws<Provider.SqlException>(() => new Provider.SqlConnection(NoServer).Open()).Message;
       SqlDataConnection connection = new SqlDataConnection(NoServer);
       IDebuggerService debugger = ServiceManager.Debugger;
       ManualResetEventSlim ended = new ManualResetEventSlim();
       debugger.AfterTerminate += (sender, e) => ended.Set();
 
-      debugger.StartDebug(new DebugTarget(ServiceManager.GetContainer(Constants.SqlProviderId), typeof(FJX6.SqlServerDebugger).GUID,
-        StepKind.Into, Point.Empty, DebugTargetType.Object, new SqlProcedure(connection, null, "dbo", "GetOrders")));
+      // As the debug wizard starts the procedure that its page gives.
+      debugger.StartDebugObject(new SqlProcedure(connection, null, "dbo", "GetOrders"));
 
       // The debugger's events come to the host's UI thread (this one), which runs them while it waits.
       DateTime limit = DateTime.Now.AddSeconds(30);

@@ -107,6 +107,9 @@ namespace Devart.SytaTor.SqlServer
       get { return null; }
     }
 
+    /// <summary>The node factory of the host's explorer that shows this connection (null: none).</summary>
+    public INodeFactory DbObjectNodeFactory { get; set; }
+
     public void Open()
     {
       if (IsOpen)
@@ -254,6 +257,12 @@ namespace Devart.SytaTor.SqlServer
     public IDataConnectionFactory Factory => throw new NotSupportedException();
 
     public IDbObject FindDatabase(string name, IDbCommandExtension command)
+    {
+      throw new NotSupportedException();
+    }
+
+    /// <summary>A connection's children are its databases as objects of the model (SqlDatabase), which no part declares.</summary>
+    public void CreateChildren(System.Collections.IList children, IDbCommandExtension command, bool forceRefresh, SchemaType schemaType, IAsyncOperation operation)
     {
       throw new NotSupportedException();
     }
