@@ -11,6 +11,12 @@ namespace Devart.SytaTor.DbObjects
     bool IsSystem { get; }
   }
 
+  /// <summary>A table's columns are never the server's own collection.</summary>
+  public partial class DbColumnCollection
+  {
+    bool IDbObjectCollection.IsSystem => false;
+  }
+
   public partial interface IDbObjectDescriber
   {
     /// <summary>Whether the last Invoke has ended (done, failed or cancelled).</summary>

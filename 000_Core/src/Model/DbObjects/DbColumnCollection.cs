@@ -6,7 +6,7 @@ namespace Devart.SytaTor.DbObjects
   /// The columns of a table (DbTable.Columns): a list that the data import (005) also takes as the table's column
   /// collection, moving a column to another place and adding or finding one as a database object.
   /// </summary>
-  public class DbColumnCollection : List<IDbColumn>, IDbColumnCollection, IDbObjectCollection
+  public partial class DbColumnCollection : List<IDbColumn>, IDbColumnCollection, IDbObjectCollection
   {
     public DbColumnCollection()
     {
