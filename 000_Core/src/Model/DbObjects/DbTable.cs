@@ -8,20 +8,34 @@ namespace Devart.SytaTor.DbObjects
   /// indexes and triggers. A copy holds its own lists, so a key removed from the copy stays in the original (the
   /// dependency sorter scripts a table of a cycle without its foreign keys that way). The server's table writes the scripts.
   /// </summary>
-  public abstract partial class DbTable : DbObject, IDbTable
+  public abstract partial class DbTable : DbObject, IDbTable, IDbColumnsContainer
   {
     protected DbTable(string name, string owner, string schemaName)
       : base("Table", name, owner, schemaName)
     {
+      Columns = new DbColumnCollection(this, Devart.Shell.GlossaryRes.Columns);
+      Constraints = new DbObjectCollection(this, "Constraint", Devart.Shell.GlossaryRes.Constraints);
+      Indexes = new DbIndexCollection(this, Devart.Shell.GlossaryRes.Indexes);
+      Triggers = new DbObjectCollection(this, "Trigger", Devart.Shell.GlossaryRes.Triggers);
     }
 
-    public IList<IDbColumn> Columns { get; private set; } = new DbColumnCollection();
+    public DbColumnCollection Columns { get; private set; }
 
-    public IList Constraints { get; private set; } = new ArrayList();
+    public DbObjectCollection Constraints { get; private set; }
 
-    public IList Indexes { get; private set; } = new ArrayList();
+    public DbIndexCollection Indexes { get; private set; }
 
-    public IList Triggers { get; private set; } = new ArrayList();
+    public DbObjectCollection Triggers { get; private set; }
+
+    IList<IDbColumn> IDbTable.Columns => Columns;
+
+    IDbColumnCollection IDbColumnsContainer.Columns => Columns;
+
+    IList IDbTable.Constraints => Constraints;
+
+    IList IDbTable.Indexes => Indexes;
+
+    IList IDbTable.Triggers => Triggers;
 
     public abstract IDbColumn CreateColumn();
 
@@ -33,16 +47,16 @@ namespace Devart.SytaTor.DbObjects
     public override object Clone()
     {
       DbTable copy = (DbTable)base.Clone();
-      copy.Columns = new DbColumnCollection(Columns);
-      copy.Constraints = new ArrayList(Constraints);
-      copy.Indexes = new ArrayList(Indexes);
-      copy.Triggers = new ArrayList(Triggers);
+      copy.Columns = (DbColumnCollection)Columns.CloneFor(copy);
+      copy.Constraints = Constraints.CloneFor(copy);
+      copy.Indexes = (DbIndexCollection)Indexes.CloneFor(copy);
+      copy.Triggers = Triggers.CloneFor(copy);
       return copy;
     }
   }
 
   /// <summary>A foreign key of a table: its columns and the table (name, schema, database) and columns they reference.</summary>
-  public abstract class DbForeignKey : DbObject, IDbForeignKey
+  public abstract partial class DbForeignKey : DbObject, IDbForeignKey
   {
     protected DbForeignKey(string name, DbTable table)
       : base("ForeignKey", name, table.Owner, table.SchemaName)
