@@ -18,6 +18,10 @@ fi
 passed=0; failed=0
 for dll in tests/*/bin/Release/net48/*.Tests.dll; do
   out=$(mono "$runner" "$dll" -nologo -noshadow -parallel none 2>&1) || true
+  # Under heavy load Mono's X11 layer at times fails to open the display at all; such a run is run once more.
+  if echo "$out" | grep -q 'Could not open display'; then
+    out=$(mono "$runner" "$dll" -nologo -noshadow -parallel none 2>&1) || true
+  fi
   echo "$out"
   line=$(echo "$out" | grep -E 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+' | tail -1)
   if [ -z "$line" ]; then echo "no result from $dll"; failed=$((failed + 1)); continue; fi
