@@ -39,7 +39,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
     }
 
     [Fact]
-    public void RowsImportFromCsvXlsxAndJsonFilesAndAFileThatIsNoWorkbookGivesTheReadersError()
+    public void CsvXlsxAndJsonRowsImportIntoANewTableWhoseServerErrorEndsTheRunAndANonWorkbookGivesTheReadersError()
     {
       string folder = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
@@ -64,12 +64,21 @@ namespace Devart.SytaTor.DataExportImport.Tests
 
         // Into a new SQL Server table: its columns made from the source's (types inferred from the values, in SQL Server's
         // types), each source column mapped onto its own.
-        var target = new SqlTable("Items", "Shop") { ConnectionSupport = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop") };
+        var target = new SqlTable("Items", "Shop") { ConnectionSupport = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=2") };
         csv.TargetTable = target;
         csv.InitImportColumns(null);
         Assert.Equal(new[] { "Name", "Amount" }, target.Columns.Select(c => c.Name));
         Assert.Equal(new[] { Tuple.Create(0, 0), Tuple.Create(1, 1) }, csv.Mapping.Select(m => Tuple.Create(m.SourceColumnIndex, m.TargetColumnIndex)));
         Assert.Equal(new[] { "nvarchar(50)", "float" }, target.Columns.Select(c => c.DataType.ToString()));
+        // Run into that table as the dataimport operation runs it, with no server to answer: the connection's error ends it.
+        Exception failure = null;
+        csv.Failed += (sender, e) => failure = e.Exception;
+        csv.Start(false);
+        for (DateTime until = DateTime.Now.AddSeconds(30); failure == null && DateTime.Now < until;)
+          BaseCommandLineProvider.DoEvents();
+        Assert.IsType<Devart.Data.SqlServer.SqlException>(failure);
+        Assert.True(csv.WasError);
+        Assert.Equal(0, csv.ImportedRecordsCount);
 
         var xlsx = new Import { Format = FileFormats.Excel2007 };
         var excel = (ExcelImportOptions)xlsx.Options;
