@@ -39,7 +39,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
     }
 
     [Fact]
-    public void CsvXlsxAndJsonRowsImportIntoANewTableWhoseServerErrorEndsTheRunAndANonWorkbookGivesTheReadersError()
+    public void CsvXlsxXlsAndJsonRowsImportIntoANewTableWhoseServerErrorEndsTheRunAndANonWorkbookGivesTheReadersError()
     {
       string folder = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
@@ -86,6 +86,15 @@ namespace Devart.SytaTor.DataExportImport.Tests
         excel.HeaderLocation = HeaderLocation.FirstRowInRange;
         excel.FileName = Export(new DataExport.Excel2007.Excel2007Export(), table, Path.Combine(folder, "items.xlsx"));
         rows = ReadRows(xlsx, out columns);
+        Assert.Equal(new[] { "Name", "Amount" }, columns);
+        Assert.Equal(new object[] { "a, \"quoted\"", 12.5 }, rows[0].Select(v => v is double d ? (object)d : Convert.ToString(v)));
+        Assert.Equal(2, rows.Count);
+
+        // XLS, read by the BIFF reader.
+        var xls = new Import { Format = FileFormats.Excel };
+        ((ExcelImportOptions)xls.Options).HeaderLocation = HeaderLocation.FirstRowInRange;
+        ((ExcelImportOptions)xls.Options).FileName = Export(new DataExport.Excel.ExcelExport(), table, Path.Combine(folder, "items.xls"));
+        rows = ReadRows(xls, out columns);
         Assert.Equal(new[] { "Name", "Amount" }, columns);
         Assert.Equal(new object[] { "a, \"quoted\"", 12.5 }, rows[0].Select(v => v is double d ? (object)d : Convert.ToString(v)));
         Assert.Equal(2, rows.Count);
