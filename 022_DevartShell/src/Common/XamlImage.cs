@@ -51,6 +51,11 @@ namespace Devart.Shell.Common
       return Load(xaml, width, height, Color.Empty, Color.Empty, adjustColors);
     }
 
+    public static Image Load(string xaml, int width, int height, Color foreColor, bool adjustColors)
+    {
+      return Load(xaml, width, height, foreColor, Color.Empty, adjustColors);
+    }
+
     /// <summary>
     /// Renders the XAML into a width x height bitmap, on backColor (transparent when empty), with
     /// its black painted in foreColor when adjustColors is set.

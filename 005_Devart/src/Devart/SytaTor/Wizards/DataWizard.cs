@@ -15,6 +15,7 @@ using Devart.SytaTor.Wizards;
 
 namespace Devart.SytaTor.Wizards {
   using DataImportWizards;
+  using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
   /// <summary>
   /// Shared base for the data export and import wizards: holds the target file, the chosen format
   /// item and the saved template list, and maps formats to file extensions and dialog filters.
