@@ -5,6 +5,8 @@ using System.Linq;
 using System.Threading;
 using Devart.SytaTor.DataExport;
 using Devart.SytaTor.DataExport.Common;
+using Devart.SytaTor.DataExport.GoogleSheets;
+using Devart.SytaTor.DataExportImport;
 using System.Globalization;
 using Devart.SytaTor.Excel;
 using Google;
@@ -31,11 +33,11 @@ namespace DataImportWizards
 		private string _sheetTitle;
 		private Point _maxColumn;
 
-		private SpreadsheetClient service = new SpreadsheetClient();
+		private GoogleSheetsAdapter service = new GoogleSheetsAdapter();
 
 		public SheetsExporter()
 		{
-			outputBlockFlusher.AddBatchReadyHandler(OutputBlockFlusher_ItemsFlushed);
+			outputBlockFlusher.BatchReady += OutputBlockFlusher_ItemsFlushed;
 		}
 
 		public CancellationToken GetCancellationToken()
@@ -43,12 +45,12 @@ namespace DataImportWizards
 			return asyncCancellationToken;
 		}
 
-		public SpreadsheetClient GetClient()
+		public GoogleSheetsAdapter GetClient()
 		{
 			return service;
 		}
 
-		public void SetClient(SpreadsheetClient value)
+		public void SetClient(GoogleSheetsAdapter value)
 		{
 			service = value;
 		}
@@ -60,7 +62,7 @@ namespace DataImportWizards
 			// Blocks on the async calls because the export pipeline is synchronous.
 			sheetsService = GetClient().GetSheetsServiceAsync(asyncCancellationToken).Result;
 
-			var sheetInfo = GetClient().GetSpreadsheetAsync(asyncCancellationToken).Result.SheetProperties()[Options.SheetId];
+			var sheetInfo = GetClient().GetSpreadsheetInfoAsync(asyncCancellationToken).Result.SheetProperties[Options.SheetId];
 			_sheetTitle = sheetInfo.Title;
 
 			// A missing grid size counts as one cell, so _maxColumn starts at (0,0).
@@ -117,7 +119,7 @@ namespace DataImportWizards
 			var additionalColumns = Math.Max(bottomRightCorner.X - _maxColumn.X, 0);
 			var additionalRows = Math.Max(bottomRightCorner.Y - _maxColumn.Y, 0);
 
-			SheetsHelper.AppendRowsAndColumns(sheetsService, Options.SpreadsheetId, Options.SheetId, additionalRows, additionalColumns);
+			GoogleSheetsUtils.ExtendSheet(sheetsService, Options.SpreadsheetId, Options.SheetId, additionalRows, additionalColumns);
 
 			// Mirrors the request just sent so later blocks do not ask for the same growth again.
 			_maxColumn = new Point(_maxColumn.X + additionalColumns, _maxColumn.Y + additionalRows);
@@ -146,7 +148,7 @@ namespace DataImportWizards
 			// at most 5 values, the target is (4,999).
 			var toPoint = new Point(fromPoint.X + (values.Max(value => value.Count) - 1), fromPoint.Y + values.Length - 1);
 			EnsureGridSizeEnough(toPoint);
-			var result = SheetsHelper.UpdateValues(sheetsService, Options.SpreadsheetId, _sheetTitle, fromPoint, toPoint, values.ToList());
+			var result = GoogleSheetsUtils.UpdateValues(sheetsService, Options.SpreadsheetId, _sheetTitle, fromPoint, toPoint, values.ToList());
 			// Counts rows the API reports as updated, which includes the header row when headers
 			// are appended.
 			totalRowsCount += result.UpdatedRows.GetValueOrDefault();

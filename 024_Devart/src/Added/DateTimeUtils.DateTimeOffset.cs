@@ -9,7 +9,7 @@ namespace Devart.Shell.Common.Utils
     public static Type GetDateTimeOffsetType() { return typeof(DateTimeOffset); }
 
     /// <summary>The date and time of a value: a DateTimeOffset gives its local date and time, anything else is converted.</summary>
-    public static DateTime GetDateTime(object value)
+    public static DateTime GetDateTime(this object value)
     {
       if (value is DateTimeOffset offset)
         return offset.DateTime;

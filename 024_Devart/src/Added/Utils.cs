@@ -66,7 +66,7 @@ namespace Devart.Shell.Common.Utils
     /// <summary>DateTimeOffset exists on every framework the program runs on.</summary>
     public static bool IsDateTimeOffsetSupported { get { return true; } }
 
-    public static bool IsDateTimeOffset(Type type) { return type == typeof(DateTimeOffset); }
+    public static bool IsDateTimeOffset(this Type type) { return type == typeof(DateTimeOffset); }
 
     public static object GetDateTimeOffset(DateTime value, TimeSpan offset)
     {

@@ -266,7 +266,7 @@ namespace Devart.SytaTor.ExportImport.Odbc
 {
   internal static class OdbcUtils
   {
-    public static OdbcProviderType GetOdbcProvider(OdbcConnection odbcConnection)
+    public static OdbcProviderType GetOdbcProvider(this OdbcConnection odbcConnection)
     {
       // The product name is compared in upper case, so "Excel" and "EXCEL" both match; only the
       // first schema row is used.

@@ -6,6 +6,7 @@ using System.IO;
 using System.Text;
 
 using Devart.SytaTor;
+using Devart.SytaTor.Data;
 using Devart.SytaTor.Interfaces;
 using Devart.Shell;
 
@@ -112,7 +113,7 @@ namespace Devart.SytaTor.DataExport.Sql
 				_columns[i] = newColumn;
 			}
 
-			if (DestinationType == DataExportDestinationType.File)
+			if (DestinationType == ExportDestinationType.FileName)
 			{
 				// A null option encoding falls back to Encoding.Default.
 				destinationWriter = new StreamWriter((string)Destination, false, Options.Encoding == null ? Encoding.Default : Options.Encoding);
@@ -181,7 +182,7 @@ namespace Devart.SytaTor.DataExport.Sql
 				_scriptBuilder = null;
 			}
 
-			if (DestinationType == DataExportDestinationType.File && destinationWriter != null)
+			if (DestinationType == ExportDestinationType.FileName && destinationWriter != null)
 			{
 				destinationWriter.Close();
 			}

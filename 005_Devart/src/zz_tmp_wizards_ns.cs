@@ -1,1 +1,0 @@
-namespace Devart.SytaTor.Wizards { class ZzTmp {} }
