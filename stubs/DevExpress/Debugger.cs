@@ -61,7 +61,7 @@ namespace DevExpress.XtraGrid.Views.Grid
           Columns.Add(new GridColumn { FieldName = c.ColumnName, Caption = c.Caption, Visible = true });
       }
       else
-        PopulateColumns();
+        base.PopulateColumns(dataSource);
     }
   }
 

@@ -25,6 +25,7 @@ namespace Devart.SytaTor.FindInvalidObjects
     public static string SearcherNameIndexes { get { return "Checking index hints"; } }
     public static string InvalidObjectsColumnType { get { return "Type"; } }
     public static string InvalidObjectsColumnDatabase { get { return "Database"; } }
+    public static string InvalidObjectsColumnSchema { get { return "Schema"; } }
     public static string InvalidObjectsColumnName { get { return "Name"; } }
     public static string InvalidObjectsColumnInvalidReason { get { return "Invalid Reason"; } }
   }
