@@ -162,6 +162,30 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       }
     }
 
+    [Fact]
+    public void AnErrorIsPlacedOnTheNameItBreaksAndTheTextsCallsAreFound()
+    {
+      using (new ProgramShell())
+      {
+        IIocContainer container = ServiceManager.GetContainer(Constants.SqlProviderId);
+        string source = "CREATE PROCEDURE [order].pMove AS\nBEGIN\n  SELECT * FROM dbo.Items WITH (INDEX(IX_Gone)) WHERE Id = Sales.dbo.fTotal(1)\n"
+          + "  EXEC pLog\nEND";
+
+        // The searchers place an error on the broken name in the object's text, its line and columns from 0.
+        TextSpan span = SqlStatementBlockHelper.GetFragment(container, "Stock", "order", source, "dbo.Items");
+        Assert.Equal(new TextSpan(16, 2, 25, 2), span);
+        Assert.Equal(TextSpan.Empty, SqlStatementBlockHelper.GetFragment(container, "Stock", "order", source, "dbo.Gone"));
+
+        // The parameters and index-hint searchers check the procedures, functions and indexes the text names; an
+        // unqualified name is in the database and schema given.
+        Assert.Equal(new[] { "Table Stock.dbo.Items", "Index Stock.dbo.IX_Gone", "Function Sales.dbo.fTotal", "Procedure Stock.order.pLog" },
+          SqlStatementBlockHelper.GetExecSqlReferences(container, "Stock", "order", source)
+            .Select(r => r.Type + " " + r.Parent.Parent.Name + "." + r.Parent.Name + "." + r.Name));
+        // A text that doesn't parse names nothing.
+        Assert.Empty(SqlStatementBlockHelper.GetExecSqlReferences(container, "Stock", "dbo", "CREATE PROCEDURE AS"));
+      }
+    }
+
     /// <summary>Runs the window's messages until the task ends (its continuations come back on the window's thread).</summary>
     private static T Wait<T>(System.Threading.Tasks.Task<T> task)
     {

@@ -36,7 +36,7 @@ namespace Devart.SytaTor.Repository
   /// Reads the children of an object from a server source: the provider's readers run on one context, each after the
   /// readers it depends on, each query in the database being read.
   /// </summary>
-  public class ServerObjectMapper : IServerObjectMapper
+  public class ServerObjectMapper : IServerObjectMapper, IRootObjectMapper
   {
     private readonly ServerSourceConnection source;
 
@@ -46,6 +46,16 @@ namespace Devart.SytaTor.Repository
     }
 
     public IServerReaderProvider ReaderProvider { get; set; }
+
+    /// <summary>The server's model and its databases.</summary>
+    public IList<IDbObjectModel> ReadRoots(IDictionary<DbObjectType, IDbObjectModel> roots)
+    {
+      IDbObjectModel server = ReaderProvider.GetServerModel(source.Location);
+      roots[DbObjectType.Server] = server;
+      var models = new List<IDbObjectModel> { server };
+      models.AddRange(Read(server, roots));
+      return models;
+    }
 
     public IList<IDbObjectModel> Read(IDbObjectModel parent, IDictionary<DbObjectType, IDbObjectModel> roots)
     {
@@ -163,16 +173,16 @@ namespace Devart.SytaTor.Repository
   }
 
   /// <summary>
-  /// The objects of a server source: its mapper reads the server and its databases at Fill, a database's children when it
-  /// is loaded up; errors while loading up go to the options' error handler.
+  /// The objects of a source: its mapper reads the root objects at Fill (a server and its databases, a script's schema and
+  /// module), a server database's children when it is loaded up; errors while loading up go to the options' error handler.
   /// </summary>
-  public class ServerObjectRepository : IObjectRepository
+  public class ObjectRepository : IObjectRepository
   {
     private readonly RepositoryOptions options;
     private readonly List<IDbObjectModel> models = new List<IDbObjectModel>();
     private readonly Dictionary<DbObjectType, IDbObjectModel> roots = new Dictionary<DbObjectType, IDbObjectModel>();
 
-    public ServerObjectRepository(RepositoryOptions options)
+    public ObjectRepository(RepositoryOptions options)
     {
       this.options = options;
     }
@@ -183,17 +193,13 @@ namespace Devart.SytaTor.Repository
 
     public void Fill(object filter)
     {
-      var source = (ServerSourceConnection)options.Source;
-      IDbObjectModel server = ServerMapper.ReaderProvider.GetServerModel(source.Location);
-      roots[DbObjectType.Server] = server;
-      models.Add(server);
-      models.AddRange(ServerMapper.Read(server, roots));
+      models.AddRange(((IRootObjectMapper)Mapper).ReadRoots(roots));
     }
 
-    /// <summary>The objects read at Fill of the given kind (the server's databases).</summary>
+    /// <summary>The objects read at Fill of the given kind (the server's databases, the script's schema).</summary>
     public IEnumerable<IDbObjectModel> GetRootObjects(DbObjectType type)
     {
-      return models.Where(m => m.Type == type && m.Parent != null && m.Parent.Type == DbObjectType.Server);
+      return models.Where(m => m.Type == type && (m.Parent == null || m.Parent.Type == DbObjectType.Server));
     }
 
     public void LoadUp(IList<ModelLoadUpInfo> loadUpModels)
@@ -247,7 +253,7 @@ namespace Devart.SytaTor.Repository
     {
       builder.Register<ServerSourceConnection, IDbObjectSourceConnection>("ServerSource");
       builder.Register<ServerObjectMapper, IServerObjectMapper>();
-      builder.Register<ServerObjectRepository, IObjectRepository>();
+      builder.Register<ObjectRepository, IObjectRepository>();
     }
   }
 }
