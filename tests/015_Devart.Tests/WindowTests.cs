@@ -27,7 +27,8 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       using (new ProgramShell())
       {
         SqlLanguageService.SqlLanguageServiceHost.Register();
-        // No connection is current: the command hands the window none.
+        // No connection is chosen (the command hands on the current one, else IDataConnectionService's default one, which
+        // no part implements yet).
         IToolWindow window = Open(null);
         var view = All(window.HostedControl).OfType<FindInvalidObjectsView>().Single();
         Control information = Field<Control>(view, "lbInformation");
