@@ -3,7 +3,7 @@ namespace Devart.Shell
   /// <summary>
   /// The form of AddCommand the modules call without a behaviour (003, 015): the command has the default behaviour.
   /// </summary>
-  public static class CommandServiceExtensions
+  public static partial class CommandServiceExtensions
   {
     public static ICommand AddCommand(this ICommandService commands, string commandName, string commandGroup, string category,
       string displayText, string toolTipText, int imageId)

@@ -26,3 +26,62 @@ namespace Devart.SytaTor.Data
     int Index { get; }
   }
 }
+
+namespace Devart.SytaTor.Data
+{
+  /// <summary>How a table's rows are read again after an edit: by their keys, or the whole table.</summary>
+  public enum RefreshRowMode
+  {
+    ByKeys,
+    WholeTable
+  }
+
+  /// <summary>The fetch, count and refresh members of a data table that the data editor (003) calls.</summary>
+  public partial interface IDbDataTable
+  {
+    string TableName { get; set; }
+
+    System.Data.PropertyCollection ExtendedProperties { get; }
+
+    System.Data.MissingSchemaAction MissingSchemaAction { get; set; }
+
+    /// <summary>The connection the table's command runs on.</summary>
+    System.Data.IDbConnection Connection { get; set; }
+
+    /// <summary>An empty table of the same columns.</summary>
+    System.Data.DataTable Clone();
+
+    /// <summary>Readies the command (and the record count, when QueryRecordCount is set) without reading rows.</summary>
+    void Prepare();
+
+    /// <summary>Whether the rows of the command are counted before they are read (RecordCount).</summary>
+    bool QueryRecordCount { get; set; }
+
+    int RecordCount { get; }
+
+    /// <summary>Reads the command's rows up to the row endRow.</summary>
+    void Fill(int endRow);
+
+    /// <summary>Stops reading rows for now; a later Fill goes on.</summary>
+    void SuspendFill();
+
+    void RefreshSchemaTable();
+
+    RefreshRowMode RefreshMode { get; set; }
+
+    /// <summary>The base table that edits of the rows are written to.</summary>
+    string UpdatingTable { get; set; }
+
+    /// <summary>Raised for each row read.</summary>
+    event System.EventHandler RowFetched;
+
+    /// <summary>Raised when the last row has been read.</summary>
+    event System.EventHandler FetchFinished;
+  }
+
+  public partial interface ISqlExecutor
+  {
+    /// <summary>Whether the command's parameters are checked (asked for) before it runs.</summary>
+    bool ParameterCheck { get; set; }
+  }
+}
