@@ -110,6 +110,8 @@ namespace DevExpress.Utils
     BottomLeft,
     BottomRight,
     TopLeft,
-    TopRight
+    TopRight,
+    TopCenter,
+    RightCenter
   }
 }

@@ -259,7 +259,7 @@ namespace DevExpress.Utils
   public delegate void ToolTipControllerGetActiveObjectInfoEventHandler(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e);
 
   /// <summary>Shows tool tips for the controls that use it, over a WinForms ToolTip.</summary>
-  public class ToolTipController : Component
+  public partial class ToolTipController : Component
   {
     public ToolTipLocation ToolTipLocation { get; set; }
 

@@ -559,7 +559,7 @@ namespace DevExpress.XtraEditors.Repository
     protected internal virtual void RaiseQueryPopUp(CancelEventArgs e) => QueryPopUp?.Invoke(OwnerEdit ?? (object)this, e);
   }
 
-  public class RepositoryItemComboBox : RepositoryItemPopupBase
+  public partial class RepositoryItemComboBox : RepositoryItemPopupBase
   {
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new ComboBoxViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new ComboBoxEdit();

@@ -157,7 +157,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     public bool ShowCellHints { get; set; } = true;
   }
 
-  public class GridViewAppearances
+  public partial class GridViewAppearances
   {
     public AppearanceObject Empty { get; } = new AppearanceObject();
     public AppearanceObject SelectedRow { get; } = new AppearanceObject();

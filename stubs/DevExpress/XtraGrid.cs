@@ -292,7 +292,7 @@ namespace DevExpress.XtraGrid.Columns
   public enum FixedStyle { None, Left, Right }
   public enum ColumnFilterType { None, Custom, Value }
 
-  public class OptionsColumn
+  public partial class OptionsColumn
   {
     public bool AllowMove { get; set; } = true;
     public bool AllowEdit { get; set; } = true;

@@ -77,7 +77,7 @@ namespace DevExpress.Utils
 
   public delegate void ToolTipControllerBeforeShowEventHandler(object sender, ToolTipControllerShowEventArgs e);
 
-  public class ToolTipControllerShowEventArgs : EventArgs
+  public partial class ToolTipControllerShowEventArgs : EventArgs
   {
     public string ToolTip { get; set; }
   }
