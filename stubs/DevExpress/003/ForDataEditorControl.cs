@@ -56,6 +56,7 @@ namespace DevExpress.Utils
     public void ShowHint(ToolTipControllerShowEventArgs args, Control control)
     {
       HideHint();
+      BeforeShow?.Invoke(this, args);
       string text = args.SuperTip?.ToString() ?? args.ToolTip;
       if (control == null || string.IsNullOrEmpty(text)) return;
       hintControl = control;
