@@ -30,6 +30,9 @@ namespace Devart.SytaTor.Data
 
     public int PageOffset { get; set; }
 
+    /// <summary>How the editor opens this table, when the one who filled it chose (else the editor's option decides).</summary>
+    public DataEditorInitialMode? InitialEditorMode { get; set; }
+
     /// <summary>The kind of the statement that filled the table (a table filled by other than a SELECT is not edited).</summary>
     public SqlStatementType StatementType { get; set; }
   }
