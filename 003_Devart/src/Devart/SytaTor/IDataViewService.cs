@@ -54,3 +54,11 @@ namespace Devart.SytaTor
   {
   }
 }
+
+namespace Devart.SytaTor
+{
+  /// <summary>Published when the Data Viewer is first created, so that the active data editor sends it its focused value.</summary>
+  public class DataViewerRequiresValue : CompositePresentationEvent<EventArgs>
+  {
+  }
+}
