@@ -27,7 +27,7 @@ namespace DevExpress.XtraBars
 namespace DevExpress.XtraGrid.Views.Grid
 {
   /// <summary>The appearance of one cell before it is drawn.</summary>
-  public class RowCellStyleEventArgs : EventArgs
+  public partial class RowCellStyleEventArgs : EventArgs
   {
     public RowCellStyleEventArgs(int rowHandle, GridColumn column, AppearanceObject appearance) { RowHandle = rowHandle; Column = column; Appearance = appearance; }
     public int RowHandle { get; }

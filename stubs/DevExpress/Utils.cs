@@ -78,7 +78,7 @@ namespace DevExpress.Utils
   }
 
   /// <summary>A component holding images of one size, looked up by index or key.</summary>
-  public class ImageCollection : Component
+  public partial class ImageCollection : Component
   {
     private readonly ImageCollectionImages images = new ImageCollectionImages();
     private Size imageSize = new Size(16, 16);
@@ -129,7 +129,7 @@ namespace DevExpress.Utils
     protected virtual void OnChanged() => Changed?.Invoke(this, EventArgs.Empty);
   }
 
-  public class AppearanceOptions
+  public partial class AppearanceOptions
   {
     public bool UseFont { get; set; }
     public bool UseBackColor { get; set; }
@@ -146,7 +146,7 @@ namespace DevExpress.Utils
   }
 
   /// <summary>Colours, font and text layout of one painted element.</summary>
-  public class AppearanceObject : IDisposable
+  public partial class AppearanceObject : IDisposable
   {
     private static AppearanceObject controlAppearance;
     public static AppearanceObject ControlAppearance => controlAppearance ?? (controlAppearance = new AppearanceObject());

@@ -42,7 +42,7 @@ namespace DevExpress.XtraEditors.Controls
   public enum BorderStyles { Default, NoBorder, Simple, Flat, UltraFlat, Style3D, Office2003 }
   public enum ButtonPredefines { Glyph = -1, Ellipsis = 0, ComboBoxDropDown = 100, ComboBoxUp = 101, Combo, DropDown, Close, Right, Left, Up, Down, OK, Plus, Minus, Redo, Undo, Delete, Search, Clear, Separator, SpinUp, SpinDown, SpinLeft, SpinRight }
   public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
-  public enum CheckStyles { Standard, Radio }
+  public enum CheckStyles { Standard, Radio, Radio9, Select }
   public enum ExceptionMode { Default, Ignore }
 
   /// <summary>A button shown inside a button editor.</summary>
@@ -201,7 +201,7 @@ namespace DevExpress.XtraEditors.Controls
     public override int IndexOf(object item) => item is ImageComboBoxItem ? List.IndexOf(item) : List.IndexOf(GetItem(item));
   }
 
-  public class CheckedListBoxItem
+  public partial class CheckedListBoxItem
   {
     public CheckedListBoxItem() { }
     public CheckedListBoxItem(object value) { Value = value; }
@@ -591,7 +591,7 @@ namespace DevExpress.XtraEditors.Repository
     protected internal virtual void RaiseSelectedIndexChanged(EventArgs e) => SelectedIndexChanged?.Invoke(OwnerEdit ?? (object)this, e);
   }
 
-  public class RepositoryItemImageComboBox : RepositoryItemComboBox
+  public partial class RepositoryItemImageComboBox : RepositoryItemComboBox
   {
     public HorzAlignment GlyphAlignment { get; set; }
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new ImageComboBoxEditViewInfo(this);
@@ -950,7 +950,7 @@ namespace DevExpress.XtraEditors.ViewInfo
   {
     public ImageComboBoxEditViewInfo(RepositoryItem item) : base(item) { }
     public new RepositoryItemImageComboBox Item => (RepositoryItemImageComboBox)base.Item;
-    public int ImageIndex { get; set; } = -1;
+    public virtual int ImageIndex { get; set; } = -1;
     public object Images => Item.SmallImages;
 
     public override void CalcViewInfo(Graphics g)

@@ -1166,7 +1166,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>A scroll bar: a hosted WinForms scroll bar of the orientation, with its range and value.</summary>
-  public class CheckedListBoxItemCollection : IEnumerable
+  public partial class CheckedListBoxItemCollection : IEnumerable
   {
     private readonly CheckedListBoxControl owner;
     internal CheckedListBoxItemCollection(CheckedListBoxControl owner) { this.owner = owner; }

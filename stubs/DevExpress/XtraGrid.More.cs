@@ -311,7 +311,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     /// <summary>Posts and closes the editor and gives the focus back to the grid.</summary>
     public void CloseEditAndFocus() { CloseEditor(); GridControl?.Focus(); }
     public GridCell EditingCell => ActiveEditor != null && FocusedColumn != null ? new GridCell(FocusedRowHandle, FocusedColumn) : null;
-    protected bool IsDefaultState => State == GridState.Normal;
+    public bool IsDefaultState => State == GridState.Normal;
 
     public int ColumnPanelRowHeight
     {

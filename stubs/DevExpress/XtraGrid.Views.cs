@@ -112,13 +112,13 @@ namespace DevExpress.XtraGrid.Views.Grid
     public DefaultBoolean ShowHorizontalLines { get; set; }
   }
 
-  public class GridOptionsBehavior : ColumnViewOptionsBehavior
+  public partial class GridOptionsBehavior : ColumnViewOptionsBehavior
   {
     public DefaultBoolean AllowAddRows { get; set; }
     public bool FocusLeaveOnTab { get; set; }
   }
 
-  public class GridOptionsSelection : ColumnViewOptionsSelection
+  public partial class GridOptionsSelection : ColumnViewOptionsSelection
   {
     public GridMultiSelectMode MultiSelectMode { get; set; }
   }
@@ -152,7 +152,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     public bool AllowFindPanel { get; set; } = true;
   }
 
-  public class GridOptionsHint
+  public partial class GridOptionsHint
   {
     public bool ShowCellHints { get; set; } = true;
   }
@@ -374,7 +374,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
     public GridCellInfo this[GridColumn column] => row.ViewInfo.GetGridCellInfo(row.RowHandle, column);
   }
 
-  public class GridGroupRowInfo : GridRowInfo
+  public partial class GridGroupRowInfo : GridRowInfo
   {
     public GridGroupRowInfo(int rowHandle) : base(rowHandle) { }
     public string GroupText { get; set; }

@@ -50,7 +50,7 @@ namespace DevExpress.XtraTab
   }
 
   /// <summary>A tab control on a WinForms TabControl.</summary>
-  public class XtraTabControl : TabControl, IXtraTab
+  public partial class XtraTabControl : TabControl, IXtraTab
   {
     private DefaultBoolean showTabHeader = DefaultBoolean.Default;
     private Size shownItemSize;

@@ -17,7 +17,12 @@ namespace Devart.SytaTor.Wizards
     /// <summary>The database (a string) whose objects are listed.</summary>
     Owner,
     /// <summary>The chosen object (an IDbObject).</summary>
-    SelectedItem
+    SelectedItem,
+    // The names 005's export page uses: two of the members above, then its own (TableDestinationControl.005.cs).
+    Connection = DataConnection,
+    Provider = AssociateConnection,
+    SelectedObjects = 4,
+    ForcedConnectionSwitch = 5
   }
 
   /// <summary>The kinds of object that a TableDestinationControl lists.</summary>
@@ -25,7 +30,9 @@ namespace Devart.SytaTor.Wizards
   public enum ListContentTypes
   {
     Procedure = 1,
-    Function = 2
+    Function = 2,
+    Table = 4,
+    View = 8
   }
 
   /// <summary>
@@ -33,7 +40,7 @@ namespace Devart.SytaTor.Wizards
   /// below it, the objects of the chosen kinds in that database, which its presenter (the provider's) reads from the
   /// server, less those that the filter refuses. A change of database or of the chosen object raises PropertyChanged.
   /// </summary>
-  public class TableDestinationControl : UserControl, ISupportInitialize
+  public partial class TableDestinationControl : UserControl, ISupportInitialize
   {
     private readonly ComboBox owners = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList, Name = "owners" };
     private readonly ListBox objects = new ListBox { Dock = DockStyle.Fill, Name = "objects", DisplayMember = "FullName" };
@@ -80,6 +87,9 @@ namespace Devart.SytaTor.Wizards
           return connection;
         case DestinationProperty.Owner:
           return owners.SelectedItem as string;
+        case DestinationProperty.SelectedObjects:
+        case DestinationProperty.ForcedConnectionSwitch:
+          return GetSelectionProperty(property);
         default:
           return objects.SelectedItem;
       }
@@ -101,6 +111,10 @@ namespace Devart.SytaTor.Wizards
           Select(owners, value as string);
           filling = false;
           FillObjects();
+          break;
+        case DestinationProperty.SelectedObjects:
+        case DestinationProperty.ForcedConnectionSwitch:
+          SetSelectionProperty(property, value);
           break;
         default:
           IDbObject item = value as IDbObject;

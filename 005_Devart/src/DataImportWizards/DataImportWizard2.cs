@@ -123,7 +123,7 @@ namespace DataImportWizards
         {
             set
             {
-                string newFileName = FileUtils.UnquoteFilePath(value);
+                string newFileName = Devart.Shell.CommandLine.ClearQuotes(value);
                 // Paths are compared without case, so re-entering the same path, quoted or not,
                 // leaves all state untouched.
                 if (string.Equals(FileName, newFileName, StringComparison.OrdinalIgnoreCase))

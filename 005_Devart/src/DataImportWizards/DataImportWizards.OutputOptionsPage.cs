@@ -21,7 +21,6 @@ namespace DataImportWizards
     using Devart.Shell;
     using Devart.SytaTor.Wizards;
     using DevExpress.XtraLayout;
-    using Devart.Shell.Gui.Editors;
     using DevExpress.Utils;
 
     internal class OutputOptionsPage : WizardPage
@@ -63,13 +62,13 @@ namespace DataImportWizards
             });
 
             this.export = this.dataExportWizard.Export;
-            this.formatOptions = this.export.FormatOptions;
+            this.formatOptions = (IExportOutputOptions)this.export.FormatOptions;
             this.schemaNameConverter = ServiceManager.GetContainer(this.dataExportWizard.Provider).Resolve<ISchemaObjectNameConverter>();
         }
 
         public override void SaveState()
         {
-            this.formatOptions = this.export.FormatOptions;
+            this.formatOptions = (IExportOutputOptions)this.export.FormatOptions;
             this.formatOptions.ExportDataIntoSingleFile = this.rbExportDataIntoSingleFile.Checked;
             this.dataExportWizard.SetProperty("WizardPropertyForceExportToOneFile", this.formatOptions.ExportDataIntoSingleFile);
 
@@ -128,7 +127,7 @@ namespace DataImportWizards
             this.ckBoxAppendTimeSpantToTheFileName.CheckedChanged -= this.ckBoxAppendTimeSpantToTheFileName_CheckedChanged;
             this.edFileName.TextChanged -= this.edFileName_TextChanged;
 
-            this.formatOptions = this.export.FormatOptions;
+            this.formatOptions = (IExportOutputOptions)this.export.FormatOptions;
             this.edFileName.Text = this.GetFormatOptionFileName();
 
             // A DataTable, a one-entry "Data" dictionary or a single table can only produce one
@@ -779,7 +778,7 @@ namespace DataImportWizards
 
             // Both checks run, so an empty name may end up showing the invalid-characters message
             // instead of the empty-name one.
-            if (!FileUtils.IsFileNameValid(edFileName.Text, false, string.Empty))
+            if (!FileUtils.IsDirectoryNameValid(edFileName.Text, false, string.Empty))
             {
                 var message = string.Format(System.Globalization.CultureInfo.CurrentCulture, ErrorsRes.FileNameHasInvalidCharacters, FileUtils.GetInvalidCharsString(false));
                 edFileName.ErrorText = message;
@@ -799,7 +798,7 @@ namespace DataImportWizards
                 return;
             }
 
-            if (!FileUtils.IsFileNameValid(edFileName.Text, false, string.Empty))
+            if (!FileUtils.IsDirectoryNameValid(edFileName.Text, false, string.Empty))
             {
                 var message = string.Format(System.Globalization.CultureInfo.CurrentCulture, ErrorsRes.FileNameHasInvalidCharacters, FileUtils.GetInvalidCharsString(false));
                 edFileName.ErrorText = message;

@@ -419,7 +419,7 @@ namespace DataImportWizards
 
 					// Table names with invalid file characters are turned into a valid document
 					// name first.
-					string validatedName = FileUtils.IsFileOrFolderNameValid(tableName) ? tableName : FileUtils.ValidateDocumentName(tableName);
+					string validatedName = FileUtils.IsDirectoryNameValid(tableName, false, null) ? tableName : FileUtils.ValidateDocumentName(tableName);
 					SetFileName(DataExportWizard.BuildFileNameWithExtension(directory, validatedName, DataWizard.GetFileExtension(formatOptions.Format)));
 				}
 				catch (ArgumentException)

@@ -10,6 +10,7 @@ using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
 using Devart.Shell.Wizards;
 using Microsoft.Win32;
+using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 using DevExpress.XtraEditors;
 
 namespace DataImportWizards
@@ -410,7 +411,7 @@ namespace DataImportWizards
 				return string.Empty;
 			try
 			{
-				return System.IO.Path.GetDirectoryName(FileUtils.UnquoteFilePath(path));
+				return System.IO.Path.GetDirectoryName(Devart.Shell.CommandLine.ClearQuotes(path));
 			}
 			catch (ArgumentException) { return string.Empty; }
 			catch (System.IO.PathTooLongException) { return string.Empty; }

@@ -9,6 +9,7 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraLayout;
 using Devart.Shell;
 using Devart.Shell.Common;
+using Devart.SytaTor.DataExport.GoogleSheets;
 
 namespace DataImportWizards
 {
@@ -60,12 +61,12 @@ namespace DataImportWizards
 		/// Despite the name, this returns the spreadsheet client held by the view model, not the
 		/// view model itself.
 		/// </summary>
-		public SpreadsheetClient GetViewModel()
+		public GoogleSheetsAdapter GetViewModel()
 		{
 			return viewModel.GetService();
 		}
 
-		public void SetViewModel(SpreadsheetClient service)
+		public void SetViewModel(GoogleSheetsAdapter service)
 		{
 			viewModel.SetService(service);
 		}

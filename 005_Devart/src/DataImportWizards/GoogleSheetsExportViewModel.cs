@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Devart.Shell;
 using Devart.Shell.Common;
+using Devart.SytaTor.DataExport.GoogleSheets;
 
 namespace DataImportWizards
 {
@@ -8,7 +9,7 @@ namespace DataImportWizards
 	{
 		private SheetsExportOptions options;
 
-		private SpreadsheetClient service = new SpreadsheetClient();
+		private GoogleSheetsAdapter service = new GoogleSheetsAdapter();
 
 		public SheetsExportOptions Options
 		{
@@ -65,12 +66,12 @@ namespace DataImportWizards
 			}
 		}
 
-		public SpreadsheetClient GetService()
+		public GoogleSheetsAdapter GetService()
 		{
 			return service;
 		}
 
-		public void SetService(SpreadsheetClient value)
+		public void SetService(GoogleSheetsAdapter value)
 		{
 			service = value;
 		}
@@ -81,7 +82,7 @@ namespace DataImportWizards
 		/// </summary>
 		public IList<KeyValuePair<int, string>> GetSheetList()
 		{
-			return GetService().GetSheetListAsync(global::System.Threading.CancellationToken.None).Result;
+			return GetService().GetSheetNames(global::System.Threading.CancellationToken.None).Result;
 		}
 	}
 }

@@ -3,9 +3,10 @@ namespace DataImportWizards
     using System;
     using System.Data.Odbc;
     using System.Globalization;
+    using CultureInfo = System.Globalization.CultureInfo;
     using System.Windows.Forms;
     using Devart.Shell;
-    using Devart.Shell.ServiceManager;
+    using static Devart.Shell.ServiceManager;
     using Devart.Shell.Wizards;
     using static Devart.SytaTor.DataExportImportRes;
     using static Devart.SytaTor.DataExportImportSR;

@@ -65,7 +65,7 @@ namespace DataImportWizards
 			// For Google the base leave step is skipped and spreadsheet info is loaded instead.
 			if (exportWizard.GetFormatItem().Format == FileFormats.GoogleSheets)
 			{
-				await exportWizard.GetGoogleAdapter().LoadSpreadsheetInfoAsync(cancellationToken);
+				await exportWizard.GetGoogleAdapter().GetSpreadsheetInfoAsync(cancellationToken);
 			}
 			else
 			{
@@ -172,7 +172,7 @@ namespace DataImportWizards
 							{
 								if (item.Value != null && item.Value.Count > 0)
 								{
-									str = ServiceManager.GetContainer((dataConnection != null) ? dataConnection.Provider : exportWizard.Provider).Resolve<ISchemaObjectNameConverter>().Split(item.Value[0], true)[0];
+									str = ServiceManager.GetContainer((dataConnection != null) ? dataConnection.Provider : exportWizard.Provider).Resolve<ISchemaObjectNameConverter>().Split(item.Value[0], true, false)[0];
 									break;
 								}
 							}

@@ -134,9 +134,9 @@ namespace DataImportWizards
           // it is 37 characters.
           internalBuilder.Append(horizontalHeaderSymbol[0], charCount * 3 + 4).AppendLine();
         }
-        internalBuilder.Append(verticalSymbol).Append(' ', alignmentInterval[0]).AppendFormat(CultureInfo.CurrentCulture, GraphicsBaseOptionsPage.ColumnNameFormat, "1").Append(' ', alignmentInterval[1]);
-        internalBuilder.Append(verticalSymbol).Append(' ', alignmentInterval[0]).AppendFormat(CultureInfo.CurrentCulture, GraphicsBaseOptionsPage.ColumnNameFormat, "2").Append(' ', alignmentInterval[1]);
-        internalBuilder.Append(verticalSymbol).Append(' ', alignmentInterval[0]).AppendFormat(CultureInfo.CurrentCulture, GraphicsBaseOptionsPage.ColumnNameFormat, "3").Append(' ', alignmentInterval[1]);
+        internalBuilder.Append(verticalSymbol).Append(' ', alignmentInterval[0]).AppendFormat(CultureInfo.CurrentCulture, Devart.SytaTor.Wizards.GraphicsBaseOptionsPage.HeaderString, "1").Append(' ', alignmentInterval[1]);
+        internalBuilder.Append(verticalSymbol).Append(' ', alignmentInterval[0]).AppendFormat(CultureInfo.CurrentCulture, Devart.SytaTor.Wizards.GraphicsBaseOptionsPage.HeaderString, "2").Append(' ', alignmentInterval[1]);
+        internalBuilder.Append(verticalSymbol).Append(' ', alignmentInterval[0]).AppendFormat(CultureInfo.CurrentCulture, Devart.SytaTor.Wizards.GraphicsBaseOptionsPage.HeaderString, "3").Append(' ', alignmentInterval[1]);
         internalBuilder.Append(verticalSymbol).AppendLine();
         if (!string.IsNullOrEmpty(horizontalHeaderSymbol))
         {
@@ -150,9 +150,9 @@ namespace DataImportWizards
       }
 
       StringBuilder dataBuilder = new StringBuilder();
-      dataBuilder.Append(horizontalSymbol).Append(' ', alignmentInterval[2]).AppendFormat(CultureInfo.CurrentCulture, GraphicsBaseOptionsPage.ItemNameFormat, "1").Append(' ', alignmentInterval[3]);
-      dataBuilder.Append(horizontalSymbol).Append(' ', alignmentInterval[2]).AppendFormat(CultureInfo.CurrentCulture, GraphicsBaseOptionsPage.ItemNameFormat, "2").Append(' ', alignmentInterval[3]);
-      dataBuilder.Append(horizontalSymbol).Append(' ', alignmentInterval[2]).AppendFormat(CultureInfo.CurrentCulture, GraphicsBaseOptionsPage.ItemNameFormat, "3").Append(' ', alignmentInterval[3]);
+      dataBuilder.Append(horizontalSymbol).Append(' ', alignmentInterval[2]).AppendFormat(CultureInfo.CurrentCulture, Devart.SytaTor.Wizards.GraphicsBaseOptionsPage.ItemString, "1").Append(' ', alignmentInterval[3]);
+      dataBuilder.Append(horizontalSymbol).Append(' ', alignmentInterval[2]).AppendFormat(CultureInfo.CurrentCulture, Devart.SytaTor.Wizards.GraphicsBaseOptionsPage.ItemString, "2").Append(' ', alignmentInterval[3]);
+      dataBuilder.Append(horizontalSymbol).Append(' ', alignmentInterval[2]).AppendFormat(CultureInfo.CurrentCulture, Devart.SytaTor.Wizards.GraphicsBaseOptionsPage.ItemString, "3").Append(' ', alignmentInterval[3]);
       dataBuilder.Append(horizontalSymbol).AppendLine();
 
       if (!string.IsNullOrEmpty(verticalHeaderSymbol))

@@ -9,7 +9,7 @@ namespace Devart.Shell.Wizards
     // Members the parts (005, 010) use: other names of the members above, then new ones.
     Standard = Bar,
     Percent = Bar,
-    Objects = Bar,
+    Objects = Circle,
     Rows = Bar,
     RecordsOfCurrentObject = DoubleBar,
     None = 3

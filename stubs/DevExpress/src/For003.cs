@@ -101,7 +101,7 @@ namespace DevExpress.Data.Helpers
 namespace DevExpress.XtraEditors.Repository
 {
   /// <summary>Settings of a colour editor: which colour lists its popup offers.</summary>
-  public class RepositoryItemColorEdit : RepositoryItemPopupBase
+  public partial class RepositoryItemColorEdit : RepositoryItemPopupBase
   {
     public bool ShowSystemColors { get; set; } = true;
     public bool ShowWebColors { get; set; } = true;

@@ -11,6 +11,9 @@ namespace Devart.SytaTor
 
     /// <summary>The column of that name; null when there is none.</summary>
     IDbColumn this[string name] { get; }
+
+    /// <summary>The index of the column of that name; -1 when there is none.</summary>
+    int IndexOf(string name);
   }
 
   /// <summary>

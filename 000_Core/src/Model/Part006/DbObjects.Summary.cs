@@ -24,7 +24,7 @@ namespace Devart.SytaTor.DbObjects
   }
 
   /// <summary>A primary or unique key of a table.</summary>
-  public abstract class DbUniqueKey : DbObject
+  public abstract partial class DbUniqueKey : DbObject
   {
     protected DbUniqueKey(string objectType, string name, string owner, string schemaName)
       : base(objectType, name, owner, schemaName)
@@ -38,7 +38,7 @@ namespace Devart.SytaTor.DbObjects
   }
 
   /// <summary>A check constraint of a table.</summary>
-  public abstract class DbCheckConstraint : DbObject
+  public abstract partial class DbCheckConstraint : DbObject
   {
     protected DbCheckConstraint(string name, string owner, string schemaName)
       : base("CheckConstraint", name, owner, schemaName)
@@ -47,7 +47,7 @@ namespace Devart.SytaTor.DbObjects
   }
 
   /// <summary>An index of a table or view.</summary>
-  public abstract class DbIndex : DbObject
+  public abstract partial class DbIndex : DbObject
   {
     protected DbIndex(string name, string owner, string schemaName)
       : base("Index", name, owner, schemaName)

@@ -11,6 +11,7 @@ namespace Devart.SytaTor
 	using Devart.SytaTor.DataExport.Access;
 	using Devart.SytaTor.DbObjects;
 	using Devart.SytaTor.Wizards;
+	using Devart.SytaTor.Utils;
 
 	using Devart.Shell;
 	using Devart.Shell.Common;
@@ -685,7 +686,7 @@ namespace Devart.SytaTor
 				m_export.SetDataSource(tablesInfo, invalidated);
 
 				// Update mapping for the new source tables
-				if (!invalidated && !m_export.RefreshColumnMapping((Shell.IProgressMonitor)null))
+				if (!invalidated && !m_export.RefreshColumnMapping(null))
 				{
 					Console.WriteLine(DataExportImportSR.MappingChanged);
 				}
@@ -769,7 +770,7 @@ namespace Devart.SytaTor
 			m_export.SetDataSource(m_dataReader ?? (object)tables, invalidated);
 
 			// Update mapping for the new source tables
-			if (!invalidated && !m_export.RefreshColumnMapping((Shell.IProgressMonitor)null))
+			if (!invalidated && !m_export.RefreshColumnMapping(null))
 			{
 				if (m_dataReader != null)
 				{

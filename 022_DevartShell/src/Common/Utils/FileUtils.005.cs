@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using Microsoft.Win32;
 
 namespace Devart.Shell.Common.Utils
 {
@@ -22,6 +24,36 @@ namespace Devart.Shell.Common.Utils
       string folder = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(Path.GetRandomFileName()));
       Directory.CreateDirectory(folder);
       return folder;
+    }
+
+    /// <summary>
+    /// The program the system opens files of the extension (".txt") with, from the registry's class of the extension;
+    /// null where none is registered (or there is no such registry).
+    /// </summary>
+    public static string GetAssociatedProgram(string extension)
+    {
+      try
+      {
+        string progId;
+        using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(extension))
+          progId = key?.GetValue(null) as string;
+        if (string.IsNullOrEmpty(progId))
+          return null;
+        string command;
+        using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(progId + @"\shell\open\command"))
+          command = key?.GetValue(null) as string;
+        if (string.IsNullOrEmpty(command))
+          return null;
+        command = Environment.ExpandEnvironmentVariables(command.Trim());
+        if (command.StartsWith("\""))
+          return command.Substring(1, command.IndexOf('"', 1) - 1);
+        int space = command.IndexOf(' ');
+        return space < 0 ? command : command.Substring(0, space);
+      }
+      catch (Exception ex) when (ex is System.Security.SecurityException || ex is IOException || ex is UnauthorizedAccessException)
+      {
+        return null;
+      }
     }
   }
 }

@@ -33,6 +33,10 @@ using Wintellect.PowerCollections;
 
 namespace Devart.SytaTor.DataExport
 {
+    using Devart.SytaTor.DataExport.GoogleSheets;
+    using Devart.SytaTor.Utils;
+    using DbColumn = Devart.SytaTor.DbObjects.DbColumn;
+
     public sealed class Export : IDisposable
     {
         private LogFile logFile;
@@ -59,7 +63,7 @@ namespace Devart.SytaTor.DataExport
         private int errorsCount;
         private TextWriter destinationWriter;
 
-        internal SpreadsheetClient GoogleAdapter { get; set; } = new SpreadsheetClient();
+        internal GoogleSheetsAdapter GoogleAdapter { get; set; } = new GoogleSheetsAdapter();
 
         private IIocContainer container;
         private DataExportOptionGroup dataExportOptions;
@@ -351,7 +355,7 @@ namespace Devart.SytaTor.DataExport
                         // With table-list sources the table at tableIndex is assumed to match
                         // mappings[tableIndex]. Both are built in the same order by Mappings and
                         // DescribeTables.
-                        columnNotFound = list[tableIndex].Columns.IndexOf(mappingTable[columnIndex].SourceColumnName) < 0;
+                        columnNotFound = ((IDbColumnCollection)list[tableIndex].Columns).IndexOf(mappingTable[columnIndex].SourceColumnName) < 0;
                     }
                     else
                     {
@@ -1065,7 +1069,7 @@ namespace Devart.SytaTor.DataExport
                                 {
                                     var e = new ExportErrorEventArgs(ex, false);
                                     this.OnRowError(this, e);
-                                    if (e.Action == ErrorAction.Idle)
+                                    if (e.Action == RowErrorAction.ThrowException)
                                         throw;
                                     this.CountError(ex.Message);
                                 }
@@ -1097,7 +1101,7 @@ namespace Devart.SytaTor.DataExport
             {
                 if (connection != null)
                 {
-                    dataSupport.UnlockIDbConnection(connection);
+                    dataSupport.UnlockIDbConnection(connection, true, false);
                 }
                 if (this.destinationWriter != null)
                 {

@@ -151,6 +151,17 @@ namespace Devart.SytaTor
     public static string GraphicsBaseOptionsPage_lbRowBackColor_Text { get { return "Row back color:"; } }
     public static string GraphicsBaseOptionsPage_lbRowTextColor_Text { get { return "Row text color:"; } }
     public static string OdbcOptionsPage_lbPassword_Text { get { return "Password:"; } }
+    public static string OdbcOptionsPage_ConnectionSuccess { get { return "Test connection succeeded."; } }
+    public static string OdbcOptionsPage_DSNError { get { return "Can't read the ODBC data sources."; } }
+    public static string OdbcOptionsPage_NoProperties { get { return "The connection has no properties."; } }
+    public static string OdbcOptionsPage_bnBuild_Text { get { return "Build..."; } }
+    public static string OdbcOptionsPage_bnRefresh_Text { get { return "Refresh"; } }
+    public static string OdbcOptionsPage_bnTestConnection_Text { get { return "Test Connection"; } }
+    public static string OdbcOptionsPage_gbLogin_Text { get { return "Login"; } }
+    public static string OdbcOptionsPage_gbSpecification_Text { get { return "Data source specification"; } }
+    public static string OdbcOptionsPage_lbName_Text { get { return "User name:"; } }
+    public static string OdbcOptionsPage_rbConnectionString_Properties_Caption { get { return "Use connection string"; } }
+    public static string OdbcOptionsPage_rbSystem_Properties_Caption { get { return "Use system or user data source name"; } }
     public static string OptionsControl_lbPreview_Text { get { return "Preview:"; } }
     public static string OptionsControl_waitControl_Caption { get { return "Wait control"; } }
     public static string OptionsControl_waitControl_Description { get { return "Wait control"; } }

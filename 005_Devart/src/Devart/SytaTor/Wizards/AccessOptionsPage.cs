@@ -77,7 +77,7 @@ namespace Devart.SytaTor.Wizards
             // Skipped while loading, so the text set from the options does not count as a user
             // edit.
             if (!IsLoading)
-                exportWizard.CheckAccessFileName = true;
+                exportWizard.CheckFileName = true;
         }
 
         #region WinUI generated code

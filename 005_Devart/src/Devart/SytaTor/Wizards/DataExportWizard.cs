@@ -38,6 +38,11 @@ using DataExport.ConsoleMode;
 using DataImportWizards;
 
 namespace Devart.SytaTor.Wizards {
+    using Devart.SytaTor.DataExport.GoogleSheets;
+    using Devart.SytaTor.DataExportImport;
+    using Devart.SytaTor.Utils;
+    using DbColumn = Devart.SytaTor.DbObjects.DbColumn;
+    using DataColumnMapping = Devart.SytaTor.DataExport.DataColumnMapping;
 
     public class DataExportWizard: DataWizard {
 
@@ -90,7 +95,7 @@ namespace Devart.SytaTor.Wizards {
         private bool defaultOverwritePrompt = true;
         private int defaultSelectedTablesCount = -1;
 
-        private readonly SpreadsheetClient googleAdapter = new SpreadsheetClient();
+        private readonly GoogleSheetsAdapter googleAdapter = new GoogleSheetsAdapter();
 
         #region ctor
 
@@ -361,7 +366,7 @@ namespace Devart.SytaTor.Wizards {
             return odbcAdapter;
         }
 
-        internal SpreadsheetClient GetGoogleAdapter()
+        internal GoogleSheetsAdapter GetGoogleAdapter()
         {
             return googleAdapter;
         }
@@ -600,7 +605,7 @@ namespace Devart.SytaTor.Wizards {
 
             action = RowErrorAction.ThrowException;
 
-            WizardResult.State = WizardResultState.None;
+            Result.State = WizardResultState.None;
             this.CheckFileName = true;
 
             base.ExecuteAgain();
@@ -744,8 +749,8 @@ namespace Devart.SytaTor.Wizards {
             var licInfo = ServiceManager.Shell.ProductInfo as ILicenseInfo;
             if (licInfo != null) licInfo.ValidateLicense(true);
             
-            Export.GeneralOptions.ConnectionName = ConnectionSupport.Name;
-            export.GeneralOptions.DisplayConnectionString = DbConnectionString.CutUnnecessaryParameters(ConnectionSupport.ConnectionString, ConnectionSupport.GetSecurityInfo());
+            Export.GeneralOptions.ConnectionName = ConnectionSupport.DataConnection.Name;
+            export.GeneralOptions.DisplayConnectionString = DbConnectionString.CutSecurityParameters(ConnectionSupport.ConnectionString, ConnectionSupport.GetSecurityInfo());
 
             if(export.ExportFormat == FileFormats.Access) {
                 export.GeneralOptions.FileName = FileName;
@@ -1339,8 +1344,8 @@ namespace Devart.SytaTor.Wizards {
         #endregion
 
         protected override void SetResultMessages() {
-            WizardResult.Summary = GetSummary();
-            this.WizardResult.Description = GetFinalResultText();
+            Result.Summary = GetSummary();
+            this.Result.Description = GetFinalResultText();
         }
 
         /// <summary>
@@ -1409,8 +1414,8 @@ namespace Devart.SytaTor.Wizards {
                     DataExportColumnInfo info = new DataExportColumnInfo();
                     info.ColumnName = column.Name;
                     info.ColumnTypeName = (string) column.DataType;
-                    info.NumericPrecision = column.Precision;
-                    info.NumericScale = column.Scale;
+                    info.NumericPrecision = column.Precision.GetValueOrDefault();
+                    info.NumericScale = column.Scale.GetValueOrDefault();
                     info.ColumnSize = column.Length;
                     map.UnmappedNotNullColumns.Add(info);
                 }
@@ -1514,7 +1519,7 @@ namespace Devart.SytaTor.Wizards {
                     isDescribingProcess = true;
                     try {
                         targetTableEntry = null;
-                        IDbTable table = (IDbTable) ConnectionSupport.DescribeDatabaseObject(GetDefaultTargetTableName(), true, new string[] { "Table", "View" });
+                        IDbTable table = (IDbTable) ConnectionSupport.CreateObjectByType(GetDefaultTargetTableName(), true, false, true, null, "Table", "View");
                         table.PartialDescribe(false, new string[] { "Columns", "Constraints", "Indexes" });
                         targetTableEntry = table;
                         isDescribingProcess = false;
@@ -1708,12 +1713,12 @@ namespace Devart.SytaTor.Wizards {
                             // A URL that cannot be parsed, or an adapter failure, is reported as a
                             // message. Changing the spreadsheet resets the sheet to the one in the
                             // URL.
-                            SheetsHelper.ParseSpreadsheetUrl(GetSourceFileName(), out id, out selectedSheetId);
+                            GoogleSheetsUtils.ParseSpreadsheetsUrl(GetSourceFileName(), out id, out selectedSheetId);
                             if(!String.Equals(sheetsOptions.SpreadsheetId, id)) {
                                 sheetsOptions.SpreadsheetId = id;
                                 sheetsOptions.SheetId = selectedSheetId;
                             }
-                            GetGoogleAdapter().SetSpreadsheetId(sheetsOptions.SpreadsheetId);
+                            GetGoogleAdapter().DocumentId = sheetsOptions.SpreadsheetId;
                         }
                         catch (Exception e) 
                         {
@@ -2344,7 +2349,7 @@ namespace Devart.SytaTor.Wizards {
         /// </summary>
         void OnExportExecutionDone(WizardExecutionDoneEventArgs args) {
             if(!string.IsNullOrEmpty(lastException) || Aborted || Export.ErrorsCount > 0) {
-                WizardResult.State |= WizardResultState.Failed;
+                Result.State |= WizardResultState.Failed;
             }
             OnExecutionDone(args);
             if(!NeedShowWizard) {

@@ -328,14 +328,14 @@ namespace Devart.SytaTor.Wizards
         DataRow row = colView.GetFocusedDataRow();
         var tables = wizardContext.Export.DataSource as IList<IDbTable>;
         if (tables != null)
-          return tables[(int)row[MappingIndexFieldName]].Columns[(string)row["Field"]].DataType;
+          return ((IDbColumnCollection)tables[(int)row[MappingIndexFieldName]].Columns)[(string)row["Field"]].DataType;
 
         var table = wizardContext.Export.DataSource as DataTable;
         if (table != null)
         {
           IServerInformation info = wizardContext.ConnectionSupport.ServerInformation;
           IProviderTypesMap typesMap = IocContainerExtentions.Resolve<IProviderTypesMap>(ServiceManager.GetContainer(info.Provider), new object[] { info });
-          DataTable tableSchema = DataTableExtensions.GetInfo(table).Schema;
+          DataTable tableSchema = Devart.SytaTor.Data.DataTableInfoExtensions.GetInfo(table).Schema;
           // A column not found in the schema is treated as string by GetColumnType.
           return typesMap.TypeToColumnType(GetColumnType(tableSchema, (string)row["Field"]));
         }

@@ -5,6 +5,7 @@ using System.Linq;
 using DevExpress.XtraEditors.Controls;
 
 using Devart.SytaTor.DataExport.GoogleSheets;
+using DataImportWizards;
 using Devart.Shell.Common;
 
 namespace Devart.SytaTor.Wizards
@@ -14,7 +15,7 @@ namespace Devart.SytaTor.Wizards
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [EditorBrowsable(EditorBrowsableState.Never)]
         [Browsable(false)]
-        public GoogleSheetsOptions Options
+        public SheetsExportOptions Options
         {
             get => this.viewModel.Options;
             set
@@ -89,9 +90,9 @@ namespace Devart.SytaTor.Wizards
 
     internal class GoogleSheetsExportOptionsViewModel : ViewModelBase
     {
-        private GoogleSheetsOptions options;
+        private SheetsExportOptions options;
 
-        public GoogleSheetsOptions Options
+        public SheetsExportOptions Options
         {
             get => this.options;
             set
@@ -138,7 +139,7 @@ namespace Devart.SytaTor.Wizards
         public IList<KeyValuePair<int, string>> GetSheetNames()
         {
             var result = GoogleAdapter.GetSheetNames(
-                cancellationToken: System.Threading.CancellationToken.None);
+                System.Threading.CancellationToken.None);
 
             // Blocks the calling thread until the adapter returns the sheet list; an exception
             // from the request is raised here wrapped in an AggregateException.

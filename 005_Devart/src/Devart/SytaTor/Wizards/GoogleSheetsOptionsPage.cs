@@ -40,7 +40,7 @@ namespace Devart.SytaTor.Wizards
 			
 			// The adapter is set before the options so the view has it when the options are
 			// assigned.
-			optionsView.SetViewModel (ExportWizard.GetGoogleAdapter ());
+			optionsView.GoogleAdapter = ExportWizard.GetGoogleAdapter ();
 			// The view receives a clone, so edits made on the page leave the export untouched
 			// until SaveState.
 			optionsView.Options = (SheetsExportOptions)Options.Clone ();

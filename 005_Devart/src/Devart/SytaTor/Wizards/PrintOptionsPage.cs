@@ -1,3 +1,4 @@
+using Devart.SytaTor.Controls;
 using Devart.SytaTor.DataExport;
 using Devart.SytaTor.DataExport.Excel;
 using Devart.SytaTor.DataExport.Pdf;

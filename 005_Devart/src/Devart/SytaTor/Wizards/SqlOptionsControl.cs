@@ -112,7 +112,7 @@ namespace Devart.SytaTor.Wizards
                 var converter = ServiceManager.GetContainer(dataExportWizard.ConnectionSupport.Provider)
                     .Resolve<ISchemaObjectNameConverter>();
 
-                var tableName = converter.Validate(edTableName.Text, false);
+                var tableName = converter.Validate(edTableName.Text, ValidateOptions.NoneValidateOption);
 
                 dataExportWizard.SetProperty("WizardPropertySqlTableName", tableName);
             }
