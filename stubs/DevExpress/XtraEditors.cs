@@ -816,7 +816,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>A captioned group on a WinForms GroupBox.</summary>
-  public class GroupControl : GroupBox
+  public partial class GroupControl : GroupBox
   {
     public event GroupCaptionCustomDrawEventHandler CustomDrawCaption;
 
@@ -1140,7 +1140,7 @@ namespace DevExpress.XtraEditors
   public class ImageListBoxControl : BaseImageListBoxControl { }
 
   /// <summary>A list of check boxes on a WinForms CheckedListBox.</summary>
-  public class CheckedListBoxControl : CheckedListBox
+  public partial class CheckedListBoxControl : CheckedListBox
   {
     private CheckedListBoxItemCollection items;
 

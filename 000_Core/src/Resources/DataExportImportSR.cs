@@ -103,19 +103,19 @@ namespace Devart.SytaTor
     public static string ExpressCannotLoadCustomTemplate { get { return "Express cannot load custom template"; } }
     public static string ExpressLimitation { get { return "Express limitation"; } }
     public static string FileFormatPage_FolderNameText { get { return "Folder name text"; } }
-    public static string FileFormatPage_rbAccess_Text { get { return "Text"; } }
-    public static string FileFormatPage_rbCsv_Text { get { return "Text"; } }
-    public static string FileFormatPage_rbDbf_Text { get { return "Text"; } }
-    public static string FileFormatPage_rbExcel_Text { get { return "Text"; } }
-    public static string FileFormatPage_rbGoogleSheets_Text { get { return "Text"; } }
-    public static string FileFormatPage_rbHtml_Text { get { return "Text"; } }
-    public static string FileFormatPage_rbJson_Text { get { return "Text"; } }
-    public static string FileFormatPage_rbOdbc_Text { get { return "Text"; } }
-    public static string FileFormatPage_rbPdf_Text { get { return "Text"; } }
-    public static string FileFormatPage_rbRtf_Text { get { return "Text"; } }
-    public static string FileFormatPage_rbSql_Text { get { return "Text"; } }
+    public static string FileFormatPage_rbAccess_Text { get { return "MS Access"; } }
+    public static string FileFormatPage_rbCsv_Text { get { return "CSV"; } }
+    public static string FileFormatPage_rbDbf_Text { get { return "DBF"; } }
+    public static string FileFormatPage_rbExcel_Text { get { return "MS Excel"; } }
+    public static string FileFormatPage_rbGoogleSheets_Text { get { return "Google Sheets"; } }
+    public static string FileFormatPage_rbHtml_Text { get { return "HTML"; } }
+    public static string FileFormatPage_rbJson_Text { get { return "JSON"; } }
+    public static string FileFormatPage_rbOdbc_Text { get { return "ODBC"; } }
+    public static string FileFormatPage_rbPdf_Text { get { return "PDF"; } }
+    public static string FileFormatPage_rbRtf_Text { get { return "RTF"; } }
+    public static string FileFormatPage_rbSql_Text { get { return "SQL"; } }
     public static string FileFormatPage_rbText_Text { get { return "Text"; } }
-    public static string FileFormatPage_rbXml_Text { get { return "Text"; } }
+    public static string FileFormatPage_rbXml_Text { get { return "XML"; } }
     public static string FinishPageCaption { get { return "Finish page caption"; } }
     public static string FinishPage_ImportAborted { get { return "Import aborted"; } }
     public static string FinishPage_ImportFailed { get { return "Import failed"; } }

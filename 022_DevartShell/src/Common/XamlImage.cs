@@ -48,11 +48,16 @@ namespace Devart.Shell.Common
 
     public static Image Load(string xaml, int width, int height, bool adjustColors)
     {
+      if (string.IsNullOrEmpty(xaml))
+        return null;
       return Load(xaml, width, height, Color.Empty, Color.Empty, adjustColors);
     }
 
+    /// <summary>Renders the XAML on a transparent background; no image for no XAML (without starting WPF).</summary>
     public static Image Load(string xaml, int width, int height, Color foreColor, bool adjustColors)
     {
+      if (string.IsNullOrEmpty(xaml))
+        return null;
       return Load(xaml, width, height, foreColor, Color.Empty, adjustColors);
     }
 

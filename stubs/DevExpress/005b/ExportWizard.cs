@@ -228,3 +228,30 @@ namespace DevExpress.XtraEditors
     }
   }
 }
+
+namespace DevExpress.XtraEditors
+{
+  /// <summary>The designer code of the export pages wraps group boxes in BeginInit/EndInit too; there is nothing to defer.</summary>
+  public partial class GroupControl : System.ComponentModel.ISupportInitialize
+  {
+    public void BeginInit()
+    {
+    }
+
+    public void EndInit()
+    {
+    }
+  }
+
+  /// <summary>As a group box: the export's output page wraps its file list in BeginInit/EndInit.</summary>
+  public partial class CheckedListBoxControl : System.ComponentModel.ISupportInitialize
+  {
+    public void BeginInit()
+    {
+    }
+
+    public void EndInit()
+    {
+    }
+  }
+}

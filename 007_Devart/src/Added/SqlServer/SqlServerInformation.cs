@@ -6,13 +6,15 @@ namespace Devart.SytaTor.SqlServer
   /// <summary>
   /// What a SQL Server connection knows of its server: the provider, the version ("15.00.2000" gives 15002000), the
   /// script separator between batches, whether it is Azure SQL Database (IsSqlAzure: a server known by its version
-  /// alone is taken for none), and that its tables have triggers (Trigger).
+  /// alone is taken for none), that its tables have triggers (Trigger), and that its text is Unicode (Encoding: the data export
+  /// writes text files in UTF-8 then).
   /// </summary>
   public class SqlServerInformation : IServerInformation, IPropertyProvider
   {
     public const string ScriptSeparator = "ScriptSeparator";
     public const string IsSqlAzure = "IsSqlAzure";
     public const string Trigger = "Trigger";
+    public const string Encoding = "Encoding";
 
     public SqlServerInformation(string serverVersion)
     {
@@ -30,7 +32,7 @@ namespace Devart.SytaTor.SqlServer
 
     public bool IsPropertySupported(string name)
     {
-      return name == ScriptSeparator || name == IsSqlAzure || name == Trigger;
+      return name == ScriptSeparator || name == IsSqlAzure || name == Trigger || name == Encoding;
     }
 
     public object GetProperty(string name)
@@ -41,6 +43,8 @@ namespace Devart.SytaTor.SqlServer
         return false;
       if (name == Trigger)
         return true;
+      if (name == Encoding)
+        return System.Text.Encoding.Unicode;
       throw new NotSupportedException(name);
     }
 
