@@ -30,9 +30,10 @@ namespace Devart.SytaTor.DataExportImport.Tests
       return null;
     }
 
-    // Walks the wizard as far as the columns page: on leaving it the page's grid hands back every column unchecked (the
-    // check column of the grid stand-in), so the wizard finds no column to export and stays. Skipped until that is mended.
-    [Fact(Skip = "the columns page hands back its columns unchecked through the grid stand-in's check column")]
+    // Walks the wizard from its first page through the table, CSV options and columns pages. The columns page reads the
+    // columns in the background (LoadTableListAsync) and fills its grid when that is done; leaving it at once finds no
+    // column to export, and waiting for it with the message loop pumped did not return here. Skipped until the wait works.
+    [Fact(Skip = "the columns page's background read of the columns is not awaited yet")]
     public async Task ExportWizardGoesFromItsFirstPageToTheFinishOnATableAndWritesTheFile()
     {
       string folder = Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"));
