@@ -927,7 +927,7 @@ namespace DevExpress.XtraEditors
     private void PerformOpen() => OpenLink?.Invoke(this, new Controls.OpenLinkEventArgs(EditValue));
   }
 
-  public class ProgressBarControl : ProgressBar
+  public partial class ProgressBarControl : ProgressBar
   {
     public RepositoryItemProgressBar Properties { get; } = new RepositoryItemProgressBar();
     public int Position { get => Value; set => Value = Math.Max(Minimum, Math.Min(Maximum, value)); }

@@ -33,7 +33,10 @@ namespace Devart.SytaTor.DataExportImport.Tests
     // Walks the wizard from its first page through the table, CSV options and columns pages. The columns page reads the
     // columns in the background (LoadTableListAsync) and fills its grid when that is done; leaving it at once finds no
     // column to export, and waiting for it with the message loop pumped did not return here. Skipped until the wait works.
-    [Fact(Skip = "the columns page's background read of the columns is not awaited yet")]
+    // Walks the wizard from its first page through the table, CSV options, columns (waiting for their background read)
+    // and output pages to its last page. The execution that follows ends aborted without writing the file: skipped until
+    // that is followed through.
+    [Fact(Skip = "the wizard reaches its last page, but its execution ends aborted without writing the file")]
     public async Task ExportWizardGoesFromItsFirstPageToTheFinishOnATableAndWritesTheFile()
     {
       string folder = Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"));
@@ -78,6 +81,13 @@ namespace Devart.SytaTor.DataExportImport.Tests
             var current = (WizardPage)wizard.CurrentPage;
             if (current.Id == DataExportPageIds.ExportColumnsPageId)
             {
+              // The page reads the columns in the background; the user waits for the list.
+              for (int wait = 0; wait < 100 && wizard.GetMappingState() != ColumnLoadMode.Loaded; wait++)
+              {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+              }
+              Assert.Equal(ColumnLoadMode.Loaded, wizard.GetMappingState());
               ((TextEdit)current.Controls.Find("edBoolean", true).Single()).Text = "yes;no";
             }
             if (current.Id == DataExportPageIds.OutputOptionsPageId)

@@ -243,6 +243,18 @@ namespace DevExpress.XtraEditors
     }
   }
 
+  /// <summary>As a group box: the wizard's progress page wraps its bars in BeginInit/EndInit.</summary>
+  public partial class ProgressBarControl : System.ComponentModel.ISupportInitialize
+  {
+    public void BeginInit()
+    {
+    }
+
+    public void EndInit()
+    {
+    }
+  }
+
   /// <summary>As a group box: the export's output page wraps its file list in BeginInit/EndInit.</summary>
   public partial class CheckedListBoxControl : System.ComponentModel.ISupportInitialize
   {
