@@ -66,7 +66,7 @@ namespace Devart.SytaTor
             ServiceManager.Analytics.TrackFeature("DataViewer.Export." + format);
         }
 
-        private void GenerateScript(string command, FT2.eCT target)
+        private void GenerateSourceCode(string command, SourceCodeGenerator.CodeDestination target)
         {
             try
             {
@@ -112,7 +112,7 @@ namespace Devart.SytaTor
             // chosen target.
             switch (target)
             {
-            case FT2.eCT.Query:
+            case SourceCodeGenerator.CodeDestination.Query:
             {
                 string moniker = DocumentUtils.GenerateSqlMoniker(string.Empty, "Code");
                 ISqlDocument document = (ISqlDocument)ServiceManager.Documents.CreateDocument(moniker, "Code", Guid.Empty, true, null, null, null);
@@ -121,10 +121,10 @@ namespace Devart.SytaTor
                 ServiceManager.Windows.CreateDocumentWindow(document);
                 break;
             }
-            case FT2.eCT.File:
+            case SourceCodeGenerator.CodeDestination.File:
                 SytaTorUtils.SaveToFile(script, FileFormats.Sql, this, null);
                 break;
-            case FT2.eCT.Clipboard:
+            case SourceCodeGenerator.CodeDestination.Clipboard:
                 Clipboard.SetText(script);
                 break;
             }

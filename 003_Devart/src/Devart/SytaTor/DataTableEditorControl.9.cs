@@ -209,7 +209,7 @@ namespace Devart.SytaTor
 			if (commonType == null)
 				return null;
 
-			return GetDataPresentationService().TypeToColumnType(commonType);
+			return GetIProviderTypesMap().TypeToColumnType(commonType);
 		}
 
 		/// <summary>
