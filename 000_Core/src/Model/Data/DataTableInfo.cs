@@ -28,9 +28,9 @@ namespace Devart.SytaTor.Data
     public IDataConnectionSupport DataConnectionSupport { get; set; }
   }
 
-  public static partial class DataTableInfoExtensions
+  public static partial class DataTableExtensions
   {
-    private const string InfoKey = "Devart.SytaTor.DataTableInfo";
+    private const string InfoKey = "DataTableInfo";
 
     /// <summary>The table's info, made on first use and kept with the table.</summary>
     public static DataTableInfo GetInfo(this DataTable table)

@@ -226,7 +226,7 @@ namespace Devart.SytaTor
             IDbDataTable tempTable = EditTable;
             Guard.ArgumentNotNull(ConnectionSupport, "ConnectionSupport");
             ConnectionSupport.Open();
-            bool keepConnection = DataTableInfoExtensions.GetInfo(EditTable).KeepConnection;
+            bool keepConnection = DataTableExtensions.GetInfo(EditTable).KeepConnection;
             // A table that keeps its connection may not have taken the connection from its select
             // command yet, so that connection is adopted here before its state is checked.
             if (keepConnection && EditTable.Connection == null)
@@ -253,9 +253,9 @@ namespace Devart.SytaTor
                 tempTable = ConnectionSupport.CreateDataTable();
                 tempTable.SelectCommand = (IDbCommandExtension)((ICloneable)EditTable.SelectCommand).Clone();
             }
-            if (!string.IsNullOrEmpty(DataTableInfoExtensions.GetInfo(EditTable).Database))
+            if (!string.IsNullOrEmpty(DataTableExtensions.GetInfo(EditTable).Database))
             {
-                string database = DataTableInfoExtensions.GetInfo(EditTable).Database;
+                string database = DataTableExtensions.GetInfo(EditTable).Database;
                 Guard.ArgumentNotNull(((IDbCommand)tempTable.SelectCommand).Connection, "tempTable.SelectCommand.Connection");
                 if (!string.IsNullOrEmpty(database) && ((IDbCommand)tempTable.SelectCommand).Connection.Database != database)
                 {
@@ -282,7 +282,7 @@ namespace Devart.SytaTor
             }
             finally
             {
-                if (!DataTableInfoExtensions.GetInfo(EditTable).KeepConnection)
+                if (!DataTableExtensions.GetInfo(EditTable).KeepConnection)
                 {
                     ConnectionSupport.UnlockIDbConnection((IDbConnection)EditTable.Connection, true, false);
                 }

@@ -220,7 +220,7 @@ namespace Devart.SytaTor
 		{
 			String tableName = GetBaseTableName();
 
-			DataTableExtensions.DataTableInfo tableInfo = (DataTableExtensions.DataTableInfo)GetMainTable().ExtendedProperties["DataTableInfo"];
+			DataTableInfo tableInfo = (DataTableInfo)GetMainTable().ExtendedProperties["DataTableInfo"];
 
 			foreach (DataRow datarow in tableInfo.Schema.Rows)
 			{
