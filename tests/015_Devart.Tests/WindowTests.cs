@@ -27,9 +27,8 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       using (new ProgramShell())
       {
         SqlLanguageService.SqlLanguageServiceHost.Register();
-        // No connection is chosen (the command hands on the current one, else IDataConnectionService's default one, which
-        // no part implements yet).
-        IToolWindow window = Open(null);
+        // No connection is open: the command hands on the current one, else the provider's default one, and there is none.
+        IToolWindow window = Open();
         var view = All(window.HostedControl).OfType<FindInvalidObjectsView>().Single();
         Control information = Field<Control>(view, "lbInformation");
         Until(() => information.Text == FindInvalidObjectsSR.FeatureManual);
@@ -51,8 +50,10 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       using (new ProgramShell())
       {
         SqlLanguageService.SqlLanguageServiceHost.Register();
-        var connection = new SqlDataConnection(DeadServer);
-        IToolWindow window = Open(connection);
+        // The program keeps a connection that the provider's container makes; the command hands it on as the default one.
+        var connection = (SqlDataConnection)ServiceManager.GetService<IDataConnectionService>().CreateConnection(Constants.SqlProviderId, DeadServer, null, false, true);
+        Assert.Same(connection, ServiceManager.GetService<IDataConnectionService>().FindConnection(Constants.SqlProviderId, DeadServer, null));
+        IToolWindow window = Open();
         var view = All(window.HostedControl).OfType<FindInvalidObjectsView>().Single();
         object presenter = Field<object>(view, "viewModel");
         var parameters = (ViewModel.FindInvalidObjectsSearchParametersViewModel)presenter.GetType().GetProperty("Settings").GetValue(presenter);
@@ -89,13 +90,11 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       }
     }
 
-    /// <summary>Opens the window as the module's FindInvalidObjects command does, handing it the current connection.</summary>
-    private static IToolWindow Open(IDataConnection connection)
+    /// <summary>Runs the module's FindInvalidObjects command as the program does, and gives the window it opens.</summary>
+    private static IToolWindow Open()
     {
-      IToolWindow window = ServiceManager.Windows.FindToolWindow(ToolWindows.FindInvalidObjects);
-      ServiceManager.Events.GetEvent<FindInvalidObjectsRequestedEvent>().Publish(new FindInvalidObjectsRequest { Connection = connection });
-      window.Activate();
-      return window;
+      Assert.Equal(CommandStatus.Ok, ServiceManager.Commands.InvokeCommand("FindInvalidObjects", "FindInvalidObjects", null));
+      return ServiceManager.Windows.FindToolWindow(ToolWindows.FindInvalidObjects);
     }
 
     /// <summary>Whether the window enables the command, as the host asks it.</summary>

@@ -3,10 +3,9 @@ using System;
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// The connections the program keeps (used by parts 003, 005, 010, 020, fetched with
+  /// The connections the program keeps (used by parts 003, 005, 010, 015, 020, fetched with
   /// ServiceManager.GetService): the default one of a provider, one found or created from a connection string,
-  /// and the notice before one is removed. Declared only: no class of the first commit implements it; the part
-  /// that keeps the connections writes the implementation (see /work/probe/missing.tsv).
+  /// and the notice before one is removed. DataConnectionService, registered by the program at start.
   /// </summary>
   [System.Runtime.InteropServices.Guid("b5bfe6ee-e083-4c5a-bf92-3f5ba34376a7")]
   public partial interface IDataConnectionService

@@ -6,7 +6,8 @@ namespace Devart.SytaTor.SqlServer
   /// SQL Server's naming rules, and the SQL Server provider's container (ServiceManager.GetContainer(
   /// Constants.SqlProviderId)) that callers resolve the provider's services from. The shell runs every registration on
   /// its own container, so the SQL Server layer's classes (007's IocModuleRegistration ...) stand there, and the
-  /// provider's container reaches them, and the name converter they are made with, through its parent.
+  /// provider's container reaches them, and the name converter they are made with, through its parent. The provider's
+  /// container makes its connection (SqlDataConnection) from a connection string and a name.
   /// </summary>
   [IocRegistration]
   internal class SqlServerProviderRegistration : IIocModuleRegistration
@@ -14,7 +15,7 @@ namespace Devart.SytaTor.SqlServer
     public void Register(IIocContainerBuilder builder)
     {
       builder.RegisterSingletone<SqlServerNameConverter, ISchemaObjectNameConverter>();
-      builder.CreateContainer(Constants.SqlProviderId);
+      builder.CreateContainer(Constants.SqlProviderId).Register(typeof(SqlDataConnection), typeof(IDataConnectionSupport));
     }
   }
 }

@@ -10,6 +10,8 @@ namespace App.Launcher
 		}
 		protected override void InitializeFeatures(IFeaturesContainer c)
 		{
+			// The connections the program keeps, before its modules load.
+			ServiceManager.RegisterService<Devart.SytaTor.IDataConnectionService>(new Devart.SytaTor.DataConnectionService());
 			base.InitializeFeatures(c);
 			App.Features.FeatureRegistrar.RegisterCommandLineFeatures(base.ProductInfo, c);
 		}
