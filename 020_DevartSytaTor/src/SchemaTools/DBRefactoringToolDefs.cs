@@ -111,7 +111,7 @@ namespace Devart.SytaTor.SchemaTools
                 case "inputfile":
                     return new CommadLineSettingsEditor.ViewModels.CmdAttributeDialogValueViewModel(this.Model, new InputFileAttributeDialogValueConverter());
                 case "encoding":
-                    return new CommadLineSettingsEditor.ViewModels.CmdAttributeEnumerableValueViewModel(this.Model, new EncodingAttributeEnumerableValueConverter());
+                    return new CommadLineSettingsEditor.ViewModels.CmdAttributeEnumerableValueViewModel(this.Model, new EncodingAttributeValueConverter());
                 case "zippassword":
                     return new CommadLineSettingsEditor.ViewModels.CmdAttributeValueViewModel(this.Model, new ZipPasswordAttributeValueConverter());
                 default:
