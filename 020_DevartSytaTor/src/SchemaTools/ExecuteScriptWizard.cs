@@ -351,7 +351,7 @@ namespace Devart.SytaTor.SchemaTools
 
 		protected virtual void InitProgressMessage()
 		{
-			progressMessage = FileUtils.GetShortPath(FileName, 150) + Environment.NewLine + SR.ExecutingScript;
+			progressMessage = MiscUtils.GetShortCaption(FileName, 150) + Environment.NewLine + SR.ExecutingScript;
 			restoreBeginHeader = string.Format(SR.SqlDocument_ExecutionStarted, base.ConnectionSupport.DataConnection.Name);
 		}
 
@@ -540,7 +540,7 @@ namespace Devart.SytaTor.SchemaTools
 			{
 				// ValidatePath takes fileName by ref, so the stored file name may be rewritten
 				// before the existence check and the registry write.
-				if (FileUtils.ValidatePath(ref fileName, null, ValidatePathOptions.ExistingFile) != ValidatePathResult.IsExistingPath)
+				if (FileUtils.ValidatePath(ref fileName, null, ValidatePathOptions.ExistingFile, null) != ValidatePathResult.IsExistingPath)
 				{
 					ServiceManager.Messages.ShowWarning(null, string.Format(CultureInfo.CurrentCulture, ErrorsRes.FileNotExists, fileName));
 					return false;
@@ -567,7 +567,7 @@ namespace Devart.SytaTor.SchemaTools
 				{
 					return false;
 				}
-				ServiceManager.Documents.SaveDocument(currentDocument);
+				ServiceManager.Documents.SaveDocument(currentDocument, SaveOptions.ForceSave, null);
 			}
 			return true;
 		}
@@ -808,24 +808,24 @@ namespace Devart.SytaTor.SchemaTools
 				{
 					ServiceManager.Output.Window.Activate();
 				}
-				ServiceManager.Output.SetScroll("General", value: true);
-				ServiceManager.Output.StartGroup("General", restoreBeginHeader, clear: false);
-				ServiceManager.Output.OutputString("General", string.Format(SR.RestoringFile, FileName));
+				ServiceManager.Output.SetScroll("General", enabled: true);
+				ServiceManager.Output.StartGroup("General", restoreBeginHeader, activatePane: false);
+				ServiceManager.Output.OutputString("General", string.Format(SR.RestoringFile, FileName), false);
 			}
 			else
 			{
 				// The abort line is written only when the message is exactly SR.UserAbort.
 				if (error != null && error == SR.UserAbort)
 				{
-					ServiceManager.Output.OutputString("General", string.Format(SR.AbortMessage, new object[0]));
+					ServiceManager.Output.OutputString("General", string.Format(SR.AbortMessage, new object[0]), false);
 				}
 				// The error count line is written only when there is no message, with the same
 				// 1000+ cap as the finish page.
 				if (error == null || error == string.Empty)
 				{
-					ServiceManager.Output.OutputString("General", string.Format(SR.ReportMessage, (errorCount >= 1000) ? "1000+" : errorCount.ToString()));
+					ServiceManager.Output.OutputString("General", string.Format(SR.ReportMessage, (errorCount >= 1000) ? "1000+" : errorCount.ToString()), false);
 				}
-				ServiceManager.Output.EndGroup("General", OutputDoneMessage, clear: false);
+				ServiceManager.Output.EndGroup("General", OutputDoneMessage, activatePane: false);
 			}
 		}
 	}
