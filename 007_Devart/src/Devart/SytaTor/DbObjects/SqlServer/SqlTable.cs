@@ -14,7 +14,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   /// identity, nullability, default) and then the primary and unique keys and foreign keys; its ALTER script against an
   /// existing copy adds and drops the columns and constraints in which the two differ.
   /// </summary>
-  public class SqlTable : DbTable
+  public partial class SqlTable : DbTable
   {
     internal static readonly SqlServerNameConverter Names = new SqlServerNameConverter();
 
@@ -138,7 +138,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   }
 
   /// <summary>A column of a SQL Server table: its type, identity (seed and increment), nullability and default.</summary>
-  public class SqlColumn : DbColumn
+  public partial class SqlColumn : DbColumn
   {
     public SqlColumn(string name, SqlColumnType dataType)
       : base(name, dataType)
