@@ -50,9 +50,13 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       using (new ProgramShell())
       {
         SqlLanguageService.SqlLanguageServiceHost.Register();
-        // The program keeps a connection that the provider's container makes; the command hands it on as the default one.
-        var connection = (SqlDataConnection)ServiceManager.GetService<IDataConnectionService>().CreateConnection(Constants.SqlProviderId, DeadServer, null, false, true);
-        Assert.Same(connection, ServiceManager.GetService<IDataConnectionService>().FindConnection(Constants.SqlProviderId, DeadServer, null));
+        // The program keeps a connection that the provider's container makes (one asked to open, that doesn't, is not
+        // kept); the command hands it on as the default one.
+        var connections = ServiceManager.GetService<IDataConnectionService>();
+        Assert.Null(connections.CreateConnection(Constants.SqlProviderId, DeadServer, null, true, true));
+        var connection = (SqlDataConnection)connections.CreateConnection(Constants.SqlProviderId, DeadServer, null, false, true);
+        Assert.Same(connection, connections.FindConnection(Constants.SqlProviderId, DeadServer, null));
+        Assert.Equal(1, connections.Count);
         IToolWindow window = Open();
         var view = All(window.HostedControl).OfType<FindInvalidObjectsView>().Single();
         object presenter = Field<object>(view, "viewModel");
