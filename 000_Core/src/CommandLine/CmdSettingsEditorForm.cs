@@ -291,7 +291,7 @@ namespace Devart.SytaTor.UI.CommadLineSettingsEditor
         form.AcceptButton = ok;
         if (form.ShowDialog(parameters.Parent) != DialogResult.OK || string.IsNullOrEmpty(text.Text))
           return false;
-        newValue = ServiceManager.GetContainer(parameters.ProviderId).Resolve<IDataConnectionSupport>(text.Text);
+        newValue = ServiceManager.GetContainer(parameters.ProviderId).Resolve<IDataConnectionSupport>(new object[] { text.Text });
         return true;
       }
     }
