@@ -14,7 +14,6 @@ using Devart.Shell.Controls;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Wizards;
 using Devart.SytaTor;
-using Devart.SytaTor.Base;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.UI;
@@ -23,7 +22,6 @@ using Devart.SytaTor.Utils;
 using Devart.SytaTor.Controls;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
-using Devart.Shell.Controls.ExpressCore;
 
 #endregion
 namespace Devart.SytaTor.SchemaTools

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
-using Devart.SytaTor.Interfaces;
 using Devart.Shell;
 using Devart.Shell.Common;
 using DevExpress.XtraEditors;
@@ -435,7 +434,7 @@ namespace Devart.SytaTor.SchemaTools
             this.edArchiveCommnent.Location = new System.Drawing.Point(8, 56);
             this.edArchiveCommnent.Name = "edArchiveCommnent";
             this.edArchiveCommnent.Properties.ReadOnly = true;
-            this.edArchiveCommnent.Properties.ScrollBars = ScrollBars.None;
+            this.edArchiveCommnent.Properties.ScrollBars = System.Windows.Forms.ScrollBars.None;
             this.edArchiveCommnent.Size = new System.Drawing.Size(430, 78);
             this.edArchiveCommnent.TabIndex = 2;
             this.edArchiveCommnent.Properties.WordWrap = false;

@@ -253,6 +253,13 @@ namespace Devart.SytaTor.SchemaTools
 			}
 		}
 
+		/// <summary>The connection page's "create the database if it doesn't exist" check: CreateDbIfNotExists.</summary>
+		public bool UseExistingDatabase
+		{
+			get { return CreateDbIfNotExists; }
+			set { CreateDbIfNotExists = value; }
+		}
+
 		public ExecuteScriptWizard()
 		{
 			base.Name = "ExecuteScriptWizard";

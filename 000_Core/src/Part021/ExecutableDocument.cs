@@ -1,0 +1,13 @@
+using Devart.Shell;
+
+namespace Devart.SytaTor
+{
+  /// <summary>
+  /// A SQL document that runs its script (the host's SQL editor): Execute Script (020) marks the errors of its run in
+  /// the document it opened.
+  /// </summary>
+  public interface ExecutableDocument
+  {
+    void CreateErrorMarker(IError error);
+  }
+}
