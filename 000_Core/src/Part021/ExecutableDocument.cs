@@ -11,3 +11,12 @@ namespace Devart.SytaTor
     void CreateErrorMarker(IError error);
   }
 }
+
+namespace Devart.SytaTor
+{
+  /// <summary>A SQL document whose script can be started (run on multiple targets, 021, starts the documents it opens).</summary>
+  public interface IQueryExecutableDocument
+  {
+    void StartExecution();
+  }
+}
