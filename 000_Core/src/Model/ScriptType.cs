@@ -12,6 +12,7 @@ namespace Devart.SytaTor
     Blank,
     Attach,
     SQL_Blank,
-    XML_Blank
+    XML_Blank,
+    Initialize
   }
 }

@@ -46,7 +46,9 @@ namespace Devart.SytaTor.SchemaTools
 	{
 		Metadata = 0,
 		Data = 1,
-		All = 2
+		All = 2,
+		/// <summary>The structure alone: Metadata under the name the wizard and the SQL Server exporter use.</summary>
+		Schema = Metadata
 	}
 
 	/// <summary>
@@ -57,6 +59,8 @@ namespace Devart.SytaTor.SchemaTools
 		None = 0,
 		Schema = 1,
 		SchemaAfterData = 2,
-		Data = 3
+		Data = 3,
+		/// <summary>The describe pass of the schema: Schema under the name the SQL Server exporter uses.</summary>
+		Describe = Schema
 	}
 }
