@@ -335,7 +335,7 @@ namespace Devart.SytaTor.Wizards
         {
           IServerInformation info = wizardContext.ConnectionSupport.ServerInformation;
           IProviderTypesMap typesMap = IocContainerExtentions.Resolve<IProviderTypesMap>(ServiceManager.GetContainer(info.Provider), new object[] { info });
-          DataTable tableSchema = Devart.SytaTor.Data.DataTableInfoExtensions.GetInfo(table).Schema;
+          DataTable tableSchema = Devart.SytaTor.Data.DataTableExtensions.GetInfo(table).Schema;
           // A column not found in the schema is treated as string by GetColumnType.
           return typesMap.TypeToColumnType(GetColumnType(tableSchema, (string)row["Field"]));
         }
