@@ -52,7 +52,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
         schema.Rows[0]["NonVersionedProviderType"] = (int)SqlDbType.NVarChar;
         schema.Rows[1]["NonVersionedProviderType"] = (int)SqlDbType.Decimal;
         schema.AcceptChanges();
-        Devart.SytaTor.Data.DataTableInfoExtensions.GetInfo(table).Schema = schema;
+        Devart.SytaTor.Data.DataTableExtensions.GetInfo(table).Schema = schema;
 
         // As the data editor opens it (DataTableEditorControl): the wizard of the connection's provider, with the grid's
         // table as its source (no server answers on that port: the export reads only the table).
