@@ -13,6 +13,7 @@ namespace Devart.SytaTor
     Attach,
     SQL_Blank,
     XML_Blank,
-    DMLScript
+    DMLScript,
+    Initialize
   }
 }

@@ -209,7 +209,7 @@ namespace Devart.SytaTor
 			if (commonType == null)
 				return null;
 
-			return GetDataPresentationService().TypeToColumnType(commonType);
+			return GetIProviderTypesMap().TypeToColumnType(commonType);
 		}
 
 		/// <summary>
@@ -220,7 +220,7 @@ namespace Devart.SytaTor
 		{
 			String tableName = GetBaseTableName();
 
-			DataTableExtensions.DataTableInfo tableInfo = (DataTableExtensions.DataTableInfo)GetMainTable().ExtendedProperties["DataTableInfo"];
+			DataTableInfo tableInfo = (DataTableInfo)GetMainTable().ExtendedProperties["DataTableInfo"];
 
 			foreach (DataRow datarow in tableInfo.Schema.Rows)
 			{

@@ -1,0 +1,22 @@
+using Devart.Shell;
+
+namespace Devart.SytaTor
+{
+  /// <summary>
+  /// A SQL document that runs its script (the host's SQL editor): Execute Script (020) marks the errors of its run in
+  /// the document it opened.
+  /// </summary>
+  public interface ExecutableDocument
+  {
+    void CreateErrorMarker(IError error);
+  }
+}
+
+namespace Devart.SytaTor
+{
+  /// <summary>A SQL document whose script can be started (run on multiple targets, 021, starts the documents it opens).</summary>
+  public interface IQueryExecutableDocument
+  {
+    void StartExecution();
+  }
+}
