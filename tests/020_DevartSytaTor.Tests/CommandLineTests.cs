@@ -78,5 +78,37 @@ namespace Devart.SytaTor.SchemaTools.Tests
       Assert.Equal(CommandLineExitCodes.IllegalArgumentDuplication, Run("/execute /inputfile:a.sql /encoding:65001 /e:1252 /connection:x", true, out output));
       Assert.Contains("/encoding", output);
     }
+
+    /// <summary>
+    /// With the feature, `execute` runs through the SQL Server restore that 021 registers: a script file that isn't
+    /// there is refused with the provider's own exit code (105) and message, before any connection is made.
+    /// </summary>
+    [Fact]
+    public void ExecuteRefusesAMissingScriptFile()
+    {
+      string file = Path.Combine(Path.GetTempPath(), "020-tests-no-such-script.sql");
+      int code = Run("/execute /inputfile:\"" + file + "\" /connection:\"Data Source=127.0.0.1,1;Connect Timeout=1\"", true, out string output);
+      Assert.True(code == 105, output);
+      Assert.Contains(file, output);
+    }
+
+    /// <summary>
+    /// With the feature, `script` opens its connection (to check the server's version) before it exports: a server
+    /// that doesn't answer (a closed port) ends the run with the connection's own message, which the shell reports
+    /// with its unhandled-error exit code.
+    /// </summary>
+    [Fact]
+    public void ScriptReportsAServerThatDoesNotAnswer()
+    {
+      const string connectionString = "Data Source=127.0.0.1,1;Initial Catalog=db;Connect Timeout=1";
+      string expected;
+      using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
+        expected = Assert.ThrowsAny<Exception>(() => connection.Open()).Message;
+      string file = Path.Combine(Path.GetTempPath(), "020-tests-script.sql");
+      int code = Run("/script /connection:\"" + connectionString + "\" /outputfile:\"" + file + "\"", true, out string output);
+      Assert.True(code == CommandLineExitCodes.UnhandledException, code + ": " + output);
+      Assert.Contains(expected, output);
+      Assert.False(File.Exists(file));
+    }
   }
 }

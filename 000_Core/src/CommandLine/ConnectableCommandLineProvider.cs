@@ -90,7 +90,7 @@ namespace Devart.SytaTor
         builder["Password"] = password;
         connectionString = builder.ConnectionString;
       }
-      ConnectionSupport = Container.Resolve<IDataConnectionSupport>(connectionString);
+      ConnectionSupport = Container.Resolve<IDataConnectionSupport>(new object[] { connectionString });
     }
 
     /// <summary>Refuses to go on without a connection.</summary>
