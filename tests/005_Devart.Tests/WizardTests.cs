@@ -30,9 +30,6 @@ namespace Devart.SytaTor.DataExportImport.Tests
       return null;
     }
 
-    // Walks the wizard from its first page through the table, CSV options and columns pages. The columns page reads the
-    // columns in the background (LoadTableListAsync) and fills its grid when that is done; leaving it at once finds no
-    // column to export, and waiting for it with the message loop pumped did not return here. Skipped until the wait works.
     // Walks the wizard from its first page through the table, CSV options, columns (waiting for their background read)
     // and output pages to its last page. The execution that follows ends aborted without writing the file: skipped until
     // that is followed through.
