@@ -654,7 +654,7 @@ namespace DevExpress.XtraEditors
 
     public override string Text
     {
-      get => Properties.Caption;
+      get => Properties.Caption ?? "";
       set { Properties.Caption = value; checkBox.Text = value; }
     }
 

@@ -31,9 +31,9 @@ namespace Devart.SytaTor.DataExportImport.Tests
     }
 
     // Walks the wizard from its first page through the table, CSV options, columns (waiting for their background read)
-    // and output pages to its last page. The execution that follows ends aborted without writing the file: skipped until
-    // that is followed through.
-    [Fact(Skip = "the wizard reaches its last page, but its execution ends aborted without writing the file")]
+    // and output pages to its last page. The wizard runs the export as it enters its progress page; that export doesn't
+    // end (no ExecutionDone) and writes no file: skipped until that is followed through.
+    [Fact(Skip = "the wizard reaches its last page, but its export doesn't end and writes no file")]
     public async Task ExportWizardGoesFromItsFirstPageToTheFinishOnATableAndWritesTheFile()
     {
       string folder = Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"));
