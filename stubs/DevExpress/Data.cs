@@ -59,7 +59,7 @@ namespace DevExpress.Data
     internal void Reset(IEnumerable<int> items) { rows.Clear(); rows.AddRange(items); }
   }
 
-  public class DataControllerFilterHelper
+  public partial class DataControllerFilterHelper
   {
     public VisibleListSourceRowCollection VisibleListSourceRows { get; } = new VisibleListSourceRowCollection();
   }

@@ -164,7 +164,7 @@ namespace DevExpress.Skins
     public static Skin GetSkin(ISkinProvider provider) => SkinStore.Get("Editors", provider);
   }
 
-  public static class GridSkins
+  public static partial class GridSkins
   {
     public const string SkinPlusMinus = "PlusMinus";
     public const string SkinGridOddRow = "GridOddRow";

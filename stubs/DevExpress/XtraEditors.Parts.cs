@@ -43,7 +43,7 @@ namespace DevExpress.XtraEditors.Controls
   public enum ButtonPredefines { Glyph = -1, Ellipsis = 0, ComboBoxDropDown = 100, ComboBoxUp = 101, Combo, DropDown, Close, Right, Left, Up, Down, OK, Plus, Minus, Redo, Undo, Delete, Search, Clear, Separator, SpinUp, SpinDown, SpinLeft, SpinRight }
   public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
   public enum CheckStyles { Standard, Radio, Radio9, Select }
-  public enum ExceptionMode { Default, Ignore }
+  public enum ExceptionMode { Default, Ignore, NoAction, ThrowException, DisplayError }
 
   /// <summary>A button shown inside a button editor.</summary>
   public class EditorButton
@@ -76,7 +76,7 @@ namespace DevExpress.XtraEditors.Controls
     public int ImageIndex { get; set; } = -1;
   }
 
-  public class EditorButtonCollection : NotifyingCollection<EditorButton>
+  public partial class EditorButtonCollection : NotifyingCollection<EditorButton>
   {
     protected override void OnInserted(EditorButton item) => item.Index = IndexOf(item);
     public EditorButton VisibleButton(int index)
@@ -288,11 +288,9 @@ namespace DevExpress.XtraEditors.Controls
 
   public delegate void BaseContainerValidateEditorEventHandler(object sender, BaseContainerValidateEditorEventArgs e);
 
-  public class InvalidValueExceptionEventArgs : EventArgs
+  public class InvalidValueExceptionEventArgs : ExceptionEventArgs
   {
-    public InvalidValueExceptionEventArgs(string errorText, Exception exception, object value) { ErrorText = errorText; Exception = exception; Value = value; }
-    public string ErrorText { get; set; }
-    public Exception Exception { get; }
+    public InvalidValueExceptionEventArgs(string errorText, Exception exception, object value) : base(errorText, exception) { Value = value; }
     public object Value { get; }
   }
 
@@ -628,7 +626,7 @@ namespace DevExpress.XtraEditors.Repository
     internal override BaseEdit CreateDefaultEditor() => new LookUpEdit();
   }
 
-  public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
+  public partial class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
   {
     internal override BaseEdit CreateDefaultEditor() => new PopupContainerEdit();
     public virtual PopupContainerControl PopupControl { get; set; }
@@ -1158,7 +1156,7 @@ namespace DevExpress.XtraEditors.Popup
   public enum BlobCloseButtonStyle { None, Caption, Glyph }
 
   /// <summary>The drop-down window of a popup editor.</summary>
-  public class PopupBaseForm : Form
+  public partial class PopupBaseForm : Form
   {
     protected virtual void SetupButtons() { }
     public PopupBaseForm(PopupBaseEdit ownerEdit)
@@ -1291,7 +1289,7 @@ namespace DevExpress.XtraEditors.Mask
 
 namespace DevExpress.XtraEditors.Filtering
 {
-  public class FilterColumn
+  public partial class FilterColumn
   {
     public FilterColumn(string fieldName, string caption, Type columnType) { FieldName = fieldName; ColumnCaption = caption; ColumnType = columnType; }
     public string FieldName { get; }

@@ -355,7 +355,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>An editor with a drop-down form.</summary>
-  public class PopupBaseEdit : ButtonEdit
+  public partial class PopupBaseEdit : ButtonEdit
   {
     private PopupBaseForm popupForm;
 
@@ -397,7 +397,7 @@ namespace DevExpress.XtraEditors
 
     public virtual void ClosePopup() => ClosePopup(PopupCloseMode.Normal);
 
-    protected void ClosePopup(PopupCloseMode mode)
+    protected virtual void ClosePopup(PopupCloseMode mode)
     {
       if (popupForm == null) return;
       object value = popupForm.ResultValue;

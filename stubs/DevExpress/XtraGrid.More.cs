@@ -30,7 +30,7 @@ namespace DevExpress.Utils
 namespace DevExpress.Utils.Drawing
 {
   /// <summary>A graphics borrowed for measuring, released after use.</summary>
-  public class GraphicsInfo
+  public partial class GraphicsInfo
   {
     private Bitmap bitmap;
     public Graphics Graphics { get; private set; }
@@ -48,7 +48,7 @@ namespace DevExpress.Utils.Drawing
 namespace DevExpress.Data
 {
   /// <summary>The selected row handles of a data controller.</summary>
-  public class SelectionController
+  public partial class SelectionController
   {
     private readonly HashSet<int> rows = new HashSet<int>();
     public int Count => rows.Count;
@@ -60,7 +60,7 @@ namespace DevExpress.Data
 
   public partial class DataController
   {
-    public SelectionController Selection { get; } = new SelectionController();
+    public SelectionController Selection => selection ?? (selection = CreateSelectionController());
     public bool AllowCurrentRowObjectForGroupRow { get; set; } = true;
   }
 }
@@ -84,30 +84,6 @@ namespace DevExpress.Data.Filtering
 
 namespace DevExpress.XtraGrid
 {
-  /// <summary>The record navigator under the grid: its buttons act on the grid's focused view.</summary>
-  public class ControlNavigator : XtraEditors.INavigatorOwner
-  {
-    private readonly GridControl grid;
-    internal ControlNavigator(GridControl grid) { this.grid = grid; Buttons = new XtraEditors.NavigatorButtons(); }
-    public string Name { get; set; }
-    public Padding Margin { get; set; }
-    public bool Visible { get; set; }
-    public XtraEditors.NavigatorButtons Buttons { get; }
-    public event XtraEditors.NavigatorButtonClickEventHandler ButtonClick;
-
-    void XtraEditors.INavigatorOwner.OnButtonClick(XtraEditors.NavigatorButtonClickEventArgs e)
-    {
-      ButtonClick?.Invoke(this, e);
-      if (e.Handled || !(grid.FocusedView is ColumnView view)) return;
-      if (e.Button == Buttons.CancelEdit) view.HideEditor();
-      else if (e.Button == Buttons.EndEdit) view.CloseEditor();
-      else if (e.Button == Buttons.First) view.FocusedRowHandle = 0;
-      else if (e.Button == Buttons.Last) view.FocusedRowHandle = view.RowCount - 1;
-      else if (e.Button == Buttons.Next && view.FocusedRowHandle + 1 < view.RowCount) view.FocusedRowHandle++;
-      else if (e.Button == Buttons.Prev && view.FocusedRowHandle > 0) view.FocusedRowHandle--;
-    }
-  }
-
   /// <summary>The detail-level views of a grid.</summary>
   public class ViewRepository
   {
@@ -125,8 +101,6 @@ namespace DevExpress.XtraGrid
   public partial class GridControl
   {
     public GridDragController DragController { get; } = new GridDragController();
-    private ControlNavigator embeddedNavigator;
-    public ControlNavigator EmbeddedNavigator => embeddedNavigator ?? (embeddedNavigator = new ControlNavigator(this));
     public ViewRepository ViewRepository { get; } = new ViewRepository();
   }
 }
@@ -196,7 +170,7 @@ namespace DevExpress.XtraGrid.Views.Base
     protected static MouseButtons MouseButtons => Control.MouseButtons;
     protected bool CanSynchronized => synchronizationLock == 0 && GridControl != null;
     public ScrollVisibility VertScrollVisibility { get; set; } = ScrollVisibility.Auto;
-    public System.Data.DataRow GetDataRow(int rowHandle) => (GetRow(rowHandle) as System.Data.DataRowView)?.Row;
+    public virtual System.Data.DataRow GetDataRow(int rowHandle) => (GetRow(rowHandle) as System.Data.DataRowView)?.Row;
     public int GetFocusedDataSourceRowIndex() => GetDataSourceRowIndex(FocusedRowHandle);
     public void ClearColumnsFilter() => ActiveFilterString = string.Empty;
     public void BeginInit() => BeginUpdate();
@@ -225,7 +199,7 @@ namespace DevExpress.XtraGrid.Views.Base
     public BaseHitInfo CalcHitInfo(Point pt) => CalcHitInfoCore(pt);
     protected virtual BaseHitInfo CalcHitInfoCore(Point pt) => new BaseHitInfo { HitPoint = pt };
 
-    public string GetFocusedDisplayText() => GetRowCellDisplayText(FocusedRowHandle, FocusedColumn);
+    public virtual string GetFocusedDisplayText() => GetRowCellDisplayText(FocusedRowHandle, FocusedColumn);
 
     /// <summary>The column filters, joined with And, filter the rows.</summary>
     internal void OnColumnFilterChanged()
@@ -378,12 +352,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     protected virtual bool CanResizeColumn(GridColumn column) => column.Visible && column.OptionsColumn.AllowSize && !column.OptionsColumn.FixedWidth;
     protected virtual int GetColumnIndent(GridColumn column) => 0;
-    protected bool GetCanShowEditor(GridColumn column) => Editable && column != null && column.OptionsColumn.AllowEdit;
+    protected virtual bool GetCanShowEditor(GridColumn column) => Editable && column != null && column.OptionsColumn.AllowEdit;
 
     public BaseEditViewInfo GetCellEditInfo(GridCellInfo cell) => cell?.ViewInfo;
 
     /// <summary>Focuses the cell and opens its editor.</summary>
-    public void ActivateEditor(GridCellInfo cell)
+    protected virtual void ActivateEditor(GridCellInfo cell)
     {
       if (cell == null) return;
       FocusedRowHandle = cell.RowHandle;
@@ -508,21 +482,11 @@ namespace DevExpress.XtraGrid.Views.WinExplorer
 
 namespace DevExpress.XtraEditors
 {
-  public class NavigatorButton
+  public partial class NavigatorButton
   {
     public bool Enabled { get; set; } = true;
     public bool Visible { get; set; } = true;
     public string Hint { get; set; }
-  }
-
-  public class NavigatorButtons
-  {
-    public NavigatorButton First { get; } = new NavigatorButton();
-    public NavigatorButton Prev { get; } = new NavigatorButton();
-    public NavigatorButton Next { get; } = new NavigatorButton();
-    public NavigatorButton Last { get; } = new NavigatorButton();
-    public NavigatorButton EndEdit { get; } = new NavigatorButton();
-    public NavigatorButton CancelEdit { get; } = new NavigatorButton();
   }
 
   public class NavigatorButtonClickEventArgs : EventArgs

@@ -96,16 +96,14 @@ namespace DevExpress.XtraGrid.Views.Grid
   public enum GridMultiSelectMode { RowSelect, CellSelect }
   public enum NewItemRowPosition { None, Top, Bottom }
 
-  public class GridOptionsView
+  public partial class GridOptionsView : Base.ColumnViewOptionsView
   {
     public bool EnableAppearanceEvenRow { get; set; }
     public bool ShowColumnHeaders { get; set; } = true;
     public bool ShowIndicator { get; set; } = true;
     public DefaultBoolean ShowVerticalLines { get; set; }
     public bool ShowGroupPanel { get; set; } = true;
-    public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
     public bool ShowAutoFilterRow { get; set; }
-    public ShowButtonModeEnum ShowButtonMode { get; set; }
     public bool RowAutoHeight { get; set; }
     public bool ShowDetailButtons { get; set; } = true;
     public DrawFocusRectStyle FocusRectStyle { get; set; } = DrawFocusRectStyle.CellFocus;
@@ -140,7 +138,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     public bool AllowSort { get; set; } = true;
   }
 
-  public class GridOptionsNavigation
+  public partial class GridOptionsNavigation
   {
     public bool UseTabKey { get; set; } = true;
   }
@@ -334,7 +332,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
     public bool IsValid => View != null;
   }
 
-  public class GridColumnInfo
+  public partial class GridColumnInfo
   {
     public int StartRow { get; set; }
     public int RowCount { get; set; } = 1;
@@ -344,7 +342,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
   {
     public GridColumnInfoArgs(GridColumn column) { Column = column; }
     public GridColumn Column { get; }
-    public string Caption => Column?.GetCaption();
+    public string Caption { get => caption ?? Column?.GetCaption(); set => caption = value; }
     public Rectangle CaptionRect { get; set; }
     public GridColumnInfo Info { get; } = new GridColumnInfo();
   }
@@ -450,7 +448,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 namespace DevExpress.XtraGrid.Views.Grid.Handler
 {
   /// <summary>Keyboard handling of a grid view: Enter and F2 open the editor, Escape closes it.</summary>
-  public class GridHandler : BaseViewHandler
+  public partial class GridHandler : BaseViewHandler
   {
     public GridHandler(GridView view) : base(view) { }
     public new GridView View => (GridView)base.View;
@@ -473,7 +471,7 @@ namespace DevExpress.XtraGrid.Views.Grid.Handler
 namespace DevExpress.XtraGrid.Views.Card
 {
   using DevExpress.XtraGrid.Views.Base;
-  public class CardOptionsView
+  public class CardOptionsView : Base.ColumnViewOptionsView
   {
     public bool ShowQuickCustomizeButton { get; set; } = true;
     public bool ShowLines { get; set; } = true;
@@ -481,10 +479,9 @@ namespace DevExpress.XtraGrid.Views.Card
     public bool ShowEmptyFields { get; set; } = true;
     public bool ShowCardExpandButton { get; set; } = true;
     public bool ShowCardCaption { get; set; } = true;
-    public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
   }
 
-  public class CardOptionsBehavior : ColumnViewOptionsBehavior
+  public partial class CardOptionsBehavior : ColumnViewOptionsBehavior
   {
     public bool FieldAutoHeight { get; set; }
     public bool AutoHorzWidth { get; set; }
@@ -532,7 +529,7 @@ namespace DevExpress.XtraGrid.Views.Card
   }
 
   /// <summary>Lets the user pick the shown fields and the sort field of a card view.</summary>
-  public class CardQuickCustomizationForm : Form
+  public partial class CardQuickCustomizationForm : Form
   {
     private readonly CheckedListBox fields = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true };
 
@@ -549,7 +546,7 @@ namespace DevExpress.XtraGrid.Views.Card
 
     public CardView View { get; }
     protected RepositoryItemPopupBase SortEdit { get; }
-    protected virtual RepositoryItemPopupBase CreateRepositoryItem() => new RepositoryItemComboBox();
+    protected virtual RepositoryItemPopupBase CreateRepositoryItem() => new RepositoryItemPopupContainerEdit();
   }
 }
 
@@ -564,7 +561,7 @@ namespace DevExpress.XtraGrid.Views.Card.ViewInfo
   }
 
   /// <summary>A card as shown: the row it stands for and its bounds in the grid.</summary>
-  public class CardInfo
+  public partial class CardInfo
   {
     public CardInfo(int rowHandle, Rectangle clientBounds) { RowHandle = rowHandle; ClientBounds = clientBounds; }
     public int RowHandle { get; }
@@ -577,7 +574,7 @@ namespace DevExpress.XtraGrid.Views.Card.ViewInfo
   }
 
   /// <summary>The shown cards: one per displayed grid row.</summary>
-  public class CardViewInfo : Base.ViewInfo.BaseViewInfo
+  public partial class CardViewInfo : Base.ViewInfo.BaseViewInfo
   {
     public CardViewInfo(CardView view) : base(view) { }
 
@@ -595,7 +592,7 @@ namespace DevExpress.XtraGrid.Views.Card.ViewInfo
     }
   }
 
-  public enum CardHitTest { None, Card, CardCaption, Field, FieldCaption, FieldValue, FieldPopupActionArea }
+  public enum CardHitTest { None, Card, CardCaption, Field, FieldCaption, FieldValue, FieldPopupActionArea, ExpandButton }
 
   public class CardHitInfo : Base.ViewInfo.BaseHitInfo
   {

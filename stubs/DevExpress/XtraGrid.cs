@@ -238,7 +238,7 @@ namespace DevExpress.XtraGrid
 namespace DevExpress.XtraEditors.Container
 {
   /// <summary>Creates and keeps the in-place editors of a container control, one per repository item.</summary>
-  public class EditorContainerHelper
+  public partial class EditorContainerHelper
   {
     private readonly Dictionary<RepositoryItem, BaseEdit> editors = new Dictionary<RepositoryItem, BaseEdit>();
 
@@ -262,14 +262,14 @@ namespace DevExpress.XtraEditors.Container
 namespace DevExpress.XtraGrid.Registrator
 {
   /// <summary>Creates the view-info, handler and painter parts of a kind of view.</summary>
-  public class BaseInfoRegistrator
+  public partial class BaseInfoRegistrator
   {
     public virtual string ViewName => "BaseView";
     public virtual BaseViewHandler CreateHandler(BaseView view) => new BaseViewHandler(view);
     public virtual BaseViewInfo CreateViewInfo(BaseView view) => new BaseViewInfo(view);
   }
 
-  public class GridInfoRegistrator : BaseInfoRegistrator
+  public partial class GridInfoRegistrator : BaseInfoRegistrator
   {
     public override string ViewName => "GridView";
     public override BaseViewHandler CreateHandler(BaseView view) => new Views.Grid.Handler.GridHandler((GridView)view);
@@ -305,7 +305,7 @@ namespace DevExpress.XtraGrid.Columns
     public bool FixedWidth { get; set; }
   }
 
-  public class OptionsColumnFilter
+  public partial class OptionsColumnFilter
   {
     public bool AllowFilter { get; set; } = true;
     public bool AllowAutoFilter { get; set; } = true;
@@ -396,7 +396,7 @@ namespace DevExpress.XtraGrid.Columns
     public override string ToString() => GetCaption();
   }
 
-  public class GridColumnCollection : CollectionBase, IEnumerable<GridColumn>
+  public partial class GridColumnCollection : CollectionBase, IEnumerable<GridColumn>
   {
     private readonly ColumnView view;
 
@@ -638,7 +638,7 @@ namespace DevExpress.XtraGrid.Views.Base
   /// <summary>A view with columns: focus, values, display text, sorting, filtering and editing.</summary>
   public abstract partial class ColumnView : BaseView
   {
-    private readonly DataController dataController = new DataController();
+    private readonly DataController dataController;
     private int focusedRowHandle = GridControl.InvalidRowHandle;
     private GridColumn focusedColumn;
     private string activeFilterString = string.Empty;
@@ -647,6 +647,8 @@ namespace DevExpress.XtraGrid.Views.Base
 
     protected ColumnView()
     {
+      dataController = CreateDataController();
+      dataController.VisualClient = this;
       Columns = new GridColumnCollection(this);
       Columns.CollectionChanged += (s, e) => LayoutChanged();
       dataController.VisibleRowCountChanged += (s, e) => OnDataController_VisibleRowCountChanged(s, e);
@@ -736,7 +738,7 @@ namespace DevExpress.XtraGrid.Views.Base
       FocusedRowObjectChanged?.Invoke(this, new FocusedRowObjectChangedEventArgs(newRowHandle, GetRow(newRowHandle)));
     }
 
-    public GridColumn FocusedColumn
+    public virtual GridColumn FocusedColumn
     {
       get => focusedColumn;
       set
@@ -757,11 +759,16 @@ namespace DevExpress.XtraGrid.Views.Base
     public object GetFocusedRow() => GetRow(FocusedRowHandle);
     public int GetVisibleRowHandle(int visibleIndex) => visibleIndex;
 
-    public object GetRowCellValue(int rowHandle, GridColumn column) => column == null ? null : dataController.GetRowValue(rowHandle, column.FieldName);
+    public virtual object GetRowCellValue(int rowHandle, GridColumn column) => column == null ? null : dataController.GetRowValue(rowHandle, column.FieldName);
     public object GetRowCellValue(int rowHandle, string fieldName) => dataController.GetRowValue(rowHandle, fieldName);
     public object GetFocusedRowCellValue(string fieldName) => GetRowCellValue(FocusedRowHandle, fieldName);
 
     public void SetRowCellValue(int rowHandle, GridColumn column, object value)
+    {
+      if (column != null) SetRowCellValueCore(rowHandle, column, value, false);
+    }
+
+    internal void SetRowCellValueInternal(int rowHandle, GridColumn column, object value)
     {
       if (column == null) return;
       CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(rowHandle, column, value));
@@ -827,9 +834,14 @@ namespace DevExpress.XtraGrid.Views.Base
       {
         Columns.Clear();
         foreach (DataColumnInfo info in dataController.Columns)
-          Columns.Add(new GridColumn { FieldName = info.Name, Caption = info.Caption, Visible = true });
+        {
+          GridColumn column = new GridColumn { FieldName = info.Name, Caption = info.Caption, Visible = true };
+          Columns.Add(column);
+          RaiseColumnPopulated(column, info, info.Index);
+        }
       }
       finally { EndUpdate(); }
+      OnPopulateColumns();
     }
 
     public virtual void SelectRow(int rowHandle) { if (dataController.Selection.Select(rowHandle)) OnSelectionChanged(new SelectionChangedEventArgs(CollectionChangeAction.Add, rowHandle)); }
@@ -883,7 +895,7 @@ namespace DevExpress.XtraGrid.Views.Base
         RaiseInvalidValueException(ex);
         return false;
       }
-      SetRowCellValue(FocusedRowHandle, FocusedColumn, args.Value);
+      SetRowCellValueCore(FocusedRowHandle, FocusedColumn, args.Value, true);
       return true;
     }
 

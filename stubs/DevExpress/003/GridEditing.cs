@@ -14,15 +14,19 @@ namespace DevExpress.Data
 {
   public partial class DataController
   {
-    /// <summary>Adds a new row to the list (a list that allows it) and returns its handle, or InvalidRow.</summary>
-    public int AddNewRow()
+    /// <summary>The handle of the row that AddNewRow added last, or InvalidRow.</summary>
+    public int NewRowHandle { get; private set; } = InvalidRow;
+
+    /// <summary>Adds a new row to the list (a list that allows it); NewRowHandle is its handle, or InvalidRow.</summary>
+    public virtual void AddNewRow()
     {
-      if (!(list is IBindingList bindingList) || !bindingList.AllowNew) return InvalidRow;
+      NewRowHandle = InvalidRow;
+      if (!(list is IBindingList bindingList) || !bindingList.AllowNew) return;
       object row = bindingList.AddNew();
       int index = list.IndexOf(row);
       (list as ICancelAddNew)?.EndNew(index);
       if (lockUpdate == 0) RefreshData();
-      return GetControllerRow(list.IndexOf(row));
+      NewRowHandle = GetControllerRow(list.IndexOf(row));
     }
 
     /// <summary>Removes the rows of the handles from the list (a list that allows it).</summary>
@@ -46,7 +50,7 @@ namespace DevExpress.Data
 namespace DevExpress.XtraGrid.Views.Base
 {
   /// <summary>The filter of a view: its criteria, if any.</summary>
-  public class ViewFilter
+  public partial class ViewFilter
   {
     private readonly ColumnView view;
 
@@ -70,7 +74,8 @@ namespace DevExpress.XtraGrid.Views.Base
     /// <summary>Adds a row to the data source and focuses it.</summary>
     public void AddNewRow()
     {
-      int rowHandle = DataControllerCore.AddNewRow();
+      DataControllerCore.AddNewRow();
+      int rowHandle = DataControllerCore.NewRowHandle;
       if (rowHandle != Data.DataController.InvalidRow) FocusedRowHandle = rowHandle;
     }
 
@@ -95,10 +100,10 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public void MoveLast() { if (RowCount > 0) FocusedRowHandle = RowCount - 1; }
 
-    public void MoveLastVisible() => MoveLast();
+    public virtual void MoveLastVisible() => MoveLast();
 
     /// <summary>Drops the edits of the focused row that are not yet ended.</summary>
-    public void CancelUpdateCurrentRow()
+    public virtual void CancelUpdateCurrentRow()
     {
       HideEditor();
       (GetFocusedRow() as IEditableObject)?.CancelEdit();
@@ -122,7 +127,7 @@ namespace DevExpress.XtraGrid.Views.Base
     public System.Data.DataRow GetFocusedDataRow() => GetDataRow(FocusedRowHandle);
 
     /// <summary>Copies the selected rows (or the focused one) to the clipboard: the visible columns' texts, tab-separated, a row a line.</summary>
-    public void CopyToClipboard()
+    public virtual void CopyToClipboard()
     {
       int[] rows = SelectedRowsCount > 0 ? GetSelectedRows() : new[] { FocusedRowHandle };
       var columns = VisibleColumns;

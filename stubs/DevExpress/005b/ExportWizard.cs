@@ -91,7 +91,7 @@ namespace DevExpress.XtraGrid.Columns
 namespace DevExpress.XtraGrid.Views.Grid
 {
   /// <summary>The printing options of a grid view (the stand-in doesn't print grids).</summary>
-  public class GridOptionsPrint
+  public partial class GridOptionsPrint
   {
     public bool ExpandAllGroups { get; set; } = true;
     public bool PrintFooter { get; set; } = true;

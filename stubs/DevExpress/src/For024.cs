@@ -7,6 +7,7 @@ namespace DevExpress.XtraEditors
   {
     int RecordCount { get; }
     int Position { get; }
+    bool IsActionEnabled(NavigatorButtonType type);
   }
 }
 

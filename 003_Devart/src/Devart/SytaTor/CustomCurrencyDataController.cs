@@ -44,7 +44,7 @@ namespace Devart.SytaTor
 			{
 				return base.CreateHelper();
 			}
-			return new BindingListDataControllerHelper(this);
+			return new CustomlistDataControllerHelper(this);
 		}
 	}
 }

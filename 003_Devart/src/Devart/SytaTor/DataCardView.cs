@@ -19,7 +19,6 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Filtering;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Skins;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Card;
 using DevExpress.XtraGrid.Views.Card.Drawing;
@@ -32,7 +31,7 @@ using FT2;
 namespace Devart.SytaTor
 {
 	
-	public class DataCardView : CustomCardView, uHO
+	public class DataCardView : CustomCardView, ILDataGridView
 	{
 		/// <summary>
 		/// Set only while CopyWithHeader runs. It makes GetCardText prefix each value with its
@@ -108,7 +107,7 @@ namespace Devart.SytaTor
 
 		protected override void ApplyColumnFilter(GridColumn column, FilterItem listBoxItem)
 		{
-			ColumnFilterInfo columnFilterInfo = LVR.fVp(column, listBoxItem);
+			ColumnFilterInfo columnFilterInfo = DataColumnViewHelper.PrepareFilterInfo(column, listBoxItem);
 			if (columnFilterInfo != null)
 			{
 				this.ActiveFilter.Add(column, columnFilterInfo);
@@ -119,17 +118,17 @@ namespace Devart.SytaTor
 
 		protected override ColumnFilterInfo DoCustomFilter(GridColumn column, ColumnFilterInfo filterInfo)
 		{
-			// For a date column the filter dialog gets a temporary copy of the editor, tied to the
+			// For a lookup column the filter dialog gets a temporary copy of the editor, tied to the
 			// column's field name. The finally block always puts the original back, even if the
 			// dialog throws.
-			l2A dateEdit = column.RealColumnEdit as l2A;
+			RepositoryItemDataGridLookup dateEdit = column.RealColumnEdit as RepositoryItemDataGridLookup;
 			try
 			{
 				if (dateEdit != null)
 				{
-					l2A repositoryItemDateEdit = new l2A();
+					RepositoryItemDataGridLookup repositoryItemDateEdit = new RepositoryItemDataGridLookup();
 					repositoryItemDateEdit.Assign(dateEdit);
-					repositoryItemDateEdit.f2C(column.FieldName);
+					repositoryItemDateEdit.ReorganizeForStandaloneWork(column.FieldName);
 					column.ColumnEdit = repositoryItemDateEdit;
 				}
 				return base.DoCustomFilter(column, filterInfo);
@@ -145,9 +144,9 @@ namespace Devart.SytaTor
 
 		protected override void RaiseInvalidValueException(InvalidValueExceptionEventArgs e)
 		{
-			// When Qm6 holds, the error is rethrown instead of reaching the usual invalid-value
+			// When ThrowOnInvalidValue holds, the error is rethrown instead of reaching the usual invalid-value
 			// handling.
-			if (((DataGridControl)this.GridControl).Qm6())
+			if (((DataGridControl)this.GridControl).ThrowOnInvalidValue())
 			{
 				throw e.Exception;
 			}
@@ -162,7 +161,7 @@ namespace Devart.SytaTor
 			base.RaiseInvalidRowException(ex);
 			if (ex.ExceptionMode == ExceptionMode.NoAction)
 			{
-				LVR.SVk(this, ex);
+				DataColumnViewHelper.view_InvalidRowException(this, ex);
 			}
 		}
 
@@ -198,7 +197,7 @@ namespace Devart.SytaTor
 
 		protected override FilterColumnCollection CreateFilterColumnCollection()
 		{
-			return LVR.yVt(base.CreateFilterColumnCollection());
+			return DataColumnViewHelper.UpdateFilterColumnCollection(base.CreateFilterColumnCollection());
 		}
 
 		public override void MoveLastVisible()
@@ -290,7 +289,7 @@ namespace Devart.SytaTor
 					}
 				}
 			}
-			object rowCellValueCore = ColumnView.GetRowCellValueCore(rowHandle, column);
+			object rowCellValueCore = base.GetRowCellValueCore(rowHandle, column);
 			// A write happens only when the value differs in type or value, or either side is
 			// null. Identical assignments do not mark the row modified.
 			if (rowCellValueCore == null || _value == null || _value.GetType() != rowCellValueCore.GetType() || !_value.Equals(rowCellValueCore))
@@ -373,14 +372,14 @@ namespace Devart.SytaTor
 			// DataCardViewDataController.
 			if (this.requireDataControllerType == DataControllerType.ServerMode)
 			{
-				return new qVP();
+				return new CustomServerCardDataController();
 			}
-			return new DataCardViewDataController();
+			return new CustomCardViewDataController();
 		}
 
 		protected override ColumnViewHelper CreateColumnViewHelper()
 		{
-			return new LVR(this);
+			return new DataColumnViewHelper(this);
 		}
 
 		protected override BaseView CreateInstance()
@@ -432,7 +431,7 @@ namespace Devart.SytaTor
 				{
 					e.ErrorText = this.valueConversionError;
 				}
-				e.ExceptionMode = LVR.zVQ(dataGridControl, this.valueConversionError);
+				e.ExceptionMode = DataColumnViewHelper.HandleInvalidValueException(dataGridControl, this.valueConversionError);
 			}
 		}
 

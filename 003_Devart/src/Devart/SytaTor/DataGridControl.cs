@@ -19,12 +19,10 @@ using Devart.Shell;
 using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraEditors.Repository;
 using System.Drawing;
-using Devart.SytaTor.Resources.Strings;
 using Devart.SytaTor.Utils;
 using Devart.Shell.Controls;
 using System.ComponentModel;
 using Devart.Shell.Common.Utils;
-using Devart.Shell.Controls.Formatting;
 using Devart.SytaTor.Controls;
 using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Utils;
@@ -151,6 +149,21 @@ namespace Devart.SytaTor
 		{
 			foreach( ColumnView view in Views)
 		        view.PopulateColumns();
+		}
+
+		private bool pasteMode;
+
+		/// <summary>
+		/// While a paste runs, a value the column refuses is thrown to the paste, which reports it.
+		/// </summary>
+		internal void SetPasteMode(bool value)
+		{
+			pasteMode = value;
+		}
+
+		internal bool ThrowOnInvalidValue()
+		{
+			return pasteMode;
 		}
 
 		public bool ShowEditorError(string errorText)
@@ -359,7 +372,7 @@ namespace Devart.SytaTor
 
 		    public override DevExpress.XtraGrid.Views.Base.Handler.BaseViewHandler CreateHandler(BaseView view)
 		    {
-		        return new DataGridViewHandler((DataGridView)view);
+		        return new DataGridHandler((DataGridView)view);
 		    }
 		}
 

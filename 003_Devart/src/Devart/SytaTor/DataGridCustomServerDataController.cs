@@ -3,7 +3,6 @@ using System.Runtime;
 using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
-using DevExpress.XtraGrid.FilterEditor;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Card;
@@ -16,7 +15,7 @@ namespace Devart.SytaTor
 {
     class CustomServerCardDataController : CustomServerDataController
     {
-        protected override DevExpress.Data.Selection.SelectionController CreateSelectionController()
+        protected override SelectionController CreateSelectionController()
         {
             return new CardSelectionController(this);
         }
@@ -129,9 +128,9 @@ namespace Devart.SytaTor
 
             // A wrapper only raises change events when its Version differs, so rebinding the same
             // version does not reload. A non-wrapper resets the version to -1.
-            if (wrapper.Version != version)
+            if (wrapper.GetChangeQueryIteration() != version)
             {
-                version = wrapper.Version;
+                version = wrapper.GetChangeQueryIteration();
                 OnDataSourceChanged();
                 OnListSourceChanged();
             }

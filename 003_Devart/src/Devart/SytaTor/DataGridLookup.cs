@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
+using Devart.SytaTor.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Popup;
@@ -173,7 +174,7 @@ namespace Devart.SytaTor
         bool wasActive = tableWrapper.DataTable.Active;
         // When the loaded data has unsaved modifications, the popup returns without touching the
         // wrapper, filter or sort, so those edits are kept.
-        if (wasActive && tableWrapper.Active && tableWrapper.HasModifications)
+        if (wasActive && tableWrapper.Active && tableWrapper.GetIsUnapplied())
         {
           return;
         }

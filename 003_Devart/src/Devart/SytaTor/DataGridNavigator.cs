@@ -40,7 +40,7 @@ namespace Devart.SytaTor
     public class DataGridNavigator : GridControlNavigator
     {
         private System.Drawing.Image _warningImage;
-        private WarningImageInfo _warningImageInfo;
+        private DataGridNavigatorButtonsViewInfo _warningImageInfo;
         private ImageMouseConsumer imageMouseConsumer = new ImageMouseConsumer();
 
         /// <summary>
@@ -83,16 +83,21 @@ namespace Devart.SytaTor
             get
             {
                 if (this.WarningImageInfo != null)
-                    return this.WarningImageInfo.ImageLocation;
+                    return this.WarningImageInfo.WarningImageLocation;
                 else
                     return Point.Empty;
             }
         }
 
-        internal WarningImageInfo WarningImageInfo
+        internal DataGridNavigatorButtonsViewInfo WarningImageInfo
         {
             get { return _warningImageInfo; }
             set { _warningImageInfo = value; }
+        }
+
+        internal void SetButtonsViewInfo(DataGridNavigatorButtonsViewInfo viewInfo)
+        {
+            WarningImageInfo = viewInfo;
         }
 
         protected override CreateParams CreateParams

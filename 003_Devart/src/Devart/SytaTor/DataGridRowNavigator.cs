@@ -63,14 +63,14 @@ namespace Devart.SytaTor
                             // row 0 instead.
                             num = base.View.RowCount - 1;
                         }
-                        ((DataGridView)(object)base.View).SelectBlockTo(num, ((ColumnView)base.View).VisibleColumns.Count - 1);
+                        ((DataGridView)(object)base.View).MoveFocusAndSelect(num, ((ColumnView)base.View).VisibleColumns.Count - 1);
                         return;
                     case Keys.Home:
                         if (e.Control)
                         {
                             num = 0;
                         }
-                        ((DataGridView)(object)base.View).SelectBlockTo(num, 0);
+                        ((DataGridView)(object)base.View).MoveFocusAndSelect(num, 0);
                         return;
                 }
             }

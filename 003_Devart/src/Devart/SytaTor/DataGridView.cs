@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
@@ -330,7 +331,7 @@ namespace Devart.SytaTor
     /// </summary>
     protected override void ApplyColumnFilter(GridColumn column, FilterItem listBoxItem)
     {
-      ColumnFilterInfo filter = DataGridViewHelper.GetFilter(column, listBoxItem);
+      ColumnFilterInfo filter = DataColumnViewHelper.PrepareFilterInfo(column, listBoxItem);
       if (filter != null)
         base.ActiveFilter.Add(column, filter);
       else
@@ -338,19 +339,19 @@ namespace Devart.SytaTor
     }
 
     /// <summary>
-    /// For LOB columns, the custom filter dialog uses a copy of the editor that knows the field
+    /// For lookup columns, the custom filter dialog uses a copy of the editor that knows the field
     /// name. The original editor is put back in finally, even when the dialog throws.
     /// </summary>
     protected override ColumnFilterInfo DoCustomFilter(GridColumn column, ColumnFilterInfo filterInfo)
     {
-      RepositoryItemLobFilterEdit repositoryItemLobEdit = column.RealColumnEdit as RepositoryItemLobFilterEdit;
+      RepositoryItemDataGridLookup repositoryItemLobEdit = column.RealColumnEdit as RepositoryItemDataGridLookup;
       try
       {
         if (repositoryItemLobEdit != null)
         {
-          RepositoryItemLobFilterEdit filterLobEdit = new RepositoryItemLobFilterEdit();
+          RepositoryItemDataGridLookup filterLobEdit = new RepositoryItemDataGridLookup();
           filterLobEdit.Assign((RepositoryItem) repositoryItemLobEdit);
-          filterLobEdit.SetFilterFieldName(column.FieldName);
+          filterLobEdit.ReorganizeForStandaloneWork(column.FieldName);
           column.ColumnEdit = (RepositoryItem) filterLobEdit;
         }
         return base.DoCustomFilter(column, filterInfo);
@@ -391,7 +392,7 @@ namespace Devart.SytaTor
 
     protected override FilterColumnCollection CreateFilterColumnCollection()
     {
-      return DataGridViewHelper.CreateFilterColumnCollection(new FilterColumnsSource(this));
+      return DataColumnViewHelper.UpdateFilterColumnCollection(base.CreateFilterColumnCollection());
     }
 
     /// <summary>
@@ -404,7 +405,7 @@ namespace Devart.SytaTor
       base.RaiseInvalidRowException(ex);
       if (((ExceptionEventArgs) ex).ExceptionMode != ExceptionMode.NoAction)
         return;
-      DataGridViewHelper.SetErrorParams(this, ex);
+      DataColumnViewHelper.view_InvalidRowException(this, ex);
     }
 
     protected override bool GetCanShowEditor(GridColumn column)
@@ -1032,20 +1033,20 @@ namespace Devart.SytaTor
 
     protected override ColumnViewHelper CreateColumnViewHelper()
     {
-      return (ColumnViewHelper) new DataGridViewHelper(this);
+      return (ColumnViewHelper) new DataColumnViewHelper(this);
     }
 
     /// <summary>
-    /// Server mode gets DataGridServerModeController. Every other mode gets
+    /// Server mode gets CustomServerDataController. Every other mode gets
     /// CustomCurrencyDataController, unless the base already returned one of these types.
     /// </summary>
     protected override BaseGridController CreateDataController()
     {
       BaseGridController dataController = base.CreateDataController();
-      if (dataController is DataGridServerModeController || dataController is CustomCurrencyDataController)
+      if (dataController is CustomServerDataController || dataController is CustomCurrencyDataController)
         return dataController;
       if (this.requireDataControllerType == BaseView.DataControllerType.ServerMode)
-        return (BaseGridController) new DataGridServerModeController();
+        return (BaseGridController) new CustomServerDataController();
       return (BaseGridController) new CustomCurrencyDataController();
     }
 
@@ -1301,7 +1302,7 @@ namespace Devart.SytaTor
       // A conversion error recorded in SetRowCellValueCore replaces the default error text.
       if (!string.IsNullOrEmpty(this.valueConversionError))
         ((ExceptionEventArgs) e).ErrorText = this.valueConversionError;
-      ((ExceptionEventArgs) e).ExceptionMode = DataGridViewHelper.GetExceptionMode(gridControl, ((ExceptionEventArgs) e).ErrorText);
+      ((ExceptionEventArgs) e).ExceptionMode = DataColumnViewHelper.HandleInvalidValueException(gridControl, ((ExceptionEventArgs) e).ErrorText);
     }
 
     private void MakeLastRowVisible()

@@ -12,7 +12,7 @@ using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Helpers;
 using DevExpress.Utils;
-using DevExpress.XtraGrid.Data;
+using Devart.SytaTor.Data;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Card;

@@ -20,7 +20,7 @@ namespace Devart.SytaTor
 			{
 				ci.Info.AllowBottomBorder = false;
 			}
-			ci.Caption = (base.View as DataGridView).jVL(ci.Column) ?? ci.Caption;
+			ci.Caption = (base.View as DataGridView).GetColumnCaption(ci.Column) ?? ci.Caption;
 			base.CalcColumnInfo(ci, ref lastLeft, lastColumn);
 		}
 	}

@@ -7,7 +7,7 @@ namespace Devart.SytaTor
   /// <summary>
   /// A large value of a cell (Lob) as the views, the viewer and the grid use it.
   /// </summary>
-  public interface ILobData
+  public interface ILobData : System.IDisposable
   {
     event EventHandler Loaded;
     event EventHandler Saved;

@@ -37,6 +37,12 @@ namespace Devart.SytaTor
 		public static EditorClassInfo BlobInfo => lobInfo.blobInfo;
 		public static EditorClassInfo ClobInfo => lobInfo.clobInfo;
 
+		/// <summary>A new editor for a binary column's values (each column gets its own).</summary>
+		public static RepositoryItem BlobEditItem => new RepositoryItemBlobEdit();
+
+		/// <summary>A new editor for a long text column's values (each column gets its own).</summary>
+		public static RepositoryItem ClobEditItem => new RepositoryItemClobEdit();
+
 		public static bool IsLongString( object editValue)
 		{
 			string val = editValue as string;

@@ -1,0 +1,74 @@
+// Stand-in for DevExpress WinForms (not served): editor and filter members that the data editor's grid (003
+// DataGridView, DataColumnViewHelper, DataGridControl) calls, written from those callers: the visible buttons of a
+// button editor, the editor of a filter column, and an error shown in the grid's open in-place editor.
+using System.Collections.Generic;
+using System.Linq;
+using DevExpress.XtraEditors.Repository;
+
+namespace DevExpress.XtraEditors.Controls
+{
+  public partial class EditorButtonCollection
+  {
+    public int VisibleCount => this.Count(b => b.Visible);
+  }
+}
+
+namespace DevExpress.XtraEditors.Filtering
+{
+  public partial class FilterColumn
+  {
+    /// <summary>The editor the filter builder edits the column's values with.</summary>
+    public RepositoryItem ColumnEditor { get; private set; }
+    public void SetColumnEditor(RepositoryItem editor) => ColumnEditor = editor;
+  }
+}
+
+namespace DevExpress.XtraEditors.Container
+{
+  public partial class EditorContainerHelper
+  {
+    /// <summary>Shows the error on the in-place editor that is open (shown in a container); false when none is.</summary>
+    public bool ShowEditorError(string errorText)
+    {
+      BaseEdit editor = editors.Values.FirstOrDefault(e => e.Parent != null && e.Visible);
+      if (editor == null) return false;
+      editor.ErrorText = errorText;
+      return true;
+    }
+  }
+}
+
+namespace DevExpress.XtraGrid
+{
+  public enum ColumnGroupInterval { Default, Value, Date, DateMonth, DateYear, DateRange, Alphabetical, DisplayText }
+}
+
+namespace DevExpress.XtraGrid.Columns
+{
+  using System.Linq;
+
+  public partial class GridColumnCollection
+  {
+    public GridColumn ColumnByName(string name) => this.FirstOrDefault(c => c.Name == name);
+  }
+
+  public partial class GridColumn
+  {
+    public ColumnGroupInterval GroupInterval { get; set; }
+  }
+
+  public partial class OptionsColumnFilter
+  {
+    public Utils.DefaultBoolean ImmediateUpdatePopupDateFilterOnCheck { get; set; }
+    public Utils.DefaultBoolean ImmediateUpdatePopupDateFilterOnDateChange { get; set; }
+  }
+}
+
+namespace DevExpress.Data.Filtering
+{
+  public abstract partial class CriteriaOperator
+  {
+    public UnaryOperator IsNull() => new UnaryOperator(UnaryOperatorType.IsNull, this);
+    public UnaryOperator IsNotNull() => new UnaryOperator(UnaryOperatorType.Not, IsNull());
+  }
+}
