@@ -53,6 +53,20 @@ namespace Devart.SytaTor.Tests
     }
 
     [Fact]
+    public void TableFolderGetsTheCollectionControllerFromTheSummaryRegistryOfTheProgram()
+    {
+      SqlTable orders = OnConnection(SqlServerModel.Table("Orders", 2));
+      ISummaryWindowService summaryWindow = ServiceManager.Container.Resolve<ISummaryWindowService>();
+
+      // The folders' controller, as the summary controllers find it for the objects inside the one they show.
+      var controller = (DbCollectionSummaryController)summaryWindow.GetController(typeof(DbObjectCollection));
+      Assert.Same(controller, summaryWindow.GetController(typeof(DbIndexCollection)));
+      DbObjectCollection keys = orders.Keys;
+      object[] row = controller.GetDataRow(keys);
+      Assert.Equal(new object[] { keys, "Keys", 1 }, new[] { row[0], row[2], row[3] });
+    }
+
+    [Fact]
     public void TableRowInItsFolderLinesUpWithTheFolderColumnsAndShowsChangeTrackingFromSqlServer2008()
     {
       var controller = new TableSummaryController();
