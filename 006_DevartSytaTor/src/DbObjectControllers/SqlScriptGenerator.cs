@@ -419,7 +419,7 @@ namespace Devart.SytaTor.DbObjectControllers
                 sb.Append(NameConverter.Validate(dbTable.Columns[i].Name, ValidateOptions.CuttQuotes | ValidateOptions.EscapeIncorrectChars | ValidateOptions.AddQuotesIfNeeded));
             }
             sb.Append(" FROM ");
-            sb.Append(GetDbObjectName(dbTable));
+            sb.Append(GetDbObjectName((DbObject)dbTable));
             sb.Append(";");
             return sb.ToString();
         }
@@ -582,7 +582,7 @@ END";
             }
 
             return string.Format(CultureInfo.InvariantCulture, InsertStatementPattern,
-                GetDbObjectName(table), insertTargetSource, insertValusSource);
+                GetDbObjectName((DbObject)table), insertTargetSource, insertValusSource);
         }
 
         /// <summary>
@@ -677,7 +677,7 @@ END";
             // has no {2}, so the SET text is simply dropped.
             string statementPattern = (generateDelete) ? DeleteStatementPattern : UpdateStatementPattern;
             return string.Format(CultureInfo.InvariantCulture, statementPattern,
-                GetDbObjectName(table), conditionSource, setOrAssignmentSource);
+                GetDbObjectName((DbObject)table), conditionSource, setOrAssignmentSource);
         }
 
         ///<summary>
