@@ -72,3 +72,57 @@ namespace DevExpress.Data.Filtering
     public UnaryOperator IsNotNull() => new UnaryOperator(UnaryOperatorType.Not, IsNull());
   }
 }
+
+namespace DevExpress.Utils
+{
+  public partial class AppearanceObject
+  {
+    /// <summary>A named appearance (the name says which element it paints).</summary>
+    public AppearanceObject(string name) { Name = name; }
+    public string Name { get; }
+  }
+}
+
+namespace DevExpress.XtraGrid.FilterEditor
+{
+  using System;
+  using DevExpress.XtraEditors.Filtering;
+  using DevExpress.XtraGrid.Columns;
+  using DevExpress.XtraGrid.Views.Base;
+
+  /// <summary>The kind of operators the filter builder offers for a column.</summary>
+  public enum FilterColumnClauseClass { Generic, String, DateTime, Lookup, Blob }
+
+  /// <summary>A column of a view as the filter builder lists it.</summary>
+  public class GridFilterColumn : FilterColumn
+  {
+    public GridFilterColumn(GridColumn column) : base(column.FieldName, column.GetCaption(), column.ColumnType ?? typeof(object))
+    {
+      Column = column;
+      SetColumnEditor(column.RealColumnEdit);
+    }
+
+    public GridColumn Column { get; }
+
+    public virtual FilterColumnClauseClass ClauseClass =>
+      ColumnType == typeof(string) ? FilterColumnClauseClass.String
+      : ColumnType == typeof(DateTime) || ColumnType == typeof(DateTimeOffset) ? FilterColumnClauseClass.DateTime
+      : ColumnType == typeof(byte[]) ? FilterColumnClauseClass.Blob
+      : FilterColumnClauseClass.Generic;
+  }
+
+  /// <summary>The filter builder's columns of a view: one for each column that allows filtering.</summary>
+  public class ViewFilterColumnCollection : FilterColumnCollection
+  {
+    public ViewFilterColumnCollection(ColumnView view)
+    {
+      View = view;
+      foreach (GridColumn column in view.Columns)
+        if (column.OptionsFilter.AllowFilter) Add(CreateFilterColumn(column));
+    }
+
+    public ColumnView View { get; }
+
+    protected virtual FilterColumn CreateFilterColumn(GridColumn gridColumn) => new GridFilterColumn(gridColumn);
+  }
+}

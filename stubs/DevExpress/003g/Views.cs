@@ -688,13 +688,18 @@ namespace DevExpress.XtraGrid.Scrolling
     public int Value { get; set; }
   }
 
-  /// <summary>The scroll bars of a view: their ranges follow the view's rows.</summary>
+  /// <summary>The scroll bars of a view: their ranges follow the view's rows and the grid's columns.</summary>
   public class ScrollInfo
   {
-    public ScrollInfo(ColumnView view) { View = view; }
-    public ColumnView View { get; }
+    private HCrkScrollBar hScroll;
+
+    public ScrollInfo(BaseView view) { View = view; }
+    public BaseView View { get; }
     public ScrollArgs VScrollArgs { get; } = new ScrollArgs();
     public ScrollArgs HScrollArgs { get; } = new ScrollArgs();
+    public HCrkScrollBar HScroll => hScroll ?? (hScroll = CreateHScroll());
+
+    protected virtual HCrkScrollBar CreateHScroll() => new HCrkScrollBar(this);
 
     public virtual void LayoutChanged()
     {
@@ -702,12 +707,33 @@ namespace DevExpress.XtraGrid.Scrolling
       VScrollArgs.Maximum = Math.Max(0, View.RowCount - 1);
       VScrollArgs.LargeChange = Math.Max(1, grid?.DisplayedRowCount(false) ?? 1);
       VScrollArgs.Value = grid == null || grid.RowCount == 0 ? 0 : Math.Max(0, grid.FirstDisplayedScrollingRowIndex);
+      HScrollArgs.Maximum = grid == null ? 0 : Math.Max(0, grid.Columns.GetColumnsWidth(DataGridViewElementStates.Visible) - 1);
+      HScrollArgs.LargeChange = Math.Max(1, grid?.DisplayRectangle.Width ?? 1);
+      HScrollArgs.Value = grid?.HorizontalScrollingOffset ?? 0;
+      if (hScroll != null) hScroll.UpdateScrollInfo();
     }
   }
 
-  public class CustomScrollInfo : ScrollInfo
+  /// <summary>The horizontal scroll bar of a view; its range is the scroll info's horizontal range.</summary>
+  public class HCrkScrollBar : System.Windows.Forms.HScrollBar
   {
-    public CustomScrollInfo(ColumnView view) : base(view) { }
+    private int updateCount;
+
+    public HCrkScrollBar(ScrollInfo scrollInfo) { ScrollInfo = scrollInfo; }
+    public ScrollInfo ScrollInfo { get; }
+
+    public void BeginUpdate() => updateCount++;
+    public void EndUpdate() { if (updateCount > 0 && --updateCount == 0) UpdateScrollInfo(); }
+
+    internal void UpdateScrollInfo()
+    {
+      if (updateCount > 0) return;
+      ScrollArgs args = ScrollInfo.HScrollArgs;
+      Maximum = Math.Max(0, args.Maximum);
+      LargeChange = Math.Max(1, args.LargeChange);
+      Value = Math.Max(Minimum, Math.Min(Maximum, args.Value));
+      Invalidate();
+    }
   }
 }
 

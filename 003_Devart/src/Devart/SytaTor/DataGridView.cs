@@ -392,7 +392,7 @@ namespace Devart.SytaTor
 
     protected override FilterColumnCollection CreateFilterColumnCollection()
     {
-      return DataColumnViewHelper.UpdateFilterColumnCollection(base.CreateFilterColumnCollection());
+      return DataColumnViewHelper.UpdateFilterColumnCollection(new CustomFilterColumnCollection(this));
     }
 
     /// <summary>
@@ -1059,7 +1059,7 @@ namespace Devart.SytaTor
 
     protected override ScrollInfo CreateScrollInfo()
     {
-      return (ScrollInfo) new CustomScrollInfo(this);
+      return (ScrollInfo) new DataGridScroolInfo(this);
     }
 
     protected override void RaiseInvalidValueException(InvalidValueExceptionEventArgs e)
