@@ -82,7 +82,7 @@ namespace DevExpress.XtraGrid
     public ViewCollection ViewCollection => Views;
 
     /// <summary>The repository items the grid's columns share.</summary>
-    public System.Collections.Generic.List<DevExpress.XtraEditors.Repository.RepositoryItem> RepositoryItems { get; } = new System.Collections.Generic.List<DevExpress.XtraEditors.Repository.RepositoryItem>();
+    public DevExpress.XtraEditors.Repository.RepositoryItemCollection RepositoryItems { get; } = new DevExpress.XtraEditors.Repository.RepositoryItemCollection();
 
     public bool IsFocused => Focused || ContainsFocus;
 

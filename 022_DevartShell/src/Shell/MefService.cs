@@ -61,8 +61,8 @@ namespace Devart.Shell
           catch (ReflectionTypeLoadException ex)
           {
             // Some types of the assembly can't be loaded here (e.g. WPF interop under Mono): the
-            // exports of the types that load are still found.
-            catalog = new TypeCatalog(ex.Types.Where(t => t != null));
+            // exports of the types that load (and whose fields load) are still found.
+            catalog = new TypeCatalog(ex.Types.Where(t => t != null && IsCatalogable(t)));
           }
           foreach (ComposablePartDefinition part in catalog.Parts.ToList())
           {
@@ -78,6 +78,23 @@ namespace Devart.Shell
       }
       exports = result;
       return exports;
+    }
+
+    private static bool IsCatalogable(Type type)
+    {
+      try
+      {
+        new TypeCatalog(type).Parts.ToList();
+        return true;
+      }
+      catch (TypeLoadException)
+      {
+        return false;
+      }
+      catch (System.IO.FileNotFoundException)
+      {
+        return false;
+      }
     }
 
     private IEnumerable<Assembly> GetProgramAssemblies()

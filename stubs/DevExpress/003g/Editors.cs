@@ -55,6 +55,9 @@ namespace DevExpress.XtraGrid.Columns
   public partial class GridColumn
   {
     public ColumnGroupInterval GroupInterval { get; set; }
+
+    /// <summary>The column's editor when it names none (kept, so settings made on it stay).</summary>
+    internal XtraEditors.Repository.RepositoryItem DefaultColumnEdit { get; set; }
   }
 
   public partial class OptionsColumnFilter
@@ -124,5 +127,17 @@ namespace DevExpress.XtraGrid.FilterEditor
     public ColumnView View { get; }
 
     protected virtual FilterColumn CreateFilterColumn(GridColumn gridColumn) => new GridFilterColumn(gridColumn);
+  }
+}
+
+namespace DevExpress.XtraEditors.Repository
+{
+  /// <summary>The repository items of a container: each once; adding no item does nothing.</summary>
+  public class RepositoryItemCollection : List<RepositoryItem>
+  {
+    public new void Add(RepositoryItem item)
+    {
+      if (item != null && !Contains(item)) base.Add(item);
+    }
   }
 }

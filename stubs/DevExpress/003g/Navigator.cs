@@ -64,7 +64,7 @@ namespace DevExpress.XtraEditors
   {
     private NavigatorButtonsBase buttons;
 
-    public ControlNavigator() { Height = 20; }
+    public ControlNavigator() { }
 
     public event NavigatorButtonClickEventHandler ButtonClick;
     public event NavigatorExceptionEventHandler NavigatorException;
@@ -83,7 +83,7 @@ namespace DevExpress.XtraEditors
     protected override void OnSizeChanged(EventArgs e)
     {
       base.OnSizeChanged(e);
-      LayoutChanged();
+      if (NavigatableControl != null) LayoutChanged();
     }
 
     protected override void OnPaint(PaintEventArgs e)
