@@ -129,12 +129,8 @@ namespace DevExpress.XtraGrid.Views.Base
     /// <summary>Copies the selected rows (or the focused one) to the clipboard: the visible columns' texts, tab-separated, a row a line.</summary>
     public virtual void CopyToClipboard()
     {
-      int[] rows = SelectedRowsCount > 0 ? GetSelectedRows() : new[] { FocusedRowHandle };
-      var columns = VisibleColumns;
-      StringBuilder text = new StringBuilder();
-      foreach (int row in rows.Where(IsValidRowHandle))
-        text.AppendLine(string.Join("\t", columns.Select(c => GetRowCellDisplayText(row, c))));
-      if (text.Length > 0) Clipboard.SetText(text.ToString());
+      string text = GetText();
+      if (text.Length > 0) Clipboard.SetText(text);
     }
   }
 
