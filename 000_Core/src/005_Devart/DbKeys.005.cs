@@ -15,6 +15,8 @@ namespace Devart.SytaTor
   /// <summary>An index of a table as the data export reads it (005): whether it is unique and its columns.</summary>
   public interface IDbIndex
   {
+    string ObjectType { get; }
+
     bool Unique { get; }
 
     IList Columns { get; }

@@ -9,7 +9,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   /// A SQL Server database of the model: its folders of objects by type and its security (users and roles), which
   /// 021's Generate Script fills while it describes the database.
   /// </summary>
-  public class SqlDatabase : DbDatabase
+  public partial class SqlDatabase : DbDatabase
   {
     private readonly Dictionary<string, DbObjectCollection> collections = new Dictionary<string, DbObjectCollection>();
 

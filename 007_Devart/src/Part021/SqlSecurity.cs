@@ -33,7 +33,7 @@ namespace Devart.SytaTor.Security.Sql
   }
 
   /// <summary>A user of a SQL Server database.</summary>
-  public class SqlUser : DbObject
+  public partial class SqlUser : DbObject
   {
     public SqlUser(string name, string database)
       : base("User", name, database, null)
@@ -55,7 +55,7 @@ namespace Devart.SytaTor.Security.Sql
   }
 
   /// <summary>A role of a SQL Server database.</summary>
-  public class SqlRole : DbObject
+  public partial class SqlRole : DbObject
   {
     public SqlRole(string name, string database)
       : base("DatabaseRole", name, database, null)

@@ -6,7 +6,6 @@ using System.Drawing;
 using Devart.Common;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjects.SqlServer;
-using Devart.SytaTor.Events;
 using Devart.SytaTor.SqlServer;
 using Devart.SytaTor.Utils;
 using Devart.Shell;

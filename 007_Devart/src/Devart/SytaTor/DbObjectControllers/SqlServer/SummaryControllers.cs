@@ -10,7 +10,6 @@ using Devart.SytaTor.DbObjects.SqlServer;
 using Devart.SytaTor.DbObjectControllers.SqlServer;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.Data;
-using Devart.SytaTor.Data.Interfaces;
 using Devart.SytaTor.SqlServer;
 using Devart.SytaTor.SummaryControllers;
 using Devart.SytaTor.Utils;

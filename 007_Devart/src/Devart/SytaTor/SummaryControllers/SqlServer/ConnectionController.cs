@@ -1,6 +1,5 @@
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DbObjects.SqlServer;
-using Devart.SytaTor.Interfaces;
 using Devart.Shell;
 using Devart.Shell.UI;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DbObjects.SqlServer;
-using Devart.SytaTor.Interfaces;
 using Devart.SytaTor.SqlServer;
 using Devart.SytaTor.SummaryControllers;
 using Devart.Shell;

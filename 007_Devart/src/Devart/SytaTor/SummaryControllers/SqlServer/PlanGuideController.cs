@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using Devart.SytaTor.DbObjects.SqlServer;
-using Devart.SytaTor.Interfaces;
 using Devart.SytaTor.SqlServer;
 using Devart.SytaTor.SummaryControllers;
 using Devart.Shell;

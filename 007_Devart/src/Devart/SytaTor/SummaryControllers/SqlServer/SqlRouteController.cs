@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Devart.SytaTor.DbObjects.SqlServer;
-using Devart.SytaTor.Interfaces;
 using Devart.SytaTor.SqlServer;
 using Devart.SytaTor.SummaryControllers;
 using Devart.Shell;

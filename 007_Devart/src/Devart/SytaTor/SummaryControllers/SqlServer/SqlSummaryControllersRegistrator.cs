@@ -5,7 +5,9 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using Devart.SytaTor.DbObjects;
+using Devart.SytaTor.DbObjectControllers.SqlServer;
 using Devart.SytaTor.DbObjects.SqlServer;
+using Devart.SytaTor.SqlServer.SummaryControllers;
 using Devart.SytaTor.SqlServer;
 using Devart.Shell;
 
@@ -22,76 +24,76 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
 #region Регистрация контроллеров для Sql-провайдера
 
       //Server
-      summaryWindowService.RegisterController(((IDataConnectionSupport)ServiceManager.GetContainer(Constants.SqlProviderId).Resolve<IDataConnectionSupport>(new object[0])).GetType(), typeof(SqlServerSummaryController));
+      summaryWindowService.RegisterController(((IDataConnectionSupport)ServiceManager.GetContainer(Constants.SqlProviderId).Resolve<IDataConnectionSupport>(new object[0])).GetType(), typeof(DatabaseViews.DatabaseSummaryController));
       // Collections
       summaryWindowService.RegisterController(typeof(DbColumnCollection), typeof(DbCollectionSummaryController));
       // Database
-      summaryWindowService.RegisterController(typeof(SqlDatabase), typeof(DatabaseSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlDatabase), typeof(SqlDatabaseSummaryController));
 
       // Tables
       summaryWindowService.RegisterController(typeof(SqlTable), typeof(TableSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlColumn), typeof(ColumnSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlView), typeof(ViewSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlFunction), typeof(FunctionSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlColumn), typeof(SqlColumnSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlView), typeof(SqlViewSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlFunction), typeof(SqlFunctionSummaryController));
       summaryWindowService.RegisterController(typeof(SqlSynonym), typeof(SynonymSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlProcedure), typeof(ProcedureSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlParameter), typeof(ParameterSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlProcedure), typeof(SqlProcedureSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlParameter), typeof(DbParameterSummaryController));
       summaryWindowService.RegisterController(typeof(SqlTrigger), typeof(TriggerSummaryController));
       // The DDL and DML trigger types are registered on their own, next to SqlTrigger, because the
       // lookup is by type. TriggerSummaryController covers all three.
       summaryWindowService.RegisterController(typeof(SqlDdlTrigger), typeof(TriggerSummaryController));
       summaryWindowService.RegisterController(typeof(SqlDmlTrigger), typeof(TriggerSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlRelationalIndex), typeof(IndexSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlRelationalHashIndex), typeof(IndexSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlColumnstoreIndex), typeof(IndexSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlXmlIndex), typeof(IndexSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlStatistics), typeof(SqlStatisticsSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlSpatialIndex), typeof(IndexSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlForeignKey), typeof(ForeignKeySummaryController));
-      summaryWindowService.RegisterController(typeof(SqlUniqueKey), typeof(UniqueKeySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlRelationalIndex), typeof(SqlIndexSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlRelationalHashIndex), typeof(SqlIndexSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlColumnstoreIndex), typeof(SqlIndexSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlXmlIndex), typeof(SqlIndexSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlStatistics), typeof(StatisticsController));
+      summaryWindowService.RegisterController(typeof(SqlSpatialIndex), typeof(SqlIndexSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlForeignKey), typeof(ConstraintController));
+      summaryWindowService.RegisterController(typeof(SqlUniqueKey), typeof(IndexConstraintViews.ConstraintIndexSummaryController));
       // Check and default constraints reuse the foreign key controller, so they are listed with
       // the same columns as foreign keys.
-      summaryWindowService.RegisterController(typeof(SqlCheckConstraint), typeof(ForeignKeySummaryController));
-      summaryWindowService.RegisterController(typeof(SqlDefaultConstraint), typeof(ForeignKeySummaryController));
-      summaryWindowService.RegisterController(typeof(SqlSequence), typeof(SequenceSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlAssembly), typeof(AssemblySummaryController));
-      summaryWindowService.RegisterController(typeof(SqlRule), typeof(RuleSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlDefault), typeof(DefaultSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlClrType), typeof(ClrTypeSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlCheckConstraint), typeof(ConstraintController));
+      summaryWindowService.RegisterController(typeof(SqlDefaultConstraint), typeof(ConstraintController));
+      summaryWindowService.RegisterController(typeof(SqlSequence), typeof(SqlSequenceSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlAssembly), typeof(AssemblyController));
+      summaryWindowService.RegisterController(typeof(SqlRule), typeof(SqlRuleSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlDefault), typeof(SqlDefaultSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlClrType), typeof(SqlClrTypeSummaryController));
       summaryWindowService.RegisterController(typeof(SqlUserDataType), typeof(UserDataTypeSummaryController));
       summaryWindowService.RegisterController(typeof(SqlUserTableType), typeof(SqlUserTypeSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlXmlSchemaCollection), typeof(XmlSchemaCollectionSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlFullTextCatalog), typeof(FullTextCatalogSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlPartitionScheme), typeof(PartitionSchemeSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlPartitionFunction), typeof(PartitionFunctionSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlFullTextStopList), typeof(FullTextStopListSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlSearchPropertyList), typeof(SearchPropertyListSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlAsymmetricKey), typeof(AsymmetricKeySummaryController));
+      summaryWindowService.RegisterController(typeof(SqlXmlSchemaCollection), typeof(SqlXmlSchemaCollectionSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlFullTextCatalog), typeof(SqlFullTextCatalogSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlPartitionScheme), typeof(SqlPartitionSchemeSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlPartitionFunction), typeof(SqlPartitionFunctionSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlFullTextStopList), typeof(SqlFullTextStopListSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlSearchPropertyList), typeof(SqlSearchPropertyListSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlAsymmetricKey), typeof(AsymmetricKeyController));
       summaryWindowService.RegisterController(typeof(SqlSymmetricKey), typeof(SymmetricKeySummaryController));
-      summaryWindowService.RegisterController(typeof(SqlCertificate), typeof(CertificateSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlSchema), typeof(SchemaSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlCertificate), typeof(SqlCertificateSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlSchema), typeof(SqlSchemaSummaryController));
       summaryWindowService.RegisterController(typeof(Devart.SytaTor.Security.Sql.SqlRole), typeof(SqlRoleSummaryController));
       summaryWindowService.RegisterController(typeof(Devart.SytaTor.Security.Sql.SqlUser), typeof(UserSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlSecurityPolicy), typeof(SecurityPolicySummaryController));
-      summaryWindowService.RegisterController(typeof(SqlColumnMasterKey), typeof(ColumnMasterKeySummaryController));
-      summaryWindowService.RegisterController(typeof(SqlColumnEncryptionKey), typeof(ColumnEncryptionKeySummaryController));
-      summaryWindowService.RegisterController(typeof(SqlMessageType), typeof(MessageTypeSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlContract), typeof(ContractSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlQueue), typeof(QueueSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlService), typeof(ServiceSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlRoute), typeof(RouteSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlRemoteServiceBinding), typeof(RemoteServiceBindingSummaryController));
-      summaryWindowService.RegisterController(typeof(SqlBrokerPriority), typeof(BrokerPrioritySummaryController));
-      summaryWindowService.RegisterController(typeof(SqlEventNotification), typeof(EventNotificationSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlSecurityPolicy), typeof(SecurityPolicyController));
+      summaryWindowService.RegisterController(typeof(SqlColumnMasterKey), typeof(ColumnMasterKeyController));
+      summaryWindowService.RegisterController(typeof(SqlColumnEncryptionKey), typeof(ColumnEncryptionKeyController));
+      summaryWindowService.RegisterController(typeof(SqlMessageType), typeof(SqlMessageTypeController));
+      summaryWindowService.RegisterController(typeof(SqlContract), typeof(AuthorizableObjectController));
+      summaryWindowService.RegisterController(typeof(SqlQueue), typeof(SqlQueueController));
+      summaryWindowService.RegisterController(typeof(SqlService), typeof(SqlServiceController));
+      summaryWindowService.RegisterController(typeof(SqlRoute), typeof(SqlRouteController));
+      summaryWindowService.RegisterController(typeof(SqlRemoteServiceBinding), typeof(SqlRemoteServiceBindingController));
+      summaryWindowService.RegisterController(typeof(SqlBrokerPriority), typeof(SqlBrokerPriorityController));
+      summaryWindowService.RegisterController(typeof(SqlEventNotification), typeof(EventNotificationController));
       summaryWindowService.RegisterController(typeof(UnknownDbObject), typeof(UnknownDbObjectSummaryController));
       // The dependency controllers are registered only when the "Dependencies" feature is
       // available.
       if (ServiceManager.Features.IsAvailable("Dependencies"))
       {
-        summaryWindowService.RegisterController(typeof(SqlDependency), typeof(DependencySummaryController));
-        summaryWindowService.RegisterController(typeof(SqlFunctionDependency), typeof(DependencySummaryController));
+        summaryWindowService.RegisterController(typeof(SqlDependency), typeof(DependencyController));
+        summaryWindowService.RegisterController(typeof(SqlFunctionDependency), typeof(DependencyController));
       }
-      summaryWindowService.RegisterController(typeof(SqlPlanGuide), typeof(SqlPlanGuideSummaryController));
+      summaryWindowService.RegisterController(typeof(SqlPlanGuide), typeof(PlanGuideController));
 
       #endregion
 
