@@ -23,7 +23,9 @@ namespace Devart.SytaTor.SqlServer
     private SqlClient.SqlConnection connection;
     private SqlServerInformation serverInformation = new SqlServerInformation(null);
 
-    public SqlDataConnection(string connectionString, string name = null)
+    /// <summary>A connection by its connection string; without one (the provider's connection support resolved with no
+    /// arguments, as the summary registrator asks for its type) it names no server until one is set.</summary>
+    public SqlDataConnection(string connectionString = null, string name = null)
     {
       builder = new SqlClient.SqlConnectionStringBuilder(connectionString);
       ConnectionString = connectionString;
