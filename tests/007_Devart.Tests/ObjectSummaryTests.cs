@@ -82,6 +82,20 @@ namespace Devart.SytaTor.Tests
       Assert.Contains("  CONSTRAINT [CK_Orders_Created] CHECK ([Created]>'20000101')\r\n)", orders.GetDdlText());
     }
 
+    [Fact]
+    public void DatabaseSummaryCountsItsFoldersOnTheServerAndEndsInTheConnectionsErrorWhenTheServerDoesNotAnswer()
+    {
+      ISummaryWindowService summaryWindow = ServiceManager.Container.Resolve<ISummaryWindowService>();
+      SqlSummaryControllersRegistrator.RegisterSummaryControllers(summaryWindow);
+      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1") { DbObjectNodeFactory = new Ssms.ExplorerNodeFactory() };
+      var database = new SqlDatabase("Shop") { ConnectionSupport = connection, ServerInformation = connection.ServerInformation };
+
+      var controller = (SummaryController)summaryWindow.GetController(typeof(SqlDatabase));
+      Exception error = Record.Exception(() => controller.GetSummaryInfo(database, SummaryTypes.Properties, false));
+
+      Assert.IsType<Devart.Data.SqlServer.SqlException>(error);
+    }
+
     private static Tuple<DbObject, string, string> Case(DbObject dbObject, string create, string drop)
     {
       return Tuple.Create(dbObject, create, drop);

@@ -244,9 +244,10 @@ namespace Devart.SytaTor.SqlServer
       return Text(builder, "Data Source") ?? Text(builder, "Server") ?? string.Empty;
     }
 
+    /// <summary>A command with the text, run on the connection that is lent to it (Connection).</summary>
     public IDbCommandExtension CreateCommand(string commandText)
     {
-      throw new NotSupportedException();
+      return new SqlCommandExtension { CommandText = commandText };
     }
 
     public IDbScript CreateScript(string text)
@@ -392,5 +393,85 @@ namespace Devart.SytaTor.SqlServer
     {
       connection.Dispose();
     }
+  }
+
+  /// <summary>
+  /// A command of the program on a lent connection (IDbConnectionExtension): the provider's command is made by that
+  /// connection when it is set, and given the text, timeout and type set before.
+  /// </summary>
+  public sealed class SqlCommandExtension : IDbCommandExtension
+  {
+    private IDbConnection connection;
+    private IDbCommand command;
+    private string commandText;
+    private int commandTimeout = 30;
+    private CommandType commandType = CommandType.Text;
+
+    private IDbCommand Command => command ?? throw new InvalidOperationException("The command has no connection.");
+
+    public IDbConnection Connection
+    {
+      get { return connection; }
+      set
+      {
+        command?.Dispose();
+        connection = value;
+        command = value?.CreateCommand();
+        if (command != null)
+        {
+          command.CommandText = commandText;
+          command.CommandTimeout = commandTimeout;
+          command.CommandType = commandType;
+        }
+      }
+    }
+
+    public string CommandText
+    {
+      get { return commandText; }
+      set { commandText = value; if (command != null) command.CommandText = value; }
+    }
+
+    public int CommandTimeout
+    {
+      get { return commandTimeout; }
+      set { commandTimeout = value; if (command != null) command.CommandTimeout = value; }
+    }
+
+    public CommandType CommandType
+    {
+      get { return commandType; }
+      set { commandType = value; if (command != null) command.CommandType = value; }
+    }
+
+    public IDbTransaction Transaction
+    {
+      get { return Command.Transaction; }
+      set { Command.Transaction = value; }
+    }
+
+    public IDataParameterCollection Parameters => Command.Parameters;
+
+    public UpdateRowSource UpdatedRowSource
+    {
+      get { return Command.UpdatedRowSource; }
+      set { Command.UpdatedRowSource = value; }
+    }
+
+    public void Cancel() => Command.Cancel();
+
+    public IDbDataParameter CreateParameter() => Command.CreateParameter();
+
+    public int ExecuteNonQuery() => Command.ExecuteNonQuery();
+
+    public IDataReader ExecuteReader() => Command.ExecuteReader();
+
+    public IDataReader ExecuteReader(CommandBehavior behavior) => Command.ExecuteReader(behavior);
+
+    public object ExecuteScalar() => Command.ExecuteScalar();
+
+    public void Prepare() => Command.Prepare();
+
+    public void Dispose() => command?.Dispose();
   }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Devart.Shell;
+using Devart.SytaTor.Data;
 using Devart.SytaTor.Security.Sql;
 
 namespace Devart.SytaTor.DbObjects.SqlServer
@@ -17,7 +19,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   /// What a database's summary (007) shows: its options as the server reports them, and its folders by object type,
   /// grouped as the explorer groups them (programmability, Service Broker, storage, security).
   /// </summary>
-  public partial class SqlDatabase
+  public partial class SqlDatabase : IContainerObject
   {
     private readonly Dictionary<string, DbObjectExtendedCollection> groups = new Dictionary<string, DbObjectExtendedCollection>();
 
@@ -111,6 +113,19 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     public DbObjectExtendedCollection Storage => Group("Storage", FullTextCatalogs, FullTextStoplists, PartitionSchemas, PartitionFunctions, SearchPropertyLists);
 
     public DbObjectExtendedCollection SecurityObjects => Group("SecurityObject", Users, Roles, ApplicationRoles, Schemas, AsymmetricKeys, Certificates, SymmetricKeys);
+
+    /// <summary>The database's folders: its tables, views, synonyms, procedures and functions, then the groups of the others.</summary>
+    public void CreateChildren(IList children, IDbCommandExtension command, bool forceRefresh, SchemaType schemaType, IAsyncOperation operation)
+    {
+      if (children == null)
+        return;
+      foreach (string itemType in new[] { "Table", "View", "Synonym", "Procedure", "Function" })
+        children.Add(GetObjectCollection(itemType));
+      children.Add(Programmabilities);
+      children.Add(ServiceBroker);
+      children.Add(Storage);
+      children.Add(SecurityObjects);
+    }
 
     /// <summary>A folder of folders, made once with its folders.</summary>
     private DbObjectExtendedCollection Group(string itemType, params DbObjectCollection[] folders)
