@@ -8,7 +8,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   /// A SQL Server stored procedure by its database, schema and name on a connection, as the debugger (011) runs it and
   /// the summaries (007) show it. Its text and parameters are read from the server by the provider's describer (007).
   /// </summary>
-  public partial class SqlProcedure : DbObject, IDbProcedure
+  public partial class SqlProcedure : DbStoredProcedure, IDbProcedure
   {
     public SqlProcedure(IDataConnectionSupport connectionSupport, string database, string schemaName, string name)
       : base("Procedure", name, database, schemaName)
@@ -22,9 +22,6 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     /// <summary>Created WITH ENCRYPTION: the server keeps no readable text of it.</summary>
     public bool IsEncrypted { get; set; }
-
-    /// <summary>The parameters with the values last given to them, once described.</summary>
-    public IDataParameterCollection Parameters { get; set; }
 
     /// <summary>The name that calls it (a stored-procedure command), or EXEC with that name.</summary>
     public string GetCommandText(CommandType commandType)
@@ -43,7 +40,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   }
 
   /// <summary>A SQL Server function, with the members the debugger (011) and the summaries (007) read.</summary>
-  public abstract partial class SqlFunction : DbObject
+  public abstract partial class SqlFunction : DbStoredProcedure
   {
     protected SqlFunction(string name, string database, string schemaName)
       : base("Function", name, database, schemaName)

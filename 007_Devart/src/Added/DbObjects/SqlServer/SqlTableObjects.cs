@@ -263,8 +263,11 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     public override string GetAlterText(IDbObject existing, IOptionGroup options) => existing == null ? GetDdlText(options) : GetDropText(options) + "\r\n" + GetDdlText(options);
   }
 
-  /// <summary>A parameter of a SQL Server routine: written @name type [OUTPUT] in the routine's header.</summary>
-  public class SqlParameter : DbParameter
+  /// <summary>
+  /// A parameter of a SQL Server routine: written @name type [OUTPUT] in the routine's header; as IDataParameter it
+  /// holds the value last given to it.
+  /// </summary>
+  public class SqlParameter : DbParameter, IDataParameter
   {
     public SqlParameter(string name, DbObject routine, string dataType, ParameterDirection direction = ParameterDirection.Input)
       : base(name, routine.Owner, routine.SchemaName)
@@ -273,6 +276,24 @@ namespace Devart.SytaTor.DbObjects.SqlServer
       DataType = dataType;
       Direction = direction;
     }
+
+    public SqlColumnType ParameterType => SqlColumnType.ToSqlColumnType(DataType);
+
+    public string ParameterName
+    {
+      get { return Name; }
+      set { Name = value; }
+    }
+
+    public object Value { get; set; }
+
+    public DbType DbType { get; set; }
+
+    public bool IsNullable => true;
+
+    public string SourceColumn { get; set; }
+
+    public DataRowVersion SourceVersion { get; set; } = DataRowVersion.Current;
 
     public override string NameWithSchema => Name;
 

@@ -14,9 +14,7 @@ namespace Devart.SytaTor.SqlServer
       // The schema-comparison script helper is registered only when that feature is available.
       if (ServiceManager.Features.IsAvailable("SchemaComparer"))
         builder.Register<DbObjectScriptGenerationHelper, IDbObjectScriptGenerationHelper>();
-#if SQL_SCRIPT_GENERATOR // SqlServerScriptGenerator builds once 006's SqlScriptGenerator can (it needs 008's CrudDirector)
       builder.Register<DbObjectControllers.SqlServer.SqlServerScriptGenerator, ISqlScriptGenerator>();
-#endif
       builder.Register<CommonTypeConverter, IProviderTypesMap>();
       // The summary describes the object it shows (a table's groups: columns, constraints, indexes, triggers).
       builder.Register<DbObjects.DbObjectDescriber, DbObjects.IDbObjectDescriber>();

@@ -8,7 +8,6 @@ using Devart.SytaTor;
 using Devart.SytaTor.DbObjectControllers;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DbObjects.SqlServer;
-using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Compare;
 using Devart.Shell;
 using Devart.Shell.Common.OptionGroup;

@@ -8,7 +8,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   /// A SQL Server view: its definition as the server keeps it (CREATE VIEW ... AS SELECT ...), its owner, dates and
   /// statistics. Its CREATE script is the definition, ALTER the definition with ALTER in place of CREATE.
   /// </summary>
-  public class SqlView : DbObject
+  public class SqlView : DbObject, IDbView
   {
     private static readonly Regex CreateKeyword = new Regex(@"\bCREATE\b", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
