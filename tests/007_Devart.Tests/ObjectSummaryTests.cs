@@ -4,6 +4,7 @@ using Devart.Shell;
 using Devart.Shell.Tests;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DbObjects.SqlServer;
+using Devart.SytaTor.Security.Sql;
 using Devart.SytaTor.SqlServer;
 using Devart.SytaTor.SummaryControllers;
 using Devart.SytaTor.SummaryControllers.SqlServer;
@@ -45,8 +46,8 @@ namespace Devart.SytaTor.Tests
       var cases = new List<Tuple<DbObject, string, string>>
       {
         Case(new SqlSchema("Sales", "Shop") { PrincipalName = "manager" }, "CREATE SCHEMA [Sales] AUTHORIZATION [manager]", "DROP SCHEMA [Sales]"),
-        Case(new SqlSequence("Order Numbers", "Shop") { StartWith = 1000, MinValue = 1000, MaxValue = 999999, Cache = 50 },
-          "CREATE SEQUENCE [dbo].[Order Numbers] AS bigint START WITH 1000 INCREMENT BY 1 MINVALUE 1000 MAXVALUE 999999 NO CYCLE CACHE 50",
+        Case(new SqlSequence("Order Numbers", "Shop") { StartWith = 1000, MinValue = 1000, Cache = 50 },
+          "CREATE SEQUENCE [dbo].[Order Numbers] AS bigint START WITH 1000 INCREMENT BY 1 MINVALUE 1000 NO MAXVALUE NO CYCLE CACHE 50",
           "DROP SEQUENCE [dbo].[Order Numbers]"),
         Case(new SqlRule("Positive", "Shop") { Source = "CREATE RULE [dbo].[Positive] AS @value > 0" }, "CREATE RULE [dbo].[Positive] AS @value > 0", "DROP RULE [dbo].[Positive]"),
         Case(new SqlQueue("Orders Queue", "Shop") { ActivationStatus = true, ProcedureDatabase = "Shop", ProcedureSchema = "dbo", ProcedureName = "TakeOrder", MaxReaders = 2, ExecuteAsClause = "SELF" },
@@ -58,6 +59,8 @@ namespace Devart.SytaTor.Tests
           "EXEC sp_create_plan_guide @name = N'Recent', @stmt = N'SELECT * FROM [dbo].[Orders]', @type = N'SQL', @module_or_batch = NULL, @params = NULL, " +
           "@hints = N'OPTION (MAXDOP 1)'", "EXEC sp_control_plan_guide N'DROP', N'Recent'"),
         Case(ddlTrigger, ddlTrigger.Body, "DROP TRIGGER [NoDrops] ON DATABASE"),
+        Case(new SqlRole("Reports", "Shop") { IsApplicationRole = true, DefaultSchema = "Sales" },
+          "CREATE APPLICATION ROLE [Reports] WITH PASSWORD = N'', DEFAULT_SCHEMA = [Sales]", "DROP APPLICATION ROLE [Reports]"),
         Case(index, "CREATE NONCLUSTERED INDEX [IX_Orders_Created] ON [dbo].[Orders] ([Created]) WITH (FILLFACTOR = 80) ON [INDEXES]",
           "DROP INDEX [IX_Orders_Created] ON [dbo].[Orders]"),
         Case(check, "ALTER TABLE [dbo].[Orders] ADD CONSTRAINT [CK_Orders_Created] CHECK ([Created]>'20000101')",

@@ -44,7 +44,9 @@ namespace Devart.SytaTor.Security.Sql
 
     public override string FullName => SqlTable.Quote(Name);
 
-    public override string GetDdlText(IOptionGroup options) => "CREATE USER " + FullName;
+    public override string GetDdlText(IOptionGroup options) => "CREATE USER " + FullName +
+      (string.IsNullOrEmpty(LoginName) ? string.Empty : " FOR LOGIN " + SqlTable.Quote(LoginName)) +
+      (string.IsNullOrEmpty(DefaultSchema) ? string.Empty : " WITH DEFAULT_SCHEMA = " + SqlTable.Quote(DefaultSchema));
 
     public override string GetDropText(IOptionGroup options) => "DROP USER " + FullName;
 
@@ -66,9 +68,12 @@ namespace Devart.SytaTor.Security.Sql
 
     public override string FullName => SqlTable.Quote(Name);
 
-    public override string GetDdlText(IOptionGroup options) => "CREATE ROLE " + FullName;
+    /// <summary>An application role is made with a password, which the server doesn't give back: the script sets an empty one.</summary>
+    public override string GetDdlText(IOptionGroup options) => IsApplicationRole
+      ? "CREATE APPLICATION ROLE " + FullName + " WITH PASSWORD = N''" + (string.IsNullOrEmpty(DefaultSchema) ? string.Empty : ", DEFAULT_SCHEMA = " + SqlTable.Quote(DefaultSchema))
+      : "CREATE ROLE " + FullName + (string.IsNullOrEmpty(PrincipalName) ? string.Empty : " AUTHORIZATION " + SqlTable.Quote(PrincipalName));
 
-    public override string GetDropText(IOptionGroup options) => "DROP ROLE " + FullName;
+    public override string GetDropText(IOptionGroup options) => (IsApplicationRole ? "DROP APPLICATION ROLE " : "DROP ROLE ") + FullName;
 
     public override string GetAlterText(IDbObject existing, IOptionGroup options)
     {

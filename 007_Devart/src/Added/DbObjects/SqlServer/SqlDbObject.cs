@@ -133,9 +133,11 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     public long IncrementBy { get; set; } = 1;
 
-    public decimal MinValue { get; set; }
+    /// <summary>The lower bound; null: the type's (NO MINVALUE).</summary>
+    public decimal? MinValue { get; set; }
 
-    public decimal MaxValue { get; set; }
+    /// <summary>The upper bound; null: the type's (NO MAXVALUE).</summary>
+    public decimal? MaxValue { get; set; }
 
     public bool IsCycle { get; set; }
 
@@ -147,7 +149,9 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     protected override string Keyword => "SEQUENCE";
 
     protected override string CreateClauses => string.Format(CultureInfo.InvariantCulture,
-      " AS {0} START WITH {1} INCREMENT BY {2} MINVALUE {3} MAXVALUE {4} {5} {6}", DataType, StartWith, IncrementBy, MinValue, MaxValue,
+      " AS {0} START WITH {1} INCREMENT BY {2} {3} {4} {5} {6}", DataType, StartWith, IncrementBy,
+      MinValue.HasValue ? "MINVALUE " + MinValue.Value.ToString(CultureInfo.InvariantCulture) : "NO MINVALUE",
+      MaxValue.HasValue ? "MAXVALUE " + MaxValue.Value.ToString(CultureInfo.InvariantCulture) : "NO MAXVALUE",
       IsCycle ? "CYCLE" : "NO CYCLE", !IsCached ? "NO CACHE" : Cache > 0 ? "CACHE " + Cache.ToString(CultureInfo.InvariantCulture) : "CACHE");
   }
 

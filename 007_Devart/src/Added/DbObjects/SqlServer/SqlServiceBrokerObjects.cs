@@ -61,7 +61,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     public int MaxReaders { get; set; }
 
     /// <summary>SELF, OWNER or 'user name'.</summary>
-    public string ExecuteAsClause { get; set; }
+    public string ExecuteAsClause { get; set; } = "SELF";
 
     public bool PoisonMessageHandling { get; set; } = true;
 

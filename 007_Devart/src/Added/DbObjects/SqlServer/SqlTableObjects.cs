@@ -134,8 +134,8 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     public override string GetIndexDdl(IOptionGroup options, IServerInformation serverInformation, bool dropExisting)
     {
-      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} ADD INDEX {1} {2}HASH ({3}) WITH (BUCKET_COUNT = {4})",
-        OwnerObject.NameWithSchema, NameWithSchema, Unique ? "UNIQUE " : string.Empty, ColumnList, BucketCount);
+      return string.Format(CultureInfo.InvariantCulture, "ALTER TABLE {0} ADD INDEX {1} NONCLUSTERED HASH ({2}) WITH (BUCKET_COUNT = {3})",
+        OwnerObject.NameWithSchema, NameWithSchema, ColumnList, BucketCount);
     }
 
     public override string GetDropText(IOptionGroup options) => "ALTER TABLE " + OwnerObject.NameWithSchema + " DROP INDEX " + NameWithSchema;
