@@ -96,10 +96,11 @@ namespace Devart.SytaTor.Tests
     }
 
     /// <summary>
-    /// The navigator counts records across pages: the focused row and the row count start at the page's offset.
+    /// The navigator and the card view count records across pages: the focused row, the row count and a card's number
+    /// start at the page's offset.
     /// </summary>
     [Fact]
-    public void NavigatorCountsRecordsFromThePageOffset()
+    public void NavigatorAndCardsCountRecordsFromThePageOffset()
     {
       using var shell = new Devart.Shell.Tests.ProgramShell();
       var (form, grid, view, table) = ShowTable();
@@ -110,6 +111,11 @@ namespace Devart.SytaTor.Tests
         Assert.Equal("Record 2 of 3", navigator.Buttons.ViewInfo.TextViewInfo.Text);
         grid.CurrentPageOffset = 100;
         Assert.Equal("Record 102 of 103", navigator.Buttons.ViewInfo.TextViewInfo.Text);
+
+        var cards = new DataCardView();
+        grid.MainView = cards;
+        cards.PopulateColumns();
+        Assert.Equal("Record 102", cards.GetCardCaption(1));
       }
     }
   }

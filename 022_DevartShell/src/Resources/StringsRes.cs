@@ -12,7 +12,7 @@ namespace Devart.Shell
     public static string FindAllTotalItemsFormat { get { return "Total items searched: {0}"; } }
     public static string DevartCopyrightFormat { get { return "Copyright © {0}. All rights reserved."; } }
     // Keys the shell controls (024) use.
-    public static string CardCaptionFormat { get { return "Record {0} of {1}"; } }
+    public static string CardCaptionFormat { get { return "Record {0}"; } }
     public static string FindStatus { get { return "Find: {0}"; } }
     public static string IncrementalSearchStatus { get { return "Incremental search: {0}"; } }
     public static string NotFoundStatus { get { return "(not found)"; } }

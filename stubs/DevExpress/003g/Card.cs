@@ -91,7 +91,7 @@ namespace DevExpress.XtraGrid.Views.Card
     protected virtual void DoInternalLayout() => LayoutChanged();
 
     /// <summary>The card's caption: CardCaptionFormat with the card's number.</summary>
-    public virtual string GetCardCaption(int rowHandle) => string.Format(CardCaptionFormat ?? "{0}", rowHandle + 1);
+    public virtual string GetCardCaption(int rowHandle) => string.Format(CardCaptionFormat ?? "{0}", rowHandle + 1, RowCount);
 
     /// <summary>The card as text: its caption, then a field a line.</summary>
     protected virtual bool GetCardText(StringBuilder sb, int rowHandle)
