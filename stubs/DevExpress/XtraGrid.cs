@@ -730,6 +730,8 @@ namespace DevExpress.XtraGrid.Views.Base
     protected virtual void DoChangeFocusedRowInternal(int newRowHandle, bool updateCurrentRow)
     {
       int prev = focusedRowHandle;
+      // Leaving a row ends its edit (validated) first; a row that can't be left keeps the focus.
+      if (updateCurrentRow && prev != newRowHandle && IsValidRowHandle(prev) && !CheckCanLeaveRow(prev, true)) return;
       focusedRowHandle = newRowHandle;
       if (GridControl != null && GridControl.MainView == this && IsValidRowHandle(newRowHandle) && GridControl.Columns.Count > 0
         && (GridControl.CurrentCell == null || GridControl.CurrentCell.RowIndex != newRowHandle))

@@ -43,7 +43,7 @@ namespace Devart.SytaTor.Tests
     /// The view's columns are made from the table: a binary column gets the BLOB editor, a long text column the
     /// CLOB editor and a short one none, a read-only column can't be edited, nulls show as "(null)". A value set
     /// into a cell is converted to the column's type and marks the row modified; the same value again does not,
-    /// and the null text becomes DBNull.
+    /// and the null text becomes DBNull. Leaving the row saves it.
     /// </summary>
     [Fact]
     public void ColumnsGetEditorsFromTheTableAndCellValuesAreConvertedAndMarkTheRow()
@@ -67,6 +67,14 @@ namespace Devart.SytaTor.Tests
         view.RowDataModified = false;
         view.SetRowCellValue(0, id, 5);
         Assert.False(view.RowDataModified);
+
+        // Leaving the edited row saves it: the row no longer counts as modified.
+        view.FocusedRowHandle = 0;
+        view.SetRowCellValue(0, id, "6");
+        Assert.True(view.RowDataModified);
+        view.FocusedRowHandle = 1;
+        Assert.False(view.RowDataModified);
+        Assert.Equal(6, table.Rows[0]["Id"]);
 
         view.SetRowCellValue(2, view.Columns.ColumnByFieldName("Name"), "(null)");
         Assert.Equal(DBNull.Value, table.Rows[2]["Name"]);

@@ -134,10 +134,10 @@ namespace DevExpress.Data
 
     public bool EndCurrentRowEdit() => EndCurrentRowEdit(false);
 
-    /// <summary>Ends the edit of the current row's object (IEditableObject.EndEdit).</summary>
+    /// <summary>Ends the edit of the current row's object (IEditableObject.EndEdit): the one begun, else the focused row's.</summary>
     public virtual bool EndCurrentRowEdit(bool force)
     {
-      object row = editingRow;
+      object row = editingRow ?? GetRow(CurrentControllerRow);
       editingRow = null;
       (row as IEditableObject)?.EndEdit();
       return true;
