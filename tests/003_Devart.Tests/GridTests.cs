@@ -82,6 +82,25 @@ namespace Devart.SytaTor.Tests
     }
 
     /// <summary>
+    /// The data editor's options apply to the open grid: its font, its odd-row colouring and its print width.
+    /// </summary>
+    [Fact]
+    public void DataEditorOptionsApplyToTheGrid()
+    {
+      using var shell = new Devart.Shell.Tests.ProgramShell();
+      var (form, grid, view, table) = ShowTable();
+      using (form)
+      {
+        ServiceManager.Options.SetValue("DataEditor", "FontSize", 12f);
+        Assert.Equal(12f, view.Appearance.Row.Font.Size);
+        ServiceManager.Options.SetValue("DataEditor", "EnableAppearanceOddRows", true);
+        Assert.True(view.OptionsView.EnableAppearanceOddRow);
+        ServiceManager.Options.SetValue("DataEditor", "AutoWidth", false);
+        Assert.False(view.OptionsPrint.AutoWidth);
+      }
+    }
+
+    /// <summary>
     /// The filter popup's "(Is Null)" and "(Is Not Null)" items filter the column's rows; a plain value item
     /// is left to the view.
     /// </summary>
