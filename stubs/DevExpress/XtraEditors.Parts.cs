@@ -667,7 +667,7 @@ namespace DevExpress.XtraEditors.Repository
     public bool IsFloatValue { get; set; } = true;
   }
 
-  public class RepositoryItemCheckEdit : RepositoryItem
+  public class RepositoryItemCheckEdit : BaseRepositoryItemCheckEdit
   {
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new CheckEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new CheckEdit();
@@ -682,7 +682,6 @@ namespace DevExpress.XtraEditors.Repository
     public object ValueUnchecked { get; set; } = false;
     public object ValueGrayed { get; set; }
     public HorzAlignment GlyphAlignment { get; set; }
-    public bool AutoWidth { get; set; }
 
     public CheckState GetStateByValue(object value) => GetStateByValue(value, AllowGrayed);
 

@@ -697,7 +697,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>A text label on a WinForms Label.</summary>
-  public class LabelControl : Label, BaseStyleControl
+  public partial class LabelControl : Label, BaseStyleControl
   {
     private LabelAutoSizeMode autoSizeMode = LabelAutoSizeMode.Default;
 

@@ -114,6 +114,8 @@ namespace Crownwood.DotNetMagic.Controls
       node.treeNode.EnsureVisible();
     }
 
+    public void SetTopNode(Node node) { SetTopNode(node, false, false); }
+
     public void SetTopNode(Node node, bool expand, bool select)
     {
       if (node == null) return;

@@ -22,6 +22,13 @@ namespace Devart
       return value;
     }
 
+    public static System.Collections.Generic.ICollection<T> ArgumentNotNullOrEmpty<T>(System.Collections.Generic.ICollection<T> value, string name)
+    {
+      if (value == null || value.Count == 0)
+        throw new ArgumentException("The value can't be empty.", name);
+      return value;
+    }
+
     public static Guid ArgumentNotNullOrEmpty(Guid value, string name)
     {
       if (value == Guid.Empty)

@@ -9,6 +9,7 @@ namespace Devart.SytaTor
     Advanced,
     Mixed,
     OwnerSchema,
-    ServerSchema
+    ServerSchema,
+    Data
   }
 }

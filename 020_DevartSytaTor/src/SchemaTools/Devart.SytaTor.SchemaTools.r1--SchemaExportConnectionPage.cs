@@ -144,7 +144,7 @@ namespace Devart.SytaTor.SchemaTools
             if (ServiceManager.Features.IsAvailable("SchemaExportTemplates"))
 			{
 				this.wizard.TemplateSaved += OnTemplateSaved;
-				loadProjectControl.LoadTemplate += this.wizard.Load;
+				loadProjectControl.LoadTemplate += this.wizard.LoadTemplate;
 				loadProjectControl.SelectTemplate += OnLoadTemplate;
 			}
 			exportFolderBrowseDescription = Devart.SytaTor.ProviderSR.SchemaExportFolderBrowseDescription;
@@ -196,12 +196,12 @@ namespace Devart.SytaTor.SchemaTools
 
 			// This runs after base.SaveState, so the directory comparison sees the wizard's value
 			// before edPath is written into it below.
-			if (!wizard.CheckFileName && wizard.Directory != edPath.Text)
+			if (!wizard.CheckFileName && wizard.WorkingDirectory != edPath.Text)
 			{
 				wizard.CheckFileName = true;
 			}
 
-			wizard.Directory = edPath.Text;
+			wizard.WorkingDirectory = edPath.Text;
 			wizard.FileNameEnd = lbExtension.Text;
 			if (ServiceManager.Features.IsAvailable("SchemaExportCompression"))
 			{
@@ -216,12 +216,12 @@ namespace Devart.SytaTor.SchemaTools
 				if (ckAutodelete.Checked && tlpAutoDelete.Enabled)
 				{
                     wizard.MaxDays = (int)edOlderThan.Value;
-                    wizard.QuantityMore = (int)edQuantityMore.Value;
+                    wizard.MaxFilesCount = (int)edQuantityMore.Value;
                 }
 				else
 				{
 					wizard.MaxDays = 0;
-					wizard.QuantityMore = 0;
+					wizard.MaxFilesCount = 0;
 				}
 			}
 		}
@@ -297,7 +297,7 @@ namespace Devart.SytaTor.SchemaTools
 
 			CanContinue = true;
 
-			edPath.Text = wizard.Directory;
+			edPath.Text = wizard.WorkingDirectory;
 			ChangeCaption(DatabaseName);
 
 			if (ServiceManager.Features.IsAvailable("SchemaExportCompression"))
@@ -308,7 +308,7 @@ namespace Devart.SytaTor.SchemaTools
                 cbCompressionLevel.SelectedIndex = GetCompressionIndex(wizard.Compression.CompressionLevel);
                 cbEncoding.SelectedItem = GetModeVariant(wizard.Compression.Encryption);
                 edOlderThan.Value = wizard.MaxDays;
-                edQuantityMore.Value = wizard.QuantityMore;
+                edQuantityMore.Value = wizard.MaxFilesCount;
                 // Auto delete counts as on when either limit is above zero. This mirrors
                 // SaveState, which stores 0 for both limits when it is off.
                 ckAutodelete.Checked = edOlderThan.Value > 0 || edQuantityMore.Value > 0;
@@ -1012,7 +1012,7 @@ namespace Devart.SytaTor.SchemaTools
 		{
 			// Changing the folder also goes through OnFileNameChanged, so a path edit counts as a
 			// manual name change as well.
-			wizard.Directory = edPath.Text;
+			wizard.WorkingDirectory = edPath.Text;
 			OnFileNameChanged();
 		}
 

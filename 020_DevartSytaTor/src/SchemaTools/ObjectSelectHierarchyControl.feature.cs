@@ -15,6 +15,7 @@ using Devart.Shell.Common.Hierarchy.External;
 using Devart.Shell.Controls;
 
 using CheckState = System.Windows.Forms.CheckState;
+using NodeEventArgs = Crownwood.DotNetMagic.Controls.NodeEventArgs;
 
 namespace Devart.SytaTor.SchemaTools
 {

@@ -9,17 +9,17 @@ namespace Devart.SytaTor.SchemaTools
     /// <summary>
     /// Resizable dialog that sizes itself around a single hosted control and closes on Escape.
     /// </summary>
-    internal class RunOnMultipleTargets : SizeableDialog
+    internal class RunScriptOnMultipleTargetsForm : SizeableDialog
     {
         private IContainer components;
 
-        public RunOnMultipleTargets()
+        public RunScriptOnMultipleTargetsForm()
         {
             this.InitializeComponent();
             this.InitializeResource();
         }
 
-        public void AddControl(Control control)
+        public void InitWindow(Control control)
         {
             control.Dock = DockStyle.Fill;
             // Leaves 16 pixels around the control, matching the form's 8-pixel padding on each

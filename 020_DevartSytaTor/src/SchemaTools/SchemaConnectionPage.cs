@@ -4,6 +4,7 @@ using System.Text;
 using Devart.Shell.Common.Utils;
 using System.Collections;
 using System.Windows.Forms;
+using Devart.Shell;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjects;
 using Devart.Shell.Wizards;

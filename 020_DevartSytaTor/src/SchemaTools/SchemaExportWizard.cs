@@ -12,6 +12,8 @@ using System.Threading.Tasks;
 
 using Ionic.Zip;
 using Microsoft.Win32;
+using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
+using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 
 using Devart.Shell;
 using Devart.Shell.Common;
@@ -24,6 +26,7 @@ using DevExpress.XtraEditors;
 
 using Devart.SytaTor;
 using Devart.SytaTor.Data;
+using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.SchemaTools;
 using Devart.SytaTor.UI;
 using Devart.SytaTor.Utils;
@@ -946,7 +949,7 @@ namespace Devart.SytaTor.SchemaTools
 			this.SchemaExport.ConnectionSupport = ConnectionSupport;
 			// Messages from the export are marshalled to the UI thread; a file name that fails
 			// validation cancels the run by throwing OperationCanceledException.
-			this.SchemaExport.AddMessage = (message) => ((ISynchronizeInvoke)ServiceManager.SyncInvoke).Invoke(new Action(() => {
+			this.SchemaExport.FileOperationCallback = (message) => ((ISynchronizeInvoke)ServiceManager.SyncInvoke).Invoke(new Action(() => {
 				if (!ValidateFile(ref message, false))
 				{
 					throw new OperationCanceledException(ErrorsRes.InvalidFileName);
@@ -1048,6 +1051,14 @@ namespace Devart.SytaTor.SchemaTools
 			result.AppendLine().AppendFormat(CultureInfo.CurrentCulture, ProviderSR.TotalObjectsCount, this.SchemaExport.TotalProcessedObjects);
 
 			return result.ToString();
+		}
+
+		/// <summary>
+		/// Moves the output folder where a provider keeps packages in a folder of their own (the connection page calls it
+		/// before it saves); SQL Server has no packages, so the folder stays.
+		/// </summary>
+		internal virtual void CorrectOraclePackageDirectory()
+		{
 		}
 
 		internal void SaveLastState()

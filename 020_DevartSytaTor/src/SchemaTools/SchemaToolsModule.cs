@@ -16,7 +16,6 @@ using DevExpress.XtraGrid.Views.Layout;
 
 using Devart.Shell;
 using Devart.Shell.Common;
-using Devart.Shell.Dialogs;
 using Devart.Shell.UI;
 using Devart.Shell.Wizards;
 
@@ -48,6 +47,9 @@ namespace Devart.SytaTor.SchemaTools
     }
 
     protected abstract Guid ProviderId { get; }
+
+    /// <summary>The option group that Generate Script As copies for each run (the provider's module names it).</summary>
+    protected virtual string GenerateScriptAsOptionsName => null;
 
     public string ShortcutContext
     {
@@ -227,8 +229,8 @@ namespace Devart.SytaTor.SchemaTools
       if (!cancellationTokenSource.IsCancellationRequested && exportTask.Status == TaskStatus.RanToCompletion)
       {
         StringBuilder sb = textWriter.GetStringBuilder();
-        sb.Trim();
-        this.ProcessGenerateScriptAsResult(sb.ToString(), outputType, schemaExport.ConnectionSupport);
+        string script = sb.ToString().Trim();
+        this.ProcessGenerateScriptAsResult(script, outputType, schemaExport.ConnectionSupport);
       }
     }
 
@@ -269,7 +271,7 @@ namespace Devart.SytaTor.SchemaTools
     private void ExecuteScript_Invoke(ICommand command, ref CommandStatus status, object instance)
     {
       var wizard = Container.Resolve<ExecuteScriptWizard>();
-      wizard.Culture(ProviderId);
+      wizard.SetProvider(ProviderId);
       IDataConnection defaultConnection = ServiceManager.GetService<IDataConnectionService>().GetDefaultConnection(this.ProviderId);
       if (defaultConnection != null)
         wizard.ConnectionName = defaultConnection.Name;

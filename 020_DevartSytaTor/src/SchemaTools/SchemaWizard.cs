@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Common;
 using System.Text;
 using System.Windows.Forms;
@@ -76,6 +77,15 @@ namespace Devart.SytaTor.SchemaTools
     {
 			get { return false; }
     }
+
+    /// <summary>The databases the connection page lists where the wizard has its own list (CustomDatabases).</summary>
+    public virtual System.Collections.ICollection GetDatabases(bool force)
+    {
+      return ConnectionSupport?.GetDatabaseNames(true);
+    }
+
+    /// <summary>The objects the wizard works on (the tables whose data is exported).</summary>
+    protected List<IDbObject> SelectedObjects { get; } = new List<IDbObject>();
 
 		public virtual bool AllowDatabaseSelection
 		{

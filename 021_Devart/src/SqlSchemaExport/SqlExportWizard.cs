@@ -124,13 +124,13 @@ namespace SqlSchemaExport
 
 		protected override void StartOutputGroup()
 		{
-			ServiceManager.Output.SetScroll("General", value: true);
+			ServiceManager.Output.SetScroll("General", true);
 			ServiceManager.Output.StartGroup("General", string.Format(SR.GenerateScriptStarted, base.FullFileName), true);
 		}
 
 		protected override void EndOutputGroup(IOutputService outputService)
 		{
-			outputService.EndGroup("General", SR.GenerateScriptFinished, error: false);
+			outputService.EndGroup("General", SR.GenerateScriptFinished, false);
 		}
 
 		protected override void RegisterPages()
@@ -152,7 +152,7 @@ namespace SqlSchemaExport
 		{
 			errorMessage = null;
 			SchemaExportTemplate schemaExportTemplate = new SchemaExportTemplate();
-			FillSchemaExportTemplate(schemaExportTemplate, isStaging: true);
+			FillSchemaExportTemplate(schemaExportTemplate, forExecution: true);
 			base.SchemaExport.SchemaExportTemplate = schemaExportTemplate;
 			base.SchemaExport.ConnectionSupport = base.ConnectionSupport;
 			if (base.IsModal)

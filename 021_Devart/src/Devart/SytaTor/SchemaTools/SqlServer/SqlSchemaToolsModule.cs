@@ -108,7 +108,7 @@ namespace Devart.SytaTor.SchemaTools.SqlServer
 
 		private void GenerateScriptAsCreateNewDocument_Invoke(ICommand command, ref CommandStatus status, object instance)
 		{
-			GenerateScriptAs(GeneateScriptType.Create, instance, OutputType.NewDocument);
+			GenerateScriptAs(GeneateScriptType.Create, instance, OutputType.Query);
 		}
 
 		private void GenerateScriptAsCreateNewFile_Invoke(ICommand command, ref CommandStatus status, object instance)
@@ -123,7 +123,7 @@ namespace Devart.SytaTor.SchemaTools.SqlServer
 
 		private void GenerateScriptAsDropNewDocument_Invoke(ICommand command, ref CommandStatus status, object instance)
 		{
-			GenerateScriptAs(GeneateScriptType.Drop, instance, OutputType.NewDocument);
+			GenerateScriptAs(GeneateScriptType.Drop, instance, OutputType.Query);
 		}
 
 		private void GenerateScriptAsDropNewFile_Invoke(ICommand command, ref CommandStatus status, object instance)
@@ -138,7 +138,7 @@ namespace Devart.SytaTor.SchemaTools.SqlServer
 
 		private void GenerateScriptAsDropAndCreateNewDocument_Invoke(ICommand command, ref CommandStatus status, object instance)
 		{
-			GenerateScriptAs(GeneateScriptType.DropAndCreate, instance, OutputType.NewDocument);
+			GenerateScriptAs(GeneateScriptType.DropAndCreate, instance, OutputType.Query);
 		}
 
 		private void GenerateScriptAsDropAndCreateNewFile_Invoke(ICommand command, ref CommandStatus status, object instance)
@@ -153,7 +153,7 @@ namespace Devart.SytaTor.SchemaTools.SqlServer
 
 		private void GenerateScriptAsCreateOrAlterNewDocument_Invoke(ICommand command, ref CommandStatus status, object instance)
 		{
-			GenerateScriptAs(GeneateScriptType.CreateOrAlter, instance, OutputType.NewDocument);
+			GenerateScriptAs(GeneateScriptType.CreateOrAlter, instance, OutputType.Query);
 		}
 
 		private void GenerateScriptAsCreateOrAlterNewFile_Invoke(ICommand command, ref CommandStatus status, object instance)

@@ -1,0 +1,41 @@
+using System;
+using Devart.Shell;
+
+namespace Devart.SytaTor
+{
+  /// <summary>How a wizard makes a connection from a saved connection string (005, 020).</summary>
+  [Flags]
+  public enum ConnectionCreationOptions
+  {
+    None = 0,
+    /// <summary>A new connection even where one with the same string is kept.</summary>
+    Force = 1,
+    /// <summary>The string as given, without the provider's default settings.</summary>
+    NoDefaults = 2,
+    /// <summary>Open it, so that a wrong string fails at once.</summary>
+    TestConnection = 4,
+    /// <summary>Read the server's information when it opens.</summary>
+    RetrieveExtendedInformation = 8
+  }
+
+  public static partial class SytaTorUtils
+  {
+    /// <summary>
+    /// The connection of the provider for the connection string (of a template file): a kept one with the same string,
+    /// unless Force, else a new one under the connection's name (the default name when it has none), opened with
+    /// TestConnection and kept when <paramref name="save"/>. An empty string is an ArgumentException.
+    /// </summary>
+    public static IDataConnection CreateConnection(Guid provider, Guid connectionType, string sourceFile, string defaultName,
+      string connectionString, string connectionName, ConnectionCreationOptions options, bool save)
+    {
+      if (string.IsNullOrEmpty(connectionString))
+        throw new ArgumentException("The connection string is empty.", nameof(connectionString));
+      IDataConnectionService service = ServiceManager.GetService<IDataConnectionService>();
+      if ((options & ConnectionCreationOptions.Force) == 0)
+        foreach (IDataConnection kept in service)
+          if (kept.ConnectionSupport.Provider == provider && kept.ConnectionSupport.ConnectionString == connectionString)
+            return kept;
+      return service.CreateConnection(provider, connectionString, connectionName ?? defaultName, (options & ConnectionCreationOptions.TestConnection) != 0, save);
+    }
+  }
+}
