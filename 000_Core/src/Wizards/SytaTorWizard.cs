@@ -29,11 +29,13 @@ namespace Devart.SytaTor.Wizards
     protected SytaTorWizard(IIocContainer container)
       : this()
     {
-      Container = container;
+      this.container = container;
     }
 
-    /// <summary>The provider's container the wizard was created with (null when none was given).</summary>
-    public IIocContainer Container { get; }
+    private readonly IIocContainer container;
+
+    /// <summary>The provider's container the wizard was created with, else its provider's (null when it has neither).</summary>
+    public IIocContainer Container => container ?? (Provider == Guid.Empty ? null : ServiceManager.GetContainer(Provider));
 
     public virtual IDataConnectionSupport ConnectionSupport { get; set; }
 

@@ -872,6 +872,8 @@ namespace Devart.SytaTor.SchemaTools
 			this.tlpBottomPanel.Padding = new System.Windows.Forms.Padding(8, 8, 8, 0);
 			this.tlpBottomPanel.Margin = new System.Windows.Forms.Padding(0);
 			this.tlpBottomPanel.Name = "tlpBottomPanel";
+			// Laid out once its columns are set (Mono refuses a column span wider than the columns counted so far).
+			this.tlpBottomPanel.SuspendLayout();
 			this.tlpBottomPanel.Controls.Add(lbFileName, 0, 0);
 			this.tlpBottomPanel.Controls.Add(edFileName, 0, 1);
 			this.tlpBottomPanel.Controls.Add(lbExtension, 1, 1);
@@ -885,6 +887,7 @@ namespace Devart.SytaTor.SchemaTools
 			this.tlpBottomPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
 			this.tlpBottomPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
 			this.tlpBottomPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.AutoSize));
+			this.tlpBottomPanel.ResumeLayout(false);
 			// 
 			// tlpSelectFilePanel
 			// 

@@ -9,6 +9,7 @@ using Devart.Shell;
 using Devart.Shell.Wizards;
 using Devart.Shell.UI;
 using Devart.SytaTor.SchemaTools;
+using Devart.Shell.UI.ControlsExtensions;
 
 namespace Devart.SytaTor.Wizards
 {

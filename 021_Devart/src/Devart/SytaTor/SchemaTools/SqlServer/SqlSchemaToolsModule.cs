@@ -63,6 +63,9 @@ namespace Devart.SytaTor.SchemaTools.SqlServer
 			commands.AddCommand("SchemaExportGenerateScriptAsCreate", "SchemaExport", "Database", string.Empty, string.Empty, 1306);
 			commands.AddCommand("SchemaExportGenerateScriptAsCreateToNewFile", "SchemaExport", "Database", string.Empty, string.Empty, 1306);
 			commands.AddCommand("SchemaExportGenerateScriptAsCreateClipboard", "SchemaExport", "Database", string.Empty, string.Empty, 1306);
+			commands.AddCommand("SchemaExportGenerateScriptAsDrop", "SchemaExport", "Database", string.Empty, string.Empty, 1306);
+			commands.AddCommand("SchemaExportGenerateScriptAsDropToNewFile", "SchemaExport", "Database", string.Empty, string.Empty, 1306);
+			commands.AddCommand("SchemaExportGenerateScriptAsDropClipboard", "SchemaExport", "Database", string.Empty, string.Empty, 1306);
 			commands.AddCommand("SchemaExportGenerateScriptAsCreateOrAlter", "SchemaExport", "Database", string.Empty, string.Empty, 1306);
 			commands.AddCommand("SchemaExportGenerateScriptAsCreateOrAlterToNewFile", "SchemaExport", "Database", string.Empty, string.Empty, 1306);
 			commands.AddCommand("SchemaExportGenerateScriptAsCreateOrAlterClipboard", "SchemaExport", "Database", string.Empty, string.Empty, 1306);

@@ -27,6 +27,8 @@ namespace Devart.SytaTor.ScriptExecution.SqlServer
 		{
 			builder.Register<SqlRestore, Restore>();
 			builder.Register<SqlSchemaExporter, SchemaExport>();
+			// The Generate Script wizard's tree of the connection's objects (its "StructureHierarchy" property).
+			builder.Register<Devart.Shell.Common.Hierarchy.External.DataConnectionHierarchy, IDataConnectionHierarchy>("StructureHierarchy");
 			#region Execute Script
 			builder.Register<SqlExecuteScriptWizard, ExecuteScriptWizard>();
 			// The registration names must match the names used when these generators and

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using App.Launcher;
+using App.Products;
+using Devart.Shell;
+using Devart.SytaTor.DbObjects.SqlServer;
+using Devart.SytaTor.SqlServer;
+using Xunit;
+
+namespace Devart.SytaTor.SchemaTools.Tests
+{
+  public class SchemaToolsTests
+  {
+    private const string NoServer = "Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1";
+
+    /// <summary>The program's shell with features added to the edition's, as the tests give them.</summary>
+    private sealed class FeaturesApp : CommandLineApp
+    {
+      private readonly string[] features;
+
+      public FeaturesApp(ShellInitParameters parameters, string[] features) : base(parameters)
+      {
+        this.features = features;
+      }
+
+      protected override void InitializeFeatures(IFeaturesContainer c)
+      {
+        base.InitializeFeatures(c);
+        foreach (string feature in features)
+          c.AddFeature(feature);
+      }
+    }
+
+    /// <summary>The UI thread's context: what the module's asynchronous work posts back runs when pumped, its errors kept.</summary>
+    private sealed class UIContext : SynchronizationContext
+    {
+      private readonly ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>> posted = new ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>>();
+      public readonly List<Exception> Errors = new List<Exception>();
+
+      public override void Post(SendOrPostCallback d, object state) => posted.Enqueue(new KeyValuePair<SendOrPostCallback, object>(d, state));
+
+      /// <summary>Runs what was posted until an error comes or the time is up.</summary>
+      public void PumpUntilError(int seconds)
+      {
+        for (int i = 0; i < seconds * 20 && Errors.Count == 0; i++)
+        {
+          Application.DoEvents();
+          while (posted.TryDequeue(out var item))
+          {
+            try { item.Key(item.Value); }
+            catch (Exception e) { Errors.Add(e); }
+          }
+          Thread.Sleep(50);
+        }
+      }
+    }
+
+    private static CommandLineApp Start(params string[] features)
+    {
+      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "020-tests-" + Guid.NewGuid().ToString("N")));
+      CommandLine commandLine = new CommandLine('/', ':');
+      commandLine.Parse("App.exe");
+      var shell = new FeaturesApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine }, features);
+      shell.Start();
+      Ssms.SsmsHost.Register();
+      return shell;
+    }
+
+    /// <summary>
+    /// Generate Script As is SqlSchemaToolsModule's, which the shell loads only with the SchemaTools feature (this
+    /// edition has none). With it, the command for a table and a procedure built in the model (copy CREATE to the
+    /// clipboard, DROP to a file) copies the module's option group, has the SQL Server export script the two objects of
+    /// their database, and hands the text on only when the export ends well: no server answers here, so the export ends
+    /// on connecting, with the connection's own error, and neither the clipboard nor a file is written.
+    /// </summary>
+    [Fact]
+    public void GenerateScriptAsLoadsWithItsFeatureAndEndsOnTheConnectionsError()
+    {
+      TextWriter stdout = Console.Out;
+      Console.SetOut(new StringWriter());
+      SynchronizationContext previous = SynchronizationContext.Current;
+      try
+      {
+        string expected;
+        using (var connection = new System.Data.SqlClient.SqlConnection(NoServer))
+          expected = Assert.ThrowsAny<Exception>(() => connection.Open()).Message;
+
+        using (Start("SchemaTools"))
+        {
+          var connection = new SqlDataConnection(NoServer);
+          var table = new SqlTable("Customers", "Shop") { ConnectionSupport = connection };
+          table.AddColumn("Id", new SqlColumnType("int"), false);
+          var procedure = new SqlProcedure(connection, "Shop", "dbo", "pListCustomers");
+          Clipboard.SetText("untouched");
+          foreach (string command in new[] { "SchemaExportGenerateScriptAsCreateClipboard", "SchemaExportGenerateScriptAsDropToNewFile" })
+          {
+            var context = new UIContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand(command, "SchemaExport", new IDbObject[] { table, procedure }));
+            context.PumpUntilError(20);
+            Exception error = Assert.Single(context.Errors);
+            Assert.Contains(expected, error.ToString());
+            Assert.Empty(Application.OpenForms.Cast<Form>());
+            Assert.Equal("untouched", Clipboard.GetText());
+          }
+        }
+        using (Start())
+          Assert.Null(ServiceManager.Commands.FindCommand("SchemaExportGenerateScriptAsCreateClipboard", "SchemaExport"));
+
+      }
+      finally
+      {
+        SynchronizationContext.SetSynchronizationContext(previous);
+        Console.SetOut(stdout);
+      }
+    }
+  }
+}
