@@ -72,8 +72,8 @@ namespace Devart.SytaTor.SchemaTools.Tests
     }
 
     /// <summary>
-    /// Generate Script As is SqlSchemaToolsModule's, which the shell loads only with the SchemaTools feature (this
-    /// edition has none). With it, the command for a table and a procedure built in the model (copy CREATE to the
+    /// Generate Script As is SqlSchemaToolsModule's, which the shell loads only with the SchemaTools feature, as it loads
+    /// SqlExecuteScriptModule only with ExecuteScript (this edition has neither). With it, the command for a table and a procedure built in the model (copy CREATE to the
     /// clipboard, DROP to a file) copies the module's option group, has the SQL Server export script the two objects of
     /// their database, and hands the text on only when the export ends well: no server answers here, so the export ends
     /// on connecting, with the connection's own error, and neither the clipboard nor a file is written.
@@ -109,13 +109,86 @@ namespace Devart.SytaTor.SchemaTools.Tests
             Assert.Equal("untouched", Clipboard.GetText());
           }
         }
+        // The edition alone loads neither module; ExecuteScript loads the Execute Script one only.
         using (Start())
+        {
           Assert.Null(ServiceManager.Commands.FindCommand("SchemaExportGenerateScriptAsCreateClipboard", "SchemaExport"));
-
+          Assert.Null(ServiceManager.Commands.FindCommand("ExecuteScript", "ScriptExecution"));
+        }
+        using (Start("ExecuteScript"))
+        {
+          Assert.Null(ServiceManager.Commands.FindCommand("SchemaExportGenerateScriptAsCreateClipboard", "SchemaExport"));
+          Assert.NotNull(ServiceManager.Commands.FindCommand("ExecuteScript", "ScriptExecution"));
+        }
       }
       finally
       {
         SynchronizationContext.SetSynchronizationContext(previous);
+        Console.SetOut(stdout);
+      }
+    }
+
+    private static IEnumerable<Control> All(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+    /// <summary>
+    /// The Generate Script wizard opens from the module's SchemaExport command (SchemaTools with the SchemaExportWizard
+    /// feature) on a table built in the model: on its connection page, with the table's kept connection, its database and
+    /// a file named after it, and its pages listed (connection, content, options, errors, progress, finish). The page
+    /// checks the connection as the user goes on: no server answers here, so the wizard stays on it until cancelled.
+    /// </summary>
+    [Fact]
+    public void GenerateScriptWizardOpensOnItsConnectionPageAndStaysWhileTheServerDoesNotAnswer()
+    {
+      TextWriter stdout = Console.Out;
+      Console.SetOut(new StringWriter());
+      try
+      {
+        using (Start("SchemaTools", "SchemaExportWizard"))
+        {
+          IDataConnection connection = ServiceManager.GetService<IDataConnectionService>().CreateConnection(Constants.SqlProviderId, NoServer, "Shop server", false, true);
+          var table = new SqlTable("Customers", "Shop") { ConnectionSupport = connection.ConnectionSupport };
+          var seen = new List<string>();
+          int ticks = 0;
+          var timer = new System.Windows.Forms.Timer { Interval = 200 };
+          timer.Tick += (s, e) =>
+          {
+            Form form = Application.OpenForms.OfType<Devart.Shell.Wizards.WizardForm>().FirstOrDefault();
+            if (form == null)
+              return;
+            Control page = All(form).OfType<Devart.Shell.Wizards.WizardPage>().First(p => p.Visible);
+            string Text(string name) => All(page).First(c => c.Name == name).Text;
+            seen.Add(((Devart.Shell.Wizards.WizardPage)page).Id + ":" + Text("cbConnection") + ":" + Text("cbDatabase") + ":" + Text("edFileName"));
+            if (ticks++ == 0)
+            {
+              seen.Add(string.Join(",", ((ListBox)All(form).First(c => c.Name == "lbxPages")).Items.Cast<Devart.Shell.Wizards.WizardPageInfo>().Select(info => info.Id)));
+              ((Button)All(form).First(c => c.Name == "btNext")).PerformClick();
+            }
+            else if (ticks > 15)
+            {
+              timer.Stop();
+              ((Button)All(form).First(c => c.Name == "btCancel")).PerformClick();
+            }
+          };
+          timer.Start();
+          // The wizard opens without blocking; the user (the timer) works in it while the program runs.
+          Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("SchemaExport", "SchemaExport", table));
+          for (int i = 0; i < 200 && Application.OpenForms.OfType<Devart.Shell.Wizards.WizardForm>().Any(); i++)
+          {
+            Application.DoEvents();
+            Thread.Sleep(50);
+          }
+          timer.Dispose();
+          Assert.True(ticks > 15, string.Join("\n", seen));
+          Assert.Empty(Application.OpenForms.OfType<Devart.Shell.Wizards.WizardForm>());
+          string opened = "PageSchemaConnection:" + connection + ":Shop:Shop";
+          Assert.Equal(opened, seen[0]);
+          Assert.Equal("PageSchemaConnection,PageSchemaMode,PageDdlOptions,PageErrorsOptions,PageProgress,PageFinish", seen[1]);
+          Assert.Equal(opened, seen.Last());
+          Assert.False(connection.ConnectionSupport.IsOpen);
+        }
+      }
+      finally
+      {
         Console.SetOut(stdout);
       }
     }

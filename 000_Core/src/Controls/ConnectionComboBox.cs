@@ -65,6 +65,7 @@ namespace Devart.SytaTor.Controls
       if (selected != null && !items.Contains(selected))
         items.Add(selected);
       Properties.Items.Clear();
+      Properties.Items.Add(ManagerItem);
       foreach (object item in items)
         Properties.Items.Add(item);
       Initialized = true;
@@ -76,6 +77,29 @@ namespace Devart.SytaTor.Controls
       if (connection != null && !Properties.Items.Contains(connection))
         Properties.Items.Add(connection);
       EditValue = connection;
+    }
+
+    /// <summary>
+    /// The list's first entry (the wizards' connection pages count the connections from the second): choosing it asks
+    /// for the connection manager (ManagerShow, shown and closed), and the chosen connection stays.
+    /// </summary>
+    public static readonly object ManagerItem = new ManagerEntry();
+
+    protected override void OnEditValueChanging(DevExpress.XtraEditors.Controls.ChangingEventArgs e)
+    {
+      if (e.NewValue == ManagerItem)
+      {
+        e.Cancel = true;
+        OnManagerShow(true);
+        OnManagerShow(false);
+        return;
+      }
+      base.OnEditValueChanging(e);
+    }
+
+    private sealed class ManagerEntry
+    {
+      public override string ToString() => "<Manage Connections...>";
     }
 
     protected override RepositoryItem CreateDefaultProperties()
