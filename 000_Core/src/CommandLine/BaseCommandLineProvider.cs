@@ -22,6 +22,18 @@ namespace Devart.SytaTor
     /// <summary>Set by the provider when the operation it waits for has finished.</summary>
     protected bool operationDone;
 
+    protected BaseCommandLineProvider()
+    {
+    }
+
+    /// <summary>A provider that works with the connections of one database provider (copydatabase).</summary>
+    protected BaseCommandLineProvider(Guid providerId)
+    {
+      ProviderId = providerId;
+    }
+
+    protected Guid ProviderId { get; }
+
     public abstract string OperationDescription { get; }
 
     protected IOutput Output { get; private set; }

@@ -18,3 +18,12 @@ namespace SqlSchemaExport
     public const string SchemaExportFinishPage = "Devart.SytaTor.SchemaExport.FinishPage";
   }
 }
+
+namespace Devart.SytaTor.ScriptExecution.SqlServer
+{
+  /// <summary>A SQL Server connection given on the command line (copydatabase's /source and /target).</summary>
+  internal class SqlCommandLineConnectionReader : Devart.SytaTor.SchemaTools.CopyDatabase.CommandLineConnectionReader
+  {
+    protected override System.Guid Provider => Devart.Shell.Constants.SqlProviderId;
+  }
+}

@@ -31,6 +31,7 @@ namespace Devart.SytaTor.ScriptExecution.SqlServer
 			builder.Register<Devart.Shell.Common.Hierarchy.External.DataConnectionHierarchy, IDataConnectionHierarchy>("StructureHierarchy");
 			#region Execute Script
 			builder.Register<SqlExecuteScriptWizard, ExecuteScriptWizard>();
+			builder.Register<SqlCommandLineConnectionReader, Devart.SytaTor.SchemaTools.CopyDatabase.CommandLineConnectionReader>();
 			// The registration names must match the names used when these generators and
 			// parameters are resolved elsewhere.
 			builder.Register<ExecuteCommandLineGenerator, BaseCommandLineGenerator>("ExecuteCommandLineGenerator");
