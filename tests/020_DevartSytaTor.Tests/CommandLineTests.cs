@@ -9,20 +9,6 @@ namespace Devart.SytaTor.SchemaTools.Tests
 {
   public class CommandLineTests
   {
-    /// <summary>The program's shell, with the SchemaExportCmd feature that the `execute` and `script` providers ask for.</summary>
-    private sealed class SchemaExportCmdApp : CommandLineApp
-    {
-      public SchemaExportCmdApp(ShellInitParameters parameters) : base(parameters)
-      {
-      }
-
-      protected override void InitializeFeatures(IFeaturesContainer c)
-      {
-        base.InitializeFeatures(c);
-        c.AddFeature("SchemaExportCmd");
-      }
-    }
-
     private static int Run(string argument, bool schemaExportCmd, out string text)
     {
       CommandLine commandLine = new CommandLine('/', ':');
@@ -34,7 +20,8 @@ namespace Devart.SytaTor.SchemaTools.Tests
       try
       {
         ShellInitParameters parameters = new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine };
-        using (CommandLineApp shell = schemaExportCmd ? new SchemaExportCmdApp(parameters) : new CommandLineApp(parameters))
+        // The SchemaExportCmd feature is the one the `execute` and `script` providers ask for.
+        using (CommandLineApp shell = schemaExportCmd ? new FeaturesApp(parameters, "SchemaExportCmd") : new CommandLineApp(parameters))
           return shell.Start();
       }
       finally

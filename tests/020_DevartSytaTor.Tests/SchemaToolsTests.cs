@@ -18,24 +18,6 @@ namespace Devart.SytaTor.SchemaTools.Tests
   {
     private const string NoServer = "Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1";
 
-    /// <summary>The program's shell with features added to the edition's, as the tests give them.</summary>
-    private sealed class FeaturesApp : CommandLineApp
-    {
-      private readonly string[] features;
-
-      public FeaturesApp(ShellInitParameters parameters, string[] features) : base(parameters)
-      {
-        this.features = features;
-      }
-
-      protected override void InitializeFeatures(IFeaturesContainer c)
-      {
-        base.InitializeFeatures(c);
-        foreach (string feature in features)
-          c.AddFeature(feature);
-      }
-    }
-
     /// <summary>The UI thread's context: what the module's asynchronous work posts back runs when pumped, its errors kept.</summary>
     private sealed class UIContext : SynchronizationContext
     {
