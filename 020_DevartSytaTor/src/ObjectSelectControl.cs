@@ -455,6 +455,21 @@ namespace Devart.SytaTor
 		}
 
 		/// <summary>
+		/// Selects the database's node (the tree's first node for an empty name), opening it when asked.
+		/// </summary>
+		public void SelectDatabase(string database, bool expand)
+		{
+			INode node = string.IsNullOrEmpty(database) ? null : GetNode(database, expand);
+			if (node == null)
+			{
+				SelectFirstNode();
+				return;
+			}
+			this.hcObjects.SelectNode(node, true);
+			this.hcObjects.SetTopNode(node);
+		}
+
+		/// <summary>
 		/// Stops refreshing operation.
 		/// </summary>
 		/// <param name="wait">If true then method will wait until all incomplete threads will be finished.</param>

@@ -9,7 +9,6 @@ using Devart.Shell;
 using Devart.Shell.Wizards;
 using Devart.Shell.UI;
 using Devart.SytaTor.SchemaTools;
-using Devart.Shell.UI.ControlsExtensions;
 
 namespace Devart.SytaTor.Wizards
 {
@@ -427,6 +426,12 @@ namespace Devart.SytaTor.Wizards
 		#endregion
 
 		#region Event Handlers
+
+		/// <summary>Applies the show-all box to a new hierarchy, as a change made in code (no event arguments).</summary>
+		private void CheckShowAll()
+		{
+			chkShowAll_CheckedChanged(chkShowAll, null);
+		}
 
 		private void chkShowAll_CheckedChanged(object sender, EventArgs e)
 		{
