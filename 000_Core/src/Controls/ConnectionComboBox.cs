@@ -80,8 +80,8 @@ namespace Devart.SytaTor.Controls
     }
 
     /// <summary>
-    /// The list's first entry (the wizards' connection pages count the connections from the second): choosing it asks
-    /// for the connection manager (ManagerShow, shown and closed), and the chosen connection stays.
+    /// The list's first entry, the connection manager's (the wizards' connection pages count the connections from the
+    /// second); no connection manager window is part of the program, so choosing it keeps the chosen connection.
     /// </summary>
     public static readonly object ManagerItem = new ManagerEntry();
 
@@ -90,8 +90,6 @@ namespace Devart.SytaTor.Controls
       if (e.NewValue == ManagerItem)
       {
         e.Cancel = true;
-        OnManagerShow(true);
-        OnManagerShow(false);
         return;
       }
       base.OnEditValueChanging(e);

@@ -23,7 +23,8 @@ namespace Devart.SytaTor
     /// <summary>
     /// The connection of the provider for the connection string (of a template file): a kept one with the same string,
     /// unless Force, else a new one under the connection's name (the default name when it has none), opened with
-    /// TestConnection and kept when <paramref name="save"/>. An empty string is an ArgumentException.
+    /// TestConnection and kept when <paramref name="save"/>. An empty string is an ArgumentException. The connection's type
+    /// (Guid.Empty: the provider's own) and the file it was read from don't change how it is made here.
     /// </summary>
     public static IDataConnection CreateConnection(Guid provider, Guid connectionType, string sourceFile, string defaultName,
       string connectionString, string connectionName, ConnectionCreationOptions options, bool save)

@@ -8,7 +8,5 @@ namespace Devart.SytaTor.Controls
   {
     /// <summary>Raised with true when the connection manager opens from the box and with false when it closes.</summary>
     public event EventHandler<EventArgs<bool>> ManagerShow;
-
-    protected virtual void OnManagerShow(bool shown) => ManagerShow?.Invoke(this, new EventArgs<bool>(shown));
   }
 }
