@@ -14,9 +14,19 @@ using Xunit;
 
 namespace Devart.SytaTor.SchemaTools.Tests
 {
-  public class SchemaToolsTests
+  public class SchemaToolsTests : IDisposable
   {
     private const string NoServer = "Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1";
+
+    /// <summary>The user's settings folder of the shells the test starts, removed when it ends.</summary>
+    private readonly string settingsFolder = Path.Combine(Path.GetTempPath(), "020-tests-" + Guid.NewGuid().ToString("N"));
+
+    public void Dispose()
+    {
+      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+      if (Directory.Exists(settingsFolder))
+        Directory.Delete(settingsFolder, true);
+    }
 
     /// <summary>The UI thread's context: what the module's asynchronous work posts back runs when pumped, its errors kept.</summary>
     private sealed class UIContext : SynchronizationContext
@@ -42,9 +52,9 @@ namespace Devart.SytaTor.SchemaTools.Tests
       }
     }
 
-    private static CommandLineApp Start(params string[] features)
+    private CommandLineApp Start(params string[] features)
     {
-      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "020-tests-" + Guid.NewGuid().ToString("N")));
+      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", settingsFolder);
       CommandLine commandLine = new CommandLine('/', ':');
       commandLine.Parse("App.exe");
       var shell = new FeaturesApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine }, features);
@@ -55,9 +65,9 @@ namespace Devart.SytaTor.SchemaTools.Tests
 
     /// <summary>
     /// Generate Script As is SqlSchemaToolsModule's, which the shell loads only with the SchemaTools feature, as it loads
-    /// SqlExecuteScriptModule only with ExecuteScript (this edition has neither). With it, the command for a table and a procedure built in the model (copy CREATE to the
-    /// clipboard, DROP to a file) copies the module's option group, has the SQL Server export script the two objects of
-    /// their database, and hands the text on only when the export ends well: no server answers here, so the export ends
+    /// SqlExecuteScriptModule only with ExecuteScript (this edition has neither). With it, the command for a table and a
+    /// procedure built in the model (copy CREATE to the clipboard, DROP to a file) copies the module's option group, has
+    /// the SQL Server export script the two objects of their database, and hands the text on only when the export ends well: no server answers here, so the export ends
     /// on connecting, with the connection's own error, and neither the clipboard nor a file is written.
     /// </summary>
     [Fact]
