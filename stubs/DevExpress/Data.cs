@@ -234,8 +234,18 @@ namespace DevExpress.Data
 
 namespace DevExpress.Data.Filtering
 {
-  public enum BinaryOperatorType { Equal, NotEqual, Greater, Less, LessOrEqual, Like }
-  public enum FunctionOperatorType { Contains, StartsWith, EndsWith, IsNullOrEmpty, Upper, Lower }
+  public enum BinaryOperatorType { Equal, NotEqual, Greater, Less, LessOrEqual, Like, GreaterOrEqual }
+  public enum FunctionOperatorType
+  {
+    Contains, StartsWith, EndsWith, IsNullOrEmpty, Upper, Lower,
+    LocalDateTimeThisYear, LocalDateTimeThisMonth, LocalDateTimeLastWeek, LocalDateTimeThisWeek, LocalDateTimeYesterday,
+    LocalDateTimeToday, LocalDateTimeNow, LocalDateTimeTomorrow, LocalDateTimeDayAfterTomorrow, LocalDateTimeNextWeek,
+    LocalDateTimeTwoWeeksAway, LocalDateTimeNextMonth, LocalDateTimeNextYear,
+    IsOutlookIntervalBeyondThisYear, IsOutlookIntervalLaterThisYear, IsOutlookIntervalLaterThisMonth, IsOutlookIntervalNextWeek,
+    IsOutlookIntervalLaterThisWeek, IsOutlookIntervalTomorrow, IsOutlookIntervalToday, IsOutlookIntervalYesterday,
+    IsOutlookIntervalEarlierThisWeek, IsOutlookIntervalLastWeek, IsOutlookIntervalEarlierThisMonth, IsOutlookIntervalEarlierThisYear,
+    IsOutlookIntervalPriorThisYear
+  }
   public enum GroupOperatorType { And, Or }
 
   /// <summary>A filter expression that tests a row through a value getter.</summary>
@@ -275,7 +285,7 @@ namespace DevExpress.Data.Filtering
 
     public CriteriaOperator LeftOperand { get; set; }
     public CriteriaOperator RightOperand { get; set; }
-    public BinaryOperatorType OperatorType { get; }
+    public BinaryOperatorType OperatorType { get; set; }
 
     internal override object Evaluate(Func<string, object> getValue)
     {
@@ -323,7 +333,8 @@ namespace DevExpress.Data.Filtering
         case FunctionOperatorType.EndsWith: return a.EndsWith(b, StringComparison.CurrentCultureIgnoreCase);
         case FunctionOperatorType.IsNullOrEmpty: return a.Length == 0;
         case FunctionOperatorType.Upper: return a.ToUpper();
-        default: return a.ToLower();
+        case FunctionOperatorType.Lower: return a.ToLower();
+        default: throw new NotSupportedException(OperatorType + " is not evaluated (the data editor converts date functions to date ranges first).");
       }
     }
 

@@ -141,3 +141,41 @@ namespace DevExpress.XtraEditors.Repository
     }
   }
 }
+
+namespace DevExpress.Data.Filtering
+{
+  public partial class BinaryOperator
+  {
+    /// <summary>An Equal operator whose operands are set afterwards.</summary>
+    public BinaryOperator() : this((CriteriaOperator)null, null, BinaryOperatorType.Equal) { }
+  }
+
+  public abstract partial class CriteriaOperator
+  {
+    /// <summary>A date is a value operand.</summary>
+    public static implicit operator CriteriaOperator(System.DateTime value) => new OperandValue(value);
+  }
+}
+
+namespace DevExpress.XtraGrid.Views.Base
+{
+  using System.Linq;
+  using DevExpress.XtraGrid.Columns;
+
+  /// <summary>A column's filter in the view's filter.</summary>
+  public class ViewColumnFilterInfo
+  {
+    public ViewColumnFilterInfo(GridColumn column) { Column = column; }
+    public GridColumn Column { get; }
+    public ColumnFilterInfo Filter { get => Column.FilterInfo; set => Column.FilterInfo = value; }
+  }
+
+  public partial class ViewFilter
+  {
+    private System.Collections.Generic.List<GridColumn> FilteredColumns => view.Columns.Where(c => !ReferenceEquals(c.FilterInfo.FilterCriteria, null)).ToList();
+
+    /// <summary>The columns that filter the view.</summary>
+    public int Count => FilteredColumns.Count;
+    public ViewColumnFilterInfo this[int index] => new ViewColumnFilterInfo(FilteredColumns[index]);
+  }
+}
