@@ -598,7 +598,7 @@ namespace DevExpress.XtraGrid.Views.Base
     private BaseInfoRegistrator GetRegistrator() =>
       GridControl?.AvailableViews[ViewName] ?? (this is GridView ? new GridInfoRegistrator() : new BaseInfoRegistrator());
 
-    public void SetGridControl(GridControl gridControl) { this.gridControl = gridControl; if (gridControl != null && !gridControl.Views.Contains(this)) gridControl.Views.Add(this); }
+    public void SetGridControl(GridControl gridControl) { this.gridControl = gridControl; if (gridControl != null && !gridControl.Views.Contains(this)) gridControl.Views.Add(this); if (gridControl != null) SetupInfoCore(); }
 
     protected virtual BaseView CreateInstance() => (BaseView)Activator.CreateInstance(GetType());
 

@@ -82,7 +82,8 @@ namespace Devart.SytaTor.Tests
     }
 
     /// <summary>
-    /// The data editor's options apply to the open grid: its font, its odd-row colouring and its print width.
+    /// The data editor's options apply to the grid as it opens and when they change: its font, its odd-row colouring
+    /// and its print width.
     /// </summary>
     [Fact]
     public void DataEditorOptionsApplyToTheGrid()
@@ -91,6 +92,7 @@ namespace Devart.SytaTor.Tests
       var (form, grid, view, table) = ShowTable();
       using (form)
       {
+        Assert.Equal(8.5f, view.Appearance.Row.Font.Size);
         ServiceManager.Options.SetValue("DataEditor", "FontSize", 12f);
         Assert.Equal(12f, view.Appearance.Row.Font.Size);
         ServiceManager.Options.SetValue("DataEditor", "EnableAppearanceOddRows", true);

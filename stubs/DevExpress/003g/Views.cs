@@ -88,6 +88,9 @@ namespace DevExpress.XtraGrid.Views.Base
 
   public abstract partial class BaseView
   {
+    /// <summary>The view's look is set up when it is put in a grid.</summary>
+    internal virtual void SetupInfoCore() { }
+
     public enum DataControllerType { Regular, RegularNoCurrencyManager, ServerMode, InstantFeedback }
 
     /// <summary>The kind of data controller the view's data source needs (a server-mode list or not).</summary>
@@ -125,6 +128,7 @@ namespace DevExpress.XtraGrid.Views.Base
     protected virtual BaseGridController CreateDataController() => new CurrencyDataController();
     protected virtual ScrollInfo CreateScrollInfo() => new ScrollInfo(this);
     protected virtual void SetupInfo() { }
+    internal override void SetupInfoCore() => SetupInfo();
     protected virtual void UpdateScrollBars() => ScrollInfo.LayoutChanged();
     protected virtual void OnPopulateColumns() { }
 
