@@ -7,7 +7,7 @@ namespace Devart.SytaTor
   /// <summary>A document or window that works on a database connection.</summary>
   public interface IConnectable
   {
-    IDataConnectionSupport ConnectionSupport { get; }
+    IDataConnectionSupport ConnectionSupport { get; set; }
   }
 
   /// <summary>

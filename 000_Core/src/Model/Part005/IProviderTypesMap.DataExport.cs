@@ -41,7 +41,7 @@ namespace Devart.SytaTor.Data
   public partial interface IDbDataTable
   {
     /// <summary>The command the table was filled with.</summary>
-    System.Data.IDbCommand SelectCommand { get; }
+    System.Data.IDbCommand SelectCommand { get; set; }
 
     /// <summary>Whether the values are the provider's own types rather than framework types.</summary>
     bool ReturnProviderSpecificTypes { get; }

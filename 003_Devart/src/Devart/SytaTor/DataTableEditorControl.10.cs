@@ -23,11 +23,9 @@ using Devart.SytaTor.Data;
 using Devart.SytaTor.DataEditor;
 using Devart.SytaTor.DataExport;
 using Devart.SytaTor.DataExportImport;
-using Devart.SytaTor.Properties;
 using Devart.Shell;
 using Devart.Shell.Controls;
 using Devart.Shell.UI;
-using Devart.Shell.Utility;
 
 namespace Devart.SytaTor
 {

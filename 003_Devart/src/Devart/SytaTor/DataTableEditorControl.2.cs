@@ -308,7 +308,7 @@ namespace Devart.SytaTor
       if (this.EditTable == null)
         return;
 
-      LVDataGridView.ColumnPanelRowHeight = TableControlUtils.CalcColumnPanelRowHeight(LVDataGridView, -1, 2);
+      LVDataGridView.ColumnPanelRowHeight = DataViewEditorHelper.CalcMinColumnRowHeight(LVDataGridView, -1, 2);
     }
 
     void viewDataGridView_CustomDrawRowIndicator(object sender, RowIndicatorCaptionEventArgs e)
@@ -320,7 +320,7 @@ namespace Devart.SytaTor
         if (e.GetColumn() != null && e.GetColumn().ColumnHandle > -1)
         {
           DataRow columnRow = Fqt.Rows[e.GetColumn().ColumnHandle];
-          e.SetCaption(TableControlUtils.GetSchemaColumnName(columnRow, ConnectionSupport.Provider, e.GetColumn().FieldName));
+          e.SetCaption(DataViewEditorHelper.AddTypeStringToColumnHeader(columnRow, ConnectionSupport.Provider, e.GetColumn().FieldName));
         }
       }
       catch (System.IndexOutOfRangeException)
@@ -336,7 +336,7 @@ namespace Devart.SytaTor
         if (e.Column != null && e.Column.ColumnHandle > -1)
         {
           DataRow columnRow = Fqt.Rows[e.Column.ColumnHandle];
-          e.Info.Caption = TableControlUtils.GetSchemaColumnName(columnRow, ConnectionSupport.Provider, e.Column.FieldName);
+          e.Info.Caption = DataViewEditorHelper.AddTypeStringToColumnHeader(columnRow, ConnectionSupport.Provider, e.Column.FieldName);
         }
       }
       catch (System.IndexOutOfRangeException)
@@ -924,7 +924,7 @@ namespace Devart.SytaTor
     /// </summary>
     IList<int> GetMismatchedColumns()
     {
-      DataEditorTableAdapter.SyncSchemaTable(EditTable, Fqt);
+      DataEditorTableAdapter.LogImplementWithRender(EditTable, Fqt);
       List<int> result = new List<int>();
       System.Data.DataTable table = (System.Data.DataTable)EditTable;
       if (table != null && Fqt != null)

@@ -8,13 +8,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Devart.Common;
-using Devart.SytaTor.Common.Data.CommandBuilders;
-using Devart.SytaTor.Common.Localization;
-using Devart.SytaTor.Common.Shell;
-using Devart.SytaTor.Common.Utils;
 using Devart.SytaTor.Data;
-using Devart.SytaTor.Data.AddIn.Export;
-using Devart.SytaTor.Data.AddIn.Print;
 using Devart.SytaTor.DataExport;
 using Devart.Shell;
 using Devart.Shell.Controls;
@@ -27,6 +21,7 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Card;
 using DevExpress.XtraGrid.Views.Grid;
 using Wintellect.PowerCollections;
+using ColumnInfo = Devart.Shell.Controls.ColumnInfo;
 
 namespace Devart.SytaTor
 {
@@ -41,7 +36,7 @@ namespace Devart.SytaTor
             ((DataExportGeneralGroup)export.GeneralOptions).Rows = list;
             ((DataExportGeneralGroup)export.GeneralOptions).ExportRecordCount = list.Count;
             export.ExportFormat = format;
-            export.SetDataSource(new GAx(((DataTable)EditTable).DefaultView, ActiveView), true);
+            export.SetDataSource(new DataViewListWrapper(((DataTable)EditTable).DefaultView, ActiveView), true);
             DataTable dataTable = Fqt.Clone();
             DataRow[] array = item;
             foreach (DataRow row in array)
@@ -189,7 +184,7 @@ namespace Devart.SytaTor
                     }
                 }
             }
-            IEnumerable<object[]> item = new GAx(table.DefaultView, view).IAU(list2, view.GetSelectedRows());
+            IEnumerable<object[]> item = new DataViewListWrapper(table.DefaultView, view).EnumerateValues(list2, view.GetSelectedRows());
             return (schemaColumns: list.ToArray(), values: item, uniqueIndexes: list3);
         }
 

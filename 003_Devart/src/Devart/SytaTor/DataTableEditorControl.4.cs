@@ -22,16 +22,12 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Card;
-using DevExpress.XtraGrid.Views.Card.Drawing;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 using Devart.Common;
-using Devart.Common.LocalizationTools;
 using Devart.Shell;
 using Devart.Shell.Controls;
-using Devart.Shell.Interfaces;
-using Devart.Shell.PlugIns;
 
 namespace Devart.SytaTor
 {

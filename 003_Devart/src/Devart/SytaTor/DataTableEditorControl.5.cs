@@ -2,12 +2,8 @@ using Devart.SytaTor.Data;
 using Devart.SytaTor.Data.Interfaces;
 namespace Devart.SytaTor
 {
-    using Devart.Common.Grid;
-    using Devart.SytaTor.Core;
     using Devart.SytaTor.DataEditor;
     using Devart.SytaTor.DataExportImport;
-    using Devart.SytaTor.DataExportImport.Export;
-    using Devart.SytaTor.DataExportImport.Settings;
     using Devart.SytaTor.Resources;
     using Devart.Shell.Common.Utils;
     using DevExpress.Utils;

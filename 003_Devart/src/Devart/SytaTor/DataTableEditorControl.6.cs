@@ -17,15 +17,11 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using Devart.Common;
-using Devart.Common.UI;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.Data.Interfaces;
 using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common;
-using Devart.Shell.Common.Data;
-using Devart.Shell.Common.Export;
-using Devart.Shell.Common.UI;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
 using Devart.Shell.UI;
@@ -873,7 +869,7 @@ namespace Devart.SytaTor
                     sqlExecutor.SetProperty("OutputLevel", OutputLevel.None);
                     sqlExecutor.ShowData += new EventHandler<ShowDataEventArgs>(ResetData);
                     sqlExecutor.Done += new EventHandler<AsyncOperationEventArgs>(SqlExecutorExecuteFinished);
-                    sqlExecutor.Failed += new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
+                    sqlExecutor.Failed += new EventHandler<AsyncExceptionEventArgs>(sqlExecuter_Failed);
                     sqlExecutor.StartOperation += new EventHandler<CancelEventArgs>(SqlExecutorExecuteStarted);
                 }
                 return sqlExecutor;
@@ -893,7 +889,7 @@ namespace Devart.SytaTor
                     sqlExecutor.ErrorProvider = null;
                     sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(ResetData);
                     sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(SqlExecutorExecuteFinished);
-                    sqlExecutor.Failed -= new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
+                    sqlExecutor.Failed -= new EventHandler<AsyncExceptionEventArgs>(sqlExecuter_Failed);
                     sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(SqlExecutorExecuteStarted);
                 }
                 sqlExecutor = value;

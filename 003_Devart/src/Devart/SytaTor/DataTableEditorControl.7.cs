@@ -172,7 +172,7 @@ namespace Devart.SytaTor
 				{
 					if (LVDataGridView.GroupCount == 0)
 					{
-						if (!IqL && (HasActiveFilter() || HasActiveSort()) && !UqS)
+						if (!IqL && (HasActiveFilter || HasActiveSort()) && !UqS)
 						{
 							IList<int> visibleColumns = GetVisibleColumns();
 							if (visibleColumns.Count == 0)
@@ -406,13 +406,13 @@ namespace Devart.SytaTor
 			UpdateControls();
 			if (IsControlReady())
 			{
-				if ((CqJ & DataEditorControlRefreshOption.NoFill) != DataEditorControlRefreshOption.NoFill)
+				if ((refreshOption & DataEditorControlRefreshOption.NoFill) != DataEditorControlRefreshOption.NoFill)
 				{
 					if (newMode)
 					{
 						if (allowRefreshData)
 						{
-							CqJ = DataEditorControlRefreshOption.RefreshWhenVisible;
+							refreshOption = DataEditorControlRefreshOption.RefreshWhenVisible;
 							if (IsVisibleOnScreen())
 								RefreshDataPostponedWhenVisible();
 							else if (IsActiveWindow())

@@ -102,7 +102,7 @@ namespace Devart.SytaTor
 							if (currentValue.Length > maxLength)
 								currentValue = currentValue.Substring(0, maxLength) + "...";
 
-							command.Text = string.Format(CultureInfo.CurrentCulture, GetFilterFormatString(command.Name), columnName, currentValue);
+							command.Text = string.Format(CultureInfo.CurrentCulture, GetFilterFormat(command.Name), columnName, currentValue);
 						}
 					}
 				}
@@ -114,7 +114,7 @@ namespace Devart.SytaTor
 			if (MiscUtils.IsNull(gridView.FocusedValue) && !externalCheck)
 				command.Visible = false;
 			if (!externalCheck)
-				command.Text = string.Format(CultureInfo.CurrentCulture, GetFilterFormatString(command.Name), Devart.Shell.GlossaryRes.Column, Devart.Shell.GlossaryRes.Value);
+				command.Text = string.Format(CultureInfo.CurrentCulture, GetFilterFormat(command.Name), Devart.Shell.GlossaryRes.Column, Devart.Shell.GlossaryRes.Value);
 			// Enabled mirrors externalCheck, so every branch that clears it also disables the
 			// command.
 			command.Enabled = externalCheck;
@@ -161,7 +161,7 @@ namespace Devart.SytaTor
 					throw new NotSupportedException(command.Name);
 			}
 			else
-				return string.Format(CultureInfo.InvariantCulture, GetFilterFormatString(command.Name), columnName, "?");
+				return string.Format(CultureInfo.InvariantCulture, GetFilterFormat(command.Name), columnName, "?");
 		}
 
 		/// <summary>
@@ -282,7 +282,7 @@ namespace Devart.SytaTor
 			toolWindow.Activate();
 			ServiceManager.Analytics.TrackFeature("DataViewer.Show");
 			if (needFillWindow)
-				ServiceManager.Events.GetEvent<DataViewerRequiresValue>().Publish(parameter, EventArgs.Empty);
+				ServiceManager.Events.GetEvent<DataViewerRequiresValue>().Publish(EventArgs.Empty);
 		}
 
 		protected static void OnHandlerGetStatusDataForm_DisableIfMainWindowDisabled(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, Object parameter)
@@ -407,54 +407,54 @@ namespace Devart.SytaTor
 
 		private void OnHandlerExecute_OnCopyColNames(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_CopyColNames(false);
+			CopySelectedColumnNames(false);
 			ServiceManager.Analytics.TrackFeature("DataViewer.CopyColNames");
 		}
 
 		private void OnHandlerExecute_OnCopyColNamesTypes(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_CopyColNames(true);
+			CopySelectedColumnNames(true);
 			ServiceManager.Analytics.TrackFeature("DataViewer.CopyColNamesTypes");
 		}
 
 		private void OnHandlerExecute_OnCSVFileExport(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_FileExport(FileFormats.Csv, false);
+			ExportSelectedRows(FileFormats.Csv, false);
 		}
 
 		private void OnHandlerExecute_OnCSVFileExportAppend(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_FileExport(FileFormats.Csv, true);
+			ExportSelectedRows(FileFormats.Csv, true);
 		}
 
 		private void OnHandlerExecute_OnXLSFileExport(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_FileExport(FileFormats.Excel, false);
+			ExportSelectedRows(FileFormats.Excel, false);
 		}
 
 		private void OnHandlerExecute_OnXLSFileExportAppend(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_FileExport(FileFormats.Excel, true);
+			ExportSelectedRows(FileFormats.Excel, true);
 		}
 
 		private void OnHandlerExecute_OnXLSXFileExport(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_FileExport(FileFormats.Excel2007, false);
+			ExportSelectedRows(FileFormats.Excel2007, false);
 		}
 
 		private void OnHandlerExecute_OnXLSXFileExportAppend(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_FileExport(FileFormats.Excel2007, true);
+			ExportSelectedRows(FileFormats.Excel2007, true);
 		}
 
 		private void OnHandlerExecute_OnDBFFileExport(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_FileExport(FileFormats.Dbf, false);
+			ExportSelectedRows(FileFormats.Dbf, false);
 		}
 
 		private void OnHandlerExecute_OnDBFFileExportAppend(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			OnHandlerExecute_FileExport(FileFormats.Dbf, true);
+			ExportSelectedRows(FileFormats.Dbf, true);
 		}
 
 		private void OnHandlerExecute_Copy(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)

@@ -6,7 +6,6 @@ using Devart.Shell.Controls;
 
 using Devart.SytaTor.Data;
 using Devart.SytaTor.Interfaces;
-using Devart.Resources;
 
 #endregion
 
