@@ -13,7 +13,7 @@ namespace DevExpress.Utils
   public enum ToolTipIconType { None, Application, Asterisk, Error, Exclamation, Hand, Information, Question, Warning }
 
   /// <summary>A line of a super tooltip.</summary>
-  public class ToolTipItem
+  public partial class ToolTipItem
   {
     public string Text { get; set; }
     public Image Image { get; set; }
@@ -86,7 +86,7 @@ namespace DevExpress.XtraBars
   public delegate void ItemCancelEventHandler(object sender, ItemCancelEventArgs e);
 
   /// <summary>A bar item that holds an editor (a repository item) and its value.</summary>
-  public class BarEditItem : BarItem
+  public partial class BarEditItem : BarItem
   {
     private object editValue;
 

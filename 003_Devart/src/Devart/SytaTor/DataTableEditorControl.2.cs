@@ -660,7 +660,7 @@ namespace Devart.SytaTor
 
     public void CopyWithHeader()
     {
-      IDataItemsSupport view = gridControl.FocusedView as IDataItemsSupport;
+      ICopyWithHeader view = gridControl.FocusedView as ICopyWithHeader;
       if (view != null)
         view.CopyWithHeader();
     }

@@ -33,8 +33,8 @@ namespace Devart.SytaTor
             List<int> list = ActiveView.GetSelectedRows().Select(GetDataSourceRowIndex).ToList();
             Export export = new Export(ServiceManager.GetContainer(ConnectionSupport.Provider));
             export.ConnectionSupport = ConnectionSupport;
-            ((DataExportGeneralGroup)export.GeneralOptions).Rows = list;
-            ((DataExportGeneralGroup)export.GeneralOptions).ExportRecordCount = list.Count;
+            ((DataExportOptionGroup)export.GeneralOptions).Rows = list;
+            ((DataExportOptionGroup)export.GeneralOptions).ExportRecordCount = list.Count;
             export.ExportFormat = format;
             export.SetDataSource(new DataViewListWrapper(((DataTable)EditTable).DefaultView, ActiveView), true);
             DataTable dataTable = Fqt.Clone();

@@ -103,7 +103,7 @@ namespace Devart.SytaTor
         if (waitControlVisible)
           BeginInvoke(new MethodInvoker(() => fetchingProgressIndicator.Active = true));
         JqI = gridControl.CurrentPageOffset;
-        SqlExecutor.Execute();
+        SqlExecutor.Start(true);
       }
       finally
       {
@@ -348,10 +348,10 @@ namespace Devart.SytaTor
 
     // ---- view and toolbar ----
 
-    private void SetDefaultViews()
-    {
-      gridControl.MainView = CardViewMode ? (BaseView)CVDataGridView : LVDataGridView;
-    }
+    private void SetDefaultViews() => SwitchView(true);
+
+    /// <summary>Binds the grid to the new table (its plain rows, or the wrapper that runs its filter and sort).</summary>
+    private void ShowData(bool reuseSchema) => BindDataSource();
 
     private void UpdateViewOptions()
     {
@@ -359,11 +359,10 @@ namespace Devart.SytaTor
       LVDataGridView.EnableBestFitColumns = mq1 && ReadSetting<bool>("BestFitColumns", true);
     }
 
-    private void UpdateToolbarState(bool refresh)
+    private void UpdateToolbarState(bool force)
     {
-      UpdateControls();
-      if (refresh)
-        barManager.RefreshBars();
+      if (force || IsHandleCreated)
+        UpdateControls();
     }
 
     private void RefreshStatusBar() => UpdateControls();

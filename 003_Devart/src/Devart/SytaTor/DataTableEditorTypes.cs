@@ -82,3 +82,19 @@ namespace Devart.SytaTor
     void Cancel();
   }
 }
+
+namespace Devart.SytaTor
+{
+  /// <summary>The editor of a column whose values follow a pattern (the extended data editor's pattern columns).</summary>
+  public class PatternEditColumn : DevExpress.XtraEditors.Repository.RepositoryItemTextEdit
+  {
+  }
+}
+
+namespace FT2
+{
+  /// <summary>A row of the grid that has detail rows (a master row).</summary>
+  internal class hFE
+  {
+  }
+}

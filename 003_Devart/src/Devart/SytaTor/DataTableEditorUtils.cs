@@ -62,3 +62,17 @@ namespace Devart.SytaTor
       connection.State == ConnectionState.Open ? connection : null;
   }
 }
+
+namespace Devart.SytaTor
+{
+  internal static class ColorExtensions
+  {
+    /// <summary>The colour with half its luminosity (a dimmed text colour).</summary>
+    public static System.Drawing.Color ReduceLuminosity(this System.Drawing.Color color)
+    {
+      Devart.Shell.Utils.HslColor hsl = new Devart.Shell.Utils.HslColor(color);
+      hsl.Luminosity /= 2;
+      return hsl.ToColor();
+    }
+  }
+}

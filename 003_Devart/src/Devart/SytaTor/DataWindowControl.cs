@@ -6,6 +6,7 @@ using Devart.Shell;
 
 using DevExpress.XtraBars;
 using Devart.Shell.Controls;
+using Devart.SytaTor.Data;
 
 namespace Devart.SytaTor
 {
