@@ -289,7 +289,7 @@ namespace Devart.SytaTor.SqlServer
 
     public IDbDataTable CreateDataTable()
     {
-      throw new NotSupportedException();
+      return new SqlClient.SqlDataTable();
     }
 
     public IDbObject CreateObjectByType(string typeName, bool firstFlag, bool secondFlag, bool thirdFlag, string name, params string[] types)
