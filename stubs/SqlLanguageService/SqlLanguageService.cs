@@ -19,7 +19,7 @@ namespace SqlLanguageService
     }
   }
 
-  public sealed class SqlLanguageService : ILanguageService, IService
+  public sealed partial class SqlLanguageService : ILanguageService, IService
   {
     public ICodeSource CreateSource() => new SqlSource();
 
