@@ -525,7 +525,7 @@ namespace Devart.SytaTor
 					defaultLiveView.Dispose();
 
 					if (gridWrapper != null && object.ReferenceEquals(gridWrapper.DataTable, DataTable))
-						gridWrapper.ResetQuery();
+						gridWrapper.RefreshList();
 				}
 				catch (Exception ex)
 				{
@@ -626,7 +626,7 @@ namespace Devart.SytaTor
 			JqI = -1;
 			if (DAr)
 			{
-				if (gridControl.DataSource == gridWrapper && gridWrapper != null && gridWrapper.IsQueryModified())
+				if (gridControl.DataSource == gridWrapper && gridWrapper != null && gridWrapper.GetIsUnapplied())
 				{
 					ColumnView mv = (ColumnView)gridControl.MainView;
 					if (SqlExecutor.CancelRequested)
