@@ -39,6 +39,9 @@ namespace Devart.Data.SqlServer
 
     public string UpdatingTable { get; set; }
 
+    /// <summary>Whether row changes are kept until the table is saved.</summary>
+    public bool CachedUpdates { get; set; }
+
     public bool ReturnProviderSpecificTypes { get; set; }
 
     /// <summary>AddWithKey reads the key columns of the result too (CommandBehavior.KeyInfo).</summary>
