@@ -30,7 +30,7 @@ namespace DevExpress.XtraGrid.Localization
   public enum GridStringId
   {
     MenuGroupBy, MenuFooterSortSum, MenuColumnColumnCustomization, MenuColumnHide, MenuColumnSortAscending, MenuColumnSortDescending,
-    MenuColumnClearSorting, MenuColumnBestFit, MenuColumnBestFitAllColumns, MenuColumnFilterEditor
+    MenuColumnClearSorting, MenuColumnBestFit, MenuColumnBestFitAllColumns, MenuColumnFilterEditor, MenuColumnUnGroup
   }
 
   /// <summary>The English text of the grid's own strings.</summary>
@@ -51,6 +51,7 @@ namespace DevExpress.XtraGrid.Localization
         case GridStringId.MenuColumnClearSorting: return "Clear Sorting";
         case GridStringId.MenuColumnBestFit: return "Best Fit";
         case GridStringId.MenuColumnBestFitAllColumns: return "Best Fit (all columns)";
+        case GridStringId.MenuColumnUnGroup: return "UnGroup";
         default: return "Filter Editor...";
       }
     }
@@ -82,6 +83,7 @@ namespace DevExpress.XtraGrid.Menu
       Items.Add(CreateMenuItem(GridStringId.MenuColumnColumnCustomization, (s, e) => view.ColumnsCustomization(Point.Empty)));
       Items.Add(CreateMenuItem(GridStringId.MenuColumnBestFit, (s, e) => column.BestFit()));
       Items.Add(CreateMenuItem(GridStringId.MenuColumnBestFitAllColumns, (s, e) => view.BestFitColumns()));
+      Items.Add(CreateMenuItem(GridStringId.MenuColumnUnGroup, (s, e) => column.GroupIndex = -1));
     }
 
     public GridColumn Column { get; }
@@ -310,7 +312,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 {
-  public enum GridHitTest { None, Column, ColumnEdge, RowCell, Row, RowIndicator, RowDetailIndicator, RowGroupCaption, RowPreview, EmptyRow, GroupPanel, GroupPanelColumn, FilterPanel, FilterPanelCustomizeButton, Footer }
+  public enum GridHitTest { None, Column, ColumnEdge, RowCell, Row, RowIndicator, RowDetailIndicator, RowGroupCaption, RowPreview, EmptyRow, EmptyRowIndicator, GroupPanel, GroupPanelColumn, FilterPanel, FilterPanelCustomizeButton, Footer }
 
   /// <summary>What lies under a point of the grid.</summary>
   public partial class GridHitInfo : Base.ViewInfo.BaseHitInfo

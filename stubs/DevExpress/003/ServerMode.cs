@@ -9,7 +9,7 @@ using DevExpress.Data.Filtering;
 namespace DevExpress.Data
 {
   /// <summary>A sort of a server-mode list: the expression sorted on and its direction.</summary>
-  public class ServerModeOrderDescriptor
+  public partial class ServerModeOrderDescriptor
   {
     public ServerModeOrderDescriptor(CriteriaOperator sortExpression, bool isDesc) { SortExpression = sortExpression; IsDesc = isDesc; }
     public CriteriaOperator SortExpression { get; }

@@ -157,7 +157,7 @@ namespace DevExpress.XtraGrid.Views.Card.ViewInfo
   [Flags]
   public enum CardState { Normal = 0, Focused = 2, Selected = 4 }
 
-  public class CardCaptionInfo
+  public partial class CardCaptionInfo
   {
     public Rectangle Bounds { get; set; }
   }

@@ -38,7 +38,7 @@ namespace DevExpress.Data
 namespace DevExpress.XtraGrid.Views.Base
 {
   /// <summary>The view's sorted columns: cleared, no column sorts.</summary>
-  public class GridColumnSortInfoCollection
+  public partial class GridColumnSortInfoCollection
   {
     private readonly ColumnView view;
     internal GridColumnSortInfoCollection(ColumnView view) { this.view = view; }

@@ -43,9 +43,9 @@ namespace DevExpress.XtraEditors
     protected virtual NavigatorButtonsViewInfo CreateViewInfo() => new NavigatorButtonsViewInfo(this);
   }
 
-  public class ControlNavigatorButtons : NavigatorButtonsBase
+  public partial class ControlNavigatorButtons : NavigatorButtonsBase
   {
-    public ControlNavigatorButtons(INavigatorOwner owner) : base(owner) { }
+    public ControlNavigatorButtons(INavigatorOwner owner) : base(owner) { BindButtons(); }
     public NavigatorButton First { get; } = new NavigatorButton(NavigatorButtonType.First);
     public NavigatorButton PrevPage { get; } = new NavigatorButton(NavigatorButtonType.PrevPage);
     public NavigatorButton Prev { get; } = new NavigatorButton(NavigatorButtonType.Prev);
@@ -60,7 +60,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>A navigator of records: a control whose buttons move in and edit a navigatable control.</summary>
-  public class ControlNavigator : Control, INavigatorOwner
+  public partial class ControlNavigator : Control, INavigatorOwner
   {
     private NavigatorButtonsBase buttons;
 

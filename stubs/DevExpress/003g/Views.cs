@@ -62,13 +62,6 @@ namespace DevExpress.XtraGrid.Views.Base
     public override string ToString() => Text;
   }
 
-  public class FilterPopupListBoxEventArgs : EventArgs
-  {
-    public FilterPopupListBoxEventArgs(GridColumn column, RepositoryItemComboBox comboBox) { Column = column; ComboBox = comboBox; }
-    public GridColumn Column { get; }
-    public RepositoryItemComboBox ComboBox { get; }
-  }
-
   public class ColumnViewOptionsView
   {
     public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
@@ -109,7 +102,7 @@ namespace DevExpress.XtraGrid.Views.Base
     private int listChangedLevel;
 
     public event ColumnPopulatedDelegate ColumnPopulated;
-    public event EventHandler<FilterPopupListBoxEventArgs> ShowFilterPopupListBox;
+    public event Grid.FilterPopupListBoxEventHandler ShowFilterPopupListBox;
     public event InvalidRowExceptionEventHandler InvalidRowException;
 
     public ColumnViewOptionsFilter OptionsFilter { get; } = new ColumnViewOptionsFilter();
@@ -224,7 +217,7 @@ namespace DevExpress.XtraGrid.Views.Base
       RepositoryItemComboBox comboBox = new RepositoryItemComboBox();
       foreach (object value in GetFilterPopupValues(column, null) ?? new object[0])
         comboBox.Items.Add(new FilterItem(value == null || value is DBNull ? column.RealColumnEdit.NullText : Convert.ToString(value), value));
-      ShowFilterPopupListBox?.Invoke(this, new FilterPopupListBoxEventArgs(column, comboBox));
+      ShowFilterPopupListBox?.Invoke(this, new Grid.FilterPopupListBoxEventArgs(column, comboBox));
       return comboBox;
     }
 

@@ -102,7 +102,7 @@ namespace DevExpress.XtraGrid.Views.Grid
   }
 
   /// <summary>The master-detail options of a grid view (the stand-in shows no detail views).</summary>
-  public class GridOptionsDetail
+  public partial class GridOptionsDetail
   {
     public bool AllowZoomDetail { get; set; } = true;
     public bool EnableMasterViewMode { get; set; } = true;

@@ -766,7 +766,7 @@ namespace Devart.SytaTor
                     editorColumn.VisibleIndex = 0;
                     if (!LVDataGridView.EnableBestFitColumns)
                     {
-                        editorColumn.Width = LVDataGridView.sVX(editorColumn);
+                        editorColumn.Width = LVDataGridView.CalcColumnBestWidth(editorColumn);
                     }
                 }
             }

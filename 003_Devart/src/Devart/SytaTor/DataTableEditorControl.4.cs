@@ -173,7 +173,7 @@ namespace Devart.SytaTor
 		{
 			get
 			{
-				BaseGridController controller = this.GridControl.FocusedView.DataController;
+				BaseGridController controller = (BaseGridController)this.GridControl.FocusedView.DataController;
 				// Modified if the active editor holds an unposted change, if the new-item row is
 				// being edited, or if the current row has pending changes.
 				if (((this.GridControl.FocusedView.ActiveEditor == null)
@@ -286,7 +286,7 @@ namespace Devart.SytaTor
 
 		public void CheckChanges()
 		{
-			BaseGridController controller = this.GridControl.FocusedView.DataController;
+			BaseGridController controller = (BaseGridController)this.GridControl.FocusedView.DataController;
 			// An open editor whose value is unchanged is posted first, so that only real edits
 			// make IsModified true and bring up the prompt.
 			if (this.GridControl.FocusedView.ActiveEditor != null && !this.GridControl.FocusedView.ActiveEditor.IsModified)

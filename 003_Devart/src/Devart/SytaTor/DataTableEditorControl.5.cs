@@ -562,7 +562,7 @@ namespace Devart.SytaTor
             this.LVDataGridView.OptionsView.ShowGroupPanel = showFilterRowCommand.Checked;
             // Passes the inverse of the checked state; keeps the view's own group-panel permission
             // in step with the toolbar button.
-            this.LVDataGridView.SetCanShowGroupPanelPrimitive(!showFilterRowCommand.Checked);
+            this.LVDataGridView.GroupPanelHidden = !showFilterRowCommand.Checked;
             UpdateControls();
         }
 

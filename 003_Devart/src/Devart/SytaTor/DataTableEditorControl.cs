@@ -316,7 +316,7 @@ namespace Devart.SytaTor
 
 			LVDataGridView.CustomColumnDisplayText += customColumnDisplayTextHandler;
 			LVDataGridView.CustomDrawColumnHeader += tablesDataGridView_CustomDrawColumnHeader;
-			LVDataGridView.ShowFilterPopupListBoxEvent += LVDataGridView_ShowFilterPopupListBoxEvent;
+			LVDataGridView.ShowFilterPopupListBox += dataGridView_ShowFilterPopupListBox;
 			LVDataGridView.FocusedColumnChanged += focusedColumnChangedHandler;
 			LVDataGridView.FocusedRowChanged += focusedRowChangedHandler;
 			LVDataGridView.EnableBestFitColumns = true;
