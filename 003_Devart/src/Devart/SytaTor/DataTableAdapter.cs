@@ -200,7 +200,7 @@ namespace Devart.SytaTor.DataEditor
 			return new DataFormatter(reader);
 		}
 
-		internal ICollection<ForeignKeyMapInfo> LookupForeignKeys(IDbDataTable dataTable)
+		internal ICollection<LookupConstraintInfo> LookupForeignKeys(IDbDataTable dataTable)
 		{
 			// CanFKLookup returns false in this class, so lookup only works in derived adapters;
 			// null means no information.
@@ -534,12 +534,12 @@ namespace Devart.SytaTor.DataEditor
 			return tables;
 		}
 
-		private ICollection<ForeignKeyMapInfo> Query4ForeignKeys(string query, IDataConnectionSupport connectionSupport)
+		private ICollection<LookupConstraintInfo> Query4ForeignKeys(string query, IDataConnectionSupport connectionSupport)
 		{
 			if (string.IsNullOrEmpty(query))
 				return null;
 			
-			List<ForeignKeyMapInfo> resultFKMaps = null;
+			List<LookupConstraintInfo> resultFKMaps = null;
 			try
 			{
 				// Rows must arrive grouped by database, schema, table and key name; a new map
@@ -554,7 +554,7 @@ namespace Devart.SytaTor.DataEditor
 
 					// Created inside the callback, so a query that fails before reading returns
 					// null rather than an empty list.
-					resultFKMaps = new List<ForeignKeyMapInfo>();
+					resultFKMaps = new List<LookupConstraintInfo>();
 					while (reader.Read())
 					{
 						string dbName = reader.GetString(reader.GetOrdinal("db_name"));
@@ -583,13 +583,13 @@ namespace Devart.SytaTor.DataEditor
 											                    NameConverter.Validate(reader.GetString(reader.GetOrdinal("ref_schema_name")), ValidateOptions.AddBrackets | ValidateOptions.RemoveDelimiters),
 											                    NameConverter.Validate(reader.GetString(reader.GetOrdinal("ref_table_name")), ValidateOptions.AddBrackets | ValidateOptions.RemoveDelimiters));
 
-							ForeignKeyMapInfo currFKMap = new ForeignKeyMapInfo(new DbTableMapInfo(currDbName, currSchemaName, currTblName),
-								new List<ColumnMapInfo>(), refTblName);
+							LookupConstraintInfo currFKMap = new LookupConstraintInfo(new LookupTableInfo(currDbName, currSchemaName, currTblName),
+								new List<LookupColumnInfo>(), refTblName);
 							resultFKMaps.Add(currFKMap);
 						}
 
-						ColumnMapInfo currColMap = new ColumnMapInfo(reader.GetString(reader.GetOrdinal("column_name")), reader.GetString(reader.GetOrdinal("ref_column_name")));
-						resultFKMaps[resultFKMaps.Count - 1].Columns.Add(currColMap);
+						LookupColumnInfo currColMap = new LookupColumnInfo(reader.GetString(reader.GetOrdinal("column_name")), reader.GetString(reader.GetOrdinal("ref_column_name")));
+						resultFKMaps[resultFKMaps.Count - 1].ColumnInfo.Add(currColMap);
 					}
 				});
 			}
@@ -600,20 +600,20 @@ namespace Devart.SytaTor.DataEditor
 			return resultFKMaps;
 		}
 
-		private ICollection<ForeignKeyMapInfo> LookupForeignKeys(IDbTable dbTable)
+		private ICollection<LookupConstraintInfo> LookupForeignKeys(IDbTable dbTable)
 		{
 			if (dbTable == null || dbTable.Constraints == null)
 				return null;
 			
-			var fkMaps = new List<ForeignKeyMapInfo>();
+			var fkMaps = new List<LookupConstraintInfo>();
 			for (int i = 0; i < dbTable.Constraints.Count; i++)
 			{
 				IDbForeignKey fk = dbTable.Constraints[i] as IDbForeignKey;
 				if (fk != null)
 				{
-					IList<ColumnMapInfo> columns = new List<ColumnMapInfo>(fk.Columns.Count);
+					IList<LookupColumnInfo> columns = new List<LookupColumnInfo>(fk.Columns.Count);
 					for (int j = 0; j < fk.Columns.Count; j++)
-						columns.Add(new ColumnMapInfo(fk.Columns[j].Name, fk.ReferencedColumns[j]));
+						columns.Add(new LookupColumnInfo(fk.Columns[j].Name, fk.ReferencedColumns[j]));
 
 					string name = null;
 					if (string.IsNullOrEmpty(((IDbObject) fk).OwnerObject.SchemaName))
@@ -629,8 +629,8 @@ namespace Devart.SytaTor.DataEditor
 							NameConverter.Validate(fk.ReferencedTableName, ValidateOptions.AddBrackets | ValidateOptions.RemoveDelimiters));
 					}
 
-					var fkMap = new ForeignKeyMapInfo(
-						new DbTableMapInfo(((IDbObject)dbTable).Owner, ((IDbObject) dbTable).SchemaName, ((IDbObject) dbTable).Name),
+					var fkMap = new LookupConstraintInfo(
+						new LookupTableInfo(((IDbObject)dbTable).Owner, ((IDbObject) dbTable).SchemaName, ((IDbObject) dbTable).Name),
 						columns, name);
 
 					fkMaps.Add(fkMap);

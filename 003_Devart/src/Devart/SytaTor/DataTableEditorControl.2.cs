@@ -38,7 +38,7 @@ namespace Devart.SytaTor
     private DataTable Fqt;
     private System.Drawing.Color Iq0;
     private EventHandler WAI;
-    private readonly Dictionary<ForeignKeyMapInfo, List<GridColumn>> wqz = new Dictionary<ForeignKeyMapInfo, List<GridColumn>>();
+    private readonly Dictionary<LookupConstraintInfo, List<GridColumn>> wqz = new Dictionary<LookupConstraintInfo, List<GridColumn>>();
 
     /// <summary>
     /// Resolves whether the editor opens read-only or editable. A read-only control or an empty

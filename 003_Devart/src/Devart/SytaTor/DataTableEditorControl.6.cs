@@ -143,11 +143,11 @@ namespace Devart.SytaTor
         /// True only when every link column of the lookup can be found among the result columns. A
         /// lookup with no links counts as joined.
         /// </summary>
-        private bool IsJoinedField(ForeignKeyMapInfo fieldInfo, IDbDataTable table)
+        private bool IsJoinedField(LookupConstraintInfo fieldInfo, IDbDataTable table)
         {
-            foreach (ColumnMapInfo link in fieldInfo.Columns)
+            foreach (LookupColumnInfo link in fieldInfo.ColumnInfo)
             {
-                if (GetColumn(fieldInfo.Table, link.ColumnName) == null)
+                if (GetColumn(fieldInfo.TableInfo, link.ColumnName) == null)
                     return false;
             }
 
@@ -162,30 +162,30 @@ namespace Devart.SytaTor
             {
                 // Only lookups whose link columns are all present get a picker, and a column that
                 // already has a lookup editor is left unchanged.
-                ICollection<ForeignKeyMapInfo> lookUpInfos = GetMetaDataProvider().LookupForeignKeys(EditTable);
+                ICollection<LookupConstraintInfo> lookUpInfos = GetMetaDataProvider().LookupForeignKeys(EditTable);
                 if (lookUpInfos != null)
                 {
-                    foreach (ForeignKeyMapInfo lookUpInfo in lookUpInfos)
+                    foreach (LookupConstraintInfo lookUpInfo in lookUpInfos)
                     {
                         if (IsJoinedField(lookUpInfo, table))
                         {
-                            wqz[lookUpInfo] = new List<GridColumn>(lookUpInfo.Columns.Count);
+                            wqz[lookUpInfo] = new List<GridColumn>(lookUpInfo.ColumnInfo.Count);
 
-                            foreach (ColumnMapInfo link in lookUpInfo.Columns)
+                            foreach (LookupColumnInfo link in lookUpInfo.ColumnInfo)
                             {
-                                DataColumn column = GetColumn(lookUpInfo.Table, link.ColumnName);
+                                DataColumn column = GetColumn(lookUpInfo.TableInfo, link.ColumnName);
                                 if (column == null)
                                 {
                                     break;
                                 }
 
-                                if (!(column.ExtendedProperties["Editor"] is RepositoryItemDataGridLookUpEdit))
+                                if (!(column.ExtendedProperties["Editor"] is RepositoryItemDataGridLookup))
                                 {
                                     foreach (GridColumn viewColumn in CardViewMode ? CVDataGridView.Columns : LVDataGridView.Columns)
                                     {
                                         if (viewColumn.FieldName == column.ColumnName)
                                         {
-                                            RepositoryItemDataGridLookUpEdit editor = CreateLookUpEditor(lookUpInfo);
+                                            RepositoryItemDataGridLookup editor = CreateLookUpEditor(lookUpInfo);
                                             // The new editor keeps the column's current horizontal
                                             // alignment so that swapping the editor does not shift
                                             // how values are shown.
@@ -211,7 +211,7 @@ namespace Devart.SytaTor
         /// Finds the result column whose schema row matches the given table and column name, using
         /// the row index as the column position in EditTable. Returns null when nothing matches.
         /// </summary>
-        private DataColumn GetColumn(DbTableMapInfo tableInfo, string columnName)
+        private DataColumn GetColumn(LookupTableInfo tableInfo, string columnName)
         {
             for (int i = 0; i < Fqt.Rows.Count; i++)
             {
@@ -219,22 +219,22 @@ namespace Devart.SytaTor
 
                 // Without a schema name, the schema-name column is checked as the catalog part;
                 // with one, the catalog and schema columns are checked separately.
-                string catalogColumnName = string.IsNullOrEmpty(tableInfo.Schema) ? SchemaTableColumn.BaseSchemaName : SchemaTableOptionalColumn.BaseCatalogName;
-                string schemaColumnName = string.IsNullOrEmpty(tableInfo.Schema) ? null : SchemaTableColumn.BaseSchemaName;
+                string catalogColumnName = string.IsNullOrEmpty(tableInfo.SchemaName) ? SchemaTableColumn.BaseSchemaName : SchemaTableOptionalColumn.BaseCatalogName;
+                string schemaColumnName = string.IsNullOrEmpty(tableInfo.SchemaName) ? null : SchemaTableColumn.BaseSchemaName;
 
                 string columnCatalog = row[catalogColumnName] as string;
                 // An empty catalog or schema in the schema row matches any requested value; a
                 // non-empty one must equal the requested value exactly.
-                if (!string.IsNullOrEmpty(columnCatalog) && (string.IsNullOrEmpty(tableInfo.Database) || tableInfo.Database != columnCatalog))
+                if (!string.IsNullOrEmpty(columnCatalog) && (string.IsNullOrEmpty(tableInfo.DatabaseName) || tableInfo.DatabaseName != columnCatalog))
                     continue;
 
-                if (!string.IsNullOrEmpty(schemaColumnName) && (string.IsNullOrEmpty(tableInfo.Schema) || tableInfo.Schema != row[schemaColumnName] as string))
+                if (!string.IsNullOrEmpty(schemaColumnName) && (string.IsNullOrEmpty(tableInfo.SchemaName) || tableInfo.SchemaName != row[schemaColumnName] as string))
                     continue;
 
-                if (string.IsNullOrEmpty(tableInfo.Name))
+                if (string.IsNullOrEmpty(tableInfo.TableName))
                     continue;
 
-                if (tableInfo.Name != row[SchemaTableColumn.BaseTableName] as string)
+                if (tableInfo.TableName != row[SchemaTableColumn.BaseTableName] as string)
                     continue;
 
                 if (string.IsNullOrEmpty(columnName))
@@ -257,9 +257,9 @@ namespace Devart.SytaTor
             repositoryItems.Clear();
         }
 
-        private RepositoryItemDataGridLookUpEdit CreateLookUpEditor(ForeignKeyMapInfo lookUpInfo)
+        private RepositoryItemDataGridLookup CreateLookUpEditor(LookupConstraintInfo lookUpInfo)
         {
-            RepositoryItemDataGridLookUpEdit editor = new RepositoryItemDataGridLookUpEdit();
+            RepositoryItemDataGridLookup editor = new RepositoryItemDataGridLookup();
             editor.NullText = "(null)";
             editor.Initialize(connectionSupport, lookUpInfo);
             editor.QueryPopUp += new CancelEventHandler(LookUpEdit_PopupOpening);
@@ -546,7 +546,7 @@ namespace Devart.SytaTor
 
         private void LookUpEdit_PopupOpening(object sender, CancelEventArgs e)
         {
-            RepositoryItemDataGridLookUpEdit lookUp = (RepositoryItemDataGridLookUpEdit)((GridLookUpEdit)sender).Properties;
+            RepositoryItemDataGridLookup lookUp = (RepositoryItemDataGridLookup)((GridLookUpEdit)sender).Properties;
             ColumnView viewInfo;
             if (!CardViewMode)
                 viewInfo = LVDataGridView;
@@ -556,7 +556,7 @@ namespace Devart.SytaTor
             // Values are gathered in link order. The focused column takes the editor's pending
             // value, converted to the column type when possible, and the other columns take values
             // from the focused row.
-            IList<GridColumn> columns = wqz[lookUp.ParentTable];
+            IList<GridColumn> columns = wqz[lookUp.Constraint];
             object[] array = new object[columns.Count];
             int controlColumnIndex = 0;
             DataRow focusedRow = viewInfo.GetFocusedDataRow();
@@ -604,8 +604,8 @@ namespace Devart.SytaTor
                 }
                 array[i] = focusedRow[columns[i].FieldName];
             }
-            lookUp.ColumnIndex = controlColumnIndex;
-            lookUp.SetValues(array);
+            lookUp.ColumnInComplexKey = controlColumnIndex;
+            lookUp.SetInitialRow(array);
 
         }
 
@@ -613,23 +613,23 @@ namespace Devart.SytaTor
         {
             if (e.CloseMode == PopupCloseMode.Normal)
             {
-                RepositoryItemDataGridLookUpEdit lookUp = (RepositoryItemDataGridLookUpEdit)((GridLookUpEdit)sender).Properties;
-                DataRow sourceRow = lookUp.FocusedRow;
+                RepositoryItemDataGridLookup lookUp = (RepositoryItemDataGridLookup)((GridLookUpEdit)sender).Properties;
+                DataRow sourceRow = lookUp.CurrentRow;
                 if (sourceRow != null)
                 {
-                    for (int i = 0; i < lookUp.ParentTable.Columns.Count; i++)
+                    for (int i = 0; i < lookUp.Constraint.ColumnInfo.Count; i++)
                     {
                         // The column being edited is set by the editor itself; only the other
                         // linked columns are filled from the chosen source row.
-                        if (i != lookUp.ColumnIndex)
+                        if (i != lookUp.ColumnInComplexKey)
                         {
-                            string fieldName = lookUp.ParentTable.Columns[i].ColumnName;
+                            string fieldName = lookUp.Constraint.ColumnInfo[i].ColumnName;
                             ColumnView view = null;
                             if (CardViewMode)
                                 view = CVDataGridView;
                             else
                                 view = LVDataGridView;
-                            view.SetRowCellValue(view.FocusedRowHandle, fieldName, sourceRow[lookUp.ParentTable.Columns[i].ReferencedColumnName]);
+                            view.SetRowCellValue(view.FocusedRowHandle, fieldName, sourceRow[lookUp.Constraint.ColumnInfo[i].RefColumnName]);
                         }
                     }
 
