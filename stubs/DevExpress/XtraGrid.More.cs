@@ -489,7 +489,7 @@ namespace DevExpress.XtraEditors
     public string Hint { get; set; }
   }
 
-  public class NavigatorButtonClickEventArgs : EventArgs
+  public partial class NavigatorButtonClickEventArgs : EventArgs
   {
     public NavigatorButtonClickEventArgs(NavigatorButton button) { Button = button; }
     public NavigatorButton Button { get; }

@@ -238,3 +238,80 @@ namespace DevExpress.Data
     }
   }
 }
+
+namespace DevExpress.Data.Filtering
+{
+  public abstract partial class CriteriaOperator
+  {
+    private static readonly System.Text.RegularExpressions.Regex Comparison =
+      new System.Text.RegularExpressions.Regex(@"^\s*\[(?<name>[^\]]+)\]\s*(?:(?<op><>|<=|>=|=|<|>)\s*\?|(?<null>Is\s+(?<not>Not\s+)?Null))\s*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
+    /// <summary>
+    /// The criteria of a column compared with a value (<c>[Name] &gt;= ?</c>, the ? taking the first parameter) or
+    /// tested for null (<c>[Name] Is Null</c>, <c>[Name] Is Not Null</c>), as the grid's quick filters write them; null
+    /// for any other text.
+    /// </summary>
+    public static CriteriaOperator TryParse(string criteria, params object[] parameters)
+    {
+      System.Text.RegularExpressions.Match match = Comparison.Match(criteria ?? string.Empty);
+      if (!match.Success) return null;
+      OperandProperty property = new OperandProperty(match.Groups["name"].Value);
+      if (match.Groups["null"].Success)
+      {
+        CriteriaOperator isNull = new UnaryOperator(UnaryOperatorType.IsNull, property);
+        return match.Groups["not"].Success ? new UnaryOperator(UnaryOperatorType.Not, isNull) : isNull;
+      }
+      OperandValue value = new OperandValue(parameters != null && parameters.Length > 0 ? parameters[0] : null);
+      switch (match.Groups["op"].Value)
+      {
+        case "=": return new BinaryOperator(property, value, BinaryOperatorType.Equal);
+        case "<>": return new BinaryOperator(property, value, BinaryOperatorType.NotEqual);
+        case "<": return new BinaryOperator(property, value, BinaryOperatorType.Less);
+        case "<=": return new BinaryOperator(property, value, BinaryOperatorType.LessOrEqual);
+        case ">": return new BinaryOperator(property, value, BinaryOperatorType.Greater);
+        default: return new UnaryOperator(UnaryOperatorType.Not, new BinaryOperator(property, value, BinaryOperatorType.Less));
+      }
+    }
+  }
+}
+
+namespace DevExpress.XtraGrid.Columns
+{
+  public partial class GridColumnCollection
+  {
+    /// <summary>A new column at the index.</summary>
+    public GridColumn Insert(int index)
+    {
+      GridColumn column = new GridColumn();
+      List.Insert(index, column);
+      return column;
+    }
+  }
+}
+
+namespace DevExpress.XtraEditors
+{
+  /// <summary>A navigator's button.</summary>
+  public class NavigatorButtonBase
+  {
+  }
+
+  public partial class NavigatorButton : NavigatorButtonBase
+  {
+  }
+
+  public partial class NavigatorButtonClickEventArgs
+  {
+    public NavigatorButtonClickEventArgs(NavigatorButtonBase button) : this((NavigatorButton)button) { }
+  }
+
+  public partial class ControlNavigator
+  {
+    /// <summary>The format of the navigator's text: {0} the position, {1} the count of records.</summary>
+    public string TextStringFormat
+    {
+      get => Buttons.ViewInfo.TextViewInfo.TextStringFormat;
+      set { Buttons.ViewInfo.TextViewInfo.TextStringFormat = value; Invalidate(); }
+    }
+  }
+}

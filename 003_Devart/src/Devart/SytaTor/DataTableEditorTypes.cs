@@ -98,3 +98,20 @@ namespace FT2
   {
   }
 }
+
+namespace Devart.SytaTor
+{
+  /// <summary>Asks for the caption of a row indicator: the column the row stands for, and the caption to show.</summary>
+  public class RowIndicatorCaptionEventArgs : EventArgs
+  {
+    private readonly DevExpress.XtraGrid.Columns.GridColumn column;
+
+    public RowIndicatorCaptionEventArgs(DevExpress.XtraGrid.Columns.GridColumn column) { this.column = column; }
+
+    public string Caption { get; private set; }
+
+    public DevExpress.XtraGrid.Columns.GridColumn GetColumn() => column;
+
+    public void SetCaption(string caption) => Caption = caption;
+  }
+}

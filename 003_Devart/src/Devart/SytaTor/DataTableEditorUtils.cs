@@ -76,3 +76,17 @@ namespace Devart.SytaTor
     }
   }
 }
+
+namespace Devart.SytaTor
+{
+  internal static class DataGridViewExtensions
+  {
+    /// <summary>Pastes the clipboard's rows into a new row of the grid (the cells from the first column on).</summary>
+    public static void PasteAsNew(this DataGridView view)
+    {
+      view.AddNewRow();
+      view.FocusedColumn = view.VisibleColumns.FirstOrDefault(c => c.OptionsColumn.AllowEdit) ?? view.FocusedColumn;
+      view.Paste();
+    }
+  }
+}
