@@ -104,7 +104,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     public bool ShowColumnHeaders { get; set; } = true;
     public bool ShowIndicator { get; set; } = true;
     public DefaultBoolean ShowVerticalLines { get; set; }
-    public bool ShowGroupPanel { get; set; } = true;
+    public bool ShowGroupPanel { get => showGroupPanel; set { if (showGroupPanel == value) return; showGroupPanel = value; OnPropertyChanged(nameof(ShowGroupPanel)); } }
     public bool ShowAutoFilterRow { get; set; }
     public bool RowAutoHeight { get; set; }
     public bool ShowDetailButtons { get; set; } = true;

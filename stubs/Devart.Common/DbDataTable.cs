@@ -6,7 +6,7 @@ using System.Data;
 namespace Devart.Common
 {
   /// <summary>A data table filled by a provider's query; SchemaTable is the query's schema (GetSchemaTable).</summary>
-  public class DbDataTable : DataTable
+  public partial class DbDataTable : DataTable
   {
     public DataTable SchemaTable { get; set; }
   }

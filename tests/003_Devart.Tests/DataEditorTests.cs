@@ -11,12 +11,21 @@ namespace Devart.SytaTor.Tests
   {
     /// <summary>
     /// A table of three rows, made by the SQL Server connection as the program's executor makes the tables it shows,
-    /// opens in the data editor: the grid shows its three rows and their values.
+    /// opens in the data editor: the grid shows its three rows and their values. The data editor (its options) is a
+    /// feature of the host's edition, which the command-line program's edition lacks: it is granted here, and the data
+    /// editor's module is started as the shell starts the modules of its features.
     /// </summary>
     [Fact]
     public void DataEditorShowsTheRowsOfATable()
     {
       using var shell = new Devart.Shell.Tests.ProgramShell();
+      ((Devart.Shell.IFeaturesContainer)Devart.Shell.ServiceManager.Features).AddFeature("DataEditorModule");
+      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Unload();
+      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Load();
+      var module = new DataEditorModule();
+      module.Attach();
+      module.Setup();
+      module.InitializeCommands();
       var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop");
       IDbDataTable table = connection.CreateDataTable();
       DataTable rows = (DataTable)table;
@@ -26,13 +35,17 @@ namespace Devart.SytaTor.Tests
       rows.Rows.Add(2, "Boris");
       rows.Rows.Add(3, "Clara");
       rows.AcceptChanges();
-      table.SelectCommand = new System.Data.SqlClient.SqlCommand("SELECT Id, Name FROM Customers");
+      table.SelectCommand = new Devart.Data.SqlServer.SqlCommand { CommandText = "SELECT Id, Name FROM Customers" };
       DataTableInfo info = rows.GetInfo();
+      info.StatementType = SqlStatementType.Select;
       info.DataConnectionSupport = connection;
-      info.Schema = new DataTableReader(rows).GetSchemaTable();
+      info.Schema = SqlServerSchema(rows, "dbo", "Customers", SqlDbType.Int, SqlDbType.NVarChar);
 
       using var form = new Form();
-      var editor = new DataTableEditorControl(false, new DataEditorOptionGroup(), false) { Dock = DockStyle.Fill };
+      // The data editor as the Data View makes it: through the data view service, with the data editor's options.
+      var editor = (DataTableEditorControl)Devart.Shell.ServiceManager.GetService<IDataViewService>()
+        .CreateDataTableEditor(false, Devart.Shell.ServiceManager.Options.GetOptionGroup("DataEditor"), false);
+      editor.Dock = DockStyle.Fill;
       form.Controls.Add(editor);
       form.Show();
       editor.ViewData(rows);
@@ -42,6 +55,27 @@ namespace Devart.SytaTor.Tests
       Assert.Equal(3, view.RowCount);
       Assert.Equal("Boris", view.GetRowCellValue(view.GetRowHandle(1), "Name"));
       Assert.Same(rows, editor.DataTable);
+    }
+
+    /// <summary>The schema of the table's columns as SQL Server's reader gives it for a query of one base table.</summary>
+    private static DataTable SqlServerSchema(DataTable table, string schema, string baseTable, params SqlDbType[] types)
+    {
+      DataTable result = new DataTableReader(table).GetSchemaTable();
+      result.Columns.Add("IsExpression", typeof(bool));
+      result.Columns.Add("IsHidden", typeof(bool));
+      result.Columns.Add("IsIdentity", typeof(bool));
+      result.Columns.Add("DataTypeName", typeof(string));
+      for (int i = 0; i < result.Rows.Count; i++)
+      {
+        DataRow row = result.Rows[i];
+        row["IsExpression"] = row["IsHidden"] = row["IsIdentity"] = false;
+        row["DataTypeName"] = types[i].ToString().ToLowerInvariant();
+        row["ProviderType"] = (int)types[i];
+        row["BaseSchemaName"] = schema;
+        row["BaseTableName"] = baseTable;
+        row["BaseColumnName"] = row["ColumnName"];
+      }
+      return result;
     }
   }
 }

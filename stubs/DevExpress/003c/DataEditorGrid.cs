@@ -315,3 +315,16 @@ namespace DevExpress.XtraEditors
     }
   }
 }
+
+namespace DevExpress.XtraGrid.Views.Grid
+{
+  /// <summary>The grid's view options; a change of the group panel's visibility is notified.</summary>
+  public partial class GridOptionsView : System.ComponentModel.INotifyPropertyChanged
+  {
+    private bool showGroupPanel = true;
+
+    public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+    private void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(name));
+  }
+}

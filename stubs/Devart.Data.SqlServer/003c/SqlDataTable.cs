@@ -69,11 +69,12 @@ namespace Devart.Data.SqlServer
           Columns.Add(reader.GetName(i), reader.GetFieldType(i));
     }
 
-    /// <summary>Reads rows until the table holds endRow of them or the result ends.</summary>
+    /// <summary>Reads rows until the table holds endRow of them or the result ends; a table not filled yet (no
+    /// columns) runs its select command first.</summary>
     public void Fill(int endRow)
     {
       suspended = false;
-      if (!Active && SelectCommand != null)
+      if (!Active && SelectCommand != null && Columns.Count == 0)
         Prepare();
       while (reader != null && !suspended && Rows.Count < endRow)
       {
@@ -90,6 +91,8 @@ namespace Devart.Data.SqlServer
     }
 
     public void SuspendFill() => suspended = true;
+
+    protected override void FetchTo(int rowCount) => Fill(rowCount);
 
     /// <summary>Closes the reader; the rows read so far stay.</summary>
     public void CancelFetch()

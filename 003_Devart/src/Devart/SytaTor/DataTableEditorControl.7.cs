@@ -787,7 +787,7 @@ namespace Devart.SytaTor
 		{
 			ICommandBarService commandBarService = ServiceManager.CommandBars;
 			IUIContextsService uiContextsService = ServiceManager.GetService<IUIContextsService>();
-			UiContextsInitialization();
+			Register();
 			uiContextsService.SetCommandBarAutoVisibility("MenuData", "Data");
 			ICommandService cmdService = ServiceManager.Commands;
 			cmdService.AddCommand("CopyCsv", "DataEditor", "DataEditor", DataEditorSR.CopyCsvCmdText, DataEditorSR.CopyCsvCmdToolTip, 4001, CommandBehaviour.None);

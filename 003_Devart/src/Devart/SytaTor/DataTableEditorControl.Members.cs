@@ -36,7 +36,7 @@ namespace Devart.SytaTor
     private bool readOnlyState;
     private bool hasSizeState;
     private bool hasSizeProperty;
-    private DevExpress.XtraEditors.LabelControl serverSideActiveLabel;
+    private DevExpress.XtraEditors.LabelControl serverSideActiveLabel = new DevExpress.XtraEditors.LabelControl { Visible = false };
     private Image historyLimitIcon;
     private int endRow = int.MaxValue;
     private bool forceUpdate;
@@ -475,8 +475,6 @@ namespace Devart.SytaTor
 
     private void FreeEditorManager() => DisposeRepositoryItems();
 
-    /// <summary>The data editor's UI context, inactive until a data editor is focused.</summary>
-    private static void UiContextsInitialization() => ServiceManager.GetService<IUIContextsService>().SetUIContextActive("Data", false);
 
     private void InitSaveDialog()
     {
