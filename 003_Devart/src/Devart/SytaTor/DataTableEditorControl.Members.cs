@@ -76,10 +76,9 @@ namespace Devart.SytaTor
 
     private bool IsActiveWindow() => ContainsFocus;
 
+    /// <summary>Runs the query again (the given one, else the last) through the executor, once pending edits are settled.</summary>
     private void RefreshDataCore(string refreshQuery, bool synchronous)
     {
-      if (externalRefresh && !string.IsNullOrEmpty(refreshQuery) == false && dataTable == null)
-        return;
       CheckChanges();
       SetDataTable(refreshQuery, synchronous);
     }
@@ -287,12 +286,8 @@ namespace Devart.SytaTor
 
     private bool LZ5() => GridControl.FocusedView is ColumnView view && view.Columns.Count > 0;
 
-    private bool E1X_Enabled() => CopyEnabled;
-
-    private void E1X(ICommand command, ref CommandStatus status, object parameter)
-    {
-      command.Enabled = E1X_Enabled();
-    }
+    /// <summary>The copy commands' state: enabled while rows are selected.</summary>
+    private void E1X(ICommand command, ref CommandStatus status, object parameter) => command.Enabled = CopyEnabled;
 
     private bool CanManageSelection() => dataTable != null && GridControl.MainView.RowCount > 0;
 
