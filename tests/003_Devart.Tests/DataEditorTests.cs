@@ -11,7 +11,8 @@ namespace Devart.SytaTor.Tests
   {
     /// <summary>
     /// A table of three rows, made by the SQL Server connection as the program's executor makes the tables it shows,
-    /// opens in the data editor: the grid shows its three rows and their values. The data editor (its options) is a
+    /// opens in the data editor: the grid shows its three rows and their values, and the editor's quick filter on a
+    /// focused value hides the rows it doesn't match. The data editor (its options) is a
     /// feature of the host's edition, which the command-line program's edition lacks: it is granted here, and the data
     /// editor's module is started as the shell starts the modules of its features.
     /// </summary>
@@ -55,6 +56,13 @@ namespace Devart.SytaTor.Tests
       Assert.Equal(3, view.RowCount);
       Assert.Equal("Boris", view.GetRowCellValue(view.GetRowHandle(1), "Name"));
       Assert.Same(rows, editor.DataTable);
+
+      // The quick filter "more than the focused value" on the second row's Id keeps the third row only.
+      view.FocusedRowHandle = view.GetRowHandle(1);
+      view.FocusedColumn = view.Columns.ColumnByFieldName("Id");
+      editor.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("FilterMore", "DataEditor"), null);
+      Assert.Equal(1, view.RowCount);
+      Assert.Equal("Clara", view.GetRowCellValue(0, "Name"));
     }
 
     /// <summary>The schema of the table's columns as SQL Server's reader gives it for a query of one base table.</summary>

@@ -257,6 +257,7 @@ namespace Devart.SytaTor
 			Initializing = true;
 
 			InitializeComponent();
+			RegisterHandlers();
 
 			InitSaveDialog();
 			if (WinUtils.SystemHasLargeFonts)
