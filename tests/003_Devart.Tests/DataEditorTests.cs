@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.SqlServer;
@@ -27,7 +28,7 @@ namespace Devart.SytaTor.Tests
       module.Attach();
       module.Setup();
       module.InitializeCommands();
-      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop");
+      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
       IDbDataTable table = connection.CreateDataTable();
       DataTable rows = (DataTable)table;
       rows.Columns.Add("Id", typeof(int));
@@ -63,6 +64,14 @@ namespace Devart.SytaTor.Tests
       editor.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("FilterMore", "DataEditor"), null);
       Assert.Equal(1, view.RowCount);
       Assert.Equal("Clara", view.GetRowCellValue(0, "Name"));
+
+      // Refreshing runs the query again through the provider's executor; the server doesn't answer, the error of the
+      // failed connection goes to the error list as the editor's, and the rows stay.
+      editor.RefreshData();
+      Application.DoEvents();
+      Assert.Contains(Enumerable.Range(0, Devart.Shell.ServiceManager.ErrorList.Count).Select(i => Devart.Shell.ServiceManager.ErrorList[i]),
+        e => e.ErrorProvider == editor && e.Category == Devart.Shell.ErrorCategory.Error && e.Description.Length > 0);
+      Assert.Same(rows, editor.DataTable);
     }
 
     /// <summary>The schema of the table's columns as SQL Server's reader gives it for a query of one base table.</summary>

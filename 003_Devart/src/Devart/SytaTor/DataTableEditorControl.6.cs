@@ -871,6 +871,9 @@ namespace Devart.SytaTor
                     sqlExecutor.Done += new EventHandler<AsyncOperationEventArgs>(SqlExecutorExecuteFinished);
                     sqlExecutor.Failed += new EventHandler<AsyncExceptionEventArgs>(sqlExecuter_Failed);
                     sqlExecutor.StartOperation += new EventHandler<CancelEventArgs>(SqlExecutorExecuteStarted);
+                    // The execution's end (its errors, the wait state) and start are handled as well as the cursor.
+                    sqlExecutor.Done += new EventHandler<AsyncOperationEventArgs>(sqlExecuter_Done);
+                    sqlExecutor.StartOperation += new EventHandler<CancelEventArgs>(sqlExecuter_StartOperation);
                 }
                 return sqlExecutor;
             }
@@ -891,6 +894,8 @@ namespace Devart.SytaTor
                     sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(SqlExecutorExecuteFinished);
                     sqlExecutor.Failed -= new EventHandler<AsyncExceptionEventArgs>(sqlExecuter_Failed);
                     sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(SqlExecutorExecuteStarted);
+                    sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(sqlExecuter_Done);
+                    sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(sqlExecuter_StartOperation);
                 }
                 sqlExecutor = value;
             }

@@ -17,6 +17,8 @@ namespace Devart.SytaTor.DataEditor
 		{
 			// Makes SpatialDataConverter the implementation resolved for ISpatialDataConverter.
 			builder.Register<SpatialDataConverter, ISpatialDataConverter>();
+			// The data editor's SQL executor (resolved from the provider's container for each editor).
+			builder.Register<SqlExecutor, ISqlExecutor>();
 		}
 
 		#endregion
