@@ -12,8 +12,9 @@ namespace Devart.SytaTor.Tests
   {
     /// <summary>
     /// A table of three rows, made by the SQL Server connection as the program's executor makes the tables it shows,
-    /// opens in the data editor: the grid shows its three rows and their values, and the editor's quick filter on a
-    /// focused value hides the rows it doesn't match. The data editor (its options) is a
+    /// opens in the data editor: the grid shows its three rows and their values, the editor's quick filter on a
+    /// focused value hides the rows it doesn't match, its NewRow command adds a row, and a refresh against a server that
+    /// doesn't answer puts the connection's error in the error list. The data editor (its options) is a
     /// feature of the host's edition, which the command-line program's edition lacks: it is granted here, and the data
     /// editor's module is started as the shell starts the modules of its features.
     /// </summary>
@@ -64,6 +65,12 @@ namespace Devart.SytaTor.Tests
       editor.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("FilterMore", "DataEditor"), null);
       Assert.Equal(1, view.RowCount);
       Assert.Equal("Clara", view.GetRowCellValue(0, "Name"));
+
+      // The editor's NewRow command adds a row to the grid.
+      view.ActiveFilterCriteria = null;
+      editor.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("NewRow", "DataEditor"), null);
+      Assert.Equal(4, view.RowCount);
+      view.CancelUpdateCurrentRow();
 
       // Refreshing runs the query again through the provider's executor; the server doesn't answer, the error of the
       // failed connection goes to the error list as the editor's, and the rows stay.
