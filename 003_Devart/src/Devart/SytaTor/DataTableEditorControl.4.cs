@@ -22,16 +22,12 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Card;
-using DevExpress.XtraGrid.Views.Card.Drawing;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 using Devart.Common;
-using Devart.Common.LocalizationTools;
 using Devart.Shell;
 using Devart.Shell.Controls;
-using Devart.Shell.Interfaces;
-using Devart.Shell.PlugIns;
 
 namespace Devart.SytaTor
 {
@@ -177,7 +173,7 @@ namespace Devart.SytaTor
 		{
 			get
 			{
-				BaseGridController controller = this.GridControl.FocusedView.DataController;
+				BaseGridController controller = (BaseGridController)this.GridControl.FocusedView.DataController;
 				// Modified if the active editor holds an unposted change, if the new-item row is
 				// being edited, or if the current row has pending changes.
 				if (((this.GridControl.FocusedView.ActiveEditor == null)
@@ -290,7 +286,7 @@ namespace Devart.SytaTor
 
 		public void CheckChanges()
 		{
-			BaseGridController controller = this.GridControl.FocusedView.DataController;
+			BaseGridController controller = (BaseGridController)this.GridControl.FocusedView.DataController;
 			// An open editor whose value is unchanged is posted first, so that only real edits
 			// make IsModified true and bring up the prompt.
 			if (this.GridControl.FocusedView.ActiveEditor != null && !this.GridControl.FocusedView.ActiveEditor.IsModified)

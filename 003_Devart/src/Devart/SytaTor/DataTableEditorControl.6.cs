@@ -17,15 +17,11 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using Devart.Common;
-using Devart.Common.UI;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.Data.Interfaces;
 using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common;
-using Devart.Shell.Common.Data;
-using Devart.Shell.Common.Export;
-using Devart.Shell.Common.UI;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
 using Devart.Shell.UI;
@@ -147,11 +143,11 @@ namespace Devart.SytaTor
         /// True only when every link column of the lookup can be found among the result columns. A
         /// lookup with no links counts as joined.
         /// </summary>
-        private bool IsJoinedField(LookUpColumnInfo fieldInfo, IDbDataTable table)
+        private bool IsJoinedField(LookupConstraintInfo fieldInfo, IDbDataTable table)
         {
-            foreach (IFieldLink link in fieldInfo.Links)
+            foreach (LookupColumnInfo link in fieldInfo.ColumnInfo)
             {
-                if (GetColumn(fieldInfo.IdentifierInfo, link.ColumnName) == null)
+                if (GetColumn(fieldInfo.TableInfo, link.ColumnName) == null)
                     return false;
             }
 
@@ -166,30 +162,30 @@ namespace Devart.SytaTor
             {
                 // Only lookups whose link columns are all present get a picker, and a column that
                 // already has a lookup editor is left unchanged.
-                ICollection<LookUpColumnInfo> lookUpInfos = GetMetaDataProvider().GetLookUpColumnInfo(EditTable);
+                ICollection<LookupConstraintInfo> lookUpInfos = GetMetaDataProvider().LookupForeignKeys(EditTable);
                 if (lookUpInfos != null)
                 {
-                    foreach (LookUpColumnInfo lookUpInfo in lookUpInfos)
+                    foreach (LookupConstraintInfo lookUpInfo in lookUpInfos)
                     {
                         if (IsJoinedField(lookUpInfo, table))
                         {
-                            wqz[lookUpInfo] = new List<GridColumn>(lookUpInfo.Links.Count);
+                            wqz[lookUpInfo] = new List<GridColumn>(lookUpInfo.ColumnInfo.Count);
 
-                            foreach (IFieldLink link in lookUpInfo.Links)
+                            foreach (LookupColumnInfo link in lookUpInfo.ColumnInfo)
                             {
-                                DataColumn column = GetColumn(lookUpInfo.IdentifierInfo, link.ColumnName);
+                                DataColumn column = GetColumn(lookUpInfo.TableInfo, link.ColumnName);
                                 if (column == null)
                                 {
                                     break;
                                 }
 
-                                if (!(column.ExtendedProperties["Editor"] is LookUpRepositoryItem))
+                                if (!(column.ExtendedProperties["Editor"] is RepositoryItemDataGridLookup))
                                 {
                                     foreach (GridColumn viewColumn in CardViewMode ? CVDataGridView.Columns : LVDataGridView.Columns)
                                     {
                                         if (viewColumn.FieldName == column.ColumnName)
                                         {
-                                            LookUpRepositoryItem editor = CreateLookUpEditor(lookUpInfo);
+                                            RepositoryItemDataGridLookup editor = CreateLookUpEditor(lookUpInfo);
                                             // The new editor keeps the column's current horizontal
                                             // alignment so that swapping the editor does not shift
                                             // how values are shown.
@@ -215,7 +211,7 @@ namespace Devart.SytaTor
         /// Finds the result column whose schema row matches the given table and column name, using
         /// the row index as the column position in EditTable. Returns null when nothing matches.
         /// </summary>
-        private DataColumn GetColumn(EditTableInfo tableInfo, string columnName)
+        private DataColumn GetColumn(LookupTableInfo tableInfo, string columnName)
         {
             for (int i = 0; i < Fqt.Rows.Count; i++)
             {
@@ -261,9 +257,9 @@ namespace Devart.SytaTor
             repositoryItems.Clear();
         }
 
-        private LookUpRepositoryItem CreateLookUpEditor(LookUpColumnInfo lookUpInfo)
+        private RepositoryItemDataGridLookup CreateLookUpEditor(LookupConstraintInfo lookUpInfo)
         {
-            LookUpRepositoryItem editor = new LookUpRepositoryItem();
+            RepositoryItemDataGridLookup editor = new RepositoryItemDataGridLookup();
             editor.NullText = "(null)";
             editor.Initialize(connectionSupport, lookUpInfo);
             editor.QueryPopUp += new CancelEventHandler(LookUpEdit_PopupOpening);
@@ -550,7 +546,7 @@ namespace Devart.SytaTor
 
         private void LookUpEdit_PopupOpening(object sender, CancelEventArgs e)
         {
-            LookUpRepositoryItem lookUp = (LookUpRepositoryItem)((GridLookUpEdit)sender).Properties;
+            RepositoryItemDataGridLookup lookUp = (RepositoryItemDataGridLookup)((GridLookUpEdit)sender).Properties;
             ColumnView viewInfo;
             if (!CardViewMode)
                 viewInfo = LVDataGridView;
@@ -560,7 +556,7 @@ namespace Devart.SytaTor
             // Values are gathered in link order. The focused column takes the editor's pending
             // value, converted to the column type when possible, and the other columns take values
             // from the focused row.
-            IList<GridColumn> columns = wqz[lookUp.GetLookUpInfo()];
+            IList<GridColumn> columns = wqz[lookUp.Constraint];
             object[] array = new object[columns.Count];
             int controlColumnIndex = 0;
             DataRow focusedRow = viewInfo.GetFocusedDataRow();
@@ -608,8 +604,8 @@ namespace Devart.SytaTor
                 }
                 array[i] = focusedRow[columns[i].FieldName];
             }
-            lookUp.SetControlColumnIndex(controlColumnIndex);
-            lookUp.SetCustomValue(array);
+            lookUp.ColumnInComplexKey = controlColumnIndex;
+            lookUp.SetInitialRow(array);
 
         }
 
@@ -617,23 +613,23 @@ namespace Devart.SytaTor
         {
             if (e.CloseMode == PopupCloseMode.Normal)
             {
-                LookUpRepositoryItem lookUp = (LookUpRepositoryItem)((GridLookUpEdit)sender).Properties;
-                DataRow sourceRow = lookUp.GetSourceRow();
+                RepositoryItemDataGridLookup lookUp = (RepositoryItemDataGridLookup)((GridLookUpEdit)sender).Properties;
+                DataRow sourceRow = lookUp.CurrentRow;
                 if (sourceRow != null)
                 {
-                    for (int i = 0; i < lookUp.GetLookUpInfo().Links.Count; i++)
+                    for (int i = 0; i < lookUp.Constraint.ColumnInfo.Count; i++)
                     {
                         // The column being edited is set by the editor itself; only the other
                         // linked columns are filled from the chosen source row.
-                        if (i != lookUp.GetControlColumnIndex())
+                        if (i != lookUp.ColumnInComplexKey)
                         {
-                            string fieldName = lookUp.GetLookUpInfo().Links[i].ColumnName;
+                            string fieldName = lookUp.Constraint.ColumnInfo[i].ColumnName;
                             ColumnView view = null;
                             if (CardViewMode)
                                 view = CVDataGridView;
                             else
                                 view = LVDataGridView;
-                            view.SetRowCellValue(view.FocusedRowHandle, fieldName, sourceRow[lookUp.GetLookUpInfo().Links[i].ReferencedColumnName]);
+                            view.SetRowCellValue(view.FocusedRowHandle, fieldName, sourceRow[lookUp.Constraint.ColumnInfo[i].RefColumnName]);
                         }
                     }
 
@@ -873,8 +869,11 @@ namespace Devart.SytaTor
                     sqlExecutor.SetProperty("OutputLevel", OutputLevel.None);
                     sqlExecutor.ShowData += new EventHandler<ShowDataEventArgs>(ResetData);
                     sqlExecutor.Done += new EventHandler<AsyncOperationEventArgs>(SqlExecutorExecuteFinished);
-                    sqlExecutor.Failed += new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
+                    sqlExecutor.Failed += new EventHandler<AsyncExceptionEventArgs>(sqlExecuter_Failed);
                     sqlExecutor.StartOperation += new EventHandler<CancelEventArgs>(SqlExecutorExecuteStarted);
+                    // The execution's end (its errors, the wait state) and start are handled as well as the cursor.
+                    sqlExecutor.Done += new EventHandler<AsyncOperationEventArgs>(sqlExecuter_Done);
+                    sqlExecutor.StartOperation += new EventHandler<CancelEventArgs>(sqlExecuter_StartOperation);
                 }
                 return sqlExecutor;
             }
@@ -893,8 +892,10 @@ namespace Devart.SytaTor
                     sqlExecutor.ErrorProvider = null;
                     sqlExecutor.ShowData -= new EventHandler<ShowDataEventArgs>(ResetData);
                     sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(SqlExecutorExecuteFinished);
-                    sqlExecutor.Failed -= new EventHandler<AsyncExceptionEventArgs>(SqlExecutor_Failed);
+                    sqlExecutor.Failed -= new EventHandler<AsyncExceptionEventArgs>(sqlExecuter_Failed);
                     sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(SqlExecutorExecuteStarted);
+                    sqlExecutor.Done -= new EventHandler<AsyncOperationEventArgs>(sqlExecuter_Done);
+                    sqlExecutor.StartOperation -= new EventHandler<CancelEventArgs>(sqlExecuter_StartOperation);
                 }
                 sqlExecutor = value;
             }

@@ -172,7 +172,7 @@ namespace Devart.SytaTor
 				{
 					if (LVDataGridView.GroupCount == 0)
 					{
-						if (!IqL && (HasActiveFilter() || HasActiveSort()) && !UqS)
+						if (!IqL && (HasActiveFilter || HasActiveSort()) && !UqS)
 						{
 							IList<int> visibleColumns = GetVisibleColumns();
 							if (visibleColumns.Count == 0)
@@ -406,13 +406,13 @@ namespace Devart.SytaTor
 			UpdateControls();
 			if (IsControlReady())
 			{
-				if ((CqJ & DataEditorControlRefreshOption.NoFill) != DataEditorControlRefreshOption.NoFill)
+				if ((refreshOption & DataEditorControlRefreshOption.NoFill) != DataEditorControlRefreshOption.NoFill)
 				{
 					if (newMode)
 					{
 						if (allowRefreshData)
 						{
-							CqJ = DataEditorControlRefreshOption.RefreshWhenVisible;
+							refreshOption = DataEditorControlRefreshOption.RefreshWhenVisible;
 							if (IsVisibleOnScreen())
 								RefreshDataPostponedWhenVisible();
 							else if (IsActiveWindow())
@@ -525,7 +525,7 @@ namespace Devart.SytaTor
 					defaultLiveView.Dispose();
 
 					if (gridWrapper != null && object.ReferenceEquals(gridWrapper.DataTable, DataTable))
-						gridWrapper.ResetQuery();
+						gridWrapper.RefreshList();
 				}
 				catch (Exception ex)
 				{
@@ -626,7 +626,7 @@ namespace Devart.SytaTor
 			JqI = -1;
 			if (DAr)
 			{
-				if (gridControl.DataSource == gridWrapper && gridWrapper != null && gridWrapper.IsQueryModified())
+				if (gridControl.DataSource == gridWrapper && gridWrapper != null && gridWrapper.GetIsUnapplied())
 				{
 					ColumnView mv = (ColumnView)gridControl.MainView;
 					if (SqlExecutor.CancelRequested)
@@ -787,7 +787,7 @@ namespace Devart.SytaTor
 		{
 			ICommandBarService commandBarService = ServiceManager.CommandBars;
 			IUIContextsService uiContextsService = ServiceManager.GetService<IUIContextsService>();
-			UiContextsInitialization();
+			Register();
 			uiContextsService.SetCommandBarAutoVisibility("MenuData", "Data");
 			ICommandService cmdService = ServiceManager.Commands;
 			cmdService.AddCommand("CopyCsv", "DataEditor", "DataEditor", DataEditorSR.CopyCsvCmdText, DataEditorSR.CopyCsvCmdToolTip, 4001, CommandBehaviour.None);
