@@ -15,7 +15,7 @@ namespace DevExpress.LookAndFeel
   public enum LookAndFeelStyle { Flat, UltraFlat, Style3D, Office2003, Skin }
 
   /// <summary>The look of a control: style and skin name, inherited from Default unless set.</summary>
-  public class UserLookAndFeel : Skins.ISkinProvider
+  public partial class UserLookAndFeel : Skins.ISkinProvider
   {
     private static UserLookAndFeel defaultLookAndFeel;
     public static UserLookAndFeel Default => defaultLookAndFeel ?? (defaultLookAndFeel = new UserLookAndFeel());

@@ -236,7 +236,7 @@ namespace DevExpress.Utils
 
   }
 
-  public class ToolTipControlInfo
+  public partial class ToolTipControlInfo
   {
     public ToolTipControlInfo() { }
     public ToolTipControlInfo(object obj, string text) { Object = obj; Text = text; }

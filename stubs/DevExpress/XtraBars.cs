@@ -90,7 +90,7 @@ namespace DevExpress.XtraBars
       ImageIndex >= 0 && manager?.Images is ImageList il && ImageIndex < il.Images.Count ? il.Images[ImageIndex] : null);
   }
 
-  public class BarButtonItem : BarItem
+  public partial class BarButtonItem : BarItem
   {
     private bool down;
 

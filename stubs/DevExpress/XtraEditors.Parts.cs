@@ -46,7 +46,7 @@ namespace DevExpress.XtraEditors.Controls
   public enum ExceptionMode { Default, Ignore }
 
   /// <summary>A button shown inside a button editor.</summary>
-  public class EditorButton
+  public partial class EditorButton
   {
     public EditorButton() : this(ButtonPredefines.Ellipsis) { }
     public EditorButton(ButtonPredefines kind) { Kind = kind; }
@@ -667,13 +667,12 @@ namespace DevExpress.XtraEditors.Repository
     public bool IsFloatValue { get; set; } = true;
   }
 
-  public class RepositoryItemCheckEdit : RepositoryItem
+  public class RepositoryItemCheckEdit : BaseRepositoryItemCheckEdit
   {
     internal override BaseEditViewInfo CreateDefaultViewInfo() => new CheckEditViewInfo(this);
     internal override BaseEdit CreateDefaultEditor() => new CheckEdit();
     public event EventHandler CheckedChanged;
 
-    public string Caption { get; set; }
     public CheckStyles CheckStyle { get; set; }
     public bool AllowGrayed { get; set; }
     /// <summary>The radio group the editor belongs to; -1 for none.</summary>
@@ -682,7 +681,6 @@ namespace DevExpress.XtraEditors.Repository
     public object ValueUnchecked { get; set; } = false;
     public object ValueGrayed { get; set; }
     public HorzAlignment GlyphAlignment { get; set; }
-    public bool AutoWidth { get; set; }
 
     public CheckState GetStateByValue(object value) => GetStateByValue(value, AllowGrayed);
 
@@ -1278,7 +1276,7 @@ namespace DevExpress.XtraEditors.Mask
 {
   public enum MaskType { None, DateTime, DateTimeAdvancingCaret, Numeric, RegEx, Regular, Simple, Custom }
 
-  public class MaskProperties
+  public partial class MaskProperties
   {
     public bool ShowPlaceHolders { get; set; } = true;
     public string EditMask { get; set; } = string.Empty;

@@ -697,7 +697,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>A text label on a WinForms Label.</summary>
-  public class LabelControl : Label, BaseStyleControl
+  public partial class LabelControl : Label, BaseStyleControl
   {
     private LabelAutoSizeMode autoSizeMode = LabelAutoSizeMode.Default;
 
@@ -794,7 +794,7 @@ namespace DevExpress.XtraEditors
   }
 
   /// <summary>The image of a button: shown by the WinForms button.</summary>
-  public class ButtonImageOptions
+  public partial class ButtonImageOptions
   {
     private readonly ButtonBase owner;
     internal ButtonImageOptions(ButtonBase owner) { this.owner = owner; }
@@ -1131,7 +1131,7 @@ namespace DevExpress.XtraEditors
 
   public class ListBoxControl : BaseListBoxControl { }
 
-  public class BaseImageListBoxControl : BaseListBoxControl
+  public partial class BaseImageListBoxControl : BaseListBoxControl
   {
     public object ImageList { get; set; }
     public string ImageIndexMember { get; set; }
@@ -1190,7 +1190,7 @@ namespace DevExpress.XtraEditors
     public IEnumerator GetEnumerator() => owner.InnerItems.GetEnumerator();
   }
 
-  public class ScrollBarBase : Control
+  public partial class ScrollBarBase : Control
   {
     private readonly ScrollBar inner;
 

@@ -96,7 +96,7 @@ namespace DevExpress.XtraGrid.Views.Grid
   public enum GridMultiSelectMode { RowSelect, CellSelect }
   public enum NewItemRowPosition { None, Top, Bottom }
 
-  public class GridOptionsView
+  public partial class GridOptionsView
   {
     public bool EnableAppearanceEvenRow { get; set; }
     public bool ShowColumnHeaders { get; set; } = true;
@@ -131,7 +131,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     public bool ShowAutoFilterRowItem { get; set; } = true;
   }
 
-  public class GridOptionsCustomization
+  public partial class GridOptionsCustomization
   {
     public bool AllowFilter { get; set; } = true;
     public bool AllowGroup { get; set; } = true;

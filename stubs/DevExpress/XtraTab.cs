@@ -30,7 +30,7 @@ namespace DevExpress.XtraTab
   public delegate void TabPageChangedEventHandler(object sender, TabPageChangedEventArgs e);
 
   /// <summary>A tab page on a WinForms TabPage.</summary>
-  public class XtraTabPage : TabPage
+  public partial class XtraTabPage : TabPage
   {
     public XtraTabPage() { }
     public XtraTabPage(string text) : base(text) { }

@@ -48,7 +48,7 @@ namespace SqlLanguageService
 
     public IList<TextSpan> Contours { get; } = new List<TextSpan>();
 
-    public int Options => 0;
+    public SourceOptions Options { get; set; }
 
     public StartParseRule StartParseRule { get; set; }
 

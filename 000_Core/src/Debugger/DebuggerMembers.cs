@@ -31,6 +31,8 @@ namespace Devart.SytaTor
   public interface IDataConnectionFactory
   {
     Guid ObjectEditorFactoryId { get; }
+
+    Guid EditorFactoryId { get; }
   }
 
   public partial interface IDataConnectionSupport

@@ -22,7 +22,13 @@ namespace Devart.SytaTor.Wizards
     Connection = DataConnection,
     Provider = AssociateConnection,
     SelectedObjects = 4,
-    ForcedConnectionSwitch = 5
+    ForcedConnectionSwitch = 5,
+    // The names 005's import page uses (TableDestinationControl.Import.cs): the database, then its own.
+    Database = Owner,
+    Table = 6,
+    TableName = 7,
+    Schema = 8,
+    ShowDatabaseObjectList = 9
   }
 
   /// <summary>The kinds of object that a TableDestinationControl lists.</summary>
@@ -90,6 +96,11 @@ namespace Devart.SytaTor.Wizards
         case DestinationProperty.SelectedObjects:
         case DestinationProperty.ForcedConnectionSwitch:
           return GetSelectionProperty(property);
+        case DestinationProperty.Table:
+        case DestinationProperty.TableName:
+        case DestinationProperty.Schema:
+        case DestinationProperty.ShowDatabaseObjectList:
+          return GetTargetProperty(property);
         default:
           return objects.SelectedItem;
       }
@@ -115,6 +126,12 @@ namespace Devart.SytaTor.Wizards
         case DestinationProperty.SelectedObjects:
         case DestinationProperty.ForcedConnectionSwitch:
           SetSelectionProperty(property, value);
+          break;
+        case DestinationProperty.Table:
+        case DestinationProperty.TableName:
+        case DestinationProperty.Schema:
+        case DestinationProperty.ShowDatabaseObjectList:
+          SetTargetProperty(property, value);
           break;
         default:
           IDbObject item = value as IDbObject;

@@ -123,7 +123,7 @@ namespace DataImportWizards
 				return;
 
 			int rowIndex = GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle);
-			Devart.SytaTor.DataImport.ColumnMapping mapping = this.GetColumnMappings().ls9(rowIndex);
+			Devart.SytaTor.DataImport.ColumnMapping mapping = this.GetColumnMappings().FindByTargetIndex(rowIndex);
 
 			// Force a repaint so the cell highlight and header state follow the newly focused
 			// mapping.
@@ -187,7 +187,7 @@ namespace DataImportWizards
 
 		protected override object[] GetColumnRow(Devart.SytaTor.IDbColumn column)
 		{
-			Devart.SytaTor.DataImport.ColumnMapping m = this.GetColumnMappings().ls9(this.GetTargetTable().Columns.IndexOf(column));
+			Devart.SytaTor.DataImport.ColumnMapping m = this.GetColumnMappings().FindByTargetIndex(this.GetTargetTable().Columns.IndexOf(column));
 			string souceColumn = null;
 			// With no source columns, the mapping cannot name a column, so "None" is shown.
 			if (m != null && sourceTable != null && sourceTable.Columns.Count > 0)
@@ -211,13 +211,13 @@ namespace DataImportWizards
 			int sourceColumnIndex = sourceTable.Columns.IndexOf(comboEdit.EditValue.ToString());
 			int targetColumnIndex = GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle);
 
-			this.GetColumnMappings().ssb(sourceColumnIndex, targetColumnIndex);
+			this.GetColumnMappings().RemapColumn(sourceColumnIndex, targetColumnIndex);
 			DataImportWizard.ReloadFormatOptions();
-			Devart.SytaTor.DataImport.ColumnMapping columnMapping = this.GetColumnMappings().ls9(targetColumnIndex);
+			Devart.SytaTor.DataImport.ColumnMapping columnMapping = this.GetColumnMappings().FindByTargetIndex(targetColumnIndex);
 			System.Data.DataRow row = GetTargetView().GetDataRow(GetTargetView().FocusedRowHandle);
 			if (columnMapping == null)
 			{
-				if (this.GetColumnMappings().Fs8().Gvue(GetTargetTable().Columns[targetColumnIndex]))
+				if (this.GetColumnMappings().GetUnmappedColumns().Contains(GetTargetTable().Columns[targetColumnIndex]))
 					defaultValue = (row["defaultValue"] as string);
 			}
 			else
@@ -280,7 +280,7 @@ namespace DataImportWizards
 			// The highlighted preview column follows the mapping of the focused target row, not
 			// the cell being drawn.
 			int rowIndex = GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle);
-			Devart.SytaTor.DataImport.ColumnMapping columnMapping = this.GetColumnMappings().ls9(rowIndex);
+			Devart.SytaTor.DataImport.ColumnMapping columnMapping = this.GetColumnMappings().FindByTargetIndex(rowIndex);
 			if (columnMapping == null)
 				return;
 

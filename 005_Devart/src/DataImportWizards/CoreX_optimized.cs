@@ -14,6 +14,7 @@ using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraGrid.Views.Base;
 using DataRow = System.Data.DataRow;
 using DataTable = System.Data.DataTable;
+using DbColumn = Devart.SytaTor.DbObjects.DbColumn;
 
 namespace DataImportWizards;
 
@@ -164,7 +165,7 @@ internal class TextMappingPage : DataImportMappingControl
 	{
 		object position = DBNull.Value, length = DBNull.Value;
 		int index = GetTargetTable().Columns.IndexOf(column);
-		var mapping = GetColumnMappings().FindByTarget(index);
+		var mapping = GetColumnMappings().FindByTargetIndex(index);
 		// The length is the range width, X2 - X1. Example: X1=5, X2=12 gives a length of 7.
 		if (mapping != null) { var r = preview.Ranges[mapping.SourceColumnIndex]; position = r.X1; length = r.X2 - r.X1; }
 		return new object[] { IsKeyColumn(column), column, ((DbColumnType)column.DataType).GetTypeString(column.ServerInformation), null, position, length, mapping?.DefaultValue };
@@ -176,7 +177,7 @@ internal class TextMappingPage : DataImportMappingControl
 		int rowIndex = GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle);
 		// The range takes the target column's name so the mapping is visible in the preview.
 		preview.SelectedRange.Name = ((IDbObject)GetMappingTable().Rows[rowIndex]["column"]).Name;
-		GetColumnMappings().Map(rangeIndex, rowIndex); DataImportWizard.ReloadFormatOptions(); UpdateMappingView(rangeIndex, rowIndex);
+		GetColumnMappings().RemapColumn(rangeIndex, rowIndex); DataImportWizard.ReloadFormatOptions(); UpdateMappingView(rangeIndex, rowIndex);
 		GetTargetView().LayoutChanged();
 		// Focus moves on to the next unmapped row. The range selection is cleared only when focus
 		// actually moved, so the range stays selected if every row is already mapped.
@@ -191,8 +192,8 @@ internal class TextMappingPage : DataImportMappingControl
 		UpdateMappingView(-1, rowIndex);
 		// Unmap is reached only when CanUnmapColumn found a mapping, so a mapping is expected
 		// here.
-		var mapping = GetColumnMappings().FindByTarget(rowIndex); preview.Ranges[mapping.SourceColumnIndex].Name = string.Empty;
-		GetColumnMappings().RemoveByTarget(rowIndex); DataImportWizard.ReloadFormatOptions(); UpdateControls();
+		var mapping = GetColumnMappings().FindByTargetIndex(rowIndex); preview.Ranges[mapping.SourceColumnIndex].Name = string.Empty;
+		GetColumnMappings().RemoveByTargetIndex(rowIndex); DataImportWizard.ReloadFormatOptions(); UpdateControls();
 	}
 
 	private void RefreshRangeMappings(int rangeIndex) { foreach (var m in GetColumnMappings()) { if (m.SourceColumnIndex == rangeIndex) UpdateMappingView(m.SourceColumnIndex, m.TargetColumnIndex); } }
@@ -225,7 +226,7 @@ internal class TextMappingPage : DataImportMappingControl
 	protected override void DeleteColumn()
 	{
 		int rowIndex = GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle);
-		var mapping = GetColumnMappings().FindByTarget(rowIndex);
+		var mapping = GetColumnMappings().FindByTargetIndex(rowIndex);
 		if (mapping != null) preview.Ranges[mapping.SourceColumnIndex].Name = string.Empty;
 		base.DeleteColumn();
 	}
@@ -238,7 +239,7 @@ internal class TextMappingPage : DataImportMappingControl
 	protected override void UpdatePreviewSelection()
 	{
 		int rowIndex = GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle);
-		var mapping = GetColumnMappings().FindByTarget(rowIndex);
+		var mapping = GetColumnMappings().FindByTargetIndex(rowIndex);
 		if (mapping != null) { preview.SelectedRange = preview.Ranges[mapping.SourceColumnIndex]; preview.ScrollToRange(preview.SelectedRange); }
 		else preview.SelectedRange = null;
 	}
@@ -249,7 +250,7 @@ internal class TextMappingPage : DataImportMappingControl
 		if (e.Column.Name != "length" && e.Column.Name != "position") return;
 		int rowIndex = GetTargetView().GetDataSourceRowIndex(e.RowHandle);
 		DataRow row = GetMappingTable().Rows[rowIndex];
-		var mapping = GetColumnMappings().FindByTarget(rowIndex);
+		var mapping = GetColumnMappings().FindByTargetIndex(rowIndex);
 		if (mapping != null)
 		{
 			Range range = preview.Ranges[mapping.SourceColumnIndex];
@@ -263,7 +264,7 @@ internal class TextMappingPage : DataImportMappingControl
 				{
 					preview.AddMarker(newValue);
 					for (int i = 0; i < preview.Ranges.Count; ++i)
-						if (preview.Ranges[i].X1 == newValue) { row["length"] = preview.Ranges[i].X2 - preview.Ranges[i].X1; GetColumnMappings().ChangeSource(mapping, i); DataImportWizard.ReloadFormatOptions(); preview.Ranges[i].Name = ((IDbObject)GetMappingTable().Rows[rowIndex]["column"]).Name; UpdatePreviewSelection(); }
+						if (preview.Ranges[i].X1 == newValue) { row["length"] = preview.Ranges[i].X2 - preview.Ranges[i].X1; GetColumnMappings().ReplaceSourceColumn(mapping, i); DataImportWizard.ReloadFormatOptions(); preview.Ranges[i].Name = ((IDbObject)GetMappingTable().Rows[rowIndex]["column"]).Name; UpdatePreviewSelection(); }
 				}
 				else { range.X1 = newValue; range.X2 += range.X1 - oldPosition; }
 			}
@@ -283,14 +284,14 @@ internal class TextMappingPage : DataImportMappingControl
 		// If AddMarker did not produce a range with exactly these bounds, the row cannot be
 		// mapped, so this throws rather than mapping to a wrong range.
 		if (rangeIndex < 0) throw new ArgumentException("Range not found.");
-		GetColumnMappings().Map(rangeIndex, rowIndex); DataImportWizard.ReloadFormatOptions();
+		GetColumnMappings().RemapColumn(rangeIndex, rowIndex); DataImportWizard.ReloadFormatOptions();
 		preview.Ranges[rangeIndex].Name = ((IDbObject)GetMappingTable().Rows[rowIndex]["column"]).Name; UpdatePreviewSelection();
 	}
 
 	internal void LoadSourceColumns()
 	{
 		sourceColumns = new List<DataColumn>();
-		foreach (DataRow row in DataImportWizard.DataImport.GetSchemaTable().Rows)
+		foreach (DataRow row in DataImportWizard.DataImport.GetSourceColumnsBuilder().Rows)
 			sourceColumns.Add(new DataColumn(row.Field<string>(SchemaTableColumn.ColumnName), row.Field<Type>(SchemaTableColumn.DataType)));
 	}
 
@@ -304,7 +305,7 @@ internal class TextMappingPage : DataImportMappingControl
 	/// Mappings whose source range was deleted are removed and their rows cleared.
 	/// GetMappingTable() returns null before the grid is filled, and then the handler does nothing.
 	/// </summary>
-	private void OnRangeDeleted(object sender, RangeChangedEventArgs e) { if (GetMappingTable() == null) return; foreach (var mapping in GetColumnMappings().RemoveBySource(e.Range, preview.Ranges)) UpdateMappingView(-1, mapping.TargetColumnIndex); DataImportWizard.ReloadFormatOptions(); markersChanged = true; UpdateControls(); }
+	private void OnRangeDeleted(object sender, RangeChangedEventArgs e) { if (GetMappingTable() == null) return; foreach (var mapping in GetColumnMappings().ExtractRangeMappings(e.Range, preview.Ranges)) UpdateMappingView(-1, mapping.TargetColumnIndex); DataImportWizard.ReloadFormatOptions(); markersChanged = true; UpdateControls(); }
 	/// <summary>
 	/// After a marker moves, the header caption no longer matches the range, so it is blanked. The
 	/// rows mapped to this range then refresh their position and length.
@@ -314,10 +315,10 @@ internal class TextMappingPage : DataImportMappingControl
 	private void OnUnmapClick(object sender, EventArgs e) => UnmapColumn();
 	private void OnMapClick(object sender, EventArgs e) => MapColumn();
 	private void SaveMarkers() { int[] markers = new int[preview.Markers.Count]; for (int i = 0; i < preview.Markers.Count; i++) markers[i] = preview.Markers[i].Position; Options.Markers = markers; }
-	private bool CanUnmapColumn() { return GetColumnMappings().FindByTarget(GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle)) != null; }
+	private bool CanUnmapColumn() { return GetColumnMappings().FindByTargetIndex(GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle)) != null; }
 	/// <summary>
 	/// Searches forward from the focused row to the end, then wraps from the top back to it. If
 	/// every row is mapped, the focused row is returned.
 	/// </summary>
-	private int FindNextUnmappedRow() { for (int i = GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle); i < GetTargetTable().Columns.Count; i++) if (GetColumnMappings().FindByTarget(i) == null) return i; for (int i = 0; i < GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle); i++) if (GetColumnMappings().FindByTarget(i) == null) return i; return GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle); }
+	private int FindNextUnmappedRow() { for (int i = GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle); i < GetTargetTable().Columns.Count; i++) if (GetColumnMappings().FindByTargetIndex(i) == null) return i; for (int i = 0; i < GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle); i++) if (GetColumnMappings().FindByTargetIndex(i) == null) return i; return GetTargetView().GetDataSourceRowIndex(GetTargetView().FocusedRowHandle); }
 }

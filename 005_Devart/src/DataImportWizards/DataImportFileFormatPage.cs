@@ -72,7 +72,7 @@ namespace DataImportWizards
             {
                 // This cast assumes the wizard is a DataImportWizard2 whose reader for this format
                 // is a SheetDataReader; anything else throws InvalidCastException.
-                var reader = (SheetDataReader)((DataImportWizard2)dataWizard).DataImport.GetBuildersFactory().GetReader();
+                var reader = (SheetDataReader)((DataImportWizard2)dataWizard).DataImport.GetDataSource().GetReader();
                 var w = dataWizard;
 
                 string gSheetFileName = await reader.GetSpreadsheetTitleAsync(cancellationToken);

@@ -176,7 +176,7 @@ namespace DataImportWizards {
 				PreviewLoader = null;
 				timer.Stop();
 				waitControl.Visible = false;
-				DataImportWizard.DataImport.GetPreviewData().Reset();
+				DataImportWizard.DataImport.GetDataSource().Reset();
 				((WizardPage)Parent).NextTimeReload();
 			}
 		}
@@ -306,7 +306,7 @@ namespace DataImportWizards {
 				if(mapping != null)
 					mapping.DefaultValue = e.Value.ToString();
 				else {
-					var tc = GetColumnMappings().GetUnmappedColumns().Find((IDbColumn)mappingTable.Rows[sourceRowIndex]["column"]);
+					var tc = GetColumnMappings().GetUnmappedColumns().FindByColumn((IDbColumn)mappingTable.Rows[sourceRowIndex]["column"]);
 					if(tc != null)
 						tc.DefaultValue = e.Value.ToString();
 				}

@@ -97,7 +97,7 @@ namespace DataImportWizards
 			}
 			else
 			{
-				bool hasKeyColumns = dataImport.GetColumnMappings().HasKeyColumns();
+				bool hasKeyColumns = dataImport.GetColumnMappings().HasKeyMapping();
 				rbReplace.Enabled = (rbDelete.Enabled = hasKeyColumns);
 				lbUpdate.Enabled = (lbReplace.Enabled = (lbDelete.Enabled = (rbUpdate.Enabled = hasKeyColumns)));
 				// Repopulate needs no key columns, unlike Update, Append/Update and Delete.

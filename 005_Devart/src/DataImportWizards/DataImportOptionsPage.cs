@@ -112,9 +112,9 @@ namespace DataImportWizards
 			CanContinue = true;
 			base.Wizard.SetButtonsState((WizardButtons)127, CanContinue);
 			importWizard.SetNavigationLocked(false);
-			if (importWizard.DataImport.Vvbv())
+			if (importWizard.DataImport.IsTextFormat())
 			{
-				importWizard.DataImport.Uvbb(data, importWizard.GetFormatItem().wGJ());
+				importWizard.DataImport.DetectDelimiter(data, importWizard.GetFormatItem().GetKind());
 			}
 		}
 

@@ -64,7 +64,7 @@ namespace DataImportWizards
         {
             if (disposing && import != null)
             {
-                import.GetDataSource().RemoveAuth(new EventHandler<AuthEventArgs>(OnDataImportAuthentication));
+                import.GetDataSource().RemoveAuthHandler(new EventHandler<AuthEventArgs>(OnDataImportAuthentication));
                 import.Dispose();
             }
 
@@ -79,7 +79,7 @@ namespace DataImportWizards
                 if (import == null)
                 {
                     import = new Import();
-                    import.GetDataSource().AddAuth(new EventHandler<AuthEventArgs>(OnDataImportAuthentication));
+                    import.GetDataSource().AddAuthHandler(new EventHandler<AuthEventArgs>(OnDataImportAuthentication));
                 }
 
                 return import;
@@ -95,6 +95,13 @@ namespace DataImportWizards
         {
             Provider = value;
             ValidateLicense();
+        }
+
+        private static void ValidateLicense()
+        {
+            ILicenseInfo licenseInfo = ServiceManager.Shell.ProductInfo as ILicenseInfo;
+            if (licenseInfo != null)
+                licenseInfo.ValidateLicense(true);
         }
 
         /// <summary>
@@ -129,7 +136,7 @@ namespace DataImportWizards
                 if (string.Equals(FileName, newFileName, StringComparison.OrdinalIgnoreCase))
                     return;
 
-                if (GetFormatItem() != null && GetFormatItem().IsFileBased())
+                if (GetFormatItem() != null && GetFormatItem().GetShowFileName())
                 {
                     if (GetTargetTable() != null && ((Devart.SytaTor.IDbObject)GetTargetTable()).ObjectState == DbObjectState.Create)
                         SetTargetTable(null);
@@ -515,13 +522,13 @@ namespace DataImportWizards
         internal void ResetMappingAndReload()
         {
             ChangeSequence(); 
-            DataImport.GetSourceColumnsBuilder().Clear();
+            DataImport.GetSourceColumnsBuilder().ResetImport();
             ForcePagesReload("DataImportMapping");
         }
 
         internal void ReloadMapping()
         {
-            DataImport.GetSourceColumnsBuilder().Reload();
+            DataImport.GetSourceColumnsBuilder().LoadSchema();
             ForcePagesReload("DataImportMapping");
         }
 
@@ -532,7 +539,7 @@ namespace DataImportWizards
 
         internal void ResetMapping()
         {
-            DataImport.GetSourceColumnsBuilder().Clear();
+            DataImport.GetSourceColumnsBuilder().ResetImport();
             ChangeSequence();
         }
 
@@ -572,14 +579,14 @@ namespace DataImportWizards
         /// </summary>
         internal void RefreshMappingOptions()
         {
-            if (DataImport.GetColumnMappings().ExtractOleDbDataTypes())
+            if (DataImport.GetColumnMappings().ValidateMappings())
                 ReloadFormatOptions();
         }
 
         internal void RemoveMappedColumn(int index)
         {
             int previousCount = DataImport.GetColumnMappings().Count;
-            DataImport.GetColumnMappings().SafeRemoveAt(index);
+            DataImport.GetColumnMappings().RemoveOutOfRangeSources(index);
             
             // Format options are reloaded only when an item was actually removed; an out-of-range
             // index leaves the count unchanged.
@@ -612,7 +619,7 @@ namespace DataImportWizards
                         // completion does not run the finish logic.
                         if (waitForCompletion)
                             SubscribeAsyncOperation(false);
-                        ((AsyncOperation)DataImport).Cancel();
+                        ((Devart.Shell.Common.AsyncOperation.AsyncOperation)DataImport).Cancel();
                         base.Abort(waitForCompletion);
                     }
                 }
@@ -635,7 +642,7 @@ namespace DataImportWizards
                 case "PageFileFormat":
                 case "PageOdbcOptions":
                 case "PageDataImportSourceTarget":
-                    DataImport.GetSourceColumnsBuilder().Clear();
+                    DataImport.GetSourceColumnsBuilder().ResetImport();
                     break;
             }
             
@@ -644,7 +651,7 @@ namespace DataImportWizards
             if (CurrentPageId == "PageDataImportOptions")
             {
                 if ((CurrentPageId == "DataImportMapping") || DataImport.Format == FileFormats.Text)
-                    DataImport.GetSourceColumnsBuilder().Clear();
+                    DataImport.GetSourceColumnsBuilder().ResetImport();
             }
         }
 
@@ -864,13 +871,13 @@ namespace DataImportWizards
 
         protected override void LoadFormat()
         {
-            switch (GetFormatItem().GetSourceKind())
+            switch (GetFormatItem().GetKind())
             {
                 case FormatItemType.Embedded:
-                    DataImport.LoadManifestResource(GetFormatItem().GetData());
+                    DataImport.LoadManifestResource(GetFormatItem().GetResourceName());
                     break;
                 case FormatItemType.Custom:
-                    DataImport.Load(GetFormatItem().GetData());
+                    DataImport.Load(GetFormatItem().GetResourceName());
                     // A template that names a target table recreates it on its own connection.
                     if (!string.IsNullOrEmpty(DataImport.TargetInfo.TargetTable))
                         CreateImportTable();
@@ -887,7 +894,7 @@ namespace DataImportWizards
             {
                 // The connection is tested while it is created, so a bad saved connection fails at
                 // template load.
-                connection = SytaTorUtils.CreateConnection(GetProviderId(), string.Empty, DataImport.TargetInfo.ConnectionString, DataImport.TargetInfo.ConnectionName, ConnectionCreationOptions.RetrieveExtendedInformation | ConnectionCreationOptions.TestConnection);
+                connection = ServiceManager.GetService<IDataConnectionService>().CreateConnection(GetProviderId(), DataImport.TargetInfo.ConnectionString, DataImport.TargetInfo.ConnectionName, true, false);
             }
             catch (InvalidConnectionStringException ex)
             {
@@ -915,7 +922,7 @@ namespace DataImportWizards
 
             // File checks run only while CheckFileName is set, and it is cleared at the end once
             // validation succeeds.
-            if (GetFormatItem().IsFileBased() && ShouldCheckFileName())
+            if (GetFormatItem().GetShowFileName() && ShouldCheckFileName())
             {
                 try
                 {
@@ -934,7 +941,7 @@ namespace DataImportWizards
                     // The detected encoding is applied only for built-in formats, so a user
                     // template keeps its saved encoding.
                     Encoding encoding = TextPreviewLoader.GetFileEncoding(FileName, true);
-                    if (GetFormatItem().GetSourceKind() == FormatItemType.Embedded &&
+                    if (GetFormatItem().GetKind() == FormatItemType.Embedded &&
                         DataImport.Options.IsOptionSupported("Encoding"))
                         DataImport.Options.SetValue("Encoding", encoding);
                 }
@@ -1064,7 +1071,7 @@ namespace DataImportWizards
                 int sheetId;
                 try
                 {
-                    SheetsHelper.ParseSpreadsheetUrl(GetSourceFileName(), out sheetName, out sheetId);
+                    Devart.SytaTor.DataExportImport.GoogleSheetsUtils.ParseSpreadsheetsUrl(GetSourceFileName(), out sheetName, out sheetId);
                 }
                 catch (ArgumentException ex)
                 {
@@ -1099,7 +1106,7 @@ namespace DataImportWizards
                 if (string.IsNullOrEmpty(GetSourceConnectionString()))
                     options.ConnectionString = OleDbProviderAdapterUtils.GenerateConnectionString(FileName, options.Password, "Read");
 
-                DataImport.GetDataSource().Initialize();
+                DataImport.GetDataSource().ConnectSource();
             }
 
             CheckFileName = false;
@@ -1161,7 +1168,7 @@ namespace DataImportWizards
 
             // Keyed modes need key columns; without them the mode falls back to Insert and the
             // modes page reloads.
-            if (Import.IsKeyedMode(DataImport.Mode) && !DataImport.GetColumnMappings().HasKeyColumns())
+            if (Import.IsKeyedMode(DataImport.Mode) && !DataImport.GetColumnMappings().HasKeyMapping())
             {
                 DataImport.Mode = DmlType.Insert;
                 ForcePagesReload("DmlType");
@@ -1179,7 +1186,7 @@ namespace DataImportWizards
             }
 
             if (DataImport.Format == FileFormats.Odbc)
-                DataImport.GetDataSource().Initialize();
+                DataImport.GetDataSource().ConnectSource();
 
             return true;
         }
@@ -1243,7 +1250,7 @@ namespace DataImportWizards
             if (DataImport.Mode == DmlType.Delete || DataImport.Mode == DmlType.Truncate)
                 return true;
 
-            foreach (UnmappedNotNullTargetColumn pair in DataImport.GetColumnMappings().GetUnmappedNotNullColumns())
+            foreach (UnmappedNotNullTargetColumn pair in DataImport.GetColumnMappings().GetUnmappedColumns())
             {
                 DbColumn column = (DbColumn)pair.Column;
                 // Unmapped NOT NULL columns pass when they are string typed, have a default or
@@ -1308,7 +1315,7 @@ namespace DataImportWizards
                         "Code",
                         ((Devart.SytaTor.IDbObject)DataImport.TargetTable).ConnectionSupport.Factory.EditorFactoryId,
                         true, null, null, null) as ISqlDocument;
-                    ((IConnectable)doc).ConnectionSupport = ((Devart.SytaTor.IDbObject)DataImport.TargetTable).ConnectionSupport;
+                    doc.AsyncSqlOperation.ConnectionSupport = ((Devart.SytaTor.IDbObject)DataImport.TargetTable).ConnectionSupport;
                     doc.AsyncSqlOperation.Database = ((Devart.SytaTor.IDbObject)((DbObject)DataImport.TargetTable).Database).Name;
                     if (type == SynchronizeType.ToEditor)
                     {

@@ -101,7 +101,7 @@ namespace DataImportWizards
       {
         // Text or CSV not split by delimiter uses the fixed-width control; every other source
         // shares the column control.
-        if ((wizard.DataImport.Options as TextImportOptions).ColumnSplittingType != ColumnSplittingType.Delimited)
+        if ((wizard.DataImport.Options as TextImportOptions).ColumnSplittingType != TextImportColumnSplitting.Delimiter)
         {
           return typeof(TextMappingPage);
         }

@@ -63,14 +63,14 @@ namespace DataImportWizards
 		/// </summary>
 		internal static void ValidateFilePath(ref string fileName)
 		{
-			switch (FileUtils.ValidatePath(ref fileName))
+			switch (FileUtils.ValidatePath(ref fileName, null, ValidatePathOptions.ValidateFolderPath | ValidatePathOptions.CheckFileExist, null))
 			{
 				case ValidatePathResult.PathOrName:
 					throw new MessageException(string.Format(CultureInfo.CurrentCulture, ErrorsRes.FileNotExists, fileName));
 				case ValidatePathResult.Folder:
 					throw new MessageException(string.Format(CultureInfo.CurrentCulture, ErrorsRes.FolderNotExists, Path.GetDirectoryName(fileName)));
 				case ValidatePathResult.InvalidFilePath:
-					throw new MessageException(string.Format(CultureInfo.CurrentCulture, ErrorsRes.FileNameHasInvalidCharacters, FileUtils.GetInvalidCharsString()));
+					throw new MessageException(string.Format(CultureInfo.CurrentCulture, ErrorsRes.FileNameHasInvalidCharacters, FileUtils.GetInvalidCharsString(false)));
 				case ValidatePathResult.InvalidFolderPath:
 					throw new MessageException(string.Format(CultureInfo.CurrentCulture, ErrorsRes.InvalidFolderName, FileUtils.GetInvalidCharsString(true)));
 			}

@@ -26,7 +26,7 @@ namespace DataImportWizards
 
 		public event System.EventHandler<StatusEventArgs> ShowInfo;
 
-		public string HelpKeyword => Devart.SytaTor.Utils.DbHelpKeywords.DataImportDBFOptions;
+		public string HelpKeyword => Devart.SytaTor.DbHelpKeywords.DataImportDBFOptions;
 
 		/// <summary>
 		/// Only an encoding change counts as a modification; toggling deleted rows does not.

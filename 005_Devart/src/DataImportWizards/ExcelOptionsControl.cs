@@ -16,6 +16,7 @@ using Devart.SytaTor.Excel;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
+using ErrorEventArgs = System.IO.ErrorEventArgs;
 
 namespace DataImportWizards {
     internal class ExcelOptionsControl : ScalableControl, IPreviewHost {
@@ -315,7 +316,7 @@ namespace DataImportWizards {
                 // The preview table is handed on only if it belongs to the sheet chosen in the
                 // combo. Otherwise the data source is reset so that it gets reloaded.
                 if (cbSheets.SelectedIndex == tcSheets.SelectedTabPageIndex) {
-                    ((Import) DataImport).GetDataSource().SetData(previewTable);
+                    ((Import) DataImport).GetDataSource().SetDataTable(previewTable);
                 }
                 else {
                     ((Import) DataImport).GetDataSource().Reset();

@@ -17,6 +17,7 @@ using Devart.Shell.Controls;
 
 using Devart.SytaTor.DataImport;
 using Devart.SytaTor.Excel;
+using ErrorEventArgs = System.IO.ErrorEventArgs;
 
 namespace DataImportWizards
 {

@@ -7,6 +7,7 @@ using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
 using DevExpress.Utils;
+using ErrorEventArgs = System.IO.ErrorEventArgs;
 
 namespace DataImportWizards
 {
@@ -104,7 +105,7 @@ namespace DataImportWizards
     {
       get
       {
-        return DbHelpKeywords.DataImportXMLOptions;
+        return Devart.SytaTor.DbHelpKeywords.DataImportXMLOptions;
       }
     }
 

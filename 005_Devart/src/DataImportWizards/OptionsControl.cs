@@ -9,6 +9,7 @@ using Devart.SytaTor.DataImport;
 using Devart.SytaTor;
 using DevExpress.XtraEditors;
 using System.Globalization;
+using ErrorEventArgs = System.IO.ErrorEventArgs;
 
 namespace DataImportWizards {
 

@@ -413,7 +413,7 @@ namespace DataImportWizards
 			if (worker.CancellationPending)
 				throw new OperationCanceledException();
 			List<ImageListBoxItem> items = new List<ImageListBoxItem>();
-            DataImportAdapter adapter = this._wizard.DataImport.GetData();
+            DataImportAdapter adapter = this._wizard.DataImport.GetDataSource();
 			AddItems(items, adapter.GetTables(), this._tableImageIndex);
 			if (worker.CancellationPending)
 				throw new OperationCanceledException();
@@ -440,7 +440,7 @@ namespace DataImportWizards
 				// skips all UI updates for the cancelled run; the adapter is then reset so the
 				// next load starts fresh.
 				this.bgSourceWorker = null;
-				this._wizard.DataImport.GetData().Reset();
+				this._wizard.DataImport.GetDataSource().Reset();
 			}
         }
         #endregion

@@ -138,7 +138,7 @@ namespace DataImportWizards
 
     public override string HelpKeyword
     {
-      get { return Devart.SytaTor.Utils.DbHelpKeywords.DataImportTextOptions; }
+      get { return Devart.SytaTor.DbHelpKeywords.DataImportTextOptions; }
     }
 
     #endregion
@@ -190,7 +190,7 @@ namespace DataImportWizards
         textOptions.ColumnSplittingType != TextImportColumnSplitting.Delimiter &&
         ColumnSplittingType == TextImportColumnSplitting.Delimiter)
       {
-        ((Import)DataImport).GetColumnMappings().Clear();
+        ((Import)DataImport).GetColumnMappings().Reset();
       }
       textOptions.Delimiter = Delimiter;
       // The spin box holds whole numbers only, so the cast loses nothing.

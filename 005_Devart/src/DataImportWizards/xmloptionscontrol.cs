@@ -69,7 +69,7 @@ namespace DataImportWizards
             }
         }
 
-        public string HelpKeyword => DbHelpKeywords.DataImportXMLOptions;
+        public string HelpKeyword => Devart.SytaTor.DbHelpKeywords.DataImportXMLOptions;
 
         private IDataImport DataImport { get; set; }
 

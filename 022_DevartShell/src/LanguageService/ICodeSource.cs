@@ -24,7 +24,7 @@ namespace Devart.Shell.LanguageService
     IList<TextSpan> Contours { get; }
 
     /// <summary>Option bits of the source; bit 32 turns the contour drawing on (text editor, 024).</summary>
-    int Options { get; }
+    SourceOptions Options { get; set; }
 
     string GetWord(Point position);
 

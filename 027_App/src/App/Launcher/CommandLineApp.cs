@@ -10,8 +10,9 @@ namespace App.Launcher
 		}
 		protected override void InitializeFeatures(IFeaturesContainer c)
 		{
-			// The connections the program keeps, before its modules load.
+			// The connections and the database providers the program keeps, before its modules load.
 			ServiceManager.RegisterService<Devart.SytaTor.IDataConnectionService>(new Devart.SytaTor.DataConnectionService());
+			ServiceManager.RegisterService<Devart.SytaTor.IDatabaseProviderService>(new Devart.SytaTor.DatabaseProviderService());
 			base.InitializeFeatures(c);
 			App.Features.FeatureRegistrar.RegisterCommandLineFeatures(base.ProductInfo, c);
 		}

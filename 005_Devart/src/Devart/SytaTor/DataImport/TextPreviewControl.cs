@@ -77,7 +77,7 @@ namespace Devart.SytaTor.DataImport
                     this.backgroundTable.SetLines(value);
                     // The ruler is scrolled to the longest line length so it covers the whole
                     // loaded text.
-                    this.previewRuler.ScrollOffset = this.backgroundTable.GetMaxLength();
+                    this.previewRuler.MaxLength = this.backgroundTable.GetMaxLength();
                 }
 
                 this.FillMarkers();
@@ -551,7 +551,7 @@ namespace Devart.SytaTor.DataImport
 
             if (maxLenChanged)
             {
-                this.previewRuler.ScrollOffset = this.backgroundTable.GetMaxLength();
+                this.previewRuler.MaxLength = this.backgroundTable.GetMaxLength();
                 this.AdjustScrollBars();
             }
         }
@@ -1010,9 +1010,9 @@ namespace Devart.SytaTor.DataImport
         {
             // The ruler's offset is copied to the header and the grid so all three scroll
             // together.
-            this.previewRuler.SetScrollX(-this.scrollBarHorizontal.Value);
-            this.previewColumnsBar.SetScrollX(previewRuler.GetScrollX());
-            this.backgroundTable.SetScrollX(previewRuler.GetScrollX());
+            this.previewRuler.ScrollX = -this.scrollBarHorizontal.Value;
+            this.previewColumnsBar.ScrollX = previewRuler.ScrollX;
+            this.backgroundTable.SetScrollX(previewRuler.ScrollX);
         }
 
         private void PreviewControl_MouseUp(object sender, MouseEventArgs e)

@@ -4,7 +4,7 @@ namespace Devart.SytaTor
   /// Texts of data export and import (missing resource data, written as plain English text with the
   /// placeholders that the callers format).
   /// </summary>
-  public static class DataExportImportRes
+  public static partial class DataExportImportRes
   {
     public static string OptionsForm_DataExport { get { return "Data Export"; } }
     public static string AccessOptionsPage_lbDescription_Text { get { return "Description:"; } }
