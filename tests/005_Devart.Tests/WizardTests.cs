@@ -30,10 +30,10 @@ namespace Devart.SytaTor.DataExportImport.Tests
       return null;
     }
 
-    // Walks the wizard from its first page through the table, CSV options, columns (waiting for their background read)
-    // and output pages to its last page. The wizard runs the export as it enters its progress page; that export doesn't
-    // end (no ExecutionDone) and writes no file: skipped until that is followed through.
-    [Fact(Skip = "the wizard reaches its last page, but its export doesn't end and writes no file")]
+    // Walks the wizard from its first page through the table, CSV options, columns (waiting for their background read),
+    // output and error pages to the page that is ready to execute; then, as the wizard's form does on Next, enters the
+    // progress page and runs the export, pumping the messages that its form's loop would until the export is done.
+    [Fact]
     public async Task ExportWizardGoesFromItsFirstPageToTheFinishOnATableAndWritesTheFile()
     {
       string folder = Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"));
@@ -52,6 +52,10 @@ namespace Devart.SytaTor.DataExportImport.Tests
         schema.Rows[1]["ProviderType"] = (int)SqlDbType.Decimal;
         schema.Rows[0]["NonVersionedProviderType"] = (int)SqlDbType.NVarChar;
         schema.Rows[1]["NonVersionedProviderType"] = (int)SqlDbType.Decimal;
+        schema.Columns.Add("DataTypeName", typeof(string));
+        schema.Rows[0]["DataTypeName"] = "nvarchar";
+        schema.Rows[1]["DataTypeName"] = "decimal";
+        schema.Columns.Add("UdtAssemblyQualifiedName", typeof(string));
         schema.AcceptChanges();
         Devart.SytaTor.Data.DataTableExtensions.GetInfo(table).Schema = schema;
 
@@ -62,6 +66,9 @@ namespace Devart.SytaTor.DataExportImport.Tests
         wizard.SetProperty("ConnectionSupport", connection);
         wizard.SetProperty("WizardPropertyTableName", "Items");
         wizard.SetProperty("WizardPropertyDataSource", table);
+        var view = new DevExpress.XtraGrid.Views.Grid.GridView();
+        view.PopulateColumns(table);
+        wizard.SetProperty("WizardPropertyGridView", view);
         wizard.IsModal = false;
         wizard.Execute();
         Application.DoEvents();
@@ -72,7 +79,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
           Assert.True(Find<CategoryListView>(page).SelectItem("CSV"));
           string file = Path.Combine(folder, "Items.csv");
           int steps = 0;
-          while (wizard.Steps != UISequenceSteps.FinalPage && steps++ < 20)
+          while ((wizard.Steps & UISequenceSteps.ReadyToExecute) == 0 && steps++ < 20)
           {
             await wizard.NextPage();
             var current = (WizardPage)wizard.CurrentPage;
@@ -87,6 +94,13 @@ namespace Devart.SytaTor.DataExportImport.Tests
               Assert.Equal(ColumnLoadMode.Loaded, wizard.GetMappingState());
               ((TextEdit)current.Controls.Find("edBoolean", true).Single()).Text = "yes;no";
             }
+            if (current.Id == DataExportPageIds.CSVOptionsPageId)
+            {
+              // The user asks for a header and comma-separated values quoted with '"'.
+              ((CheckEdit)current.Controls.Find("chShowTableHeader", true).Single()).Checked = true;
+              ((CheckEdit)current.Controls.Find("rbComma", true).Single()).Checked = true;
+              current.Controls.Find("edQuoteString", true).Single().Text = "\"";
+            }
             if (current.Id == DataExportPageIds.OutputOptionsPageId)
             {
               // The user names the folder and the file on the output page.
@@ -94,12 +108,45 @@ namespace Devart.SytaTor.DataExportImport.Tests
               current.Controls.Find("edFileName", true).Single().Text = "Items.csv";
             }
           }
-          Assert.Equal(UISequenceSteps.FinalPage, wizard.Steps);
-          Assert.True(wizard.PrepareToExecute());
+          Assert.Equal(DataExportPageIds.ErrorsOptionsPageId, ((WizardPage)wizard.CurrentPage).Id);
+          await wizard.NextPage();
+          Assert.Equal(DataExportPageIds.ProgressPageId, ((WizardPage)wizard.CurrentPage).Id);
+          bool done = false;
+          Exception error = null;
+          wizard.ExecutionDone += (s, e) =>
+          {
+            done = true;
+            error = e.Exception;
+          };
+          // The export asks for the licence first: this evaluation has expired, so the activation dialog opens, and the
+          // user closes it.
+          bool activationShown = false;
+          var closer = new Timer { Interval = 50 };
+          closer.Tick += (s, e) =>
+          {
+            Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+            if (dialog != null)
+            {
+              activationShown = true;
+              dialog.Close();
+            }
+          };
+          closer.Start();
           wizard.DoExecute();
+          closer.Dispose();
+          for (int wait = 0; wait < 200 && !done; wait++)
+          {
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(50);
+          }
+          Assert.True(activationShown);
+          Assert.True(done);
+          Assert.Null(error);
           Assert.False(wizard.Aborted);
+          Assert.Equal(WizardResultState.None, wizard.Result.State & WizardResultState.Failed);
           string[] lines = File.ReadAllLines(file);
           Assert.Equal(3, lines.Length);
+          Assert.Equal("Name,Amount", lines[0]);
           Assert.Contains("\"a, \"\"quoted\"\"\"", lines[1]);
         }
         finally

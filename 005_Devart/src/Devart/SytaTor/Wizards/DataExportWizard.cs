@@ -777,11 +777,11 @@ namespace Devart.SytaTor.Wizards {
         /// </summary>
         protected override UISequenceSteps GetUISequenceStep(string pageId) {
             if(ImmediateExecution)
-                return UISequenceSteps.Execute;
+                return UISequenceSteps.Execution;
             if(pageId == DataExportPageIds.ErrorsOptionsPageId)
-                return UISequenceSteps.PreProcess;
+                return UISequenceSteps.ReadyToExecute;
             if(pageId == DataExportPageIds.ProgressPageId)
-                return UISequenceSteps.Execute;
+                return UISequenceSteps.Execution;
             return base.GetUISequenceStep(pageId);
         }
 
