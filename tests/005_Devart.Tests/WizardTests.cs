@@ -17,7 +17,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
 {
   public class WizardTests
   {
-    private static T Find<T>(Control parent) where T : Control
+    internal static T Find<T>(Control parent) where T : Control
     {
       foreach (Control child in parent.Controls)
       {

@@ -259,8 +259,13 @@ namespace DevExpress.XtraEditors.Mask
 
 namespace DevExpress.XtraEditors.DXErrorProvider
 {
-  public partial class DXErrorProvider
+  public partial class DXErrorProvider : ISupportInitialize
   {
+    /// <summary>The designer code wraps the provider in BeginInit/EndInit; there is nothing to defer.</summary>
+    public void BeginInit() { }
+
+    public void EndInit() { }
+
     /// <summary>The form or control whose controls show the errors.</summary>
     public ContainerControl ContainerControl { get; set; }
 

@@ -292,9 +292,15 @@ namespace Devart.SytaTor.SqlServer
       throw new NotSupportedException();
     }
 
+    /// <summary>
+    /// An object named typeName of the type given, on this connection: a table (types "Table") of the database given in
+    /// name, else of this connection's, not read from the server (the data import's new target table).
+    /// </summary>
     public IDbObject CreateObjectByType(string typeName, bool firstFlag, bool secondFlag, bool thirdFlag, string name, params string[] types)
     {
-      throw new NotSupportedException();
+      if (Array.IndexOf(types, "Table") < 0)
+        throw new NotSupportedException();
+      return new DbObjects.SqlServer.SqlTable(typeName, string.IsNullOrEmpty(name) ? Database : name) { ConnectionSupport = this, ServerInformation = ServerInformation };
     }
 
     private static string Text(DbConnectionStringBuilder values, string key)
