@@ -14,6 +14,8 @@ namespace Devart.SytaTor.DataExport
             ServiceManager.Container.Register<OdbcProviderAdapter, IDbProviderAdapter>("Odbc");
             ServiceManager.Container.Register<OleDbProviderAdapter, IDbProviderAdapter>("Oledb");
             ServiceManager.RegisterService<DataImport.IDataImportService, DataImportWizards.DataImportService>();
+            // The data editor opens the export wizard by this name from the connection provider's container.
+            ServiceManager.Container.Register<Wizards.DataExportWizard, IWizard>("DataExportWizard");
         }
     }
 }
