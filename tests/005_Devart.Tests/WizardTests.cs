@@ -32,7 +32,8 @@ namespace Devart.SytaTor.DataExportImport.Tests
 
     // Walks the wizard from its first page through the table, CSV options, columns (waiting for their background read),
     // output and error pages to the page that is ready to execute; then, as the wizard's form does on Next, enters the
-    // progress page and runs the export, pumping the messages that its form's loop would until the export is done.
+    // progress page and runs the export, pumping the messages that its form's loop would until the export is done; then on
+    // to the finish page.
     [Fact]
     public async Task ExportWizardGoesFromItsFirstPageToTheFinishOnATableAndWritesTheFile()
     {
@@ -144,6 +145,9 @@ namespace Devart.SytaTor.DataExportImport.Tests
           Assert.Null(error);
           Assert.False(wizard.Aborted);
           Assert.Equal(WizardResultState.None, wizard.Result.State & WizardResultState.Failed);
+          // Next, once the export is done, goes on to the finish page.
+          await wizard.NextPage();
+          Assert.Equal(DataExportPageIds.FinishPageId, ((WizardPage)wizard.CurrentPage).Id);
           string[] lines = File.ReadAllLines(file);
           Assert.Equal(3, lines.Length);
           Assert.Equal("Name,Amount", lines[0]);
