@@ -63,7 +63,9 @@ namespace Devart.SytaTor.DataExportImport.Tests
         // As the data editor opens it (DataTableEditorControl): the wizard of the connection's provider, with the grid's
         // table as its source (no server answers on that port: the export reads only the table).
         var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
-        var wizard = new DataExportWizard(ServiceManager.GetContainer(connection.Provider));
+        // The shell runs the export's registration in an edition with the "DataExport" feature, which this one lacks.
+        new DataExport.IocModuleRegistration().Register(ServiceManager.Container);
+        var wizard = (DataExportWizard)ServiceManager.GetContainer(connection.Provider).Resolve<IWizard>("DataExportWizard");
         wizard.SetProperty("ConnectionSupport", connection);
         wizard.SetProperty("WizardPropertyTableName", "Items");
         wizard.SetProperty("WizardPropertyDataSource", table);
