@@ -32,7 +32,8 @@ namespace Devart.SytaTor.DataExportImport.Tests
 
     // Walks the wizard from its first page through the table, CSV options, columns (waiting for their background read),
     // output and error pages to the page that is ready to execute; then, as the wizard's form does on Next, enters the
-    // progress page and runs the export, pumping the messages that its form's loop would until the export is done.
+    // progress page and runs the export, pumping the messages that its form's loop would until the export is done; then on
+    // to the finish page.
     [Fact]
     public async Task ExportWizardGoesFromItsFirstPageToTheFinishOnATableAndWritesTheFile()
     {
@@ -62,7 +63,9 @@ namespace Devart.SytaTor.DataExportImport.Tests
         // As the data editor opens it (DataTableEditorControl): the wizard of the connection's provider, with the grid's
         // table as its source (no server answers on that port: the export reads only the table).
         var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
-        var wizard = new DataExportWizard(ServiceManager.GetContainer(connection.Provider));
+        // The shell runs the export's registration in an edition with the "DataExport" feature, which this one lacks.
+        new DataExport.IocModuleRegistration().Register(ServiceManager.Container);
+        var wizard = (DataExportWizard)ServiceManager.GetContainer(connection.Provider).Resolve<IWizard>("DataExportWizard");
         wizard.SetProperty("ConnectionSupport", connection);
         wizard.SetProperty("WizardPropertyTableName", "Items");
         wizard.SetProperty("WizardPropertyDataSource", table);
@@ -144,6 +147,9 @@ namespace Devart.SytaTor.DataExportImport.Tests
           Assert.Null(error);
           Assert.False(wizard.Aborted);
           Assert.Equal(WizardResultState.None, wizard.Result.State & WizardResultState.Failed);
+          // Next, once the export is done, goes on to the finish page.
+          await wizard.NextPage();
+          Assert.Equal(DataExportPageIds.FinishPageId, ((WizardPage)wizard.CurrentPage).Id);
           string[] lines = File.ReadAllLines(file);
           Assert.Equal(3, lines.Length);
           Assert.Equal("Name,Amount", lines[0]);
