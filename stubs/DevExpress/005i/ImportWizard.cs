@@ -362,6 +362,13 @@ namespace DevExpress.XtraGrid.Views.Grid
     public int IndicatorWidth { get; set; } = -1;
 
     /// <summary>Scrolls the grid so that the column shows.</summary>
-    public void MakeColumnVisible(DevExpress.XtraGrid.Columns.GridColumn column) { }
+    public void MakeColumnVisible(DevExpress.XtraGrid.Columns.GridColumn column)
+    {
+      if (GridControl == null)
+        return;
+      foreach (DataGridViewColumn shown in GridControl.Columns)
+        if (shown.Tag == column && shown.Visible)
+          GridControl.FirstDisplayedScrollingColumnIndex = shown.Index;
+    }
   }
 }
