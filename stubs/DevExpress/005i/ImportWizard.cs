@@ -311,26 +311,9 @@ namespace DevExpress.XtraBars
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-  public partial class GridOptionsView
-  {
-    /// <summary>The columns share the view's width.</summary>
-    public bool ColumnAutoWidth { get; set; } = true;
-    public bool AllowHtmlDrawHeaders { get; set; }
-  }
-
-  public partial class GridOptionsBehavior
-  {
-    public bool AllowIncrementalSearch { get; set; }
-  }
-
   public partial class GridOptionsCustomization
   {
     public bool AllowColumnResizing { get; set; } = true;
-  }
-
-  public partial class GridViewAppearances
-  {
-    public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
   }
 
   /// <summary>What a row's indicator shows: its text and image.</summary>
@@ -360,15 +343,5 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     /// <summary>The width of the row indicator column, in pixels.</summary>
     public int IndicatorWidth { get; set; } = -1;
-
-    /// <summary>Scrolls the grid so that the column shows.</summary>
-    public void MakeColumnVisible(DevExpress.XtraGrid.Columns.GridColumn column)
-    {
-      if (GridControl == null)
-        return;
-      foreach (DataGridViewColumn shown in GridControl.Columns)
-        if (shown.Tag == column && shown.Visible)
-          GridControl.FirstDisplayedScrollingColumnIndex = shown.Index;
-    }
   }
 }
