@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -29,15 +30,17 @@ namespace Devart.SytaTor.DataExportImport.Tests
     }
 
     // As the program opens it on a table, through the import service that 005's registration registers: the wizard opens,
-    // the user picks CSV and the file that the test writes, and walks its pages (target table, CSV options, formats,
-    // mapping, mode, output to a script file, errors) to the progress page, which runs the import.
-    [Fact]
-    public void ImportWizardGoesFromItsFirstPageToTheProgressOnACsvFileAndRunsTheImport()
+    // the user picks the format and the file that the test writes (the CSV options page with its text preview, or the
+    // Excel one with its sheets), and walks its pages (target table, format options, formats, mapping, mode, output to a
+    // script file, errors) to the progress page, which runs the import.
+    [Theory]
+    [InlineData("csv")]
+    [InlineData("xlsx")]
+    public void ImportWizardGoesFromItsFirstPageToTheProgressOnAFileAndRunsTheImport(string extension)
     {
       string folder = Path.Combine(Path.GetTempPath(), "import-wizard-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
-      string csv = Path.Combine(folder, "Items.csv");
-      File.WriteAllText(csv, "Name,Amount\r\n\"a, \"\"quoted\"\"\",12.5\r\nplain,3\r\n");
+      string file = Path.Combine(folder, "Items." + extension);
       string script = Path.Combine(folder, "Items.sql");
       using (new ProgramShell())
       {
@@ -45,6 +48,20 @@ namespace Devart.SytaTor.DataExportImport.Tests
         // edition lacks, so it runs here as the shell would run it.
         new Devart.SytaTor.DataExport.IocModuleRegistration().Register(ServiceManager.Container);
         var service = ServiceManager.GetService<IDataImportService>();
+        if (extension == "csv")
+          File.WriteAllText(file, "Name,Amount\r\n\"a, \"\"quoted\"\"\",12.5\r\nplain,3\r\n");
+        else
+        {
+          var rows = new DataTable("Items");
+          rows.Columns.Add("Name", typeof(string));
+          rows.Columns.Add("Amount", typeof(decimal));
+          rows.Rows.Add("a, \"quoted\"", 12.5m);
+          rows.Rows.Add("plain", 3m);
+          var export = new DataExport.Excel2007.Excel2007Export();
+          export.Options.SetDefaults();
+          export.DataSource = rows;
+          export.Execute(file);
+        }
         var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
         var table = new SqlTable("Items", "Shop") { ConnectionSupport = connection };
 
@@ -69,8 +86,8 @@ namespace Devart.SytaTor.DataExportImport.Tests
         {
           var page = (WizardPage)wizard.CurrentPage;
           Assert.Equal("PageFileFormat", page.Id);
-          Assert.True(WizardTests.Find<CategoryListView>(page).SelectItem("CSV"));
-          page.Controls.Find("cbFileName", true).Single().Text = csv;
+          Assert.True(WizardTests.Find<CategoryListView>(page).SelectItem(extension == "csv" ? "CSV" : DataExportImportSR.FileFormatPage_rbExcel_Text + " 2007"));
+          page.Controls.Find("cbFileName", true).Single().Text = file;
           bool done = false;
           Exception error = null;
           wizard.ExecutionDone += (s, e) =>
@@ -90,7 +107,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
               && ((Control)wizard.CurrentPage).Enabled);
             page = (WizardPage)wizard.CurrentPage;
             pages.Add(page.Id);
-            if (page.Id == "PageDataImportOptions")
+            if (page.Id == "PageDataImportOptions" && extension == "csv")
             {
               // The file's first lines show in the preview; the user picks the comma as the delimiter.
               var preview = WizardTests.Find<TextPreviewControl>(page);
@@ -98,6 +115,13 @@ namespace Devart.SytaTor.DataExportImport.Tests
               Assert.Equal("Name,Amount", preview.Lines[0]);
               ((CheckEdit)page.Controls.Find("autoDetectCheck", true).Single()).Checked = false;
               ((CheckEdit)page.Controls.Find("commaCheck", true).Single()).Checked = true;
+            }
+            else if (page.Id == "PageDataImportOptions")
+            {
+              // The workbook's sheets show as tabs (the one sheet as the export named it).
+              var sheets = WizardTests.Find<DevExpress.XtraTab.XtraTabControl>(page);
+              Wait(() => sheets.TabPages.Count > 0);
+              Assert.Equal(new[] { "Part 1" }, sheets.TabPages.Cast<TabPage>().Select(sheet => sheet.Text));
             }
             if (page.Id == "PageDataImportOutput")
             {
