@@ -294,26 +294,6 @@ namespace DevExpress.XtraTab
     public void EndInit() { }
   }
 
-  /// <summary>The pages of a tab control; a page added by its caption is a tab page of the suite.</summary>
-  public class XtraTabPageCollection : TabControl.TabPageCollection
-  {
-    public XtraTabPageCollection(XtraTabControl owner) : base(owner) { }
-
-    public new XtraTabPage Add(string text)
-    {
-      var page = new XtraTabPage { Text = text };
-      base.Add(page);
-      return page;
-    }
-  }
-
-  public partial class XtraTabControl
-  {
-    private XtraTabPageCollection tabPages;
-
-    public new XtraTabPageCollection TabPages => tabPages ?? (tabPages = new XtraTabPageCollection(this));
-  }
-
   public partial class XtraTabPage
   {
     /// <summary>A disabled page shows but can't be chosen.</summary>
