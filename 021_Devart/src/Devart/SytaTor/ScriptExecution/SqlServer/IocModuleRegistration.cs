@@ -27,8 +27,11 @@ namespace Devart.SytaTor.ScriptExecution.SqlServer
 		{
 			builder.Register<SqlRestore, Restore>();
 			builder.Register<SqlSchemaExporter, SchemaExport>();
+			// The Generate Script wizard's tree of the connection's objects (its "StructureHierarchy" property).
+			builder.Register<Devart.Shell.Common.Hierarchy.External.DataConnectionHierarchy, IDataConnectionHierarchy>("StructureHierarchy");
 			#region Execute Script
 			builder.Register<SqlExecuteScriptWizard, ExecuteScriptWizard>();
+			builder.Register<SqlCommandLineConnectionReader, Devart.SytaTor.SchemaTools.CopyDatabase.CommandLineConnectionReader>();
 			// The registration names must match the names used when these generators and
 			// parameters are resolved elsewhere.
 			builder.Register<ExecuteCommandLineGenerator, BaseCommandLineGenerator>("ExecuteCommandLineGenerator");
