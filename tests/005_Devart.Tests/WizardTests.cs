@@ -30,136 +30,180 @@ namespace Devart.SytaTor.DataExportImport.Tests
       return null;
     }
 
-    // Walks the wizard from its first page through the table, CSV options, columns (waiting for their background read),
-    // output and error pages to the page that is ready to execute; then, as the wizard's form does on Next, enters the
-    // progress page and runs the export, pumping the messages that its form's loop would until the export is done; then on
-    // to the finish page.
+    // Opens the wizard as the data editor does, selects the format and walks the pages to the one that is ready to execute
+    // (the user filling each page with fill); then, as the wizard's form does on Next, enters the progress page and runs
+    // the export, pumping the messages that its form's loop would until the export is done, and goes on to the finish page.
+    private static async Task ExportThroughWizard(string format, Action<WizardPage> fill)
+    {
+      var table = new DataTable("Items");
+      table.Columns.Add("Name", typeof(string));
+      table.Columns.Add("Amount", typeof(decimal));
+      table.Rows.Add("a, \"quoted\"", 12.5m);
+      table.Rows.Add("plain", 3m);
+      // The data editor's table keeps the schema its SQL Server reader gave (the provider's types of the columns).
+      DataTable schema = new DataTableReader(table).GetSchemaTable();
+      schema.Columns.Add("NonVersionedProviderType", typeof(int));
+      schema.Rows[0]["ProviderType"] = (int)SqlDbType.NVarChar;
+      schema.Rows[1]["ProviderType"] = (int)SqlDbType.Decimal;
+      schema.Rows[0]["NonVersionedProviderType"] = (int)SqlDbType.NVarChar;
+      schema.Rows[1]["NonVersionedProviderType"] = (int)SqlDbType.Decimal;
+      schema.Columns.Add("DataTypeName", typeof(string));
+      schema.Rows[0]["DataTypeName"] = "nvarchar";
+      schema.Rows[1]["DataTypeName"] = "decimal";
+      schema.Columns.Add("UdtAssemblyQualifiedName", typeof(string));
+      schema.AcceptChanges();
+      Devart.SytaTor.Data.DataTableExtensions.GetInfo(table).Schema = schema;
+
+      // As the data editor opens it (DataTableEditorControl): the wizard of the connection's provider, with the grid's
+      // view and table as its source (no server answers on that port: the export reads only the table).
+      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
+      // The shell runs the export's registration in an edition with the "DataExport" feature, which this one lacks.
+      new DataExport.IocModuleRegistration().Register(ServiceManager.Container);
+      var wizard = (DataExportWizard)ServiceManager.GetContainer(connection.Provider).Resolve<IWizard>("DataExportWizard");
+      wizard.SetProperty("ConnectionSupport", connection);
+      wizard.SetProperty("WizardPropertyTableName", "Items");
+      wizard.SetProperty("WizardPropertyDataSource", table);
+      var view = new DevExpress.XtraGrid.Views.Grid.GridView();
+      view.PopulateColumns(table);
+      wizard.SetProperty("WizardPropertyGridView", view);
+      wizard.IsModal = false;
+      wizard.Execute();
+      Application.DoEvents();
+      try
+      {
+        var page = (WizardPage)wizard.CurrentPage;
+        Assert.Equal(DataExportPageIds.FileFormatPageId, page.Id);
+        Assert.True(Find<CategoryListView>(page).SelectItem(format));
+        int steps = 0;
+        while ((wizard.Steps & UISequenceSteps.ReadyToExecute) == 0 && steps++ < 20)
+        {
+          await wizard.NextPage();
+          var current = (WizardPage)wizard.CurrentPage;
+          if (current.Id == DataExportPageIds.ExportColumnsPageId)
+          {
+            // The page reads the columns in the background; the user waits for the list.
+            for (int wait = 0; wait < 100 && wizard.GetMappingState() != ColumnLoadMode.Loaded; wait++)
+            {
+              Application.DoEvents();
+              System.Threading.Thread.Sleep(50);
+            }
+            Assert.Equal(ColumnLoadMode.Loaded, wizard.GetMappingState());
+          }
+          fill(current);
+        }
+        Assert.Equal(DataExportPageIds.ErrorsOptionsPageId, ((WizardPage)wizard.CurrentPage).Id);
+        await wizard.NextPage();
+        Assert.Equal(DataExportPageIds.ProgressPageId, ((WizardPage)wizard.CurrentPage).Id);
+        bool done = false;
+        Exception error = null;
+        wizard.ExecutionDone += (s, e) =>
+        {
+          done = true;
+          error = e.Exception;
+        };
+        // The export asks for the licence first: this evaluation has expired, so the activation dialog opens, and the
+        // user closes it.
+        bool activationShown = false;
+        var closer = new Timer { Interval = 50 };
+        closer.Tick += (s, e) =>
+        {
+          Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+          if (dialog != null)
+          {
+            activationShown = true;
+            dialog.Close();
+          }
+        };
+        closer.Start();
+        wizard.DoExecute();
+        closer.Dispose();
+        for (int wait = 0; wait < 200 && !done; wait++)
+        {
+          Application.DoEvents();
+          System.Threading.Thread.Sleep(50);
+        }
+        Assert.True(activationShown);
+        Assert.True(done);
+        Assert.Null(error);
+        Assert.False(wizard.Aborted);
+        Assert.Equal(WizardResultState.None, wizard.Result.State & WizardResultState.Failed);
+        // Next, once the export is done, goes on to the finish page.
+        await wizard.NextPage();
+        Assert.Equal(DataExportPageIds.FinishPageId, ((WizardPage)wizard.CurrentPage).Id);
+      }
+      finally
+      {
+        wizard.Dispose();
+      }
+    }
+
+    // CSV: the format, CSV options, columns, output and error pages (the grid's table needs no table page).
     [Fact]
     public async Task ExportWizardGoesFromItsFirstPageToTheFinishOnATableAndWritesTheFile()
     {
       string folder = Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
-      using (new ProgramShell())
+      try
       {
-        var table = new DataTable("Items");
-        table.Columns.Add("Name", typeof(string));
-        table.Columns.Add("Amount", typeof(decimal));
-        table.Rows.Add("a, \"quoted\"", 12.5m);
-        table.Rows.Add("plain", 3m);
-        // The data editor's table keeps the schema its SQL Server reader gave (the provider's types of the columns).
-        DataTable schema = new DataTableReader(table).GetSchemaTable();
-        schema.Columns.Add("NonVersionedProviderType", typeof(int));
-        schema.Rows[0]["ProviderType"] = (int)SqlDbType.NVarChar;
-        schema.Rows[1]["ProviderType"] = (int)SqlDbType.Decimal;
-        schema.Rows[0]["NonVersionedProviderType"] = (int)SqlDbType.NVarChar;
-        schema.Rows[1]["NonVersionedProviderType"] = (int)SqlDbType.Decimal;
-        schema.Columns.Add("DataTypeName", typeof(string));
-        schema.Rows[0]["DataTypeName"] = "nvarchar";
-        schema.Rows[1]["DataTypeName"] = "decimal";
-        schema.Columns.Add("UdtAssemblyQualifiedName", typeof(string));
-        schema.AcceptChanges();
-        Devart.SytaTor.Data.DataTableExtensions.GetInfo(table).Schema = schema;
-
-        // As the data editor opens it (DataTableEditorControl): the wizard of the connection's provider, with the grid's
-        // table as its source (no server answers on that port: the export reads only the table).
-        var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
-        // The shell runs the export's registration in an edition with the "DataExport" feature, which this one lacks.
-        new DataExport.IocModuleRegistration().Register(ServiceManager.Container);
-        var wizard = (DataExportWizard)ServiceManager.GetContainer(connection.Provider).Resolve<IWizard>("DataExportWizard");
-        wizard.SetProperty("ConnectionSupport", connection);
-        wizard.SetProperty("WizardPropertyTableName", "Items");
-        wizard.SetProperty("WizardPropertyDataSource", table);
-        var view = new DevExpress.XtraGrid.Views.Grid.GridView();
-        view.PopulateColumns(table);
-        wizard.SetProperty("WizardPropertyGridView", view);
-        wizard.IsModal = false;
-        wizard.Execute();
-        Application.DoEvents();
-        try
+        using (new ProgramShell())
         {
-          var page = (WizardPage)wizard.CurrentPage;
-          Assert.Equal(DataExportPageIds.FileFormatPageId, page.Id);
-          Assert.True(Find<CategoryListView>(page).SelectItem("CSV"));
-          string file = Path.Combine(folder, "Items.csv");
-          int steps = 0;
-          while ((wizard.Steps & UISequenceSteps.ReadyToExecute) == 0 && steps++ < 20)
+          await ExportThroughWizard("CSV", page =>
           {
-            await wizard.NextPage();
-            var current = (WizardPage)wizard.CurrentPage;
-            if (current.Id == DataExportPageIds.ExportColumnsPageId)
-            {
-              // The page reads the columns in the background; the user waits for the list.
-              for (int wait = 0; wait < 100 && wizard.GetMappingState() != ColumnLoadMode.Loaded; wait++)
-              {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(50);
-              }
-              Assert.Equal(ColumnLoadMode.Loaded, wizard.GetMappingState());
-              ((TextEdit)current.Controls.Find("edBoolean", true).Single()).Text = "yes;no";
-            }
-            if (current.Id == DataExportPageIds.CSVOptionsPageId)
+            if (page.Id == DataExportPageIds.ExportColumnsPageId)
+              ((TextEdit)page.Controls.Find("edBoolean", true).Single()).Text = "yes;no";
+            if (page.Id == DataExportPageIds.CSVOptionsPageId)
             {
               // The user asks for a header and comma-separated values quoted with '"'.
-              ((CheckEdit)current.Controls.Find("chShowTableHeader", true).Single()).Checked = true;
-              ((CheckEdit)current.Controls.Find("rbComma", true).Single()).Checked = true;
-              current.Controls.Find("edQuoteString", true).Single().Text = "\"";
+              ((CheckEdit)page.Controls.Find("chShowTableHeader", true).Single()).Checked = true;
+              ((CheckEdit)page.Controls.Find("rbComma", true).Single()).Checked = true;
+              page.Controls.Find("edQuoteString", true).Single().Text = "\"";
             }
-            if (current.Id == DataExportPageIds.OutputOptionsPageId)
+            if (page.Id == DataExportPageIds.OutputOptionsPageId)
             {
               // The user names the folder and the file on the output page.
-              current.Controls.Find("edFolder", true).Single().Text = folder;
-              current.Controls.Find("edFileName", true).Single().Text = "Items.csv";
+              page.Controls.Find("edFolder", true).Single().Text = folder;
+              page.Controls.Find("edFileName", true).Single().Text = "Items.csv";
             }
-          }
-          Assert.Equal(DataExportPageIds.ErrorsOptionsPageId, ((WizardPage)wizard.CurrentPage).Id);
-          await wizard.NextPage();
-          Assert.Equal(DataExportPageIds.ProgressPageId, ((WizardPage)wizard.CurrentPage).Id);
-          bool done = false;
-          Exception error = null;
-          wizard.ExecutionDone += (s, e) =>
-          {
-            done = true;
-            error = e.Exception;
-          };
-          // The export asks for the licence first: this evaluation has expired, so the activation dialog opens, and the
-          // user closes it.
-          bool activationShown = false;
-          var closer = new Timer { Interval = 50 };
-          closer.Tick += (s, e) =>
-          {
-            Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-            if (dialog != null)
-            {
-              activationShown = true;
-              dialog.Close();
-            }
-          };
-          closer.Start();
-          wizard.DoExecute();
-          closer.Dispose();
-          for (int wait = 0; wait < 200 && !done; wait++)
-          {
-            Application.DoEvents();
-            System.Threading.Thread.Sleep(50);
-          }
-          Assert.True(activationShown);
-          Assert.True(done);
-          Assert.Null(error);
-          Assert.False(wizard.Aborted);
-          Assert.Equal(WizardResultState.None, wizard.Result.State & WizardResultState.Failed);
-          // Next, once the export is done, goes on to the finish page.
-          await wizard.NextPage();
-          Assert.Equal(DataExportPageIds.FinishPageId, ((WizardPage)wizard.CurrentPage).Id);
-          string[] lines = File.ReadAllLines(file);
+          });
+          string[] lines = File.ReadAllLines(Path.Combine(folder, "Items.csv"));
           Assert.Equal(3, lines.Length);
           Assert.Equal("Name,Amount", lines[0]);
           Assert.Contains("\"a, \"\"quoted\"\"\"", lines[1]);
         }
-        finally
+      }
+      finally
+      {
+        Directory.Delete(folder, true);
+      }
+    }
+
+    // HTML: the table page (where the file is named) and the options page of the formats with colours and fonts.
+    [Fact]
+    public async Task ExportWizardWritesHtmlThroughItsTableAndGraphicsOptionsPages()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      try
+      {
+        using (new ProgramShell())
         {
-          wizard.Dispose();
-          Directory.Delete(folder, true);
+          string file = Path.Combine(folder, "Items.html");
+          bool optionsShown = false;
+          await ExportThroughWizard("HTML", page =>
+          {
+            if (page.Id == DataExportPageIds.TableSelectPageId)
+              page.Controls.Find("cbFileName", true).Single().Text = file;
+            optionsShown |= page.Id == DataExportPageIds.HtmlOptionsPageId;
+          });
+          Assert.True(optionsShown);
+          string html = File.ReadAllText(file);
+          Assert.Contains("Amount", html);
+          Assert.Contains("plain", html);
         }
+      }
+      finally
+      {
+        Directory.Delete(folder, true);
       }
     }
   }

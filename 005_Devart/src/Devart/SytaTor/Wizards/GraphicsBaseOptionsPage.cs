@@ -119,7 +119,7 @@
 				this.tlpLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
 				this.tlpLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
 				this.tlpLayout.Controls.Add(this.gbHeader, 0, 0);
-				this.tlpLayout.Controls.Add(this.gbPreview, 1, 2);
+				this.tlpLayout.Controls.Add(this.gbPreview, 0, 2);
 				this.tlpLayout.Controls.Add(this.gbBorders, 1, 0);
 				this.tlpLayout.Controls.Add(this.gbRows, 0, 1);
 				this.tlpLayout.Dock = System.Windows.Forms.DockStyle.Fill;
