@@ -259,8 +259,13 @@ namespace DevExpress.XtraEditors.Mask
 
 namespace DevExpress.XtraEditors.DXErrorProvider
 {
-  public partial class DXErrorProvider
+  public partial class DXErrorProvider : ISupportInitialize
   {
+    /// <summary>The designer code wraps the provider in BeginInit/EndInit; there is nothing to defer.</summary>
+    public void BeginInit() { }
+
+    public void EndInit() { }
+
     /// <summary>The form or control whose controls show the errors.</summary>
     public ContainerControl ContainerControl { get; set; }
 
@@ -289,6 +294,26 @@ namespace DevExpress.XtraTab
     public void EndInit() { }
   }
 
+  /// <summary>The pages of a tab control; a page added by its caption is a tab page of the suite.</summary>
+  public class XtraTabPageCollection : TabControl.TabPageCollection
+  {
+    public XtraTabPageCollection(XtraTabControl owner) : base(owner) { }
+
+    public new XtraTabPage Add(string text)
+    {
+      var page = new XtraTabPage { Text = text };
+      base.Add(page);
+      return page;
+    }
+  }
+
+  public partial class XtraTabControl
+  {
+    private XtraTabPageCollection tabPages;
+
+    public new XtraTabPageCollection TabPages => tabPages ?? (tabPages = new XtraTabPageCollection(this));
+  }
+
   public partial class XtraTabPage
   {
     /// <summary>A disabled page shows but can't be chosen.</summary>
@@ -306,26 +331,9 @@ namespace DevExpress.XtraBars
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-  public partial class GridOptionsView
-  {
-    /// <summary>The columns share the view's width.</summary>
-    public bool ColumnAutoWidth { get; set; } = true;
-    public bool AllowHtmlDrawHeaders { get; set; }
-  }
-
-  public partial class GridOptionsBehavior
-  {
-    public bool AllowIncrementalSearch { get; set; }
-  }
-
   public partial class GridOptionsCustomization
   {
     public bool AllowColumnResizing { get; set; } = true;
-  }
-
-  public partial class GridViewAppearances
-  {
-    public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
   }
 
   /// <summary>What a row's indicator shows: its text and image.</summary>
@@ -355,8 +363,5 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     /// <summary>The width of the row indicator column, in pixels.</summary>
     public int IndicatorWidth { get; set; } = -1;
-
-    /// <summary>Scrolls the grid so that the column shows.</summary>
-    public void MakeColumnVisible(DevExpress.XtraGrid.Columns.GridColumn column) { }
   }
 }
