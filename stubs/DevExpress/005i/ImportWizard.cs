@@ -226,19 +226,6 @@ namespace DevExpress.XtraEditors.Controls
 
 namespace DevExpress.XtraEditors.Repository
 {
-  /// <summary>The settings a check box and a radio button share.</summary>
-  public abstract class BaseRepositoryItemCheckEdit : RepositoryItem
-  {
-    public string Caption { get; set; }
-    public bool AutoWidth { get; set; }
-  }
-
-  public partial class RepositoryItem
-  {
-    public void BeginInit() => BeginUpdate();
-    public void EndInit() => EndUpdate();
-  }
-
   public partial class RepositoryItemComboBox
   {
     public event KeyEventHandler KeyDown;

@@ -13,6 +13,8 @@ namespace DevExpress.XtraEditors.Repository
   /// <summary>The settings of the check editors.</summary>
   public class BaseRepositoryItemCheckEdit : RepositoryItem
   {
+    public string Caption { get; set; }
+
     public bool AutoWidth { get; set; }
   }
 }
