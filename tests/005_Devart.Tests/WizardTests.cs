@@ -30,9 +30,28 @@ namespace Devart.SytaTor.DataExportImport.Tests
       return null;
     }
 
-    // Opens the wizard as the data editor does, selects the format and walks the pages to the one that is ready to execute
-    // (the user filling each page with fill); then, as the wizard's form does on Next, enters the progress page and runs
-    // the export, pumping the messages that its form's loop would until the export is done, and goes on to the finish page.
+    // In the program's shell, opens the wizard as the data editor does, selects the format and walks the pages to the one
+    // that is ready to execute (the user filling each page with fill, given a fresh folder); then, as the wizard's form
+    // does on Next, enters the progress page and runs the export, pumping the messages that its form's loop would until
+    // the export is done, goes on to the finish page and lets check read the folder.
+    private static async Task ExportThroughWizard(string format, Action<WizardPage, string> fill, Action<string> check)
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      using (new ProgramShell())
+      {
+        try
+        {
+          await ExportThroughWizard(format, page => fill(page, folder));
+          check(folder);
+        }
+        finally
+        {
+          Directory.Delete(folder, true);
+        }
+      }
+    }
+
     private static async Task ExportThroughWizard(string format, Action<WizardPage> fill)
     {
       var table = new DataTable("Items");
@@ -141,70 +160,49 @@ namespace Devart.SytaTor.DataExportImport.Tests
     [Fact]
     public async Task ExportWizardGoesFromItsFirstPageToTheFinishOnATableAndWritesTheFile()
     {
-      string folder = Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"));
-      Directory.CreateDirectory(folder);
-      try
+      await ExportThroughWizard("CSV", (page, folder) =>
       {
-        using (new ProgramShell())
+        if (page.Id == DataExportPageIds.ExportColumnsPageId)
+          ((TextEdit)page.Controls.Find("edBoolean", true).Single()).Text = "yes;no";
+        if (page.Id == DataExportPageIds.CSVOptionsPageId)
         {
-          await ExportThroughWizard("CSV", page =>
-          {
-            if (page.Id == DataExportPageIds.ExportColumnsPageId)
-              ((TextEdit)page.Controls.Find("edBoolean", true).Single()).Text = "yes;no";
-            if (page.Id == DataExportPageIds.CSVOptionsPageId)
-            {
-              // The user asks for a header and comma-separated values quoted with '"'.
-              ((CheckEdit)page.Controls.Find("chShowTableHeader", true).Single()).Checked = true;
-              ((CheckEdit)page.Controls.Find("rbComma", true).Single()).Checked = true;
-              page.Controls.Find("edQuoteString", true).Single().Text = "\"";
-            }
-            if (page.Id == DataExportPageIds.OutputOptionsPageId)
-            {
-              // The user names the folder and the file on the output page.
-              page.Controls.Find("edFolder", true).Single().Text = folder;
-              page.Controls.Find("edFileName", true).Single().Text = "Items.csv";
-            }
-          });
-          string[] lines = File.ReadAllLines(Path.Combine(folder, "Items.csv"));
-          Assert.Equal(3, lines.Length);
-          Assert.Equal("Name,Amount", lines[0]);
-          Assert.Contains("\"a, \"\"quoted\"\"\"", lines[1]);
+          // The user asks for a header and comma-separated values quoted with '"'.
+          ((CheckEdit)page.Controls.Find("chShowTableHeader", true).Single()).Checked = true;
+          ((CheckEdit)page.Controls.Find("rbComma", true).Single()).Checked = true;
+          page.Controls.Find("edQuoteString", true).Single().Text = "\"";
         }
-      }
-      finally
+        if (page.Id == DataExportPageIds.OutputOptionsPageId)
+        {
+          // The user names the folder and the file on the output page.
+          page.Controls.Find("edFolder", true).Single().Text = folder;
+          page.Controls.Find("edFileName", true).Single().Text = "Items.csv";
+        }
+      }, folder =>
       {
-        Directory.Delete(folder, true);
-      }
+        string[] lines = File.ReadAllLines(Path.Combine(folder, "Items.csv"));
+        Assert.Equal(3, lines.Length);
+        Assert.Equal("Name,Amount", lines[0]);
+        Assert.Contains("\"a, \"\"quoted\"\"\"", lines[1]);
+      });
     }
 
     // HTML: the table page (where the file is named) and the options page of the formats with colours and fonts.
     [Fact]
     public async Task ExportWizardWritesHtmlThroughItsTableAndGraphicsOptionsPages()
     {
-      string folder = Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"));
-      Directory.CreateDirectory(folder);
-      try
+      bool optionsShown = false;
+      await ExportThroughWizard("HTML", (page, folder) =>
       {
-        using (new ProgramShell())
-        {
-          string file = Path.Combine(folder, "Items.html");
-          bool optionsShown = false;
-          await ExportThroughWizard("HTML", page =>
-          {
-            if (page.Id == DataExportPageIds.TableSelectPageId)
-              page.Controls.Find("cbFileName", true).Single().Text = file;
-            optionsShown |= page.Id == DataExportPageIds.HtmlOptionsPageId;
-          });
-          Assert.True(optionsShown);
-          string html = File.ReadAllText(file);
-          Assert.Contains("Amount", html);
-          Assert.Contains("plain", html);
-        }
-      }
-      finally
+        if (page.Id == DataExportPageIds.TableSelectPageId)
+          page.Controls.Find("cbFileName", true).Single().Text = Path.Combine(folder, "Items.html");
+        optionsShown |= page.Id == DataExportPageIds.HtmlOptionsPageId;
+      }, folder =>
       {
-        Directory.Delete(folder, true);
-      }
+        Assert.True(optionsShown);
+        string html = File.ReadAllText(Path.Combine(folder, "Items.html"));
+        Assert.Contains("Amount", html);
+        Assert.Contains("plain", html);
+      });
     }
   }
 }

@@ -1,22 +1,6 @@
 // Stand-in for DevExpress WinForms (not served): the members that 020's Generate Script wizard pages call beyond the rest
-// of this stand-in (an editor's settings bracketed by BeginInit/EndInit, a label's line shadow, a button's image place,
-// and the check editor's base settings class), written from those callers.
-namespace DevExpress.XtraEditors.Repository
-{
-  public partial class RepositoryItem
-  {
-    public void BeginInit() => BeginUpdate();
-
-    public void EndInit() => EndUpdate();
-  }
-
-  /// <summary>The settings of the check editors.</summary>
-  public class BaseRepositoryItemCheckEdit : RepositoryItem
-  {
-    public bool AutoWidth { get; set; }
-  }
-}
-
+// of this stand-in (a label's line shadow, a button's image place), written from those callers; an editor's settings
+// bracketed by BeginInit/EndInit and the check editor's base settings class are in 005i/ImportWizard.cs.
 namespace DevExpress.XtraEditors
 {
   public partial class LabelControl
