@@ -226,19 +226,6 @@ namespace DevExpress.XtraEditors.Controls
 
 namespace DevExpress.XtraEditors.Repository
 {
-  /// <summary>The settings a check box and a radio button share.</summary>
-  public abstract class BaseRepositoryItemCheckEdit : RepositoryItem
-  {
-    public string Caption { get; set; }
-    public bool AutoWidth { get; set; }
-  }
-
-  public partial class RepositoryItem
-  {
-    public void BeginInit() => BeginUpdate();
-    public void EndInit() => EndUpdate();
-  }
-
   public partial class RepositoryItemComboBox
   {
     public event KeyEventHandler KeyDown;
@@ -292,26 +279,6 @@ namespace DevExpress.XtraTab
     public void BeginInit() { }
 
     public void EndInit() { }
-  }
-
-  /// <summary>The pages of a tab control; a page added by its caption is a tab page of the suite.</summary>
-  public class XtraTabPageCollection : TabControl.TabPageCollection
-  {
-    public XtraTabPageCollection(XtraTabControl owner) : base(owner) { }
-
-    public new XtraTabPage Add(string text)
-    {
-      var page = new XtraTabPage { Text = text };
-      base.Add(page);
-      return page;
-    }
-  }
-
-  public partial class XtraTabControl
-  {
-    private XtraTabPageCollection tabPages;
-
-    public new XtraTabPageCollection TabPages => tabPages ?? (tabPages = new XtraTabPageCollection(this));
   }
 
   public partial class XtraTabPage
