@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace DevExpress.XtraTab
 {
   /// <summary>The pages of a tab control; CollectionChanged follows each page added or removed through it.</summary>
-  public class XtraTabPageCollection : TabControl.TabPageCollection
+  public partial class XtraTabPageCollection : TabControl.TabPageCollection
   {
     public XtraTabPageCollection(XtraTabControl owner) : base(owner) { }
 
