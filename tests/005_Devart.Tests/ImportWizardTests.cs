@@ -30,12 +30,13 @@ namespace Devart.SytaTor.DataExportImport.Tests
     }
 
     // As the program opens it on a table, through the import service that 005's registration registers: the wizard opens,
-    // the user picks the format and the file that the test writes (the CSV options page with its text preview, or the
-    // Excel one with its sheets), and walks its pages (target table, format options, formats, mapping, mode, output to a
+    // the user picks the format and the file that the test writes (the CSV options page with its text preview, the Excel
+    // one with its sheets, the JSON one with its grid), and walks its pages (target table, format options, formats, mapping, mode, output to a
     // script file, errors) to the progress page, which runs the import.
     [Theory]
     [InlineData("csv")]
     [InlineData("xlsx")]
+    [InlineData("json")]
     public void ImportWizardGoesFromItsFirstPageToTheProgressOnAFileAndRunsTheImport(string extension)
     {
       string folder = Path.Combine(Path.GetTempPath(), "import-wizard-" + Guid.NewGuid().ToString("N"));
@@ -50,6 +51,8 @@ namespace Devart.SytaTor.DataExportImport.Tests
         var service = ServiceManager.GetService<IDataImportService>();
         if (extension == "csv")
           File.WriteAllText(file, "Name,Amount\r\n\"a, \"\"quoted\"\"\",12.5\r\nplain,3\r\n");
+        else if (extension == "json")
+          File.WriteAllText(file, "[{\"Name\": \"a, \\\"quoted\\\"\", \"Amount\": 12.5}, {\"Name\": \"plain\", \"Amount\": 3}]");
         else
         {
           var rows = new DataTable("Items");
@@ -86,7 +89,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
         {
           var page = (WizardPage)wizard.CurrentPage;
           Assert.Equal("PageFileFormat", page.Id);
-          Assert.True(WizardTests.Find<CategoryListView>(page).SelectItem(extension == "csv" ? "CSV" : DataExportImportSR.FileFormatPage_rbExcel_Text + " 2007"));
+          Assert.True(WizardTests.Find<CategoryListView>(page).SelectItem(extension == "csv" ? "CSV" : extension == "json" ? "JSON" : DataExportImportSR.FileFormatPage_rbExcel_Text + " 2007"));
           page.Controls.Find("cbFileName", true).Single().Text = file;
           bool done = false;
           Exception error = null;
@@ -116,7 +119,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
               ((CheckEdit)page.Controls.Find("autoDetectCheck", true).Single()).Checked = false;
               ((CheckEdit)page.Controls.Find("commaCheck", true).Single()).Checked = true;
             }
-            else if (page.Id == "PageDataImportOptions")
+            else if (page.Id == "PageDataImportOptions" && extension == "xlsx")
             {
               // The workbook's sheets show as tabs (the one sheet as the export named it).
               var sheets = WizardTests.Find<DevExpress.XtraTab.XtraTabControl>(page);
