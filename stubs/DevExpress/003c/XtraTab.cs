@@ -20,6 +20,14 @@ namespace DevExpress.XtraTab
       CollectionChanged?.Invoke(this, new CollectionChangeEventArgs(CollectionChangeAction.Add, page));
     }
 
+    /// <summary>A page added by its caption (the data import's sheet tabs, 005) is a suite tab page.</summary>
+    public new XtraTabPage Add(string text)
+    {
+      var page = new XtraTabPage { Text = text };
+      Add(page);
+      return page;
+    }
+
     public void AddRange(XtraTabPage[] pages)
     {
       base.AddRange(pages);
