@@ -30,13 +30,14 @@ namespace Devart.SytaTor.DataExportImport.Tests
     }
 
     // As the program opens it on a table, through the import service that 005's registration registers: the wizard opens,
-    // the user picks the format and the file that the test writes (the CSV options page with its text preview, the Excel
-    // one with its sheets, the JSON one with its grid), and walks its pages (target table, format options, formats, mapping, mode, output to a
+    // the user picks the format and the file that the test writes (the CSV and text options pages with their text
+    // preview, the Excel one with its sheets, the JSON one with its grid), and walks its pages (target table, format options, formats, mapping, mode, output to a
     // script file, errors) to the progress page, which runs the import.
     [Theory]
     [InlineData("csv")]
     [InlineData("xlsx")]
     [InlineData("json")]
+    [InlineData("txt")]
     public void ImportWizardGoesFromItsFirstPageToTheProgressOnAFileAndRunsTheImport(string extension)
     {
       string folder = Path.Combine(Path.GetTempPath(), "import-wizard-" + Guid.NewGuid().ToString("N"));
@@ -51,6 +52,8 @@ namespace Devart.SytaTor.DataExportImport.Tests
         var service = ServiceManager.GetService<IDataImportService>();
         if (extension == "csv")
           File.WriteAllText(file, "Name,Amount\r\n\"a, \"\"quoted\"\"\",12.5\r\nplain,3\r\n");
+        else if (extension == "txt")
+          File.WriteAllText(file, "Name\tAmount\r\na, \"quoted\"\t12.5\r\nplain\t3\r\n");
         else if (extension == "json")
           File.WriteAllText(file, "[{\"Name\": \"a, \\\"quoted\\\"\", \"Amount\": 12.5}, {\"Name\": \"plain\", \"Amount\": 3}]");
         else
@@ -89,7 +92,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
         {
           var page = (WizardPage)wizard.CurrentPage;
           Assert.Equal("PageFileFormat", page.Id);
-          Assert.True(WizardTests.Find<CategoryListView>(page).SelectItem(extension == "csv" ? "CSV" : extension == "json" ? "JSON" : DataExportImportSR.FileFormatPage_rbExcel_Text + " 2007"));
+          Assert.True(WizardTests.Find<CategoryListView>(page).SelectItem(extension == "csv" ? "CSV" : extension == "json" ? "JSON" : extension == "txt" ? "Text" : DataExportImportSR.FileFormatPage_rbExcel_Text + " 2007"));
           page.Controls.Find("cbFileName", true).Single().Text = file;
           bool done = false;
           Exception error = null;
@@ -110,14 +113,15 @@ namespace Devart.SytaTor.DataExportImport.Tests
               && ((Control)wizard.CurrentPage).Enabled);
             page = (WizardPage)wizard.CurrentPage;
             pages.Add(page.Id);
-            if (page.Id == "PageDataImportOptions" && extension == "csv")
+            if (page.Id == "PageDataImportOptions" && (extension == "csv" || extension == "txt"))
             {
-              // The file's first lines show in the preview; the user picks the comma as the delimiter.
+              // The file's first lines show in the preview; the user picks the delimiter (the comma, or in a text file
+              // split by a delimiter, the tab).
               var preview = WizardTests.Find<TextPreviewControl>(page);
               Wait(() => preview.Lines != null && preview.Lines.Count > 0);
-              Assert.Equal("Name,Amount", preview.Lines[0]);
+              Assert.Equal(extension == "csv" ? "Name,Amount" : "Name\tAmount", preview.Lines[0]);
               ((CheckEdit)page.Controls.Find("autoDetectCheck", true).Single()).Checked = false;
-              ((CheckEdit)page.Controls.Find("commaCheck", true).Single()).Checked = true;
+              ((CheckEdit)page.Controls.Find(extension == "csv" ? "commaCheck" : "tabCheck", true).Single()).Checked = true;
             }
             else if (page.Id == "PageDataImportOptions" && extension == "xlsx")
             {
