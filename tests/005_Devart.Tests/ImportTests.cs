@@ -15,7 +15,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
   public class ImportTests
   {
     // Writes the table to a file with the program's export of that format (its options at their defaults).
-    private static string Export<TOptions>(ExportBase<TOptions> export, DataTable table, string file) where TOptions : ExportOptionGroup, new()
+    internal static string Export<TOptions>(ExportBase<TOptions> export, DataTable table, string file) where TOptions : ExportOptionGroup, new()
     {
       export.Options.SetDefaults();
       export.DataSource = table;

@@ -31,14 +31,16 @@ namespace Devart.SytaTor.DataExportImport.Tests
 
     // As the program opens it on a table, through the import service that 005's registration registers: the wizard opens,
     // the user picks the format and the file that the test writes (the CSV and text options pages with their text
-    // preview, the Excel one with its sheets, the JSON one with its grid), and walks its pages (target table, format options, formats, mapping, mode, output to a
+    // preview, the Excel ones with their sheets, the JSON and DBF ones with their grids), and walks its pages (target table, format options, formats, mapping, mode, output to a
     // script file, errors) to the progress page, which runs the import.
     [Theory]
-    [InlineData("csv")]
-    [InlineData("xlsx")]
-    [InlineData("json")]
-    [InlineData("txt")]
-    public void ImportWizardGoesFromItsFirstPageToTheProgressOnAFileAndRunsTheImport(string extension)
+    [InlineData("csv", "CSV")]
+    [InlineData("txt", "Text")]
+    [InlineData("xls", "MS Excel")]
+    [InlineData("xlsx", "MS Excel 2007")]
+    [InlineData("json", "JSON")]
+    [InlineData("dbf", "DBF")]
+    public void ImportWizardGoesFromItsFirstPageToTheProgressOnAFileAndRunsTheImport(string extension, string format)
     {
       string folder = Path.Combine(Path.GetTempPath(), "import-wizard-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
@@ -63,10 +65,12 @@ namespace Devart.SytaTor.DataExportImport.Tests
           rows.Columns.Add("Amount", typeof(decimal));
           rows.Rows.Add("a, \"quoted\"", 12.5m);
           rows.Rows.Add("plain", 3m);
-          var export = new DataExport.Excel2007.Excel2007Export();
-          export.Options.SetDefaults();
-          export.DataSource = rows;
-          export.Execute(file);
+          if (extension == "dbf")
+            ImportTests.Export(new DataExport.Dbf.DbfExport(), rows, file);
+          else if (extension == "xls")
+            ImportTests.Export(new DataExport.Excel.ExcelExport(), rows, file);
+          else
+            ImportTests.Export(new DataExport.Excel2007.Excel2007Export(), rows, file);
         }
         var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
         var table = new SqlTable("Items", "Shop") { ConnectionSupport = connection };
@@ -92,7 +96,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
         {
           var page = (WizardPage)wizard.CurrentPage;
           Assert.Equal("PageFileFormat", page.Id);
-          Assert.True(WizardTests.Find<CategoryListView>(page).SelectItem(extension == "csv" ? "CSV" : extension == "json" ? "JSON" : extension == "txt" ? "Text" : DataExportImportSR.FileFormatPage_rbExcel_Text + " 2007"));
+          Assert.True(WizardTests.Find<CategoryListView>(page).SelectItem(format));
           page.Controls.Find("cbFileName", true).Single().Text = file;
           bool done = false;
           Exception error = null;
@@ -123,7 +127,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
               ((CheckEdit)page.Controls.Find("autoDetectCheck", true).Single()).Checked = false;
               ((CheckEdit)page.Controls.Find(extension == "csv" ? "commaCheck" : "tabCheck", true).Single()).Checked = true;
             }
-            else if (page.Id == "PageDataImportOptions" && extension == "xlsx")
+            else if (page.Id == "PageDataImportOptions" && extension.StartsWith("xls"))
             {
               // The workbook's sheets show as tabs (the one sheet as the export named it).
               var sheets = WizardTests.Find<DevExpress.XtraTab.XtraTabControl>(page);

@@ -60,12 +60,9 @@ namespace DataImportWizards
 
         public DataReaderImportTask(IDataImport dataImport, int rowLimit)
         {
-            // Bulk-copy and batch formats have no data source reader, so reader stays null and
-            // GetReader builds it later.
-            if (dataImport.Format != FileFormats.Dbf && dataImport.Format != FileFormats.Excel)
-            {
-                this.reader = ((Import)dataImport).GetDataSource().GetReader();
-            }
+            // Only the bulk-copy and batch formats, which this program's FileFormats doesn't have, had no data source
+            // reader (GetReader built it later).
+            this.reader = ((Import)dataImport).GetDataSource().GetReader();
             this.options = dataImport.Options;
             this.rowLimit = rowLimit;
             this.dataImport = dataImport;
@@ -73,9 +70,9 @@ namespace DataImportWizards
 
         public DataReaderImportTask(IOptionGroup options, IDataImport dataImport, int rowLimit)
         {
-			// JSON and bulk formats are rejected here; JSON previews are read by JsonImportTask
-			// instead.
-			if (dataImport.Format == FileFormats.Json || dataImport.Format == FileFormats.Dbf || dataImport.Format == FileFormats.Excel)
+			// JSON is rejected here (as the bulk formats were, which this program's FileFormats doesn't have); JSON
+			// previews are read by JsonImportTask instead.
+			if (dataImport.Format == FileFormats.Json)
             {
                 throw new InvalidOperationException();
             }
