@@ -102,8 +102,8 @@ namespace DevExpress.XtraGrid.Views.Card
       return true;
     }
 
-    /// <summary>The selected cards (or the focused one) as text, one after the other.</summary>
-    public string GetCardsText()
+    /// <summary>The selected cards (or the focused one) as text, one after the other (what a copy puts on the clipboard).</summary>
+    protected override string GetText()
     {
       StringBuilder sb = new StringBuilder();
       foreach (int row in SelectedRowsCount > 0 ? GetSelectedRows() : new[] { FocusedRowHandle }) GetCardText(sb, row);

@@ -227,16 +227,6 @@ namespace DevExpress.Data.Helpers
     public int DetachedListSourceRow { get; protected set; } = int.MinValue;
     protected virtual bool IsDetailDescriptor(PropertyDescriptor descriptor) => typeof(IList).IsAssignableFrom(descriptor.PropertyType) && descriptor.PropertyType != typeof(byte[]);
     protected virtual void UpdateDetachedIndex(object addedRow) => DetachedListSourceRow = List?.IndexOf(addedRow) ?? int.MinValue;
-
-    /// <summary>The properties of the list's rows that are columns (not detail lists).</summary>
-    public PropertyDescriptor[] GetColumnDescriptors()
-    {
-      IList list = List;
-      if (list == null) return new PropertyDescriptor[0];
-      return ListBindingHelper.GetListItemProperties(list).Cast<PropertyDescriptor>().Where(d => !IsDetailDescriptor(d)).ToArray();
-    }
-
-    public void OnRowAdded(object row) => UpdateDetachedIndex(row);
   }
 
   public class ListDataControllerHelper : BaseDataControllerHelper

@@ -128,6 +128,9 @@ namespace DevExpress.XtraGrid.Views.Base
     protected virtual BaseGridController CreateDataController() => new CurrencyDataController();
     protected virtual ScrollInfo CreateScrollInfo() => new ScrollInfo(this);
     protected virtual void SetupInfo() { }
+
+    /// <summary>The rows are read again from the list (the rows kept across the refresh stay selected).</summary>
+    public override void RefreshData() { DataControllerCore.Refresh(true); LayoutChanged(); }
     internal override void SetupInfoCore() => SetupInfo();
     protected virtual void UpdateScrollBars() => ScrollInfo.LayoutChanged();
     protected virtual void OnPopulateColumns() { }
@@ -201,8 +204,6 @@ namespace DevExpress.XtraGrid.Views.Base
         return dialog.ShowDialog(GridControl) == DialogResult.OK ? column.FilterInfo : filterInfo;
     }
 
-    public void ShowCustomFilterDialog(GridColumn column) => column.FilterInfo = DoCustomFilter(column, column.FilterInfo);
-
     /// <summary>The other columns' filters (the popup lists the values that pass them).</summary>
     protected ColumnFilterArguments GetFilterPopupByColumnCriteria(GridColumn column)
     {
@@ -220,16 +221,6 @@ namespace DevExpress.XtraGrid.Views.Base
       ColumnFilterArguments filter = GetFilterPopupByColumnCriteria(column);
       return new DataControllerFilterHelper(DataControllerCore).GetUniqueColumnValues(info,
         new ColumnValuesArguments { Filter = filter.FilterCriteria, IgnoreAppliedFilter = filter.ShowAllValues, MaxCount = OptionsFilter.ColumnFilterPopupMaxRecordsCount, RoundDateTime = IsRoundDateTime(column) }, completed);
-    }
-
-    /// <summary>The filter popup's items for the column (its values), as the popup list box shows them.</summary>
-    public RepositoryItemComboBox GetFilterPopupItems(GridColumn column)
-    {
-      RepositoryItemComboBox comboBox = new RepositoryItemComboBox();
-      foreach (object value in GetFilterPopupValues(column, null) ?? new object[0])
-        comboBox.Items.Add(new FilterItem(value == null || value is DBNull ? column.RealColumnEdit.NullText : Convert.ToString(value), value));
-      ShowFilterPopupListBox?.Invoke(this, new FilterPopupListBoxEventArgs(column, comboBox));
-      return comboBox;
     }
 
     /// <summary>The columns that the filter builder offers: the view's columns that allow filtering.</summary>
@@ -253,7 +244,7 @@ namespace DevExpress.XtraGrid.Views.Base
     protected virtual object GetSelectedData() => GetSelectedRows().Select(GetRow).ToArray();
 
     /// <summary>The text of the selected rows (or the focused one): the visible columns' texts, tab-separated, a row a line.</summary>
-    protected string GetText()
+    protected virtual string GetText()
     {
       int[] rows = SelectedRowsCount > 0 ? GetSelectedRows() : new[] { FocusedRowHandle };
       StringBuilder text = new StringBuilder();
@@ -312,9 +303,6 @@ namespace DevExpress.XtraGrid.Views.Base
     }
   }
 
-  public class ToolTipObjectInfo
-  {
-  }
 }
 
 namespace DevExpress.XtraGrid.Views.Grid
