@@ -257,6 +257,7 @@ namespace Devart.SytaTor
 			Initializing = true;
 
 			InitializeComponent();
+			RegisterHandlers();
 
 			InitSaveDialog();
 			if (WinUtils.SystemHasLargeFonts)
@@ -316,7 +317,7 @@ namespace Devart.SytaTor
 
 			LVDataGridView.CustomColumnDisplayText += customColumnDisplayTextHandler;
 			LVDataGridView.CustomDrawColumnHeader += tablesDataGridView_CustomDrawColumnHeader;
-			LVDataGridView.ShowFilterPopupListBoxEvent += LVDataGridView_ShowFilterPopupListBoxEvent;
+			LVDataGridView.ShowFilterPopupListBox += dataGridView_ShowFilterPopupListBox;
 			LVDataGridView.FocusedColumnChanged += focusedColumnChangedHandler;
 			LVDataGridView.FocusedRowChanged += focusedRowChangedHandler;
 			LVDataGridView.EnableBestFitColumns = true;

@@ -1,0 +1,105 @@
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Devart.SytaTor.Data;
+using Devart.SytaTor.SqlServer;
+using DevExpress.XtraGrid.Views.Base;
+using Xunit;
+
+namespace Devart.SytaTor.Tests
+{
+  public class DataEditorTests
+  {
+    /// <summary>
+    /// A table of three rows, made by the SQL Server connection as the program's executor makes the tables it shows,
+    /// opens in the data editor: the grid shows its three rows and their values, the editor's quick filter on a
+    /// focused value hides the rows it doesn't match, its NewRow command adds a row, and a refresh against a server that
+    /// doesn't answer puts the connection's error in the error list. The data editor (its options) is a
+    /// feature of the host's edition, which the command-line program's edition lacks: it is granted here, and the data
+    /// editor's module is started as the shell starts the modules of its features.
+    /// </summary>
+    [Fact]
+    public void DataEditorShowsTheRowsOfATable()
+    {
+      using var shell = new Devart.Shell.Tests.ProgramShell();
+      ((Devart.Shell.IFeaturesContainer)Devart.Shell.ServiceManager.Features).AddFeature("DataEditorModule");
+      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Unload();
+      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Load();
+      var module = new DataEditorModule();
+      module.Attach();
+      module.Setup();
+      module.InitializeCommands();
+      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
+      IDbDataTable table = connection.CreateDataTable();
+      DataTable rows = (DataTable)table;
+      rows.Columns.Add("Id", typeof(int));
+      rows.Columns.Add("Name", typeof(string));
+      rows.Rows.Add(1, "Anna");
+      rows.Rows.Add(2, "Boris");
+      rows.Rows.Add(3, "Clara");
+      rows.AcceptChanges();
+      table.SelectCommand = new Devart.Data.SqlServer.SqlCommand { CommandText = "SELECT Id, Name FROM Customers" };
+      DataTableInfo info = rows.GetInfo();
+      info.StatementType = SqlStatementType.Select;
+      info.DataConnectionSupport = connection;
+      info.Schema = SqlServerSchema(rows, "dbo", "Customers", SqlDbType.Int, SqlDbType.NVarChar);
+
+      using var form = new Form();
+      // The data editor as the Data View makes it: through the data view service, with the data editor's options.
+      var editor = (DataTableEditorControl)Devart.Shell.ServiceManager.GetService<IDataViewService>()
+        .CreateDataTableEditor(false, Devart.Shell.ServiceManager.Options.GetOptionGroup("DataEditor"), false);
+      editor.Dock = DockStyle.Fill;
+      form.Controls.Add(editor);
+      form.Show();
+      editor.ViewData(rows);
+      Application.DoEvents();
+
+      ColumnView view = editor.ActiveView;
+      Assert.Equal(3, view.RowCount);
+      Assert.Equal("Boris", view.GetRowCellValue(view.GetRowHandle(1), "Name"));
+      Assert.Same(rows, editor.DataTable);
+
+      // The quick filter "more than the focused value" on the second row's Id keeps the third row only.
+      view.FocusedRowHandle = view.GetRowHandle(1);
+      view.FocusedColumn = view.Columns.ColumnByFieldName("Id");
+      editor.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("FilterMore", "DataEditor"), null);
+      Assert.Equal(1, view.RowCount);
+      Assert.Equal("Clara", view.GetRowCellValue(0, "Name"));
+
+      // The editor's NewRow command adds a row to the grid.
+      view.ActiveFilterCriteria = null;
+      editor.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("NewRow", "DataEditor"), null);
+      Assert.Equal(4, view.RowCount);
+      view.CancelUpdateCurrentRow();
+
+      // Refreshing runs the query again through the provider's executor; the server doesn't answer, the error of the
+      // failed connection goes to the error list as the editor's, and the rows stay.
+      editor.RefreshData();
+      Application.DoEvents();
+      Assert.Contains(Enumerable.Range(0, Devart.Shell.ServiceManager.ErrorList.Count).Select(i => Devart.Shell.ServiceManager.ErrorList[i]),
+        e => e.ErrorProvider == editor && e.Category == Devart.Shell.ErrorCategory.Error && e.Description.Length > 0);
+      Assert.Same(rows, editor.DataTable);
+    }
+
+    /// <summary>The schema of the table's columns as SQL Server's reader gives it for a query of one base table.</summary>
+    private static DataTable SqlServerSchema(DataTable table, string schema, string baseTable, params SqlDbType[] types)
+    {
+      DataTable result = new DataTableReader(table).GetSchemaTable();
+      result.Columns.Add("IsExpression", typeof(bool));
+      result.Columns.Add("IsHidden", typeof(bool));
+      result.Columns.Add("IsIdentity", typeof(bool));
+      result.Columns.Add("DataTypeName", typeof(string));
+      for (int i = 0; i < result.Rows.Count; i++)
+      {
+        DataRow row = result.Rows[i];
+        row["IsExpression"] = row["IsHidden"] = row["IsIdentity"] = false;
+        row["DataTypeName"] = types[i].ToString().ToLowerInvariant();
+        row["ProviderType"] = (int)types[i];
+        row["BaseSchemaName"] = schema;
+        row["BaseTableName"] = baseTable;
+        row["BaseColumnName"] = row["ColumnName"];
+      }
+      return result;
+    }
+  }
+}
