@@ -400,6 +400,14 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public GridCellInfo GetCellInfo(BaseHitInfo hitInfo) => GetCellInfo(hitInfo as GridHitInfo ?? new GridHitInfo());
 
+    /// <summary>The copied text: the headers (GetHeadersText) and then the rows.</summary>
+    protected override string GetText()
+    {
+      StringBuilder sb = new StringBuilder();
+      GetHeadersText(sb);
+      return sb.Append(base.GetText()).ToString();
+    }
+
     protected void RaiseBeforePrintRow(Printing.CancelPrintRowEventArgs e) => BeforePrintRow?.Invoke(this, e);
     protected void RaiseAfterPrintRow(Printing.PrintRowEventArgs e) => AfterPrintRow?.Invoke(this, e);
   }
