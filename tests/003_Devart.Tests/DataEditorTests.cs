@@ -13,13 +13,13 @@ namespace Devart.SytaTor.Tests
     /// <summary>
     /// A table of three rows, made by the SQL Server connection as the program's executor makes the tables it shows,
     /// opens in the data editor: the grid shows its three rows and their values, the editor's quick filter on a
-    /// focused value hides the rows it doesn't match, its NewRow command adds a row, and a refresh against a server that
-    /// doesn't answer puts the connection's error in the error list. The data editor (its options) is a
+    /// focused value hides the rows it doesn't match, its NewRow command adds a row and DeleteRow deletes one, and a
+    /// refresh against a server that doesn't answer puts the connection's error in the error list. The data editor (its options) is a
     /// feature of the host's edition, which the command-line program's edition lacks: it is granted here, and the data
     /// editor's module is started as the shell starts the modules of its features.
     /// </summary>
     [Fact]
-    public void DataEditorShowsTheRowsOfATable()
+    public void DataEditorShowsFiltersAddsAndDeletesRowsOfATable()
     {
       using var shell = new Devart.Shell.Tests.ProgramShell();
       ((Devart.Shell.IFeaturesContainer)Devart.Shell.ServiceManager.Features).AddFeature("DataEditorModule");
@@ -71,6 +71,14 @@ namespace Devart.SytaTor.Tests
       editor.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("NewRow", "DataEditor"), null);
       Assert.Equal(4, view.RowCount);
       view.CancelUpdateCurrentRow();
+
+      // Its DeleteRow command, confirmed, deletes the focused row from the table.
+      view.FocusedRowHandle = view.GetRowHandle(0);
+      view.ClearSelection();
+      view.SelectRow(view.FocusedRowHandle);
+      editor.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("DeleteRow", "DataEditor"), null);
+      Assert.Equal(2, view.RowCount);
+      Assert.Equal(DataRowState.Deleted, rows.Rows[0].RowState);
 
       // Refreshing runs the query again through the provider's executor; the server doesn't answer, the error of the
       // failed connection goes to the error list as the editor's, and the rows stay.
