@@ -13,13 +13,14 @@ namespace Devart.SytaTor.Tests
     /// <summary>
     /// A table of three rows, made by the SQL Server connection as the program's executor makes the tables it shows,
     /// opens in the data editor: the grid shows its three rows and their values, the editor's quick filter on a
-    /// focused value hides the rows it doesn't match, its NewRow command adds a row and DeleteRow deletes one, and a
+    /// focused value hides the rows it doesn't match, an edited cell is posted to its row, its NewRow command adds a row
+    /// and DeleteRow deletes one, and a
     /// refresh against a server that doesn't answer puts the connection's error in the error list. The data editor (its options) is a
     /// feature of the host's edition, which the command-line program's edition lacks: it is granted here, and the data
     /// editor's module is started as the shell starts the modules of its features.
     /// </summary>
     [Fact]
-    public void DataEditorShowsFiltersAddsAndDeletesRowsOfATable()
+    public void DataEditorShowsFiltersEditsAddsAndDeletesRowsOfATable()
     {
       using var shell = new Devart.Shell.Tests.ProgramShell();
       ((Devart.Shell.IFeaturesContainer)Devart.Shell.ServiceManager.Features).AddFeature("DataEditorModule");
@@ -66,8 +67,15 @@ namespace Devart.SytaTor.Tests
       Assert.Equal(1, view.RowCount);
       Assert.Equal("Clara", view.GetRowCellValue(0, "Name"));
 
-      // The editor's NewRow command adds a row to the grid.
+      // A cell edited in the grid is posted to its row by the editor's pending changes.
       view.ActiveFilterCriteria = null;
+      view.FocusedRowHandle = view.GetRowHandle(1);
+      view.SetRowCellValue(view.FocusedRowHandle, "Name", "Berta");
+      editor.ApplyPendingChanges();
+      Assert.Equal("Berta", rows.Rows[1]["Name"]);
+      Assert.Equal(DataRowState.Modified, rows.Rows[1].RowState);
+
+      // The editor's NewRow command adds a row to the grid.
       editor.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("NewRow", "DataEditor"), null);
       Assert.Equal(4, view.RowCount);
       view.CancelUpdateCurrentRow();
