@@ -46,7 +46,7 @@ namespace DevExpress.XtraEditors.Controls
   public enum ExceptionMode { Default, Ignore, NoAction, ThrowException, DisplayError }
 
   /// <summary>A button shown inside a button editor.</summary>
-  public class EditorButton
+  public partial class EditorButton
   {
     public EditorButton() : this(ButtonPredefines.Ellipsis) { }
     public EditorButton(ButtonPredefines kind) { Kind = kind; }
@@ -671,7 +671,6 @@ namespace DevExpress.XtraEditors.Repository
     internal override BaseEdit CreateDefaultEditor() => new CheckEdit();
     public event EventHandler CheckedChanged;
 
-    public string Caption { get; set; }
     public CheckStyles CheckStyle { get; set; }
     public bool AllowGrayed { get; set; }
     /// <summary>The radio group the editor belongs to; -1 for none.</summary>
@@ -1275,7 +1274,7 @@ namespace DevExpress.XtraEditors.Mask
 {
   public enum MaskType { None, DateTime, DateTimeAdvancingCaret, Numeric, RegEx, Regular, Simple, Custom }
 
-  public class MaskProperties
+  public partial class MaskProperties
   {
     public bool ShowPlaceHolders { get; set; } = true;
     public string EditMask { get; set; } = string.Empty;

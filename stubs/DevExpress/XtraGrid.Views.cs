@@ -131,7 +131,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     public bool ShowAutoFilterRowItem { get; set; } = true;
   }
 
-  public class GridOptionsCustomization
+  public partial class GridOptionsCustomization
   {
     public bool AllowFilter { get; set; } = true;
     public bool AllowGroup { get; set; } = true;
