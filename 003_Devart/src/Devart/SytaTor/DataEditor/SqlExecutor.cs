@@ -33,7 +33,7 @@ namespace Devart.SytaTor.DataEditor
     public int PageLength { get; set; }
     public bool NavigateToError { get; set; }
     public IErrorProvider ErrorProvider { get; set; }
-    public IDataParameterCollection Parameters { get; } = new DataParameterCollection();
+    public IDataParameterCollection Parameters { get; } = new Devart.SytaTor.DbObjects.DbParameterList();
     public IDbConnection ExternalConnection { get; set; }
     public bool ShowErrorMessages { get; set; }
     public bool IsFragmentaryExecute { get; set; }
@@ -99,27 +99,6 @@ namespace Devart.SytaTor.DataEditor
         if (lent && connection != null)
           ConnectionSupport.UnlockIDbConnection(connection, true, false);
       }
-    }
-
-    private sealed class DataParameterCollection : System.Collections.ArrayList, IDataParameterCollection
-    {
-      public object this[string parameterName]
-      {
-        get => this[IndexOf(parameterName)];
-        set => this[IndexOf(parameterName)] = value;
-      }
-
-      public bool Contains(string parameterName) => IndexOf(parameterName) >= 0;
-
-      public int IndexOf(string parameterName)
-      {
-        for (int i = 0; i < Count; i++)
-          if (((IDataParameter)this[i]).ParameterName == parameterName)
-            return i;
-        return -1;
-      }
-
-      public void RemoveAt(string parameterName) => RemoveAt(IndexOf(parameterName));
     }
   }
 }
