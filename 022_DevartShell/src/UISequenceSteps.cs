@@ -21,20 +21,22 @@ public enum UISequenceSteps
     Execution = Progress,
     FinishPage = Finish,
     StartAfterFinish = Restartable,
-    // Members the parts (005, 010, 011, 020) use.
+    // Names the wizards of 005 and 020 give the same steps (their pages before the run, the run, the last page); the
+    // form reads only the values above.
+    InputObjects = BeforeExecute,
+    LastStep = Finish,
+    PreProcess = BeforeExecute,
+    Recording = BeforeExecute,
+    Step3 = BeforeExecute,
+    Step4 = Progress,
+    Work = Progress,
+    // Members the parts (010, 011, 020) use.
     ClosePage = 2048,
     DebuggingParameters = 4096,
     Execute = 8192,
-    InputObjects = 16384,
     Last = 32768,
-    LastStep = 65536,
-    PreProcess = 131072,
-    Recording = 262144,
     Select = 524288,
-    Step3 = 1048576,
-    Step4 = 2097152,
     SynchProgress = 4194304,
-    Work = 8388608,
     wssLoadTemplateMode = 16777216,
     wssSaveTemplateMode = 33554432
 }
