@@ -32,11 +32,8 @@ namespace Devart.SytaTor
       if (string.IsNullOrEmpty(connectionString))
         throw new ArgumentException("The connection string is empty.", nameof(connectionString));
       IDataConnectionService service = ServiceManager.GetService<IDataConnectionService>();
-      if ((options & ConnectionCreationOptions.Force) == 0)
-        foreach (IDataConnection kept in service)
-          if (kept.ConnectionSupport.Provider == provider && kept.ConnectionSupport.ConnectionString == connectionString)
-            return kept;
-      return service.CreateConnection(provider, connectionString, connectionName ?? defaultName, (options & ConnectionCreationOptions.TestConnection) != 0, save);
+      IDataConnection kept = (options & ConnectionCreationOptions.Force) == 0 ? service.FindConnection(provider, connectionString, null) : null;
+      return kept ?? service.CreateConnection(provider, connectionString, connectionName ?? defaultName, (options & ConnectionCreationOptions.TestConnection) != 0, save);
     }
   }
 }
