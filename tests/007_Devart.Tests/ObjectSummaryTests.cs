@@ -14,9 +14,9 @@ namespace Devart.SytaTor.Tests
 {
   /// <summary>
   /// SQL Server's objects in the program's summary registry, as SqlSummaryControllersRegistrator registers their
-  /// controllers: an object's properties line up with its controller's columns, and its CREATE script (the summary's
-  /// text where no schema comparison engine gives one: none does in this build, so the text isn't asked for) and its
-  /// DROP script are SQL Server's.
+  /// controllers: an object's properties line up with its controller's columns, and its CREATE script (which the schema
+  /// comparison engine writes for the summary's text where the edition adds SchemaComparer: 020's tests ask for it) and
+  /// its DROP script are SQL Server's.
   /// </summary>
   public class ObjectSummaryTests : IDisposable
   {

@@ -8,8 +8,11 @@ using System.Windows.Forms;
 using App.Launcher;
 using App.Products;
 using Devart.Shell;
+using Devart.SytaTor.DbObjectControllers;
 using Devart.SytaTor.DbObjects.SqlServer;
 using Devart.SytaTor.SqlServer;
+using Devart.SytaTor.SummaryControllers;
+using Devart.SytaTor.SummaryControllers.SqlServer;
 using Xunit;
 
 namespace Devart.SytaTor.SchemaTools.Tests
@@ -117,6 +120,68 @@ namespace Devart.SytaTor.SchemaTools.Tests
       {
         SynchronizationContext.SetSynchronizationContext(previous);
         Console.SetOut(stdout);
+      }
+    }
+
+    /// <summary>A table built in the model on a connection to no server, with its primary key and an index.</summary>
+    private static SqlTable Orders(out SqlRelationalIndex index)
+    {
+      var connection = new SqlDataConnection(NoServer);
+      var orders = new SqlTable("Orders", "Shop") { ConnectionSupport = connection, ServerInformation = connection.ServerInformation };
+      orders.AddColumn("Id", new SqlColumnType("int"), false);
+      SqlColumn created = orders.AddColumn("Created", new SqlColumnType("datetime"), false);
+      orders.Constraints.Add(new SqlUniqueKey("PK_Orders", orders, true, "Id"));
+      index = new SqlRelationalIndex("IX_Orders_Created", orders) { ConnectionSupport = connection, ServerInformation = connection.ServerInformation };
+      index.Columns.Add(created);
+      orders.Indexes.Add(index);
+      return orders;
+    }
+
+    private const string CreateOrders = "CREATE TABLE [dbo].[Orders] (\r\n  [Id] int NOT NULL,\r\n  [Created] datetime NOT NULL,\r\n" +
+      "  CONSTRAINT [PK_Orders] PRIMARY KEY CLUSTERED ([Id])\r\n)";
+
+    /// <summary>SQL Server's separator after a statement (GO on its own line), and the empty line before the next.</summary>
+    private static readonly string Go = Environment.NewLine + "GO" + Environment.NewLine + Environment.NewLine;
+
+    private const string CreateIndex = "CREATE NONCLUSTERED INDEX [IX_Orders_Created] ON [dbo].[Orders] ([Created])";
+
+    /// <summary>
+    /// The schema comparison engine (006's ComparisonService, registered by the shell) writes the scripts of the SQL Server
+    /// script generator, as the provider's container gives it: a table's DROP and CREATE parted by GO (the engine's
+    /// separator from the server's information), and an index's CREATE and DROP from its table compared with and without
+    /// it. The generator tunes the engine's options with the script helper, which 007 registers under SchemaComparer.
+    /// </summary>
+    [Fact]
+    public void ScriptGeneratorWritesATablesDropAndCreateAndAnIndexsCreateAndDropThroughTheComparisonEngine()
+    {
+      using (Start("SchemaComparer"))
+      {
+        var generator = ServiceManager.GetContainer(Constants.SqlProviderId).Resolve<ISqlScriptGenerator>();
+        SqlTable orders = Orders(out SqlRelationalIndex index);
+
+        // The generator starts with the USE of the objects' database (the option ScriptUseDatabase of Generate Script As).
+        string use = "USE Shop" + Go;
+        Assert.Equal(use + "DROP TABLE [dbo].[Orders]" + Go + CreateOrders, generator.Generate(new IDbObject[] { orders }, GenerateContentType.DropAndCreate));
+        Assert.Equal(use + CreateIndex + Go.TrimEnd(), generator.Generate(new IDbObject[] { index }, GenerateContentType.CreatableObjects));
+        Assert.Equal(use + "DROP INDEX [IX_Orders_Created] ON [dbo].[Orders]" + Go.TrimEnd(), generator.Generate(new IDbObject[] { index }, GenerateContentType.DropObjects));
+      }
+    }
+
+    /// <summary>
+    /// A table's summary text (its controller from the program's summary registry) is the engine's creation script: the
+    /// table, then its index.
+    /// </summary>
+    [Fact]
+    public void TableSummaryTextIsTheEnginesCreationOfTheTableAndItsIndex()
+    {
+      using (Start("SchemaComparer"))
+      {
+        ISummaryWindowService summaryWindow = ServiceManager.Container.Resolve<ISummaryWindowService>();
+        SqlSummaryControllersRegistrator.RegisterSummaryControllers(summaryWindow);
+        SqlTable orders = Orders(out _);
+
+        var controller = (SummaryController)summaryWindow.GetController(typeof(SqlTable));
+        Assert.Equal(CreateOrders + Go + CreateIndex, controller.GetSummaryInfo(orders, SummaryTypes.Text, false).Text);
       }
     }
 

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Devart.Shell;
+
+namespace Devart.SytaTor.Compare
+{
+  /// <summary>
+  /// The schema comparison engine: the script that turns target objects into source objects, pairs at the same position
+  /// (a missing or EmptyDbObject side is an object that isn't there). Its container (a child of the shell's) holds the
+  /// options and the synchronization that orders the script. Statements are parted by the server's script separator
+  /// (SQL Server: GO); a header starts the script when the caller asks for it and GenerateScriptHeader is on.
+  /// </summary>
+  public class ComparisonService : IComparisonService
+  {
+    internal static readonly Guid ContainerId = new Guid("ac17754e-1818-4e90-b595-4fbd8e5c98e2");
+
+    public IIocContainer Container => ServiceManager.Container[ContainerId];
+
+    public ISchemaComparison Compare(IList<IDbObject> sources, IList<IDbObject> targets, ISchemaComparisonOptions options, bool includeHeader, bool includeComments, bool includeDependencies)
+    {
+      return new SchemaComparison(sources, targets, options, includeComments);
+    }
+
+    public string GetAlterScript(IDbObject source, IDbObject target, ISchemaComparisonOptions options, bool includeHeader, bool includeComments, bool includeDependencies)
+    {
+      return GetAlterScript(new[] { source }, new[] { target }, options, includeHeader, includeComments, includeDependencies);
+    }
+
+    /// <summary>The statements parted by the separator, without one after the last.</summary>
+    public string GetAlterScript(IList<IDbObject> sources, IList<IDbObject> targets, ISchemaComparisonOptions options, bool includeHeader, bool includeComments, bool includeDependencies)
+    {
+      IList<string> script = Script(sources, targets, options, includeHeader, includeComments, out string separator);
+      return string.Join(separator + Environment.NewLine + Environment.NewLine, script);
+    }
+
+    /// <summary>Each statement with the separator after it, so that scripts written one after another stay apart.</summary>
+    public void WriteAlterScript(TextWriter writer, IList<IDbObject> sources, IList<IDbObject> targets, ISchemaComparisonOptions options, bool includeHeader, bool includeComments, bool includeDependencies)
+    {
+      foreach (string statement in Script(sources, targets, options, includeHeader, includeComments, out string separator))
+      {
+        writer.Write(statement);
+        writer.WriteLine(separator);
+        writer.WriteLine();
+      }
+    }
+
+    private List<string> Script(IList<IDbObject> sources, IList<IDbObject> targets, ISchemaComparisonOptions options, bool includeHeader, bool includeComments, out string separator)
+    {
+      var comparison = new SchemaComparison(sources, targets, options, includeComments);
+      var synchronization = (SchemaSynchronization)Container.Resolve<ISchemaSynchronization>();
+      synchronization.Initialize(comparison);
+      var script = new List<string>(synchronization.GetStatements());
+      if (script.Count > 0 && includeHeader && SytaTorUtils.GetOptionValue(options, "GenerateScriptHeader", true))
+        script[0] = SytaTorUtils.GenerateScriptHeader(comparison.ConnectionSupport, true) + Environment.NewLine + script[0];
+      separator = comparison.Separator;
+      return script;
+    }
+  }
+
+  /// <summary>The shell registers the engine in every edition, with its options and synchronization in its own container.</summary>
+  [IocRegistration]
+  internal class ComparisonServiceRegistration : IIocModuleRegistration
+  {
+    public void Register(IIocContainerBuilder builder)
+    {
+      builder.RegisterSingletone<ComparisonService, IComparisonService>();
+      IIocContainerBuilder engine = builder.CreateContainer(ComparisonService.ContainerId);
+      engine.Register<SchemaComparisonOptions, ISchemaComparisonOptions>();
+      engine.Register<SchemaSynchronization, ISchemaSynchronization>();
+    }
+  }
+}
