@@ -9,7 +9,8 @@ namespace Devart.SytaTor.Compare
   /// The schema comparison engine: the script that turns target objects into source objects, pairs at the same position
   /// (a missing or EmptyDbObject side is an object that isn't there). Its container (a child of the shell's) holds the
   /// options and the synchronization that orders the script. Statements are parted by the server's script separator
-  /// (SQL Server: GO); a header starts the script when the caller asks for it and GenerateScriptHeader is on.
+  /// (SQL Server: GO); a header starts the script when the caller asks for it, GenerateScriptHeader is on and the script
+  /// is not part of a larger one (IsPartOfScript).
   /// </summary>
   public class ComparisonService : IComparisonService
   {
@@ -51,8 +52,11 @@ namespace Devart.SytaTor.Compare
       var synchronization = (SchemaSynchronization)Container.Resolve<ISchemaSynchronization>();
       synchronization.Initialize(comparison);
       var script = new List<string>(synchronization.GetStatements());
-      if (script.Count > 0 && includeHeader && SytaTorUtils.GetOptionValue(options, "GenerateScriptHeader", true))
-        script[0] = SytaTorUtils.GenerateScriptHeader(comparison.ConnectionSupport, true) + Environment.NewLine + script[0];
+      // A script that is part of a larger one (the Generate Script export's, which writes its own header) gets none.
+      string header = includeHeader && SytaTorUtils.GetOptionValue(options, "GenerateScriptHeader", true) && !SytaTorUtils.GetOptionValue(options, "IsPartOfScript", false)
+        ? SytaTorUtils.GenerateScriptHeader(comparison.ConnectionSupport, true) : string.Empty;
+      if (script.Count > 0 && header.Length > 0)
+        script[0] = header + Environment.NewLine + script[0];
       separator = comparison.Separator;
       return script;
     }
