@@ -9,8 +9,9 @@ namespace Devart.SytaTor.Compare
   /// The schema comparison engine: the script that turns target objects into source objects, pairs at the same position
   /// (a missing or EmptyDbObject side is an object that isn't there). Its container (a child of the shell's) holds the
   /// options and the synchronization that orders the script. Statements are parted by the server's script separator
-  /// (SQL Server: GO); a header starts the script when the caller asks for it, GenerateScriptHeader is on and the script
-  /// is not part of a larger one (IsPartOfScript).
+  /// (SQL Server: GO). With IncludeUseDatabase the script starts with the USE of the objects' database; a header comes
+  /// first when the caller asks for it, GenerateScriptHeader is on and the script is not part of a larger one
+  /// (IsPartOfScript).
   /// </summary>
   public class ComparisonService : IComparisonService
   {
@@ -52,6 +53,10 @@ namespace Devart.SytaTor.Compare
       var synchronization = (SchemaSynchronization)Container.Resolve<ISchemaSynchronization>();
       synchronization.Initialize(comparison);
       var script = new List<string>(synchronization.GetStatements());
+      // The objects' database is used first where the caller asks for it (the export turns it off around CREATE DATABASE).
+      if (script.Count > 0 && comparison.Database != null && comparison.ConnectionSupport != null && SytaTorUtils.GetOptionValue(options, "IncludeUseDatabase", false))
+        script.Insert(0, "USE " + ServiceManager.GetContainer(comparison.ConnectionSupport.Provider).Resolve<ISchemaObjectNameConverter>()
+          .Validate(comparison.Database, ValidateOptions.RemoveDelimiters | ValidateOptions.CorrectReservedWord));
       // A script that is part of a larger one (the Generate Script export's, which writes its own header) gets none.
       string header = includeHeader && SytaTorUtils.GetOptionValue(options, "GenerateScriptHeader", true) && !SytaTorUtils.GetOptionValue(options, "IsPartOfScript", false)
         ? SytaTorUtils.GenerateScriptHeader(comparison.ConnectionSupport, true) : string.Empty;

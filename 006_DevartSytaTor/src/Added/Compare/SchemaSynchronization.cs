@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Devart.Shell;
 using Devart.SytaTor.DbObjectControllers;
 using Devart.SytaTor.DbObjects;
@@ -47,6 +48,10 @@ namespace Devart.SytaTor.Compare
       }
     }
 
+    /// <summary>The database of the first object that stands in one (a child's is its table's); null for server objects.</summary>
+    public string Database => Pairs.Select(pair => pair.Key ?? pair.Value).Where(o => o.ObjectType != "Database")
+      .Select(o => o.OwnerObject == null ? o.Owner : o.OwnerObject.Owner).FirstOrDefault(name => !string.IsNullOrEmpty(name));
+
     private static IDbObject Present(IList<IDbObject> objects, int index)
     {
       IDbObject dbObject = objects != null && index < objects.Count ? objects[index] : null;
@@ -60,7 +65,8 @@ namespace Devart.SytaTor.Compare
   /// sorter, IDependencySorter; a table of a cycle is created without its foreign keys, which follow the cycle).
   /// A table's changes are its columns, keys and other constraints, indexes and triggers that differ; another object
   /// that differs is dropped and created again; the database stays as it is. Children that an Ignore* option leaves out
-  /// (IgnoreIndexes, IgnoreForeignKeys ...) are not compared. An object with no script throws NotSupportedException.
+  /// (IgnoreIndexes, IgnoreForeignKeys ...) are not compared. With UseCreateOrAlter a procedure, function, view or
+  /// trigger is created with CREATE OR ALTER. An object with no script throws NotSupportedException.
   /// </summary>
   public class SchemaSynchronization : ISchemaSynchronization
   {
@@ -178,10 +184,16 @@ namespace Devart.SytaTor.Compare
       return source.GetDdlText(comparison.Options) == target.GetDdlText(comparison.Options);
     }
 
+    /// <summary>The CREATE of a procedure, function, view or trigger, after the comments before it.</summary>
+    private static readonly Regex CreateModule = new Regex(@"^(\s*(?:--[^\n]*\n\s*|/\*.*?\*/\s*)*)CREATE(?=\s+(?:PROC|PROCEDURE|FUNCTION|VIEW|TRIGGER)\b)",
+      RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
     private string Statement(string action, IDbObject dbObject, string text)
     {
       if (string.IsNullOrEmpty(text))
         throw new NotSupportedException(action + " " + dbObject.ObjectType + " " + dbObject.FullName);
+      if (action == "Create" && SytaTorUtils.GetOptionValue(comparison.Options, "UseCreateOrAlter", false))
+        text = CreateModule.Replace(text, "$1CREATE OR ALTER", 1);
       if (comparison.IncludeComments && !SytaTorUtils.GetOptionValue(comparison.Options, "ExcludeComments", false))
         return "-- " + action + " " + dbObject.ObjectType + " " + dbObject.FullName + Environment.NewLine + text;
       return text;
