@@ -120,8 +120,8 @@ namespace Devart.SytaTor.Compare
     private IEnumerable<string> TableChanges(IDbTable source, IDbTable target)
     {
       var options = comparison.Options;
-      IList[] sources = { (IList)source.Columns, source.Constraints, source.Indexes, source.Triggers };
-      IList[] targets = { (IList)target.Columns, target.Constraints, target.Indexes, target.Triggers };
+      IEnumerable[] sources = { source.Columns, source.Constraints, source.Indexes, source.Triggers };
+      IEnumerable[] targets = { target.Columns, target.Constraints, target.Indexes, target.Triggers };
       for (int group = sources.Length - 1; group >= 0; group--)
         foreach (IDbObject old in Children(targets[group]))
         {
@@ -155,7 +155,7 @@ namespace Devart.SytaTor.Compare
       return objects.Select(o => o.ObjectType == "Table" ? (IDbObject)sorted[next++] : o).ToList();
     }
 
-    private IEnumerable<IDbObject> Children(IList children)
+    private IEnumerable<IDbObject> Children(IEnumerable children)
     {
       return children.OfType<IDbObject>().Where(child => !SytaTorUtils.GetOptionValue(comparison.Options, IgnoreOption(child), false));
     }
@@ -174,7 +174,7 @@ namespace Devart.SytaTor.Compare
       return child is IDbIndex ? "IgnoreIndexes" : string.Empty;
     }
 
-    private static IDbObject Find(IList children, string name)
+    private static IDbObject Find(IEnumerable children, string name)
     {
       return children.OfType<IDbObject>().FirstOrDefault(child => string.Equals(child.Name, name, StringComparison.OrdinalIgnoreCase));
     }
