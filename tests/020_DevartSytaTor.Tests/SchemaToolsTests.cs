@@ -85,7 +85,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
         using (var connection = new System.Data.SqlClient.SqlConnection(NoServer))
           expected = Assert.ThrowsAny<Exception>(() => connection.Open()).Message;
 
-        using (Start("SchemaTools"))
+        using (Start("SchemaTools", "SchemaComparer"))
         {
           var connection = new SqlDataConnection(NoServer);
           var table = new SqlTable("Customers", "Shop") { ConnectionSupport = connection };
@@ -146,7 +146,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
     private const string CreateIndex = "CREATE NONCLUSTERED INDEX [IX_Orders_Created] ON [dbo].[Orders] ([Created])";
 
     /// <summary>
-    /// The schema comparison engine (006's ComparisonService, registered by the shell) writes the scripts of the SQL Server
+    /// The schema comparison engine (006's ComparisonService, registered with SchemaComparer) writes the scripts of the SQL Server
     /// script generator, as the provider's container gives it: a table's DROP and CREATE parted by GO (the engine's
     /// separator from the server's information), and an index's CREATE and DROP from its table compared with and without
     /// it. The generator tunes the engine's options with the script helper, which 007 registers under SchemaComparer.

@@ -67,12 +67,17 @@ namespace Devart.SytaTor.Compare
     }
   }
 
-  /// <summary>The shell registers the engine in every edition, with its options and synchronization in its own container.</summary>
+  /// <summary>
+  /// The engine comes with the "SchemaComparer" feature, as its script helper (007's IocModuleRegistration) does, with its
+  /// options and synchronization in its own container; without it the script generator writes the objects' own DDL.
+  /// </summary>
   [IocRegistration]
   internal class ComparisonServiceRegistration : IIocModuleRegistration
   {
     public void Register(IIocContainerBuilder builder)
     {
+      if (!ServiceManager.Features.IsAvailable("SchemaComparer"))
+        return;
       builder.RegisterSingletone<ComparisonService, IComparisonService>();
       IIocContainerBuilder engine = builder.CreateContainer(ComparisonService.ContainerId);
       engine.Register<SchemaComparisonOptions, ISchemaComparisonOptions>();
