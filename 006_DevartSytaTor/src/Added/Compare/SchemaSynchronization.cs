@@ -133,9 +133,12 @@ namespace Devart.SytaTor.Compare
         foreach (IDbObject now in Children(sources[group]))
         {
           IDbObject old = Find(targets[group], now.Name);
-          if (old == null || (group > 0 && !Same(now, old)))
+          if (old != null && Same(now, old))
+            continue;
+          // A child that differs was dropped above and is created again; a column is altered in place.
+          if (old == null || group > 0)
             yield return Statement("Create", now, now.GetDdlText(options));
-          else if (!Same(now, old))
+          else
             yield return Statement("Alter", now, now.GetAlterText(old, options));
         }
     }
