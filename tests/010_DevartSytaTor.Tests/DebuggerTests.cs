@@ -22,7 +22,7 @@ namespace Devart.SytaTor.Debugger.Tests
   {
     private const string Procedure = "PROCEDURE:dbo.GetOrders(Data Source=127.0.0.1)";
     private static readonly Guid EditorId = new Guid("A3C0F21C-1E3A-4E8B-9C55-3C7E1F2A0B11");
-    private readonly ProgramShell shell = new ProgramShell();
+    private readonly ProgramShell shell = new ProgramShell("Debugger");
 
     public DebuggerTests()
     {

@@ -19,7 +19,7 @@ namespace Devart.SytaTor.Debugger.Tests
   public sealed class SqlServerDebuggerTests : IDisposable
   {
     private const string NoServer = "Data Source=127.0.0.1,1;Connect Timeout=1;User ID=sa;Password=none";
-    private readonly ProgramShell shell = new ProgramShell();
+    private readonly ProgramShell shell = new ProgramShell("Debugger");
     private readonly TextWriter stderr = Console.Error;
     private readonly StringWriter errors = new StringWriter();
 

@@ -17,7 +17,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void ExecutionsAreRecordedFoundByWordAndDateAndPurgedByAge()
     {
-      using (var shell = new ProgramShell())
+      using (var shell = new ProgramShell("ExecutionHistory"))
       {
         var history = ServiceManager.Container.Resolve<IExecutionHistoryService>();
         int recorded = 0;

@@ -17,7 +17,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void WindowListsRecordedExecutionsAndAWordNarrowsThem()
     {
-      using (new ProgramShell())
+      using (new ProgramShell("ExecutionHistory"))
       {
         Ssms.SsmsHost.Register();
         SqlLanguageService.SqlLanguageServiceHost.Register();

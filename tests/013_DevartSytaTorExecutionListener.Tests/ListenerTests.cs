@@ -7,7 +7,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void ListenerWarnsOfDeleteWithoutWhereBeforeTheScriptRunsAndLetsAHarmlessOneRun()
     {
-      using (var shell = new ProgramShell())
+      using (var shell = new ProgramShell("ExecutionListener"))
       {
         var args = ProgramShell.BeforeExecute("SELECT * FROM dbo.Orders;\r\nDELETE FROM dbo.Orders;");
         // The warning is shown with its default answer, "Don't Execute".

@@ -3,6 +3,7 @@ using System.IO;
 using App.Launcher;
 using App.Products;
 using Devart.Shell;
+using Devart.Shell.Tests;
 using Devart.SytaTor;
 using Xunit;
 
@@ -13,7 +14,8 @@ namespace Devart.SytaTor.Tests
 {
   /// <summary>
   /// The program's shell with its product, started on an empty command line as 027's tests start it, with the
-  /// user's folders in a fresh temporary folder. Disposing stops the shell and removes the folder.
+  /// user's folders in a fresh temporary folder and the features given added to the edition's, as the host adds its
+  /// own. Disposing stops the shell and removes the folder.
   /// </summary>
   internal sealed class ProgramShell : IDisposable
   {
@@ -21,7 +23,7 @@ namespace Devart.SytaTor.Tests
     private readonly TextWriter stdout = Console.Out, stderr = Console.Error;
     private readonly CommandLineApp shell;
 
-    public ProgramShell()
+    public ProgramShell(params string[] features)
     {
       Folder = Path.Combine(Path.GetTempPath(), "execution-tests-" + Guid.NewGuid().ToString("N"));
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Folder);
@@ -29,7 +31,7 @@ namespace Devart.SytaTor.Tests
       Console.SetError(output);
       CommandLine commandLine = new CommandLine('/', ':');
       commandLine.Parse("App.exe");
-      shell = new CommandLineApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine });
+      shell = new FeaturesApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine }, features);
       shell.Start();
     }
 

@@ -13,6 +13,9 @@ namespace Devart.SytaTor.Tests
 {
   public class RuleTests
   {
+    // The listener and the two warning features that the host adds.
+    private static readonly string[] Features = { "ExecutionListener", "ExecutionWarningsIgnoreCodeFragments", "ExecutionWarningsDynamicCategory" };
+
     /// <summary>
     /// Each rule on a statement that triggers it and on one that doesn't, through the listener as the program
     /// runs it; the warning shown (null for none), with its table and line.
@@ -35,7 +38,7 @@ namespace Devart.SytaTor.Tests
     [InlineData("/* nowarn */ DELETE FROM dbo.Orders\r\n/* endnowarn */\r\nDELETE FROM dbo.Customers", "DeleteWithoutWhere", "dbo.Customers", 3)]
     public void RuleWarnsOfItsStatementOnly(string script, string warning, string target, int line)
     {
-      using (var shell = new ProgramShell())
+      using (var shell = new ProgramShell(Features))
       {
         string expected = warning == null ? null
           : string.Format((string)typeof(ExecutionWarningsSR).GetProperty(warning).GetValue(null), target, line);
@@ -49,7 +52,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void UseSetsTheDatabaseTheRulesCheckAgainst()
     {
-      using (new ProgramShell())
+      using (new ProgramShell(Features))
       {
         var args = new BeforeScriptExecuteEventArgs { Text = "USE [Archive]\r\nSELECT 1", ProviderId = Constants.SqlProviderId, Database = "Sales" };
         var options = (IExecutionWarningsOptions)ServiceManager.Options.GetOptionGroup("ExecutionWarningsOptions");
@@ -62,7 +65,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void OptionsPageTurnsARuleOffForTheDatabasesOfACategory()
     {
-      using (new ProgramShell())
+      using (new ProgramShell(Features))
       {
         var production = new Category(Guid.NewGuid(), "Production", CategoryShape.Rectangle, Color.Red);
         ServiceManager.GetService<ICategoryService>().GetCategoryProvider(Constants.SqlProviderId).Add(production);

@@ -24,7 +24,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     [Fact]
     public void WithNoDatabaseChosenTheWindowAsksForOneAndAnalyzeDoesNothing()
     {
-      using (new ProgramShell())
+      using (new ProgramShell("FindInvalidObjects"))
       {
         SqlLanguageService.SqlLanguageServiceHost.Register();
         // No connection is open: the command hands on the current one, else the provider's default one, and there is none.
@@ -47,7 +47,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     [Fact]
     public void SearchOfAServerThatDoesNotAnswerShowsItsErrorAndLeavesTheWindowReady()
     {
-      using (new ProgramShell())
+      using (new ProgramShell("FindInvalidObjects"))
       {
         SqlLanguageService.SqlLanguageServiceHost.Register();
         // The program keeps a connection that the provider's container makes (one asked to open, that doesn't, is not

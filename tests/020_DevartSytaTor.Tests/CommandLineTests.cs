@@ -3,6 +3,7 @@ using System.IO;
 using App.Launcher;
 using App.Products;
 using Devart.Shell;
+using Devart.Shell.Tests;
 using Xunit;
 
 namespace Devart.SytaTor.SchemaTools.Tests

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using App.Launcher;
 using App.Products;
 using Devart.Shell;
+using Devart.Shell.Tests;
 using Devart.SytaTor.DbObjectControllers;
 using Devart.SytaTor.DbObjects.SqlServer;
 using Devart.SytaTor.SqlServer;

@@ -4,6 +4,7 @@ using System.Linq;
 using App.Launcher;
 using App.Products;
 using Devart.Shell.DocumentHistory.ViewModel;
+using Devart.Shell.Tests;
 using LiteDB;
 using Ssms;
 using Xunit;
@@ -38,7 +39,8 @@ namespace Devart.Shell.DocumentHistory.Tests
 
     /// <summary>
     /// The program's shell with its product, started as 027's tests start it, with the user's folders in a fresh
-    /// temporary folder; the host's windows, documents and restore provider from the stand-ins.
+    /// temporary folder and the DocumentHistory feature, which the host adds; the host's windows, documents and
+    /// restore provider from the stand-ins.
     /// </summary>
     public DocumentHistoryTests(UserFolder userFolder)
     {
@@ -47,7 +49,7 @@ namespace Devart.Shell.DocumentHistory.Tests
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
       var commandLine = new CommandLine('/', ':');
       commandLine.Parse("App.exe");
-      shell = new CommandLineApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine, ConfigFolderName = UserFolder.Name });
+      shell = new FeaturesApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine, ConfigFolderName = UserFolder.Name }, "DocumentHistory");
       shell.Start();
       SsmsHost.Register();
       QueryDocumentHost.Register();

@@ -8,24 +8,24 @@ namespace Devart.Shell.Tests
   /// <summary>
   /// The program's shell with its product, started on an empty command line as 027's tests start it, with the
   /// user's settings folder in a fresh temporary folder, and the host's stand-in (stubs/Ssms). Disposing stops
-  /// the shell and removes the folder.
+  /// the shell and removes the folder. The features given are added to the edition's, as the host adds its own.
   /// </summary>
   internal sealed class ProgramShell : IDisposable
   {
     private readonly string folder;
     private readonly StringWriter output = new StringWriter();
     private readonly TextWriter stdout = Console.Out;
+    private readonly string[] features;
     private CommandLineApp shell;
 
-    public ProgramShell(string settingsFolder = null)
+    public ProgramShell(params string[] features)
     {
-      folder = settingsFolder ?? Path.Combine(Path.GetTempPath(), "shell-tests-" + Guid.NewGuid().ToString("N"));
+      this.features = features;
+      folder = Path.Combine(Path.GetTempPath(), "shell-tests-" + Guid.NewGuid().ToString("N"));
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
       Console.SetOut(output);
       Start();
     }
-
-    public string SettingsFolder => folder;
 
     /// <summary>
     /// What the shell has written to the console.
@@ -45,7 +45,7 @@ namespace Devart.Shell.Tests
     {
       CommandLine commandLine = new CommandLine('/', ':');
       commandLine.Parse("App.exe");
-      shell = new CommandLineApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine });
+      shell = new FeaturesApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine }, features);
       shell.Start();
       Ssms.SsmsHost.Register();
     }

@@ -23,13 +23,6 @@ namespace App.Features
 			c.AddFeature("FormatterCmd");
 			c.AddFeature("AdvancedFormatting");
 			c.AddFeature("DevopsSupport");
-			c.AddFeature("Debugger");
-			c.AddFeature("DocumentHistory");
-			c.AddFeature("FindInvalidObjects");
-			c.AddFeature("ExecutionHistory");
-			c.AddFeature("ExecutionListener");
-			c.AddFeature("ExecutionWarningsIgnoreCodeFragments");
-			c.AddFeature("ExecutionWarningsDynamicCategory");
 		}
 	}
 }

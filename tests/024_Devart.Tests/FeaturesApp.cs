@@ -1,7 +1,7 @@
 using App.Launcher;
 using Devart.Shell;
 
-namespace Devart.SytaTor.SchemaTools.Tests
+namespace Devart.Shell.Tests
 {
   /// <summary>The program's shell with features added to the edition's, as a test gives them.</summary>
   internal sealed class FeaturesApp : CommandLineApp
