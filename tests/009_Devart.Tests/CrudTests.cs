@@ -24,20 +24,17 @@ namespace Devart.SytaTor.Crud.Tests
   /// </summary>
   public sealed class CrudTests : IDisposable
   {
-    private readonly ProgramShell shell = new ProgramShell();
+    private readonly ProgramShell shell = new ProgramShell("CRUD");
     private readonly string folder = Path.Combine(Path.GetTempPath(), "crud-tests-" + Guid.NewGuid().ToString("N"));
 
     public CrudTests()
     {
-      GrantCrudFeature();
+      RegisterNameConverter();
       Directory.CreateDirectory(folder);
     }
 
-    private static void GrantCrudFeature()
+    private static void RegisterNameConverter()
     {
-      ((IFeaturesContainer)ServiceManager.Features).AddFeature("CRUD");
-      ((IService)ServiceManager.Options).Unload();
-      ((IService)ServiceManager.Options).Load();
       ServiceManager.Container.Register<SqlServerNameConverter, ISchemaObjectNameConverter>();
     }
 
@@ -124,7 +121,7 @@ namespace Devart.SytaTor.Crud.Tests
 
       // The choice is kept in the user's settings and read again at the next start.
       shell.Restart();
-      GrantCrudFeature();
+      RegisterNameConverter();
       Assert.Equal(ColumnsOrder.Alphabetically, ((CrudOptions)ServiceManager.Options.GetOptionGroup("CRUD")).ColumnsOrder);
       TableModel customer = Customer();
       customer.Columns.Add(Column("Age", "int"));
