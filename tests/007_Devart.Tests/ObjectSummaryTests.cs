@@ -5,7 +5,6 @@ using Devart.Shell.Tests;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DbObjects.SqlServer;
 using Devart.SytaTor.Security.Sql;
-using Devart.SytaTor.SqlServer;
 using Devart.SytaTor.SummaryControllers;
 using Devart.SytaTor.SummaryControllers.SqlServer;
 using Xunit;
@@ -32,8 +31,6 @@ namespace Devart.SytaTor.Tests
     {
       ISummaryWindowService summaryWindow = ServiceManager.Container.Resolve<ISummaryWindowService>();
       SqlSummaryControllersRegistrator.RegisterSummaryControllers(summaryWindow);
-      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop") { DbObjectNodeFactory = new Ssms.ExplorerNodeFactory() };
-
       SqlTable orders = SqlServerModel.Table("Orders", 1);
       SqlColumn created = orders.AddColumn("Created", new SqlColumnType("datetime"), nullable: false);
       var index = new SqlRelationalIndex("IX_Orders_Created", orders) { Fillfactor = 80, Filegroup = "INDEXES" };
@@ -69,9 +66,7 @@ namespace Devart.SytaTor.Tests
 
       foreach (var item in cases)
       {
-        DbObject dbObject = item.Item1;
-        dbObject.ConnectionSupport = connection;
-        dbObject.ServerInformation = connection.ServerInformation;
+        DbObject dbObject = SqlServerModel.OnConnection(item.Item1);
         var controller = (SummaryController)summaryWindow.GetController(dbObject.GetType());
         Assert.True(controller != null, dbObject.GetType().Name);
 
@@ -90,8 +85,7 @@ namespace Devart.SytaTor.Tests
     {
       ISummaryWindowService summaryWindow = ServiceManager.Container.Resolve<ISummaryWindowService>();
       SqlSummaryControllersRegistrator.RegisterSummaryControllers(summaryWindow);
-      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1") { DbObjectNodeFactory = new Ssms.ExplorerNodeFactory() };
-      var database = new SqlDatabase("Shop") { ConnectionSupport = connection, ServerInformation = connection.ServerInformation };
+      SqlDatabase database = SqlServerModel.OnConnection(new SqlDatabase("Shop"));
 
       var controller = (SummaryController)summaryWindow.GetController(typeof(SqlDatabase));
       Exception error = Record.Exception(() => controller.GetSummaryInfo(database, SummaryTypes.Properties, false));

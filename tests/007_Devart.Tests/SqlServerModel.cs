@@ -1,4 +1,6 @@
+using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.DbObjects.SqlServer;
+using Devart.SytaTor.SqlServer;
 
 namespace Devart.SytaTor.Tests
 {
@@ -14,6 +16,15 @@ namespace Devart.SytaTor.Tests
       table.AddColumn("Id", new SqlColumnType("int"), nullable: false).IsAutoIncrement = true;
       table.Constraints.Add(new SqlUniqueKey("PK_" + name, table, true, "Id"));
       return table;
+    }
+
+    /// <summary>The object as read from a connection (to no server) that the host's explorer shows.</summary>
+    public static T OnConnection<T>(T dbObject) where T : DbObject
+    {
+      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1") { DbObjectNodeFactory = new Ssms.ExplorerNodeFactory() };
+      dbObject.ConnectionSupport = connection;
+      dbObject.ServerInformation = connection.ServerInformation;
+      return dbObject;
     }
 
     /// <summary>Adds the column "{referenced}Id" to the table and a foreign key on it to the referenced table's Id.</summary>

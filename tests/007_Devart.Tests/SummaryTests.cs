@@ -24,20 +24,11 @@ namespace Devart.SytaTor.Tests
       shell.Dispose();
     }
 
-    /// <summary>The table as read from a connection that the host's explorer shows.</summary>
-    private static SqlTable OnConnection(SqlTable table)
-    {
-      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop") { DbObjectNodeFactory = new Ssms.ExplorerNodeFactory() };
-      table.ConnectionSupport = connection;
-      table.ServerInformation = connection.ServerInformation;
-      return table;
-    }
-
     [Fact]
     public void TableSummaryListsItsColumnsKeysOtherConstraintsIndexesAndTriggers()
     {
       SqlTable customers = SqlServerModel.Table("Customers", 1);
-      SqlTable orders = OnConnection(SqlServerModel.Table("Orders", 2));
+      SqlTable orders = SqlServerModel.OnConnection(SqlServerModel.Table("Orders", 2));
       SqlServerModel.Reference(orders, customers);
       orders.AddColumn("Note", new SqlColumnType("nvarchar", 200));
 
@@ -55,7 +46,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void TableFolderGetsTheCollectionControllerFromTheSummaryRegistryOfTheProgram()
     {
-      SqlTable orders = OnConnection(SqlServerModel.Table("Orders", 2));
+      SqlTable orders = SqlServerModel.OnConnection(SqlServerModel.Table("Orders", 2));
       ISummaryWindowService summaryWindow = ServiceManager.Container.Resolve<ISummaryWindowService>();
 
       // The folders' controller, as the summary controllers find it for the objects inside the one they show.
@@ -70,7 +61,7 @@ namespace Devart.SytaTor.Tests
     public void TableRowInItsFolderLinesUpWithTheFolderColumnsAndShowsChangeTrackingFromSqlServer2008()
     {
       var controller = new TableSummaryController();
-      SqlTable table = OnConnection(SqlServerModel.Table("Orders", 1));
+      SqlTable table = SqlServerModel.OnConnection(SqlServerModel.Table("Orders", 1));
       table.ChangeTracking = true;
 
       table.ServerInformation = new SqlServerInformation("9.00.1399");
