@@ -955,7 +955,7 @@ namespace Devart.SytaTor
       {
         // Name parts are ordered table, schema, then an optional database. Each present part is
         // quoted and prepended, for example database.schema.table.
-        string[] nameParts = SchemaTableUtils.GetTableNameParts(table.GetInfo().Schema);
+        string[] nameParts = DataViewControl.ExtractTableName(table.GetInfo().Schema);
         if (nameParts.Length > 2)
           databaseName = nameParts[2];
         tableName = nameParts[0];

@@ -154,7 +154,7 @@ namespace Devart.SytaTor
 			if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
 				return this.notGroupingContent == null || this.notGroupingContent.Keys.Count > 1;
 			else if(this.queryColumns != null)
-				return string.IsNullOrEmpty(CommandUtils.GetSourceTableProperties(this.queryColumns)[0]);
+				return string.IsNullOrEmpty(DataViewControl.ExtractTableName(this.queryColumns)[0]);
 			else
 				return false;
 		}

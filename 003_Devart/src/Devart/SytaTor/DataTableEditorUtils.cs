@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.Common;
 using System.Linq;
 
 namespace Devart.SytaTor
@@ -16,33 +15,6 @@ namespace Devart.SytaTor
         if (!messages.Contains(e.Message))
           messages.Add(e.Message);
       return string.Join(Environment.NewLine, messages);
-    }
-  }
-
-  /// <summary>Names read from a query's schema table (one row a result column).</summary>
-  internal static class SchemaTableUtils
-  {
-    /// <summary>The base table of the first column: its name, schema and, when given, database.</summary>
-    public static string[] GetTableNameParts(DataTable schema)
-    {
-      DataRow row = schema.Rows.Count > 0 ? schema.Rows[0] : null;
-      string Get(string column) => row != null && schema.Columns.Contains(column) ? row[column] as string : null;
-      string database = Get(SchemaTableOptionalColumn.BaseCatalogName);
-      string[] parts = { Get(SchemaTableColumn.BaseTableName), Get(SchemaTableColumn.BaseSchemaName) };
-      return string.IsNullOrEmpty(database) ? parts : parts.Concat(new[] { database }).ToArray();
-    }
-  }
-
-  /// <summary>Facts about the columns of a query.</summary>
-  internal static class CommandUtils
-  {
-    /// <summary>The one base table (its name, schema and database) that every column of the query comes from; empty names when they come from several.</summary>
-    public static string[] GetSourceTableProperties(DataTable queryColumns)
-    {
-      string[][] tables = queryColumns.Rows.Cast<DataRow>()
-        .Select(row => new[] { row[SchemaTableColumn.BaseTableName] as string, row[SchemaTableColumn.BaseSchemaName] as string, row[SchemaTableOptionalColumn.BaseCatalogName] as string })
-        .GroupBy(parts => string.Join(".", parts)).Select(g => g.First()).ToArray();
-      return tables.Length == 1 ? tables[0] : new string[3];
     }
   }
 
