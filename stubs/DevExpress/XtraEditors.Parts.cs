@@ -1188,40 +1188,15 @@ namespace DevExpress.XtraEditors.Popup
   }
 
   /// <summary>Shows the edit's popup control with OK (when fShowOkButton) and Close buttons under it.</summary>
-  public class PopupContainerForm : PopupBaseForm
+  public class PopupContainerForm : CustomBlobPopupForm
   {
-    protected bool fShowOkButton;
-    protected BlobCloseButtonStyle fCloseButtonStyle = BlobCloseButtonStyle.Caption;
-    private readonly FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
-
     public PopupContainerForm(PopupContainerEdit ownerEdit) : base(ownerEdit)
     {
-      OkButton = new Button { Text = "OK", AutoSize = true };
-      CloseButton = new Button { Text = "Cancel", AutoSize = true };
-      OkButton.Click += (s, e) => OwnerEdit.ClosePopup();
-      CloseButton.Click += (s, e) => OwnerEdit.CancelPopup();
-      buttons.Controls.AddRange(new Control[] { CloseButton, OkButton });
-      Controls.Add(buttons);
       if (PopupControl != null) { PopupControl.Dock = DockStyle.Fill; Controls.Add(PopupControl); PopupControl.BringToFront(); }
     }
 
     public new PopupContainerEdit OwnerEdit => (PopupContainerEdit)base.OwnerEdit;
     public PopupContainerControl PopupControl => OwnerEdit?.Properties.PopupControl;
-    protected Button OkButton { get; }
-    protected Button CloseButton { get; }
-
-    public override void ShowPopupForm()
-    {
-      SetupButtons();
-      base.ShowPopupForm();
-    }
-
-    protected override void SetupButtons()
-    {
-      OkButton.Visible = fShowOkButton;
-      CloseButton.Visible = fCloseButtonStyle != BlobCloseButtonStyle.None;
-      if (fCloseButtonStyle == BlobCloseButtonStyle.Glyph) CloseButton.Text = "×";
-    }
   }
 
   /// <summary>A month calendar in the date popup.</summary>

@@ -165,14 +165,14 @@ namespace DevExpress.XtraEditors.Popup
     protected virtual void ClosePopup(PopupCloseMode closeMode) => OwnerEdit?.DoClosePopup(closeMode);
   }
 
-  /// <summary>The lookup's popup: the grid of the lookup's rows with OK and Cancel buttons under it.</summary>
-  public class PopupGridLookUpEditForm : SimplePopupBaseForm
+  /// <summary>A popup form with OK (when fShowOkButton) and Close buttons under its content.</summary>
+  public class CustomBlobPopupForm : SimplePopupBaseForm
   {
     protected bool fShowOkButton;
     protected BlobCloseButtonStyle fCloseButtonStyle = BlobCloseButtonStyle.Caption;
     private readonly FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
 
-    public PopupGridLookUpEditForm(GridLookUpEdit ownerEdit) : base(ownerEdit)
+    public CustomBlobPopupForm(PopupBaseEdit ownerEdit) : base(ownerEdit)
     {
       OkButton = new Button { Text = "OK", AutoSize = true };
       CloseButton = new Button { Text = "Cancel", AutoSize = true };
@@ -180,26 +180,10 @@ namespace DevExpress.XtraEditors.Popup
       CloseButton.Click += (s, e) => ClosePopup(PopupCloseMode.Cancel);
       buttons.Controls.AddRange(new Control[] { CloseButton, OkButton });
       Controls.Add(buttons);
-      Grid.Dock = DockStyle.Fill;
-      Grid.CellDoubleClick += (s, e) => ClosePopup(PopupCloseMode.Normal);
-      Controls.Add(Grid);
-      Grid.BringToFront();
     }
 
-    public new GridLookUpEdit OwnerEdit => (GridLookUpEdit)base.OwnerEdit;
-    public new RepositoryItemGridLookUpEdit Properties => OwnerEdit.Properties;
-    public GridView View => Properties.View;
-    public GridControl Grid => View.GridControl;
     protected Button OkButton { get; }
     protected Button CloseButton { get; }
-    protected virtual bool AllowGridKeys => false;
-
-    /// <summary>The ValueMember of the focused row.</summary>
-    public override object ResultValue
-    {
-      get => View.IsValidRowHandle(View.FocusedRowHandle) ? View.DataController.GetValueEx(View.FocusedRowHandle, Properties.ValueMember) : OwnerEdit.EditValue;
-      protected set { }
-    }
 
     public override void ShowPopupForm()
     {
@@ -212,6 +196,32 @@ namespace DevExpress.XtraEditors.Popup
     {
       OkButton.Visible = fShowOkButton;
       CloseButton.Visible = fCloseButtonStyle != BlobCloseButtonStyle.None;
+      if (fCloseButtonStyle == BlobCloseButtonStyle.Glyph) CloseButton.Text = "×";
+    }
+  }
+
+  /// <summary>The lookup's popup: the grid of the lookup's rows with OK and Cancel buttons under it.</summary>
+  public class PopupGridLookUpEditForm : CustomBlobPopupForm
+  {
+    public PopupGridLookUpEditForm(GridLookUpEdit ownerEdit) : base(ownerEdit)
+    {
+      Grid.Dock = DockStyle.Fill;
+      Grid.CellDoubleClick += (s, e) => ClosePopup(PopupCloseMode.Normal);
+      Controls.Add(Grid);
+      Grid.BringToFront();
+    }
+
+    public new GridLookUpEdit OwnerEdit => (GridLookUpEdit)base.OwnerEdit;
+    public new RepositoryItemGridLookUpEdit Properties => OwnerEdit.Properties;
+    public GridView View => Properties.View;
+    public GridControl Grid => View.GridControl;
+    protected virtual bool AllowGridKeys => false;
+
+    /// <summary>The ValueMember of the focused row.</summary>
+    public override object ResultValue
+    {
+      get => View.IsValidRowHandle(View.FocusedRowHandle) ? View.DataController.GetValueEx(View.FocusedRowHandle, Properties.ValueMember) : OwnerEdit.EditValue;
+      protected set { }
     }
   }
 }
