@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Castle.DynamicProxy;
 using Devart.Shell;
 using Devart.SytaTor.ExecutionHistory;
 using Devart.SytaTor.Interfaces.ExecutionHistory;
+using Devart.SytaTor.SqlServer;
 using ExecutionHistory;
 using Xunit;
 
@@ -36,10 +36,10 @@ namespace Devart.SytaTor.Tests
         IExecutedQueryInfo[] found = history.GetExecutedQueries(DateTime.Today.AddDays(-1), DateTime.Now, "orders");
         Assert.Equal(new[] { "SELECT * FROM dbo.Orders" }, found.Select(q => q.PreviewText));
         IExecutedQueryInfo orders = found[0];
-        Assert.Equal(("127.0.0.1", "Sales", "sa", TimeSpan.FromSeconds(1), ExecutionStatus.Success), (orders.Server, orders.Database, orders.User, orders.Duration, orders.ExecutionStatus));
+        Assert.Equal(("shop", "Warehouse", "clerk", TimeSpan.FromSeconds(1), ExecutionStatus.Success), (orders.Server, orders.Database, orders.User, orders.Duration, orders.ExecutionStatus));
         // The connection string is kept without its secrets.
         Assert.DoesNotContain("secret", orders.ConnectionString);
-        Assert.Contains("initial catalog=Sales", orders.ConnectionString, StringComparison.OrdinalIgnoreCase);
+        Assert.Contains("initial catalog=Warehouse", orders.ConnectionString, StringComparison.OrdinalIgnoreCase);
         found = history.GetExecutedQueries(DateTime.Today.AddDays(-1), DateTime.Now, "bakery");
         Assert.Equal(longQuery, history.GetScriptText(found.Single()));
         Assert.Equal(2, history.GetExecutedQueries(DateTime.Now, DateTime.Today.AddDays(-1)).Length);
@@ -78,41 +78,16 @@ namespace Devart.SytaTor.Tests
     }
 
     /// <summary>
-    /// Tells the program a query ran, as the editor does, on a connection of the host.
+    /// Tells the program a query ran, as the editor does, on the program's SQL Server connection.
     /// </summary>
     private static void Executed(string text, DateTime executedOn)
     {
       ServiceManager.Events.GetEvent<QueryExecutedEvent>().Publish(null, new QueryExecutedEventArgs
       {
         QueryText = text, ExecutedOn = executedOn, Duration = TimeSpan.FromSeconds(1), Status = ExecutionStatus.Success,
-        Server = "127.0.0.1", Database = "Sales", User = "sa", ConnectionSupport = HostConnection.Instance
+        Server = "shop", Database = "Warehouse", User = "clerk",
+        ConnectionSupport = new SqlDataConnection("Data Source=shop;Initial Catalog=Warehouse;User ID=clerk;Pwd=secret")
       });
-    }
-
-    /// <summary>
-    /// The document's connection, which the host gives (017's ExplorerNodeConnection in SSMS): the provider, the
-    /// connection string and its secrets.
-    /// </summary>
-    private sealed class HostConnection : IInterceptor
-    {
-      public static readonly IDataConnectionSupport Instance =
-        new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDataConnectionSupport>(new HostConnection());
-
-      public void Intercept(IInvocation invocation)
-      {
-        switch (invocation.Method.Name)
-        {
-          case "get_Provider":
-            invocation.ReturnValue = Constants.SqlProviderId;
-            break;
-          case "get_ConnectionString":
-            invocation.ReturnValue = "Data Source=127.0.0.1;Initial Catalog=Sales;Password=secret";
-            break;
-          case "GetSecurityInfo":
-            invocation.ReturnValue = new Dictionary<string, string> { { "Password", "secret" } };
-            break;
-        }
-      }
     }
   }
 }

@@ -32,6 +32,7 @@ namespace Devart.SytaTor.Tests
         // The user runs the module's ExecutionHistory command, which opens the window.
         Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("ExecutionHistory", "ExecutionHistory", null));
         IToolWindow window = ServiceManager.Windows.FindToolWindow(ToolWindows.ExecutionHistory);
+        Assert.Equal("Execution History", window.FullCaption);
         GridView rows = All(window.HostedControl).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView as GridView;
         Assert.Equal(new[] { "SELECT * FROM dbo.Customers", "SELECT * FROM dbo.Orders" }, Shown(rows, 2));
 

@@ -6,6 +6,7 @@ namespace Devart.SytaTor
   /// </summary>
   public static class ExecutionHistorySR
   {
+    public static string ExecutionHistoryCaption => "Execution History";
     public static string ExecutionHistoryCmdText => "Execution History";
     public static string ExecutionHistoryOptionsBranch => "Execution History";
     public static string ExecutionHistoryShortcutContext => "Execution History";

@@ -275,9 +275,18 @@ namespace Devart.SytaTor.SqlServer
       Open();
     }
 
+    /// <summary>
+    /// The entries of the connection string that carry a secret (its password), which are cut from it where it is
+    /// stored or shown (the execution history, the export's description).
+    /// </summary>
     public Dictionary<string, string> GetSecurityInfo()
     {
-      throw new NotSupportedException();
+      var values = new DbConnectionStringBuilder { ConnectionString = ConnectionString ?? string.Empty };
+      var secrets = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+      foreach (string key in values.Keys)
+        if (string.Equals(key, "Password", StringComparison.OrdinalIgnoreCase) || string.Equals(key, "Pwd", StringComparison.OrdinalIgnoreCase))
+          secrets[key] = Text(values, key);
+      return secrets;
     }
 
     public void KillIDbConnection(IDbConnection lent)
