@@ -82,6 +82,22 @@ namespace Devart.SytaTor.Debugger.Tests
     }
   
     [Fact]
+    public void AWatchAndABreakpointAreKeptAndReadBackAfterTheShellStartsAgain()
+    {
+      ServiceManager.GetService<IBreakpointManager>().AddBreakpoint(Line(3), BreakpointKind.General, BreakpointStatus.Bound);
+      // Added outside a debug session, the watch is not parsed.
+      ServiceManager.GetService<IWatchManager>().AddWatch("@total");
+
+      shell.Restart();
+
+      IBreakpoint loaded = Assert.Single(ServiceManager.GetService<IBreakpointManager>().GetBreakpoints(Procedure));
+      Assert.Equal(new Point(0, 3), loaded.Location.EditorSpan.Location);
+      var kept = new System.Collections.Generic.List<string>();
+      ServiceManager.GetService<IWatchManager>().ProcessWatches(watch => { kept.Add(watch.WatchText); return true; });
+      Assert.Equal(new[] { "@total" }, kept);
+    }
+
+    [Fact]
     public void WatchesAreAddedRemovedAndShown_RenamedOnlyInASession()
     {
       IWatchManager watches = ServiceManager.GetService<IWatchManager>();

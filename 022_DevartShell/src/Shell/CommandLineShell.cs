@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml;
 
 namespace Devart.Shell
 {
@@ -28,6 +29,7 @@ namespace Devart.Shell
     private readonly List<ILogger> loggers = new List<ILogger>();
     private readonly List<IModule> modules = new List<IModule>();
     private readonly Dictionary<Guid, IModule> moduleIds = new Dictionary<Guid, IModule>();
+    private readonly List<IPersistProjectOptions> projectOptions = new List<IPersistProjectOptions>();
     private bool disposed;
 
     public CommandLineShell(ShellInitParameters parameters)
@@ -75,6 +77,7 @@ namespace Devart.Shell
       ServiceManager.RegisterService<IFeaturesService>(features);
       MefService mef = new MefService(GetType().Assembly, ProductInfo.GetType().Assembly);
       ServiceManager.RegisterService<IMefService>(mef);
+      ServiceManager.ServiceCreated += LoadProjectOptions;
       RegisterServices();
 
       (ProductInfo as ILicenseInfo)?.ValidateLicense(false);
@@ -167,6 +170,48 @@ namespace Devart.Shell
       // Then each module adds its commands to the command service, once every module's services are registered.
       foreach (IModule module in modules)
         module.InitializeCommands();
+    }
+
+    /// <summary>
+    /// A service that keeps project options (the debugger's breakpoints and watches, the editors' bookmarks) reads
+    /// them, when it is created, from where the options are kept: Options/&lt;its class&gt;.xml, whose root element
+    /// it is handed, as it reads the children of the element it is given up to its end.
+    /// </summary>
+    private void LoadProjectOptions(Guid serviceId, object service)
+    {
+      if (!(service is IPersistProjectOptions persistable))
+        return;
+      projectOptions.Add(persistable);
+      string path = OptionService.GetFilePath(service.GetType().Name);
+      if (!File.Exists(path))
+        return;
+      using (XmlTextReader reader = new XmlTextReader(path))
+      {
+        reader.MoveToContent();
+        persistable.LoadProjectOptions(reader);
+      }
+    }
+
+    /// <summary>
+    /// Each such service writes its project options into its own root element; one that has none to keep leaves no file.
+    /// </summary>
+    private void SaveProjectOptions()
+    {
+      foreach (IPersistProjectOptions persistable in projectOptions)
+      {
+        string path = OptionService.GetFilePath(persistable.GetType().Name);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        bool saved;
+        using (XmlTextWriter writer = new XmlTextWriter(path, Encoding.UTF8))
+        {
+          writer.WriteStartElement("ProjectOptions");
+          saved = persistable.SaveProjectOptions(writer);
+          writer.WriteEndElement();
+        }
+        if (!saved)
+          File.Delete(path);
+      }
+      projectOptions.Clear();
     }
 
     public bool IsModuleRegistered(Guid moduleId) => moduleIds.ContainsKey(moduleId);
@@ -327,6 +372,8 @@ namespace Devart.Shell
 
       bool cancel = false;
       Closing?.Invoke(ref cancel);
+      ServiceManager.ServiceCreated -= LoadProjectOptions;
+      SaveProjectOptions();
       foreach (IModule module in modules)
         module.Detach();
       modules.Clear();

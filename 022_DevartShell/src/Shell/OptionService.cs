@@ -138,7 +138,7 @@ namespace Devart.Shell
       OptionsChanged?.Invoke(this, new OptionsChangedEventArgs(groupId, group));
     }
 
-    private static string GetFilePath(string groupId)
+    internal static string GetFilePath(string groupId)
     {
       return Path.Combine(ServiceManager.Shell.GetDirectory(ShellDirectoryType.ApplicationData), "Options", groupId + ".xml");
     }

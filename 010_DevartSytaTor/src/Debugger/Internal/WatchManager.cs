@@ -506,14 +506,11 @@ namespace Devart.SytaTor.Debugger.Internal
             writer.WriteStartElement("Watches");
             foreach (IWatch current in watches)
             {
-                // Only parsed watches are saved, so a watch added outside a debug session, or one
-                // that failed to parse, is lost when the project is saved.
-                if (current.Expression != null)
-                {
-                    writer.WriteStartElement("Watch");
-                    writer.WriteAttributeString("Expression", current.Expression.ExpressionText);
-                    writer.WriteEndElement();
-                }
+                // A watch not parsed (added outside a debug session, or whose text failed to parse)
+                // keeps the text it was given, and is parsed again in the next session.
+                writer.WriteStartElement("Watch");
+                writer.WriteAttributeString("Expression", current.Expression?.ExpressionText ?? current.WatchText);
+                writer.WriteEndElement();
             }
             writer.WriteEndElement();
             return true;
