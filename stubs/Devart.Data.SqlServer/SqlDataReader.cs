@@ -3,6 +3,7 @@
 // editors (004) and the DML generator (007) test for.
 using System;
 using System.Data;
+using System.Globalization;
 using Devart.Common;
 using Client = System.Data.SqlClient;
 
@@ -16,6 +17,23 @@ namespace Devart.Data.SqlServer
       : base(inner, behavior)
     {
       this.inner = inner;
+    }
+
+    /// <summary>
+    /// A NULL reads as null and a value of another type as its text, as the invalid-object search (016) reads an error
+    /// number and columns that are NULL for a valid module.
+    /// </summary>
+    public override string GetString(int ordinal)
+    {
+      return IsDBNull(ordinal) ? null : Convert.ToString(GetValue(ordinal), CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// A value of a narrower integer type (smallint, tinyint) is widened, as 016 reads a parameter's length.
+    /// </summary>
+    public override int GetInt32(int ordinal)
+    {
+      return Convert.ToInt32(GetValue(ordinal), CultureInfo.InvariantCulture);
     }
 
     public override Type GetProviderSpecificFieldType(int ordinal)

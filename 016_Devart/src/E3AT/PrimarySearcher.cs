@@ -285,9 +285,8 @@ END CATCH
 
                         if (string.IsNullOrEmpty(item.SourceText))
                         {
-                            // Column 1 is the message, not the definition in column 2, so the
-                            // message text becomes the source here.
-                            item.SourceText = reader.GetString(1);
+                            // The module's definition, which the failure path selects third.
+                            item.SourceText = reader.GetString(2);
                         }
 
                         // Walks all errors of the item, so name parts are added to every error it
