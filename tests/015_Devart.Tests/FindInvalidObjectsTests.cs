@@ -84,12 +84,12 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
         try
         {
           Assert.True(Wait(viewModel.ExportDataToCsv(file).ContinueWith(t => t.IsCompleted && !t.IsFaulted)));
-          // Each row writes its object's type, full name and error, in the export's own column separator.
-          char separator = new DataExport.Csv.CsvExport().Options.ColumnSeparator;
-          Assert.Equal(new[] { "View|[Sales].[dbo].[vOrders]|Invalid object name 'dbo.Orders2'",
-              "Procedure|[Stock].[order].[pMove]|Invalid object name 'dbo.Items'",
-              "Procedure|[Stock].[order].[pMove]|Could not find stored procedure 'dbo.pLog'" },
-            System.IO.File.ReadAllLines(file).Select(l => string.Join("|", l.Split(separator))));
+          // The header, then a row an error: its object's type, full name and error, parted by commas.
+          Assert.Equal(new[] { "Type,ObjectName,InvalidReason",
+              "View,[Sales].[dbo].[vOrders],Invalid object name 'dbo.Orders2'",
+              "Procedure,[Stock].[order].[pMove],Invalid object name 'dbo.Items'",
+              "Procedure,[Stock].[order].[pMove],Could not find stored procedure 'dbo.pLog'" },
+            System.IO.File.ReadAllLines(file));
         }
         finally
         {

@@ -33,6 +33,8 @@ namespace Devart.SytaTor.DataExport.Csv
 		/// </summary>
 		public CsvOptions()
 		{
+			// The fields take the [DefaultValue]s of their properties, as the options service gives a stored group them.
+			SetDefaults();
 		}
 
 		#endregion Constructors
