@@ -7,7 +7,9 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Xml.Linq;
+using Devart.Shell;
 using Devart.Shell.Tests;
+using Devart.SytaTor.SqlServer;
 using Devart.SytaTor.CompoundFile;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
@@ -23,25 +25,27 @@ namespace Devart.SytaTor.DataExportImport.Tests
     private const string Name = "a, \"quoted\"\nline";
     private static readonly DateTime Created = new DateTime(2024, 3, 5, 14, 30, 0);
 
-    // One row: text with a comma, a quote and a line break; a number; a date; a null.
+    // One row: text with a comma, a quote and a line break; a number; a date; a null (which each format writes as "null").
     private static DataTable MakeTable()
     {
       var table = new DataTable("Items");
-      table.Columns.Add("Name", typeof(string));
+      table.Columns.Add("Name", typeof(string)).MaxLength = 50;
       table.Columns.Add("Amount", typeof(decimal));
       table.Columns.Add("Created", typeof(DateTime));
       table.Columns.Add("Note", typeof(string));
       table.Rows.Add(Name, 12.5m, Created, DBNull.Value);
+      WizardTests.SetServerSchema(table, SqlDbType.NVarChar, SqlDbType.Decimal, SqlDbType.DateTime, SqlDbType.NVarChar);
       return table;
     }
 
-    // Runs an export of the table to a file the way the export runs its format (IDataExport.Execute), with the format's
-    // options at their defaults as the options service gives them.
-    private static string Export<TOptions>(ExportBase<TOptions> export, string folder) where TOptions : ExportOptionGroup, new()
+    // Runs an export of the table to a file as the wizard and the command line run one (Export on the connection's provider,
+    // in the given format), with the options at their defaults; no server answers on that port: the export reads only the table.
+    private static string Export(FileFormats format, string folder)
     {
-      export.Options.SetDefaults();
-      export.DataSource = MakeTable();
-      string file = Path.Combine(folder, export.GetType().Name);
+      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
+      var export = new DataExport.Export(ServiceManager.GetContainer(connection.Provider)) { ExportFormat = format, ConnectionSupport = connection };
+      export.SetDataSource(MakeTable(), true);
+      string file = Path.Combine(folder, format.ToString());
       export.Execute(file);
       return file;
     }
@@ -54,45 +58,49 @@ namespace Devart.SytaTor.DataExportImport.Tests
       using (new ProgramShell())
       {
         // CSV, split by an outside reader (quoted fields, doubled quotes).
-        List<string[]> csv = SplitCsv(File.ReadAllText(Export(new DataExport.Csv.CsvExport(), folder)));
+        List<string[]> csv = SplitCsv(File.ReadAllText(Export(FileFormats.Csv, folder)));
         Assert.Equal(new[] { "Name", "Amount", "Created", "Note" }, csv[0]);
         Assert.Equal(Name, csv[1][0]);
         Assert.Equal(12.5m, decimal.Parse(csv[1][1], CultureInfo.InvariantCulture));
         Assert.Equal(Created, DateTime.Parse(csv[1][2], CultureInfo.InvariantCulture));
-        Assert.Equal("", csv[1][3]);
+        Assert.Equal("null", csv[1][3]);
 
         // JSON, through a JSON parser.
-        var json = (JObject)JArray.Parse(File.ReadAllText(Export(new DataExport.Text.JsonExport(), folder)))[0];
+        var json = (JObject)JArray.Parse(File.ReadAllText(Export(FileFormats.Json, folder)))[0];
         Assert.Equal(Name, (string)json["Name"]);
         Assert.Equal(12.5m, (decimal)json["Amount"]);
         Assert.Equal(Created, DateTime.Parse((string)json["Created"], CultureInfo.InvariantCulture));
-        Assert.Equal("", (string)json["Note"]);
+        Assert.Equal(JTokenType.Null, json["Note"].Type);
 
         // XML, through an XML parser: one element per row, one attribute per column.
-        XElement row = XDocument.Load(Export(new DataExport.Xml.XmlExport(), folder)).Descendants().Single(e => e.Attribute("Name") != null);
+        XElement row = XDocument.Load(Export(FileFormats.Xml, folder)).Descendants().Single(e => e.Attribute("Name") != null);
         Assert.Equal(Name, (string)row.Attribute("Name"));
         Assert.Equal("12.5", (string)row.Attribute("Amount"));
+        Assert.Equal("null", (string)row.Attribute("Note"));
 
         // Text table, HTML, RTF and PDF: the values stand in the file's text.
-        string text = File.ReadAllText(Export(new DataExport.Text.TextExport(), folder));
+        string text = File.ReadAllText(Export(FileFormats.Text, folder));
         Assert.Contains("a, \"quoted\"", text);
         Assert.Contains("12.5", text);
-        string html = WebUtility.HtmlDecode(File.ReadAllText(Export(new DataExport.Html.HtmlExport(), folder)));
+        string html = WebUtility.HtmlDecode(File.ReadAllText(Export(FileFormats.Html, folder)));
         Assert.Contains("<td>a, \"quoted\"<br />line</td>", html);
         Assert.Contains("<td>12.5</td>", html);
-        string rtf = File.ReadAllText(Export(new DataExport.Rtf.RtfExport(), folder));
+        Assert.Contains("<td>null</td>", html);
+        string rtf = File.ReadAllText(Export(FileFormats.Rtf, folder));
         Assert.StartsWith("{\\rtf1", rtf.TrimStart('\uFEFF'));
         Assert.Contains("a, \"quoted\"", rtf);
         Assert.Contains("12.5", rtf);
-        string pdf = Encoding.ASCII.GetString(File.ReadAllBytes(Export(new DataExport.Pdf.PdfExport(), folder)));
+        Assert.Contains("null", rtf);
+        string pdf = Encoding.ASCII.GetString(File.ReadAllBytes(Export(FileFormats.Pdf, folder)));
         // A PDF reader looks for the header within the first 1024 bytes (the writer puts its text encoding's mark first).
         Assert.InRange(pdf.IndexOf("%PDF-1.", StringComparison.Ordinal), 0, 1023);
         Assert.Contains("(a, \"quoted\") Tj", pdf);
         Assert.Contains("(12.5) Tj", pdf);
+        Assert.Contains("(null) Tj", pdf);
         Assert.EndsWith("%%EOF", pdf.TrimEnd());
 
         // DBF: the header's record count and field descriptors, then the record.
-        byte[] dbf = File.ReadAllBytes(Export(new DataExport.Dbf.DbfExport(), folder));
+        byte[] dbf = File.ReadAllBytes(Export(FileFormats.Dbf, folder));
         Assert.Equal(1, BitConverter.ToInt32(dbf, 4));
         int headerLength = BitConverter.ToUInt16(dbf, 8);
         var fields = new List<Tuple<string, char, int>>();
@@ -109,12 +117,12 @@ namespace Devart.SytaTor.DataExportImport.Tests
 
         // XLS: the workbook stream of the compound file (002's reader), its shared strings and cells.
         var xls = new CompoundDocument();
-        xls.OpenDocfile(new MemoryStream(File.ReadAllBytes(Export(new DataExport.Excel.ExcelExport(), folder))));
+        xls.OpenDocfile(new MemoryStream(File.ReadAllBytes(Export(FileFormats.Excel, folder))));
         Dictionary<Tuple<int, int>, object> xlsCells = ReadBiffCells(xls.GetDirectoryData("Workbook"));
         AssertCells(xlsCells);
 
         // XLSX: the first sheet's cells through OpenXml, shared strings looked up.
-        using (SpreadsheetDocument xlsx = SpreadsheetDocument.Open(Export(new DataExport.Excel2007.Excel2007Export(), folder), false))
+        using (SpreadsheetDocument xlsx = SpreadsheetDocument.Open(Export(FileFormats.Excel2007, folder), false))
         {
           WorkbookPart book = xlsx.WorkbookPart;
           var strings = book.SharedStringTablePart.SharedStringTable.Elements<SharedStringItem>().Select(i => i.InnerText).ToList();
@@ -143,7 +151,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Assert.Equal(Name, ((string)at(0)).Replace("\r\n", "\n"));
       Assert.Equal(12.5, at(1));
       Assert.Equal(Created, DateTime.FromOADate((double)at(2)));
-      Assert.True(at(3) == null || "".Equals(at(3)));
+      Assert.Equal("null", at(3));
     }
 
     // Reads the cells of a BIFF8 workbook stream: the shared strings (SST) and the LABELSST, NUMBER and RK cells.

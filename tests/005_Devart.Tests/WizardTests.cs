@@ -30,6 +30,22 @@ namespace Devart.SytaTor.DataExportImport.Tests
       return null;
     }
 
+    // The data editor's table keeps the schema its SQL Server reader gave (the provider's types of the columns).
+    internal static void SetServerSchema(DataTable table, params SqlDbType[] types)
+    {
+      DataTable schema = new DataTableReader(table).GetSchemaTable();
+      schema.Columns.Add("NonVersionedProviderType", typeof(int));
+      schema.Columns.Add("DataTypeName", typeof(string));
+      schema.Columns.Add("UdtAssemblyQualifiedName", typeof(string));
+      for (int i = 0; i < types.Length; i++)
+      {
+        schema.Rows[i]["ProviderType"] = schema.Rows[i]["NonVersionedProviderType"] = (int)types[i];
+        schema.Rows[i]["DataTypeName"] = types[i].ToString().ToLowerInvariant();
+      }
+      schema.AcceptChanges();
+      Devart.SytaTor.Data.DataTableExtensions.GetInfo(table).Schema = schema;
+    }
+
     // In the program's shell, opens the wizard as the data editor does, selects the format and walks the pages to the one
     // that is ready to execute (the user filling each page with fill, given a fresh folder); then, as the wizard's form
     // does on Next, enters the progress page and runs the export, pumping the messages that its form's loop would until
@@ -59,19 +75,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
       table.Columns.Add("Amount", typeof(decimal));
       table.Rows.Add("a, \"quoted\"", 12.5m);
       table.Rows.Add("plain", 3m);
-      // The data editor's table keeps the schema its SQL Server reader gave (the provider's types of the columns).
-      DataTable schema = new DataTableReader(table).GetSchemaTable();
-      schema.Columns.Add("NonVersionedProviderType", typeof(int));
-      schema.Rows[0]["ProviderType"] = (int)SqlDbType.NVarChar;
-      schema.Rows[1]["ProviderType"] = (int)SqlDbType.Decimal;
-      schema.Rows[0]["NonVersionedProviderType"] = (int)SqlDbType.NVarChar;
-      schema.Rows[1]["NonVersionedProviderType"] = (int)SqlDbType.Decimal;
-      schema.Columns.Add("DataTypeName", typeof(string));
-      schema.Rows[0]["DataTypeName"] = "nvarchar";
-      schema.Rows[1]["DataTypeName"] = "decimal";
-      schema.Columns.Add("UdtAssemblyQualifiedName", typeof(string));
-      schema.AcceptChanges();
-      Devart.SytaTor.Data.DataTableExtensions.GetInfo(table).Schema = schema;
+      SetServerSchema(table, SqlDbType.NVarChar, SqlDbType.Decimal);
 
       // As the data editor opens it (DataTableEditorControl): the wizard of the connection's provider, with the grid's
       // view and table as its source (no server answers on that port: the export reads only the table).

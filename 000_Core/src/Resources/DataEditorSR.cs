@@ -108,7 +108,7 @@ namespace Devart.SytaTor
     public static string ExportColumnsPage_ColumnField { get { return "Column field"; } }
     public static string ExportColumnsPage_Description { get { return "Description"; } }
     public static string ExportColumnsPage_DestinationField { get { return "Destination field"; } }
-    public static string ExportColumnsPage_NullString { get { return "Null string"; } }
+    public static string ExportColumnsPage_NullString { get { return "null"; } }
     public static string ExportDataCmdText { get { return "Export data cmd text"; } }
     public static string ExportDataCmdToolTip { get { return "Export data cmd tool tip"; } }
     public static string ExportFinishPageOpenFolderDescription { get { return "Export finish page open folder description"; } }
