@@ -19,21 +19,7 @@ namespace Devart.SytaTor.Tests
     {
       using (new ProgramShell("ExecutionHistory"))
       {
-        Ssms.SsmsHost.Register();
-        SqlLanguageService.SqlLanguageServiceHost.Register();
-        int recorded = 0;
-        var token = ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Subscribe(queries => Interlocked.Add(ref recorded, queries.Length), true);
-        Executed("SELECT * FROM dbo.Orders", DateTime.Now.AddHours(-1));
-        Executed("SELECT * FROM dbo.Customers", DateTime.Now.AddHours(-2));
-        for (int i = 0; i < 100 && recorded < 2; i++)
-          Thread.Sleep(100);
-        ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Unsubscribe(token);
-
-        // The user runs the module's ExecutionHistory command, which opens the window.
-        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("ExecutionHistory", "ExecutionHistory", null));
-        IToolWindow window = ServiceManager.Windows.FindToolWindow(ToolWindows.ExecutionHistory);
-        GridView rows = All(window.HostedControl).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView as GridView;
-        Assert.Equal(new[] { "SELECT * FROM dbo.Customers", "SELECT * FROM dbo.Orders" }, Shown(rows, 2));
+        IToolWindow window = OpenWindow(out GridView rows);
 
         // The user types a word in the search box.
         All(window.HostedControl).OfType<FilterControl>().Single().SetTextAndActivate("orders");
@@ -44,6 +30,29 @@ namespace Devart.SytaTor.Tests
           Pump();
         Assert.Equal("SELECT * FROM dbo.Orders", preview.Text);
       }
+    }
+
+    /// <summary>
+    /// Tells the program two queries ran and opens the window, as the user does with the module's ExecutionHistory
+    /// command, once it lists them.
+    /// </summary>
+    private static IToolWindow OpenWindow(out GridView rows)
+    {
+      Ssms.SsmsHost.Register();
+      SqlLanguageService.SqlLanguageServiceHost.Register();
+      int recorded = 0;
+      var token = ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Subscribe(queries => Interlocked.Add(ref recorded, queries.Length), true);
+      Executed("SELECT * FROM dbo.Orders", DateTime.Now.AddHours(-1));
+      Executed("SELECT * FROM dbo.Customers", DateTime.Now.AddHours(-2));
+      for (int i = 0; i < 100 && recorded < 2; i++)
+        Thread.Sleep(100);
+      ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Unsubscribe(token);
+
+      Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("ExecutionHistory", "ExecutionHistory", null));
+      IToolWindow window = ServiceManager.Windows.FindToolWindow(ToolWindows.ExecutionHistory);
+      rows = All(window.HostedControl).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView as GridView;
+      Assert.Equal(new[] { "SELECT * FROM dbo.Customers", "SELECT * FROM dbo.Orders" }, Shown(rows, 2));
+      return window;
     }
 
     private static void Pump()
