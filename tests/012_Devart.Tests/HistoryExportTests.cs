@@ -34,7 +34,7 @@ namespace Devart.SytaTor.Tests
         // The header names the window's columns, and each row its query and server, parted by commas.
         string[] lines = File.ReadAllLines(file);
         Assert.Equal("Status,QueryText,Size,ExecutedOn,Duration,File,Server,User", lines[0]);
-        Assert.Equal(new[] { "SELECT * FROM dbo.Customers|127.0.0.1", "SELECT * FROM dbo.Orders|127.0.0.1" },
+        Assert.Equal(new[] { "SELECT * FROM dbo.Customers|shop", "SELECT * FROM dbo.Orders|shop" },
           lines.Skip(1).Select(line => line.Split(',')).Select(fields => fields[1] + "|" + fields[6]).OrderBy(text => text));
       }
       File.Delete(file);
