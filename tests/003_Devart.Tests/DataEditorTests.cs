@@ -1,7 +1,9 @@
+using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Devart.SytaTor.Data;
+using Devart.Shell.Controls;
 using Devart.SytaTor.SqlServer;
 using DevExpress.XtraGrid.Views.Base;
 using Xunit;
@@ -11,53 +13,27 @@ namespace Devart.SytaTor.Tests
   public class DataEditorTests
   {
     /// <summary>
-    /// A table of three rows, made by the SQL Server connection as the program's executor makes the tables it shows,
-    /// opens in the data editor: the grid shows its three rows and their values, the editor's quick filter on a
-    /// focused value hides the rows it doesn't match, an edited cell is posted to its row, its NewRow command adds a row
-    /// and DeleteRow deletes one, and a
-    /// refresh against a server that doesn't answer puts the connection's error in the error list. The data editor (its options) is a
-    /// feature of the host's edition, which the command-line program's edition lacks: it is granted here, and the data
-    /// editor's module is started as the shell starts the modules of its features.
+    /// A table of three rows, with a date, a decimal and an nvarchar(max) column, opens in the data editor: the grid
+    /// shows its three rows and their values with the editors of their columns, the editor's quick filter on a focused
+    /// value hides the rows it doesn't match, an edited cell is posted to its row, its NewRow command adds a row and
+    /// DeleteRow deletes one, and a refresh against a server that doesn't answer puts the connection's error in the
+    /// error list.
     /// </summary>
     [Fact]
     public void DataEditorShowsFiltersEditsAddsAndDeletesRowsOfATable()
     {
       using var shell = new Devart.Shell.Tests.ProgramShell();
-      ((Devart.Shell.IFeaturesContainer)Devart.Shell.ServiceManager.Features).AddFeature("DataEditorModule");
-      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Unload();
-      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Load();
-      var module = new DataEditorModule();
-      module.Attach();
-      module.Setup();
-      module.InitializeCommands();
-      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
-      IDbDataTable table = connection.CreateDataTable();
-      DataTable rows = (DataTable)table;
-      rows.Columns.Add("Id", typeof(int));
-      rows.Columns.Add("Name", typeof(string));
-      rows.Rows.Add(1, "Anna");
-      rows.Rows.Add(2, "Boris");
-      rows.Rows.Add(3, "Clara");
-      rows.AcceptChanges();
-      table.SelectCommand = new Devart.Data.SqlServer.SqlCommand { CommandText = "SELECT Id, Name FROM Customers" };
-      DataTableInfo info = rows.GetInfo();
-      info.StatementType = SqlStatementType.Select;
-      info.DataConnectionSupport = connection;
-      info.Schema = SqlServerSchema(rows, "dbo", "Customers", SqlDbType.Int, SqlDbType.NVarChar);
-
       using var form = new Form();
-      // The data editor as the Data View makes it: through the data view service, with the data editor's options.
-      var editor = (DataTableEditorControl)Devart.Shell.ServiceManager.GetService<IDataViewService>()
-        .CreateDataTableEditor(false, Devart.Shell.ServiceManager.Options.GetOptionGroup("DataEditor"), false);
-      editor.Dock = DockStyle.Fill;
-      form.Controls.Add(editor);
-      form.Show();
-      editor.ViewData(rows);
-      Application.DoEvents();
+      DataTableEditorControl editor = OpenCustomers(form, out DataTable rows);
 
       ColumnView view = editor.ActiveView;
       Assert.Equal(3, view.RowCount);
       Assert.Equal("Boris", view.GetRowCellValue(view.GetRowHandle(1), "Name"));
+      // A date column gets the date and time editor to the column's scale (milliseconds), an nvarchar(max) column
+      // (its size is the query's) the LOB text editor, and an nvarchar(50) column none.
+      Assert.Equal(3, Assert.IsType<RepositoryItemDateTimeEdit>(view.Columns["Published"].ColumnEdit).PrecisionOverride);
+      Assert.IsType<RepositoryItemClobEdit>(view.Columns["Notes"].ColumnEdit);
+      Assert.Null(view.Columns["Name"].ColumnEdit);
       Assert.Same(rows, editor.DataTable);
 
       // The quick filter "more than the focused value" on the second row's Id keeps the third row only.
@@ -97,8 +73,53 @@ namespace Devart.SytaTor.Tests
       Assert.Same(rows, editor.DataTable);
     }
 
+    /// <summary>
+    /// The table of customers (Id int, Name nvarchar(50), Published datetime, Price decimal, Notes nvarchar(max)) that
+    /// the SQL Server connection makes, as the program's executor makes the tables it shows, opened in the data
+    /// editor that the data view service makes, with the data editor's options. The data editor is a feature of the
+    /// host's edition, which the command-line program's edition lacks: it is granted here, and the data editor's
+    /// module is started as the shell starts the modules of its features.
+    /// </summary>
+    private static DataTableEditorControl OpenCustomers(Form form, out DataTable rows)
+    {
+      ((Devart.Shell.IFeaturesContainer)Devart.Shell.ServiceManager.Features).AddFeature("DataEditorModule");
+      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Unload();
+      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Load();
+      var module = new DataEditorModule();
+      module.Attach();
+      module.Setup();
+      module.InitializeCommands();
+      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
+      IDbDataTable table = connection.CreateDataTable();
+      rows = (DataTable)table;
+      rows.Columns.Add("Id", typeof(int));
+      rows.Columns.Add("Name", typeof(string));
+      rows.Columns.Add("Published", typeof(DateTime));
+      rows.Columns.Add("Price", typeof(decimal));
+      rows.Columns.Add("Notes", typeof(string));
+      rows.Rows.Add(1, "Anna", new DateTime(2020, 1, 2, 3, 4, 5, 678), 12.5m, "A long note on Anna");
+      rows.Rows.Add(2, "Boris", DBNull.Value, 7m, "A long note on Boris");
+      rows.Rows.Add(3, "Clara", new DateTime(2021, 6, 7), 0m, "A long note on Clara");
+      rows.AcceptChanges();
+      table.SelectCommand = new Devart.Data.SqlServer.SqlCommand { CommandText = "SELECT Id, Name, Published, Price, Notes FROM Customers" };
+      DataTableInfo info = rows.GetInfo();
+      info.StatementType = SqlStatementType.Select;
+      info.DataConnectionSupport = connection;
+      info.Schema = SqlServerSchema(rows, "dbo", "Customers", (SqlDbType.Int, 4), (SqlDbType.NVarChar, 50), (SqlDbType.DateTime, 8),
+        (SqlDbType.Decimal, 17), (SqlDbType.NVarChar, int.MaxValue));
+
+      var editor = (DataTableEditorControl)Devart.Shell.ServiceManager.GetService<IDataViewService>()
+        .CreateDataTableEditor(false, Devart.Shell.ServiceManager.Options.GetOptionGroup("DataEditor"), false);
+      editor.Dock = DockStyle.Fill;
+      form.Controls.Add(editor);
+      form.Show();
+      editor.ViewData(rows);
+      Application.DoEvents();
+      return editor;
+    }
+
     /// <summary>The schema of the table's columns as SQL Server's reader gives it for a query of one base table.</summary>
-    private static DataTable SqlServerSchema(DataTable table, string schema, string baseTable, params SqlDbType[] types)
+    private static DataTable SqlServerSchema(DataTable table, string schema, string baseTable, params (SqlDbType Type, int Size)[] columns)
     {
       DataTable result = new DataTableReader(table).GetSchemaTable();
       result.Columns.Add("IsExpression", typeof(bool));
@@ -109,8 +130,11 @@ namespace Devart.SytaTor.Tests
       {
         DataRow row = result.Rows[i];
         row["IsExpression"] = row["IsHidden"] = row["IsIdentity"] = false;
-        row["DataTypeName"] = types[i].ToString().ToLowerInvariant();
-        row["ProviderType"] = (int)types[i];
+        row["DataTypeName"] = columns[i].Type.ToString().ToLowerInvariant();
+        row["ProviderType"] = (int)columns[i].Type;
+        row["ColumnSize"] = columns[i].Size;
+        if (columns[i].Type == SqlDbType.DateTime)
+          row["NumericScale"] = 3;
         row["BaseSchemaName"] = schema;
         row["BaseTableName"] = baseTable;
         row["BaseColumnName"] = row["ColumnName"];

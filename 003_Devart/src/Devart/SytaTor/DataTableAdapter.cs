@@ -106,6 +106,9 @@ namespace Devart.SytaTor.DataEditor
 			bool readOnly = schema == null || SetReadOnly(schema);
 			table.GetInfo().ReadOnly = readOnly;
 
+			// The columns' sizes ("size") come from the query's schema; the editors are picked by them.
+			if (schema != null)
+				MiscUtils.SetColumnSizes((DataTable)table, schema);
 			// Editors must exist before the loop, since it reads the "Editor" extended property
 			// they set.
 			CreateCustomEditors(table);
@@ -172,9 +175,11 @@ namespace Devart.SytaTor.DataEditor
 			{
 				// The option names select which stored format setting the editor reads.
 				case RepositoryEditorType.Date: return new RepositoryItemCustomDateEdit() { FormatOptionName = "DateEditFormat", FormatOptionGroupName = "DataEditor" };
-				case RepositoryEditorType.DateTime: return new RepositoryItemDateTimeEdit() { FormatOptionName = "DateTimeEditFormat", FormatOptionGroupName = "DataEditor"};
+				// With milliseconds is the same editor; its caller sets the precision from the column's scale.
+				case RepositoryEditorType.DateTime: case RepositoryEditorType.DateTimeWithMilliSeconds: return new RepositoryItemDateTimeEdit() { FormatOptionName = "DateTimeEditFormat", FormatOptionGroupName = "DataEditor"};
 				case RepositoryEditorType.DateTimeOffset: return new RepositoryItemDateTimeOffsetEdit();
-				case RepositoryEditorType.Float: return new RepositoryItemNumberEdit("DataEditor", "FloatFormat", dataType, TypeCode.Empty);
+				// A number editor reads the float format, which its round-trip display applies to float and double types only.
+				case RepositoryEditorType.Float: case RepositoryEditorType.Number: return new RepositoryItemNumberEdit("DataEditor", "FloatFormat", dataType, TypeCode.Empty);
 				case RepositoryEditorType.Blob: return new RepositoryItemBlobEdit();
 				// All text-like large-object kinds share one editor type.
 				case RepositoryEditorType.ClobWithViewer: case RepositoryEditorType.ClobWithEditor: case RepositoryEditorType.ClobWithBoth: case RepositoryEditorType.ClobWithProvider: case RepositoryEditorType.StringListWithProvider: return new RepositoryItemClobEdit();
