@@ -105,6 +105,11 @@ namespace Devart.SytaTor
       }
     }
 
+    private void OnDataViewerRequiresValue(EventArgs e)
+    {
+      UpdateDataViewer(false);
+    }
+
     private void OnProviderDismiss(object sender, EventArgs e)
     {
       // The dismiss is deferred by one timer tick, so a provider that is assigned again before the
@@ -122,6 +127,8 @@ namespace Devart.SytaTor
       updateTimer = new Timer();
       updateTimer.Interval = 200;
       updateTimer.Tick += new EventHandler(OnUpdateTimerTick);
+      // The Data Viewer, when first created, asks for the active provider's value.
+      ServiceManager.Events.GetEvent<DataViewerRequiresValue>().Subscribe(OnDataViewerRequiresValue);
     }
 
     /// <summary>Gets or sets active lob data control.</summary>
