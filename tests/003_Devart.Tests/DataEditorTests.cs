@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Devart.SytaTor.Data;
 using Devart.Shell.Controls;
@@ -24,7 +25,7 @@ namespace Devart.SytaTor.Tests
     {
       using var shell = new Devart.Shell.Tests.ProgramShell();
       using var form = new Form();
-      DataTableEditorControl editor = OpenCustomers(form, out DataTable rows);
+      DataTableEditorControl editor = OpenCustomers(form, out DataTable rows, out _);
 
       ColumnView view = editor.ActiveView;
       Assert.Equal(3, view.RowCount);
@@ -74,18 +75,52 @@ namespace Devart.SytaTor.Tests
     }
 
     /// <summary>
+    /// The Data Viewer, shown by its command from the data editor, shows the value of the editor's focused cell; F2 on
+    /// a LOB cell opens the cell's own viewer in its popup with the value, and the popup's viewer takes the keys.
+    /// </summary>
+    [Fact]
+    public void DataViewerCommandShowsTheFocusedValueAndF2OpensTheLobCellsPopup()
+    {
+      using var shell = new Devart.Shell.Tests.ProgramShell();
+      using var form = new Form();
+      DataTableEditorControl editor = OpenCustomers(form, out DataTable rows, out DataEditorModule module);
+      ColumnView view = editor.ActiveView;
+      view.FocusedRowHandle = view.GetRowHandle(1);
+      view.FocusedColumn = view.Columns["Notes"];
+      view.GridControl.Focus();
+      Application.DoEvents();
+
+      // The View menu's Data Viewer command (the data editor module's) shows the viewer. The host's stand-in makes a
+      // tool window's control with the window, so the command never sees the viewer created for the first time: its
+      // request for the value is published here as the command publishes it then.
+      module.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("ShowDataViewer", "DataEditor"), null);
+      Devart.Shell.ServiceManager.Events.GetEvent<DataViewerRequiresValue>().Publish(EventArgs.Empty);
+      Application.DoEvents();
+
+      var viewer = (DataViewerControl)Devart.Shell.ServiceManager.Windows.FindToolWindow(ToolWindows.DataViewer).HostedControl;
+      Assert.Equal("A long note on Boris", viewer.EndEdit(false).Value);
+
+      view.ShowEditor();
+      var cell = Assert.IsAssignableFrom<LobEdit>(view.ActiveEditor);
+      typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cell, new object[] { new KeyEventArgs(Keys.F2) });
+      Assert.Equal("A long note on Boris", LobEdit.PopupView.EndEdit(false).Value);
+      // While the popup is open, the program's shortcut manager sends the keys to its viewer.
+      Assert.Same(LobEdit.PopupView, ((Devart.Shell.IKeyboardProcessor)Devart.Shell.ServiceManager.Shortcuts).ExternalTarget);
+    }
+
+    /// <summary>
     /// The table of customers (Id int, Name nvarchar(50), Published datetime, Price decimal, Notes nvarchar(max)) that
     /// the SQL Server connection makes, as the program's executor makes the tables it shows, opened in the data
     /// editor that the data view service makes, with the data editor's options. The data editor is a feature of the
     /// host's edition, which the command-line program's edition lacks: it is granted here, and the data editor's
     /// module is started as the shell starts the modules of its features.
     /// </summary>
-    private static DataTableEditorControl OpenCustomers(Form form, out DataTable rows)
+    private static DataTableEditorControl OpenCustomers(Form form, out DataTable rows, out DataEditorModule module)
     {
       ((Devart.Shell.IFeaturesContainer)Devart.Shell.ServiceManager.Features).AddFeature("DataEditorModule");
       ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Unload();
       ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Load();
-      var module = new DataEditorModule();
+      module = new DataEditorModule();
       module.Attach();
       module.Setup();
       module.InitializeCommands();

@@ -130,6 +130,7 @@ namespace Devart.Shell
       ServiceManager.RegisterService<IProjectService>(new ProjectService());
       ServiceManager.RegisterService<IFileChangeService>(new FileChangeService());
       ServiceManager.RegisterService<ITextCompareService>(new TextCompareService());
+      ServiceManager.RegisterService<IShortcutManager>(new ShortcutManager());
       ServiceManager.RegisterService<IImageRepository>(new Common.ImageRepository.ImageRepository());
       IocContainer.Container container = new IocContainer.Container { RemoveResolvedModule = false };
       container.SetDefaultNativeContainer();
