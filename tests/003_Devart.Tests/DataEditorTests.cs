@@ -14,11 +14,11 @@ namespace Devart.SytaTor.Tests
   public class DataEditorTests
   {
     /// <summary>
-    /// A table of three rows, with a date, a decimal and an nvarchar(max) column, opens in the data editor: the grid
-    /// shows its three rows and their values with the editors of their columns, the editor's quick filter on a focused
-    /// value hides the rows it doesn't match, an edited cell is posted to its row, its NewRow command adds a row and
-    /// DeleteRow deletes one, and a refresh against a server that doesn't answer puts the connection's error in the
-    /// error list.
+    /// A table of three rows, with date, decimal, nvarchar(max), varbinary(max) and sql_variant columns, opens in the
+    /// data editor: the grid shows its three rows and their values with the editors of their columns, the editor's
+    /// quick filter on a focused value hides the rows it doesn't match, an edited cell is posted to its row, its NewRow
+    /// command adds a row and DeleteRow deletes one, and a refresh against a server that doesn't answer puts the
+    /// connection's error in the error list.
     /// </summary>
     [Fact]
     public void DataEditorShowsFiltersEditsAddsAndDeletesRowsOfATable()
@@ -109,11 +109,11 @@ namespace Devart.SytaTor.Tests
     }
 
     /// <summary>
-    /// The table of customers (Id int, Name nvarchar(50), Published datetime, Price decimal, Notes nvarchar(max)) that
-    /// the SQL Server connection makes, as the program's executor makes the tables it shows, opened in the data
-    /// editor that the data view service makes, with the data editor's options. The data editor is a feature of the
-    /// host's edition, which the command-line program's edition lacks: it is granted here, and the data editor's
-    /// module is started as the shell starts the modules of its features.
+    /// The table of customers (Id int, Name nvarchar(50), Published datetime, Price decimal, Notes nvarchar(max), Cover
+    /// varbinary(max), Extra sql_variant) that the SQL Server connection makes, as the program's executor makes the
+    /// tables it shows, opened in the data editor that the data view service makes, with the data editor's options.
+    /// The data editor is a feature of the host's edition, which the command-line program's edition lacks: it is
+    /// granted here, and the data editor's module is started as the shell starts the modules of its features.
     /// </summary>
     private static DataTableEditorControl OpenCustomers(Form form, out DataTable rows, out DataEditorModule module)
     {
@@ -132,16 +132,18 @@ namespace Devart.SytaTor.Tests
       rows.Columns.Add("Published", typeof(DateTime));
       rows.Columns.Add("Price", typeof(decimal));
       rows.Columns.Add("Notes", typeof(string));
-      rows.Rows.Add(1, "Anna", new DateTime(2020, 1, 2, 3, 4, 5, 678), 12.5m, "A long note on Anna");
-      rows.Rows.Add(2, "Boris", DBNull.Value, 7m, "A long note on Boris");
-      rows.Rows.Add(3, "Clara", new DateTime(2021, 6, 7), 0m, "A long note on Clara");
+      rows.Columns.Add("Cover", typeof(byte[]));
+      rows.Columns.Add("Extra", typeof(object));
+      rows.Rows.Add(1, "Anna", new DateTime(2020, 1, 2, 3, 4, 5, 678), 12.5m, "A long note on Anna", new byte[] { 1, 2 }, 5);
+      rows.Rows.Add(2, "Boris", DBNull.Value, 7m, "A long note on Boris", DBNull.Value, "five");
+      rows.Rows.Add(3, "Clara", new DateTime(2021, 6, 7), 0m, "A long note on Clara", new byte[0], DBNull.Value);
       rows.AcceptChanges();
-      table.SelectCommand = new Devart.Data.SqlServer.SqlCommand { CommandText = "SELECT Id, Name, Published, Price, Notes FROM Customers" };
+      table.SelectCommand = new Devart.Data.SqlServer.SqlCommand { CommandText = "SELECT Id, Name, Published, Price, Notes, Cover, Extra FROM Customers" };
       DataTableInfo info = rows.GetInfo();
       info.StatementType = SqlStatementType.Select;
       info.DataConnectionSupport = connection;
       info.Schema = SqlServerSchema(rows, "dbo", "Customers", (SqlDbType.Int, 4), (SqlDbType.NVarChar, 50), (SqlDbType.DateTime, 8),
-        (SqlDbType.Decimal, 17), (SqlDbType.NVarChar, int.MaxValue));
+        (SqlDbType.Decimal, 17), (SqlDbType.NVarChar, int.MaxValue), (SqlDbType.VarBinary, int.MaxValue), (SqlDbType.Variant, 8016));
 
       var editor = (DataTableEditorControl)Devart.Shell.ServiceManager.GetService<IDataViewService>()
         .CreateDataTableEditor(false, Devart.Shell.ServiceManager.Options.GetOptionGroup("DataEditor"), false);
