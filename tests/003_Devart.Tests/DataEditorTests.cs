@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Devart.SytaTor.Data;
+using Devart.Shell;
 using Devart.Shell.Controls;
 using Devart.SytaTor.SqlServer;
 using DevExpress.XtraGrid.Views.Base;
@@ -35,6 +36,10 @@ namespace Devart.SytaTor.Tests
       Assert.Equal(3, Assert.IsType<RepositoryItemDateTimeEdit>(view.Columns["Published"].ColumnEdit).PrecisionOverride);
       Assert.IsType<RepositoryItemClobEdit>(view.Columns["Notes"].ColumnEdit);
       Assert.Null(view.Columns["Name"].ColumnEdit);
+      // A numeric column of the provider's types (which the provider's stand-in doesn't put in a table) would get the
+      // number editor from the same adapter.
+      var adapter = Devart.Shell.ServiceManager.GetContainer(Devart.Shell.Constants.SqlProviderId).Resolve<DataEditor.DataEditorTableAdapter>();
+      Assert.IsType<RepositoryItemNumberEdit>(adapter.CreateRepositoryEditor(RepositoryEditorType.Number, typeof(Devart.Data.SqlServer.SqlTypes.SqlDecimal)));
       Assert.Same(rows, editor.DataTable);
 
       // The quick filter "more than the focused value" on the second row's Id keeps the third row only.
