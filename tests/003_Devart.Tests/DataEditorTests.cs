@@ -1,7 +1,11 @@
+using System;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Devart.SytaTor.Data;
+using Devart.Shell;
+using Devart.Shell.Controls;
 using Devart.SytaTor.SqlServer;
 using DevExpress.XtraGrid.Views.Base;
 using Xunit;
@@ -11,53 +15,31 @@ namespace Devart.SytaTor.Tests
   public class DataEditorTests
   {
     /// <summary>
-    /// A table of three rows, made by the SQL Server connection as the program's executor makes the tables it shows,
-    /// opens in the data editor: the grid shows its three rows and their values, the editor's quick filter on a
-    /// focused value hides the rows it doesn't match, an edited cell is posted to its row, its NewRow command adds a row
-    /// and DeleteRow deletes one, and a
-    /// refresh against a server that doesn't answer puts the connection's error in the error list. The data editor (its options) is a
-    /// feature of the host's edition, which the command-line program's edition lacks: it is granted here, and the data
-    /// editor's module is started as the shell starts the modules of its features.
+    /// A table of three rows, with date, decimal, nvarchar(max), varbinary(max) and sql_variant columns, opens in the
+    /// data editor: the grid shows its three rows and their values with the editors of their columns, the editor's
+    /// quick filter on a focused value hides the rows it doesn't match, an edited cell is posted to its row, its NewRow
+    /// command adds a row and DeleteRow deletes one, and a refresh against a server that doesn't answer puts the
+    /// connection's error in the error list.
     /// </summary>
     [Fact]
     public void DataEditorShowsFiltersEditsAddsAndDeletesRowsOfATable()
     {
       using var shell = new Devart.Shell.Tests.ProgramShell();
-      ((Devart.Shell.IFeaturesContainer)Devart.Shell.ServiceManager.Features).AddFeature("DataEditorModule");
-      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Unload();
-      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Load();
-      var module = new DataEditorModule();
-      module.Attach();
-      module.Setup();
-      module.InitializeCommands();
-      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
-      IDbDataTable table = connection.CreateDataTable();
-      DataTable rows = (DataTable)table;
-      rows.Columns.Add("Id", typeof(int));
-      rows.Columns.Add("Name", typeof(string));
-      rows.Rows.Add(1, "Anna");
-      rows.Rows.Add(2, "Boris");
-      rows.Rows.Add(3, "Clara");
-      rows.AcceptChanges();
-      table.SelectCommand = new Devart.Data.SqlServer.SqlCommand { CommandText = "SELECT Id, Name FROM Customers" };
-      DataTableInfo info = rows.GetInfo();
-      info.StatementType = SqlStatementType.Select;
-      info.DataConnectionSupport = connection;
-      info.Schema = SqlServerSchema(rows, "dbo", "Customers", SqlDbType.Int, SqlDbType.NVarChar);
-
       using var form = new Form();
-      // The data editor as the Data View makes it: through the data view service, with the data editor's options.
-      var editor = (DataTableEditorControl)Devart.Shell.ServiceManager.GetService<IDataViewService>()
-        .CreateDataTableEditor(false, Devart.Shell.ServiceManager.Options.GetOptionGroup("DataEditor"), false);
-      editor.Dock = DockStyle.Fill;
-      form.Controls.Add(editor);
-      form.Show();
-      editor.ViewData(rows);
-      Application.DoEvents();
+      DataTableEditorControl editor = OpenCustomers(form, out DataTable rows, out _);
 
       ColumnView view = editor.ActiveView;
       Assert.Equal(3, view.RowCount);
       Assert.Equal("Boris", view.GetRowCellValue(view.GetRowHandle(1), "Name"));
+      // A date column gets the date and time editor to the column's scale (milliseconds), an nvarchar(max) column
+      // (its size is the query's) the LOB text editor, and an nvarchar(50) column none.
+      Assert.Equal(3, Assert.IsType<RepositoryItemDateTimeEdit>(view.Columns["Published"].ColumnEdit).PrecisionOverride);
+      Assert.IsType<RepositoryItemClobEdit>(view.Columns["Notes"].ColumnEdit);
+      Assert.Null(view.Columns["Name"].ColumnEdit);
+      // A numeric column of the provider's types (which the provider's stand-in doesn't put in a table) would get the
+      // number editor from the same adapter.
+      var adapter = Devart.Shell.ServiceManager.GetContainer(Devart.Shell.Constants.SqlProviderId).Resolve<DataEditor.DataEditorTableAdapter>();
+      Assert.IsType<RepositoryItemNumberEdit>(adapter.CreateRepositoryEditor(RepositoryEditorType.Number, typeof(Devart.Data.SqlServer.SqlTypes.SqlDecimal)));
       Assert.Same(rows, editor.DataTable);
 
       // The quick filter "more than the focused value" on the second row's Id keeps the third row only.
@@ -97,8 +79,89 @@ namespace Devart.SytaTor.Tests
       Assert.Same(rows, editor.DataTable);
     }
 
+    /// <summary>
+    /// The Data Viewer, shown by its command from the data editor, shows the value of the editor's focused cell; F2 on
+    /// a LOB cell opens the cell's own viewer in its popup with the value, and the popup's viewer takes the keys.
+    /// </summary>
+    [Fact]
+    public void DataViewerCommandShowsTheFocusedValueAndF2OpensTheLobCellsPopup()
+    {
+      using var shell = new Devart.Shell.Tests.ProgramShell();
+      using var form = new Form();
+      DataTableEditorControl editor = OpenCustomers(form, out DataTable rows, out DataEditorModule module);
+      ColumnView view = editor.ActiveView;
+      view.FocusedRowHandle = view.GetRowHandle(1);
+      view.FocusedColumn = view.Columns["Notes"];
+      view.GridControl.Focus();
+      Application.DoEvents();
+
+      // The View menu's Data Viewer command (the data editor module's) shows the viewer. The host's stand-in makes a
+      // tool window's control with the window, so the command never sees the viewer created for the first time: its
+      // request for the value is published here as the command publishes it then.
+      module.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("ShowDataViewer", "DataEditor"), null);
+      Devart.Shell.ServiceManager.Events.GetEvent<DataViewerRequiresValue>().Publish(EventArgs.Empty);
+      Application.DoEvents();
+
+      var viewer = (DataViewerControl)Devart.Shell.ServiceManager.Windows.FindToolWindow(ToolWindows.DataViewer).HostedControl;
+      Assert.Equal("A long note on Boris", viewer.EndEdit(false).Value);
+
+      view.ShowEditor();
+      var cell = Assert.IsAssignableFrom<LobEdit>(view.ActiveEditor);
+      typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cell, new object[] { new KeyEventArgs(Keys.F2) });
+      Assert.Equal("A long note on Boris", LobEdit.PopupView.EndEdit(false).Value);
+      // While the popup is open, the program's shortcut manager sends the keys to its viewer.
+      Assert.Same(LobEdit.PopupView, ((Devart.Shell.IKeyboardProcessor)Devart.Shell.ServiceManager.Shortcuts).ExternalTarget);
+    }
+
+    /// <summary>
+    /// The table of customers (Id int, Name nvarchar(50), Published datetime, Price decimal, Notes nvarchar(max), Cover
+    /// varbinary(max), Extra sql_variant) that the SQL Server connection makes, as the program's executor makes the
+    /// tables it shows, opened in the data editor that the data view service makes, with the data editor's options.
+    /// The data editor is a feature of the host's edition, which the command-line program's edition lacks: it is
+    /// granted here, and the data editor's module is started as the shell starts the modules of its features.
+    /// </summary>
+    private static DataTableEditorControl OpenCustomers(Form form, out DataTable rows, out DataEditorModule module)
+    {
+      ((Devart.Shell.IFeaturesContainer)Devart.Shell.ServiceManager.Features).AddFeature("DataEditorModule");
+      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Unload();
+      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Load();
+      module = new DataEditorModule();
+      module.Attach();
+      module.Setup();
+      module.InitializeCommands();
+      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
+      IDbDataTable table = connection.CreateDataTable();
+      rows = (DataTable)table;
+      rows.Columns.Add("Id", typeof(int));
+      rows.Columns.Add("Name", typeof(string));
+      rows.Columns.Add("Published", typeof(DateTime));
+      rows.Columns.Add("Price", typeof(decimal));
+      rows.Columns.Add("Notes", typeof(string));
+      rows.Columns.Add("Cover", typeof(byte[]));
+      rows.Columns.Add("Extra", typeof(object));
+      rows.Rows.Add(1, "Anna", new DateTime(2020, 1, 2, 3, 4, 5, 678), 12.5m, "A long note on Anna", new byte[] { 1, 2 }, 5);
+      rows.Rows.Add(2, "Boris", DBNull.Value, 7m, "A long note on Boris", DBNull.Value, "five");
+      rows.Rows.Add(3, "Clara", new DateTime(2021, 6, 7), 0m, "A long note on Clara", new byte[0], DBNull.Value);
+      rows.AcceptChanges();
+      table.SelectCommand = new Devart.Data.SqlServer.SqlCommand { CommandText = "SELECT Id, Name, Published, Price, Notes, Cover, Extra FROM Customers" };
+      DataTableInfo info = rows.GetInfo();
+      info.StatementType = SqlStatementType.Select;
+      info.DataConnectionSupport = connection;
+      info.Schema = SqlServerSchema(rows, "dbo", "Customers", (SqlDbType.Int, 4), (SqlDbType.NVarChar, 50), (SqlDbType.DateTime, 8),
+        (SqlDbType.Decimal, 17), (SqlDbType.NVarChar, int.MaxValue), (SqlDbType.VarBinary, int.MaxValue), (SqlDbType.Variant, 8016));
+
+      var editor = (DataTableEditorControl)Devart.Shell.ServiceManager.GetService<IDataViewService>()
+        .CreateDataTableEditor(false, Devart.Shell.ServiceManager.Options.GetOptionGroup("DataEditor"), false);
+      editor.Dock = DockStyle.Fill;
+      form.Controls.Add(editor);
+      form.Show();
+      editor.ViewData(rows);
+      Application.DoEvents();
+      return editor;
+    }
+
     /// <summary>The schema of the table's columns as SQL Server's reader gives it for a query of one base table.</summary>
-    private static DataTable SqlServerSchema(DataTable table, string schema, string baseTable, params SqlDbType[] types)
+    private static DataTable SqlServerSchema(DataTable table, string schema, string baseTable, params (SqlDbType Type, int Size)[] columns)
     {
       DataTable result = new DataTableReader(table).GetSchemaTable();
       result.Columns.Add("IsExpression", typeof(bool));
@@ -109,8 +172,11 @@ namespace Devart.SytaTor.Tests
       {
         DataRow row = result.Rows[i];
         row["IsExpression"] = row["IsHidden"] = row["IsIdentity"] = false;
-        row["DataTypeName"] = types[i].ToString().ToLowerInvariant();
-        row["ProviderType"] = (int)types[i];
+        row["DataTypeName"] = columns[i].Type.ToString().ToLowerInvariant();
+        row["ProviderType"] = (int)columns[i].Type;
+        row["ColumnSize"] = columns[i].Size;
+        if (columns[i].Type == SqlDbType.DateTime)
+          row["NumericScale"] = 3;
         row["BaseSchemaName"] = schema;
         row["BaseTableName"] = baseTable;
         row["BaseColumnName"] = row["ColumnName"];
