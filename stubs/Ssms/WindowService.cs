@@ -288,7 +288,7 @@ namespace Ssms
 
     public Control HostedControl { get; }
 
-    public bool IsControlCreated => HostedControl != null;
+    public bool IsControlCreated => HostedControl != null && HostedControl.IsHandleCreated;
 
     public string FullCaption
     {

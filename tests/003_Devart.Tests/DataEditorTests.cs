@@ -95,11 +95,8 @@ namespace Devart.SytaTor.Tests
       view.GridControl.Focus();
       Application.DoEvents();
 
-      // The View menu's Data Viewer command (the data editor module's) shows the viewer. The host's stand-in makes a
-      // tool window's control with the window, so the command never sees the viewer created for the first time: its
-      // request for the value is published here as the command publishes it then.
+      // The View menu's Data Viewer command (the data editor module's) shows the viewer, which asks for the value.
       module.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("ShowDataViewer", "DataEditor"), null);
-      Devart.Shell.ServiceManager.Events.GetEvent<DataViewerRequiresValue>().Publish(EventArgs.Empty);
       Application.DoEvents();
 
       var viewer = (DataViewerControl)Devart.Shell.ServiceManager.Windows.FindToolWindow(ToolWindows.DataViewer).HostedControl;
