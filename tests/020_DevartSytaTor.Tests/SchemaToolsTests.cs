@@ -189,6 +189,35 @@ namespace Devart.SytaTor.SchemaTools.Tests
     private static IEnumerable<Control> All(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
     /// <summary>
+    /// Opens the Generate Script wizard from the module's SchemaExport command on the object; the user (a timer) works
+    /// in it while the program runs, one step a tick, until the step says it is done and Cancel closes it.
+    /// </summary>
+    private static void RunWizard(object target, Func<Form, bool> step)
+    {
+      using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+      {
+        timer.Tick += (s, e) =>
+        {
+          Form form = Application.OpenForms.OfType<Devart.Shell.Wizards.WizardForm>().FirstOrDefault();
+          if (form != null && step(form))
+          {
+            timer.Stop();
+            ((Button)All(form).First(c => c.Name == "btCancel")).PerformClick();
+          }
+        };
+        timer.Start();
+        // The wizard opens without blocking.
+        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("SchemaExport", "SchemaExport", target));
+        for (int i = 0; i < 200 && Application.OpenForms.OfType<Devart.Shell.Wizards.WizardForm>().Any(); i++)
+        {
+          Application.DoEvents();
+          Thread.Sleep(50);
+        }
+      }
+      Assert.Empty(Application.OpenForms.OfType<Devart.Shell.Wizards.WizardForm>());
+    }
+
+    /// <summary>
     /// The Generate Script wizard opens from the module's SchemaExport command (SchemaTools with the SchemaExportWizard
     /// feature) on a table built in the model: on its connection page, with the table's kept connection, its database and
     /// a file named after it, and its pages listed (connection, content, options, errors, progress, finish). The page
@@ -207,12 +236,8 @@ namespace Devart.SytaTor.SchemaTools.Tests
           var table = new SqlTable("Customers", "Shop") { ConnectionSupport = connection.ConnectionSupport };
           var seen = new List<string>();
           int ticks = 0;
-          var timer = new System.Windows.Forms.Timer { Interval = 200 };
-          timer.Tick += (s, e) =>
+          RunWizard(table, form =>
           {
-            Form form = Application.OpenForms.OfType<Devart.Shell.Wizards.WizardForm>().FirstOrDefault();
-            if (form == null)
-              return;
             Control page = All(form).OfType<Devart.Shell.Wizards.WizardPage>().First(p => p.Visible);
             string Text(string name) => All(page).First(c => c.Name == name).Text;
             seen.Add(((Devart.Shell.Wizards.WizardPage)page).Id + ":" + Text("cbConnection") + ":" + Text("cbDatabase") + ":" + Text("edFileName"));
@@ -221,28 +246,60 @@ namespace Devart.SytaTor.SchemaTools.Tests
               seen.Add(string.Join(",", ((ListBox)All(form).First(c => c.Name == "lbxPages")).Items.Cast<Devart.Shell.Wizards.WizardPageInfo>().Select(info => info.Id)));
               ((Button)All(form).First(c => c.Name == "btNext")).PerformClick();
             }
-            else if (ticks > 15)
-            {
-              timer.Stop();
-              ((Button)All(form).First(c => c.Name == "btCancel")).PerformClick();
-            }
-          };
-          timer.Start();
-          // The wizard opens without blocking; the user (the timer) works in it while the program runs.
-          Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("SchemaExport", "SchemaExport", table));
-          for (int i = 0; i < 200 && Application.OpenForms.OfType<Devart.Shell.Wizards.WizardForm>().Any(); i++)
-          {
-            Application.DoEvents();
-            Thread.Sleep(50);
-          }
-          timer.Dispose();
+            return ticks > 15;
+          });
           Assert.True(ticks > 15, string.Join("\n", seen));
-          Assert.Empty(Application.OpenForms.OfType<Devart.Shell.Wizards.WizardForm>());
           string opened = "PageSchemaConnection:" + connection + ":Shop:Shop";
           Assert.Equal(opened, seen[0]);
           Assert.Equal("PageSchemaConnection,PageSchemaMode,PageDdlOptions,PageErrorsOptions,PageProgress,PageFinish", seen[1]);
           Assert.Equal(opened, seen.Last());
           Assert.False(connection.ConnectionSupport.IsOpen);
+        }
+      }
+      finally
+      {
+        Console.SetOut(stdout);
+      }
+    }
+
+    /// <summary>
+    /// The Generate Script wizard's Save Command Line (with the SchemaExportCmd feature) opens the editor on the `script`
+    /// line of the wizard's connection, database and output file, which the shell's parser reads back to those values.
+    /// </summary>
+    [Fact]
+    public void GenerateScriptWizardSavesItsScriptCommandLine()
+    {
+      TextWriter stdout = Console.Out;
+      Console.SetOut(new StringWriter());
+      try
+      {
+        using (Start("SchemaTools", "SchemaExportWizard", "SchemaExportCmd"))
+        {
+          IDataConnection connection = ServiceManager.GetService<IDataConnectionService>().CreateConnection(Constants.SqlProviderId, NoServer, "Shop server", false, true);
+          string line = null;
+          int ticks = 0;
+          RunWizard(new SqlTable("Customers", "Shop") { ConnectionSupport = connection.ConnectionSupport }, form =>
+          {
+            // The editor is a dialog, opened after the tick: the ticks go on while it is open.
+            CmdSettingsEditorForm editor = Application.OpenForms.OfType<CmdSettingsEditorForm>().FirstOrDefault();
+            if (editor != null)
+            {
+              line = editor.CommandText;
+              editor.Close();
+            }
+            else if (ticks++ == 0)
+              form.BeginInvoke((Action)((Button)All(form).First(c => c.Name == "btnSave")).PerformClick);
+            return line != null || ticks > 15;
+          });
+          Assert.NotNull(line);
+          CommandLine commandLine = new CommandLine('/', ':');
+          commandLine.Parse("App.exe " + line);
+          Assert.Equal("script", commandLine.Argument);
+          Assert.Equal(new[] { "connection", "database", "outputfile" }, commandLine.Options.Select(o => o.Name));
+          string[] values = commandLine.Options.Select(o => CommandLine.ClearQuotes(o.Value)).ToArray();
+          Assert.Equal(NoServer, values[0]);
+          Assert.Equal("Shop", values[1]);
+          Assert.Matches(@"^Shop.*\.sql$", Path.GetFileName(values[2]));
         }
       }
       finally

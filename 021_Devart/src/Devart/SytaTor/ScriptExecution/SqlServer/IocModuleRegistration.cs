@@ -37,6 +37,8 @@ namespace Devart.SytaTor.ScriptExecution.SqlServer
 			builder.Register<ExecuteCommandLineGenerator, BaseCommandLineGenerator>("ExecuteCommandLineGenerator");
 			builder.Register<ExecuteCommandLineParameters, BaseCommandLineParameters>("ExecuteCommandLineParameters");
 			#endregion Execute Script
+			// Generate Script's Save Command Line: the editor's model resolves its generator by the base type.
+			builder.Register<SqlSchemaExportCommandLineGenerator, SchemaExportCommandLineGenerator>();
 
 			#region run on multiple targets
 			builder.Register<RunScriptOnMultipleTargetView, IRunScriptView>();
@@ -122,6 +124,23 @@ namespace Devart.SytaTor.SchemaTools.SqlServer
 		protected override void InitializeModel(BaseCommandLineParameters parameters)
 		{
 			this.Model = new SchemaExportCmdEditorBuilderModel(this.Container, (SchemaExportCommandLineParameters)parameters);
+		}
+	}
+
+	/// <summary>Writes Generate Script's command line under the argument of the SQL Server provider, "script".</summary>
+	public class SqlSchemaExportCommandLineGenerator : SchemaExportCommandLineGenerator
+	{
+		public SqlSchemaExportCommandLineGenerator(IIocContainer container, ConnectableCommandLineParameters parameters) :
+			base(container, parameters)
+		{
+		}
+
+		public override string MainArgument
+		{
+			get
+			{
+				return "script";
+			}
 		}
 	}
 }
