@@ -219,8 +219,9 @@ namespace Devart.SytaTor.SchemaTools.Tests
 
     /// <summary>
     /// The Generate Script wizard opens from the module's SchemaExport command (SchemaTools with the SchemaExportWizard
-    /// feature) on a table built in the model: on its connection page, with the table's kept connection, its database and
-    /// a file named after it, and its pages listed (connection, content, options, errors, progress, finish). The page
+    /// feature) on a table built in the model: on its connection page, with the table's kept connection (listed by its
+    /// name), its database and a file named after it, and its pages listed (connection, content, options, errors,
+    /// progress, finish). The page
     /// checks the connection as the user goes on: no server answers here, so the wizard stays on it until cancelled.
     /// </summary>
     [Fact]
@@ -249,7 +250,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
             return ticks > 15;
           });
           Assert.True(ticks > 15, string.Join("\n", seen));
-          string opened = "PageSchemaConnection:" + connection + ":Shop:Shop";
+          string opened = "PageSchemaConnection:Shop server:Shop:Shop";
           Assert.Equal(opened, seen[0]);
           Assert.Equal("PageSchemaConnection,PageSchemaMode,PageDdlOptions,PageErrorsOptions,PageProgress,PageFinish", seen[1]);
           Assert.Equal(opened, seen.Last());

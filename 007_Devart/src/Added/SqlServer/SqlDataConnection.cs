@@ -70,6 +70,12 @@ namespace Devart.SytaTor.SqlServer
       get { return Name; }
     }
 
+    /// <summary>The connection's name: the text of the wizards' connection lists, which take the name from it.</summary>
+    public override string ToString()
+    {
+      return Name;
+    }
+
     public bool SuppressConnectForm { get; set; }
 
     public bool IsValid
