@@ -34,6 +34,34 @@ namespace Devart.SytaTor.SchemaTools.Tests
     }
 
     /// <summary>
+    /// Runs the shell as on a machine without a display: in a domain of its own (whose window system is not yet
+    /// started), with no DISPLAY.
+    /// </summary>
+    private static int RunWithoutDisplay(string argument, out string text)
+    {
+      string display = Environment.GetEnvironmentVariable("DISPLAY");
+      AppDomain domain = AppDomain.CreateDomain("no display", null, AppDomain.CurrentDomain.SetupInformation);
+      Environment.SetEnvironmentVariable("DISPLAY", null);
+      try
+      {
+        domain.SetData("argument", argument);
+        domain.DoCallBack(() =>
+        {
+          AppDomain current = AppDomain.CurrentDomain;
+          current.SetData("code", Run((string)current.GetData("argument"), true, out string output));
+          current.SetData("output", output);
+        });
+        text = (string)domain.GetData("output");
+        return (int)domain.GetData("code");
+      }
+      finally
+      {
+        // The domain stays: Mono's runtime doesn't take the unloading of one that ran the shell.
+        Environment.SetEnvironmentVariable("DISPLAY", display);
+      }
+    }
+
+    /// <summary>
     /// The `execute` and `script` providers need the SchemaExportCmd feature, which this edition does not register:
     /// the shell answers them as unknown arguments, with its help and the usage exit code.
     /// </summary>
@@ -68,14 +96,15 @@ namespace Devart.SytaTor.SchemaTools.Tests
     }
 
     /// <summary>
-    /// With the feature, `execute` runs through the SQL Server restore that 021 registers: a script file that isn't
-    /// there is refused with the provider's own exit code (105) and message, before any connection is made.
+    /// With the feature, `execute` runs through the SQL Server restore that 021 registers, on a machine without a display
+    /// too (the restore's operation needs no window): a script file that isn't there is refused with the provider's own
+    /// exit code (105) and message, before any connection is made.
     /// </summary>
     [Fact]
-    public void ExecuteRefusesAMissingScriptFile()
+    public void ExecuteRefusesAMissingScriptFileWithoutADisplay()
     {
       string file = Path.Combine(Path.GetTempPath(), "020-tests-no-such-script.sql");
-      int code = Run("/execute /inputfile:\"" + file + "\" /connection:\"Data Source=127.0.0.1,1;Connect Timeout=1\"", true, out string output);
+      int code = RunWithoutDisplay("/execute /inputfile:\"" + file + "\" /connection:\"Data Source=127.0.0.1,1;Connect Timeout=1\"", out string output);
       Assert.True(code == 105, output);
       Assert.Contains(file, output);
     }

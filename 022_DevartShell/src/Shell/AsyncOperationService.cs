@@ -12,13 +12,13 @@ namespace Devart.Shell
   public sealed class AsyncOperationService : IAsyncOperationService
   {
     private readonly List<IAsyncOperation> operations = new List<IAsyncOperation>();
-    private ControlDispatcher target;
+    private ThreadDispatcher target;
 
     public event EventHandler<AsyncOperationEventArgs> OperationRegistered;
 
     public event EventHandler<AsyncOperationEventArgs> OperationUnregistered;
 
-    public IDispatcher Target => target;
+    public IDispatcher Target => target?.Get();
 
     public IAsyncOperation this[string name]
     {
@@ -47,9 +47,13 @@ namespace Devart.Shell
         OperationUnregistered?.Invoke(this, new AsyncOperationEventArgs(operation));
     }
 
+    /// <summary>
+    /// Takes the loading thread as the one that the calls go to; its window is made when a call needs one, so a command
+    /// line makes none.
+    /// </summary>
     public void Load()
     {
-      target = new ControlDispatcher();
+      target = new ThreadDispatcher();
     }
 
     /// <summary>
@@ -65,7 +69,54 @@ namespace Devart.Shell
       target?.Dispose();
     }
 
-    private sealed class ControlDispatcher : Control, IDispatcher
+    /// <summary>
+    /// Runs calls on the thread that made it, through a window of that thread: the window is made there when the thread
+    /// hands the dispatcher out while it runs windows, or when it asks to post a call itself. Without one (a command
+    /// line) a call runs where it is made.
+    /// </summary>
+    private sealed class ThreadDispatcher : IDispatcher
+    {
+      private readonly System.Threading.Thread thread = System.Threading.Thread.CurrentThread;
+      private ControlDispatcher window;
+
+      public bool IsDisposed { get; private set; }
+
+      public bool InvokeRequired => System.Threading.Thread.CurrentThread != thread;
+
+      private bool HasWindow
+      {
+        get
+        {
+          if (window == null && !InvokeRequired)
+            window = new ControlDispatcher();
+          return window != null;
+        }
+      }
+
+      public ThreadDispatcher Get()
+      {
+        if (System.Threading.SynchronizationContext.Current is WindowsFormsSynchronizationContext)
+          _ = HasWindow;
+        return this;
+      }
+
+      public IAsyncResult BeginInvoke(Delegate method, object[] args) =>
+        HasWindow ? window.BeginInvoke(method, args) : System.Threading.Tasks.Task.FromResult(method.DynamicInvoke(args));
+
+      public object EndInvoke(IAsyncResult result) =>
+        result is System.Threading.Tasks.Task<object> done ? done.Result : window.EndInvoke(result);
+
+      public object Invoke(Delegate method, object[] args) =>
+        InvokeRequired && window != null ? window.Invoke(method, args) : method.DynamicInvoke(args);
+
+      public void Dispose()
+      {
+        IsDisposed = true;
+        window?.Dispose();
+      }
+    }
+
+    private sealed class ControlDispatcher : Control
     {
       public ControlDispatcher()
       {
