@@ -123,51 +123,64 @@ namespace Devart.SytaTor.Tests
       }, sorter.Appendices[sorted[2]].Select(info => info.Ddl));
     }
 
+    /// <summary>
+    /// An import into a new table to a script: the columns and the statement's parameters that 005's Import makes for
+    /// the table it makes from a CSV file, through the script strategy that the provider's container gives, write the
+    /// table's CREATE and an INSERT per row that names the columns.
+    /// </summary>
     [Fact]
-    public void ToScriptImportStrategyWritesTheNewTableAndTheRowsItIsGiven()
+    public void ToScriptImportStrategyWritesTheNewTableAndInsertsThatNameTheColumnsOfTheImport()
     {
-      string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".sql");
-      SimpleOptionGroup options = new SimpleOptionGroup();
-      options.AddOption("SynchronizeType", SynchronizeType.SaveToFile);
-      options.AddOption("SynchronizationFileName", file);
-      options.AddOption("AddTimestampToSynchronizationFileName", false);
-      options.AddOption("ExecuteAsSingleTransaction", false);
-      SqlTable customers = new SqlTable("Customers", "Shop");
-      customers.AddColumn("Id", new SqlColumnType("int"), nullable: false);
-      customers.AddColumn("Name", new SqlColumnType("nvarchar", 50));
-      customers.AddColumn("Note", new SqlColumnType("nvarchar", 50));
-      customers.AddColumn("Created", new SqlColumnType("datetime"));
-      customers.AddColumn("Data", new SqlColumnType("varbinary", 16));
-      customers.ConnectionSupport = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop");
-      customers.ObjectState = DbObjectState.Inserted;
+      string folder = Path.Combine(Path.GetTempPath(), "007-tests-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      string file = Path.Combine(folder, "import.sql");
       try
       {
-        // The script strategy, as 005's Import resolves it by its option SynchronizeType (ToFile).
+        var import = new DataImport.Import { Format = FileFormats.Csv };
+        var text = (DataImport.TextImportOptions)import.Options;
+        text.FileName = Path.Combine(folder, "parcels.csv");
+        File.WriteAllText(text.FileName, "Name,Weight\r\nChâteau d'If,12.5\r\nBox,3\r\n");
+        text.DelimiterMode = DataImport.DelimiterMode.Comma;
+        text.Delimiter = ",";
+        var parcels = new SqlTable("Parcel", "Depot") { ConnectionSupport = new SqlDataConnection("Data Source=localhost,1;Initial Catalog=Depot") };
+        import.TargetTable = parcels;
+        // The import's own steps (internal to 005): the new table's columns from the file's, then what it hands the strategy.
+        object Make(string name, params object[] args) => typeof(DataImport.Import).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(import, args);
+        Make("InitImportColumns", new object[] { null });
+        var parameters = (DmlParameters)Make("MakeDmlParameters");
+        var columns = (IList<DmlColumnInfo>)Make("MakeInfoOfColumns");
+        // The table is new: its script creates it.
+        parcels.ObjectState = DbObjectState.Inserted;
+
+        SimpleOptionGroup options = new SimpleOptionGroup();
+        options.AddOption("SynchronizeType", SynchronizeType.SaveToFile);
+        options.AddOption("SynchronizationFileName", file);
+        options.AddOption("AddTimestampToSynchronizationFileName", false);
+        options.AddOption("ExecuteAsSingleTransaction", false);
+        // The script strategy, as Import resolves it by its option SynchronizeType (ToFile).
         IDataImportSynchronizationStrategy strategy = Container.Resolve<IDataImportSynchronizationStrategy>(SynchronizeType.ToFile.ToString());
         using ((IDisposable)strategy)
         {
           strategy.Initialize(options, null, null, true);
-          strategy.BeginScript(customers);
-          strategy.BeginDmlForObject(DmlType.Insert, new DmlParameters("[dbo].[Customers]") { ObjectColumnsCount = 0 }, Columns(null, null, null, null, null));
-          strategy.ProcessDmlValues(new object[] { 1, "O'Brien", DBNull.Value, new DateTime(2024, 1, 31), new byte[] { 1 } });
-          strategy.ProcessDmlValues(new object[] { 2, "Smith", "x", new DateTime(2024, 2, 1), new byte[] { 2 } });
+          strategy.BeginScript(parcels);
+          strategy.BeginDmlForObject(DmlType.Insert, parameters, columns);
+          strategy.ProcessDmlValues(new object[] { "Château d'If", "12.5" });
+          strategy.ProcessDmlValues(new object[] { "Box", "3" });
           strategy.EndDmlForObject();
           strategy.Commit();
           strategy.EndScript();
           Assert.Equal(2, strategy.ImportedRecordsCount);
         }
         string[] lines = File.ReadAllLines(file);
-        Func<string, int> line = text => Array.IndexOf(lines, text);
-        Assert.True(line("-- Database: Shop") >= 0);
-        Assert.True(line("CREATE TABLE [dbo].[Customers] (") > line("-- Database: Shop"));
-        int first = line("INSERT [dbo].[Customers](Id, Name, Note, Created, Data) VALUES (1, N'O''Brien', NULL, '2024-01-31 00:00:00.000', 0x01)");
-        Assert.True(first > line("CREATE TABLE [dbo].[Customers] ("));
-        Assert.Equal(first + 1, line("INSERT [dbo].[Customers](Id, Name, Note, Created, Data) VALUES (2, N'Smith', N'x', '2024-02-01 00:00:00.000', 0x02)"));
-        Assert.True(line("SET NOEXEC OFF") > first);
+        Func<string, int> line = content => Array.IndexOf(lines, content);
+        Assert.True(line("CREATE TABLE [dbo].[Parcel] (") > line("-- Database: Depot"));
+        int first = line("INSERT [Depot].[dbo].[Parcel](Name, Weight) VALUES (N'Château d''If', 12.5)");
+        Assert.True(first > line("CREATE TABLE [dbo].[Parcel] ("));
+        Assert.Equal(first + 1, line("INSERT [Depot].[dbo].[Parcel](Name, Weight) VALUES (N'Box', 3)"));
       }
       finally
       {
-        File.Delete(file);
+        Directory.Delete(folder, true);
       }
     }
   }

@@ -534,12 +534,11 @@ namespace Devart.SytaTor.DbObjectControllers
             }
 
             // An ObjectColumnsCount of -1 means no column list is written unless EnforceColumnList
-            // is set, in which case all supplied columns are counted.
+            // is set. The list names its columns (a count of 0): SQL Server takes no "*" in it.
             if (dmlParams.ObjectColumnsCount != -1 || dmlParams.EnforceColumnList)
             {
                 output.Write(LeftBracket);
-                output.Write(FormatColumns(dmlValues,
-                    (dmlParams.EnforceColumnList ? dmlValues.Count : dmlParams.ObjectColumnsCount), dmlParams.ServerInformation));
+                output.Write(FormatColumns(dmlValues, 0, dmlParams.ServerInformation));
                 output.Write(RightBracket);
             }
 
