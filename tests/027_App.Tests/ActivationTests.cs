@@ -79,6 +79,41 @@ namespace App.Tests
       });
     }
 
+    /// <summary>
+    /// A licence file opened in the activation dialog's manual panel that doesn't verify (no key material of this
+    /// build verifies one) is refused with the dialog's own message, and the product stays unlicensed.
+    /// </summary>
+    [Fact]
+    public void ActivationDialogRefusesALicenceFileThatDoesNotVerify()
+    {
+      RunWithShell(product =>
+      {
+        string file = Path.Combine(Path.GetTempPath(), "licence-" + Guid.NewGuid().ToString("N") + ".key");
+        File.WriteAllBytes(file, new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 65, 0 });
+        bool done = false;
+        OnDialog<IPromoComponent>(dialog =>
+        {
+          FindButton(dialog, "Activate &Manually").PerformClick();
+          dialog.Controls.OfType<ManualActivationControl>().Single().GetViewModel().FileName = file;
+          Label error = dialog.Controls.OfType<Label>().First(l => l.Text.StartsWith(TrialRes.ErrorControl_lbErrorTitle_Text));
+          WaitFor(() => error.Visible);
+          Assert.EndsWith("The product is not activated.", error.Text);
+          done = true;
+        });
+        try
+        {
+          ((ILicenseInfo)product).ValidateLicense(true);
+        }
+        finally
+        {
+          File.Delete(file);
+        }
+        failure?.Throw();
+        Assert.True(done);
+        Assert.False(ProductLicense.Licensed);
+      });
+    }
+
     [Fact]
     public void DeactivationGetsServerRefusal()
     {

@@ -33,6 +33,7 @@ namespace Devart.SytaTor.Trial
     private static LicenseManager2 settings;
     private static string hardwareId;
     private static EmbeddedLicenseProvider.LicenseLoader license;
+    private static ILicenseOwner owner;
     private static bool componentsRegistered;
 
     public static bool Licensed => license != null;
@@ -49,7 +50,11 @@ namespace Devart.SytaTor.Trial
 
     public static int EvaluationDaysLeft => 0;
 
-    public static ILicenseOwner Owner => null;
+    /// <summary>
+    /// The owner that the licence file read last names, whether it verifies or not (the activation dialog tells a file
+    /// that doesn't verify by it); null without a licence file.
+    /// </summary>
+    public static ILicenseOwner Owner => owner;
 
     public static bool CanActivate => !Licensed;
 
@@ -127,9 +132,10 @@ namespace Devart.SytaTor.Trial
     {
       InitializeLicensing(product);
       license = null;
+      owner = null;
       string path = LicenseFileHelper.GetLicenseFilePath(product, HardwareId);
       if (File.Exists(path))
-        LoadLicense(File.ReadAllBytes(path));
+        LoadLicense(path);
 
       // An expired evaluation asks for activation, as the trial's activation command does.
       if (showExpiredForm && EvaluationExpired)
@@ -140,11 +146,53 @@ namespace Devart.SytaTor.Trial
       }
     }
 
-    private static void LoadLicense(byte[] data)
+    private static void LoadLicense(string path)
     {
+      byte[] data = File.ReadAllBytes(path);
       EmbeddedLicenseProvider.LicenseLoader loader = new EmbeddedLicenseProvider.LicenseLoader();
       if (EmbeddedLicenseProvider.LicenseLoader.ValidateLicense(data) && loader.ParseLicense(data) && loader.CanRun && !EmbeddedLicenseProvider.IsExpired(loader))
         license = loader;
+      owner = new LicenseFile(path, loader).Owner;
+    }
+
+    /// <summary>
+    /// A licence file read: its settings are the attributes that it carries once it verifies (none before).
+    /// </summary>
+    private sealed class LicenseFile : Licensing.Models.ILicense
+    {
+      private readonly EmbeddedLicenseProvider.LicenseLoader loader;
+
+      public LicenseFile(string fileName, EmbeddedLicenseProvider.LicenseLoader loader)
+      {
+        FileName = fileName;
+        this.loader = loader;
+      }
+
+      public string FileName { get; }
+
+      public bool Licensed => license == loader;
+
+      public string Edition => loader.DefaultEdition;
+
+      public cl.LicenseType Type => default(cl.LicenseType);
+
+      public int GetDaysRemaining() => Math.Max(0, (loader.ExpiresOn.Date - DateTime.Today).Days);
+
+      public bool IsExpired() => EmbeddedLicenseProvider.IsExpired(loader);
+
+      public int GetUsageCount() => 0;
+
+      public string HardwareID => HardwareId;
+
+      public ILicenseOwner Owner => Licensing.LicenseInfo.FromSettings(this);
+
+      public System.Collections.Generic.IDictionary<string, object> GetSettings()
+      {
+        var settings = new System.Collections.Generic.Dictionary<string, object>();
+        foreach (var attribute in loader.Attributes)
+          settings.Add(attribute.Key, attribute.Value);
+        return settings;
+      }
     }
   }
 }
