@@ -9,7 +9,7 @@ using Devart.Shell.DocumentHistory;
 
 namespace Ssms
 {
-  public sealed class QueryDocument : Devart.Shell.Common.Document.Document, IStorableDocument
+  public sealed partial class QueryDocument : Devart.Shell.Common.Document.Document, IStorableDocument
   {
     private string text = string.Empty;
     private bool modified;

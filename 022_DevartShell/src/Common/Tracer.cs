@@ -46,7 +46,15 @@ namespace Devart.Shell.Common
       // one, ApplicationData is used.
       foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
       {
-        ac = Attribute.GetCustomAttribute(a, typeof(ProductInfoAttribute)) as ProductInfoAttribute;
+        try
+        {
+          ac = Attribute.GetCustomAttribute(a, typeof(ProductInfoAttribute)) as ProductInfoAttribute;
+        }
+        catch (FileNotFoundException)
+        {
+          // An assembly of the host (the Visual Studio SDK's) whose attributes need WPF, which Mono lacks.
+          continue;
+        }
         if (ac != null)
           break;
       }

@@ -63,6 +63,9 @@ namespace Devart.Shell
       return exitCode;
     }
 
+    /// <summary>False for a shell that another program hosts (the add-in's): it starts, and runs no provider.</summary>
+    protected virtual bool RunsCommandLine => true;
+
     protected virtual void InitializeFeatures(IFeaturesContainer container)
     {
       container.Clear();
@@ -96,6 +99,8 @@ namespace Devart.Shell
       LoadModules(mef);
       CommandLineService commandLineService = new CommandLineService(mef, features);
       ServiceManager.RegisterService<ICommandLineService>(commandLineService);
+      if (!RunsCommandLine)
+        return CommandLineExitCodes.Success;
 
       ICommandLine commandLine = parameters.CommandLine ?? ParseProcessCommandLine();
       if (commandLine == null)
@@ -315,6 +320,14 @@ namespace Devart.Shell
       return ConfigurationManager.AppSettings[settingName];
     }
 
+    /// <summary>Asks the Closing handlers; false when one of them cancels.</summary>
+    public bool QueryClose()
+    {
+      bool cancel = false;
+      Closing?.Invoke(ref cancel);
+      return !cancel;
+    }
+
     /// <summary>
     /// Detaches the modules, stops the loggers and unloads the services, so another shell can be
     /// started in the same process.
@@ -325,8 +338,7 @@ namespace Devart.Shell
         return;
       disposed = true;
 
-      bool cancel = false;
-      Closing?.Invoke(ref cancel);
+      QueryClose();
       foreach (IModule module in modules)
         module.Detach();
       modules.Clear();

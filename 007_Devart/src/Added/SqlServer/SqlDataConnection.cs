@@ -275,9 +275,15 @@ namespace Devart.SytaTor.SqlServer
       Open();
     }
 
+    /// <summary>The secrets of the connection string (its password), which the history and the export cut from it.</summary>
     public Dictionary<string, string> GetSecurityInfo()
     {
-      throw new NotSupportedException();
+      var secrets = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+      var entries = new DbConnectionStringBuilder { ConnectionString = ConnectionString };
+      foreach (string key in new[] { "Password", "Pwd" })
+        if (entries.TryGetValue(key, out object value))
+          secrets[key] = (string)value;
+      return secrets;
     }
 
     public void KillIDbConnection(IDbConnection lent)

@@ -68,14 +68,14 @@ namespace Devart.SytaTor.Integration
 				// The frame is switched to an MDI child and shown, so the window opens as a
 				// document tab.
 				windowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_FrameMode, VSFRAMEMODE.VSFM_MdiChild);
-				windowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_WindowState, VSWINDOWSTATE.VSWINDOWSTATE_SHOW);
+				windowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_WindowState, VSWINDOWSTATE.VSWS_Normal);
 			}
 			catch
 			{
 				// loading of tool windows is a fail-safe process
 			}
 
-			return toolWindow = new PackageSsmsToolWindow(windowFrame, pane);
+			return toolWindow = new SsmsToolWindow(windowFrame, pane);
 		}
 
 		/// <summary>

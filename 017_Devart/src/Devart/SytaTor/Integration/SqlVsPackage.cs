@@ -7,6 +7,9 @@ using Microsoft.VisualStudio.Shell.Interop;
 using System;
 using System.ComponentModel.Design;
 using System.Runtime.InteropServices;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.VisualStudio;
 
 namespace Devart.SytaTor.Integration
 {
@@ -44,6 +47,19 @@ namespace Devart.SytaTor.Integration
     }
 
     /// <summary>
+    /// On the main thread: takes the host's DTE and shell, listens to the shell's properties until it is
+    /// initialized (OnShellPropertyChange), and starts the integration module.
+    /// </summary>
+    protected override async Task InitializeAsync(CancellationToken cancellationToken, IProgress<ServiceProgressData> progress)
+    {
+      await JoinableTaskFactory.SwitchToMainThreadAsync(cancellationToken);
+      _dte = (DTE2)await GetServiceAsync(typeof(DTE));
+      _vsShell = (IVsShell)await GetServiceAsync(typeof(SVsShell));
+      ErrorHandler.ThrowOnFailure(_vsShell.AdviseShellPropertyChanges(this, out _cookie));
+      EnsureIntegrationModuleLoaded();
+    }
+
+    /// <summary>
     /// Runs once per shell property change; it acts only when the shell reports it is initialized.
     /// </summary>
     public int OnShellPropertyChange(int propid, object var)
@@ -67,7 +83,7 @@ namespace Devart.SytaTor.Integration
     }
 
     /// <summary>
-    /// Swaps the package's IOleCommandTarget service for a LocalizableServiceProvider that wraps
+    /// Swaps the package's IOleCommandTarget service for an IOleCommandTargetWithIntegrationService that wraps
     /// the original target.
     /// </summary>
     private void RegisterLocalizableServiceProvider()
@@ -82,7 +98,7 @@ namespace Devart.SytaTor.Integration
         _Log.TraceInformation("--Service is not implementing " + iOleCommandTargetType.AssemblyQualifiedName + ". ServiceType: " + oleCommandTarget.GetType().AssemblyQualifiedName);
       // The original target is captured before RemoveService, since removing it first would lose
       // the wrapped instance.
-      Devart.SytaTor.Integration.LocalizableServiceProvider service = new Devart.SytaTor.Integration.LocalizableServiceProvider((IOleCommandTarget)oleCommandTarget, _integrationModule);
+      X3wr.IOleCommandTargetWithIntegrationService service = new X3wr.IOleCommandTargetWithIntegrationService((IOleCommandTarget)oleCommandTarget, _integrationModule);
       ((IServiceContainer)sqlVsPackage).RemoveService(iOleCommandTargetType);
       ((IServiceContainer)sqlVsPackage).AddService(iOleCommandTargetType, (object)service);
     }
@@ -145,7 +161,7 @@ namespace Devart.SytaTor.Integration
 
     private void EnsureIntegrationModuleLoaded()
     {
-      this._integrationModule = IntegrationModuleLoader.Load(Devart.SytaTor.Integration.SqlVsPackage._Log);
+      this._integrationModule = IntegrationModuleLoader.Load(Devart.SytaTor.Integration.SqlVsPackage._Log, _dte);
     }
   }
 }

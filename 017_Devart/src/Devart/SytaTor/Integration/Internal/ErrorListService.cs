@@ -163,6 +163,10 @@ namespace Devart.SytaTor.Integration.Internal
 		{
 
 		}
+
+		public void Unload()
+		{
+		}
 		#endregion
 
 		#region Private members

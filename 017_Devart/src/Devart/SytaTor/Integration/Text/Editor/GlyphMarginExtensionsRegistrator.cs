@@ -125,7 +125,7 @@ namespace Devart.SytaTor.Integration.Text.Editor
 					Func<IGlyphFactoryProvider> lazyFactory = () => (IGlyphFactoryProvider)Activator.CreateInstance(type);
 					// Builds a target-less proxy of the host's metadata interface whose getters
 					// are answered from the provider's own attributes.
-					object metadata = ProxyGenerator.Generator.CreateInterfaceProxyWithoutTarget(storeType,
+					object metadata = Devart.Shell.Core.DynamicProxy.ProxyGenerator.Generator.CreateInterfaceProxyWithoutTarget(storeType,
 						(IInterceptor)Activator.CreateInstance(typeof(BaseAttributesMetadataViewInterceptor<>).MakeGenericType(type)));
 					// The lazy entry type must expose a constructor taking the factory delegate
 					// and the metadata object, in that order.
@@ -141,7 +141,7 @@ namespace Devart.SytaTor.Integration.Text.Editor
 				foreach (Type type in _glyphMouseProcessorProvidersToRegister)
 				{
 					Func<IGlyphMouseProcessorProvider> lazyFactory = () => (IGlyphMouseProcessorProvider)Activator.CreateInstance(type);
-					object metadata = ProxyGenerator.Generator.CreateInterfaceProxyWithoutTarget(storeType,
+					object metadata = Devart.Shell.Core.DynamicProxy.ProxyGenerator.Generator.CreateInterfaceProxyWithoutTarget(storeType,
 						(IInterceptor)Activator.CreateInstance(typeof(BaseAttributesMetadataViewInterceptor<>).MakeGenericType(type)));
 					object item = tmpType.GetConstructor(new Type[] { typeof(Func<IGlyphMouseProcessorProvider>), storeType }).Invoke(new object[] { lazyFactory, metadata });
 					tmp.Add(item);

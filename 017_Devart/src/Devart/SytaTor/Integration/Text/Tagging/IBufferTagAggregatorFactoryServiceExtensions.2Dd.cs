@@ -16,7 +16,7 @@ var metadataType = entryType.GetGenericArguments()[1];
 Func<ITaggerProvider> provider = () => 
 (ITaggerProvider)(Activator.CreateInstance < T > 
 ());
-var proxy = ProxyGenerator.Generator.CreateInterfaceProxyWithoutTarget(metadataType, new X3wr.zR3j < T >
+var proxy = ProxyGenerator.Generator.CreateInterfaceProxyWithoutTarget(metadataType, new Devart.SytaTor.Integration.Internal.ContentTypeAndTagTypeAttributesMetadataView < T >
 ());
 var entry = entryType.GetConstructor(new[] {typeof(Func < ITaggerProvider >), metadataType}).Invoke(new object[] {provider, proxy});
 providers.Add(entry);

@@ -20,7 +20,7 @@ Func<IViewTaggerProvider> provider = () =>
 (IViewTaggerProvider)(Activator.CreateInstance < T > 
 ());
 // The metadata interface has no concrete class here, so a proxy with no target answers it from T.
-var proxy = ProxyGenerator.Generator.CreateInterfaceProxyWithoutTarget(metadataType, new X3wr.zR3j < T >
+var proxy = ProxyGenerator.Generator.CreateInterfaceProxyWithoutTarget(metadataType, new Devart.SytaTor.Integration.Internal.ContentTypeAndTagTypeAttributesMetadataView < T >
 ());
 var entry = entryType.GetConstructor(new[] {typeof(Func < IViewTaggerProvider >), metadataType}).Invoke(new object[] {provider, proxy});
 providers.Add(entry);

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Devart.Shell;
+using Devart.SytaTor.Integration;
+using Devart.SytaTor.SqlServer;
+using ExecutionHistory;
+using Xunit;
+
+namespace Devart.SytaTor.Tests
+{
+  public class IntegrationModuleTests
+  {
+    [Fact]
+    public void ModuleStartsTheAddInWithTheHostsFeaturesAndAModulesWindowOpensForItsPane()
+    {
+      using (new AddIn())
+      {
+        IModuleManager modules = ServiceManager.GetService<IModuleManager>();
+        // The modules of the host edition's features: execution history, warnings, find invalid objects, debugger,
+        // document history.
+        foreach (string id in new[] { "946036D4-9C89-404D-86B7-16C01486BF97", "D3C7A6E4-74BC-43DA-AC72-C946E0E95EF6",
+          "A13056B7-681E-43AA-9329-258BEC791510", "33AF1542-2A3D-4687-BD6E-3BD5DAE9066D", "6128779D-E084-49CA-B6F6-9C185BE041F3" })
+          Assert.True(modules.IsModuleRegistered(new Guid(id)), id);
+        // The product's trial commands are in the host's menus.
+        Assert.NotNull(ServiceManager.Commands.FindCommand("ActivateProduct", "Standard"));
+
+        // The user opens the execution history: the host's window is the one the package's pane shows.
+        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("ExecutionHistory", "ExecutionHistory", null));
+        IToolWindow window = ServiceManager.Windows.FindToolWindow(typeof(ExecutionHistoryPane).GUID);
+        Assert.NotNull(window.HostedControl);
+      }
+    }
+
+    [Fact]
+    public void HostsExecuteOfAQueryWindowRunsItBetweenTheAddInsEventsAndTheHistoryKeepsIt()
+    {
+      using (new AddIn())
+      {
+        var connection = new SqlDataConnection("Data Source=localhost,1;Initial Catalog=Sales;Connect Timeout=1");
+        var recorded = new List<string>();
+        var token = ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Subscribe(
+          queries => { lock (recorded) recorded.AddRange(queries.Select(q => q.Value)); }, true);
+
+        // The script runs on the window's connection (no server listens): the add-in tells the program it ran, with
+        // its text and connection, and the history keeps it.
+        Assert.ThrowsAny<Exception>(() => new Ssms.QueryDocument("Query1.sql") { Sql = "SELECT * FROM dbo.Orders;", ConnectionSupport = connection }.Execute());
+        for (int i = 0; i < 100 && recorded.Count == 0; i++)
+          Thread.Sleep(100);
+        ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Unsubscribe(token);
+        Assert.Equal(new[] { "SELECT * FROM dbo.Orders;" }, recorded);
+      }
+    }
+  }
+}
