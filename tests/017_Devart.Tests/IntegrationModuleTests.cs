@@ -34,18 +34,24 @@ namespace Devart.SytaTor.Tests
     }
 
     [Fact]
-    public void HostsExecuteOfAQueryWindowRunsItBetweenTheAddInsEventsAndTheHistoryKeepsIt()
+    public void HostsExecuteOfAQueryDocumentIsWarnedOfAndRecordedInTheHistory()
     {
-      using (new AddIn())
+      using (var addIn = new AddIn())
       {
         var connection = new SqlDataConnection("Data Source=localhost,1;Initial Catalog=Sales;Connect Timeout=1");
         var recorded = new List<string>();
         var token = ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Subscribe(
           queries => { lock (recorded) recorded.AddRange(queries.Select(q => q.Value)); }, true);
 
-        // The script runs on the window's connection (no server listens): the add-in tells the program it ran, with
-        // its text and connection, and the history keeps it.
-        Assert.ThrowsAny<Exception>(() => new Ssms.QueryDocument("Query1.sql") { Sql = "SELECT * FROM dbo.Orders;", ConnectionSupport = connection }.Execute());
+        // The warning is shown with its default answer, "Don't Execute": the script doesn't run.
+        var delete = new Ssms.QueryDocument("Query1.sql") { Sql = "SELECT * FROM dbo.Orders;\r\nDELETE FROM dbo.Orders;", ConnectionSupport = connection };
+        Assert.Equal(CommandStatus.Handled, delete.Execute());
+        Assert.Contains(string.Format(ExecutionWarningsSR.DeleteWithoutWhere, "dbo.Orders", 2), addIn.Output);
+
+        // A harmless one runs on the document's connection (no server listens): the add-in tells the program it ran,
+        // with its text and connection, and the history keeps it.
+        var select = new Ssms.QueryDocument("Query2.sql") { Sql = "SELECT * FROM dbo.Orders;", ConnectionSupport = connection };
+        Assert.ThrowsAny<Exception>(() => select.Execute());
         for (int i = 0; i < 100 && recorded.Count == 0; i++)
           Thread.Sleep(100);
         ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Unsubscribe(token);

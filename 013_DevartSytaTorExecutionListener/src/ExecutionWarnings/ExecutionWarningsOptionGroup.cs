@@ -101,7 +101,17 @@ namespace Devart.SytaTor.ExecutionListener.ExecutionWarnings
 				}
 				foreach (Type type in types)
 				{
-					if (type.IsAbstract || !typeof(IRule).IsAssignableFrom(type))
+					bool rule;
+					try
+					{
+						rule = !type.IsAbstract && typeof(IRule).IsAssignableFrom(type);
+					}
+					catch (TypeLoadException)
+					{
+						// A type of the host's (the add-in's editor formats on WPF) whose base Mono can't load.
+						continue;
+					}
+					if (!rule)
 						continue;
 					RuleAttribute attribute = type.GetCustomAttribute<RuleAttribute>();
 					if (attribute != null)
