@@ -136,3 +136,20 @@ namespace Devart.SytaTor.Integration
     T GetOption<T>(string optionId);
   }
 }
+
+namespace Devart.SytaTor.Integration.Interfaces
+{
+  /// <summary>A node of the host's object explorer as the add-in sees it: the connection it stands on.</summary>
+  public interface IDbExplorerNode
+  {
+    string ConnectionString { get; }
+  }
+
+  /// <summary>The sign-in of an object explorer node's connection.</summary>
+  public interface IDbExplorerNodeConnectionProperties
+  {
+    string User { get; }
+
+    string Password { get; }
+  }
+}

@@ -7,6 +7,8 @@ using Devart.SytaTor;
 using Devart.SytaTor.Data;
 using Devart.SytaTor.Integration.Interfaces;
 using Devart.Shell;
+using Devart.SytaTor.DbObjects;
+using SchemaType = Devart.SytaTor.SchemaType;
 
 namespace X3wr
 {
@@ -132,7 +134,7 @@ namespace X3wr
 
     public INodeFactory DbObjectNodeFactory => throw new NotImplementedException();
 
-    public IDatabaseProviderObjectFactory Factory => throw new NotImplementedException();
+    public IDataConnectionFactory Factory => throw new NotImplementedException();
 
     public IHierarchy Hierarchy => throw new NotImplementedException();
 

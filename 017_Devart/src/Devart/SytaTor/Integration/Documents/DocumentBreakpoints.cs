@@ -6,6 +6,7 @@ using Devart.Shell;
 using Devart.Shell.Common;
 using Devart.Shell.Debugger;
 using Microsoft.VisualStudio.Text;
+using ITextBuffer = Microsoft.VisualStudio.Text.ITextBuffer;
 
 namespace Devart.SytaTor.Integration.Documents
 {

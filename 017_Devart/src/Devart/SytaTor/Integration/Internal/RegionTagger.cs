@@ -7,6 +7,7 @@ using Devart.SytaTor.SqlComplete.Integration.Text.Tagging;
 using Devart.Shell;
 using Devart.Shell.Common;
 using Microsoft.VisualStudio.Text;
+using ITextBuffer = Microsoft.VisualStudio.Text.ITextBuffer;
 using Microsoft.VisualStudio.Text.Tagging;
 using QWhale.Syntax;
 

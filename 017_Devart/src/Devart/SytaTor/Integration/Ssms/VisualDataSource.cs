@@ -59,8 +59,8 @@ namespace Devart.SytaTor.Integration.Ssms
 		{
 			Devart.Guard.ArgumentNotNull(propertyName, "propertyName");
 			ErrorHandler.ThrowOnFailure(dataSource.GetValue(propertyName, out var uiobj));
-			// A value counts as custom only when the store holds a wrapped VisualPropertyValue.
-			return uiobj is VisualPropertyValue;
+			// A value counts as custom only when the store holds a wrapped VsUIObject.
+			return uiobj is VsUIObject;
 		}
 
 		/// <summary>
@@ -87,7 +87,7 @@ namespace Devart.SytaTor.Integration.Ssms
 			// Null values are rejected because they cannot be wrapped for the store.
 			Devart.Guard.ArgumentNotNull(value, "value");
 
-			VisualPropertyValue uiValue = VisualPropertyValue.Wrap(value);
+			VsUIObject uiValue = VsUIObject.FromObject(value);
 			ErrorHandler.ThrowOnFailure(dataSource.SetValue(propertyName, uiValue));
 		}
 

@@ -7,6 +7,7 @@ using Devart.SytaTor.Integration.Text.Tagging;
 using Devart.Shell;
 using Devart.Shell.Debugger;
 using Microsoft.VisualStudio.Text;
+using ITextBuffer = Microsoft.VisualStudio.Text.ITextBuffer;
 using Microsoft.VisualStudio.Text.Tagging;
 using IBreakpoint = Devart.Shell.Debugger.IBreakpoint;
 

@@ -1,6 +1,7 @@
 using System;
 using Devart.Shell;
 using Microsoft.VisualStudio.Text;
+using ITextBuffer = Microsoft.VisualStudio.Text.ITextBuffer;
 using Microsoft.VisualStudio.Text.Tagging;
 
 namespace Devart.SytaTor.Integration.SSMS2018.Text.Tagging

@@ -8,6 +8,7 @@ using Devart.Shell;
 using Devart.Shell.Common;
 using Devart.Shell.Debugger;
 using Microsoft.VisualStudio.Text;
+using ITextBuffer = Microsoft.VisualStudio.Text.ITextBuffer;
 using Microsoft.VisualStudio.Text.Editor;
 using Microsoft.VisualStudio.Text.Tagging;
 using Microsoft.VisualStudio.Utilities;
