@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Devart.Shell;
 
 namespace Devart.SytaTor
 {
@@ -9,6 +10,6 @@ namespace Devart.SytaTor
     /// Opens the file in a SQL document connected with the connection string to the database (013's notes bring back a
     /// document that was closed this way).
     /// </summary>
-    Task OpenDocumentFromFileAsync(string fileName, string connectionString, Guid providerId, string database);
+    Task<IDocument> OpenDocumentFromFileAsync(string fileName, string connectionString, Guid providerId, string database);
   }
 }
