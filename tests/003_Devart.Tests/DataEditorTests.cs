@@ -115,7 +115,10 @@ namespace Devart.SytaTor.Tests
     /// varbinary(max), Extra sql_variant) that the SQL Server connection makes, as the program's executor makes the
     /// tables it shows, opened in the data editor that the data view service makes, with the data editor's options.
     /// The data editor is a feature of the host's edition, which the command-line program's edition lacks: it is
-    /// granted here, and the data editor's module is started as the shell starts the modules of its features.
+    /// granted here, and the data editor's module is started as the shell starts the modules of its features. These
+    /// tests don't start the add-in: its edition has the Data Window too, whose control the host's stand-in makes as
+    /// soon as the data view service looks for the window in its constructor, and that control asks for the service
+    /// again (a stack overflow) until the stand-in makes a tool window's control when it is first used.
     /// </summary>
     private static DataTableEditorControl OpenCustomers(Form form, out DataTable rows, out DataEditorModule module)
     {

@@ -11,14 +11,11 @@ namespace Devart.SytaTor.Tests
   public class GridTests
   {
     /// <summary>
-    /// A table of three rows, the second with no name, shown in the data editor's grid. The data editor (its options)
-    /// is a feature of the host's edition, which the command-line program's edition lacks: it is granted here.
+    /// A table of three rows, the second with no name, shown in the data editor's grid, with the data editor's options
+    /// (a feature of the host's edition, which the add-in has).
     /// </summary>
     private static (Form form, DataGridControl grid, DataGridView view, DataTable table) ShowTable()
     {
-      ((IFeaturesContainer)ServiceManager.Features).AddFeature("DataEditorModule");
-      ((IService)ServiceManager.Options).Unload();
-      ((IService)ServiceManager.Options).Load();
       var table = new DataTable("T");
       table.Columns.Add("Id", typeof(int));
       table.Columns.Add("Name", typeof(string)).ExtendedProperties["size"] = 50L;
@@ -48,7 +45,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void ColumnsGetEditorsFromTheTableAndCellValuesAreConvertedAndMarkTheRow()
     {
-      using var shell = new Devart.Shell.Tests.ProgramShell();
+      using var addIn = new AddIn();
       var (form, grid, view, table) = ShowTable();
       using (form)
       {
@@ -88,7 +85,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void DataEditorOptionsApplyToTheGrid()
     {
-      using var shell = new Devart.Shell.Tests.ProgramShell();
+      using var addIn = new AddIn();
       var (form, grid, view, table) = ShowTable();
       using (form)
       {
@@ -109,7 +106,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void NullFiltersOfThePopupKeepTheRowsWithAndWithoutValue()
     {
-      using var shell = new Devart.Shell.Tests.ProgramShell();
+      using var addIn = new AddIn();
       var (form, grid, view, table) = ShowTable();
       using (form)
       {
@@ -131,7 +128,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void NavigatorAndCardsCountRecordsFromThePageOffset()
     {
-      using var shell = new Devart.Shell.Tests.ProgramShell();
+      using var addIn = new AddIn();
       var (form, grid, view, table) = ShowTable();
       using (form)
       {

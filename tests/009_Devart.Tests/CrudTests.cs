@@ -5,7 +5,7 @@ using System.Threading;
 using System.Xml.Linq;
 using DevExpress.XtraEditors;
 using Devart.Shell;
-using Devart.Shell.Tests;
+using Devart.SytaTor.Tests;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.Controllers.Crud;
 using Devart.SytaTor.DbObjectModels.Controllers.Crud.SqlServer;
@@ -19,12 +19,12 @@ namespace Devart.SytaTor.Crud.Tests
 {
   /// <summary>
   /// The CRUD procedures, template validation and the snapshot writer, resolved through the IoC registrations of 008
-  /// and 009 that the program's shell runs. The host (the SSMS add-in) grants the "CRUD" feature that the CRUD options
+  /// and 009 that the add-in runs. The host edition (the SSMS add-in) has the "CRUD" feature that the CRUD options
   /// group asks for, and the SQL Server layer gives the name converter (its own registration is not built yet).
   /// </summary>
   public sealed class CrudTests : IDisposable
   {
-    private readonly ProgramShell shell = new ProgramShell("CRUD");
+    private readonly AddIn shell = new AddIn();
     private readonly string folder = Path.Combine(Path.GetTempPath(), "crud-tests-" + Guid.NewGuid().ToString("N"));
 
     public CrudTests()

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Devart.Shell;
-using Devart.Shell.Tests;
+using Devart.SytaTor.Tests;
 using Devart.Shell.Debugger;
 using Devart.SytaTor;
 using Devart.SytaTor.Debugger;
@@ -15,20 +15,14 @@ using Xunit;
 namespace Devart.SytaTor.Debugger.Tests
 {
   /// <summary>
-  /// The program's shell (edition "Pro", feature Debugger) loads DebuggerModule, which registers the debugger's services;
-  /// the host's windows come from the SSMS stand-in.
+  /// The add-in (the host edition, with the Debugger feature) loads DebuggerModule, which registers the debugger's
+  /// services and commands; the host's windows come from the SSMS stand-in.
   /// </summary>
   public sealed class DebuggerTests : IDisposable
   {
     private const string Procedure = "PROCEDURE:dbo.GetOrders(Data Source=127.0.0.1)";
     private static readonly Guid EditorId = new Guid("A3C0F21C-1E3A-4E8B-9C55-3C7E1F2A0B11");
-    private readonly ProgramShell shell = new ProgramShell("Debugger");
-
-    public DebuggerTests()
-    {
-      // The command-line shell attaches and sets up the modules; a UI shell then has each add its commands.
-      new DebuggerModule().InitializeCommands();
-    }
+    private readonly AddIn shell = new AddIn();
 
     public void Dispose()
     {

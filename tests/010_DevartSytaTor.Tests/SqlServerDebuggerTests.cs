@@ -6,7 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Devart.Shell;
 using Devart.Shell.Debugger;
-using Devart.Shell.Tests;
+using Devart.SytaTor.Tests;
 using Devart.SytaTor.DbObjects.SqlServer;
 using Devart.SytaTor.SqlServer;
 using Devart.SytaTor.Wizards;
@@ -19,7 +19,7 @@ namespace Devart.SytaTor.Debugger.Tests
   public sealed class SqlServerDebuggerTests : IDisposable
   {
     private const string NoServer = "Data Source=127.0.0.1,1;Connect Timeout=1;User ID=sa;Password=none";
-    private readonly ProgramShell shell = new ProgramShell("Debugger");
+    private readonly AddIn shell = new AddIn();
     private readonly TextWriter stderr = Console.Error;
     private readonly StringWriter errors = new StringWriter();
 

@@ -17,7 +17,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void ExecutionsAreRecordedFoundByWordAndDateAndPurgedByAge()
     {
-      using (var shell = new ProgramShell("ExecutionHistory"))
+      using (var shell = new AddIn())
       {
         var history = ServiceManager.Container.Resolve<IExecutionHistoryService>();
         int recorded = 0;

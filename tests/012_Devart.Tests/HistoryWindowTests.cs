@@ -17,7 +17,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void WindowListsRecordedExecutionsAndAWordNarrowsThem()
     {
-      using (new ProgramShell("ExecutionHistory"))
+      using (new AddIn())
       {
         IToolWindow window = OpenWindow(out GridView rows);
         Assert.Equal("Execution History", window.FullCaption);
@@ -39,8 +39,6 @@ namespace Devart.SytaTor.Tests
     /// </summary>
     private static IToolWindow OpenWindow(out GridView rows)
     {
-      Ssms.SsmsHost.Register();
-      SqlLanguageService.SqlLanguageServiceHost.Register();
       int recorded = 0;
       var token = ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Subscribe(queries => Interlocked.Add(ref recorded, queries.Length), true);
       Executed("SELECT * FROM dbo.Orders", DateTime.Now.AddHours(-1));

@@ -13,8 +13,8 @@ namespace Devart.SytaTor.Tests
 {
   public class RuleTests
   {
-    // The listener and the two warning features that the host adds.
-    private static readonly string[] Features = { "ExecutionListener", "ExecutionWarningsIgnoreCodeFragments", "ExecutionWarningsDynamicCategory" };
+    // The two warning features, which the host edition lacks: the tests add them to it.
+    private static readonly string[] Features = { "ExecutionWarningsIgnoreCodeFragments", "ExecutionWarningsDynamicCategory" };
 
     /// <summary>
     /// Each rule on a statement that triggers it and on one that doesn't, through the listener as the program
@@ -38,11 +38,11 @@ namespace Devart.SytaTor.Tests
     [InlineData("/* nowarn */ DELETE FROM dbo.Orders\r\n/* endnowarn */\r\nDELETE FROM dbo.Customers", "DeleteWithoutWhere", "dbo.Customers", 3)]
     public void RuleWarnsOfItsStatementOnly(string script, string warning, string target, int line)
     {
-      using (var shell = new ProgramShell(Features))
+      using (var shell = new AddIn(Features))
       {
         string expected = warning == null ? null
           : string.Format((string)typeof(ExecutionWarningsSR).GetProperty(warning).GetValue(null), target, line);
-        var args = ProgramShell.BeforeExecute(script);
+        var args = QueryEditor.BeforeExecute(script);
         Assert.Equal(warning != null, args.CancelExecution);
         if (warning != null)
           Assert.Contains(expected, shell.Output);
@@ -52,7 +52,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void UseSetsTheDatabaseTheRulesCheckAgainst()
     {
-      using (new ProgramShell(Features))
+      using (new AddIn(Features))
       {
         var args = new BeforeScriptExecuteEventArgs { Text = "USE [Archive]\r\nSELECT 1", ProviderId = Constants.SqlProviderId, Database = "Sales" };
         var options = (IExecutionWarningsOptions)ServiceManager.Options.GetOptionGroup("ExecutionWarningsOptions");
@@ -65,7 +65,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void OptionsPageTurnsARuleOffForTheDatabasesOfACategory()
     {
-      using (new ProgramShell(Features))
+      using (new AddIn(Features))
       {
         var production = new Category(Guid.NewGuid(), "Production", CategoryShape.Rectangle, Color.Red);
         ServiceManager.GetService<ICategoryService>().GetCategoryProvider(Constants.SqlProviderId).Add(production);
@@ -88,8 +88,8 @@ namespace Devart.SytaTor.Tests
         // A script on a database of that category is not warned of a DELETE without WHERE; one on a database
         // of no category is.
         ServiceManager.Options.SetValue("ConnectionCategoriesOptions", "Assignments", "127.0.0.1/Sales=" + production.Id);
-        Assert.False(ProgramShell.BeforeExecute("DELETE FROM dbo.Orders").CancelExecution);
-        Assert.True(ProgramShell.BeforeExecute("USE Archive\r\nDELETE FROM dbo.Orders").CancelExecution);
+        Assert.False(QueryEditor.BeforeExecute("DELETE FROM dbo.Orders").CancelExecution);
+        Assert.True(QueryEditor.BeforeExecute("USE Archive\r\nDELETE FROM dbo.Orders").CancelExecution);
       }
     }
 

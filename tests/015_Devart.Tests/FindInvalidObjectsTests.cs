@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Devart.Shell;
-using Devart.Shell.Tests;
+using Devart.SytaTor.Tests;
 using Devart.SytaTor.FindInvalidObjects.Interfaces;
 using Devart.SytaTor.FindInvalidObjects.Models;
 using Devart.SytaTor.FindInvalidObjects.SqlServer;
@@ -24,7 +24,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     [Fact]
     public void FoundObjectsTurnIntoAlterAndDropScriptsPerDatabase()
     {
-      using (new ProgramShell("FindInvalidObjects"))
+      using (new AddIn())
       {
         var connection = new SqlDataConnection(DeadServer);
         List<InvalidObjectModel> results = BuildResults();
@@ -69,7 +69,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     [Fact]
     public void FoundObjectsShowOneRowAnErrorAndExportToCsv()
     {
-      using (new ProgramShell("FindInvalidObjects"))
+      using (new AddIn())
       {
         var viewModel = ServiceManager.GetContainer(Constants.SqlProviderId).Resolve<IInvalidObjectResultViewModel>();
         BuildResults().ForEach(viewModel.AddResult);
@@ -101,7 +101,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     [Fact]
     public void SearchOfAServerThatDoesNotAnswerEndsInTheProvidersError()
     {
-      using (new ProgramShell("FindInvalidObjects"))
+      using (new AddIn())
       {
         var connection = new SqlDataConnection(DeadServer);
         var parameters = new FindInvalidObjectParameters(new[] { "Sales" }, ObjectTypeConverter.ObjectTypes().ToList(), connection);
@@ -135,7 +135,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     [Fact]
     public void ConnectionToAServerThatDoesNotAnswerIsRefusedAndTheParametersStayReady()
     {
-      using (new ProgramShell("FindInvalidObjects"))
+      using (new AddIn())
       using (var form = new Form())
       {
         var parameters = new ViewModel.FindInvalidObjectsSearchParametersViewModel(ServiceManager.GetContainer(Constants.SqlProviderId));
@@ -165,7 +165,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     [Fact]
     public void AnErrorIsPlacedOnTheNameItBreaksAndTheTextsCallsAreFound()
     {
-      using (new ProgramShell("FindInvalidObjects"))
+      using (new AddIn())
       {
         IIocContainer container = ServiceManager.GetContainer(Constants.SqlProviderId);
         string source = "CREATE PROCEDURE [order].pMove AS\nBEGIN\n  SELECT * FROM dbo.Items WITH (INDEX(IX_Gone)) WHERE Id = Sales.dbo.fTotal(1)\n"

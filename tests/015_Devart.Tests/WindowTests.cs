@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Devart.Shell;
-using Devart.Shell.Tests;
+using Devart.SytaTor.Tests;
 using Devart.SytaTor.Controls;
 using Devart.SytaTor.FindInvalidObjects.Beaker.ViewModel;
 using Devart.SytaTor.FindInvalidObjects.View;
@@ -24,9 +24,8 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     [Fact]
     public void WithNoDatabaseChosenTheWindowAsksForOneAndAnalyzeDoesNothing()
     {
-      using (new ProgramShell("FindInvalidObjects"))
+      using (new AddIn())
       {
-        SqlLanguageService.SqlLanguageServiceHost.Register();
         // No connection is open: the command hands on the current one, else the provider's default one, and there is none.
         IToolWindow window = Open();
         var view = All(window.HostedControl).OfType<FindInvalidObjectsView>().Single();
@@ -47,9 +46,8 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     [Fact]
     public void SearchOfAServerThatDoesNotAnswerShowsItsErrorAndLeavesTheWindowReady()
     {
-      using (new ProgramShell("FindInvalidObjects"))
+      using (new AddIn())
       {
-        SqlLanguageService.SqlLanguageServiceHost.Register();
         // The program keeps a connection that the provider's container makes (one asked to open, that doesn't, is not
         // kept); the command hands it on as the default one.
         var connections = ServiceManager.GetService<IDataConnectionService>();

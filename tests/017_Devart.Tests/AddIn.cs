@@ -7,38 +7,67 @@ using Devart.SytaTor.Integration.Interfaces;
 namespace Devart.SytaTor.Tests
 {
   /// <summary>
-  /// The add-in as the package starts it where no host runs: the integration module (the add-in's shell) with the
-  /// user's settings in a fresh temporary folder, the host's stand-in (stubs/Ssms) for its services, then the end of
-  /// the start. Disposing closes the module and removes the folder.
+  /// The add-in as the package starts it where no host runs: the integration module (the add-in's shell with the host
+  /// edition's features) with the user's settings in a fresh temporary folder, the host's stand-in (stubs/Ssms) and the
+  /// SQL language service's for its services, then the end of the start. The features given are ones the host edition
+  /// lacks that a test needs: they are added to it before the modules load. Disposing closes the module and removes the
+  /// folder.
   /// </summary>
   internal sealed class AddIn : IDisposable
   {
     private readonly string folder = Path.Combine(Path.GetTempPath(), "addin-tests-" + Guid.NewGuid().ToString("N"));
     private readonly StringWriter output = new StringWriter();
     private readonly TextWriter stdout = Console.Out, stderr = Console.Error;
+    private readonly Action registerHost;
 
-    public AddIn()
+    public AddIn(params string[] features) : this(null, features)
     {
-      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
-      Console.SetOut(output);
-      Console.SetError(output);
-      Module = IntegrationModuleLoader.Load(IntegrationUtil.CreateLog(), null, () =>
+    }
+
+    /// <param name="host">What the test's host sets up besides the stand-ins, as they are registered.</param>
+    public AddIn(Action host, params string[] features)
+    {
+      registerHost = () =>
       {
         Ssms.SsmsHost.Register();
         SqlLanguageService.SqlLanguageServiceHost.Register();
-      });
-      Module.FinishStartup();
+        foreach (string feature in features)
+          ((IFeaturesContainer)ServiceManager.Features).AddFeature(feature);
+        host?.Invoke();
+      };
+      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
+      Console.SetOut(output);
+      Console.SetError(output);
+      Start();
     }
 
-    public IIntegrationModule Module { get; }
+    public IIntegrationModule Module { get; private set; }
 
     /// <summary>What the add-in has written to the console (the messages it shows).</summary>
     public string Output => output.ToString();
 
-    public void Dispose()
+    private void Start()
+    {
+      Module = IntegrationModuleLoader.Load(IntegrationUtil.CreateLog(), null, registerHost);
+      Module.FinishStartup();
+    }
+
+    /// <summary>Closes the add-in and starts it again, as the host does on its next start: each service is made anew.</summary>
+    public void Restart()
+    {
+      Close();
+      Start();
+    }
+
+    private void Close()
     {
       Module.BeginClose();
       Module.Close();
+    }
+
+    public void Dispose()
+    {
+      Close();
       Console.SetOut(stdout);
       Console.SetError(stderr);
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);

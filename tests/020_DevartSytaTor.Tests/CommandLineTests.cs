@@ -3,13 +3,29 @@ using System.IO;
 using App.Launcher;
 using App.Products;
 using Devart.Shell;
-using Devart.Shell.Tests;
 using Xunit;
 
 namespace Devart.SytaTor.SchemaTools.Tests
 {
   public class CommandLineTests
   {
+    /// <summary>
+    /// The command line's edition with the SchemaExportCmd feature, the one the `execute` and `script` providers ask for,
+    /// which neither the command line's nor the host's edition registers.
+    /// </summary>
+    private sealed class SchemaExportCmdApp : CommandLineApp
+    {
+      public SchemaExportCmdApp(ShellInitParameters parameters) : base(parameters)
+      {
+      }
+
+      protected override void InitializeFeatures(IFeaturesContainer c)
+      {
+        base.InitializeFeatures(c);
+        c.AddFeature("SchemaExportCmd");
+      }
+    }
+
     private static int Run(string argument, bool schemaExportCmd, out string text)
     {
       CommandLine commandLine = new CommandLine('/', ':');
@@ -21,8 +37,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
       try
       {
         ShellInitParameters parameters = new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine };
-        // The SchemaExportCmd feature is the one the `execute` and `script` providers ask for.
-        using (CommandLineApp shell = schemaExportCmd ? new FeaturesApp(parameters, "SchemaExportCmd") : new CommandLineApp(parameters))
+        using (CommandLineApp shell = schemaExportCmd ? new SchemaExportCmdApp(parameters) : new CommandLineApp(parameters))
           return shell.Start();
       }
       finally

@@ -5,10 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using App.Launcher;
-using App.Products;
 using Devart.Shell;
 using Devart.Shell.Tests;
+using Devart.SytaTor.Tests;
 using Devart.SytaTor.DbObjectControllers;
 using Devart.SytaTor.DbObjects.SqlServer;
 using Devart.SytaTor.SqlServer;
@@ -18,19 +17,10 @@ using Xunit;
 
 namespace Devart.SytaTor.SchemaTools.Tests
 {
-  public class SchemaToolsTests : IDisposable
+  /// <summary>The schema tools as the add-in (the host edition: SchemaTools, SchemaExportWizard, ExecuteScript, SchemaComparer) loads them.</summary>
+  public class SchemaToolsTests
   {
     private const string NoServer = "Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1";
-
-    /// <summary>The user's settings folder of the shells the test starts, removed when it ends.</summary>
-    private readonly string settingsFolder = Path.Combine(Path.GetTempPath(), "020-tests-" + Guid.NewGuid().ToString("N"));
-
-    public void Dispose()
-    {
-      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
-      if (Directory.Exists(settingsFolder))
-        Directory.Delete(settingsFolder, true);
-    }
 
     /// <summary>The UI thread's context: what the module's asynchronous work posts back runs when pumped, its errors kept.</summary>
     private sealed class UIContext : SynchronizationContext
@@ -56,21 +46,10 @@ namespace Devart.SytaTor.SchemaTools.Tests
       }
     }
 
-    private CommandLineApp Start(params string[] features)
-    {
-      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", settingsFolder);
-      CommandLine commandLine = new CommandLine('/', ':');
-      commandLine.Parse("App.exe");
-      var shell = new FeaturesApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine }, features);
-      shell.Start();
-      Ssms.SsmsHost.Register();
-      return shell;
-    }
-
     /// <summary>
     /// Generate Script As is SqlSchemaToolsModule's, which the shell loads only with the SchemaTools feature, as it loads
-    /// SqlExecuteScriptModule only with ExecuteScript (this edition has neither). With it, the command for a table and a
-    /// procedure built in the model (copy CREATE to the clipboard, DROP to a file) copies the module's option group, has
+    /// SqlExecuteScriptModule only with ExecuteScript: the add-in has both, the command line's edition neither. With it,
+    /// the command for a table and a procedure built in the model (copy CREATE to the clipboard, DROP to a file) copies the module's option group, has
     /// the SQL Server export script the two objects of their database, and hands the text on only when the export ends well: no server answers here, so the export ends
     /// on connecting, with the connection's own error, and neither the clipboard nor a file is written.
     /// </summary>
@@ -86,8 +65,9 @@ namespace Devart.SytaTor.SchemaTools.Tests
         using (var connection = new System.Data.SqlClient.SqlConnection(NoServer))
           expected = Assert.ThrowsAny<Exception>(() => connection.Open()).Message;
 
-        using (Start("SchemaTools", "SchemaComparer"))
+        using (new AddIn())
         {
+          Assert.NotNull(ServiceManager.Commands.FindCommand("ExecuteScript", "ScriptExecution"));
           var connection = new SqlDataConnection(NoServer);
           var table = new SqlTable("Customers", "Shop") { ConnectionSupport = connection };
           table.AddColumn("Id", new SqlColumnType("int"), false);
@@ -105,16 +85,11 @@ namespace Devart.SytaTor.SchemaTools.Tests
             Assert.Equal("untouched", Clipboard.GetText());
           }
         }
-        // The edition alone loads neither module; ExecuteScript loads the Execute Script one only.
-        using (Start())
+        // The command line's edition alone loads neither module.
+        using (new ProgramShell())
         {
           Assert.Null(ServiceManager.Commands.FindCommand("SchemaExportGenerateScriptAsCreateClipboard", "SchemaExport"));
           Assert.Null(ServiceManager.Commands.FindCommand("ExecuteScript", "ScriptExecution"));
-        }
-        using (Start("ExecuteScript"))
-        {
-          Assert.Null(ServiceManager.Commands.FindCommand("SchemaExportGenerateScriptAsCreateClipboard", "SchemaExport"));
-          Assert.NotNull(ServiceManager.Commands.FindCommand("ExecuteScript", "ScriptExecution"));
         }
       }
       finally
@@ -155,7 +130,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
     [Fact]
     public void ScriptGeneratorWritesATablesDropAndCreateAndAnIndexsCreateAndDropThroughTheComparisonEngine()
     {
-      using (Start("SchemaComparer"))
+      using (new AddIn())
       {
         var generator = ServiceManager.GetContainer(Constants.SqlProviderId).Resolve<ISqlScriptGenerator>();
         SqlTable orders = Orders(out SqlRelationalIndex index);
@@ -175,7 +150,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
     [Fact]
     public void TableSummaryTextIsTheEnginesCreationOfTheTableAndItsIndex()
     {
-      using (Start("SchemaComparer"))
+      using (new AddIn())
       {
         ISummaryWindowService summaryWindow = ServiceManager.Container.Resolve<ISummaryWindowService>();
         SqlSummaryControllersRegistrator.RegisterSummaryControllers(summaryWindow);
@@ -231,7 +206,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
       Console.SetOut(new StringWriter());
       try
       {
-        using (Start("SchemaTools", "SchemaExportWizard"))
+        using (new AddIn())
         {
           IDataConnection connection = ServiceManager.GetService<IDataConnectionService>().CreateConnection(Constants.SqlProviderId, NoServer, "Shop server", false, true);
           var table = new SqlTable("Customers", "Shop") { ConnectionSupport = connection.ConnectionSupport };
@@ -274,7 +249,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
       Console.SetOut(new StringWriter());
       try
       {
-        using (Start("SchemaTools", "SchemaExportWizard", "SchemaExportCmd"))
+        using (new AddIn("SchemaExportCmd"))
         {
           IDataConnection connection = ServiceManager.GetService<IDataConnectionService>().CreateConnection(Constants.SqlProviderId, NoServer, "Shop server", false, true);
           string line = null;

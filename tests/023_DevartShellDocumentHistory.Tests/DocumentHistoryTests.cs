@@ -1,10 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using App.Launcher;
-using App.Products;
 using Devart.Shell.DocumentHistory.ViewModel;
-using Devart.Shell.Tests;
+using Devart.SytaTor.Tests;
 using LiteDB;
 using Ssms;
 using Xunit;
@@ -34,25 +32,22 @@ namespace Devart.Shell.DocumentHistory.Tests
   public class DocumentHistoryTests : IClassFixture<UserFolder>, IDisposable
   {
     private readonly string folder = Path.Combine(Path.GetTempPath(), "history-tests-" + Guid.NewGuid().ToString("N"));
-    private readonly CommandLineApp shell;
+    private readonly AddIn addIn;
     private readonly string database;
 
     /// <summary>
-    /// The program's shell with its product, started as 027's tests start it, with the user's folders in a fresh
-    /// temporary folder and the DocumentHistory feature, which the host adds; the host's windows, documents and
-    /// restore provider from the stand-ins.
+    /// The add-in, which collects the document history (the DocumentHistory feature of the host's edition), with the
+    /// user's folder of this run; the host's windows, documents and restore provider from the stand-ins.
     /// </summary>
     public DocumentHistoryTests(UserFolder userFolder)
     {
       Directory.CreateDirectory(folder);
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
-      var commandLine = new CommandLine('/', ':');
-      commandLine.Parse("App.exe");
-      shell = new FeaturesApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine, ConfigFolderName = UserFolder.Name }, "DocumentHistory");
-      shell.Start();
-      SsmsHost.Register();
-      QueryDocumentHost.Register();
+      addIn = new AddIn(() =>
+      {
+        ServiceManager.Shell.InitParameters.ConfigFolderName = UserFolder.Name;
+        QueryDocumentHost.Register();
+      });
       userFolder.Path = ServiceManager.Shell.GetDirectory(ShellDirectoryType.User);
       database = Path.Combine(userFolder.Path, "docsessions.db");
       if (File.Exists(database))
@@ -61,11 +56,10 @@ namespace Devart.Shell.DocumentHistory.Tests
 
     public void Dispose()
     {
-      shell.Dispose();
+      addIn.Dispose();
       if (File.Exists(database))
         File.Delete(database);
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
-      Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
       Directory.Delete(folder, true);
     }
 

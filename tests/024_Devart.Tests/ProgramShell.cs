@@ -8,19 +8,17 @@ namespace Devart.Shell.Tests
   /// <summary>
   /// The program's shell with its product, started on an empty command line as 027's tests start it, with the
   /// user's settings folder in a fresh temporary folder, and the host's stand-in (stubs/Ssms). Disposing stops
-  /// the shell and removes the folder. The features given are added to the edition's, as the host adds its own.
+  /// the shell and removes the folder. The tests of the host's features start the add-in instead (017's tests, AddIn).
   /// </summary>
   internal sealed class ProgramShell : IDisposable
   {
     private readonly string folder;
     private readonly StringWriter output = new StringWriter();
     private readonly TextWriter stdout = Console.Out;
-    private readonly string[] features;
     private CommandLineApp shell;
 
-    public ProgramShell(params string[] features)
+    public ProgramShell()
     {
-      this.features = features;
       folder = Path.Combine(Path.GetTempPath(), "shell-tests-" + Guid.NewGuid().ToString("N"));
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
       Console.SetOut(output);
@@ -45,7 +43,7 @@ namespace Devart.Shell.Tests
     {
       CommandLine commandLine = new CommandLine('/', ':');
       commandLine.Parse("App.exe");
-      shell = new FeaturesApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine }, features);
+      shell = new CommandLineApp(new ShellInitParameters(new SqlCompleteProductInfo()) { CommandLine = commandLine });
       shell.Start();
       Ssms.SsmsHost.Register();
     }
