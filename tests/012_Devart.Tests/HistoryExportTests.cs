@@ -13,7 +13,7 @@ namespace Devart.SytaTor.Tests
     public void WindowExportsItsListToCsv()
     {
       string file = Path.Combine(Path.GetTempPath(), "history-" + Guid.NewGuid().ToString("N") + ".csv");
-      using (new AddIn("ExportToCsv"))
+      using (new AddIn())
       {
         IToolWindow window = OpenWindow(out _);
         // The user clicks Export to CSV, names the file in the save dialog and saves.

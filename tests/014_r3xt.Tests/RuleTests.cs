@@ -13,8 +13,6 @@ namespace Devart.SytaTor.Tests
 {
   public class RuleTests
   {
-    // The two warning features, which the host edition lacks: the tests add them to it.
-    private static readonly string[] Features = { "ExecutionWarningsIgnoreCodeFragments", "ExecutionWarningsDynamicCategory" };
 
     /// <summary>
     /// Each rule on a statement that triggers it and on one that doesn't, through the listener as the program
@@ -38,7 +36,7 @@ namespace Devart.SytaTor.Tests
     [InlineData("/* nowarn */ DELETE FROM dbo.Orders\r\n/* endnowarn */\r\nDELETE FROM dbo.Customers", "DeleteWithoutWhere", "dbo.Customers", 3)]
     public void RuleWarnsOfItsStatementOnly(string script, string warning, string target, int line)
     {
-      using (var shell = new AddIn(Features))
+      using (var shell = new AddIn())
       {
         string expected = warning == null ? null
           : string.Format((string)typeof(ExecutionWarningsSR).GetProperty(warning).GetValue(null), target, line);
@@ -52,7 +50,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void UseSetsTheDatabaseTheRulesCheckAgainst()
     {
-      using (new AddIn(Features))
+      using (new AddIn())
       {
         var args = new BeforeScriptExecuteEventArgs { Text = "USE [Archive]\r\nSELECT 1", ProviderId = Constants.SqlProviderId, Database = "Sales" };
         var options = (IExecutionWarningsOptions)ServiceManager.Options.GetOptionGroup("ExecutionWarningsOptions");
@@ -65,7 +63,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void OptionsPageTurnsARuleOffForTheDatabasesOfACategory()
     {
-      using (new AddIn(Features))
+      using (new AddIn())
       {
         var production = new Category(Guid.NewGuid(), "Production", CategoryShape.Rectangle, Color.Red);
         ServiceManager.GetService<ICategoryService>().GetCategoryProvider(Constants.SqlProviderId).Add(production);

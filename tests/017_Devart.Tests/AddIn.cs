@@ -9,8 +9,7 @@ namespace Devart.SytaTor.Tests
   /// <summary>
   /// The add-in as the package starts it where no host runs: the integration module (the add-in's shell with the host
   /// edition's features) with the user's settings in a fresh temporary folder, the host's stand-in (stubs/Ssms) and the
-  /// SQL language service's for its services, then the end of the start. The features given are ones the host edition
-  /// lacks that a test needs: they are added to it before the modules load. Disposing closes the module and removes the
+  /// SQL language service's for its services, then the end of the start. Disposing closes the module and removes the
   /// folder.
   /// </summary>
   internal sealed class AddIn : IDisposable
@@ -20,19 +19,13 @@ namespace Devart.SytaTor.Tests
     private readonly TextWriter stdout = Console.Out, stderr = Console.Error;
     private readonly Action registerHost;
 
-    public AddIn(params string[] features) : this(null, features)
-    {
-    }
-
     /// <param name="host">What the test's host sets up besides the stand-ins, as they are registered.</param>
-    public AddIn(Action host, params string[] features)
+    public AddIn(Action host = null)
     {
       registerHost = () =>
       {
         Ssms.SsmsHost.Register();
         SqlLanguageService.SqlLanguageServiceHost.Register();
-        foreach (string feature in features)
-          ((IFeaturesContainer)ServiceManager.Features).AddFeature(feature);
         host?.Invoke();
       };
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);

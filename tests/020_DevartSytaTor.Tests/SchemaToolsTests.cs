@@ -249,7 +249,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
       Console.SetOut(new StringWriter());
       try
       {
-        using (new AddIn("SchemaExportCmd"))
+        using (new AddIn())
         {
           IDataConnection connection = ServiceManager.GetService<IDataConnectionService>().CreateConnection(Constants.SqlProviderId, NoServer, "Shop server", false, true);
           string line = null;

@@ -36,7 +36,8 @@ namespace Devart.SytaTor.Integration
     {
       "DataEditorModule", "DataGrid", "DataWindow", "DataExport", "Debugger", "DocumentHistory", "ExecutionHistory",
       "ExecutionListener", "FindInvalidObjects", "SchemaTools", "SchemaExportWizard", "ExecuteScript", "SchemaComparer",
-      "CRUD", "CRUDSqlCompleteAddin", "OutlineRegions"
+      "CRUD", "CRUDSqlCompleteAddin", "OutlineRegions", "ExportToCsv", "ExecutionWarningsIgnoreCodeFragments",
+      "ExecutionWarningsDynamicCategory", "SchemaExportCmd"
     };
 
     public AddInShell(AddInInitParameters parameters) : base(parameters)
