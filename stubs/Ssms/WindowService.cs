@@ -90,10 +90,15 @@ namespace Ssms
         return null;
 
       Type type = Assembly.Load(export.Assembly).GetType(export.Type, true);
-      Control control = (Control)Activator.CreateInstance(type, true);
-      ToolWindow toolWindow = new ToolWindow(this, windowId, GetCaption(export), control);
-      if (control is IToolWindowControl toolWindowControl)
-        toolWindowControl.Window = toolWindow;
+      ToolWindow toolWindow = null;
+      // As in the host, the window's control is made when it is first asked for (shown), not with the window.
+      toolWindow = new ToolWindow(this, windowId, GetCaption(export), () =>
+      {
+        Control control = (Control)Activator.CreateInstance(type, true);
+        if (control is IToolWindowControl toolWindowControl)
+          toolWindowControl.Window = toolWindow;
+        return control;
+      });
       Add(toolWindow);
       return toolWindow;
     }
@@ -276,19 +281,44 @@ namespace Ssms
   /// </summary>
   public sealed class ToolWindow : HostWindow, IToolWindow
   {
-    public ToolWindow(WindowService service, Guid id, string caption, Control control) : base(service)
+    private Func<Control> createControl;
+    private Control control;
+
+    public ToolWindow(WindowService service, Guid id, string caption, Control control) : this(service, id, caption, () => control)
+    {
+    }
+
+    public ToolWindow(WindowService service, Guid id, string caption, Func<Control> createControl) : base(service)
     {
       Id = id;
       Text = caption;
-      HostedControl = control;
-      Host(control);
+      this.createControl = createControl;
     }
 
     public Guid Id { get; }
 
-    public Control HostedControl { get; }
+    public Control HostedControl
+    {
+      get
+      {
+        if (createControl != null)
+        {
+          Func<Control> create = createControl;
+          createControl = null;
+          control = create();
+          Host(control);
+        }
+        return control;
+      }
+    }
 
-    public bool IsControlCreated => HostedControl != null && HostedControl.IsHandleCreated;
+    public bool IsControlCreated => control != null && control.IsHandleCreated;
+
+    protected override void OnLoad(EventArgs e)
+    {
+      _ = HostedControl;
+      base.OnLoad(e);
+    }
 
     public string FullCaption
     {
@@ -315,10 +345,10 @@ namespace Ssms
       if (e.CloseReason == CloseReason.ApplicationExitCall)
         return;
       e.Cancel = true;
-      if (HostedControl is IToolWindowControl control && !control.OnToolWindowClosing())
+      if (control is IToolWindowControl toolWindowControl && !toolWindowControl.OnToolWindowClosing())
         return;
       Hide();
-      (HostedControl as IToolWindowControl)?.OnToolWindowClosed();
+      (control as IToolWindowControl)?.OnToolWindowClosed();
     }
 
     protected override void Dispose(bool disposing)

@@ -24,7 +24,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void DataEditorShowsFiltersEditsAddsAndDeletesRowsOfATable()
     {
-      using var shell = new Devart.Shell.Tests.ProgramShell();
+      using var addIn = new AddIn();
       using var form = new Form();
       DataTableEditorControl editor = OpenCustomers(form, out DataTable rows, out _);
 
@@ -86,7 +86,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void DataViewerCommandShowsTheFocusedValueAndF2OpensTheLobCellsPopup()
     {
-      using var shell = new Devart.Shell.Tests.ProgramShell();
+      using var addIn = new AddIn();
       using var form = new Form();
       DataTableEditorControl editor = OpenCustomers(form, out DataTable rows, out DataEditorModule module);
       ColumnView view = editor.ActiveView;
@@ -114,21 +114,11 @@ namespace Devart.SytaTor.Tests
     /// The table of customers (Id int, Name nvarchar(50), Published datetime, Price decimal, Notes nvarchar(max), Cover
     /// varbinary(max), Extra sql_variant) that the SQL Server connection makes, as the program's executor makes the
     /// tables it shows, opened in the data editor that the data view service makes, with the data editor's options.
-    /// The data editor is a feature of the host's edition, which the command-line program's edition lacks: it is
-    /// granted here, and the data editor's module is started as the shell starts the modules of its features. These
-    /// tests don't start the add-in: its edition has the Data Window too, whose control the host's stand-in makes as
-    /// soon as the data view service looks for the window in its constructor, and that control asks for the service
-    /// again (a stack overflow) until the stand-in makes a tool window's control when it is first used.
+    /// The data editor's module is the one that the add-in loaded with the host edition's features.
     /// </summary>
     private static DataTableEditorControl OpenCustomers(Form form, out DataTable rows, out DataEditorModule module)
     {
-      ((Devart.Shell.IFeaturesContainer)Devart.Shell.ServiceManager.Features).AddFeature("DataEditorModule");
-      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Unload();
-      ((Devart.Shell.IService)Devart.Shell.ServiceManager.Options).Load();
-      module = new DataEditorModule();
-      module.Attach();
-      module.Setup();
-      module.InitializeCommands();
+      module = (DataEditorModule)Devart.Shell.ServiceManager.GetService<Devart.Shell.IModuleManager>().LoadModule(new Guid("B412224F-E813-435A-BD94-C19D99DAF1E3"));
       var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
       IDbDataTable table = connection.CreateDataTable();
       rows = (DataTable)table;
