@@ -15,8 +15,13 @@ namespace Devart.SytaTor
     {
     }
 
+    /// <summary>
+    /// A column of the statement's rows, named in its column list (selectable), as the import, the SQL export and
+    /// Generate Script make the columns of their INSERTs.
+    /// </summary>
     public DmlColumnInfo(string columnName, string columnType, string convertType, IList values, bool isConditional = false)
     {
+      IsSelectable = true;
       ColumnName = columnName;
       ColumnType = columnType;
       ConvertType = convertType;

@@ -1058,8 +1058,7 @@ namespace Devart.SytaTor.DataImport
 			foreach (ColumnMapping map in _colMapping)
 			{
 				IDbColumn column = map.TargetColumn;
-				// Each column is selectable: the generator names only those in an INSERT's column list.
-				DmlColumnInfo info = new DmlColumnInfo(_targMetadata.GetNameConverter().Validate(column.Name, ValidateOptions.Column | ValidateOptions.Quote), column.DataType.Name, column.DataType.Name, null, map.IsKey) { IsSelectable = true };
+				DmlColumnInfo info = new DmlColumnInfo(_targMetadata.GetNameConverter().Validate(column.Name, ValidateOptions.Column | ValidateOptions.Quote), column.DataType.Name, column.DataType.Name, null, map.IsKey);
 				// Numeric and binary values from text files are marked as already formatted, so
 				// the strategy uses the source text as it stands.
 				if (Format == FileFormats.Text || Format == FileFormats.Csv)
@@ -1076,7 +1075,7 @@ namespace Devart.SytaTor.DataImport
 				{
 					// Unmapped not-null columns are inserted with their trimmed default value and
 					// are never keys.
-					columns.Add(new DmlColumnInfo(_targMetadata.GetNameConverter().Validate(target.ColumnName, ValidateOptions.Column | ValidateOptions.Quote), string.Empty, target.Column.DataType.Name, new object[] { target.DefaultValue.Trim() }, false) { IsSelectable = true });
+					columns.Add(new DmlColumnInfo(_targMetadata.GetNameConverter().Validate(target.ColumnName, ValidateOptions.Column | ValidateOptions.Quote), string.Empty, target.Column.DataType.Name, new object[] { target.DefaultValue.Trim() }, false));
 				}
 			}
 			return columns;
