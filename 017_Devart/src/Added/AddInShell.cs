@@ -51,10 +51,18 @@ namespace Devart.SytaTor.Integration
       base.InitializeFeatures(c);
       foreach (string feature in HostFeatures)
         c.AddFeature(feature);
-      // The host's services (windows, documents, command bars), which the modules use as they load. In the host,
-      // SSMS19/PackageIntegration (left out of the build, see README) registers them: new PackageIntegration(DTE, the
-      // package's Guid), registered as IPackageIntegration, then Register() and Register(ServiceManager.Container).
-      ((AddInInitParameters)InitParameters).RegisterHost?.Invoke();
+      // The host's services (windows, documents, command bars), which the modules use as they load: in the host,
+      // SSMS19/PackageIntegration's on the host's DTE; where none runs, the stand-in's.
+      AddInInitParameters parameters = (AddInInitParameters)InitParameters;
+      if (parameters.DTE == null)
+      {
+        parameters.RegisterHost?.Invoke();
+        return;
+      }
+      SSMS19.PackageIntegration integration = new SSMS19.PackageIntegration(parameters.DTE, typeof(SqlVsPackage).GUID);
+      ServiceManager.RegisterService<IPackageIntegration>(integration);
+      integration.Register();
+      integration.Register(ServiceManager.Container);
     }
 
     public bool IsProjectOpening => false;

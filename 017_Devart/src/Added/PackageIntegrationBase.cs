@@ -17,8 +17,11 @@ namespace Devart.SytaTor.Integration
   {
     void Register();
 
-    /// <summary>The host's service of that type (an S… service type, or the service's own interface).</summary>
-    T GetService<T>() where T : class;
+    /// <summary>
+    /// The host's service of that type: of an S… service type, the object that the caller casts to the service's
+    /// interface (IVsShell of SVsShell), which it is not of the S… type; of a service's own interface, that.
+    /// </summary>
+    dynamic GetService<T>() where T : class;
   }
 
   public abstract class PackageIntegrationBase : IPackageIntegration
@@ -36,7 +39,7 @@ namespace Devart.SytaTor.Integration
 
     public abstract void Register();
 
-    public T GetService<T>() where T : class => ServiceProviderHelper.GetService<T>(dte);
+    public dynamic GetService<T>() where T : class => ServiceProviderHelper.GetService<T, object>(dte);
 
     /// <summary>
     /// Registers a service of the host with the add-in's shell. A service that is started with the host

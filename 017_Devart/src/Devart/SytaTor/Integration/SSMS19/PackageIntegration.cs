@@ -1,7 +1,13 @@
+#if HOST_ADDIN_FRAMEWORK
 using Devart.SytaTor.Integration.Editor;
+#endif
 using Devart.SytaTor.Integration.Interfaces;
 using Devart.SytaTor.Integration.Interop.Management;
+#if SSMS_USER_SETTINGS
 using Devart.SytaTor.Integration.Interop.Management.UserSettings;
+#endif
+using Devart.SytaTor.Integration.Internal;
+using Devart.SytaTor.Integration.Ssms;
 using Devart.SytaTor.Integration.SSMS2018.Text.Classification;
 using Devart.SytaTor.Integration.SSMS2018.Text.Editor;
 using Devart.SytaTor.Integration.SSMS2018.Text.Tagging;
@@ -17,6 +23,7 @@ using Microsoft.VisualStudio.Text.Classification;
 using Microsoft.VisualStudio.Text.Editor;
 using Microsoft.VisualStudio.Text.Tagging;
 using System;
+using X3wr;
 
 namespace Devart.SytaTor.Integration.SSMS19
 {
@@ -35,6 +42,7 @@ namespace Devart.SytaTor.Integration.SSMS19
         {
             // Native documents and the native editor are swapped in only when their features are
             // available; otherwise those services are left as they are.
+#if HOST_ADDIN_FRAMEWORK
             if (ServiceManager.Features.IsAvailable("AddinNativeDocuments"))
                 RegisterService<IDocumentService, Dev10DocumentService>();
 
@@ -42,22 +50,26 @@ namespace Devart.SytaTor.Integration.SSMS19
                 RegisterService<ITextEditorService, TextEditorService>();
 
             RegisterService<IWindowService, WindowService>();
+#endif
             RegisterService<IErrorListService, ErrorListService>();
             RegisterService<ICommandBarService, CommandBarService>();
-            RegisterService<IEditorAdapterService, EditorAdapterService>();
+            RegisterService<IEditorAdapterService, VsEditorAdapterService>();
+#if SSMS_OBJECT_EXPLORER
             RegisterService<IObjectExplorerDragDropHandler, ObjectExplorerDragDropHandler>();
             RegisterService<IObjectExplorerMenuHandler, ObjectExplorerMenuHandler>();
             RegisterService<IObjectExplorerNodeExtensionManager, ObjectExplorerNodeExtensionManager>();
+#endif
             RegisterService<IUrnStringBuilder, UrnStringBuilder>();
             RegisterService<INodeExtensionProvider, NodeExtensionProvider>();
             RegisterService<IToolWindowManager, PackageToolWindowManager>();
             RegisterService<IVsPropertyBrowserService, VsPropertyBrowserService>();
-            RegisterService<IOpenDocumentProvider, OpenDocumentProvider>();
             RegisterService<IVisualDataSource, VisualDataSource>();
+#if SSMS_USER_SETTINGS
             // One SettingsProtector type is registered for both the connection and the global
             // settings protector.
             RegisterService<IConnectionSettingsProtector, SettingsProtector>();
             RegisterService<IGlobalSettingsProtector, SettingsProtector>();
+#endif
 
             if (ServiceManager.Features.IsAvailable("OutlineRegions") || ServiceManager.Features.IsAvailable("Debugger"))
             {
@@ -74,12 +86,14 @@ namespace Devart.SytaTor.Integration.SSMS19
                     shell.LoadPackage(ref packageGuid, out package);
                 }
 
+#if QWHALE_PARSE_TREE
                 if (ServiceManager.Features.IsAvailable("OutlineRegions"))
                 {
                     ServiceProviderHelper.GetService<SComponentModel, IComponentModel>(dte)
                         .GetService<IBufferTagAggregatorFactoryService>()
                         .RegisterTaggerProvider<Devart.SytaTor.SqlComplete.Integration.Text.Tagging.RegionTaggerProvider>();
                 }
+#endif
 
                 if (ServiceManager.Features.IsAvailable("Debugger"))
                 {
@@ -115,20 +129,29 @@ namespace Devart.SytaTor.Integration.SSMS19
 
         /// <summary>
         /// Container registration. The explorer, highlighter and options services go into the
-        /// global container, not the given builder; the query grid parts go into the builder.
+        /// global container, not the given builder; the query grid parts go into the builder. The
+        /// program asks for the SQL documents' provider in a data provider's container, which
+        /// falls back to the global one.
         /// </summary>
         public void Register(IIocContainerBuilder builder)
         {
+            ((IIocContainerBuilder)ServiceManager.Container).RegisterSingletone<SqlDocumentProvider, IOpenDocumentProvider>();
+#if SSMS_OBJECT_EXPLORER
             ((IIocContainerBuilder)ServiceManager.Container).RegisterSingletone<ExplorerService, IExplorerService>();
+#endif
             ((IIocContainerBuilder)ServiceManager.Container).Register<NativeTextHighlighter, INativeTextHighlighter>();
             ((IIocContainerBuilder)ServiceManager.Container).Register<EditorOptionsService, IEditorOptionsService>();
             builder.RegisterSingletone<QueryResultGridPluginManager, IQueryResultGridPluginManager>();
+#if SSMS_RESULT_GRID
             builder.Register<QueryResultGridContainer, IQueryResultGridContainer>();
+#endif
+#if HOST_ADDIN_FRAMEWORK
 
             // Editor breakpoints are registered only when the debugger feature is available, just
             // as the debugger markers are.
             if (ServiceManager.Features.IsAvailable("Debugger"))
                 builder.Register<EditorBreakpoints, IEditorBreakpoints>();
+#endif
         }
     }
 }
