@@ -35,7 +35,7 @@ namespace X3wr
       // Several items may be selected, but only the first one is used.
       objectExplorerService.GetSelectedNodes(out int count, out INodeInformation[] nodes);
       if (count >= 1)
-        dbExplorerNode = NRuH.VRuO(nodes[0]);
+        dbExplorerNode = DbExplorerNodeProvider.GetDbExplorerNode(nodes[0]);
       return dbExplorerNode;
     }
 
@@ -44,7 +44,7 @@ namespace X3wr
       if (objectExplorerService == null)
         return (IDbExplorerNode) null;
       INodeInformation nodeInformation = objectExplorerService.FindNode(urnPath);
-      return nodeInformation == null ? (IDbExplorerNode) null : NRuH.VRuO(nodeInformation);
+      return nodeInformation == null ? (IDbExplorerNode) null : DbExplorerNodeProvider.GetDbExplorerNode(nodeInformation);
     }
 
     public IDbExplorerNode DbExplorerNodeFromTreeNode(TreeNode treeNode)
@@ -52,7 +52,7 @@ namespace X3wr
       INodeInformation nodeInformation = GetNodeInformation(treeNode);
       // Null when the tree node carries no readable node information, for example when the
       // reflected member is missing.
-      return nodeInformation == null ? (IDbExplorerNode) null : NRuH.VRuO(nodeInformation);
+      return nodeInformation == null ? (IDbExplorerNode) null : DbExplorerNodeProvider.GetDbExplorerNode(nodeInformation);
     }
 
     public NodeType NodeTypeFromTreeNode(TreeNode treeNode)

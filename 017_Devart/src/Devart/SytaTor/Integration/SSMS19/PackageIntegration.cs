@@ -54,8 +54,8 @@ namespace Devart.SytaTor.Integration.SSMS19
             RegisterService<IErrorListService, ErrorListService>();
             RegisterService<ICommandBarService, CommandBarService>();
             RegisterService<IEditorAdapterService, VsEditorAdapterService>();
-#if SSMS_OBJECT_EXPLORER
             RegisterService<IObjectExplorerDragDropHandler, ObjectExplorerDragDropHandler>();
+#if SSMS_OBJECT_EXPLORER
             RegisterService<IObjectExplorerMenuHandler, ObjectExplorerMenuHandler>();
             RegisterService<IObjectExplorerNodeExtensionManager, ObjectExplorerNodeExtensionManager>();
 #endif
@@ -136,9 +136,7 @@ namespace Devart.SytaTor.Integration.SSMS19
         public void Register(IIocContainerBuilder builder)
         {
             ((IIocContainerBuilder)ServiceManager.Container).RegisterSingletone<SqlDocumentProvider, IOpenDocumentProvider>();
-#if SSMS_OBJECT_EXPLORER
-            ((IIocContainerBuilder)ServiceManager.Container).RegisterSingletone<ExplorerService, IExplorerService>();
-#endif
+            ((IIocContainerBuilder)ServiceManager.Container).RegisterSingletone<ObjectExplorerHelper, IExplorerService>();
             ((IIocContainerBuilder)ServiceManager.Container).Register<NativeTextHighlighter, INativeTextHighlighter>();
             ((IIocContainerBuilder)ServiceManager.Container).Register<EditorOptionsService, IEditorOptionsService>();
             builder.RegisterSingletone<QueryResultGridPluginManager, IQueryResultGridPluginManager>();
