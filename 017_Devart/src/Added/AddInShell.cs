@@ -17,6 +17,9 @@ namespace Devart.SytaTor.Integration
 
     public DTE2 DTE { get; }
 
+    /// <summary>The host's version; Unknown where no host runs.</summary>
+    public IdeTypeVersion IDETypeVersion => DTE == null ? IdeTypeVersion.Unknown : IdeTypeVersions.OfHost();
+
     /// <summary>Where no host runs, registers the services of the host's stand-in (stubs/Ssms's SsmsHost.Register).</summary>
     public Action RegisterHost { get; }
   }

@@ -48,9 +48,9 @@ namespace Devart.SytaTor.Integration.SSMS19
 
             if (ServiceManager.Features.IsAvailable("AddinNativeEditor"))
                 RegisterService<ITextEditorService, TextEditorService>();
-
-            RegisterService<IWindowService, WindowService>();
 #endif
+
+            RegisterService<IWindowService, WindowLayoutService>();
             RegisterService<IErrorListService, ErrorListService>();
             RegisterService<ICommandBarService, CommandBarService>();
             RegisterService<IEditorAdapterService, VsEditorAdapterService>();
