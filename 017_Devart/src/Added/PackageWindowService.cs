@@ -212,9 +212,10 @@ namespace Devart.SytaTor.Integration.Services
     internal void OnActiveViewChanged(IDocumentWindow window, IDocumentView view, IDocumentView oldView) =>
       WindowActiveViewChanged?.Invoke(window, view, oldView);
 
+    /// <summary>A closed tool window is hidden, and shown again when asked; any other window is gone.</summary>
     internal void OnClosed(IWindow window)
     {
-      if (window is VsDocumentWindow)
+      if (!(window is IToolWindow))
         windows.Remove(window);
       if (activeWindow == window)
         activeWindow = null;
