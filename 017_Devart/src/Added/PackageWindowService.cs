@@ -42,6 +42,7 @@ namespace Devart.SytaTor.Integration.Services
   {
     protected readonly List<ToolWindowHolder> toolWindows = new List<ToolWindowHolder>();
     private readonly List<IWindow> windows = new List<IWindow>();
+    private readonly X3wr.qRRy layoutManager = new X3wr.DebugLayoutManager();
     private IWindow activeWindow;
 
     public PackageWindowService()
@@ -76,7 +77,12 @@ namespace Devart.SytaTor.Integration.Services
       }
     }
 
-    public WindowsLayout Layout { get; set; }
+    /// <summary>The layout, which the debugger sets, is the host's debugging UI context while it is Debug.</summary>
+    public WindowsLayout Layout
+    {
+      get => layoutManager.Layout;
+      set => layoutManager.Layout = value;
+    }
 
     public int Count => windows.Count;
 

@@ -1,4 +1,4 @@
-using Devart.SytaTor.Integration.SSMS2018.UIContexts;
+using static Devart.SytaTor.Integration.SSMS2018.UIContexts;
 using Devart.Shell;
 
 namespace X3wr
