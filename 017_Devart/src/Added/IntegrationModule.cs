@@ -48,6 +48,7 @@ namespace Devart.SytaTor.Integration
       TrialUI.SetupUI();
       TrialUI.RegisterCommandHandlers(ServiceManager.Commands);
       ServiceManager.TryGetService<IDocumentHistoryService>()?.StartCollectHistory();
+      ServiceManager.TryGetService<IObjectExplorerMenuHandler>()?.Start();
       if (ServiceManager.Commands.FindCommand(ExecuteCommand, QueryGroup) == null)
         ServiceManager.Commands.AddCommand(ExecuteCommand, QueryGroup, QueryGroup, ExecuteCommand, ExecuteCommand, -1, CommandBehaviour.None);
       ServiceManager.Commands.RegisterCommandHandlers(ExecuteCommand, QueryGroup, Execute, null);

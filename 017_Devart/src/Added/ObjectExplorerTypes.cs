@@ -31,12 +31,13 @@ namespace Devart.SytaTor.Integration.Interfaces
   /// <summary>The object explorer as the add-in sees it (X3wr/ObjectExplorerHelper, the explorer service in the host).</summary>
   public interface IObjectExplorerHelper
   {
+    System.Windows.Forms.TreeView GetObjectExplorerTree();
   }
 
   /// <summary>The kind of an object explorer's node, by the path of its URN.</summary>
   public enum NodeType
   {
     UNKNOWN, SERVER, DATABASES, SYSTEM_DATABASES, DATABASE, TABLES, TABLE, COLUMN, VIEWS, VIEW, UDFS, UDF, PROCEDURES,
-    PROCEDURE, USER, ROLE
+    PROCEDURE, USER, ROLE, INDEX, PROGRAMMABILITY
   }
 }

@@ -9,6 +9,7 @@ using Microsoft.SqlServer.Management.UI.VSIntegration.ObjectExplorer;
 using Devart.SytaTor;
 using Devart.SytaTor.Integration;
 using Devart.SytaTor.Integration.Interfaces;
+using Devart.SytaTor.Integration.Ssms;
 using Devart.Shell;
 
 namespace X3wr
@@ -25,7 +26,7 @@ namespace X3wr
         /// Top-level items in registration order; on each new menu they are tested and added in
         /// this order.
         /// </summary>
-        private List<Y3sD> addedMenuItems = new List<Y3sD>();
+        private List<MenuItemBase> addedMenuItems = new List<MenuItemBase>();
         /// <summary>
         /// Menus that already received the items, so each menu gets them at most once.
         /// </summary>
@@ -41,7 +42,7 @@ namespace X3wr
             if (started)
                 throw new ArgumentException("Cannot add item while add-in is started.");
 
-            Y3sD result = new Y3sD((ICommand)cmd, nodeType);
+            MenuItemBase result = new MenuItemBase((ICommand)cmd, nodeType);
             addedMenuItems.Add(result);
             return result;
         }
@@ -52,7 +53,7 @@ namespace X3wr
         /// </summary>
         public IDbExplorerMenuItem AddSubMenuItem(IDbExplorerMenuItem item, object cmd)
         {
-            return ((Y3sD)item).i3sO((ICommand)cmd);
+            return ((MenuItemBase)item).AddSubMenu((ICommand)cmd);
         }
 
         public IDbExplorerMenuItem AddMenuItem(string text, Image icon, NodeType nodeType, EventHandler handler, UpdateMenuEventHandler updateTextHandler)
@@ -60,24 +61,24 @@ namespace X3wr
             if (started)
                 throw new ArgumentException("Cannot add item while add-in is started.");
 
-            Y3sD result = new Y3sD(text, icon, nodeType, handler, updateTextHandler);
+            MenuItemBase result = new MenuItemBase(text, icon, nodeType, handler, updateTextHandler);
             addedMenuItems.Add(result);
             return result;
         }
 
         public IDbExplorerMenuItem AddSubMenuItem(IDbExplorerMenuItem item, string text, Image icon, EventHandler handler, UpdateMenuEventHandler updateTextHandler)
         {
-            return ((Y3sD)item).m3se(text, icon, handler, updateTextHandler);
+            return ((MenuItemBase)item).AddSubMenu(text, icon, handler, updateTextHandler);
         }
 
         public void AddSeparator(IDbExplorerMenuItem item)
         {
-            ((Y3sD)item).l3s4();
+            ((MenuItemBase)item).AddSubMenuSeparator();
         }
 
         public void RemoveSubMenuItems(IDbExplorerMenuItem item)
         {
-            ((Y3sD)item).O3sS();
+            ((MenuItemBase)item).ClearSubmenus();
         }
 
         /// <summary>
@@ -117,9 +118,9 @@ namespace X3wr
             MethodInfo addChildMethod = imenu.GetType().GetMethod("AddChild");
             for (int i = 0; i < addedMenuItems.Count; i++)
             {
-                // Each item's value from C3s7 is used as a regex against the node context, so it
+                // Each item's Pattern is used as a regex against the node context, so it
                 // has to be a valid pattern.
-                Regex regEx = new Regex(addedMenuItems[i].C3s7());
+                Regex regEx = new Regex(addedMenuItems[i].Pattern);
                 if (regEx.IsMatch(ni.Context))
                 {
                     addChildMethod.Invoke(imenu, new object[] { string.Empty, addedMenuItems[i] });

@@ -55,10 +55,8 @@ namespace Devart.SytaTor.Integration.SSMS19
             RegisterService<ICommandBarService, CommandBarService>();
             RegisterService<IEditorAdapterService, VsEditorAdapterService>();
             RegisterService<IObjectExplorerDragDropHandler, ObjectExplorerDragDropHandler>();
-#if SSMS_OBJECT_EXPLORER
             RegisterService<IObjectExplorerMenuHandler, ObjectExplorerMenuHandler>();
             RegisterService<IObjectExplorerNodeExtensionManager, ObjectExplorerNodeExtensionManager>();
-#endif
             RegisterService<IUrnStringBuilder, UrnStringBuilder>();
             RegisterService<INodeExtensionProvider, NodeExtensionProvider>();
             RegisterService<IToolWindowManager, PackageToolWindowManager>();
@@ -137,6 +135,7 @@ namespace Devart.SytaTor.Integration.SSMS19
         {
             ((IIocContainerBuilder)ServiceManager.Container).RegisterSingletone<SqlDocumentProvider, IOpenDocumentProvider>();
             ((IIocContainerBuilder)ServiceManager.Container).RegisterSingletone<ObjectExplorerHelper, IExplorerService>();
+            ((IIocContainerBuilder)ServiceManager.Container).RegisterSingletone<SqlConnectionStringComparer, IConnectionStringComparer>();
             ((IIocContainerBuilder)ServiceManager.Container).Register<NativeTextHighlighter, INativeTextHighlighter>();
             ((IIocContainerBuilder)ServiceManager.Container).Register<EditorOptionsService, IEditorOptionsService>();
             builder.RegisterSingletone<QueryResultGridPluginManager, IQueryResultGridPluginManager>();

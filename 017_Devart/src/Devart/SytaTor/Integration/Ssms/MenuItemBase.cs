@@ -89,7 +89,7 @@ namespace Devart.SytaTor.Integration.Ssms
             Visible = true;
             if (commandItem != null)
             {
-                if (ServiceManager.Commands.UpdateCommand(commandItem) == CommandStatus.Supported)
+                if (ServiceManager.Commands.UpdateCommand(commandItem, null, null) == CommandStatus.Supported)
                 {
                     Enabled = commandItem.Enabled;
                     Visible = commandItem.Visible;
@@ -127,7 +127,7 @@ namespace Devart.SytaTor.Integration.Ssms
         }
 
         /// <summary>
-        /// Throws for NodeType.None, so submenu items, which are always created with None, must
+        /// Throws for NodeType.UNKNOWN, so submenu items, which are always created with UNKNOWN, must
         /// never be asked for a pattern.
         /// </summary>
         public string Pattern
@@ -136,19 +136,19 @@ namespace Devart.SytaTor.Integration.Ssms
             {
                 switch (nodeType)
                 {
-                    case NodeType.Database:
+                    case NodeType.DATABASE:
                         return databasePattern;
-                    case NodeType.Index:
+                    case NodeType.INDEX:
                         return indexPattern;
-                    case NodeType.Server:
+                    case NodeType.SERVER:
                         return serverPattern;
-                    case NodeType.Programmability:
+                    case NodeType.PROGRAMMABILITY:
                         return programmabilityPattern;
-                    case NodeType.StoredProcedures:
+                    case NodeType.PROCEDURES:
                         return storedProceduresPattern;
-                    case NodeType.Procedure:
+                    case NodeType.PROCEDURE:
                         return procedurePattern;
-                    case NodeType.Table:
+                    case NodeType.TABLE:
                         return tablePattern;
                     default:
                         // A new node kind needs both a pattern and a case here.
@@ -159,7 +159,7 @@ namespace Devart.SytaTor.Integration.Ssms
 
         public MenuItemBase AddSubMenu(ICommand command)
         {
-            MenuItemBase menu = new MenuItemBase(command, NodeType.None);
+            MenuItemBase menu = new MenuItemBase(command, NodeType.UNKNOWN);
             synonymMenus.Add(menu);
 
             return menu;
@@ -167,7 +167,7 @@ namespace Devart.SytaTor.Integration.Ssms
 
         public MenuItemBase AddSubMenu(string text, Image image, EventHandler onClick, UpdateMenuEventHandler onUpdate)
         {
-            MenuItemBase menu = new MenuItemBase(text, image, NodeType.None, onClick, onUpdate);
+            MenuItemBase menu = new MenuItemBase(text, image, NodeType.UNKNOWN, onClick, onUpdate);
             synonymMenus.Add(menu);
 
             return menu;
@@ -177,7 +177,7 @@ namespace Devart.SytaTor.Integration.Ssms
         {
             // The caption "-" is the marker that turns this entry into a separator when menus are
             // built.
-            MenuItemBase separator = new MenuItemBase("-", null, NodeType.None, null, null);
+            MenuItemBase separator = new MenuItemBase("-", null, NodeType.UNKNOWN, null, null);
             synonymMenus.Add(separator);
         }
 
@@ -291,7 +291,7 @@ namespace Devart.SytaTor.Integration.Ssms
             {
                 if (item != null && commandItem != null)
                 {
-                    ServiceManager.Commands.InvokeCommand(commandItem);
+                    ServiceManager.Commands.InvokeCommand(commandItem, null, null);
                 }
                 else if (item != null && onClick != null)
                 {
