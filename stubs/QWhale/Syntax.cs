@@ -30,7 +30,7 @@ namespace QWhale.Syntax
   }
 
   /// <summary>A node of a parse tree.</summary>
-  public interface ISyntaxNode
+  public partial interface ISyntaxNode
   {
     string Name { get; set; }
     int NodeType { get; set; }
@@ -41,7 +41,7 @@ namespace QWhale.Syntax
     bool HasChildren { get; }
   }
 
-  public class SyntaxNode : ISyntaxNode
+  public partial class SyntaxNode : ISyntaxNode
   {
     private readonly List<ISyntaxNode> children = new List<ISyntaxNode>();
     public string Name { get; set; }
@@ -115,7 +115,7 @@ namespace QWhale.Syntax
   }
 
   /// <summary>Parses the text into a tree of nodes.</summary>
-  public class SyntaxTree
+  public partial class SyntaxTree
   {
     public SyntaxTree(ISyntaxNode root) { Root = root; }
     public ISyntaxNode Root { get; }

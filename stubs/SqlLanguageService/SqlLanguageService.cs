@@ -1,6 +1,7 @@
 // Stand-in for the product's SQL language service (an engine that none of the parts holds): ILanguageService makes SQL
 // sources that keep the text of the editor they are set on, with the rule their parse starts from and the database
-// their script runs in; they colour nothing, and a parse finds no words or outlines but tells that it ran.
+// their script runs in; they colour nothing, and a parse finds no words or contours, only the outline regions of the
+// text (QWhale's SQL parser stand-in), and tells that it ran.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -34,6 +35,8 @@ namespace SqlLanguageService
 
   public sealed class SqlSource : IDbSource, IDbScriptState
   {
+    private readonly QWhale.Syntax.SqlParser parser = new QWhale.Syntax.SqlParser();
+
     public event EventHandler Parsed;
 
     public bool IsDirty { get; set; }
@@ -50,6 +53,8 @@ namespace SqlLanguageService
 
     public SourceOptions Options { get; set; }
 
+    public QWhale.Syntax.ISyntaxTree Tree => parser.SyntaxTree;
+
     public StartParseRule StartParseRule { get; set; }
 
     public IDbScriptState ScriptState => this;
@@ -61,6 +66,8 @@ namespace SqlLanguageService
     public void Parse()
     {
       IsDirty = false;
+      parser.Strings = new QWhale.Editor.TextSource.TextStrings { Text = TextBuffer?.Text ?? string.Empty };
+      parser.ReparseText();
       Parsed?.Invoke(this, EventArgs.Empty);
     }
   }

@@ -23,6 +23,9 @@ namespace Devart.Shell.LanguageService
 
     IList<TextSpan> Contours { get; }
 
+    /// <summary>The parse tree of the last parse (the outline regions read its nodes).</summary>
+    QWhale.Syntax.ISyntaxTree Tree { get; }
+
     /// <summary>Option bits of the source; bit 32 turns the contour drawing on (text editor, 024).</summary>
     SourceOptions Options { get; set; }
 

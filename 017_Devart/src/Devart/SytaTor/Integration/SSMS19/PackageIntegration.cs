@@ -86,14 +86,12 @@ namespace Devart.SytaTor.Integration.SSMS19
                     shell.LoadPackage(ref packageGuid, out package);
                 }
 
-#if QWHALE_PARSE_TREE
                 if (ServiceManager.Features.IsAvailable("OutlineRegions"))
                 {
                     ServiceProviderHelper.GetService<SComponentModel, IComponentModel>(dte)
                         .GetService<IBufferTagAggregatorFactoryService>()
                         .RegisterTaggerProvider<Devart.SytaTor.SqlComplete.Integration.Text.Tagging.RegionTaggerProvider>();
                 }
-#endif
 
                 if (ServiceManager.Features.IsAvailable("Debugger"))
                 {
