@@ -24,7 +24,7 @@ namespace Devart.SytaTor.Integration
     dynamic GetService<T>() where T : class;
   }
 
-  public abstract class PackageIntegrationBase : IPackageIntegration
+  public abstract class PackageIntegrationBase : IPackageIntegration, IServiceProvider
   {
     protected readonly DTE2 dte;
     protected readonly Guid guid;
@@ -40,6 +40,9 @@ namespace Devart.SytaTor.Integration
     public abstract void Register();
 
     public dynamic GetService<T>() where T : class => ServiceProviderHelper.GetService<T, object>(dte);
+
+    /// <summary>The host's services, for the shell's helpers that ask a service provider (VsShellUtilities).</summary>
+    object IServiceProvider.GetService(Type serviceType) => ServiceProviderHelper.GetService(dte, serviceType);
 
     /// <summary>
     /// Registers a service of the host with the add-in's shell. A service that is started with the host
@@ -64,10 +67,12 @@ namespace Devart.SytaTor.Integration
   {
     public static T GetService<T>(DTE2 dte) where T : class => GetService<T, T>(dte);
 
-    public static TInterface GetService<TService, TInterface>(DTE2 dte) where TInterface : class
+    public static TInterface GetService<TService, TInterface>(DTE2 dte) where TInterface : class => (TInterface)GetService(dte, typeof(TService));
+
+    public static object GetService(DTE2 dte, Type serviceType)
     {
       using (ServiceProvider provider = new ServiceProvider((IOleServiceProvider)dte))
-        return (TInterface)provider.GetService(typeof(TService));
+        return provider.GetService(serviceType);
     }
   }
 }

@@ -12,6 +12,8 @@ using Microsoft.SqlServer.Management.UI.VSIntegration;
 using Microsoft.SqlServer.Management.UI.VSIntegration.Editors;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
+using ScriptType = Microsoft.SqlServer.Management.UI.VSIntegration.Editors.ScriptType;
+using VSITEMID_CONST = Microsoft.VisualStudio.VSConstants;
 
 namespace X3wr {
 /// <summary>

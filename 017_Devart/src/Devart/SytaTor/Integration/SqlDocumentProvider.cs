@@ -50,11 +50,16 @@ namespace Devart.SytaTor.Integration
 
         private IDocument CreateSqlEditorDocument(string script, string imageKey, string documentName, string filePath = null)
         {
+            return Integration(LoadSqlEditorPackage(), script, imageKey, filePath, documentName);
+        }
+
+        internal static IVsPackage LoadSqlEditorPackage()
+        {
             var packageGuid = new Guid("{fef13793-c947-4fb1-b864-c9f0be9d9cf6}");
             var shell = (IVsShell)ServiceManager.GetService<IPackageIntegration>().GetService<SVsShell>();
             IVsPackage package;
             shell.LoadPackage(ref packageGuid, out package);
-            return Integration(package, script, imageKey, filePath, documentName);
+            return package;
         }
 
         #region Reflection helpers
@@ -199,7 +204,22 @@ namespace Devart.SytaTor.Integration
                 .FirstOrDefault()?.GetValue(package);
             var docData = sqlEditorPackage.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
                 .Where(property => property.Name == "DocData").FirstOrDefault()?.GetValue(sqlEditorPackage);
+            SetConnection(package, docData, builder);
+        }
 
+        /// <summary>
+        /// Connects the editor of that document data (X3wr's SsmsWindowFrameView gives a window frame's); nothing
+        /// connects when the connection string is null or empty.
+        /// </summary>
+        internal void SetConnection(IVsPackage package, object docData, string connectionString, string databaseName)
+        {
+            var builder = CreateBuilder(connectionString, databaseName);
+            if (builder != null)
+                SetConnection(package, docData, builder);
+        }
+
+        private void SetConnection(IVsPackage package, object docData, SqlConnectionStringBuilder builder)
+        {
             var auxDocData = package.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(method => method.Name == "GetAuxillaryDocData").FirstOrDefault()?.Invoke(package, new[] { docData });
             if (auxDocData == null)
                 return;

@@ -3,9 +3,7 @@ using Devart.SytaTor.Integration.Editor;
 #endif
 using Devart.SytaTor.Integration.Interfaces;
 using Devart.SytaTor.Integration.Interop.Management;
-#if SSMS_USER_SETTINGS
 using Devart.SytaTor.Integration.Interop.Management.UserSettings;
-#endif
 using Devart.SytaTor.Integration.Internal;
 using Devart.SytaTor.Integration.Ssms;
 using Devart.SytaTor.Integration.SSMS2018.Text.Classification;
@@ -64,12 +62,10 @@ namespace Devart.SytaTor.Integration.SSMS19
             RegisterService<IToolWindowManager, PackageToolWindowManager>();
             RegisterService<IVsPropertyBrowserService, VsPropertyBrowserService>();
             RegisterService<IVisualDataSource, VisualDataSource>();
-#if SSMS_USER_SETTINGS
             // One SettingsProtector type is registered for both the connection and the global
             // settings protector.
             RegisterService<IConnectionSettingsProtector, SettingsProtector>();
             RegisterService<IGlobalSettingsProtector, SettingsProtector>();
-#endif
 
             if (ServiceManager.Features.IsAvailable("OutlineRegions") || ServiceManager.Features.IsAvailable("Debugger"))
             {
