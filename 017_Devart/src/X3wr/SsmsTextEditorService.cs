@@ -37,7 +37,7 @@ namespace X3wr
         {
             // Assumes InitParameters is an AddInInitParameters; any other type throws an
             // InvalidCastException.
-            return new SsmsCodeEditor(
+            return new Devart.SytaTor.Integration.SSMS19.CoreEditor(
                 ((AddInInitParameters)ServiceManager.Shell.InitParameters).DTE, langService
             );
         }

@@ -43,10 +43,10 @@ namespace Devart.SytaTor.Integration.SSMS19
 #if HOST_ADDIN_FRAMEWORK
             if (ServiceManager.Features.IsAvailable("AddinNativeDocuments"))
                 RegisterService<IDocumentService, Dev10DocumentService>();
+#endif
 
             if (ServiceManager.Features.IsAvailable("AddinNativeEditor"))
-                RegisterService<ITextEditorService, TextEditorService>();
-#endif
+                RegisterService<ITextEditorService, SsmsTextEditorService>();
 
             RegisterService<IWindowService, WindowLayoutService>();
             RegisterService<IErrorListService, ErrorListService>();
