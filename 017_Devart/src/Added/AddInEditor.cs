@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Devart.Shell;
 using Devart.Shell.Common;
 using Devart.Shell.LanguageService;
+using Devart.SytaTor.Integration.Editor;
 using Microsoft.VisualStudio.Text;
 using CaretPositionChangedEventArgs = Devart.Shell.CaretPositionChangedEventArgs;
 using ITextBuffer = Microsoft.VisualStudio.Text.ITextBuffer;
@@ -25,7 +26,21 @@ namespace Devart.SytaTor.Integration
     private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
     private readonly CommandTargetHelper commandTarget = new CommandTargetHelper();
 
-    public IDocument Document { get; set; }
+    private IDocument document;
+
+    public IDocument Document
+    {
+      get => document;
+      set
+      {
+        document = value;
+        OnDocumentChanged();
+      }
+    }
+
+    protected virtual void OnDocumentChanged()
+    {
+    }
 
     public IHelpContext HelpContext => null;
 
@@ -59,6 +74,27 @@ namespace Devart.SytaTor.Integration
     protected abstract Control HostControl { get; }
 
     public T GetTextBuffer<T>() where T : class => TextView.TextBuffer as T;
+
+    private IEditorBreakpoints breakpoints;
+
+    /// <summary>
+    /// An add-in's document keeps its breakpoints on the editor's buffer while the editor shows it: the editor
+    /// breakpoints of the document's provider (registered with the debugger).
+    /// </summary>
+    protected override void OnDocumentChanged()
+    {
+      (breakpoints as IDisposable)?.Dispose();
+      breakpoints = null;
+      if (Document is AddInDocument addInDocument && ServiceManager.GetContainer(addInDocument.Provider).IsRegistered<IEditorBreakpoints>())
+        breakpoints = (IEditorBreakpoints)ServiceManager.GetContainer(addInDocument.Provider).Resolve(typeof(IEditorBreakpoints), this);
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing)
+        (breakpoints as IDisposable)?.Dispose();
+      base.Dispose(disposing);
+    }
 
     private ITextSnapshot Snapshot => TextView.TextBuffer.CurrentSnapshot;
 
@@ -327,5 +363,13 @@ namespace Devart.SytaTor.Integration
     public event ScrollChangesEventHandler ScrollChanged;
     public event DragEventHandler DragOverEditor;
     public event DragEventHandler DragDropEditor;
+  }
+}
+
+namespace Devart.SytaTor.Integration.Editor
+{
+  /// <summary>The breakpoints of the document that an editor shows, kept while it shows it.</summary>
+  public interface IEditorBreakpoints
+  {
   }
 }

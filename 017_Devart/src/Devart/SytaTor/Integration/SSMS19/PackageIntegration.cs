@@ -1,6 +1,4 @@
-#if HOST_ADDIN_FRAMEWORK
 using Devart.SytaTor.Integration.Editor;
-#endif
 using Devart.SytaTor.Integration.Interfaces;
 using Devart.SytaTor.Integration.Interop.Management;
 using Devart.SytaTor.Integration.Interop.Management.UserSettings;
@@ -136,13 +134,11 @@ namespace Devart.SytaTor.Integration.SSMS19
 #if SSMS_RESULT_GRID
             builder.Register<QueryResultGridContainer, IQueryResultGridContainer>();
 #endif
-#if HOST_ADDIN_FRAMEWORK
 
             // Editor breakpoints are registered only when the debugger feature is available, just
             // as the debugger markers are.
             if (ServiceManager.Features.IsAvailable("Debugger"))
-                builder.Register<EditorBreakpoints, IEditorBreakpoints>();
-#endif
+                builder.Register<Dev10AddInEditorBreakpoints, IEditorBreakpoints>();
         }
     }
 }
