@@ -4,7 +4,8 @@ using System.Data;
 using System.Windows.Forms;
 
 // The host's query result grid as the add-in reads it (SSMS19/Contexts/Grid, X3wr/Dev10AddInEditorGrid*): its rows'
-// storage, its columns and its keys, with the members their classes in this part hold.
+// storage, its columns and its keys, with the members their classes in this part hold; the grids of a query's results
+// (QueryResultGridContainer) and each grid's parts (QueryResultGrid), with the members their callers use.
 namespace Devart.SytaTor.Integration.Interfaces
 {
   public interface IGridStorage
@@ -37,6 +38,12 @@ namespace Devart.SytaTor.Integration.Interfaces
     int WidthInPixels { get; }
   }
 
+  /// <summary>The host grid's column types that IGridColumn.ColumnType gives (1 text, 5 hyperlink: the text columns).</summary>
+  public static class ColumnType
+  {
+    public const int Button = 2;
+  }
+
   public interface IGridColumns
   {
     event EventHandler ColumnsReordered;
@@ -67,5 +74,75 @@ namespace Devart.SytaTor.Integration.Interfaces
     public Keys Modifiers { get; }
 
     public abstract bool ShouldHandle { get; set; }
+  }
+
+  public interface IFocusable
+  {
+    bool IsFocused { get; }
+  }
+
+  public interface IScrollManager
+  {
+  }
+
+  public interface IGridViewInfo
+  {
+  }
+
+  public interface IBlockOfCells
+  {
+  }
+
+  public interface IGridCell
+  {
+  }
+
+  public interface ISelectionManager
+  {
+  }
+
+  public interface IQueryResultGrid
+  {
+    IGridKeyboard Keyboard { get; }
+
+    IScrollManager ScrollManager { get; }
+
+    IGridStorage GridStorage { get; }
+
+    IGridViewInfo GridViewInfo { get; }
+
+    IGridColumns Columns { get; }
+
+    ISelectionManager Selection { get; }
+  }
+
+  /// <summary>The grids of one query's results; plug-ins are handed it and follow its grids.</summary>
+  public interface IQueryResultGridContainer
+  {
+    event EventHandler<GridsCollectionChangedEventArgs> GridsAdded;
+
+    event EventHandler<GridsCollectionChangedEventArgs> GridsRemoved;
+  }
+
+  /// <summary>The grids added to or removed from a container.</summary>
+  public class GridsCollectionChangedEventArgs : EventArgs
+  {
+    public GridsCollectionChangedEventArgs(IEnumerable<IQueryResultGrid> grids)
+    {
+      Grids = grids;
+    }
+
+    public IEnumerable<IQueryResultGrid> Grids { get; }
+  }
+
+  /// <summary>A grid's selection about to change: the number of cells it will hold.</summary>
+  public class SelectionEventArgs : EventArgs
+  {
+    public SelectionEventArgs(long count)
+    {
+      Count = count;
+    }
+
+    public long Count { get; }
   }
 }

@@ -107,6 +107,7 @@ namespace Devart.SytaTor.Integration.Interfaces
 
   public interface IQueryResultGridPlugin
   {
+    void Initialize(IQueryResultGridContainer container);
   }
 }
 

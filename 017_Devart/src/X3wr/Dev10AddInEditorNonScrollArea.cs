@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Devart.Shell.Common.Utils;
 using Devart.Common;
+using Devart.SytaTor.Integration.SSMS19.Contexts.Grid;
 
 namespace X3wr
 {
@@ -14,14 +15,14 @@ namespace X3wr
   /// </summary>
   internal class Dev10AddInEditorNonScrollArea : IDisposable
   {
-    private Dev10AddInEditorGrid native;
+    private QueryResultGrid native;
     private ControHandleReplacer handleRplacer;
     private System.Windows.Forms.Timer timer;
 
     readonly Lazy<MethodInfo> gridControlCalcNonScrollableColumnsWidth;
     readonly Lazy<MethodInfo> gridControlCalcNonScrollableRowsHeight;
 
-    public Dev10AddInEditorNonScrollArea(Dev10AddInEditorGrid grid)
+    public Dev10AddInEditorNonScrollArea(QueryResultGrid grid)
     {
       this.native = grid;
       this.gridControlCalcNonScrollableColumnsWidth = new Lazy<MethodInfo>(GetGridControlCalcNonScrollableColumnsWidth);
@@ -72,7 +73,7 @@ namespace X3wr
       {
         this.handleRplacer.Restore();
         this.timer.Stop();
-        native.GetGridControl().UpdateScrollableAreaRect();
+        native.ScrollManager.UpdateScrollableAreaRect();
       }
     }
 
@@ -90,10 +91,10 @@ namespace X3wr
       {
         var newScrollArea = GetGridControlClientRectangle();
         // The area is written and announced only when it changed, avoiding a redraw every tick.
-        if (newScrollArea != native.GetGridStorage().ScrollableArea)
+        if (newScrollArea != native.GridViewInfo.ScrollableArea)
         {
-          native.GetGridStorage().ScrollableArea = newScrollArea;
-          native.GetGridControl().OnSAChange(newScrollArea);
+          native.GridViewInfo.ScrollableArea = newScrollArea;
+          native.ScrollManager.OnSAChange(newScrollArea);
         }
       }
       finally
@@ -109,19 +110,19 @@ namespace X3wr
     private Rectangle GetGridControlClientRectangle()
     {
       Rectangle rect = native.GridControl.ClientRectangle;
-      if (native.HasColumnHeader())
+      if (native.WithHeader)
       {
-        rect.Y = native.GetGridStorage().HeaderHeight;
-        rect.Height -= native.GetGridStorage().HeaderHeight;
+        rect.Y = native.GridViewInfo.HeaderHeight;
+        rect.Height -= native.GridViewInfo.HeaderHeight;
       }
-      if (native.GetGridControl().FirstScrollableColumnIndex != 0)
+      if (native.ScrollManager.FirstScrollableColumnIndex != 0)
       {
         int width = (int)gridControlCalcNonScrollableColumnsWidth.Value.Invoke(native.GridControl, null);
         rect.X = width;
         rect.Width -= width;
       }
 
-      if (native.GetGridControl().FirstScrollableRowIndex > 0)
+      if (native.ScrollManager.FirstScrollableRowIndex > 0)
       {
         // The reflected method's result is unboxed as uint before use.
         uint height = (uint)gridControlCalcNonScrollableRowsHeight.Value.Invoke(native.GridControl, null);

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Devart.SytaTor;
 using Devart.SytaTor.Integration.Interfaces;
+using Devart.SytaTor.Integration.SSMS19.Contexts.Grid;
 using Devart.Shell.Common;
 using Devart.Shell.Common.Utils;
 
@@ -15,7 +16,7 @@ namespace X3wr
     {
         private readonly object selectionManager;
         private readonly object captureTracker;
-        private readonly QRbd grid;
+        private readonly QueryResultGrid grid;
         private readonly System.Windows.Forms.Timer selectionTimer;
         private bool disposed = false;
         private EventHandler<SelectionEventArgs> selectionChanging;
@@ -82,7 +83,7 @@ namespace X3wr
             }
         }
 
-        public GridSelectionManager(QRbd gridHost)
+        public GridSelectionManager(QueryResultGrid gridHost)
         {
             grid = gridHost;
             // The selection manager and capture tracker are private grid fields reached by
@@ -91,7 +92,7 @@ namespace X3wr
             captureTracker = ReflectionUtils.Get<object>(gridHost.GridControl, "m_captureTracker");
             ReflectionUtils.AddEventHandler(gridHost.GridControl, "SelectionChanged", new EventHandler(OnGridSelectionChanged));
             gridHost.GridControl.MouseDown += OnGridMouseDown;
-            gridHost.WRJr().ColumnsReordered += OnColumnsReordered;
+            gridHost.Columns.ColumnsReordered += OnColumnsReordered;
             selectionTimer = new System.Windows.Forms.Timer();
             selectionTimer.Interval = 100;
             selectionTimer.Tick += OnTimerTick;
@@ -128,7 +129,7 @@ namespace X3wr
             {
                 ReflectionUtils.RemoveEventHandler(grid.GridControl, "SelectionChanged", new EventHandler(OnGridSelectionChanged));
                 grid.GridControl.MouseDown -= OnGridMouseDown;
-                grid.WRJr().ColumnsReordered -= new EventHandler(OnColumnsReordered);
+                grid.Columns.ColumnsReordered -= new EventHandler(OnColumnsReordered);
             }
         }
 
@@ -171,7 +172,7 @@ namespace X3wr
         /// </summary>
         public void SetCurrentCell(long rowIndex, int column)
         {
-            int i = grid.WRJr().nRbu(column);
+            int i = grid.Columns.GetColumnIndexSnapShot(column);
             if (i >= 0)
             {
                 Clear();
@@ -199,10 +200,10 @@ namespace X3wr
             long num = 0L;
             foreach (object item in new ArrayList(ReflectionUtils.Get<ICollection>(selectionManager, "SelectedBlocks")))
             {
-                cRJM val = new cRJM(item);
+                BlockOfCells val = new BlockOfCells(item);
                 for (int i = val.X; i <= val.Right; i++)
                 {
-                    if (grid.WRJr().Columns[i].ColumnType != ColumnType.Button)
+                    if (grid.Columns.Columns[i].ColumnType != ColumnType.Button)
                     {
                         // Adds the block height (Bottom - Y + 1) once for each non-button column.
                         num += val.Bottom - val.Y + 1;
@@ -219,7 +220,7 @@ namespace X3wr
             return Task.Run(delegate
             {
                 List<IBlockOfCells> blockList = new List<IBlockOfCells>();
-                Dictionary<long, JRJs> dictionary = new Dictionary<long, JRJs>();
+                Dictionary<long, GridCell> dictionary = new Dictionary<long, GridCell>();
                 // Copying into an ArrayList snapshots the grid's block collection before it is
                 // enumerated.
                 foreach (object item in new ArrayList(ReflectionUtils.Get<ICollection>(selectionManager, "SelectedBlocks")))
@@ -232,7 +233,7 @@ namespace X3wr
                         continue;
                     }
                     token.ThrowIfCancellationRequested();
-                    cRJM val = new cRJM(item);
+                    BlockOfCells val = new BlockOfCells(item);
                     blockList.Add(val);
                     AddBlockCells(dictionary, val, token);
                 }
@@ -241,7 +242,7 @@ namespace X3wr
                 List<IGridCell> cellList = new List<IGridCell>(dictionary.Values);
                 // Sorting by the pairing key orders cells by anti-diagonal (column + row), then by
                 // row, not in reading order.
-                cellList.Sort((IGridCell x, IGridCell y) => ((JRJs)x).oRJz().CompareTo(((JRJs)y).oRJz()));
+                cellList.Sort((IGridCell x, IGridCell y) => ((GridCell)x).Index.CompareTo(((GridCell)y).Index));
                 Cells = cellList.ToArray();
                 token.ThrowIfCancellationRequested();
             });
@@ -302,24 +303,24 @@ namespace X3wr
             selectionTimer.Start();
         }
 
-        private void AddBlockCells(Dictionary<long, JRJs> cellMap, cRJM block, CancellationToken token)
+        private void AddBlockCells(Dictionary<long, GridCell> cellMap, BlockOfCells block, CancellationToken token)
         {
             for (int i = block.X; i <= block.Right; i++)
             {
-                if (grid.WRJr().Columns[i].ColumnType == ColumnType.Button)
+                if (grid.Columns.Columns[i].ColumnType == ColumnType.Button)
                 {
                     continue;
                 }
-                int columnIndex = grid.WRJr().Columns[i].ColumnIndex;
+                int columnIndex = grid.Columns.Columns[i].ColumnIndex;
                 for (long num = block.Y; num <= block.Bottom; num++)
                 {
                     token.ThrowIfCancellationRequested();
                     // The key uses the display position i, while the cell keeps the ColumnIndex of
                     // the column at that position.
-                    JRJs val = new JRJs(grid.CRJJ(), GetCellKey(i, num), columnIndex, num);
+                    GridCell val = new GridCell(grid.GridStorage, GetCellKey(i, num), columnIndex, num);
                     // Indexing instead of Add lets a cell covered by two overlapping blocks
                     // overwrite the earlier entry rather than throw.
-                    cellMap[val.oRJz()] = val;
+                    cellMap[val.Index] = val;
                 }
             }
         }

@@ -9,15 +9,17 @@ namespace Devart.Shell.Common.Utils
     private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
     private const BindingFlags AnyStatic = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-    /// <summary>Calls the instance method of that name (in the object's class or a base class); a missing method is skipped.</summary>
-    public static void InvokeVoid(object target, string methodName, object[] args)
+    /// <summary>Calls the instance method of that name (in the object's class or a base class), or a Type's static
+    /// method; a missing method is skipped.</summary>
+    public static void InvokeVoid(object target, string methodName, params object[] args)
     {
-      for (Type type = target.GetType(); type != null; type = type.BaseType)
+      Type staticType = target as Type;
+      for (Type type = staticType ?? target.GetType(); type != null; type = type.BaseType)
       {
-        MethodInfo method = type.GetMethod(methodName, AnyInstance | BindingFlags.DeclaredOnly, null, Array.ConvertAll(args, a => a.GetType()), null);
+        MethodInfo method = type.GetMethod(methodName, (staticType != null ? AnyStatic : AnyInstance) | BindingFlags.DeclaredOnly, null, Array.ConvertAll(args, a => a.GetType()), null);
         if (method != null)
         {
-          method.Invoke(target, args);
+          method.Invoke(staticType != null ? null : target, args);
           return;
         }
       }

@@ -8,6 +8,7 @@ using Devart.SytaTor.Integration.Interop.Management.UserSettings;
 #endif
 using Devart.SytaTor.Integration.Internal;
 using Devart.SytaTor.Integration.Ssms;
+using Devart.SytaTor.Integration.SSMS19.Contexts.Grid;
 using Devart.SytaTor.Integration.SSMS2018.Text.Classification;
 using Devart.SytaTor.Integration.SSMS2018.Text.Editor;
 using Devart.SytaTor.Integration.SSMS2018.Text.Tagging;
@@ -140,9 +141,7 @@ namespace Devart.SytaTor.Integration.SSMS19
             ((IIocContainerBuilder)ServiceManager.Container).Register<NativeTextHighlighter, INativeTextHighlighter>();
             ((IIocContainerBuilder)ServiceManager.Container).Register<EditorOptionsService, IEditorOptionsService>();
             builder.RegisterSingletone<QueryResultGridPluginManager, IQueryResultGridPluginManager>();
-#if SSMS_RESULT_GRID
             builder.Register<QueryResultGridContainer, IQueryResultGridContainer>();
-#endif
 #if HOST_ADDIN_FRAMEWORK
 
             // Editor breakpoints are registered only when the debugger feature is available, just

@@ -5,6 +5,7 @@ using Devart.SytaTor.Integration;
 using Devart.SytaTor.Integration.Interfaces;
 using Devart.Shell.Common;
 using Devart.Shell.Common.Utils;
+using X3wr;
 
 namespace Devart.SytaTor.Integration.SSMS19.Contexts.Grid
 {
@@ -16,17 +17,17 @@ namespace Devart.SytaTor.Integration.SSMS19.Contexts.Grid
 	{
 		private ScrollManager scrollManager;
 
-		private GridStorage gridStorage;
+		private Dev10AddInEditorGridStorage gridStorage;
 
 		private GridViewInfo gridViewInfo;
 
-		private GridColumns columns;
+		private Dev10AddInEditorGridColumns columns;
 
-		private SelectionManager selection;
+		private GridSelectionManager selection;
 
-		private GridKeyboard keyboard;
+		private Dev10AddInEditorGridKeyboard keyboard;
 
-		private GridBehavior behavior;
+		private Dev10AddInEditorNonScrollArea behavior;
 
 		private int bottomPadding;
 
@@ -41,12 +42,12 @@ namespace Devart.SytaTor.Integration.SSMS19.Contexts.Grid
 			// GridBehavior receive this instance rather than the raw control.
 			GridControl = (Control)gridControl;
 			scrollManager = new ScrollManager(this);
-			gridStorage = new GridStorage(gridControl);
+			gridStorage = new Dev10AddInEditorGridStorage(gridControl);
 			gridViewInfo = new GridViewInfo(gridControl);
-			columns = new GridColumns(gridControl);
-			selection = new SelectionManager(this);
-			keyboard = new GridKeyboard(gridControl);
-			behavior = new GridBehavior(this);
+			columns = new Dev10AddInEditorGridColumns(gridControl);
+			selection = new GridSelectionManager(this);
+			keyboard = new Dev10AddInEditorGridKeyboard(gridControl);
+			behavior = new Dev10AddInEditorNonScrollArea(this);
 			// Ties this wrapper's lifetime to the control. Once the control is disposed, every
 			// helper and GridControl become null and IsDisposed is true.
 			GridControl.Disposed += new EventHandler(OnGridControlDisposed);
@@ -167,7 +168,7 @@ namespace Devart.SytaTor.Integration.SSMS19.Contexts.Grid
 				gridControl = value;
 			}
 		}
-		internal GridKeyboard Keyboard
+		internal Dev10AddInEditorGridKeyboard Keyboard
 		{
 			get
 			{
@@ -181,7 +182,7 @@ namespace Devart.SytaTor.Integration.SSMS19.Contexts.Grid
 				return scrollManager;
 			}
 		}
-		internal GridStorage GridStorage
+		internal Dev10AddInEditorGridStorage GridStorage
 		{
 			get
 			{
@@ -195,14 +196,14 @@ namespace Devart.SytaTor.Integration.SSMS19.Contexts.Grid
 				return gridViewInfo;
 			}
 		}
-		internal GridColumns Columns
+		internal Dev10AddInEditorGridColumns Columns
 		{
 			get
 			{
 				return columns;
 			}
 		}
-		internal SelectionManager Selection
+		internal GridSelectionManager Selection
 		{
 			get
 			{

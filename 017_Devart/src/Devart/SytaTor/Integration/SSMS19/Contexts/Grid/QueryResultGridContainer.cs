@@ -52,7 +52,7 @@ namespace Devart.SytaTor.Integration.SSMS19.Contexts.Grid
 				panel.Controls[0].ControlAdded += new ControlEventHandler(OnGridHostControlAdded);
 			}
 			commandTargetHelper = new CommandTargetHelper();
-			IIocContainer container = ServiceManager.GetContainer(Devart.SytaTor.Constants.SqlProviderId);
+			IIocContainer container = ServiceManager.GetContainer(Devart.Shell.Constants.SqlProviderId);
 			// Plugins are optional. When no manager is registered, plugins stays null, and Dispose
 			// checks for that.
 			if (container.IsRegistered<IQueryResultGridPluginManager>())

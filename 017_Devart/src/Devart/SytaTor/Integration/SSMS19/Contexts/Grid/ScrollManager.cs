@@ -121,7 +121,7 @@ namespace Devart.SytaTor.Integration.SSMS19.Contexts.Grid
 		{
 			// The native call expects the column's display position, not its index. A negative
 			// position means the column is not found, so the call is skipped.
-			int num = grid.Columns.GetColumnPosition(colIndex);
+			int num = grid.Columns.GetColumnIndexSnapShot(colIndex);
 			if (num < 0)
 			{
 				return;
