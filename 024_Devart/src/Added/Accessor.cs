@@ -10,13 +10,17 @@ namespace Devart.Shell.Common.Utils
     private const BindingFlags AnyStatic = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
     /// <summary>Calls the instance method of that name (in the object's class or a base class), or a Type's static
-    /// method; a missing method is skipped.</summary>
+    /// method, with the arguments by value or, where it takes them so (a window's DefWndProc), by reference; a missing
+    /// method is skipped.</summary>
     public static void InvokeVoid(object target, string methodName, params object[] args)
     {
       Type staticType = target as Type;
+      Type[] types = Array.ConvertAll(args, a => a.GetType());
+      BindingFlags flags = (staticType != null ? AnyStatic : AnyInstance) | BindingFlags.DeclaredOnly;
       for (Type type = staticType ?? target.GetType(); type != null; type = type.BaseType)
       {
-        MethodInfo method = type.GetMethod(methodName, (staticType != null ? AnyStatic : AnyInstance) | BindingFlags.DeclaredOnly, null, Array.ConvertAll(args, a => a.GetType()), null);
+        MethodInfo method = type.GetMethod(methodName, flags, null, types, null)
+          ?? type.GetMethod(methodName, flags, null, Array.ConvertAll(types, t => t.MakeByRefType()), null);
         if (method != null)
         {
           method.Invoke(staticType != null ? null : target, args);
