@@ -127,12 +127,10 @@ namespace Devart.SytaTor.Integration.Services
       VsToolWindow window = toolWindows.FirstOrDefault(h => h.Id == id)?.Window;
       if (window != null)
         return window;
-      IExportDefinition export = ServiceManager.GetService<IMefService>().GetExports<IToolWindowControl>()
-        .FirstOrDefault(e => Guid.TryParse(e.GetProperty<string>("Id"), out Guid exportId) && exportId == id
-          && ServiceManager.Features.IsAvailable(e.GetProperty<string>("Feature")));
+      IExportDefinition export = FindExport<IToolWindowControl>((exportId, e) => exportId == id);
       if (export == null)
         return null;
-      Control control = (Control)Activator.CreateInstance(Assembly.Load(export.Assembly).GetType(export.Type, true), true);
+      Control control = CreateExport<Control>(export);
       string name = export.GetProperty<string>("Name");
       string caption = (name == null ? null : export.GetProperty<Type>("Resource")?.GetProperty(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(null) as string) ?? name;
       window = new VsToolWindow(this, id, caption, control);
@@ -142,6 +140,14 @@ namespace Devart.SytaTor.Integration.Services
       Add(window);
       return window;
     }
+
+    /// <summary>The first export of the contract whose feature is available and whose id matches.</summary>
+    internal static IExportDefinition FindExport<T>(Func<Guid, IExportDefinition, bool> match) => ServiceManager.GetService<IMefService>().GetExports<T>()
+      .FirstOrDefault(e => Guid.TryParse(e.GetProperty<string>("Id"), out Guid id)
+        && ServiceManager.Features.IsAvailable(e.GetProperty<string>("Feature")) && match(id, e));
+
+    internal static T CreateExport<T>(IExportDefinition export) =>
+      (T)Activator.CreateInstance(Assembly.Load(export.Assembly).GetType(export.Type, true), true);
 
     public void EnterModalMode(IntPtr exceptWindow) => ErrorHandler.ThrowOnFailure(UIShell.EnableModeless(0));
 

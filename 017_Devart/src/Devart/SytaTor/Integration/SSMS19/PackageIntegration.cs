@@ -39,10 +39,8 @@ namespace Devart.SytaTor.Integration.SSMS19
         {
             // Native documents and the native editor are swapped in only when their features are
             // available; otherwise those services are left as they are.
-#if HOST_ADDIN_FRAMEWORK
             if (ServiceManager.Features.IsAvailable("AddinNativeDocuments"))
                 RegisterService<IDocumentService, Dev10DocumentService>();
-#endif
 
             if (ServiceManager.Features.IsAvailable("AddinNativeEditor"))
                 RegisterService<ITextEditorService, SsmsTextEditorService>();
