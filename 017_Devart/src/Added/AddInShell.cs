@@ -49,6 +49,8 @@ namespace Devart.SytaTor.Integration
 
     protected override bool RunsCommandLine => false;
 
+    protected override CommandService CreateCommandService() => new VsCommandService(((AddInInitParameters)InitParameters).DTE);
+
     protected override void InitializeFeatures(IFeaturesContainer c)
     {
       ServiceManager.RegisterService<IUIShell>(this);

@@ -101,23 +101,7 @@ namespace Devart.SytaTor.Integration
       return builder.TryGetValue("Data Source", out object server) ? server as string : null;
     }
 
-    /// <summary>A command of the host is the shell's command of the same group and name ("Query.Execute").</summary>
-    private ICommand FindCommand(IVsCommand command)
-    {
-      if (dte == null)
-        return null;
-      string name;
-      try
-      {
-        name = dte.Commands.Item(command.Group.ToString("B"), (int)command.Id).Name;
-      }
-      catch (ArgumentException)
-      {
-        return null;
-      }
-      int dot = name?.LastIndexOf('.') ?? -1;
-      return dot < 0 ? null : ServiceManager.Commands.FindCommand(name.Substring(dot + 1), name.Substring(0, dot));
-    }
+    private ICommand FindCommand(IVsCommand command) => VsCommandService.FindCommand(dte, command.Group, command.Id);
 
     public bool IsSupportedCommand(IVsCommand command) => FindCommand(command) != null;
 

@@ -68,6 +68,9 @@ namespace Devart.Shell
     /// <summary>False for a shell that another program hosts (the add-in's): it starts, and runs no provider.</summary>
     protected virtual bool RunsCommandLine => true;
 
+    /// <summary>The shell's command service; a host's shell gives one that its own command targets reach too.</summary>
+    protected virtual CommandService CreateCommandService() => new CommandService();
+
     protected virtual void InitializeFeatures(IFeaturesContainer container)
     {
       container.Clear();
@@ -125,7 +128,7 @@ namespace Devart.Shell
       ServiceManager.RegisterService<INotificationService>(new NotificationService(output));
       ServiceManager.RegisterService<IGlobalsService>(new GlobalsService());
       ServiceManager.RegisterService<IVisualStyleService>(new VisualStyleService());
-      ServiceManager.RegisterService<ICommandService>(new CommandService());
+      ServiceManager.RegisterService<ICommandService>(CreateCommandService());
       ServiceManager.RegisterService<IOutputService>(new OutputService());
       ServiceManager.RegisterService<IWaitService>(new WaitService());
       ServiceManager.RegisterService<IEventsService>(new EventsService());

@@ -10,7 +10,7 @@ namespace Devart.Shell
   /// The commands that the modules add, found by name and group and run through the given targets, then the module
   /// that registered the command's group, then the handlers registered on the service itself.
   /// </summary>
-  public sealed class CommandService : CommandTargetHelper, ICommandServiceEx
+  public class CommandService : CommandTargetHelper, ICommandServiceEx
   {
     private readonly Dictionary<string, ICommand> commands = new Dictionary<string, ICommand>(StringComparer.OrdinalIgnoreCase);
     private readonly Dictionary<string, Guid> groups = new Dictionary<string, Guid>(StringComparer.OrdinalIgnoreCase);
