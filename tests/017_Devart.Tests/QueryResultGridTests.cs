@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -86,22 +85,12 @@ namespace Devart.SytaTor.Tests
       }
     }
 
-    /// <summary>
-    /// Runs the thread's messages and timers until done. They include those of the windows that earlier tests' add-ins
-    /// left (the execution history's view, whose timer still ticks after its add-in closed): their faults, which pass
-    /// through no code of the add-in's part, are not this test's.
-    /// </summary>
+    /// <summary>Runs the thread's messages and timers until done.</summary>
     private static void Pump(Func<bool> done)
     {
       for (int i = 0; i < 500 && !done(); i++)
       {
-        try
-        {
-          Application.DoEvents();
-        }
-        catch (Exception e) when (!new StackTrace(e).GetFrames().Any(frame => frame.GetMethod()?.DeclaringType?.Assembly == typeof(QueryResultGrid).Assembly))
-        {
-        }
+        Application.DoEvents();
         Thread.Sleep(10);
       }
       Assert.True(done());

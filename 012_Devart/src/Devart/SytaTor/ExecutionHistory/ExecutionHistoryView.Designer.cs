@@ -58,6 +58,10 @@ namespace Devart.SytaTor.ExecutionHistory
       if (disposing)
       {
         this.components?.Dispose();
+        // A load the view model began may end after the view is gone (its notice is posted to the UI thread): it must
+        // not reach the view, whose state change would start the disposed timer again.
+        if (this.viewModel != null)
+          this.viewModel.PropertyChanged -= viewModel_PropertyChanged;
         this.viewModel?.Dispose();
         this.viewModel = null;
       }
