@@ -33,7 +33,7 @@ namespace SqlLanguageService
     }
   }
 
-  public sealed class SqlSource : IDbSource, IDbScriptState
+  public sealed class SqlSource : IDbSource, IDbScriptState, IDisposable
   {
     private readonly QWhale.Syntax.SqlParser parser = new QWhale.Syntax.SqlParser();
 
@@ -70,5 +70,8 @@ namespace SqlLanguageService
       parser.ReparseText();
       Parsed?.Invoke(this, EventArgs.Empty);
     }
+
+    /// <summary>The editor that closes disposes its source, which lets go of the editor's text.</summary>
+    public void Dispose() => TextBuffer = null;
   }
 }

@@ -124,8 +124,9 @@ namespace Devart.Shell.Controls {
 
     protected override void Dispose(bool disposing) {
       // Unsubscribes from the shared options event so the disposed item no longer reacts to option
-      // changes.
-      AttachOptions(false);
+      // changes. The event holds the item, so one that is finalized was let go by options already gone.
+      if(disposing)
+        AttachOptions(false);
       base.Dispose(disposing);
     }
 
