@@ -45,7 +45,9 @@ namespace Devart.Shell.DocumentHistory
 		private static readonly Devart.Shell.Common.MultiprocessReadWriteLock @lock = new MultiprocessReadWriteLock(DbName);
 		private static readonly IDocumentRestoreProvider restoreProvider = ServiceManager.GetService<IDocumentRestoreProvider>();
 
-		private static readonly string Connection = Path.Combine(ServiceManager.Shell.GetDirectory(ShellDirectoryType.User), DbName);
+		// The shell's user folder is read as the database opens: the add-in started again in a process may keep its
+		// sessions in another.
+		private static string Connection => Path.Combine(ServiceManager.Shell.GetDirectory(ShellDirectoryType.User), DbName);
 		#endregion
 
 		/// <summary>
@@ -61,8 +63,6 @@ namespace Devart.Shell.DocumentHistory
 					//first initialization
 					if (!File.Exists(Connection))
 					{
-						// The shell's user folder is not made before something is kept there.
-						Directory.CreateDirectory(Path.GetDirectoryName(Connection));
 						DropJournal();
 					}
 				}
@@ -98,6 +98,8 @@ namespace Devart.Shell.DocumentHistory
 
 			using (@lock.WriteLock())
 			{
+				// The shell's user folder is not made before something is kept there.
+				Directory.CreateDirectory(Path.GetDirectoryName(Connection));
 				db = new LiteDatabase(conn);
 			}
 		}

@@ -8,9 +8,9 @@ namespace Devart.SytaTor.Tests
 {
   /// <summary>
   /// The add-in as the package starts it where no host runs: the integration module (the add-in's shell with the host
-  /// edition's features) with the user's settings in a fresh temporary folder, the host's stand-in (stubs/Ssms) and the
-  /// SQL language service's for its services, then the end of the start. Disposing closes the module and removes the
-  /// folder.
+  /// edition's features) with the user's settings and documents in a fresh temporary folder, the host's stand-in
+  /// (stubs/Ssms) and the SQL language service's for its services, then the end of the start. Disposing closes the
+  /// module and removes the folder.
   /// </summary>
   internal sealed class AddIn : IDisposable
   {
@@ -24,6 +24,8 @@ namespace Devart.SytaTor.Tests
     {
       registerHost = () =>
       {
+        // The user's documents (the document history's sessions) are kept there too.
+        ServiceManager.Shell.InitParameters.ConfigFolderName = ServiceManager.Shell.GetDirectory(ShellDirectoryType.ApplicationData);
         Ssms.SsmsHost.Register();
         SqlLanguageService.SqlLanguageServiceHost.Register();
         host?.Invoke();
