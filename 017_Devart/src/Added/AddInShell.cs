@@ -79,9 +79,14 @@ namespace Devart.SytaTor.Integration
     {
       IDocument document = ServiceManager.Documents.FindDocument(moniker)
         ?? ServiceManager.Documents.CreateDocument(moniker, view, factoryId, false, encoding, hierarchy, node);
-      if (document != null && activate)
-        document.Window?.Activate();
-      return document?.Window;
+      if (document == null)
+        return null;
+      // A document has no window until it is shown: the host makes its frame then.
+      if (document.Window == null)
+        return ServiceManager.Windows.CreateDocumentWindow(document, activate);
+      if (activate)
+        document.Window.Activate();
+      return document.Window;
     }
 
     // The host (SSMS) opens no projects of the add-in, and no part asks for them.
