@@ -48,12 +48,16 @@ namespace Devart.SytaTor.Integration
 
     /// <summary>
     /// On the main thread: takes the host's DTE and shell, listens to the shell's properties until it is
-    /// initialized (OnShellPropertyChange), and starts the integration module.
+    /// initialized (OnShellPropertyChange) and to the host's shutdown (CacheIntegration), and starts the integration
+    /// module.
     /// </summary>
     protected override async Task InitializeAsync(CancellationToken cancellationToken, IProgress<ServiceProgressData> progress)
     {
       await JoinableTaskFactory.SwitchToMainThreadAsync(cancellationToken);
       _dte = (DTE2)await GetServiceAsync(typeof(DTE));
+      // The host's begin-shutdown asks the module to begin closing; the events object is kept so its handler stays joined.
+      _dteEvents = _dte.Events.DTEEvents;
+      _dteEvents.OnBeginShutdown += CacheIntegration;
       _vsShell = (IVsShell)await GetServiceAsync(typeof(SVsShell));
       ErrorHandler.ThrowOnFailure(_vsShell.AdviseShellPropertyChanges(this, out _cookie));
       EnsureIntegrationModuleLoaded();
