@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Devart.Shell;
+using Devart.Shell.DocumentHistory;
 using Devart.SytaTor.Integration;
 using Devart.SytaTor.SqlServer;
 using ExecutionHistory;
@@ -56,6 +58,29 @@ namespace Devart.SytaTor.Tests
           Thread.Sleep(100);
         ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Unsubscribe(token);
         Assert.Equal(new[] { "SELECT * FROM dbo.Orders;" }, recorded);
+      }
+    }
+
+    [Fact]
+    public void ScriptOpenedThroughTheShellIsShownAndOnceClosedIsAmongTheHistorysClosedDocuments()
+    {
+      string script = Path.Combine(Path.GetTempPath(), "stock-report-" + Guid.NewGuid().ToString("N") + ".sql");
+      File.WriteAllText(script, "SELECT * FROM dbo.Stock;");
+      try
+      {
+        using (new AddIn(Ssms.QueryDocumentHost.Register))
+        {
+          Assert.True(ServiceManager.UIShell.OpenFile(script, null));
+          IDocument document = ServiceManager.Documents.FindDocument(script);
+          Assert.NotNull(document.Window);
+
+          Assert.True(ServiceManager.Documents.CloseDocument(document, SaveOptions.NoSave));
+          Assert.Contains(ServiceManager.GetService<IDocumentHistoryService>().ClosedDocuments, d => d.FileName == script);
+        }
+      }
+      finally
+      {
+        File.Delete(script);
       }
     }
   }

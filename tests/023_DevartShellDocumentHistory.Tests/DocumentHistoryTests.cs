@@ -12,53 +12,28 @@ using Xunit;
 
 namespace Devart.Shell.DocumentHistory.Tests
 {
-  /// <summary>
-  /// The shell's user folder of this run, where the history keeps its database (in a path fixed on first use); removed
-  /// after the tests.
-  /// </summary>
-  public sealed class UserFolder : IDisposable
-  {
-    public static readonly string Name = "history-tests-" + Guid.NewGuid().ToString("N");
-
-    public string Path { get; set; }
-
-    public void Dispose()
-    {
-      if (Path != null && Directory.Exists(Path))
-        Directory.Delete(Path, true);
-    }
-  }
-
-  public class DocumentHistoryTests : IClassFixture<UserFolder>, IDisposable
+  public class DocumentHistoryTests : IDisposable
   {
     private readonly string folder = Path.Combine(Path.GetTempPath(), "history-tests-" + Guid.NewGuid().ToString("N"));
     private readonly AddIn addIn;
     private readonly string database;
 
     /// <summary>
-    /// The add-in, which collects the document history (the DocumentHistory feature of the host's edition), with the
-    /// user's folder of this run; the host's windows, documents and restore provider from the stand-ins.
+    /// The add-in, which restores and collects the document history as it starts (the DocumentHistory feature of the
+    /// host's edition), with the user's folder of its own; the host's windows, documents and restore provider from the
+    /// stand-ins.
     /// </summary>
-    public DocumentHistoryTests(UserFolder userFolder)
+    public DocumentHistoryTests()
     {
       Directory.CreateDirectory(folder);
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-      addIn = new AddIn(() =>
-      {
-        ServiceManager.Shell.InitParameters.ConfigFolderName = UserFolder.Name;
-        QueryDocumentHost.Register();
-      });
-      userFolder.Path = ServiceManager.Shell.GetDirectory(ShellDirectoryType.User);
-      database = Path.Combine(userFolder.Path, "docsessions.db");
-      if (File.Exists(database))
-        File.Delete(database);
+      addIn = new AddIn(QueryDocumentHost.Register);
+      database = Path.Combine(ServiceManager.Shell.GetDirectory(ShellDirectoryType.User), "docsessions.db");
     }
 
     public void Dispose()
     {
       addIn.Dispose();
-      if (File.Exists(database))
-        File.Delete(database);
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
       Directory.Delete(folder, true);
     }
@@ -102,14 +77,31 @@ namespace Devart.Shell.DocumentHistory.Tests
     }
 
     [Fact]
-    public void SessionDatabaseThatIsNoLiteDbFileIsRefused()
+    public void SessionKeptAtCloseIsListedWithItsDocumentOpenAgainWhenTheAddInStartsAgain()
+    {
+      string report = Path.Combine(folder, "report.sql"), cleanup = Path.Combine(folder, "cleanup.sql");
+      File.WriteAllText(report, "select 1");
+      File.WriteAllText(cleanup, "delete from t");
+      Assert.True(ServiceManager.UIShell.OpenFile(report, null));
+      Assert.True(ServiceManager.UIShell.OpenFile(cleanup, null));
+      // Closing one keeps the session with the other.
+      Assert.True(ServiceManager.Documents.CloseDocument(ServiceManager.Documents.FindDocument(cleanup), SaveOptions.NoSave));
+
+      addIn.Restart();
+      SessionViewModel listed = Assert.Single(new SessionServiceViewModel().Sessions);
+      Assert.True(listed.IsCurrentSession);
+      Assert.Equal(new[] { "report.sql" }, listed.Files.Select(f => f.ShortTitle));
+      Assert.Equal("select 1", ((QueryDocument)ServiceManager.Documents.FindDocument(report)).Text);
+    }
+
+    [Fact]
+    public void SessionDatabaseThatIsNoLiteDbFileIsRefusedAsTheAddInStarts()
     {
       // A database file of another kind (SQLite's header, then empty pages).
-      Directory.CreateDirectory(Path.GetDirectoryName(database));
       byte[] other = new byte[16384];
       System.Text.Encoding.ASCII.GetBytes("SQLite format 3\0").CopyTo(other, 0);
       File.WriteAllBytes(database, other);
-      var error = Assert.Throws<OperationCanceledException>(() => ServiceManager.GetService<IDocumentSessionService>());
+      var error = Assert.Throws<OperationCanceledException>(() => addIn.Restart());
       Assert.Equal("File is not a valid LiteDB database format or contains a invalid password.", error.Message);
     }
   }

@@ -47,8 +47,12 @@ namespace Devart.SytaTor.Integration
     {
       TrialUI.SetupUI();
       TrialUI.RegisterCommandHandlers(ServiceManager.Commands);
-      ServiceManager.TryGetService<IDocumentHistoryService>()?.StartCollectHistory();
-      ServiceManager.TryGetService<IObjectExplorerMenuHandler>()?.Start();
+      // The services are made here if nothing has asked for them yet (null where the edition registers none). The
+      // sessions kept at the last close come back before the history collects this run's documents.
+      IDocumentHistoryService history = ServiceManager.GetService<IDocumentHistoryService>();
+      history?.Restore();
+      history?.StartCollectHistory();
+      ServiceManager.GetService<IObjectExplorerMenuHandler>()?.Start();
       if (ServiceManager.Commands.FindCommand(ExecuteCommand, QueryGroup) == null)
         ServiceManager.Commands.AddCommand(ExecuteCommand, QueryGroup, QueryGroup, ExecuteCommand, ExecuteCommand, -1, CommandBehaviour.None);
       ServiceManager.Commands.RegisterCommandHandlers(ExecuteCommand, QueryGroup, Execute, null);
