@@ -66,6 +66,7 @@ namespace Devart.SytaTor.Tests
       view.FocusedRowHandle = view.GetRowHandle(0);
       view.ClearSelection();
       view.SelectRow(view.FocusedRowHandle);
+      addIn.Answer("&Yes");
       editor.InvokeCommand(Devart.Shell.ServiceManager.Commands.FindCommand("DeleteRow", "DataEditor"), null);
       Assert.Equal(2, view.RowCount);
       Assert.Equal(DataRowState.Deleted, rows.Rows[0].RowState);

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -20,17 +19,9 @@ namespace Devart.SytaTor.Debugger.Tests
   {
     private const string NoServer = "Data Source=127.0.0.1,1;Connect Timeout=1;User ID=sa;Password=none";
     private readonly AddIn shell = new AddIn();
-    private readonly TextWriter stderr = Console.Error;
-    private readonly StringWriter errors = new StringWriter();
-
-    public SqlServerDebuggerTests()
-    {
-      Console.SetError(errors);
-    }
 
     public void Dispose()
     {
-      Console.SetError(stderr);
       shell.Dispose();
     }
 
@@ -48,7 +39,8 @@ namespace Devart.SytaTor.Debugger.Tests
       ManualResetEventSlim ended = new ManualResetEventSlim();
       debugger.AfterTerminate += (sender, e) => ended.Set();
 
-      // As the debug wizard starts the procedure that its page gives.
+      // As the debug wizard starts the procedure that its page gives; the user answers the error's message box.
+      shell.Answer("OK");
       debugger.StartDebugObject(new SqlProcedure(connection, null, "dbo", "GetOrders"));
 
       // The debugger's events come to the host's UI thread (this one), which runs them while it waits.
@@ -56,7 +48,7 @@ namespace Devart.SytaTor.Debugger.Tests
       while (!ended.IsSet && DateTime.Now < limit)
         Application.DoEvents();
       Assert.True(ended.IsSet);
-      Assert.Contains(refused, errors.ToString());
+      Assert.Contains(refused, shell.Message);
       Assert.Equal(DebugStatus.None, debugger.Status);
       Assert.False(connection.IsOpen);
     }
@@ -70,7 +62,10 @@ namespace Devart.SytaTor.Debugger.Tests
       var page = new DebugObjectPage(wizard);
       TableDestinationControl picker = page.Controls.OfType<TableDestinationControl>().Single();
 
+      // The picker asks the server for the procedure's database, which doesn't answer: the user answers its error.
+      shell.Answer("OK");
       page.LoadState();
+      Assert.NotNull(shell.Message);
       Assert.Same(procedure, picker.GetProperty(DestinationProperty.SelectedItem));
       Assert.Equal("Sales", picker.GetProperty(DestinationProperty.Owner));
       Assert.True(picker.IsReady);

@@ -7,17 +7,17 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void ListenerWarnsOfDeleteWithoutWhereBeforeTheScriptRunsAndLetsAHarmlessOneRun()
     {
-      using (var shell = new AddIn())
+      using (var addIn = new AddIn())
       {
+        addIn.Answer(ExecutionWarningsSR.DontExecute);
         var args = QueryEditor.BeforeExecute("SELECT * FROM dbo.Orders;\r\nDELETE FROM dbo.Orders;");
-        // The warning is shown with its default answer, "Don't Execute".
         Assert.True(args.CancelExecution);
-        Assert.Contains(string.Format(ExecutionWarningsSR.DeleteWithoutWhere, "dbo.Orders", 2), shell.Output);
+        Assert.Contains(string.Format(ExecutionWarningsSR.DeleteWithoutWhere, "dbo.Orders", 2), addIn.Message);
 
-        string shown = shell.Output;
+        addIn.Answer(ExecutionWarningsSR.DontExecute);
         args = QueryEditor.BeforeExecute("SELECT * FROM dbo.Orders;\r\nDELETE FROM dbo.Orders WHERE Id = 1;");
         Assert.False(args.CancelExecution);
-        Assert.Equal(shown, shell.Output);
+        Assert.Null(addIn.Message);
       }
     }
   }

@@ -36,14 +36,14 @@ namespace Devart.SytaTor.Tests
     [InlineData("/* nowarn */ DELETE FROM dbo.Orders\r\n/* endnowarn */\r\nDELETE FROM dbo.Customers", "DeleteWithoutWhere", "dbo.Customers", 3)]
     public void RuleWarnsOfItsStatementOnly(string script, string warning, string target, int line)
     {
-      using (var shell = new AddIn())
+      using (var addIn = new AddIn())
       {
         string expected = warning == null ? null
           : string.Format((string)typeof(ExecutionWarningsSR).GetProperty(warning).GetValue(null), target, line);
+        addIn.Answer(ExecutionWarningsSR.DontExecute);
         var args = QueryEditor.BeforeExecute(script);
         Assert.Equal(warning != null, args.CancelExecution);
-        if (warning != null)
-          Assert.Contains(expected, shell.Output);
+        Assert.Equal(expected, addIn.Message);
       }
     }
 
@@ -63,7 +63,7 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void OptionsPageTurnsARuleOffForTheDatabasesOfACategory()
     {
-      using (new AddIn())
+      using (var addIn = new AddIn())
       {
         var production = new Category(Guid.NewGuid(), "Production", CategoryShape.Rectangle, Color.Red);
         ServiceManager.GetService<ICategoryService>().GetCategoryProvider(Constants.SqlProviderId).Add(production);
@@ -84,7 +84,8 @@ namespace Devart.SytaTor.Tests
         Assert.Equal(4, options.GetActiveDefinitions(Constants.SqlProviderId, Guid.Empty).Count());
 
         // A script on a database of that category is not warned of a DELETE without WHERE; one on a database
-        // of no category is.
+        // of no category is (the user answers "Don't Execute").
+        addIn.Answer(ExecutionWarningsSR.DontExecute);
         ServiceManager.Options.SetValue("ConnectionCategoriesOptions", "Assignments", "127.0.0.1/Sales=" + production.Id);
         Assert.False(QueryEditor.BeforeExecute("DELETE FROM dbo.Orders").CancelExecution);
         Assert.True(QueryEditor.BeforeExecute("USE Archive\r\nDELETE FROM dbo.Orders").CancelExecution);

@@ -101,7 +101,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     [Fact]
     public void SearchOfAServerThatDoesNotAnswerEndsInTheProvidersError()
     {
-      using (new AddIn())
+      using (var addIn = new AddIn())
       {
         var connection = new SqlDataConnection(DeadServer);
         var parameters = new FindInvalidObjectParameters(new[] { "Sales" }, ObjectTypeConverter.ObjectTypes().ToList(), connection);
@@ -126,8 +126,10 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
         }
         Assert.Empty(results);
 
-        // Asked for the server's databases, the search hands the error to the shell and offers none.
+        // Asked for the server's databases, the search hands the error to the shell, which shows it, and offers none.
+        addIn.Answer("OK");
         Assert.Empty(new SqlFindInvalidObjectTypesProvider().GetDatabases(connection));
+        Assert.Contains(error.Message, addIn.Message);
         Assert.False(connection.IsOpen);
       }
     }

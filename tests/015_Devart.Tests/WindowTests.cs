@@ -46,12 +46,14 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     [Fact]
     public void SearchOfAServerThatDoesNotAnswerShowsItsErrorAndLeavesTheWindowReady()
     {
-      using (new AddIn())
+      using (var addIn = new AddIn())
       {
         // The program keeps a connection that the provider's container makes (one asked to open, that doesn't, is not
-        // kept); the command hands it on as the default one.
+        // kept, and its error is shown); the command hands it on as the default one.
         var connections = ServiceManager.GetService<IDataConnectionService>();
+        addIn.Answer("OK");
         Assert.Null(connections.CreateConnection(Constants.SqlProviderId, DeadServer, null, true, true));
+        Assert.NotNull(addIn.Message);
         var connection = (SqlDataConnection)connections.CreateConnection(Constants.SqlProviderId, DeadServer, null, false, true);
         Assert.Same(connection, connections.FindConnection(Constants.SqlProviderId, DeadServer, null));
         Assert.Equal(1, connections.Count);

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Devart.Shell;
 using Devart.SytaTor.Integration;
 using Devart.SytaTor.Integration.Interfaces;
@@ -18,6 +21,7 @@ namespace Devart.SytaTor.Tests
     private readonly StringWriter output = new StringWriter();
     private readonly TextWriter stdout = Console.Out, stderr = Console.Error;
     private readonly Action registerHost;
+    private Timer answer;
 
     /// <param name="host">What the test's host sets up besides the stand-ins, as they are registered.</param>
     public AddIn(Action host = null)
@@ -36,8 +40,38 @@ namespace Devart.SytaTor.Tests
 
     public IIntegrationModule Module { get; private set; }
 
-    /// <summary>What the add-in has written to the console (the messages it shows).</summary>
+    /// <summary>What the add-in has written to the console (its notifications).</summary>
     public string Output => output.ToString();
+
+    /// <summary>The text of the message last answered (see Answer); null while none has been shown.</summary>
+    public string Message { get; private set; }
+
+    /// <summary>
+    /// Answers the next message box the add-in shows as the user does, pressing its button of that text, and keeps the
+    /// message's text in Message.
+    /// </summary>
+    public void Answer(string button)
+    {
+      answer?.Dispose();
+      Message = null;
+      answer = new Timer { Interval = 50 };
+      answer.Tick += (sender, e) =>
+      {
+        Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageForm" && f.Visible);
+        if (form == null)
+          return;
+        answer.Dispose();
+        answer = null;
+        Message = Controls(form).OfType<Label>().Single().Text;
+        Controls(form).OfType<Button>().Single(b => b.Text == button).PerformClick();
+      };
+      answer.Start();
+    }
+
+    private static IEnumerable<Control> Controls(Control parent)
+    {
+      return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
+    }
 
     private void Start()
     {
@@ -60,6 +94,7 @@ namespace Devart.SytaTor.Tests
 
     public void Dispose()
     {
+      answer?.Dispose();
       Close();
       Console.SetOut(stdout);
       Console.SetError(stderr);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using Devart.Shell;
 using Devart.SytaTor.Integration;
@@ -33,6 +34,40 @@ namespace Devart.SytaTor.Tests
       }
     }
 
+    /// <summary>A part's handler of errors: those of a cancelled operation are not for the user.</summary>
+    private sealed class CancelledErrors : Devart.Shell.IErrorHandler
+    {
+      public bool ShouldSuppressException(object sender, Exception ex) => ex is OperationCanceledException;
+
+      public string GetCustomMessage(Exception e) => null;
+
+      public bool IsFatalException(object sender, Exception ex) => false;
+
+      public bool IsMessageException(object sender, Exception ex) => false;
+
+      public bool ShouldShowMessageException(object sender, Exception ex) => false;
+
+      public void AddErrorReportText(ErrorReportInfoType contentType, StringBuilder text, object sender, IProductInfo productInfo, ErrorReportData errorReportData)
+      {
+      }
+    }
+
+    [Fact]
+    public void ErrorHandedToTheShellIsShownInAMessageBoxUnlessAHandlerSuppressesIt()
+    {
+      using (var addIn = new AddIn())
+      {
+        addIn.Answer("OK");
+        ServiceManager.HandleException(this, new InvalidOperationException("The connection is closed."));
+        Assert.Equal("The connection is closed.", addIn.Message);
+
+        ServiceManager.GetService<IErrorReportService>().AddErrorHandler(new CancelledErrors());
+        addIn.Answer("OK");
+        ServiceManager.HandleException(this, new OperationCanceledException());
+        Assert.Null(addIn.Message);
+      }
+    }
+
     [Fact]
     public void HostsExecuteOfAQueryDocumentIsWarnedOfAndRecordedInTheHistory()
     {
@@ -43,19 +78,22 @@ namespace Devart.SytaTor.Tests
         var token = ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Subscribe(
           queries => { lock (recorded) recorded.AddRange(queries.Select(q => q.Value)); }, true);
 
-        // The warning is shown with its default answer, "Don't Execute": the script doesn't run.
+        // The user is warned and answers "Don't Execute" on the message box: the script doesn't run.
         var delete = new Ssms.QueryDocument("Query1.sql") { Sql = "SELECT * FROM dbo.Orders;\r\nDELETE FROM dbo.Orders;", ConnectionSupport = connection };
+        string warning = string.Format(ExecutionWarningsSR.DeleteWithoutWhere, "dbo.Orders", 2);
+        addIn.Answer(ExecutionWarningsSR.DontExecute);
         Assert.Equal(CommandStatus.Handled, delete.Execute());
-        Assert.Contains(string.Format(ExecutionWarningsSR.DeleteWithoutWhere, "dbo.Orders", 2), addIn.Output);
+        Assert.Equal(warning, addIn.Message);
 
-        // A harmless one runs on the document's connection (no server listens): the add-in tells the program it ran,
-        // with its text and connection, and the history keeps it.
-        var select = new Ssms.QueryDocument("Query2.sql") { Sql = "SELECT * FROM dbo.Orders;", ConnectionSupport = connection };
-        Assert.ThrowsAny<Exception>(() => select.Execute());
+        // Answered "Execute Anyway", it runs on the document's connection (no server listens): the add-in tells the
+        // program it ran, with its text and connection, and the history keeps it.
+        addIn.Answer(ExecutionWarningsSR.ExecuteAnyway);
+        Assert.ThrowsAny<Exception>(() => delete.Execute());
+        Assert.Equal(warning, addIn.Message);
         for (int i = 0; i < 100 && recorded.Count == 0; i++)
           Thread.Sleep(100);
         ServiceManager.Events.GetEvent<ExecutedQueryTextsEvent>().Unsubscribe(token);
-        Assert.Equal(new[] { "SELECT * FROM dbo.Orders;" }, recorded);
+        Assert.Equal(new[] { delete.Sql }, recorded);
       }
     }
   }

@@ -197,7 +197,8 @@ namespace Devart.SytaTor.SchemaTools.Tests
     /// feature) on a table built in the model: on its connection page, with the table's kept connection (listed by its
     /// name), its database and a file named after it, and its pages listed (connection, content, options, errors,
     /// progress, finish). The page
-    /// checks the connection as the user goes on: no server answers here, so the wizard stays on it until cancelled.
+    /// checks the connection as the user goes on: no server answers here, so the wizard shows the connection's error and
+    /// stays on it until cancelled.
     /// </summary>
     [Fact]
     public void GenerateScriptWizardOpensOnItsConnectionPageAndStaysWhileTheServerDoesNotAnswer()
@@ -206,8 +207,13 @@ namespace Devart.SytaTor.SchemaTools.Tests
       Console.SetOut(new StringWriter());
       try
       {
-        using (new AddIn())
+        // The error of a connection to that server, outside the pool the wizard's connection uses.
+        string refused;
+        using (var connection = new System.Data.SqlClient.SqlConnection(NoServer + ";Pooling=false"))
+          refused = Assert.ThrowsAny<Exception>(() => connection.Open()).Message;
+        using (var addIn = new AddIn())
         {
+          addIn.Answer("OK");
           IDataConnection connection = ServiceManager.GetService<IDataConnectionService>().CreateConnection(Constants.SqlProviderId, NoServer, "Shop server", false, true);
           var table = new SqlTable("Customers", "Shop") { ConnectionSupport = connection.ConnectionSupport };
           var seen = new List<string>();
@@ -229,6 +235,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
           Assert.Equal(opened, seen[0]);
           Assert.Equal("PageSchemaConnection,PageSchemaMode,PageDdlOptions,PageErrorsOptions,PageProgress,PageFinish", seen[1]);
           Assert.Equal(opened, seen.Last());
+          Assert.Contains(refused, addIn.Message);
           Assert.False(connection.ConnectionSupport.IsOpen);
         }
       }

@@ -109,8 +109,10 @@ namespace Devart.Shell.DocumentHistory.Tests
       byte[] other = new byte[16384];
       System.Text.Encoding.ASCII.GetBytes("SQLite format 3\0").CopyTo(other, 0);
       File.WriteAllBytes(database, other);
+      addIn.Answer("OK");
       var error = Assert.Throws<OperationCanceledException>(() => ServiceManager.GetService<IDocumentSessionService>());
       Assert.Equal("File is not a valid LiteDB database format or contains a invalid password.", error.Message);
+      Assert.Equal(error.Message, addIn.Message);
     }
   }
 }

@@ -27,7 +27,7 @@ namespace Devart.SytaTor.Integration
   /// <summary>
   /// The add-in's shell: the program's shell (services, the product's licence question, the edition's features,
   /// the [IocRegistration] exports and the modules) with the host edition's features, which runs no command line.
-  /// It opens files and editors in the host's documents (IUIShell).
+  /// It opens files and editors in the host's documents (IUIShell) and shows its messages in message boxes.
   /// </summary>
   internal sealed class AddInShell : CommandLineApp, IUIShell
   {
@@ -50,6 +50,8 @@ namespace Devart.SytaTor.Integration
     protected override bool RunsCommandLine => false;
 
     protected override CommandService CreateCommandService() => new VsCommandService(((AddInInitParameters)InitParameters).DTE);
+
+    protected override MessageService CreateMessageService() => new MessageService();
 
     protected override void InitializeFeatures(IFeaturesContainer c)
     {

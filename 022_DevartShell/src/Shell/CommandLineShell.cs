@@ -71,6 +71,9 @@ namespace Devart.Shell
     /// <summary>The shell's command service; a host's shell gives one that its own command targets reach too.</summary>
     protected virtual CommandService CreateCommandService() => new CommandService();
 
+    /// <summary>The shell's messages: on the command line, written to its output; a host's shell shows them in windows.</summary>
+    protected virtual MessageService CreateMessageService() => new MessageService(output);
+
     protected virtual void InitializeFeatures(IFeaturesContainer container)
     {
       container.Clear();
@@ -118,13 +121,14 @@ namespace Devart.Shell
     }
 
     /// <summary>
-    /// The shell's own services, new for each start and loaded when first asked for. This shell has no window,
-    /// so messages and notifications go to its output.
+    /// The shell's own services, new for each start and loaded when first asked for. The command line has no window,
+    /// so notifications go to its output. The errors handed to ServiceManager.HandleException go to the error
+    /// report service, which shows them through the message service.
     /// </summary>
     private void RegisterServices()
     {
       ServiceManager.RegisterService<IOptionService>(new OptionService());
-      ServiceManager.RegisterService<IMessageService>(new MessageService(output));
+      ServiceManager.RegisterService<IMessageService>(CreateMessageService());
       ServiceManager.RegisterService<INotificationService>(new NotificationService(output));
       ServiceManager.RegisterService<IGlobalsService>(new GlobalsService());
       ServiceManager.RegisterService<IVisualStyleService>(new VisualStyleService());
@@ -132,7 +136,9 @@ namespace Devart.Shell
       ServiceManager.RegisterService<IOutputService>(new OutputService());
       ServiceManager.RegisterService<IWaitService>(new WaitService());
       ServiceManager.RegisterService<IEventsService>(new EventsService());
-      ServiceManager.RegisterService<IErrorReportService>(new ErrorReportService());
+      ErrorReportService errorReport = new ErrorReportService();
+      ServiceManager.RegisterService<IErrorReportService>(errorReport);
+      ServiceManager.HandleExceptionDelegate = errorReport.HandleException;
       ServiceManager.RegisterService<IStatusBarService>(new StatusBarService());
       ServiceManager.RegisterService<IAsyncOperationService>(new AsyncOperationService());
       ServiceManager.RegisterService<IAnalyticsService>(new AnalyticsService());
@@ -398,6 +404,8 @@ namespace Devart.Shell
       foreach (ILogger logger in loggers)
         logger.Shutdown();
       loggers.Clear();
+      // The services' own errors as they unload go where they went before the shell started.
+      ServiceManager.HandleExceptionDelegate = null;
       ServiceManager.UnloadAllServices();
     }
   }
