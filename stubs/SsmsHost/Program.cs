@@ -35,8 +35,8 @@ namespace Ssms
         int dot = name.LastIndexOf('.');
         string group = dot < 0 ? null : name.Substring(0, dot), command = name.Substring(dot + 1);
         ICommand found = ServiceManager.Commands.FindCommand(command, group);
-        if (found == null || ServiceManager.Commands.UpdateCommand(command, group, null) == CommandStatus.UnknownGroup
-          || !found.Visible || !found.Enabled || ServiceManager.Commands.InvokeCommand(command, group, null) != CommandStatus.Handled)
+        if (found == null || ServiceManager.Commands.UpdateCommand(found, null, null) == CommandStatus.UnknownGroup
+          || !found.Visible || !found.Enabled || ServiceManager.Commands.InvokeCommand(found, null, null) != CommandStatus.Handled)
         {
           Console.Error.WriteLine("The host's command " + name + " was not run.");
           exitCode = 1;
