@@ -94,6 +94,34 @@ namespace Devart.Shell.DocumentHistory.Tests
       Assert.Equal("select 1", ((QueryDocument)ServiceManager.Documents.FindDocument(report)).Text);
     }
 
+    /// <summary>
+    /// The Recently Closed Documents menu (RecentTabs) as the host updates and runs it: one disabled entry while no
+    /// document is closed, then the closed scripts' titles, the last closed first; the chosen one opens again.
+    /// </summary>
+    [Fact]
+    public void RecentTabsListsTheClosedScriptsLastClosedFirstAndOpensTheChosenOneAgain()
+    {
+      var command = (IListCommand)ServiceManager.Commands.FindCommand("RecentTabs", "DocumentSession");
+      ServiceManager.Commands.UpdateCommand(command, null, null);
+      Assert.Equal(new[] { ShellSR.NoClosedDocuments }, command.Items.Select(i => i.Text));
+      Assert.False(command.Enabled);
+
+      string first = Path.Combine(folder, "first.sql"), second = Path.Combine(folder, "second.sql");
+      File.WriteAllText(first, "select 1");
+      File.WriteAllText(second, "select 2");
+      Assert.True(ServiceManager.UIShell.OpenFile(first, null));
+      Assert.True(ServiceManager.UIShell.OpenFile(second, null));
+      ServiceManager.Documents.CloseDocument(ServiceManager.Documents.FindDocument(first), SaveOptions.NoSave);
+      ServiceManager.Documents.CloseDocument(ServiceManager.Documents.FindDocument(second), SaveOptions.NoSave);
+
+      ServiceManager.Commands.UpdateCommand(command, null, null);
+      Assert.Equal(new[] { second, first }, command.Items.Select(i => i.Text));
+      Assert.True(command.Enabled);
+      command.SelectedIndex = 1;
+      ServiceManager.Commands.InvokeCommand(command, null, null);
+      Assert.Equal("select 1", ((QueryDocument)ServiceManager.Documents.FindDocument(first)).Text);
+    }
+
     [Fact]
     public void SessionDatabaseThatIsNoLiteDbFileIsRefusedAsTheAddInStarts()
     {

@@ -103,8 +103,11 @@ namespace Devart.Shell
       public CommandTargetType Type { get; }
     }
 
-    private sealed class Command : ICommand
+    /// <summary>A command of the shell; a list command (a drop-down or menu of items) where its handlers fill it.</summary>
+    private sealed class Command : IListCommand
     {
+      private readonly List<IListCommandItem> items = new List<IListCommandItem>();
+
       public Command(string name, string group, string category, CommandBehaviour behaviour)
       {
         Name = name;
@@ -139,6 +142,27 @@ namespace Devart.Shell
       public CommandBehaviour Behaviour { get; }
 
       public IList<ICommandBarControl> Controls { get; } = new List<ICommandBarControl>();
+
+      public int SelectedIndex { get; set; } = -1;
+
+      public bool FillItems { get; set; }
+
+      public IListCommandItem[] Items => items.ToArray();
+
+      public string HighlightItem { get; set; }
+
+      public IImageCollection ImageList { get; set; }
+
+      public void AddItem(string text, int imageIndex = -1) => items.Add(new ListItem { Text = text, ImageIndex = imageIndex });
+
+      public void Clear() => items.Clear();
+    }
+
+    private sealed class ListItem : IListCommandItem
+    {
+      public string Text { get; set; }
+
+      public int ImageIndex { get; set; }
     }
   }
 }
