@@ -4,7 +4,7 @@ namespace Devart.SytaTor.DbObjects
   /// A column's data type (parts 005, 006, 007): the server's type name with its length, precision and scale. What the
   /// name means (string, number, date ...) and how it is written are the server's: the SQL Server type of 007 says.
   /// </summary>
-  public abstract class DbColumnType : IDbColumnType
+  public abstract class DbColumnType : IDbColumnType, System.ICloneable
   {
     protected DbColumnType(string name, int length = 0, int? precision = null, int? scale = null)
     {
@@ -78,6 +78,12 @@ namespace Devart.SytaTor.DbObjects
     public override string ToString()
     {
       return GetTypeString();
+    }
+
+    /// <summary>A copy of the type with its own name and sizes (the provider's type map hands out copies).</summary>
+    public object Clone()
+    {
+      return MemberwiseClone();
     }
   }
 }
