@@ -287,9 +287,18 @@ namespace DevExpress.XtraGrid.Views.Grid
       if (ActiveEditor is TextEdit edit && !char.IsControl(e.KeyChar)) { edit.EditValue = e.KeyChar.ToString(); edit.SelectionStart = 1; }
     }
 
-    public void SelectCell(int rowHandle, GridColumn column) => SelectRow(rowHandle);
-    public bool IsCellSelected(int rowHandle, GridColumn column) => IsRowSelected(rowHandle);
-    public GridCell[] GetSelectedCells() => GetSelectedRows().SelectMany(r => VisibleColumns.Select(c => new GridCell(r, c))).ToArray();
+    // In cell select mode, the cells selected one by one, by row; a row selected as a whole has no entry here.
+    private readonly Dictionary<int, HashSet<GridColumn>> selectedCells = new Dictionary<int, HashSet<GridColumn>>();
+    public void SelectCell(int rowHandle, GridColumn column)
+    {
+      if (IsCellSelect && !IsRowSelected(rowHandle)) selectedCells[rowHandle] = new HashSet<GridColumn>();
+      if (selectedCells.TryGetValue(rowHandle, out HashSet<GridColumn> columns)) columns.Add(column);
+      SelectRow(rowHandle);
+    }
+    public bool IsCellSelected(int rowHandle, GridColumn column) => IsRowSelected(rowHandle) && (!selectedCells.TryGetValue(rowHandle, out HashSet<GridColumn> columns) || columns.Contains(column));
+    public GridCell[] GetSelectedCells() => GetSelectedRows().SelectMany(r => VisibleColumns.Where(c => IsCellSelected(r, c)).Select(c => new GridCell(r, c))).ToArray();
+    public override void ClearSelection() { selectedCells.Clear(); base.ClearSelection(); }
+    public override void SelectAll() { selectedCells.Clear(); base.SelectAll(); }
     public void SelectFocusedCell() { if (IsValidRowHandle(FocusedRowHandle)) SelectCell(FocusedRowHandle, FocusedColumn); }
     protected virtual void SelectFocusedCellCore(KeyEventArgs e) { if (!e.Shift) ClearSelection(); SelectFocusedCell(); }
 

@@ -850,7 +850,7 @@ namespace DevExpress.XtraGrid.Views.Base
     public bool IsRowSelected(int rowHandle) => dataController.Selection.IsSelected(rowHandle);
     public int[] GetSelectedRows() => dataController.Selection.GetSelectedRows();
     public virtual void ClearSelection() { if (dataController.Selection.Count == 0) return; dataController.Selection.Clear(); OnSelectionChanged(new SelectionChangedEventArgs()); }
-    public void SelectAll() { for (int i = 0; i < RowCount; i++) dataController.Selection.Select(i); OnSelectionChanged(new SelectionChangedEventArgs()); }
+    public virtual void SelectAll() { for (int i = 0; i < RowCount; i++) dataController.Selection.Select(i); OnSelectionChanged(new SelectionChangedEventArgs()); }
     protected virtual void OnSelectionChanged(SelectionChangedEventArgs e) { if (selectionLock == 0) SelectionChanged?.Invoke(this, e); else selectionChangedWhileLocked = true; }
     private int selectionLock;
     private bool selectionChangedWhileLocked;

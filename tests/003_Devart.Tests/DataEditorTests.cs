@@ -111,97 +111,68 @@ namespace Devart.SytaTor.Tests
       Assert.Same(LobEdit.PopupView, ((Devart.Shell.IKeyboardProcessor)Devart.Shell.ServiceManager.Shortcuts).ExternalTarget);
     }
 
-    /// <summary>The page size list of the editor's toolbar, updated when it asks for its items, lists its sizes.</summary>
-    [Fact]
-    public void PageLengthComboListsItsSizes()
-    {
-      using var addIn = new AddIn();
-      using var form = new Form();
-      DataTableEditorControl editor = OpenCustomers(form, out _, out _);
-      var command = (IListCommand)ServiceManager.Commands.FindCommand("PageLengthCombo", "DataEditor");
-      command.FillItems = true;
-      ServiceManager.Commands.UpdateCommand(command, null, new ICommandTarget[] { editor });
-      Assert.Equal(new[] { "10", "100", "1000" }, command.Items.Select(i => i.Text));
-    }
-
     /// <summary>
-    /// On a cell of an int column (a table of counts, one column: the grid's stand-in selects a cell's whole row) the Set
-    /// Value menu offers zero, which sets the cell to 0, and not the current time.
+    /// The editor's toolbar and Set Value menu as the host updates them: the page size list, asked for its items, lists its
+    /// sizes; on a clicked cell of an int column, Set Value offers zero, which sets that cell alone to 0, and not the
+    /// current time.
     /// </summary>
     [Fact]
-    public void SetValueOnAnIntCellOffersZeroAndNotNow()
+    public void PageSizeListAndSetValueOnAnIntCell()
     {
       using var addIn = new AddIn();
       using var form = new Form();
-      DataTableEditorControl editor = Open(form, "Counts", t =>
-      {
-        t.Columns.Add("Amount", typeof(int));
-        t.Rows.Add(5);
-        t.Rows.Add(7);
-      }, out DataTable rows, out _, (SqlDbType.Int, 4));
+      DataTableEditorControl editor = OpenCustomers(form, out DataTable rows, out _);
+      var targets = new ICommandTarget[] { editor };
+      var pageSize = (IListCommand)ServiceManager.Commands.FindCommand("PageLengthCombo", "DataEditor");
+      pageSize.FillItems = true;
+      ServiceManager.Commands.UpdateCommand(pageSize, null, targets);
+      Assert.Equal(new[] { "10", "100", "1000" }, pageSize.Items.Select(i => i.Text));
+
+      // The user clicks the second row's Id cell.
       var view = (DevExpress.XtraGrid.Views.Grid.GridView)editor.ActiveView;
-      // The user clicks the second row's cell.
       view.FocusedRowHandle = view.GetRowHandle(1);
-      view.FocusedColumn = view.Columns["Amount"];
+      view.FocusedColumn = view.Columns["Id"];
       view.ClearSelection();
       view.SelectCell(view.FocusedRowHandle, view.FocusedColumn);
-
       ICommand now = ServiceManager.Commands.FindCommand("SetToNow", "DataEditor"), zero = ServiceManager.Commands.FindCommand("SetToZero", "DataEditor");
-      var targets = new ICommandTarget[] { editor };
       ServiceManager.Commands.UpdateCommand(now, null, targets);
       Assert.False(now.Enabled);
       ServiceManager.Commands.UpdateCommand(zero, null, targets);
       Assert.True(zero.Enabled);
       ServiceManager.Commands.InvokeCommand(zero, null, targets);
       editor.ApplyPendingChanges();
-      Assert.Equal(0, rows.Rows[1]["Amount"]);
+      Assert.Equal(new object[] { 0, "Boris", 7m }, new[] { "Id", "Name", "Price" }.Select(c => rows.Rows[1][c]));
     }
 
     /// <summary>
     /// The table of customers (Id int, Name nvarchar(50), Published datetime, Price decimal, Notes nvarchar(max), Cover
-    /// varbinary(max), Extra sql_variant) that the SQL Server connection makes, opened in the data editor (Open).
+    /// varbinary(max), Extra sql_variant) that the SQL Server connection makes, as the program's executor makes the
+    /// tables it shows, opened in the data editor that the data view service makes, with the data editor's options.
+    /// The data editor's module is the one that the add-in loaded with the host edition's features.
     /// </summary>
     private static DataTableEditorControl OpenCustomers(Form form, out DataTable rows, out DataEditorModule module)
-    {
-      return Open(form, "Customers", t =>
-      {
-        t.Columns.Add("Id", typeof(int));
-        t.Columns.Add("Name", typeof(string));
-        t.Columns.Add("Published", typeof(DateTime));
-        t.Columns.Add("Price", typeof(decimal));
-        t.Columns.Add("Notes", typeof(string));
-        t.Columns.Add("Cover", typeof(byte[]));
-        t.Columns.Add("Extra", typeof(object));
-        t.Rows.Add(1, "Anna", new DateTime(2020, 1, 2, 3, 4, 5, 678), 12.5m, "A long note on Anna", new byte[] { 1, 2 }, 5);
-        t.Rows.Add(2, "Boris", DBNull.Value, 7m, "A long note on Boris", DBNull.Value, "five");
-        t.Rows.Add(3, "Clara", new DateTime(2021, 6, 7), 0m, "A long note on Clara", new byte[0], DBNull.Value);
-      }, out rows, out module, (SqlDbType.Int, 4), (SqlDbType.NVarChar, 50), (SqlDbType.DateTime, 8), (SqlDbType.Decimal, 17),
-        (SqlDbType.NVarChar, int.MaxValue), (SqlDbType.VarBinary, int.MaxValue), (SqlDbType.Variant, 8016));
-    }
-
-    /// <summary>
-    /// A table that the SQL Server connection makes, filled with its columns and rows, as the program's executor makes
-    /// the tables it shows (selected from one base table of dbo), opened in the data editor that the data view service
-    /// makes, with the data editor's options. The data editor's module is the one that the add-in loaded with the host
-    /// edition's features.
-    /// </summary>
-    private static DataTableEditorControl Open(Form form, string baseTable, Action<DataTable> fill, out DataTable rows, out DataEditorModule module,
-      params (SqlDbType Type, int Size)[] columns)
     {
       module = (DataEditorModule)Devart.Shell.ServiceManager.GetService<Devart.Shell.IModuleManager>().LoadModule(new Guid("B412224F-E813-435A-BD94-C19D99DAF1E3"));
       var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
       IDbDataTable table = connection.CreateDataTable();
       rows = (DataTable)table;
-      fill(rows);
+      rows.Columns.Add("Id", typeof(int));
+      rows.Columns.Add("Name", typeof(string));
+      rows.Columns.Add("Published", typeof(DateTime));
+      rows.Columns.Add("Price", typeof(decimal));
+      rows.Columns.Add("Notes", typeof(string));
+      rows.Columns.Add("Cover", typeof(byte[]));
+      rows.Columns.Add("Extra", typeof(object));
+      rows.Rows.Add(1, "Anna", new DateTime(2020, 1, 2, 3, 4, 5, 678), 12.5m, "A long note on Anna", new byte[] { 1, 2 }, 5);
+      rows.Rows.Add(2, "Boris", DBNull.Value, 7m, "A long note on Boris", DBNull.Value, "five");
+      rows.Rows.Add(3, "Clara", new DateTime(2021, 6, 7), 0m, "A long note on Clara", new byte[0], DBNull.Value);
       rows.AcceptChanges();
-      table.SelectCommand = new Devart.Data.SqlServer.SqlCommand
-      {
-        CommandText = "SELECT " + string.Join(", ", rows.Columns.Cast<DataColumn>().Select(c => c.ColumnName)) + " FROM " + baseTable
-      };
+      table.SelectCommand = new Devart.Data.SqlServer.SqlCommand { CommandText = "SELECT Id, Name, Published, Price, Notes, Cover, Extra FROM Customers" };
       DataTableInfo info = rows.GetInfo();
       info.StatementType = SqlStatementType.Select;
       info.DataConnectionSupport = connection;
-      info.Schema = SqlServerSchema(rows, "dbo", baseTable, columns);
+      info.Schema = SqlServerSchema(rows, "dbo", "Customers", (SqlDbType.Int, 4), (SqlDbType.NVarChar, 50), (SqlDbType.DateTime, 8),
+        (SqlDbType.Decimal, 17), (SqlDbType.NVarChar, int.MaxValue), (SqlDbType.VarBinary, int.MaxValue), (SqlDbType.Variant, 8016));
 
       var editor = (DataTableEditorControl)Devart.Shell.ServiceManager.GetService<IDataViewService>()
         .CreateDataTableEditor(false, Devart.Shell.ServiceManager.Options.GetOptionGroup("DataEditor"), false);
