@@ -27,7 +27,8 @@ namespace Devart.SytaTor.Integration
   /// <summary>
   /// The add-in's shell: the program's shell (services, the product's licence question, the edition's features,
   /// the [IocRegistration] exports and the modules) with the host edition's features, which runs no command line.
-  /// It opens files and editors in the host's documents (IUIShell) and shows its messages in message boxes.
+  /// It reports the host's type (SSMS), opens files and editors in the host's documents (IUIShell) and shows its messages
+  /// in message boxes and its notifications in windows.
   /// </summary>
   internal sealed class AddInShell : CommandLineApp, IUIShell
   {
@@ -51,7 +52,11 @@ namespace Devart.SytaTor.Integration
 
     protected override CommandService CreateCommandService() => new VsCommandService(((AddInInitParameters)InitParameters).DTE);
 
+    public override IdeType IdeType => IdeType.Ssms;
+
     protected override MessageService CreateMessageService() => new MessageService();
+
+    protected override NotificationService CreateNotificationService() => new NotificationService();
 
     protected override void InitializeFeatures(IFeaturesContainer c)
     {

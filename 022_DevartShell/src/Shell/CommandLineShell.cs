@@ -47,7 +47,8 @@ namespace Devart.Shell
 
     public string ApplicationName => parameters.ApplicationName ?? ProductInfo.GetString(ProductInfoString.ProductName);
 
-    public IdeType IdeType => IdeType.CommandLine;
+    /// <summary>The command line; a host's shell reports its host.</summary>
+    public virtual IdeType IdeType => IdeType.CommandLine;
 
     public bool IsX86 => IntPtr.Size == 4;
 
@@ -73,6 +74,9 @@ namespace Devart.Shell
 
     /// <summary>The shell's messages: on the command line, written to its output; a host's shell shows them in windows.</summary>
     protected virtual MessageService CreateMessageService() => new MessageService(output);
+
+    /// <summary>The shell's notifications: on the command line, written to its output; a host's shell shows them in windows.</summary>
+    protected virtual NotificationService CreateNotificationService() => new NotificationService(output);
 
     protected virtual void InitializeFeatures(IFeaturesContainer container)
     {
@@ -121,15 +125,14 @@ namespace Devart.Shell
     }
 
     /// <summary>
-    /// The shell's own services, new for each start and loaded when first asked for. The command line has no window,
-    /// so notifications go to its output. The errors handed to ServiceManager.HandleException go to the error
+    /// The shell's own services, new for each start and loaded when first asked for. The errors handed to ServiceManager.HandleException go to the error
     /// report service, which shows them through the message service.
     /// </summary>
     private void RegisterServices()
     {
       ServiceManager.RegisterService<IOptionService>(new OptionService());
       ServiceManager.RegisterService<IMessageService>(CreateMessageService());
-      ServiceManager.RegisterService<INotificationService>(new NotificationService(output));
+      ServiceManager.RegisterService<INotificationService>(CreateNotificationService());
       ServiceManager.RegisterService<IGlobalsService>(new GlobalsService());
       ServiceManager.RegisterService<IVisualStyleService>(new VisualStyleService());
       ServiceManager.RegisterService<ICommandService>(CreateCommandService());
