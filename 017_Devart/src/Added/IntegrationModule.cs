@@ -60,22 +60,24 @@ namespace Devart.SytaTor.Integration
 
     /// <summary>
     /// Runs the active query document's script between the execution events: warnings may cancel it before, the
-    /// history records it after, with the document's text and connection.
+    /// history records it after, with the document's text and connection. A document with no connection is the host's:
+    /// it asks for one itself.
     /// </summary>
     private void Execute(ICommand command, ref CommandStatus status, object instance)
     {
       // The host gives the query window whose Execute ran; else it is the active one.
-      if (!((instance ?? ServiceManager.Documents.ActiveDocument) is ISqlDocument document))
+      ISqlDocument document = (instance ?? ServiceManager.Documents.ActiveDocument) as ISqlDocument;
+      IDataConnectionSupport connection = (document as IConnectable)?.ConnectionSupport ?? document?.AsyncSqlOperation?.ConnectionSupport;
+      if (connection == null)
       {
         status = CommandStatus.Unhandled;
         return;
       }
-      IDataConnectionSupport connection = (document as IConnectable)?.ConnectionSupport ?? document.AsyncSqlOperation?.ConnectionSupport;
       string server = Server(connection);
-      string database = connection?.Database;
+      string database = connection.Database;
       BeforeScriptExecuteEventArgs before = new BeforeScriptExecuteEventArgs
       {
-        Text = document.Sql, ProviderId = connection?.Provider ?? Guid.Empty, Server = server, Database = database
+        Text = document.Sql, ProviderId = connection.Provider, Server = server, Database = database
       };
       ServiceManager.Events.GetEvent<BeforeScriptExecuteEvent>().Publish(document, before);
       status = CommandStatus.Handled;
