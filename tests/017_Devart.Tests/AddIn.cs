@@ -42,7 +42,7 @@ namespace Devart.SytaTor.Tests
 
     public IIntegrationModule Module { get; private set; }
 
-    /// <summary>What the add-in has written to the console (its notifications).</summary>
+    /// <summary>What the add-in has written to the console.</summary>
     public string Output => output.ToString();
 
     /// <summary>The text of the message last answered (see Answer); null while none has been shown.</summary>
@@ -68,7 +68,8 @@ namespace Devart.SytaTor.Tests
       answer.Start();
     }
 
-    private static IEnumerable<Control> Controls(Control parent)
+    /// <summary>The controls in the parent, at any depth.</summary>
+    internal static IEnumerable<Control> Controls(Control parent)
     {
       return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
     }

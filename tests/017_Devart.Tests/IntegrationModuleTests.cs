@@ -99,27 +99,52 @@ namespace Devart.SytaTor.Tests
       }
     }
 
-    [Fact]
-    public void ScriptOpenedThroughTheShellIsShownAndOnceClosedIsAmongTheHistorysClosedDocuments()
+    /// <summary>Runs the test on a script file that the add-in opened through the shell (IUIShell.OpenFile); removes the file after.</summary>
+    private static void WithOpenedScript(string name, string text, Action<IDocument> test)
     {
-      string script = Path.Combine(Path.GetTempPath(), "stock-report-" + Guid.NewGuid().ToString("N") + ".sql");
-      File.WriteAllText(script, "SELECT * FROM dbo.Stock;");
+      string script = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N") + ".sql");
+      File.WriteAllText(script, text);
       try
       {
         using (new AddIn(Ssms.QueryDocumentHost.Register))
         {
           Assert.True(ServiceManager.UIShell.OpenFile(script, null));
-          IDocument document = ServiceManager.Documents.FindDocument(script);
-          Assert.NotNull(document.Window);
-
-          Assert.True(ServiceManager.Documents.CloseDocument(document, SaveOptions.NoSave));
-          Assert.Contains(ServiceManager.GetService<IDocumentHistoryService>().ClosedDocuments, d => d.FileName == script);
+          test(ServiceManager.Documents.FindDocument(script));
         }
       }
       finally
       {
         File.Delete(script);
       }
+    }
+
+    /// <summary>
+    /// Execute in a script opened through the shell that has no connection is the host's (it asks for a connection
+    /// itself): the add-in leaves the command unhandled and records nothing in the execution history.
+    /// </summary>
+    [Fact]
+    public void HostsExecuteOfAScriptWithNoConnectionIsLeftToTheHost()
+    {
+      WithOpenedScript("long-report", "SELECT * FROM dbo.Orders;", document =>
+      {
+        Assert.Equal(CommandStatus.Unhandled, ((Ssms.QueryDocument)document).Execute());
+
+        var history = (ExecutionHistoryRecorder)ServiceManager.Container.Resolve<IExecutionHistoryService>();
+        history.FlushPendingQueries(null);
+        Assert.Empty(history.GetExecutedQueries(DateTime.Today, DateTime.Today.AddDays(1)));
+      });
+    }
+
+    [Fact]
+    public void ScriptOpenedThroughTheShellIsShownAndOnceClosedIsAmongTheHistorysClosedDocuments()
+    {
+      WithOpenedScript("stock-report", "SELECT * FROM dbo.Stock;", document =>
+      {
+        Assert.NotNull(document.Window);
+
+        Assert.True(ServiceManager.Documents.CloseDocument(document, SaveOptions.NoSave));
+        Assert.Contains(ServiceManager.GetService<IDocumentHistoryService>().ClosedDocuments, d => d.FileName == document.FileName);
+      });
     }
   }
 }

@@ -164,10 +164,11 @@ namespace Devart.SytaTor.SchemaTools.Tests
     private static IEnumerable<Control> All(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
     /// <summary>
-    /// Opens the Generate Script wizard from the module's SchemaExport command on the object; the user (a timer) works
-    /// in it while the program runs, one step a tick, until the step says it is done and Cancel closes it.
+    /// Opens the Generate Script wizard from the module's SchemaExport command on the object (or the wizard of the command
+    /// given); the user (a timer) works in it while the program runs, one step a tick, until the step says it is done
+    /// and Cancel closes it.
     /// </summary>
-    private static void RunWizard(object target, Func<Form, bool> step)
+    private static void RunWizard(object target, Func<Form, bool> step, string command = "SchemaExport", string group = "SchemaExport")
     {
       using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
       {
@@ -182,7 +183,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
         };
         timer.Start();
         // The wizard opens without blocking.
-        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("SchemaExport", "SchemaExport", target));
+        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand(command, group, target));
         for (int i = 0; i < 200 && Application.OpenForms.OfType<Devart.Shell.Wizards.WizardForm>().Any(); i++)
         {
           Application.DoEvents();
@@ -288,6 +289,25 @@ namespace Devart.SytaTor.SchemaTools.Tests
       finally
       {
         Console.SetOut(stdout);
+      }
+    }
+
+    /// <summary>
+    /// The Execute Script wizard (SqlExecuteScriptModule's ExecuteScript command) in the add-in, which runs in SSMS, offers
+    /// no Save Command Line, as the host's own wizard doesn't, though the host's edition has the SchemaExportCmd feature.
+    /// </summary>
+    [Fact]
+    public void ExecuteScriptWizardInTheAddInOffersNoSaveCommandLine()
+    {
+      using (new AddIn())
+      {
+        bool? offered = null;
+        RunWizard(null, form =>
+        {
+          offered = All(form).First(c => c.Name == "btnSave").Visible;
+          return true;
+        }, "ExecuteScript", "ScriptExecution");
+        Assert.False(offered);
       }
     }
   }
