@@ -125,8 +125,8 @@ namespace Devart.Shell
     }
 
     /// <summary>
-    /// The shell's own services, new for each start and loaded when first asked for. The errors handed to ServiceManager.HandleException go to the error
-    /// report service, which shows them through the message service.
+    /// The shell's own services, new for each start and loaded when first asked for. The errors handed to
+    /// ServiceManager.HandleException go to the error report service, which shows them through the message service.
     /// </summary>
     private void RegisterServices()
     {
