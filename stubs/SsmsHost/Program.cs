@@ -43,26 +43,22 @@ namespace Ssms
         }
       }
 
-      // The windows are shown until none is: a tool window hides as it closes, a document window goes.
-      IWindowService windows = ServiceManager.Windows;
-      ApplicationContext context = new ApplicationContext();
-      bool Shown() => windows.Cast<IWindow>().OfType<Form>().Any(form => form.Visible);
-      void OnChanged(object sender, EventArgs e)
-      {
-        if (!Shown())
-          context.ExitThread();
-      }
-      void Watch(IWindow window)
-      {
-        if (window is Form form)
-          form.VisibleChanged += OnChanged;
-      }
-      foreach (IWindow window in windows)
-        Watch(window);
-      windows.WindowCreated += Watch;
-      windows.WindowClosed += window => OnChanged(window, EventArgs.Empty);
+      // The windows are shown until none is: a tool window hides as it closes, a document window or a wizard goes.
+      bool Shown() => Application.OpenForms.Cast<Form>().Any(form => form.Visible);
       if (Shown())
-        Application.Run(context);
+      {
+        ApplicationContext context = new ApplicationContext();
+        using (Timer timer = new Timer { Interval = 200 })
+        {
+          timer.Tick += (sender, e) =>
+          {
+            if (!Shown())
+              context.ExitThread();
+          };
+          timer.Start();
+          Application.Run(context);
+        }
+      }
 
       // The host's close: the add-in may keep the host open; else its package begins closing and is disposed.
       module.QueryClose(out bool canClose);
