@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using ConverterRegistry;
 using Devart.SqlBackupReader;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using Partitions;
 using Xunit;
 

@@ -523,7 +523,7 @@ namespace Devart.SqlBackupReader
 
             // The match is exact and case-sensitive, and the first matching column wins when names
             // repeat.
-            int idx = this.currentTable.GetColumns().FindIndex(new Predicate<HHwci14vqpgvTJbRIoX.ColumnInfo>(column => column.GetColumnName() == name));
+            int idx = this.currentTable.GetColumns().FindIndex(new Predicate<ColumnMetadata.ColumnInfo>(column => column.GetColumnName() == name));
 
             if (idx < 0)
             {

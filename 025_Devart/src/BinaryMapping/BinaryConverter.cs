@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 
 
 using Partitions;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using Devart.SqlBackupReader;
 
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Data.SqlTypes;
 using System.Runtime.CompilerServices;
 using Devart.SqlBackupReader;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using Partitions;
 using ValueConverters;
 

@@ -4,7 +4,7 @@ using System.Data.SqlTypes;
 using System.Runtime.CompilerServices;
 using App.CodePages;
 using Devart.SqlBackupReader;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using Partitions;
 using ValueConverters;
 

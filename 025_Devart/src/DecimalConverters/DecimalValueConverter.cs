@@ -3,7 +3,7 @@ using System.Data.SqlTypes;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using Devart.SqlBackupReader;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using Partitions;
 using ValueConverters;
 

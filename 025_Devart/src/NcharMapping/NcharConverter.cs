@@ -4,7 +4,7 @@ using System.Data.SqlTypes;
 using System.Runtime.CompilerServices;
 
 using Partitions;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using ValueConverters;
 using Devart.SqlBackupReader;
 

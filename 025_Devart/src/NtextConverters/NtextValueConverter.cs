@@ -2,7 +2,7 @@ using System.Text;
 using System.Runtime.CompilerServices;
 using Converters.Text;
 using Devart.SqlBackupReader;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using lR4GEl4o1hX3BKKtp4M;
 using PageCaching2;
 using Partitions;

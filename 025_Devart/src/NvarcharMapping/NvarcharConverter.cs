@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 using Devart.SqlBackupReader;
 using Partitions;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using Buffers;
 using ConverterRegistry;
 

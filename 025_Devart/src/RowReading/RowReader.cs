@@ -5,7 +5,7 @@ using App.Partitions;
 using ColumnSpans;
 using DataPages;
 using Devart.SqlBackupReader;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using PageCaching2;
 using PageLocators;
 using Partitions;

@@ -11,7 +11,7 @@ using BackupStreams;
 using DataPages;
 using Devart.Data.SQLite;
 using Devart.SqlBackupReader;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 
 using PackedValues;
 using PageAddresses;

@@ -4,7 +4,7 @@ namespace SqlTypeMappings {
     using System.Runtime.CompilerServices;
     using Devart.SqlBackupReader;
     using Partitions;
-    using HHwci14vqpgvTJbRIoX;
+    using ColumnMetadata;
     using ValueConverters;
 
     /// <summary>

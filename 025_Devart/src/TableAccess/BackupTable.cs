@@ -15,7 +15,7 @@ namespace TableAccess {
     /// </summary>
     sealed class BackupTable : IDisposable {
         readonly string name;
-        readonly List<HHwci14vqpgvTJbRIoX.ColumnInfo> columns;
+        readonly List<ColumnMetadata.ColumnInfo> columns;
         readonly List<PartitionCollection> partitions;
         readonly SqlBackupMetadata.MetadataProvider metadataProvider;
         readonly PageCache pageCache;
@@ -41,7 +41,7 @@ namespace TableAccess {
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public List<HHwci14vqpgvTJbRIoX.ColumnInfo> GetColumns() {
+        public List<ColumnMetadata.ColumnInfo> GetColumns() {
             return columns;
         }
 

@@ -7,7 +7,7 @@ using System.Data.SqlTypes;
 using System.Runtime.CompilerServices;
 
 using Partitions;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using Devart.SqlBackupReader;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System;
 using System.Runtime.CompilerServices;
 
 using Partitions;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using Devart.SqlBackupReader;
 
 /// <summary>

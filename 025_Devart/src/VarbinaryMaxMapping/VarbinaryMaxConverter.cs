@@ -3,7 +3,7 @@ using System.Data.SqlTypes;
 using System.Runtime.CompilerServices;
 
 using Partitions;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using ConverterRegistry;
 using Devart.SqlBackupReader;
 

@@ -4,7 +4,7 @@ using Buffers;
 using CharConverters;
 using ConverterRegistry;
 using Devart.SqlBackupReader;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using PageCaching2;
 using Partitions;
 

@@ -8,7 +8,7 @@ using System.Data.SqlTypes;
 using System.Runtime.CompilerServices;
 
 using Partitions;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using BinaryValues;
 using BlobAccess;
 using XmlAccess;

@@ -5,7 +5,7 @@ using System.Text;
 using App.CodePages;
 using Buffers;
 using Devart.SqlBackupReader;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using lR4GEl4o1hX3BKKtp4M;
 using PageCaching2;
 using Partitions;

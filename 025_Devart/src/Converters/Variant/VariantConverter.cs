@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using Devart.SqlBackupReader;
-using HHwci14vqpgvTJbRIoX;
+using ColumnMetadata;
 using PageCaching2;
 using Partitions;
 using BinaryValues;

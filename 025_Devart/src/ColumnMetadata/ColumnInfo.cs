@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using Devart.SqlBackupReader;
 using ValueConverters;
 
-namespace HHwci14vqpgvTJbRIoX
+namespace ColumnMetadata
 {
 	/// <summary>
 	/// Holds the catalog metadata for one column along with the converter that maps its stored
