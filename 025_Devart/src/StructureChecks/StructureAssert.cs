@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using Devart.SqlBackupReader;
 
-namespace dIMU5T4kJjQh4TmDaPK
+namespace StructureChecks
 {
   internal static class StructureAssert
   {
