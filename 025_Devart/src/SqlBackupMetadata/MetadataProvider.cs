@@ -576,7 +576,7 @@ namespace SqlBackupMetadata
             int userType = reader.GetInt32(1);
             // A user type the context does not know is resolved through its base system type. The
             // column keeps a null converter if that also fails.
-            ValueConverter type = _connection.GetConnectionContext().GetConverter(userType);
+            ValueConverter type = _connection.GetConverterRegistry().GetConverter(userType);
             if (type == null)
               type = TryResolveUnknownType(userType);
             schema.Add(new ColumnInfo(reader.GetString(0),
@@ -777,7 +777,7 @@ namespace SqlBackupMetadata
             column.Precision,
             column.Scale,
             column.CollationId,
-            _connection.GetConnectionContext().GetConverter(column.UserType)));
+            _connection.GetConverterRegistry().GetConverter(column.UserType)));
 
           foreach (PartitionCollection unit in allocUnitList)
           {
@@ -1226,8 +1226,8 @@ namespace SqlBackupMetadata
         else
           return null;
 
-        var type = _connection.GetConnectionContext().GetConverter(typeId);
-        _connection.GetConnectionContext().RegisterConverter(userTypeId, type);
+        var type = _connection.GetConverterRegistry().GetConverter(typeId);
+        _connection.GetConverterRegistry().RegisterConverter(userTypeId, type);
         return type;
       }
     }

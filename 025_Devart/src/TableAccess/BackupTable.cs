@@ -25,7 +25,7 @@ namespace TableAccess {
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public BackupTable(string name, SqlBackupConnection connection) {
             this.name = name;
-            metadataProvider = connection.GetSessionManager();
+            metadataProvider = connection.GetMetadataProvider();
             pageCache = connection.PageService.AcquireReader();
             
             objectId = metadataProvider.GetObjectId(name);

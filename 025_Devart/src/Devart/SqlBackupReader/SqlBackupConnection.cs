@@ -45,11 +45,11 @@ namespace Devart.SqlBackupReader
 
         private BackupMetadataConnection backupMetadataConnection;
 
-        private SqlBackupMetadata.MetadataProvider sqlBackupStreams;
+        private SqlBackupMetadata.MetadataProvider metadataProvider;
 
         private PageService pageService;
 
-        private ConverterRegistry2 compressionService;
+        private ConverterRegistry2 converterRegistry;
 
         private bool localFailover;
 
@@ -66,7 +66,7 @@ namespace Devart.SqlBackupReader
         {
             ConnectionString = connectionString;
             backupMetadataConnection = new BackupMetadataConnection(this);
-            sqlBackupStreams = new SqlBackupMetadata.MetadataProvider(this);
+            metadataProvider = new SqlBackupMetadata.MetadataProvider(this);
         }
 
         #endregion
@@ -118,9 +118,9 @@ namespace Devart.SqlBackupReader
                 if (connectionState == ConnectionState.Open)
                 {
                     if (enableFileStreams)
-                        GetSessionManager().LoadFileStreams();
+                        GetMetadataProvider().LoadFileStreams();
                     else
-                        GetSessionManager().ResetFileStreams();
+                        GetMetadataProvider().ResetFileStreams();
                 }
             }
         }
@@ -164,9 +164,9 @@ namespace Devart.SqlBackupReader
             return backupMetadataConnection;
         }
 
-        internal SqlBackupMetadata.MetadataProvider GetSessionManager()
+        internal SqlBackupMetadata.MetadataProvider GetMetadataProvider()
         {
-            return sqlBackupStreams;
+            return metadataProvider;
         }
 
         internal PageCaching.PageService PageService
@@ -174,9 +174,9 @@ namespace Devart.SqlBackupReader
             get { return pageService; }
         }
 
-        internal ConverterRegistry2 GetConnectionContext()
+        internal ConverterRegistry2 GetConverterRegistry()
         {
-            return compressionService;
+            return converterRegistry;
         }
 
         #region DbProvider Properties
@@ -227,12 +227,12 @@ namespace Devart.SqlBackupReader
             // the state is left at Connecting, so Close is still allowed but a fresh Open is not.
             connectionState = ConnectionState.Connecting;
 
-            // The page service is created before the metadata store is opened and the session
-            // manager initialized, so those two steps can reach it through this connection.
+            // The page service is created before the metadata store is opened and the metadata
+            // provider initialized, so those two steps can reach it through this connection.
             pageService = new PageCaching.PageService(this);
-            compressionService = new ConverterRegistry2();
+            converterRegistry = new ConverterRegistry2();
             backupMetadataConnection.Open();
-            sqlBackupStreams.Initialize();
+            metadataProvider.Initialize();
             connectionState = ConnectionState.Open;
         }
 
@@ -243,8 +243,8 @@ namespace Devart.SqlBackupReader
                 throw new InvalidOperationException("Can't close already closed connection.");
 
             // Commands are released before the SQLite connection they run on is closed.
-            if (sqlBackupStreams != null)
-                sqlBackupStreams.DisposeCommands();
+            if (metadataProvider != null)
+                metadataProvider.DisposeCommands();
             if (backupMetadataConnection != null)
                 backupMetadataConnection.Close();
             if (pageService != null)
@@ -254,8 +254,8 @@ namespace Devart.SqlBackupReader
                 // one.
                 pageService = null;
             }
-            if (compressionService != null)
-                compressionService = null;
+            if (converterRegistry != null)
+                converterRegistry = null;
 
             connectionState = ConnectionState.Closed;
         }
@@ -283,10 +283,10 @@ namespace Devart.SqlBackupReader
         {
             // Dispose does not call Close and does not check the state; it releases the session
             // manager and the metadata store directly.
-            if (sqlBackupStreams != null)
+            if (metadataProvider != null)
             {
-                sqlBackupStreams.Dispose();
-                sqlBackupStreams = null;
+                metadataProvider.Dispose();
+                metadataProvider = null;
             }
             if (backupMetadataConnection != null)
             {
