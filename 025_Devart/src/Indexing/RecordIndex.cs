@@ -1,6 +1,6 @@
 namespace Indexing
 {
-    using Records2;
+    using RecordBuckets;
     using LinkedSlots;
     using GuidTypes;
     using System;

@@ -4,7 +4,7 @@ namespace PageCaching2 {
     using System.IO;
     using System.Runtime.CompilerServices;
     using BackupFileAccess;
-    using Records2;
+    using RecordBuckets;
     using Devart.SqlBackupReader;
     using PageCaching;
     using FileRegions;

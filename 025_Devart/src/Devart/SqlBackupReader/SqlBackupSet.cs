@@ -1,6 +1,6 @@
 namespace Devart.SqlBackupReader
 {
-    using Records2;
+    using RecordBuckets;
     using Indexing;
     using BackupFiles;
     using PackedValues;

@@ -1,4 +1,4 @@
-namespace Records2
+namespace RecordBuckets
 {
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;
