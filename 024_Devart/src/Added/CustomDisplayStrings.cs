@@ -4,7 +4,7 @@ using QWhale.Editor.TextSource;
 namespace Devart.Shell
 {
   /// <summary>
-  /// The display lines of the text editor's syntax edit (Fkib.CreateDisplayStrings): the syntax
+  /// The display lines of the text editor's syntax edit (CustomSyntaxEdit.CreateDisplayStrings): the syntax
   /// edit's own display lines over the given lines, laid out again when word wrap changes.
   /// </summary>
   internal class CustomDisplayStrings : DisplayStrings, IWordWrap

@@ -61,7 +61,7 @@ namespace jQO2
 			tklp.nkYQ(boolValue: true);
 			foreach (ISyntaxEdit edit in tklp.Source.Edits)
 			{
-				((Fkib)(object)edit).PkYU(value: true);
+				((CustomSyntaxEdit)(object)edit).PkYU(value: true);
 			}
 			// The command is enabled only while the navigation bar is visible; see
 			// QueryMoveToNavigationBarStatus.
@@ -179,7 +179,7 @@ namespace jQO2
 			{
 				foreach (ISyntaxEdit edit in tklp.Source.Edits)
 				{
-					((Fkib)(object)edit).PkYU((bool)value);
+					((CustomSyntaxEdit)(object)edit).PkYU((bool)value);
 				}
 			}
 			else
@@ -625,7 +625,7 @@ namespace jQO2
 
 		private void CommentSelection(bool comment)
 		{
-			Fkib iTextView = Gklu();
+			CustomSyntaxEdit iTextView = Gklu();
 			string name = (comment ? TextEditorSR.CommentBlockAction : TextEditorSR.UncommentBlockAction);
 			// Grouped as a single compound action named for undo. The finally block closes the
 			// group even if commenting fails.

@@ -146,7 +146,7 @@ namespace jQO2
         private bool useStatusBar;
         private System.Windows.Forms.Panel editorPanel;
 
-        protected Fkib syntaxEdit;
+        protected CustomSyntaxEdit syntaxEdit;
         protected AkgG markers;
         protected System.ComponentModel.IContainer components;
         private bool firstHorzSplit = true;
@@ -304,15 +304,15 @@ namespace jQO2
         }
 
         /// <summary>
-        /// Falls back to the main edit when no edit is active or the active one is not an Fkib.
+        /// Falls back to the main edit when no edit is active or the active one is not an CustomSyntaxEdit.
         /// </summary>
-        internal Fkib GetActiveEdit()
+        internal CustomSyntaxEdit GetActiveEdit()
         {
             if (syntaxEdit == null || syntaxEdit.Source.ActiveEdit == null)
                 return syntaxEdit;
 
             // If the active edit is of another type, the cast returns null.
-            return syntaxEdit.Source.ActiveEdit as Fkib;
+            return syntaxEdit.Source.ActiveEdit as CustomSyntaxEdit;
         }
 
         #region Navigation Bar
@@ -457,7 +457,7 @@ namespace jQO2
         {
             this.editorPanel = new System.Windows.Forms.Panel();
             editorPanel.Dock = DockStyle.Fill;
-            this.syntaxEdit = new Fkib(this);
+            this.syntaxEdit = new CustomSyntaxEdit(this);
 
             base.SuspendLayout();
 
@@ -474,7 +474,7 @@ namespace jQO2
         /// If the handle already exists, the hook is installed now. Otherwise HandleCreated
         /// installs it later.
         /// </summary>
-        protected virtual void SubscribeEditorEvents(Fkib contentEdit)
+        protected virtual void SubscribeEditorEvents(CustomSyntaxEdit contentEdit)
         {
             contentEdit.Scrolling.HorizontalScroll += new System.EventHandler(this.OnEditHorizontalScroll);
             contentEdit.Scrolling.VerticalScroll += new System.EventHandler(this.OnEditVerticalScroll);
@@ -563,7 +563,7 @@ namespace jQO2
             {
                 return;
             }
-            Fkib text = this.GetActiveEdit();
+            CustomSyntaxEdit text = this.GetActiveEdit();
             IntPtr handle = text.Handle;
             IntPtr parent = UnsafeNativeMethods.GetParent(handle);
             // All bounds are captured before anything is repositioned. The later calculations must
@@ -1358,7 +1358,7 @@ namespace jQO2
             nMaxPos = 0;
             nPos = 0;
             linesInPage = 0;
-            Fkib edit = GetActiveEdit();
+            CustomSyntaxEdit edit = GetActiveEdit();
             if (vert)
             {
                 ScrollBarBase vScrollBar = edit.Scrolling.VScrollBar;
@@ -1592,7 +1592,7 @@ namespace jQO2
         /// </summary>
         public virtual void SetProperty(string propertyName, object propertyValue)
         {
-            foreach (Fkib current in this.syntaxEdit.Source.Edits)
+            foreach (CustomSyntaxEdit current in this.syntaxEdit.Source.Edits)
             {
                 switch (propertyName)
                 {
@@ -1811,7 +1811,7 @@ namespace jQO2
         /// Converts the shell's flags to the editor's scroll-bar setting. Each shell flag sets the
         /// editor flag shown next to it.
         /// </summary>
-        void ApplyScrollBars(Fkib edit)
+        void ApplyScrollBars(CustomSyntaxEdit edit)
         {
             System.Windows.Forms.RichTextBoxScrollBars richTextBoxScrollBars = System.Windows.Forms.RichTextBoxScrollBars.None;
             if (scrollBars != 0)
@@ -2229,7 +2229,7 @@ namespace jQO2
             StartCompoundAction(actionName);
             try
             {
-                Fkib edit = GetActiveEdit();
+                CustomSyntaxEdit edit = GetActiveEdit();
                 if (increase)
                 {
                     edit.Selection.Indent();
@@ -2344,7 +2344,7 @@ namespace jQO2
         /// </summary>
         private void OnSplitHorz(object sender, System.EventArgs e)
         {
-            Fkib containerForSelectionPoint = syntaxEdit.HorzSplitEdit as Fkib;
+            CustomSyntaxEdit containerForSelectionPoint = syntaxEdit.HorzSplitEdit as CustomSyntaxEdit;
             if (containerForSelectionPoint != null && this.firstHorzSplit)
             {
                 AttachSplitEditor(containerForSelectionPoint);
@@ -2355,7 +2355,7 @@ namespace jQO2
 
         private void OnSplitVert(object sender, System.EventArgs e)
         {
-            Fkib containerForSelectionPoint = syntaxEdit.VertSplitEdit as Fkib;
+            CustomSyntaxEdit containerForSelectionPoint = syntaxEdit.VertSplitEdit as CustomSyntaxEdit;
             if (containerForSelectionPoint != null && this.firstVertSplit)
             {
                 AttachSplitEditor(containerForSelectionPoint);
@@ -2364,7 +2364,7 @@ namespace jQO2
             containerForSelectionPoint.Focus();
         }
 
-        private void AttachSplitEditor(Fkib edit)
+        private void AttachSplitEditor(CustomSyntaxEdit edit)
         {
             SubscribeEditorEvents(edit);
             RaiseSplitEditorAdded(edit);

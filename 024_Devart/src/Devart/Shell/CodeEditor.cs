@@ -16,7 +16,6 @@ using QWhale.Editor;
 using QWhale.Editor.TextSource;
 
 using QWhale.Syntax.CodeCompletion;
-using CustomSyntaxEdit = jQO2.Fkib;
 
 namespace Devart.Shell {
   /// <summary>

@@ -7,7 +7,6 @@ namespace Devart.Shell {
     using System.ComponentModel;
     using QWhale.Editor;
     using QWhale.Common;
-    using CustomSyntaxEdit = jQO2.Fkib;
 
     /// <summary>
     /// Read-only hex view over a byte array: every byte appears as hex digits and as a text

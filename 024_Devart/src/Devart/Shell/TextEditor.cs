@@ -20,7 +20,6 @@ using QWhale.Syntax.Lexer;
 using QWhale.Editor.TextSource;
 using QWhale.Syntax.Algorithms;
 using DevExpress.XtraEditors;
-using CustomSyntaxEdit = jQO2.Fkib;
 
 namespace Devart.Shell {
   internal class TextEditor : ToolWindowControl, ITextEditor, IPropertyProvider, ICommandTarget, IHelpContextProvider, IStatusBarUser, ITextSearchProvider, IFilterCommands, ICustomizableTextEditor, IDocumentViewControl, IClipboardUser, ITextEditorEx, ISplittableEditor, ILineStylesProvider {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using QWhale.Common;
 using QWhale.Editor;
 using QWhale.Editor.TextSource;
-using CustomSyntaxEdit = jQO2.Fkib;
 
 #endregion
 

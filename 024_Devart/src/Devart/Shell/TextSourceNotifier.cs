@@ -6,7 +6,6 @@ using QWhale.Syntax;
 using System.Collections.Generic;
 using System.Drawing;
 using System;
-using CustomSyntaxEdit = jQO2.Fkib;
 
 namespace Devart.Shell
 {

@@ -1,4 +1,4 @@
-namespace jQO2 {
+namespace Devart.Shell {
     using QWhale.Common;
     using QWhale.Editor;
     using QWhale.Editor.CodeCompletion;
@@ -25,7 +25,7 @@ namespace jQO2 {
     using Devart.Shell.LanguageService;
 
     /// <summary>Custom EditControl.</summary>
-    internal class Fkib : SyntaxEdit, ICustomSyntaxEdit, IUndoManagerProvider, ISearchable, ITargetSelection, ITextSearchProvider, IIncrementalSearchProvider {
+    internal class CustomSyntaxEdit : SyntaxEdit, ICustomSyntaxEdit, IUndoManagerProvider, ISearchable, ITargetSelection, ITextSearchProvider, IIncrementalSearchProvider {
         private const int WM_SETREDRAW = 11;
         private const int WM_NCPAINT = 133;
 
@@ -58,7 +58,7 @@ namespace jQO2 {
         private bool isIncrementalSearchStringSentinel;
         private bool textPassedEnd;
 
-        static Fkib() {
+        static CustomSyntaxEdit() {
             EditConsts.DefaultCodeCompletionChars = string.Empty;
             EditConsts.DefaultCompletionStartDelay = 0;
             EditConsts.DefaultSelectionOptions &= ~SelectionOptions.UseInertialSelection;
@@ -69,7 +69,7 @@ namespace jQO2 {
         }
 
         /// <summary>Initializes a new instance of the editor control.</summary>
-        public Fkib() : this((ITextEditor)null) {
+        public CustomSyntaxEdit() : this((ITextEditor)null) {
             ChangeTimer();
         }
         private void ChangeTimer() {
@@ -93,7 +93,7 @@ namespace jQO2 {
 
         /// <summary>Initializes a new instance of the editor control.</summary>
         /// <param name="textEditor"></param>
-        public Fkib(ITextEditor textEditor) {
+        public CustomSyntaxEdit(ITextEditor textEditor) {
             this.ownerTextEditor = textEditor;
             Outlining = new Devart.Shell.EditorCore.internal_Outlining(this);
             IVisualStyleService s = ServiceManager.TryGetService<IVisualStyleService>();
@@ -285,7 +285,7 @@ namespace jQO2 {
         #region Editing
 
         public override SyntaxEdit CreateSyntaxEdit() {
-            return new Fkib(ownerTextEditor);
+            return new CustomSyntaxEdit(ownerTextEditor);
         }
 
         public override bool IsValidText(Point position) {
@@ -1014,7 +1014,7 @@ namespace jQO2 {
         }
 
         protected override IScrolling CreateScrolling() {
-            return new Fkib.EditScrolling(this);
+            return new CustomSyntaxEdit.EditScrolling(this);
         }
 
         #endregion Scrolling
@@ -1042,7 +1042,7 @@ namespace jQO2 {
         /// display options.
         /// </summary>
         protected override ISyntaxEdit CreateSplitEdit(bool isVertical) {
-            Fkib syntax = base.CreateSplitEdit(isVertical) as Fkib;
+            CustomSyntaxEdit syntax = base.CreateSplitEdit(isVertical) as CustomSyntaxEdit;
             syntax.SetCodeSource(this.source);
             syntax.Lexer = this.Lexer;
             syntax.SetCommandBar(commandBar);
@@ -1050,7 +1050,7 @@ namespace jQO2 {
             return syntax;
         }
 
-        private void TransferOptions(Fkib a) {
+        private void TransferOptions(CustomSyntaxEdit a) {
             a.Outlining.AllowOutlining = this.Outlining.AllowOutlining;
             a.IsOutliningTouched = this.IsOutliningTouched;
             a.AcceptTabs = this.AcceptTabs;
@@ -2333,11 +2333,11 @@ namespace jQO2 {
         #region Lines providers
 
         private class EditLinesProvider : ITextByLinesProvider {
-            protected Fkib owner;
+            protected CustomSyntaxEdit owner;
             private List<int> hiddenLines;
             private int hiddenIndex;
 
-            public EditLinesProvider(Fkib owner) {
+            public EditLinesProvider(CustomSyntaxEdit owner) {
                 this.owner = owner;
             }
 
@@ -2431,7 +2431,7 @@ namespace jQO2 {
         private class FindInSelectionProvider : EditLinesProvider {
             private TextSpan selectionSpan;
 
-            public FindInSelectionProvider(Fkib owner) : base(owner) {
+            public FindInSelectionProvider(CustomSyntaxEdit owner) : base(owner) {
                 Rectangle selRect = owner.Selection.SelectionRect;
                 selectionSpan = new TextSpan(selRect.Location, new Point(selRect.Right, selRect.Bottom));
             }
