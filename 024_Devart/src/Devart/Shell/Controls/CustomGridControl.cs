@@ -52,8 +52,8 @@ namespace Devart.Shell.Controls
         private VCrkScrollBar verticalScrollBar;
         private bool suppressEditor;
         private bool descendIntoDetails = true;
-        private jQO2.ukSI startPosition = new jQO2.ukSI(new int[1], 0);
-        private jQO2.ukSI currentPosition = new jQO2.ukSI(new int[1], 0);
+        private GridSearchPosition startPosition = new GridSearchPosition(new int[1], 0);
+        private GridSearchPosition currentPosition = new GridSearchPosition(new int[1], 0);
         private Stack selectionStack = new Stack();
         private Stack expandedStack = new Stack();
         private Stack keepExpandedStack = new Stack();
@@ -193,18 +193,18 @@ namespace Devart.Shell.Controls
                     // GetNextCellText has already stepped the column past the matched cell, so one
                     // step is undone against the search direction. Forward: column 3 becomes 4
                     // after the read, and 4 - 1 gives 3 back.
-                    int column = currentPosition.GkSY - searchDirection;
-                    string locationName = GetViewLocationName(currentPosition.DkSi);
+                    int column = currentPosition.Column - searchDirection;
+                    string locationName = GetViewLocationName(currentPosition.Path);
                     // Row and column are shown 1-based: the last path entry 0 and column 2 give
                     // "cell[1, 3]".
-                    string locationInfo = string.Format("{0}: cell[{1}, {2}]", locationName, currentPosition.DkSi[currentPosition.DkSi.Count - 1] + 1, column + 1);
+                    string locationInfo = string.Format("{0}: cell[{1}, {2}]", locationName, currentPosition.Path[currentPosition.Path.Count - 1] + 1, column + 1);
                     // The results are cast to SearchResult, so GetAllEntries must fill the list
                     // with that type; the list is cleared after each cell so that no result is
                     // added twice.
                     foreach (SearchResult result in entries)
                     {
                         result.Moniker = Moniker;
-                        result.ViewLocation = currentPosition.DkSi;
+                        result.ViewLocation = currentPosition.Path;
                         result.ColumnNumber = column;
                         result.LocationInfo = locationInfo;
                         // Matches point to a cell rather than a span of text, so no text span is
@@ -263,7 +263,7 @@ namespace Devart.Shell.Controls
             {
                 // The column is stepped back by one for the same reason as in FindAll: the
                 // position has already moved past the match.
-                FocusCell(currentPosition.DkSi, currentPosition.GkSY - searchDirection);
+                FocusCell(currentPosition.Path, currentPosition.Column - searchDirection);
                 CurrentMatch = findUtils.SearchMatch.Value;
                 // The top flag is swapped to true so that the detail level holding this match
                 // stays expanded when PopExpandedState leaves it. The stack must not be empty
@@ -352,8 +352,8 @@ namespace Devart.Shell.Controls
         {
             get
             {
-                ColumnView view = GetViewByPath(currentPosition.DkSi);
-                int column = currentPosition.GkSY;
+                ColumnView view = GetViewByPath(currentPosition.Path);
+                int column = currentPosition.Column;
                 column -= searchDirection;
                 if (view is CardView)
                 {
@@ -364,7 +364,7 @@ namespace Devart.Shell.Controls
                     CardViewInfo cardViewInfo = typeof(CardView).GetField("fViewInfo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cardView) as CardViewInfo;
                     // Cards are looked up by the row handle at the deepest level of the current
                     // path.
-                    CardInfo cardInfo = cardViewInfo.Cards.CardInfoByRow(currentPosition.DkSi[currentPosition.DkSi.Count - 1]);
+                    CardInfo cardInfo = cardViewInfo.Cards.CardInfoByRow(currentPosition.Path[currentPosition.Path.Count - 1]);
                     if (cardInfo != null)
                     {
                         return RectangleToScreen(cardInfo.ClientBounds);
@@ -376,7 +376,7 @@ namespace Devart.Shell.Controls
                     GridViewInfo gridViewInfo = typeof(GridView).GetField("fViewInfo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gridView) as GridViewInfo;
                     // The column index is stepped back by one, as in FindAll, to point at the cell
                     // that was just read.
-                    GridCellInfo cellInfo = gridViewInfo.GetGridCellInfo(currentPosition.DkSi[currentPosition.DkSi.Count - 1], view.Columns[column]);
+                    GridCellInfo cellInfo = gridViewInfo.GetGridCellInfo(currentPosition.Path[currentPosition.Path.Count - 1], view.Columns[column]);
                     if (cellInfo != null)
                     {
                         return RectangleToScreen(cellInfo.Bounds);
@@ -410,27 +410,27 @@ namespace Devart.Shell.Controls
             ColumnView view = null;
             if (searchDirection > 0)
             {
-                for (int level = 0; level < currentPosition.DkSi.Count; level++)
+                for (int level = 0; level < currentPosition.Path.Count; level++)
                 {
-                    view = GetViewByPath(currentPosition.DkSi.GetRange(0, level + 1));
-                    if (currentPosition.DkSi[level] < view.DataRowCount - 1)
+                    view = GetViewByPath(currentPosition.Path.GetRange(0, level + 1));
+                    if (currentPosition.Path[level] < view.DataRowCount - 1)
                     {
                         return false;
                     }
                 }
                 GridView gridView = view as GridView;
-                int row = currentPosition.DkSi[currentPosition.DkSi.Count - 1];
+                int row = currentPosition.Path[currentPosition.Path.Count - 1];
                 // A last row that still has details to enter is not the end yet.
                 if (gridView != null && gridView.IsMasterRow(row) && !gridView.IsMasterRowEmpty(row))
                 {
                     return false;
                 }
-                if (currentPosition.GkSY == view.Columns.Count)
+                if (currentPosition.Column == view.Columns.Count)
                 {
                     return true;
                 }
             }
-            else if (currentPosition.DkSi.Count == 1 && currentPosition.DkSi[0] == 0 && currentPosition.GkSY == -1)
+            else if (currentPosition.Path.Count == 1 && currentPosition.Path[0] == 0 && currentPosition.Column == -1)
             {
                 return true;
             }
@@ -451,18 +451,18 @@ namespace Devart.Shell.Controls
             }
             while (!IsSearchFinished())
             {
-                ColumnView view = GetViewByPath(currentPosition.DkSi);
-                int row = currentPosition.DkSi[currentPosition.DkSi.Count - 1];
+                ColumnView view = GetViewByPath(currentPosition.Path);
+                int row = currentPosition.Path[currentPosition.Path.Count - 1];
                 // Rows outside the scope, and handles with no data row, are skipped as a whole.
                 // Their columns are not read.
                 if (IsRowInScope(view, row) && view.GetRow(row) != null)
                 {
-                    while (currentPosition.GkSY >= 0 && currentPosition.GkSY < view.Columns.Count && !IsSearchFinished())
+                    while (currentPosition.Column >= 0 && currentPosition.Column < view.Columns.Count && !IsSearchFinished())
                     {
-                        GridColumn column = view.Columns[currentPosition.GkSY];
+                        GridColumn column = view.Columns[currentPosition.Column];
                         // Hidden columns and cells with a null value are skipped. The column index
                         // moves on in both cases.
-                        if (column.Visible && GetCellValue(view, row, currentPosition.GkSY) != null)
+                        if (column.Visible && GetCellValue(view, row, currentPosition.Column) != null)
                         {
                             try
                             {
@@ -472,10 +472,10 @@ namespace Devart.Shell.Controls
                             }
                             finally
                             {
-                                currentPosition.GkSY += searchDirection;
+                                currentPosition.Column += searchDirection;
                             }
                         }
-                        currentPosition.GkSY += searchDirection;
+                        currentPosition.Column += searchDirection;
                     }
                 }
                 // The row moves only while the search is still running, so the final position
@@ -510,8 +510,8 @@ namespace Devart.Shell.Controls
                             {
                                 PushExpandedState(true, false);
                             }
-                            startPosition = new jQO2.ukSI(path, view.FocusedColumn != null ? view.FocusedColumn.AbsoluteIndex : 0);
-                            currentPosition.QkSh(startPosition);
+                            startPosition = new GridSearchPosition(path, view.FocusedColumn != null ? view.FocusedColumn.AbsoluteIndex : 0);
+                            currentPosition.CopyFrom(startPosition);
                             break;
                         }
                         // This is reached only when the focused view gives an empty path. Other
@@ -526,22 +526,22 @@ namespace Devart.Shell.Controls
             }
             descendIntoDetails = true;
             PushExpandedState(true, false);
-            currentPosition = new jQO2.ukSI(new int[1], 0);
+            currentPosition = new GridSearchPosition(new int[1], 0);
             if (searchDirection < 0 && (searchOptions & FindReplaceOptions.InSelection) != 0)
             {
                 // A backward search in the selection starts at the last cell of the last main row.
                 // If that row is selected, the walk goes down into its deepest last detail row
                 // first.
-                currentPosition = new jQO2.ukSI(new int[] { base.MainView.DataRowCount - 1 }, ((ColumnView)base.MainView).Columns.Count - 1);
+                currentPosition = new GridSearchPosition(new int[] { base.MainView.DataRowCount - 1 }, ((ColumnView)base.MainView).Columns.Count - 1);
                 if (ContainsRow((int[])selectionStack.Peek(), base.MainView.DataRowCount - 1))
                 {
                     MoveBackwardInSelection(true);
                 }
-                currentPosition.GkSY = GetViewByPath(currentPosition.DkSi).Columns.Count - 1;
+                currentPosition.Column = GetViewByPath(currentPosition.Path).Columns.Count - 1;
             }
             // startPosition is a copy of the position, so the wrap-around check in
             // IsSearchFinished can compare it against the moving currentPosition.
-            startPosition.QkSh(currentPosition);
+            startPosition.CopyFrom(currentPosition);
         }
 
         private void InitSearch(IFindReplaceParameters parameters, bool fromFocused)
@@ -681,7 +681,7 @@ namespace Devart.Shell.Controls
         /// </summary>
         private void MoveBackwardInSelection(bool nested)
         {
-            List<int> path = currentPosition.DkSi;
+            List<int> path = currentPosition.Path;
             ColumnView view = GetViewByPath(path);
             GridView gridView = view as GridView;
             int row = path[path.Count - 1];
@@ -734,7 +734,7 @@ namespace Devart.Shell.Controls
                 {
                     // Passing the first main row ends the walk, and the position is put back to
                     // its start.
-                    currentPosition.QkSh(startPosition);
+                    currentPosition.CopyFrom(startPosition);
                     endReached = true;
                     return;
                 }
@@ -769,13 +769,13 @@ namespace Devart.Shell.Controls
             {
                 // However the row move went, the column is put back to the first column (forward)
                 // or the last (backward) of the new row's view.
-                currentPosition.GkSY = searchDirection < 0 ? GetViewByPath(currentPosition.DkSi).Columns.Count - 1 : 0;
+                currentPosition.Column = searchDirection < 0 ? GetViewByPath(currentPosition.Path).Columns.Count - 1 : 0;
             }
         }
 
         private void MoveForwardInSelection()
         {
-            List<int> path = currentPosition.DkSi;
+            List<int> path = currentPosition.Path;
             ColumnView view = GetViewByPath(path);
             GridView gridView = view as GridView;
             int row = path[path.Count - 1];
@@ -854,7 +854,7 @@ namespace Devart.Shell.Controls
         /// </summary>
         private void MoveToNextRowInAll(bool nested)
         {
-            List<int> path = currentPosition.DkSi;
+            List<int> path = currentPosition.Path;
             ColumnView view = GetViewByPath(path);
             GridView gridView = view as GridView;
             int row = path[path.Count - 1];
@@ -969,7 +969,7 @@ namespace Devart.Shell.Controls
 
         private void PopExpandedState()
         {
-            List<int> path = currentPosition.DkSi;
+            List<int> path = currentPosition.Path;
             GridView gridView = GetViewByPath(path) as GridView;
             int row = path[path.Count - 1];
             // Both stacks are popped together, so every PushExpandedState must be paired with
