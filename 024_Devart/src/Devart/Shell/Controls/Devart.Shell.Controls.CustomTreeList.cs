@@ -3,7 +3,6 @@ namespace Devart.Shell.Controls
   using System.Diagnostics.CodeAnalysis;
   using System.Drawing;
   using System.Windows.Forms;
-  using DvA = DevExpress.Accessibility;
   using DvU = DevExpress.Utils;
   using XTL = DevExpress.XtraTreeList;
   using XTN = DevExpress.XtraTreeList.Nodes;

@@ -5,7 +5,6 @@ namespace Devart.Shell.Controls
   using System.Diagnostics.CodeAnalysis;
   using System.Globalization;
   using System.Windows.Forms;
-  using DvX = DevExpress;
   using XTE = DevExpress.XtraEditors;
   using XEC = DevExpress.XtraEditors.Controls;
   using XEM = DevExpress.XtraEditors.Mask;
