@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Microsoft.Win32;
 
 namespace Devart.Shell.Common.Utils
 {
@@ -175,6 +176,137 @@ namespace Devart.Shell.Common.Utils
       if ((options & ValidatePathOptions.CheckFileExist) != 0)
         return ValidatePathResult.FileNotExists;
       return ValidatePathResult.Success;
+    }
+
+    // Members the execution history (012) uses; the Try methods report failure instead of throwing.
+
+    public static void CreateFolderIfNotExist(string folder)
+    {
+      if (!Directory.Exists(folder))
+        Directory.CreateDirectory(folder);
+    }
+
+    /// <summary>
+    /// The text with each of the given characters replaced by replacement.
+    /// </summary>
+    public static string ReplaceInvalidCharacters(string text, char[] invalidCharacters, string replacement)
+    {
+      foreach (char c in invalidCharacters)
+        text = text.Replace(c.ToString(), replacement);
+      return text;
+    }
+
+    public static bool TryDeleteFile(string fileName)
+    {
+      try
+      {
+        if (File.Exists(fileName))
+          File.Delete(fileName);
+        return true;
+      }
+      catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+      {
+        Tracer.WriteException(ex);
+        return false;
+      }
+    }
+
+    /// <summary>
+    /// Moves the file when it exists and the target doesn't; false when it could not.
+    /// </summary>
+    public static bool TryMoveFile(string fromFileName, string toFileName)
+    {
+      try
+      {
+        if (!File.Exists(fromFileName) || File.Exists(toFileName) || string.Equals(Path.GetFullPath(fromFileName), Path.GetFullPath(toFileName), StringComparison.OrdinalIgnoreCase))
+          return false;
+        CreateFolderIfNotExist(Path.GetDirectoryName(toFileName));
+        File.Move(fromFileName, toFileName);
+        return true;
+      }
+      catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+      {
+        Tracer.WriteException(ex);
+        return false;
+      }
+    }
+
+    // Temporary folders that the data import (005) writes its work files and scripts to.
+
+    /// <summary>The user's temporary folder, made first when create is set and it is missing.</summary>
+    public static string GetTempFolderPath(bool create)
+    {
+      string folder = Path.GetTempPath();
+      if (create)
+        CreateFolderIfNotExist(folder);
+      return folder;
+    }
+
+    /// <summary>A new, empty folder in the user's temporary folder.</summary>
+    public static string GenerateTempDirectoryPath()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(Path.GetRandomFileName()));
+      Directory.CreateDirectory(folder);
+      return folder;
+    }
+
+    /// <summary>
+    /// The program the system opens files of the extension (".txt") with, from the registry's class of the extension;
+    /// null where none is registered (or there is no such registry).
+    /// </summary>
+    public static string GetAssociatedProgram(string extension)
+    {
+      try
+      {
+        string progId;
+        using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(extension))
+          progId = key?.GetValue(null) as string;
+        if (string.IsNullOrEmpty(progId))
+          return null;
+        string command;
+        using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(progId + @"\shell\open\command"))
+          command = key?.GetValue(null) as string;
+        if (string.IsNullOrEmpty(command))
+          return null;
+        command = Environment.ExpandEnvironmentVariables(command.Trim());
+        if (command.StartsWith("\""))
+          return command.Substring(1, command.IndexOf('"', 1) - 1);
+        int space = command.IndexOf(' ');
+        return space < 0 ? command : command.Substring(0, space);
+      }
+      catch (Exception ex) when (ex is System.Security.SecurityException || ex is IOException || ex is UnauthorizedAccessException)
+      {
+        return null;
+      }
+    }
+
+    /// <summary>The extension of a file name as the data import wizard (005) compares it with its format's: without the dot.</summary>
+    public static string GetExtension(string fileName)
+    {
+      return Path.GetExtension(fileName).TrimStart('.');
+    }
+
+    /// <summary>
+    /// A path relative to <paramref name="basePath"/> made absolute (020's export puts its log beside its script);
+    /// an absolute or empty path is answered as it is.
+    /// </summary>
+    public static string EvaluateAbsolutePath(string basePath, string path)
+    {
+      if (string.IsNullOrEmpty(path) || Path.IsPathRooted(path))
+        return path;
+      return Path.GetFullPath(Path.Combine(basePath ?? string.Empty, path));
+    }
+
+    /// <summary>
+    /// The size of a file in megabytes, rounded up (Execute Script offers to open a script of up to 50 in the editor);
+    /// 0 for a file that isn't there.
+    /// </summary>
+    public static long GetFileLength(string fileName)
+    {
+      FileInfo info = new FileInfo(fileName);
+      if (!info.Exists)
+        return 0;
+      return (info.Length + 1024 * 1024 - 1) / (1024 * 1024);
     }
   }
 }
