@@ -1,14 +1,13 @@
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
-using System.Text.RegularExpressions;
+using System.IO;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
 namespace Devart.Shell.Common.Utils
 {
   /// <summary>Keeps a window's place and size in the registry between runs.</summary>
-  public static partial class RegUtils
+  public static class RegUtils
   {
     /// <summary>
     /// Reads the window's stored bounds under HKCU\keyPath and applies the parts layout names
@@ -56,53 +55,44 @@ namespace Devart.Shell.Common.Utils
         saveAdditionalInfo?.Invoke(key);
       }
     }
-  }
 
-  /// <summary>Date and time helpers of the editors.</summary>
-  public static partial class DateTimeUtils
-  {
-    private static readonly Regex FractionRun = new Regex(@"\.?[fF]+");
+    // The folders the user last chose (export, import ...), kept in the registry under the shell's root.
 
-    /// <summary>DateTimeOffset exists on every framework the program runs on.</summary>
-    public static bool IsDateTimeOffsetSupported { get { return true; } }
+    private const string DirectoriesKey = "Directories";
 
-    public static bool IsDateTimeOffset(this Type type) { return type == typeof(DateTimeOffset); }
-
-    public static object GetDateTimeOffset(DateTime value, TimeSpan offset)
+    /// <summary>The program's folder in the user's documents (created when <paramref name="create"/> is set).</summary>
+    public static string GetApplicationDocumentsDirectory(bool create)
     {
-      return new DateTimeOffset(DateTime.SpecifyKind(value, DateTimeKind.Unspecified), offset);
+      string directory = ServiceManager.Shell.GetDirectory(ShellDirectoryType.User);
+      if (create)
+        Directory.CreateDirectory(directory);
+      return directory;
     }
 
     /// <summary>
-    /// Gives the format with precision digits of fractional seconds: -1 keeps the format, 0 drops
-    /// the fraction, otherwise the fraction gets that many digits (added after the seconds when
-    /// the format has none).
+    /// The folder stored under <paramref name="valueName"/>, else <paramref name="defaultDirectory"/>; with
+    /// <paramref name="checkExists"/>, a stored folder that no longer exists gives the default too.
     /// </summary>
-    public static string OverridePrecision(int precision, string format)
+    public static string GetDirectoryFromRegistry(string defaultDirectory, string valueName, bool checkExists)
     {
-      if (precision < 0 || format == null)
-        return format;
-      string fraction = precision == 0 ? string.Empty : "." + new string('f', precision);
-      if (FractionRun.IsMatch(format))
-        return FractionRun.Replace(format, fraction, 1);
-      int seconds = format.LastIndexOf("ss", StringComparison.Ordinal);
-      return seconds < 0 ? format : format.Insert(seconds + 2, fraction);
+      using (RegistryKey key = Registry.CurrentUser.OpenSubKey(DirectoriesKeyPath()))
+      {
+        string directory = key?.GetValue(valueName) as string;
+        if (string.IsNullOrEmpty(directory) || checkExists && !Directory.Exists(directory))
+          return defaultDirectory;
+        return directory;
+      }
     }
-  }
 
-  /// <summary>Operating system calls of the editors; Windows only, elsewhere no device context exists.</summary>
-  public static class OSUtils
-  {
-    private static readonly bool IsWindows = Environment.OSVersion.Platform == PlatformID.Win32NT;
+    public static void SetDirectoryToRegistry(string directory, string valueName)
+    {
+      using (RegistryKey key = Registry.CurrentUser.CreateSubKey(DirectoriesKeyPath()))
+        key.SetValue(valueName, directory ?? string.Empty);
+    }
 
-    public static IntPtr GetWindowDC(IntPtr hWnd) { return IsWindows ? NativeGetWindowDC(hWnd) : IntPtr.Zero; }
-
-    public static int ReleaseDC(IntPtr hWnd, IntPtr hdc) { return IsWindows && hdc != IntPtr.Zero ? NativeReleaseDC(hWnd, hdc) : 0; }
-
-    [DllImport("user32.dll", EntryPoint = "GetWindowDC")]
-    private static extern IntPtr NativeGetWindowDC(IntPtr hWnd);
-
-    [DllImport("user32.dll", EntryPoint = "ReleaseDC")]
-    private static extern int NativeReleaseDC(IntPtr hWnd, IntPtr hdc);
+    private static string DirectoriesKeyPath()
+    {
+      return (ServiceManager.Shell.GetRegistryRoot() ?? string.Empty) + DirectoriesKey;
+    }
   }
 }
