@@ -58,13 +58,13 @@ namespace Devart.Shell.Common
 		/// </summary>
 		private static float SimilarTo(string source, string to)
 		{
-			var tIt = ComputeDistance(source, to);
+			var distance = ComputeDistance(source, to);
 			float maxLength = source.Length;
 			if (maxLength < to.Length)
 				maxLength = to.Length;
 			if (maxLength == 0.0F)
 				return 1.0F;
-			return 1.0F - (float)tIt / maxLength;
+			return 1.0F - (float)distance / maxLength;
 		}
 		#endregion
 	}
