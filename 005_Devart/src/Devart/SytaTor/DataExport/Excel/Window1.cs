@@ -13,7 +13,7 @@ namespace Devart.SytaTor.DataExport.Excel
     {
         #region Fields
         private Int16 xWn = 120;
-        private Int16 xWn2 = 120;
+        private Int16 yWn = 120;
 
         private Int16 dxWn = 23820;
         private Int16 dyWn = 15720;
@@ -61,12 +61,12 @@ namespace Devart.SytaTor.DataExport.Excel
 		}
 
 		/// <summary>
-		/// Returns xWn2, which is written second, right after the horizontal position.
+		/// Returns yWn, which is written second, right after the horizontal position.
 		/// </summary>
 		[System.Diagnostics.DebuggerNonUserCode]
         public Int16 VerticalPos
 		{
-			get { return this.xWn2; }
+			get { return this.yWn; }
 		}
 
 		[System.Diagnostics.DebuggerNonUserCode]
@@ -127,7 +127,7 @@ namespace Devart.SytaTor.DataExport.Excel
 
             // Fields are written in this fixed order; Read takes them back in the same order.
             writer.Write(xWn);
-            writer.Write(xWn2);
+            writer.Write(yWn);
             writer.Write(dxWn);
             writer.Write(dyWn);
             writer.Write(grbit);
@@ -142,7 +142,7 @@ namespace Devart.SytaTor.DataExport.Excel
         {
             BinaryReader reader = new BinaryReader(new MemoryStream(this.Data));
             xWn  = reader.ReadInt16();
-            xWn2 = reader.ReadInt16();
+            yWn = reader.ReadInt16();
             dxWn = reader.ReadInt16();
             dyWn = reader.ReadInt16();
             grbit = reader.ReadInt16();
