@@ -9,7 +9,6 @@ using Devart.Shell.Tests;
 using Devart.SytaTor.SchemaTools.CopyDatabase;
 using Devart.SytaTor.SchemaTools.CopyDatabase.Automation;
 using Devart.SytaTor.SqlServer;
-using Ho9y;
 using Xunit;
 
 namespace Devart.SytaTor.SchemaTools.Tests

@@ -6,7 +6,6 @@ using Devart.SytaTor;
 using Devart.Shell;
 using Devart.SytaTor.SchemaTools;
 using Devart.SytaTor.SchemaTools.CopyDatabase.Automation;
-using Ho9y;
 
 namespace Devart.SytaTor.SchemaTools.CopyDatabase
 {

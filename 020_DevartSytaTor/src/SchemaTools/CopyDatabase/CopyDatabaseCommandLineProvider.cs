@@ -10,7 +10,6 @@ using System.Threading;
 using Devart.SytaTor;
 using Devart.SytaTor.SchemaTools;
 using Devart.SytaTor.SchemaTools.CopyDatabase.Automation;
-using Ho9y;
 using Devart.Shell;
 
 namespace Devart.SytaTor.SchemaTools.CopyDatabase

@@ -4,7 +4,6 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using Devart.Shell;
 using Devart.SytaTor.SchemaTools.CopyDatabase.Automation;
-using Ho9y;
 
 namespace Devart.SytaTor.SchemaTools.CopyDatabase
 {

@@ -6,7 +6,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Ho9y;
 
 namespace Devart.SytaTor.SchemaTools.CopyDatabase.Automation
 {

@@ -1,4 +1,4 @@
-namespace Ho9y
+namespace Devart.SytaTor.SchemaTools
 {
 	using System;
 	using System.Collections.Generic;
@@ -18,7 +18,7 @@ namespace Ho9y
 	/// View model for the copy-database screen; it passes itself to the copy manager as both the
 	/// progress sink and the error sink.
 	/// </summary>
-	internal class BogF : ViewModelBase, Pol1, molg
+	internal class CopyDatabasesViewModel : ViewModelBase, CopyDatabasesProgressReporter, IExport
 	{
 		private lo80 copyTask;
 		private so8T copyManager;
@@ -37,7 +37,7 @@ namespace Ho9y
 
 		private int progressStep;
 
-		public BogF()
+		public CopyDatabasesViewModel()
 		{
 			copyTask = new lo80();
 			// Works on a clone of the shared option group so that edits made during this session

@@ -1,4 +1,4 @@
-namespace Ho9y
+namespace Devart.SytaTor.SchemaTools
 {
 	using System.Collections.Generic;
 	using Devart.SytaTor;
@@ -7,14 +7,16 @@ namespace Ho9y
 
 	/// <summary>
 	/// Receives text in chunks; EndWriting marks the end of the stream.
+	/// The buffered file stream hands its filled buffers here (a file's text writer, or the dynamic buffer that a database
+	/// copy reads from).
 	/// </summary>
-	internal interface BoQB
+	internal interface IBufferedFileStreamWriter
 	{
 		void Write(char[] buffer, int index, int count);
 		void EndWriting();
 	}
 
-	internal interface GoZD
+	internal interface ICopyDatabasesComponents
 	{
 		void SetSourceConnection(IDataConnection connection, IEnumerable<string> databases);
 		void SetTargetConnection(IDataConnection connection);
