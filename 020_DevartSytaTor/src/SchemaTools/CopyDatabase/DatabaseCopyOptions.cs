@@ -1,4 +1,4 @@
-namespace HWTSKQS2NltonpjHfkv {
+namespace Devart.SytaTor.SchemaTools.CopyDatabase {
     /// <summary>
     /// Settings for copying a database; DropIfExists removes existing objects first, and
     /// IncludeData copies rows, not only schema.
