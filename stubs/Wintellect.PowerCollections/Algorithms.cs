@@ -1,4 +1,5 @@
-// Stand-in for Wintellect.PowerCollections (not served): the members of Algorithms that 005's export wizard calls.
+// Stand-in for Wintellect.PowerCollections (not served): the members of Algorithms that the data editor (Sort), the data
+// export wizard (Convert, EqualCollections) and the schema export (FindFirstIndexWhere) call.
 using System;
 using System.Collections.Generic;
 
@@ -6,6 +7,14 @@ namespace Wintellect.PowerCollections
 {
   public static partial class Algorithms
   {
+    /// <summary>The items of the collection, sorted by the comparison, in a new list.</summary>
+    public static T[] Sort<T>(IEnumerable<T> collection, Comparison<T> comparison)
+    {
+      List<T> list = new List<T>(collection);
+      list.Sort(comparison);
+      return list.ToArray();
+    }
+
     /// <summary>Each item of the source converted, in order.</summary>
     public static IEnumerable<TDest> Convert<TSource, TDest>(IEnumerable<TSource> source, Converter<TSource, TDest> converter)
     {
@@ -31,6 +40,15 @@ namespace Wintellect.PowerCollections
             return false;
         }
       }
+    }
+
+    /// <summary>The index of the first item that meets the predicate; -1 when none does.</summary>
+    public static int FindFirstIndexWhere<T>(IList<T> list, Predicate<T> predicate)
+    {
+      for (int i = 0; i < list.Count; i++)
+        if (predicate(list[i]))
+          return i;
+      return -1;
     }
   }
 }
