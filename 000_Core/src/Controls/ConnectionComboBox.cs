@@ -104,6 +104,9 @@ namespace Devart.SytaTor.Controls
     {
       return new RepositoryItemConnectionComboBox();
     }
+
+    /// <summary>Raised with true when the connection manager opens from the box and with false when it closes.</summary>
+    public event EventHandler<EventArgs<bool>> ManagerShow;
   }
 
   /// <summary>The settings of a ConnectionComboBox.</summary>

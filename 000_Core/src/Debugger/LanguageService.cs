@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Devart.SytaTor.LanguageService.Lexer;
+
 namespace Devart.SytaTor.LanguageService
 {
   /// <summary>Splits SQL into tokens (a provider's container resolves it; 003 and 011 ask it).</summary>
@@ -13,18 +16,29 @@ namespace Devart.SytaTor.LanguageService
 
     Devart.Shell.LanguageService.ICodeToken CurrentToken { get; }
   }
+
+  public static class SqlTokenSourceExtensions
+  {
+    /// <summary>The tokens of the source one after another, up to its end.</summary>
+    public static IEnumerable<IToken> AsEnumerable(this ISqlTokenSource source)
+    {
+      while (source.NextToken() && !source.CurrentToken.IsEof)
+        yield return source.CurrentToken;
+    }
+  }
 }
 
 namespace Devart.Shell.LanguageService
 {
   /// <summary>A token of code: its kind and text; the last token of a text is its end.</summary>
-  public partial interface ICodeToken
+  public partial interface ICodeToken : IToken
   {
     int Type { get; }
 
     string Text { get; }
 
     bool IsEof { get; }
+
   }
 
   /// <summary>Kinds of tokens of code: a token's Type is a number, which a provider's syntax schema also gives for its words.</summary>
@@ -37,5 +51,24 @@ namespace Devart.Shell.LanguageService
     public const int Operator = 4;
     public const int Comment = 5;
     public const int WhiteSpace = 6;
+  }
+}
+
+namespace Devart.SytaTor.LanguageService.Lexer
+{
+  /// <summary>A token of a provider's lexer (the code tokens of a token source are such tokens).</summary>
+  public interface IToken
+  {
+  }
+
+  /// <summary>
+  /// A provider's SQL syntax: the token number of a word and which token numbers are keywords (the data editor's
+  /// server-mode wrapper asks it whether a keyword follows FROM; a provider's container resolves it).
+  /// </summary>
+  public interface ISyntaxSchema
+  {
+    int GetTokenNumber(string word, int defaultNumber);
+
+    bool IsKeyword(int tokenNumber);
   }
 }

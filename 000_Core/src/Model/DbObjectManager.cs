@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Devart.SytaTor
 {
@@ -12,5 +13,18 @@ namespace Devart.SytaTor
     public event EventHandler<DbObjectEventArgs> ObjectRemoved;
 
     public event EventHandler<DbObjectRenamedEventArgs> ObjectRenamed;
+
+    private readonly List<IDbObject> objects = new List<IDbObject>();
+
+    public void AddObject(IDbObject dbObject)
+    {
+      objects.Add(dbObject);
+    }
+  }
+
+  public partial interface IDbObjectManager
+  {
+    /// <summary>Takes an object created on the server (a table the data import made, 005) into the connection's objects.</summary>
+    void AddObject(IDbObject dbObject);
   }
 }

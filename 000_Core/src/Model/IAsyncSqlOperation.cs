@@ -32,5 +32,11 @@ namespace Devart.SytaTor
     event EventHandler<ShowDataEventArgs> ShowData;
 
     event EventHandler<StatementExecutingEventArgs> StatementExecuting;
+
+    /// <summary>Where the operation reports its errors (the data import's direct strategy of 006 takes them).</summary>
+    Devart.Shell.IErrorProvider ErrorProvider { get; set; }
+
+    /// <summary>The statement of a script that FragmentText holds.</summary>
+    Devart.SytaTor.Data.ISqlStatement FragmentSqlStatement { get; set; }
   }
 }

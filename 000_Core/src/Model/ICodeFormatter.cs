@@ -2,5 +2,13 @@ namespace Devart.SytaTor
 {
   public partial interface ICodeFormatter
   {
+    /// <summary>The text laid out by the formatter's settings (the DML and DDL generators of 006 run their scripts through it).</summary>
+    string FormatText(string text);
+
+    /// <summary>The text laid out by the formatter, treated as <paramref name="settings"/> say.</summary>
+    string FormatText(string text, CodeFormatterSettings settings);
+
+    /// <summary>A word (a name, a keyword) in the case that the formatter's setting of that name gives (TextCase_Variable ...).</summary>
+    string FormatWord(string word, string caseSetting);
   }
 }

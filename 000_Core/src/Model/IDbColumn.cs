@@ -14,5 +14,8 @@ namespace Devart.SytaTor
     bool IsComputed { get; }
 
     bool IsAutoIncrement { get; }
+
+    /// <summary>The column's name, which the data import (005) sets on the columns of a table it creates.</summary>
+    new string Name { get; set; }
   }
 }

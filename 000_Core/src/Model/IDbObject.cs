@@ -1,3 +1,5 @@
+using Devart.Shell;
+
 namespace Devart.SytaTor
 {
   /// <summary>
@@ -5,7 +7,7 @@ namespace Devart.SytaTor
   /// name ("Table", "View" ...), name, owner (schema) and owning object, its connection and server, and its DDL.
   /// Declared partial: a part that calls a further member adds it in a new partial file.
   /// </summary>
-  public partial interface IDbObject
+  public partial interface IDbObject : Devart.SytaTor.DbObjects.IDependencySortProvider
   {
     string ObjectType { get; }
 
@@ -43,5 +45,20 @@ namespace Devart.SytaTor
 
     /// <summary>A copy of the object, owned by <paramref name="owner"/> (null: the same owner).</summary>
     IDbObject CloneTo(IDbObject owner);
+
+    /// <summary>The server's id of the object (the SQL Server dependency sorter of 007 orders by it).</summary>
+    long ObjectId { get; }
+
+    /// <summary>The CREATE script of the object under the script options (null: the defaults).</summary>
+    string GetDdlText(IOptionGroup options);
+
+    /// <summary>The DROP script of the object under the script options (null: the defaults).</summary>
+    string GetDropText(IOptionGroup options);
+
+    /// <summary>The script that turns <paramref name="existing"/> into this object (null: the object as it stands).</summary>
+    string GetAlterText(IDbObject existing, IOptionGroup options);
+
+    /// <summary>The object's place in a connection's object tree (its nodes' texts, parted by '\u0001').</summary>
+    string GetPath();
   }
 }

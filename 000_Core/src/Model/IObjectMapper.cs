@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Devart.SytaTor.Repository
 {
   /// <summary>
@@ -5,5 +7,9 @@ namespace Devart.SytaTor.Repository
   /// </summary>
   public partial interface IObjectMapper
   {
+    // Reads the named properties of models from the source and writes changed models back (008's SnapshotMapper).
+    void Load(IList<IDbObjectModel> objects, params string[] properties);
+
+    void Save(IList<IDbObjectModel> originalObjects, IList<IDbObjectModel> modifiedObjects);
   }
 }

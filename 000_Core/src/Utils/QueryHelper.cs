@@ -61,5 +61,50 @@ namespace Devart.SytaTor.Utils
         connectionSupport.UnlockIDbConnection(connection, false, false);
       }
     }
+
+    /// <summary>
+    /// Runs the query in the connection's own database and hands its reader to <paramref name="read"/> (the form the
+    /// data editor's table adapter, 003, calls).
+    /// </summary>
+    public static void ExecuteReader(IDataConnectionSupport connectionSupport, string sql, Action<IDataReader> read)
+    {
+      ExecuteReader(connectionSupport, sql, null, read, null);
+    }
+
+    /// <summary>
+    /// Runs a script (statements split the provider's way) on a connection already locked by the caller.
+    /// </summary>
+    public static void ExecuteScript(IDataConnectionSupport connectionSupport, string text, IDbConnectionExtension connection)
+    {
+      IDbScript script = connectionSupport.CreateScript(text);
+      script.Connection = connection;
+      script.Execute();
+    }
+
+    // The forms of QueryHelper that the Generate Script export (020) calls, on a command it holds.
+    public static int ExecuteNonQuery(IDbCommandExtension command, string sql)
+    {
+      command.CommandText = sql;
+      return command.ExecuteNonQuery();
+    }
+
+    /// <summary>Runs the query on the command and answers its reader; the server's information is the caller's.</summary>
+    public static IDataReader ExecuteReader(IDbCommandExtension command, string sql, IServerInformation serverInformation)
+    {
+      command.CommandText = sql;
+      return command.ExecuteReader();
+    }
+
+    /// <summary>Runs the command's query on its connection, opened when it is closed, and hands its reader to read.</summary>
+    public static void ExecuteReader(IDbConnectionExtension connection, IDbCommandExtension command, ReaderReadDelegate read)
+    {
+      if (connection.State != ConnectionState.Open)
+        connection.Open();
+      using (IDataReader reader = command.ExecuteReader())
+        read(reader);
+    }
   }
+
+  /// <summary>Reads the rows of a query (021's Generate Script reads the session's isolation level).</summary>
+  public delegate void ReaderReadDelegate(IDataReader reader);
 }

@@ -49,6 +49,9 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     /// <summary>The server's type code: FN scalar, IF inline table, TF table, FS/FT/AF from an assembly (CLR).</summary>
     public string FunctionType { get; set; }
+
+    /// <summary>It returns a table (inline, multi-statement or CLR table-valued): it is selected FROM.</summary>
+    public bool IsTableType => FunctionType == "IF" || FunctionType == "TF" || FunctionType == "FT";
   }
 
   /// <summary>What the debugger may run of a routine; a null routine (the other kind, cast with as) may not.</summary>

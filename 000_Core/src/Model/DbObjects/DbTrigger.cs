@@ -17,6 +17,17 @@ namespace Devart.SytaTor.DbObjects
     public string TableObjectType { get; set; }
 
     public string Body { get; set; }
+
+    // A trigger of a kind of its own (SQL Server's DDL and DML triggers, 007).
+    protected DbTrigger(string objectType, string name, string owner, string schemaName) : base(objectType, name, owner, schemaName)
+    {
+    }
+
+    /// <summary>The trigger's place among its database's objects, rather than under its table.</summary>
+    public string GetAlternativePath(SchemaType schemaType)
+    {
+      return Owner + '\u0001' + Name;
+    }
   }
 
   /// <summary>

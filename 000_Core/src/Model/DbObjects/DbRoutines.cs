@@ -2,15 +2,6 @@ using System.Collections;
 using System.Data;
 using System.Linq;
 
-namespace Devart.SytaTor
-{
-  public partial interface ICodeFormatter
-  {
-    /// <summary>A word (a name, a keyword) in the case that the formatter's setting of that name gives (TextCase_Variable ...).</summary>
-    string FormatWord(string word, string caseSetting);
-  }
-}
-
 namespace Devart.SytaTor.DbObjects
 {
   /// <summary>A view: an object whose script is its definition (the script generator refreshes one by name, 007).</summary>
@@ -54,14 +45,5 @@ namespace Devart.SytaTor.DbObjects
     }
 
     public void RemoveAt(string parameterName) => RemoveAt(IndexOf(parameterName));
-  }
-}
-
-namespace Devart.SytaTor.DbObjects.SqlServer
-{
-  public abstract partial class SqlFunction
-  {
-    /// <summary>It returns a table (inline, multi-statement or CLR table-valued): it is selected FROM.</summary>
-    public bool IsTableType => FunctionType == "IF" || FunctionType == "TF" || FunctionType == "FT";
   }
 }

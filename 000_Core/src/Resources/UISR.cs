@@ -4,5 +4,7 @@ namespace Devart.SytaTor
   public static partial class UISR
   {
     public static string ExecuteScript => "Execute Script";
+
+    public static string GenerateScripts => "Generate Scripts";
   }
 }

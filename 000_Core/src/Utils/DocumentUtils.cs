@@ -1,11 +1,18 @@
+using Devart.Shell;
 using System.Globalization;
 using System.Threading;
-using Devart.Shell;
 
 namespace Devart.SytaTor
 {
   public static partial class DocumentUtils
   {
+    /// <summary>Opens the script in a new SQL document of the connection's provider, on its connection and database.</summary>
+    public static void OpenNewSqlDocument(string script, IDataConnectionSupport connectionSupport)
+    {
+      IOpenDocumentProvider provider = ServiceManager.GetContainer(connectionSupport.Provider).Resolve<IOpenDocumentProvider>();
+      provider.OpenSqlDocumentAsync(script, connectionSupport.ConnectionString, connectionSupport.Provider, connectionSupport.Database);
+    }
+
     private static int sqlDocumentNumber;
 
     /// <summary>The text editor of a document: its Text view's, else its Code view's; null where it has neither.</summary>

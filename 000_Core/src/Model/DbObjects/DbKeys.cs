@@ -72,5 +72,10 @@ namespace Devart.SytaTor.DbObjects
     public System.Collections.Generic.IList<IDbColumn> Columns { get; } = new System.Collections.Generic.List<IDbColumn>();
 
     IList IDbIndex.Columns => (IList)Columns;
+
+    // An index of a kind of its own (SQL Server's hash, XML, spatial and columnstore indexes, 007).
+    protected DbIndex(string objectType, string name, string owner, string schemaName) : base(objectType, name, owner, schemaName)
+    {
+    }
   }
 }
