@@ -1,5 +1,5 @@
 // Stand-in for Devart.Common (the maker's common core of its data providers, not served): the list a provider's data
-// table gives its grid, written from the data editor (003), which reads a row past those read to have the provider
+// table gives its grid, written from the data editor, which reads a row past those read to have the provider
 // fetch up to it: such a read fetches the rows up to it, and past the end of the result gives no row (null).
 using System;
 using System.Collections;

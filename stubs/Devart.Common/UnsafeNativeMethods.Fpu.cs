@@ -1,4 +1,4 @@
-// Stand-in for Devart.Common (not served): the FPU reset that the add-in's (017) text highlighter calls before WPF
+// Stand-in for Devart.Common (not served): the FPU reset that the add-in's text highlighter calls before WPF
 // draws. Win32 (msvcrt) on Windows only; elsewhere nothing is reset.
 using System.Runtime.InteropServices;
 

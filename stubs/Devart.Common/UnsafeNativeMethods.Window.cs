@@ -1,5 +1,5 @@
 // Stand-in for Devart.Common (not served): the user32 call that enables a window, written from the data editor grid's
-// horizontal scroll bar (003 DataGridHScroll). Win32 is called on Windows only; elsewhere the window is left as it is.
+// horizontal scroll bar (DataGridHScroll). Win32 is called on Windows only; elsewhere the window is left as it is.
 using System;
 using System.Runtime.InteropServices;
 

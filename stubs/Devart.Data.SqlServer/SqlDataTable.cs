@@ -1,5 +1,5 @@
 // Stand-in for Devart.Data.SqlServer (the maker's SQL Server provider, not served): its data table, written from the
-// data editor's (003) calls: it runs its select command and reads the rows a Fill asks for from the command's reader,
+// data editor's calls: it runs its select command and reads the rows a Fill asks for from the command's reader,
 // raising RowFetched for each and FetchFinished at the end; a table whose rows are added directly has nothing to fetch.
 using System;
 using System.Data;

@@ -9,7 +9,7 @@ using Devart.Shell;
 namespace Devart.SytaTor.Controls
 {
   /// <summary>
-  /// A combo box of the connections of one provider (parts 015, 020): the provider's default connection, the ones set
+  /// A combo box of the connections of one provider: the provider's default connection, the ones set
   /// with SetValue, or the objects that ObjectsGetter gives; the value is the chosen IDataConnection.
   /// </summary>
   public partial class ConnectionComboBox : ComboBoxEdit

@@ -4,7 +4,7 @@ using Devart.Shell.Controls;
 namespace Devart.SytaTor.Controls
 {
   /// <summary>
-  /// Gives the databases of a connection for a DatabaseComboBox (020's connection pages resolve it from the provider's
+  /// Gives the databases of a connection for a DatabaseComboBox (the schema tools' connection pages resolve it from the provider's
   /// container).
   /// </summary>
   public interface IDatabaseComboBoxPresenter

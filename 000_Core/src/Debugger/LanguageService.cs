@@ -3,7 +3,7 @@ using Devart.SytaTor.LanguageService.Lexer;
 
 namespace Devart.SytaTor.LanguageService
 {
-  /// <summary>Splits SQL into tokens (a provider's container resolves it; 003 and 011 ask it).</summary>
+  /// <summary>Splits SQL into tokens (a provider's container resolves it; the data editor and the debugger ask it).</summary>
   public partial interface ITokenSourceProvider
   {
     ISqlTokenSource GetTokens(string text, bool skipComments);

@@ -3,7 +3,7 @@ using Devart.Shell;
 
 namespace Devart.SytaTor
 {
-  /// <summary>How a wizard makes a connection from a saved connection string (005, 020).</summary>
+  /// <summary>How a wizard makes a connection from a saved connection string.</summary>
   [Flags]
   public enum ConnectionCreationOptions
   {

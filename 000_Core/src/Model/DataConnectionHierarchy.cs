@@ -26,7 +26,7 @@ namespace Devart.SytaTor.DbObjects
 namespace Devart.Shell.Common.Hierarchy.External
 {
   /// <summary>
-  /// The objects of one database of a connection as a tree (the Generate Script wizard's "StructureHierarchy", 020): the
+  /// The objects of one database of a connection as a tree (the Generate Script wizard's "StructureHierarchy"): the
   /// database at the top, then the folders and objects each object lists (IContainerObject.CreateChildren), less the
   /// folders and objects that the skip functions leave out. Children are read when a node is expanded.
   /// </summary>

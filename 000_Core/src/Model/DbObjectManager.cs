@@ -5,7 +5,7 @@ namespace Devart.SytaTor
 {
   /// <summary>
   /// The database objects of a connection, through which the renames and removals made to them are announced (the
-  /// debugger follows them while a session runs). Those who rename and drop objects (006's refactoring, the host's
+  /// debugger follows them while a session runs). Those who rename and drop objects (the refactoring, the host's
   /// object explorer) are not built yet.
   /// </summary>
   public partial class DbObjectManager : IDbObjectManager
@@ -24,7 +24,7 @@ namespace Devart.SytaTor
 
   public partial interface IDbObjectManager
   {
-    /// <summary>Takes an object created on the server (a table the data import made, 005) into the connection's objects.</summary>
+    /// <summary>Takes an object created on the server (a table the data import made) into the connection's objects.</summary>
     void AddObject(IDbObject dbObject);
   }
 }

@@ -3,7 +3,7 @@ using Devart.Shell;
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// A SQL document that runs its script (the host's SQL editor): Execute Script (020) marks the errors of its run in
+  /// A SQL document that runs its script (the host's SQL editor): Execute Script marks the errors of its run in
   /// the document it opened.
   /// </summary>
   public interface ExecutableDocument
@@ -14,7 +14,7 @@ namespace Devart.SytaTor
 
 namespace Devart.SytaTor
 {
-  /// <summary>A SQL document whose script can be started (run on multiple targets, 021, starts the documents it opens).</summary>
+  /// <summary>A SQL document whose script can be started (run on multiple targets starts the documents it opens).</summary>
   public interface IQueryExecutableDocument
   {
     void StartExecution();

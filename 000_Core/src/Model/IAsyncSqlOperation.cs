@@ -4,7 +4,7 @@ using Devart.Shell;
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// An asynchronous run of SQL on a connection support (parts 003, 006, 010, 020): the shell's asynchronous operation
+  /// An asynchronous run of SQL on a connection support: the shell's asynchronous operation
   /// with its SQL, database and paging, raising ShowData with the result tables and StatementExecuting per statement.
   /// </summary>
   public partial interface IAsyncSqlOperation : IAsyncOperation
@@ -33,7 +33,7 @@ namespace Devart.SytaTor
 
     event EventHandler<StatementExecutingEventArgs> StatementExecuting;
 
-    /// <summary>Where the operation reports its errors (the data import's direct strategy of 006 takes them).</summary>
+    /// <summary>Where the operation reports its errors (the data import's direct strategy takes them).</summary>
     Devart.Shell.IErrorProvider ErrorProvider { get; set; }
 
     /// <summary>The statement of a script that FragmentText holds.</summary>

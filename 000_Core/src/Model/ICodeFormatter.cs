@@ -2,7 +2,7 @@ namespace Devart.SytaTor
 {
   public partial interface ICodeFormatter
   {
-    /// <summary>The text laid out by the formatter's settings (the DML and DDL generators of 006 run their scripts through it).</summary>
+    /// <summary>The text laid out by the formatter's settings (the DML and DDL generators run their scripts through it).</summary>
     string FormatText(string text);
 
     /// <summary>The text laid out by the formatter, treated as <paramref name="settings"/> say.</summary>

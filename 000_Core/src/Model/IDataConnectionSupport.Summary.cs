@@ -1,6 +1,6 @@
 namespace Devart.SytaTor
 {
-  /// <summary>The summary (006) shows an object with the image its connection's explorer gives its type.</summary>
+  /// <summary>The summary shows an object with the image its connection's explorer gives its type.</summary>
   public partial interface IDataConnectionSupport
   {
     Devart.Shell.INodeFactory DbObjectNodeFactory { get; }

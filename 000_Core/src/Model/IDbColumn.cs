@@ -1,6 +1,6 @@
 namespace Devart.SytaTor
 {
-  /// <summary>A column of a table or view (parts 005-007, 020, 021): a database object with its data type and flags.</summary>
+  /// <summary>A column of a table or view: a database object with its data type and flags.</summary>
   public partial interface IDbColumn : IDbObject
   {
     IDbColumnType DataType { get; }
@@ -15,7 +15,7 @@ namespace Devart.SytaTor
 
     bool IsAutoIncrement { get; }
 
-    /// <summary>The column's name, which the data import (005) sets on the columns of a table it creates.</summary>
+    /// <summary>The column's name, which the data import sets on the columns of a table it creates.</summary>
     new string Name { get; set; }
   }
 }

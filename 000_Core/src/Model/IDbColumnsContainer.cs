@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// The columns of a table as a list (parts 005, 006); a table's column list is one (IDbTable.Columns).
+  /// The columns of a table as a list; a table's column list is one (IDbTable.Columns).
   /// </summary>
   public interface IDbColumnCollection : IList<IDbColumn>
   {
@@ -17,7 +17,7 @@ namespace Devart.SytaTor
   }
 
   /// <summary>
-  /// An object that holds columns: a table, or the target table of a data import (parts 005, 006).
+  /// An object that holds columns: a table, or the target table of a data import.
   /// </summary>
   public interface IDbColumnsContainer
   {

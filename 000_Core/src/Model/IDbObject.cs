@@ -3,9 +3,8 @@ using Devart.Shell;
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// A database object (table, view, routine, column ...) as the parts 003, 005-008, 010, 011, 017-021 read it: its type
+  /// A database object (table, view, routine, column ...) as the program's parts read it: its type
   /// name ("Table", "View" ...), name, owner (schema) and owning object, its connection and server, and its DDL.
-  /// Declared partial: a part that calls a further member adds it in a new partial file.
   /// </summary>
   public partial interface IDbObject : Devart.SytaTor.DbObjects.IDependencySortProvider
   {
@@ -46,7 +45,7 @@ namespace Devart.SytaTor
     /// <summary>A copy of the object, owned by <paramref name="owner"/> (null: the same owner).</summary>
     IDbObject CloneTo(IDbObject owner);
 
-    /// <summary>The server's id of the object (the SQL Server dependency sorter of 007 orders by it).</summary>
+    /// <summary>The server's id of the object (the SQL Server dependency sorter orders by it).</summary>
     long ObjectId { get; }
 
     /// <summary>The CREATE script of the object under the script options (null: the defaults).</summary>

@@ -3,10 +3,12 @@ using Devart.SytaTor.DbObjectModels;
 
 namespace Devart.SytaTor
 {
+  /// <summary>
+  /// A database object as a model: its name (as given and as the provider writes it), kind, the
+  /// object it lives in, its properties by code, the objects it references and its member objects by kind.
+  /// </summary>
   public partial interface IDbObjectModel
   {
-    // A database object as a model (parts 008, 009, 016): its name (as given and as the provider writes it), kind, the
-    // object it lives in, its properties by code, the objects it references and its member objects by kind.
     string Name { get; }
 
     DbObjectType Type { get; }

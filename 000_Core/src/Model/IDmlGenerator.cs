@@ -3,10 +3,12 @@ using Devart.Shell;
 
 namespace Devart.SytaTor
 {
+  /// <summary>
+  /// The statements of the DML generator (DmlGenerator, and the SQL Server one): INSERT, UPDATE, DELETE,
+  /// SELECT and the values list, for the object and columns of the parameters.
+  /// </summary>
   public partial interface IDmlGenerator
   {
-    // The statements of the DML generator (006's DmlGenerator, the SQL Server one of 007): INSERT, UPDATE, DELETE,
-    // SELECT and the values list, for the object and columns of the parameters.
     IOptionGroup Options { get; set; }
 
     ICodeFormatter Formatter { get; set; }

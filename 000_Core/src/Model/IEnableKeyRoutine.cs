@@ -6,7 +6,7 @@ namespace Devart.SytaTor
 {
   /// <summary>
   /// Writes the statements that disable (drop) or enable (create) the foreign keys and the keys of tables, per table
-  /// (021's Generate Script wraps its data inserts in them); resolved from the provider's container.
+  /// (Generate Script wraps its data inserts in them); resolved from the provider's container.
   /// </summary>
   public interface IEnableKeyRoutine
   {

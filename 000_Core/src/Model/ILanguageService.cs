@@ -1,7 +1,7 @@
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// The SQL language service of a provider (parts 003, 005, 006, 008, 010, 012, 015; fetched with
+  /// The SQL language service of a provider (fetched with
   /// ServiceManager.GetService, or created by IDatabaseProvider.CreateObject("LanguageService")): the code source that
   /// SQL editors work on.
   /// </summary>
@@ -10,7 +10,7 @@ namespace Devart.SytaTor
   {
     Devart.Shell.LanguageService.ICodeSource CreateSource();
 
-    // The criteria writer of a provider's language service (part 003's server-mode grid list calls it).
+    // The criteria writer of a provider's language service (the data editor's server-mode grid list calls it).
     /// <summary>The grid's filter or sort expression as the provider's SQL text (in parentheses when asked and compound).</summary>
     string ConvertCriteriaToString(DevExpress.Data.Filtering.CriteriaOperator criteria, bool parenthesize);
   }

@@ -1,8 +1,8 @@
 namespace Devart.SytaTor
 {
+  /// <summary>Where a model's objects come from (a snapshot file): its moniker (a path ...) and kind.</summary>
   public partial interface ILocation
   {
-    // Where a model's objects come from (part 008: a snapshot file): its moniker (a path ...) and kind.
     string Moniker { get; }
 
     LocationType Type { get; }

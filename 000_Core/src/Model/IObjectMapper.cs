@@ -3,11 +3,11 @@ using System.Collections.Generic;
 namespace Devart.SytaTor.Repository
 {
   /// <summary>
-  /// Maps what an object source reads to the objects of a repository (008, 016 set it on a repository).
+  /// Maps what an object source reads to the objects of a repository (the snapshot and server sources set it on a repository).
   /// </summary>
   public partial interface IObjectMapper
   {
-    // Reads the named properties of models from the source and writes changed models back (008's SnapshotMapper).
+    // Reads the named properties of models from the source and writes changed models back (SnapshotMapper).
     void Load(IList<IDbObjectModel> objects, params string[] properties);
 
     void Save(IList<IDbObjectModel> originalObjects, IList<IDbObjectModel> modifiedObjects);

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Devart.SytaTor
 {
-  /// <summary>Members of the provider's type map that the data export and import (005) call.</summary>
+  /// <summary>Members of the provider's type map that the data export and import call.</summary>
   public partial interface IProviderTypesMap
   {
     /// <summary>The provider's type name of a column, from its schema row or, without one, from its framework type.</summary>
@@ -37,7 +37,7 @@ namespace Devart.SytaTor
 
 namespace Devart.SytaTor.Data
 {
-  /// <summary>Members of a data table filled from a database that the data export (005) calls.</summary>
+  /// <summary>Members of a data table filled from a database that the data export calls.</summary>
   public partial interface IDbDataTable
   {
     /// <summary>The command the table was filled with.</summary>

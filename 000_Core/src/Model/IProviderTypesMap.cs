@@ -11,7 +11,7 @@ namespace Devart.SytaTor
     /// <summary>The provider's column type for values of <paramref name="type"/>.</summary>
     IDbColumnType TypeToColumnType(Type type);
 
-    // Members of the provider's type map that the data editor (003) calls.
+    // Members of the provider's type map that the data editor calls.
     /// <summary>The column type of a column of a query, from its schema row.</summary>
     IDbColumnType TypeToColumnType(DataRow schemaTableRow);
   }

@@ -2,7 +2,7 @@ using System;
 
 namespace Devart.SytaTor
 {
-  /// <summary>A saved connection string can't be read (the export and import wizards catch it when they open a template, 005).</summary>
+  /// <summary>A saved connection string can't be read (the export and import wizards catch it when they open a template).</summary>
   [Serializable]
   public class InvalidConnectionStringException : Exception
   {

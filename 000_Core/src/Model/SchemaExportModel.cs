@@ -4,7 +4,7 @@ using Devart.SytaTor.DbObjects;
 
 namespace Devart.SytaTor.DbObjects
 {
-  /// <summary>Members of the model that the Generate Script export (020 SchemaExport) reads.</summary>
+  /// <summary>Members of the model that the Generate Script export (SchemaExport) reads.</summary>
   public partial interface IDbObjectCollection
   {
     /// <summary>Whether the collection holds the server's own (system) objects.</summary>
@@ -54,7 +54,7 @@ namespace Devart.SytaTor.Compare
 
 namespace Devart.SytaTor
 {
-  /// <summary>Reads the definitions of encrypted objects (procedures, views …) from the server (020, SQL Server side in 007).</summary>
+  /// <summary>Reads the definitions of encrypted objects (procedures, views …) from the server (the schema export; its SQL Server side in the provider).</summary>
   public interface ISourceObjectDecryptor
   {
     void DecryptObjects(string database, IList<IDbObject> objects, IDataConnectionSupport connectionSupport);
@@ -63,7 +63,7 @@ namespace Devart.SytaTor
 
 namespace Devart.SytaTor
 {
-  /// <summary>The comparison options hold further option groups (021's export options register theirs).</summary>
+  /// <summary>The comparison options hold further option groups (the Generate Script options register theirs).</summary>
   public partial interface ISchemaComparisonOptions : Devart.Shell.IOptionGroupsContainer
   {
   }
@@ -71,7 +71,7 @@ namespace Devart.SytaTor
 
 namespace Devart.SytaTor
 {
-  /// <summary>The kept connections can be walked (020's wizards find a connection by its name).</summary>
+  /// <summary>The kept connections can be walked (the schema tools' wizards find a connection by its name).</summary>
   public partial interface IDataConnectionService : System.Collections.Generic.IEnumerable<IDataConnection>
   {
   }

@@ -4,7 +4,7 @@ using Devart.SytaTor.DbObjectModels;
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// What 016's server readers set on a model as they read it: its own id, the ids of its root and parent, the references
+  /// What the server readers set on a model as they read it: its own id, the ids of its root and parent, the references
   /// that point at it, and where it was read from.
   /// </summary>
   public partial interface IDbObjectModel
@@ -20,13 +20,13 @@ namespace Devart.SytaTor
     void AddReference(IDbObjectReference reference);
   }
 
-  /// <summary>The object a reference stands for, once the repository has resolved it (016's describer).</summary>
+  /// <summary>The object a reference stands for, once the repository has resolved it (the server describer).</summary>
   public partial interface IDbObjectReference
   {
     DbObjectModel Object { get; set; }
   }
 
-  /// <summary>The server model a server source starts from (016's describer sets the database it loads).</summary>
+  /// <summary>The server model a server source starts from (the server describer sets the database it loads).</summary>
   public partial interface IDbObjectSourceConnection
   {
     IDbObjectModel InitialServer { get; set; }

@@ -3,7 +3,7 @@ using System;
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// What the summary window shows (parts 006, 007): a database object, a collection of them, a connection. Its
+  /// What the summary window shows: a database object, a collection of them, a connection. Its
   /// controller (registered for its type) gives the summary's text, data and properties that it supports.
   /// </summary>
   public interface ISummaryObject

@@ -1,7 +1,7 @@
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// Texts of parts 003, 005 (missing resource data, written as plain English text; the placeholders are
+  /// Texts of the data editor and the data export and import (missing resource data, written as plain English text; the placeholders are
   /// the arguments their callers format in).
   /// </summary>
   public static partial class DataEditorSR
@@ -290,7 +290,7 @@ namespace Devart.SytaTor
     public static string XmlOptionsPage_Description { get { return "Description"; } }
     public static string YearMounth { get { return "Year mounth"; } }
 
-    // Texts of part 003 that its attributes name (shortcut contexts, tool window, option pages, user settings)
+    // Texts of the data editor that its attributes name (shortcut contexts, tool window, option pages, user settings)
     // rather than its code; missing resource data, written as plain English text.
     public static string ContextDataEditor { get { return "Data Editor"; } }
     public static string ContextLobEditor { get { return "LOB Editor"; } }

@@ -1,7 +1,7 @@
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// Texts of parts 003, 005 (missing resource data, written as plain English text; the placeholders are
+  /// Texts of the data editor and the data export and import (missing resource data, written as plain English text; the placeholders are
   /// the arguments their callers format in).
   /// </summary>
   public static partial class DataExportImportSR

@@ -1,6 +1,6 @@
 namespace Devart.SytaTor
 {
-  /// <summary>Texts of the schema tools' windows (020): a property per key the code uses.</summary>
+  /// <summary>Texts of the schema tools' windows: a property per key the code uses.</summary>
   public static partial class UISR
   {
     public static string ExecuteScript => "Execute Script";

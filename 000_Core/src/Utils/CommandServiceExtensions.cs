@@ -1,7 +1,7 @@
 namespace Devart.Shell
 {
   /// <summary>
-  /// The form of AddCommand the modules call without a behaviour (003, 015): the command has the default behaviour.
+  /// The form of AddCommand the modules call without a behaviour: the command has the default behaviour.
   /// </summary>
   public static partial class CommandServiceExtensions
   {
@@ -11,7 +11,7 @@ namespace Devart.Shell
       return commands.AddCommand(commandName, commandGroup, category, displayText, toolTipText, imageId, CommandBehaviour.None);
     }
 
-    // The forms of AddCommand the data editor (003) calls for commands without an image, or without texts.
+    // The forms of AddCommand the data editor calls for commands without an image, or without texts.
     /// <summary>The image id of a command that has no image.</summary>
     private const int NoImage = -1;
 

@@ -7,8 +7,7 @@ namespace Devart.SytaTor.Utils
 {
   /// <summary>
   /// Runs a query on a connection of a connection support, in the given database: the connection is locked for the
-  /// query and unlocked after it, also when it fails. Written with the forms 016's searchers call; further forms go
-  /// in partial files.
+  /// query and unlocked after it, also when it fails.
   /// </summary>
   public static partial class QueryHelper
   {
@@ -64,7 +63,7 @@ namespace Devart.SytaTor.Utils
 
     /// <summary>
     /// Runs the query in the connection's own database and hands its reader to <paramref name="read"/> (the form the
-    /// data editor's table adapter, 003, calls).
+    /// data editor's table adapter calls).
     /// </summary>
     public static void ExecuteReader(IDataConnectionSupport connectionSupport, string sql, Action<IDataReader> read)
     {
@@ -81,7 +80,7 @@ namespace Devart.SytaTor.Utils
       script.Execute();
     }
 
-    // The forms of QueryHelper that the Generate Script export (020) calls, on a command it holds.
+    // The forms of QueryHelper that the Generate Script export calls, on a command it holds.
     public static int ExecuteNonQuery(IDbCommandExtension command, string sql)
     {
       command.CommandText = sql;
@@ -105,6 +104,6 @@ namespace Devart.SytaTor.Utils
     }
   }
 
-  /// <summary>Reads the rows of a query (021's Generate Script reads the session's isolation level).</summary>
+  /// <summary>Reads the rows of a query (Generate Script reads the session's isolation level).</summary>
   public delegate void ReaderReadDelegate(IDataReader reader);
 }

@@ -7,7 +7,7 @@ using Wintellect.PowerCollections;
 
 namespace Devart.SytaTor
 {
-  /// <summary>Helpers that the data export (005) calls.</summary>
+  /// <summary>Helpers that the data export calls.</summary>
   public static partial class SytaTorUtils
   {
     /// <summary>The columns of a schema table (one row per column), each with its name, in order; deleted rows are skipped.</summary>

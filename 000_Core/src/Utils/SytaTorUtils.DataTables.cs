@@ -7,7 +7,7 @@ namespace Devart.SytaTor
   {
     private static readonly Dictionary<DataTable, List<object>> dataTableReferences = new Dictionary<DataTable, List<object>>();
 
-    /// <summary>Notes that <paramref name="owner"/> holds the table (a summary's rows, part 006).</summary>
+    /// <summary>Notes that <paramref name="owner"/> holds the table (a summary's rows).</summary>
     public static void AddReferenceToDataTable(DataTable table, object owner)
     {
       lock (dataTableReferences)

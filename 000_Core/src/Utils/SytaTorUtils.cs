@@ -14,7 +14,7 @@ using System.IO;
 namespace Devart.SytaTor
 {
   /// <summary>
-  /// Helpers the parts share (written for 015's GetCurrentConnection; further members go in further partial files).
+  /// Helpers the parts share: the current connection, options, shortcuts, script headers, schema values, files.
   /// </summary>
   public static partial class SytaTorUtils
   {
@@ -34,8 +34,6 @@ namespace Devart.SytaTor
       return (holder as IDataConnectionSupport)?.DataConnection;
     }
 
-    // Helpers of the program's parts (003, 005-007, 010, 011, 015, 016, 020, 021). Partial: a part adds a helper it
-    // needs in a new partial file (see /work/probe/missing.tsv for the ones the parts call).
     /// <summary>The option's value in the group; the default when there is no group or the group has no such option.</summary>
     public static T GetOptionValue<T>(IOptionGroup options, string optionName, T defaultValue)
     {
@@ -73,7 +71,7 @@ namespace Devart.SytaTor
     }
 
     /// <summary>
-    /// The comment lines a generated script starts with (parts 005, 006): the database and server version of the
+    /// The comment lines a generated script starts with: the database and server version of the
     /// connection, and with <paramref name="includeDate"/> the time it was written. Empty without a connection.
     /// </summary>
     public static string GenerateScriptHeader(IDataConnectionSupport connectionSupport, bool includeDate)
@@ -109,7 +107,7 @@ namespace Devart.SytaTor
       return value is T ? (T)value : defaultValue;
     }
 
-    // File helpers of the export wizards (005; 020's schema export calls the same).
+    // File helpers of the export wizards (the schema export calls the same).
     /// <summary>
     /// The folder a feature ("DbExportFolder" ...) writes to when the user named none: the program's folder in the user's
     /// documents.

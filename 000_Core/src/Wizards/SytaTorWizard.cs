@@ -7,7 +7,7 @@ using System.IO;
 namespace Devart.SytaTor.Wizards
 {
   /// <summary>
-  /// Base of the program's database wizards (parts 005, 010, 020, 021): a shell wizard that works on a connection of a
+  /// Base of the program's database wizards: a shell wizard that works on a connection of a
   /// provider and starts from an initial object (a database object or a connection, handed in as the "InitialObject"
   /// property); the connection of the initial object is taken when none is set. It tracks its connection: when the
   /// program removes it, the wizard lets it go, unless tracking is suppressed (while the connection manager is open).
@@ -123,7 +123,7 @@ namespace Devart.SytaTor.Wizards
       }
     }
 
-    // What the data export and import wizards (005) call on their base: copies of the objects they work on, and the check of
+    // What the data export and import wizards call on their base: copies of the objects they work on, and the check of
     // the error page's log settings.
     /// <summary>Copies of the objects, each with its own owner, so the wizard may describe and change them freely.</summary>
     protected IList<IDbObject> CloneDbObjects(IDbObject[] objects)

@@ -14,7 +14,7 @@ namespace Devart.SytaTor.Wizards
   }
 
   /// <summary>
-  /// What the data import's target page (005) uses of the object picker: the target table, chosen from the list or,
+  /// What the data import's target page uses of the object picker: the target table, chosen from the list or,
   /// where none of the listed tables has the name given (TableName, or Table set as a name), a new table of that name
   /// in the chosen database, which the connection's provider makes; the schema and whether the list shows.
   /// </summary>

@@ -20,12 +20,12 @@ namespace Devart.SytaTor.Wizards
     Owner,
     /// <summary>The chosen object (an IDbObject).</summary>
     SelectedItem,
-    // The names 005's export page uses: two of the members above, then its own (TableDestinationControl.005.cs).
+    // The names the data export's page uses: two of the members above, then its own.
     Connection = DataConnection,
     Provider = AssociateConnection,
     SelectedObjects = 4,
     ForcedConnectionSwitch = 5,
-    // The names 005's import page uses (TableDestinationControl.Import.cs): the database, then its own.
+    // The names the data import's page uses (TableDestinationControl.Import.cs): the database, then its own.
     Database = Owner,
     Table = 6,
     TableName = 7,
@@ -44,7 +44,7 @@ namespace Devart.SytaTor.Wizards
   }
 
   /// <summary>
-  /// The object picker of the wizard pages (010's debug wizard; 005 names it too): a database of the connection and,
+  /// The object picker of the wizard pages (the debug wizard; the data export and import name it too): a database of the connection and,
   /// below it, the objects of the chosen kinds in that database, which its presenter (the provider's) reads from the
   /// server, less those that the filter refuses. A change of database or of the chosen object raises PropertyChanged.
   /// </summary>
@@ -229,7 +229,7 @@ namespace Devart.SytaTor.Wizards
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs<DestinationProperty>(property));
     }
 
-    // What the data export's table page (005) uses of the object picker: several chosen objects (given as objects, as
+    // What the data export's table page uses of the object picker: several chosen objects (given as objects, as
     // names, or as lists of names by object type), the first of them and their count, and the settings of the page.
     private bool forcedConnectionSwitch;
 

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress WinForms (not served): the criteria tree's visitor, copies and the operators that the data
-// editor (003: ClientCriteriaVisitorBase, DataTableGridWrapper) visits, written from those callers.
+// editor (ClientCriteriaVisitorBase, DataTableGridWrapper) visits, written from those callers.
 using System;
 using System.Collections.Generic;
 using System.Linq;

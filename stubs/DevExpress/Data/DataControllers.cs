@@ -1,5 +1,5 @@
-// Stand-in for DevExpress WinForms (not served): the data controllers of the grid as the data editor's grid (003
-// DataGridView, DataCardView, their controllers and helpers) derives from and calls them, written from those callers.
+// Stand-in for DevExpress WinForms (not served): the data controllers of the grid as the data editor's grid
+// (DataGridView, DataCardView, their controllers and helpers) derives from and calls them, written from those callers.
 // Every controller is the stand-in's DataController (a list source with filter and sort); the classes below add the
 // current-row edit, the row adding, the incremental search and the hooks that the project's controllers override.
 using System;

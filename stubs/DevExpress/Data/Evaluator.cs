@@ -1,5 +1,5 @@
 // Stand-in for DevExpress WinForms (not served): how a filter evaluator reads a property of a row, as the data
-// editor's wrapper of it (003 EvaluatorDataAccessWrapper) implements it.
+// editor's wrapper of it (EvaluatorDataAccessWrapper) implements it.
 using System.ComponentModel;
 
 namespace DevExpress.Data.Filtering.Helpers

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress WinForms (not served): the server-mode list contract and its descriptors, as the data
-// editor's server-mode wrapper of a table (003 DataTableGridWrapper) implements them, written from that caller.
+// editor's server-mode wrapper of a table (DataTableGridWrapper) implements them, written from that caller.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Stand-in for DevExpress WinForms (not served): members the data editor's table control (003
-// DataTableEditorControl) calls that the rest of this stand-in lacks: super tooltips and the tooltip controller's
+// Stand-in for DevExpress WinForms (not served): members the data editor's table control
+// (DataTableEditorControl) calls that the rest of this stand-in lacks: super tooltips and the tooltip controller's
 // hints, the bar edit item, and column, combo box and appearance options; written from that caller.
 using System;
 using System.Collections.Generic;

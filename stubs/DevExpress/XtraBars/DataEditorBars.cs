@@ -1,5 +1,5 @@
-// Stand-in for DevExpress WinForms (not served): bar and tooltip members the data editor's table control (003
-// DataTableEditorControl) calls that the rest of this stand-in lacks, written from that caller.
+// Stand-in for DevExpress WinForms (not served): bar and tooltip members the data editor's table control
+// (DataTableEditorControl) calls that the rest of this stand-in lacks, written from that caller.
 using System.Collections.Generic;
 
 namespace DevExpress.Utils

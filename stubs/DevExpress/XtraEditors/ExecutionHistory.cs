@@ -1,4 +1,4 @@
-// Stand-in for DevExpress WinForms (not served): the members of DevExpress.XtraEditors that 012's execution history view
+// Stand-in for DevExpress WinForms (not served): the members of DevExpress.XtraEditors that the execution history view
 // calls beyond the rest of the stand-in (the layout control as an editor's style, an editor's best size, the date
 // editor's calendar options, the time span editor, the split container's collapsing panel and its panels' designer
 // properties), written from the project's callers.

@@ -1,4 +1,4 @@
-// Stand-in for DevExpress (not served): the members the data import wizard's pages and option controls (005) set on
+// Stand-in for DevExpress (not served): the members the data import wizard's pages and option controls set on
 // editors, grids, tabs, scroll bars, tool tips and painters, written from their callers. Options that only change the
 // real suite's look are kept as plain values.
 using System;

@@ -1,5 +1,5 @@
-// Stand-in for DevExpress WinForms (not served): the grid lookup editor as the data editor's lookup (003
-// DataGridLookup, RepositoryItemDataGridLookup, DataPopupGridLookUpEditForm) derives from and calls it, written from
+// Stand-in for DevExpress WinForms (not served): the grid lookup editor as the data editor's lookup
+// (DataGridLookup, RepositoryItemDataGridLookup, DataPopupGridLookUpEditForm) derives from and calls it, written from
 // those callers. The lookup's items are the rows of its DataSource, shown in a grid in the popup form; ValueMember
 // gives the edit value of the chosen row, DisplayMember its text.
 using System;

@@ -1,5 +1,5 @@
-// Stand-in for DevExpress WinForms (not served): the record navigator of the grid as the data editor's grid (003
-// DataGridControl, DataGridNavigator and their navigator buttons and view infos) derives from and calls it, written
+// Stand-in for DevExpress WinForms (not served): the record navigator of the grid as the data editor's grid
+// (DataGridControl, DataGridNavigator and their navigator buttons and view infos) derives from and calls it, written
 // from those callers. The navigator is a WinForms control that shows its text ("Record N of M"); its buttons act on
 // the grid's focused view, and an action's error goes to NavigatorException, which decides whether it is thrown on.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for DevExpress WinForms (not served): the members that 020's Generate Script wizard pages call beyond the rest
+// Stand-in for DevExpress WinForms (not served): the members that the Generate Script wizard pages call beyond the rest
 // of this stand-in (an editor's settings bracketed by BeginInit/EndInit, a label's line shadow, a button's image place,
 // and the check editor's base settings class), written from those callers.
 namespace DevExpress.XtraEditors.Repository

@@ -1,5 +1,5 @@
-// Stand-in for DevExpress WinForms (not served): the card view members that the data editor's card view (003
-// DataCardView, DataCardViewInfo, its painter and customization form) overrides and calls, written from those callers:
+// Stand-in for DevExpress WinForms (not served): the card view members that the data editor's card view
+// (DataCardView, DataCardViewInfo, its painter and customization form) overrides and calls, written from those callers:
 // card texts and captions, card width, appearances, print options, the quick customization form's editors, and the
 // paint parts (plain: the stand-in shows a card view's rows in the grid's DataGridView).
 using System;

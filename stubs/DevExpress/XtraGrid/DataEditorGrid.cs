@@ -1,5 +1,5 @@
 // Stand-in for DevExpress WinForms (not served): grid, card view and navigator members the data editor's table control
-// (003 DataTableEditorControl) calls that the rest of this stand-in lacks, written from that caller. The stand-in's
+// (DataTableEditorControl) calls that the rest of this stand-in lacks, written from that caller. The stand-in's
 // grid shows no detail (master-detail) views and prints nothing.
 using System;
 using System.Drawing;

@@ -1,5 +1,5 @@
-// Stand-in for DevExpress WinForms (not served): editor and filter members that the data editor's grid (003
-// DataGridView, DataColumnViewHelper, DataGridControl) calls, written from those callers: the visible buttons of a
+// Stand-in for DevExpress WinForms (not served): editor and filter members that the data editor's grid
+// (DataGridView, DataColumnViewHelper, DataGridControl) calls, written from those callers: the visible buttons of a
 // button editor, the editor of a filter column, and an error shown in the grid's open in-place editor.
 using System.Collections.Generic;
 using System.Linq;

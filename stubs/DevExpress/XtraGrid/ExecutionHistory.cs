@@ -1,4 +1,4 @@
-// Stand-in for DevExpress WinForms (not served): the members of DevExpress.XtraGrid that 012's execution history view
+// Stand-in for DevExpress WinForms (not served): the members of DevExpress.XtraGrid that the execution history view
 // calls beyond the rest of the stand-in (leaving a row, moving to the first, grouped columns and their rows' values; the
 // grid of the stand-in shows no group rows), written from the project's callers.
 using System.Collections.Generic;

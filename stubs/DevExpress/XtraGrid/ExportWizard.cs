@@ -1,4 +1,4 @@
-// Stand-in for DevExpress (not served): the members the data export wizard's pages (005) set on grids, editors, layout
+// Stand-in for DevExpress (not served): the members the data export wizard's pages set on grids, editors, layout
 // items and tabs, written from their callers. Options that only change the real suite's look or printing are kept as
 // plain values.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress WinForms (not served): the grid's row operations that the data editor's table control
-// (003 DataTableEditorControl) and its row navigators call: rows added, deleted and copied, the focus moved to the
+// (DataTableEditorControl) and its row navigators call: rows added, deleted and copied, the focus moved to the
 // last row, an edit cancelled, the sort bracketed, the active filter; on a view, and on a view seen as a BaseView
 // (the grid's FocusedView). Written from those callers.
 using System;

@@ -1,5 +1,5 @@
-// Stand-in for DevExpress WinForms (not served): the grid and card view members that the data editor's grid (003
-// DataGridView, DataCardView, DataGridControl and their handler, row navigators and view infos) overrides and calls,
+// Stand-in for DevExpress WinForms (not served): the grid and card view members that the data editor's grid
+// (DataGridView, DataCardView, DataGridControl and their handler, row navigators and view infos) overrides and calls,
 // written from those callers: the row edit and leave rules, cell values set through one core method, the column
 // filters and filter popup values, the columns populated from the data controller, invalid-row errors, scrolling,
 // selection anchors, appearances, print options and the paint parts (plain: the grid is a WinForms DataGridView).

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress WinForms (not served): DevExpress.XtraLayout's layout control, groups and label items, as far
-// as 012's execution history view lays itself out with them, written from the project's callers. The layout control is
+// as the execution history view lays itself out with them, written from the project's callers. The layout control is
 // a panel: its controls stay where the designer placed them, and it paints the captions of its items beside them.
 using System.Collections.Generic;
 using System.ComponentModel;

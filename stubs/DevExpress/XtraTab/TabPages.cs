@@ -1,5 +1,5 @@
 // Stand-in for DevExpress WinForms (not served): the tab pages of a tab control as the data editor's result tabs
-// (003 DataViewControl) use them: typed pages, a notice of each change, and the images of the tabs.
+// (DataViewControl) use them: typed pages, a notice of each change, and the images of the tabs.
 using System.ComponentModel;
 using System.Windows.Forms;
 
@@ -20,7 +20,7 @@ namespace DevExpress.XtraTab
       CollectionChanged?.Invoke(this, new CollectionChangeEventArgs(CollectionChangeAction.Add, page));
     }
 
-    /// <summary>A page added by its caption (the data import's sheet tabs, 005) is a suite tab page.</summary>
+    /// <summary>A page added by its caption (the data import's sheet tabs) is a suite tab page.</summary>
     public new XtraTabPage Add(string text)
     {
       var page = new XtraTabPage { Text = text };

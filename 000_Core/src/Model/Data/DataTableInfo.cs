@@ -4,7 +4,7 @@ using System.Data.Common;
 
 namespace Devart.SytaTor.Data
 {
-  /// <summary>A data table of a query result (members part 003 calls).</summary>
+  /// <summary>A data table of a query result (members the data editor calls).</summary>
   public partial interface IDbDataTable
   {
     DataColumnCollection Columns { get; }
@@ -13,7 +13,7 @@ namespace Devart.SytaTor.Data
 
     event EventHandler Disposed;
 
-    // Members of a data table filled from a database that the data table editor (003) calls.
+    // Members of a data table filled from a database that the data table editor calls.
     /// <summary>Raised before an edited row is written to the database.</summary>
     event DbRowUpdatingEventHandler RowUpdating;
   }
@@ -32,7 +32,7 @@ namespace Devart.SytaTor.Data
 
     public IDataConnectionSupport DataConnectionSupport { get; set; }
 
-    // What the data editor (003) reads of a table's info: how it was fetched and on which connection.
+    // What the data editor reads of a table's info: how it was fetched and on which connection.
     /// <summary>The fetch connection stays open after the rows are read (more rows may be fetched on it).</summary>
     public bool KeepConnection { get; set; }
 

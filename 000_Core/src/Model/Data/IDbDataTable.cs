@@ -2,7 +2,7 @@ namespace Devart.SytaTor.Data
 {
   public partial interface IDbDataTable
   {
-    // Members of a data table filled from a database that the data editor (003) calls.
+    // Members of a data table filled from a database that the data editor calls.
     System.Data.DataRowCollection Rows { get; }
 
     /// <summary>Whether the table has been opened (its command run).</summary>
@@ -14,7 +14,7 @@ namespace Devart.SytaTor.Data
     /// <summary>Stops reading the command's rows.</summary>
     void CancelFetch();
 
-    // The fetch, count and refresh members of a data table that the data editor (003) calls.
+    // The fetch, count and refresh members of a data table that the data editor calls.
     string TableName { get; set; }
 
     System.Data.PropertyCollection ExtendedProperties { get; }
@@ -54,7 +54,7 @@ namespace Devart.SytaTor.Data
     /// <summary>Raised when the last row has been read.</summary>
     event System.EventHandler FetchFinished;
 
-    // The update mode of a data table that the data editor's grid (003) reads.
+    // The update mode of a data table that the data editor's grid reads.
     /// <summary>Whether row changes are kept until the table is saved (else each is written at once).</summary>
     bool CachedUpdates { get; set; }
   }

@@ -3,7 +3,7 @@ using System;
 namespace Devart.SytaTor.Data
 {
   /// <summary>
-  /// A SQL script run statement by statement on a connection (parts 010, 011, 017, 020): its text (or a reader it opens),
+  /// A SQL script run statement by statement on a connection: its text (or a reader it opens),
   /// its connection, Execute and Reset, and an event per statement and per error.
   /// </summary>
   public partial interface IDbScript
@@ -20,7 +20,7 @@ namespace Devart.SytaTor.Data
 
     void Reset();
 
-    // The events of a script that Execute Script (020's Restore) follows statement by statement.
+    // The events of a script that Execute Script (Restore) follows statement by statement.
     /// <summary>Raised before each statement runs; a handler that runs it itself marks it Executed, or skips it as Ignored.</summary>
     event EventHandler<DbStatementExecuteEventArgs> StatementExecute;
 

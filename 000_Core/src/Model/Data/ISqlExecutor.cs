@@ -1,13 +1,12 @@
 namespace Devart.SytaTor.Data
 {
+  /// <summary>The data import's direct strategy runs its statements through the executor as an SQL operation.</summary>
   public partial interface ISqlExecutor : IAsyncSqlOperation
   {
     /// <summary>Whether the command's parameters are checked (asked for) before it runs.</summary>
     bool ParameterCheck { get; set; }
 
-    // The data import's direct strategy (006) runs its statements through the executor as an SQL operation.
-
-    // The executor's members that Execute Script (020's Restore) sets: it runs each statement on the script's connection.
+    // The executor's members that Execute Script (Restore) sets: it runs each statement on the script's connection.
     /// <summary>A connection the caller holds, run on instead of one of the executor's own.</summary>
     System.Data.IDbConnection ExternalConnection { get; set; }
 

@@ -4,7 +4,7 @@ namespace Devart.SytaTor.DbObjects
   {
     /// <summary>
     /// An insert must give the column a value: it takes no null and the server fills it neither by a default, nor as
-    /// computed or auto-increment (the data import, 005, lists such target columns that no source column fills).
+    /// computed or auto-increment (the data import lists such target columns that no source column fills).
     /// </summary>
     public bool DataRequired => !Nullable && string.IsNullOrEmpty(DefaultValue) && !IsComputed && !IsAutoIncrement;
 
@@ -38,7 +38,7 @@ namespace Devart.SytaTor.DbObjects
 
     public int? Scale => DataType.Scale;
 
-    /// <summary>The column is in a unique key of its table (the export's column list marks it, 005).</summary>
+    /// <summary>The column is in a unique key of its table (the export's column list marks it).</summary>
     public bool IsUnique { get; set; }
   }
 }

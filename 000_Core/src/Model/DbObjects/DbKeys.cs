@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace Devart.SytaTor
 {
-  /// <summary>A constraint of a table as the data export reads it (005): its kind and the columns it holds.</summary>
+  /// <summary>A constraint of a table as the data export reads it: its kind and the columns it holds.</summary>
   public interface IDbConstraint
   {
     /// <summary>The kind of the constraint ("PrimaryKey", "UniqueKey", "ForeignKey", "CheckConstraint").</summary>
@@ -12,7 +12,7 @@ namespace Devart.SytaTor
     IList Columns { get; }
   }
 
-  /// <summary>An index of a table as the data export reads it (005): whether it is unique and its columns.</summary>
+  /// <summary>An index of a table as the data export reads it: whether it is unique and its columns.</summary>
   public interface IDbIndex
   {
     string ObjectType { get; }
@@ -73,7 +73,7 @@ namespace Devart.SytaTor.DbObjects
 
     IList IDbIndex.Columns => (IList)Columns;
 
-    // An index of a kind of its own (SQL Server's hash, XML, spatial and columnstore indexes, 007).
+    // An index of a kind of its own (SQL Server's hash, XML, spatial and columnstore indexes).
     protected DbIndex(string objectType, string name, string owner, string schemaName) : base(objectType, name, owner, schemaName)
     {
     }

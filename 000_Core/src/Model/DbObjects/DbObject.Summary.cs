@@ -3,7 +3,7 @@ using Devart.SytaTor.SummaryControllers;
 namespace Devart.SytaTor.DbObjects
 {
   /// <summary>
-  /// A database object as the summary window shows it (part 006): its script and its properties; the collection that
+  /// A database object as the summary window shows it: its script and its properties; the collection that
   /// holds it (a table's columns, constraints ...), the database it belongs to, and its dependencies where they were read.
   /// </summary>
   public abstract partial class DbObject : ISummaryObject
@@ -49,7 +49,7 @@ namespace Devart.SytaTor.DbObjects
     public DbObjectCollection Dependents { get; }
   }
 
-  /// <summary>A dependency of an object, shown as the object it references (parts 006, 020).</summary>
+  /// <summary>A dependency of an object, shown as the object it references.</summary>
   public abstract class DbDependency : DbObject, IDbDependency
   {
     protected DbDependency(DbObject referencedObject)

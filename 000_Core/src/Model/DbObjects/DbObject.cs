@@ -3,9 +3,15 @@ using System;
 
 namespace Devart.SytaTor.DbObjects
 {
+  /// <summary>
+  /// The base of the model's database objects: type, name, owner (the database) and schema, the owning object, the
+  /// connection and server it came from, its state, and its scripts, which each kind of object writes for its server.
+  /// It stands for itself in the dependency sorter; a copy (Clone) is a shallow one that a derived object deepens
+  /// where it holds lists (a table's columns and constraints).
+  /// </summary>
   public abstract partial class DbObject : IDbObject, IDependencySortProvider, ICloneable
   {
-    /// <summary>The object is not on the server yet (a table the data import creates, 005, until its DDL has run).</summary>
+    /// <summary>The object is not on the server yet (a table the data import creates, until its DDL has run).</summary>
     public bool IsNotCreated { get; set; }
 
     /// <summary>The name with its schema, as the export's options (the target table's) write it.</summary>
@@ -14,10 +20,6 @@ namespace Devart.SytaTor.DbObjects
       return NameWithSchema;
     }
 
-    // The base of the model's database objects: type, name, owner (the database) and schema, the owning object, the
-    // connection and server it came from, its state, and its scripts, which each kind of object writes for its server.
-    // It stands for itself in the dependency sorter; a copy (Clone) is a shallow one that a derived object deepens
-    // where it holds lists (a table's columns and constraints).
     protected DbObject(string objectType, string name, string owner, string schemaName)
     {
       ObjectType = objectType;
@@ -122,7 +124,7 @@ namespace Devart.SytaTor.DbObjects
       return GetPath();
     }
 
-    /// <summary>An option's value, or the default where the group has no such option (021's Generate Script).</summary>
+    /// <summary>An option's value, or the default where the group has no such option (the Generate Script options).</summary>
     public static object GetOptionValue(IOptionGroup options, string optionName, object defaultValue)
     {
       return SytaTorUtils.GetOptionValue(options, optionName, defaultValue);

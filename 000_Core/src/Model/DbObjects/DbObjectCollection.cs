@@ -7,8 +7,8 @@ using Devart.SytaTor.SummaryControllers;
 namespace Devart.SytaTor.DbObjects
 {
   /// <summary>
-  /// The objects of one type that an object holds (a table's columns, constraints, indexes, triggers; parts 006, 007,
-  /// 020), shown in the summary window as a folder of them. Its items are found by position or by name.
+  /// The objects of one type that an object holds (a table's columns, constraints, indexes, triggers),
+  /// shown in the summary window as a folder of them. Its items are found by position or by name.
   /// </summary>
   public partial interface IDbObjectCollection : IEnumerable
   {
@@ -117,7 +117,7 @@ namespace Devart.SytaTor.DbObjects
     }
   }
 
-  /// <summary>A table's columns, in order; the data import (005) moves a column to another place and finds one by name.</summary>
+  /// <summary>A table's columns, in order; the data import moves a column to another place and finds one by name.</summary>
   public class DbColumnCollection : DbObjectCollection, IDbColumnCollection
   {
     public DbColumnCollection(IDbObject ownerObject, string name)

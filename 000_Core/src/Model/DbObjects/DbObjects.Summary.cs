@@ -6,12 +6,12 @@ using Devart.SytaTor.Data;
 
 namespace Devart.SytaTor.DbObjects
 {
-  /// <summary>A database (parts 006, 020): a database object whose folders hold its objects.</summary>
+  /// <summary>A database: a database object whose folders hold its objects.</summary>
   public interface IDatabase : IDbObject
   {
   }
 
-  /// <summary>A database of the model (part 006): its folder of the objects of a type ("Table", "View" ...).</summary>
+  /// <summary>A database of the model: its folder of the objects of a type ("Table", "View" ...).</summary>
   public abstract class DbDatabase : DbObject, IDatabase
   {
     protected DbDatabase(string name)
@@ -70,7 +70,7 @@ namespace Devart.SytaTor.DbObjects
     public string DataType { get; set; }
   }
 
-  /// <summary>A dependency of an object: the object it references (parts 006, 020).</summary>
+  /// <summary>A dependency of an object: the object it references.</summary>
   public interface IDbDependency
   {
     DbObject ReferencedObject { get; }
@@ -126,7 +126,7 @@ namespace Devart.SytaTor.DbObjects
 
 namespace Devart.SytaTor.Data
 {
-  /// <summary>An object that holds others (a connection its databases, a folder its objects; parts 006, 017).</summary>
+  /// <summary>An object that holds others (a connection its databases, a folder its objects).</summary>
   public partial interface IContainerObject
   {
     /// <summary>Adds the object's children to <paramref name="children"/> (null: only reads them), reading them from the server where it must.</summary>

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Devart.SytaTor.DbObjects
 {
-  /// <summary>A view: an object whose script is its definition (the script generator refreshes one by name, 007).</summary>
+  /// <summary>A view: an object whose script is its definition (the script generator refreshes one by name).</summary>
   public interface IDbView : IDbObject
   {
   }
@@ -12,7 +12,7 @@ namespace Devart.SytaTor.DbObjects
   /// <summary>
   /// A routine that is called with parameters: a stored procedure or a function. Its parameters are the model's
   /// (DbParameter, as IDataParameter) with the values last given to them (the debugger copies them to and from its
-  /// command, 010).
+  /// command).
   /// </summary>
   public abstract class DbStoredProcedure : DbObject
   {

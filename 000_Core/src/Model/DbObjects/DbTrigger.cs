@@ -2,7 +2,7 @@ using Devart.Shell;
 
 namespace Devart.SytaTor.DbObjects
 {
-  /// <summary>A trigger of the model (006 rename refactoring, 007 script generator, 020 export): its table and body.</summary>
+  /// <summary>A trigger of the model (for the rename refactoring, the script generator and the schema export): its table and body.</summary>
   public abstract partial class DbTrigger : DbObject
   {
     protected DbTrigger(string name, string owner, string schemaName) : base("Trigger", name, owner, schemaName)
@@ -18,7 +18,7 @@ namespace Devart.SytaTor.DbObjects
 
     public string Body { get; set; }
 
-    // A trigger of a kind of its own (SQL Server's DDL and DML triggers, 007).
+    // A trigger of a kind of its own (SQL Server's DDL and DML triggers).
     protected DbTrigger(string objectType, string name, string owner, string schemaName) : base(objectType, name, owner, schemaName)
     {
     }
@@ -31,7 +31,7 @@ namespace Devart.SytaTor.DbObjects
   }
 
   /// <summary>
-  /// A placeholder for an object that doesn't exist (006 script generator, 020 export): its name, type, owner and schema
+  /// A placeholder for an object that doesn't exist (for the script generator and the schema export): its name, type, owner and schema
   /// only, and no script.
   /// </summary>
   public class EmptyDbObject : DbObject

@@ -3,7 +3,7 @@ using Devart.Shell.Common.OptionGroup;
 
 namespace Devart.SytaTor.DbObjects
 {
-  /// <summary>Options given by name and value where they are needed (a describer's, a name format's; parts 006, 020, 021).</summary>
+  /// <summary>Options given by name and value where they are needed (a describer's, a name format's).</summary>
   public class GenericOptions : SimpleOptionGroup
   {
     public GenericOptions(params KeyValuePair<string, object>[] options)

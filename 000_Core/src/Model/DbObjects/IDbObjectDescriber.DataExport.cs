@@ -3,7 +3,7 @@ using Devart.Shell;
 
 namespace Devart.SytaTor.DbObjects
 {
-  /// <summary>Members of the object describer (it loads the details of database objects) that the data export (005) calls.</summary>
+  /// <summary>Members of the object describer (it loads the details of database objects) that the data export calls.</summary>
   public partial interface IDbObjectDescriber
   {
     /// <summary>Raised when describing fails as a whole.</summary>

@@ -2,7 +2,7 @@ using Devart.Shell;
 
 namespace Devart.SytaTor.DbObjects
 {
-  /// <summary>The describer runs as an asynchronous operation, which the summary (006) follows and cancels.</summary>
+  /// <summary>The describer runs as an asynchronous operation, which the summary follows and cancels.</summary>
   public partial interface IDbObjectDescriber : IAsyncOperation
   {
   }

@@ -5,10 +5,12 @@ using Devart.SytaTor.Data;
 
 namespace Devart.SytaTor.DbObjects
 {
+  /// <summary>
+  /// Reads objects' definitions from a connection: the groups (object types) of a database whose
+  /// names meet the criteria, or one object, with events before each group and object, progress and errors.
+  /// </summary>
   public partial interface IDbObjectDescriber
   {
-    // Reads objects' definitions from a connection (parts 005, 006, 020): the groups (object types) of a database whose
-    // names meet the criteria, or one object, with events before each group and object, progress and errors.
     IDataConnectionSupport ConnectionSupport { get; set; }
 
     IDbCommandExtension Command { get; set; }
@@ -36,7 +38,7 @@ namespace Devart.SytaTor.DbObjects
     event EventHandler<DbObjectErrorEventArgs> Error;
   }
 
-  /// <summary>An object whose groups the describer reads (a database, a connection; parts 006, 017, 020).</summary>
+  /// <summary>An object whose groups the describer reads (a database, a connection).</summary>
   public interface IDbObjectDescriberHost
   {
     string[] GetSchemaInfoGroups(IOptionGroup options);

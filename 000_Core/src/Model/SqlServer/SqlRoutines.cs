@@ -5,8 +5,8 @@ using Devart.Shell;
 namespace Devart.SytaTor.DbObjects.SqlServer
 {
   /// <summary>
-  /// A SQL Server stored procedure by its database, schema and name on a connection, as the debugger (011) runs it and
-  /// the summaries (007) show it. Its text and parameters are read from the server by the provider's describer (007).
+  /// A SQL Server stored procedure by its database, schema and name on a connection, as the debugger runs it and
+  /// the summaries show it. Its text and parameters are read from the server by the provider's describer.
   /// </summary>
   public partial class SqlProcedure : DbStoredProcedure, IDbProcedure
   {
@@ -39,7 +39,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
     }
   }
 
-  /// <summary>A SQL Server function, with the members the debugger (011) and the summaries (007) read.</summary>
+  /// <summary>A SQL Server function, with the members the debugger and the summaries read.</summary>
   public abstract partial class SqlFunction : DbStoredProcedure
   {
     protected SqlFunction(string name, string database, string schemaName)

@@ -1,9 +1,11 @@
 namespace Devart.SytaTor.DataImport.Strategies
 {
+  /// <summary>
+  /// The mappings that the data import hands to the strategies: a source column into a target column of its type, or a
+  /// target column that no source column fills, with its default value.
+  /// </summary>
   public partial class ColumnMappingInfo
   {
-    // The mappings that 005's Import hands to the strategies: a source column into a target column of its type, or a
-    // target column that no source column fills, with its default value.
     public ColumnMappingInfo(int sourceColumnIndex, int targetColumnIndex, IDbColumnType targetColumnType)
     {
       SourceColumnIndex = sourceColumnIndex;

@@ -15,7 +15,7 @@ namespace Devart.SytaTor.DataImport.Strategies
     /// <summary>Reports an error at a column and row; the handler sets the action (it comes in as the default).</summary>
     void ProcessError(Exception exception, ref ErrorAction action, bool canContinue, string column, int row);
 
-    /// <summary>Which source column fills which target column (the SQL Server bulk copy and data reader of 007).</summary>
+    /// <summary>Which source column fills which target column (the SQL Server bulk copy and data reader).</summary>
     IEnumerable<ColumnMappingInfo> Mapping { get; }
 
     /// <summary>The value of a column of the source's current row, as the import reads it.</summary>

@@ -5,10 +5,12 @@ using Devart.Shell;
 
 namespace Devart.SytaTor.DataImport.Strategies
 {
+  /// <summary>
+  /// An import's way to the target (the direct and script strategies and their SQL Server forms): the table's
+  /// script begun, its rows written per DML statement, then committed or rolled back, as the data import drives it.
+  /// </summary>
   public partial interface IDataImportSynchronizationStrategy
   {
-    // An import's way to the target (006's direct and script strategies, their SQL Server forms in 007): the table's
-    // script begun, its rows written per DML statement, then committed or rolled back, as 005's Import drives it.
     event EventHandler<EventArgs<long>> RecordsProcessed;
 
     long ImportedRecordsCount { get; }
