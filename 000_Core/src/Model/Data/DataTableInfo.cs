@@ -4,20 +4,6 @@ using System.Data.Common;
 
 namespace Devart.SytaTor.Data
 {
-  /// <summary>A data table of a query result (members the data editor calls).</summary>
-  public partial interface IDbDataTable
-  {
-    DataColumnCollection Columns { get; }
-
-    ConstraintCollection Constraints { get; }
-
-    event EventHandler Disposed;
-
-    // Members of a data table filled from a database that the data table editor calls.
-    /// <summary>Raised before an edited row is written to the database.</summary>
-    event DbRowUpdatingEventHandler RowUpdating;
-  }
-
   /// <summary>
   /// What the program keeps about a data table beside its rows: the schema table of its query, the database and
   /// connection it was read from, and whether it may be edited.

@@ -1,5 +1,9 @@
+using System;
+using System.Data;
+
 namespace Devart.SytaTor.Data
 {
+  /// <summary>A data table of a query result (members the data editor calls).</summary>
   public partial interface IDbDataTable
   {
     // Members of a data table filled from a database that the data editor calls.
@@ -57,6 +61,16 @@ namespace Devart.SytaTor.Data
     // The update mode of a data table that the data editor's grid reads.
     /// <summary>Whether row changes are kept until the table is saved (else each is written at once).</summary>
     bool CachedUpdates { get; set; }
+
+    DataColumnCollection Columns { get; }
+
+    ConstraintCollection Constraints { get; }
+
+    event EventHandler Disposed;
+
+    // Members of a data table filled from a database that the data table editor calls.
+    /// <summary>Raised before an edited row is written to the database.</summary>
+    event DbRowUpdatingEventHandler RowUpdating;
   }
 
   /// <summary>A row of a data table filled from a database as its list gives it: the row and its place in the table.</summary>
