@@ -9,7 +9,7 @@ using Devart.Shell;
 namespace Devart.SytaTor.Controls
 {
   /// <summary>
-  /// A combo box of the connections of one provider (parts 015, 020): the provider's default connection, the ones set
+  /// A combo box of the connections of one provider: the provider's default connection, the ones set
   /// with SetValue, or the objects that ObjectsGetter gives; the value is the chosen IDataConnection.
   /// </summary>
   public partial class ConnectionComboBox : ComboBoxEdit
@@ -104,6 +104,9 @@ namespace Devart.SytaTor.Controls
     {
       return new RepositoryItemConnectionComboBox();
     }
+
+    /// <summary>Raised with true when the connection manager opens from the box and with false when it closes.</summary>
+    public event EventHandler<EventArgs<bool>> ManagerShow;
   }
 
   /// <summary>The settings of a ConnectionComboBox.</summary>
