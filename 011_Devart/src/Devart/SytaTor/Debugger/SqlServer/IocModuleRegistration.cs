@@ -11,7 +11,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 		{
 			// The expression provider and debugger are shared, but each resolve of IDebugContext
 			// gets a new context.
-			builder.RegisterSingletone<FJX6.SqlServerExpressionProvider, IExpressionProvider>();
+			builder.RegisterSingletone<Debugging.SqlServerExpressionProvider, IExpressionProvider>();
 			builder.RegisterSingletone<Devart.SytaTor.Debugger.Debugger, IDebugger>();
 			builder.Register<SqlServerDebugContext, IDebugContext>();
 			builder.RegisterSingletone<SqlDataTypeHelper, IDataTypeHelper>();

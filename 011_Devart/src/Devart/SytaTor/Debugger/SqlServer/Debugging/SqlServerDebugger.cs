@@ -8,7 +8,7 @@ using System;
 using System.Globalization;
 using System.Runtime.InteropServices;
 
-namespace FJX6
+namespace Devart.SytaTor.Debugger.SqlServer.Debugging
 {
 	[Guid("7713B88A-DB8E-48b3-B3D1-B88E68C3AD7F")]
 	[Debugger("7713B88A-DB8E-48b3-B3D1-B88E68C3AD7F", CanBreak = true)]

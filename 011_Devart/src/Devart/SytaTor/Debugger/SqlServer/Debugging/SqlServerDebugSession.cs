@@ -22,7 +22,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using System.Text;
 
-namespace FJX6
+namespace Devart.SytaTor.Debugger.SqlServer.Debugging
 {
 	internal class SqlServerDebugSession : Devart.SytaTor.Debugger.DebugSession, IHostDebugDebuggerInstance
 	{

@@ -11,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace FJX6
+namespace Devart.SytaTor.Debugger.SqlServer.Debugging
 {
 	internal class SqlServerExpressionProvider : IExpressionProvider
 	{
