@@ -67,7 +67,7 @@ namespace Devart.SytaTor.Tests
       {
         var production = new Category(Guid.NewGuid(), "Production", CategoryShape.Rectangle, Color.Red);
         ServiceManager.GetService<ICategoryService>().GetCategoryProvider(Constants.SqlProviderId).Add(production);
-        using (var page = new r3xt.ExecutionWarningsAddinOptionPage())
+        using (var page = new Devart.SytaTor.ExecutionWarnings.SqlServer.ExecutionWarningsAddinOptionPage())
         {
           page.LoadToControls();
           var rules = (DataTable)Controls(page).OfType<DevExpress.XtraGrid.GridControl>().Single().DataSource;

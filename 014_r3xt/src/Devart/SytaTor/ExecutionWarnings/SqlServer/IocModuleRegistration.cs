@@ -9,17 +9,17 @@ namespace Devart.SytaTor.ExecutionWarnings.SqlServer
         public void Register(IIocContainerBuilder builder)
         {
             // One transaction service is shared, while a new parser is created for each resolve.
-            builder.RegisterSingletone<r3xt.SqlServerTransactionService, IExecutionTransactionService>();
+            builder.RegisterSingletone<SqlServerTransactionService, IExecutionTransactionService>();
 
             // With dynamic categories the category is resolved for each database; otherwise the
             // context's fixed category is used.
             if (ServiceManager.Features.IsAvailable("ExecutionWarningsDynamicCategory"))
             {
-                builder.Register<r3xt.ExecutionWarningsParser, IExecutionWarningsParser>();
+                builder.Register<ExecutionWarningsParser, IExecutionWarningsParser>();
             }
             else
             {
-                builder.Register<r3xt.ExecutionWarningParserWithResolveCategories, IExecutionWarningsParser>();
+                builder.Register<ExecutionWarningParserWithResolveCategories, IExecutionWarningsParser>();
             }
         }
     }

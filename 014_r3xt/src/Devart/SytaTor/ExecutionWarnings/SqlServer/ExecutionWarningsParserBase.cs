@@ -1,4 +1,4 @@
-namespace r3xt
+namespace Devart.SytaTor.ExecutionWarnings.SqlServer
 {
     using Devart.SytaTor.ExecutionListener.Interfaces;
     using Microsoft.SqlServer.Management.SqlParser.SqlCodeDom;

@@ -1,4 +1,4 @@
-namespace r3xt
+namespace Devart.SytaTor.ExecutionWarnings.SqlServer
 {
     using Devart.SytaTor;
     using Devart.SytaTor.ExecutionListener.ExecutionWarnings;
