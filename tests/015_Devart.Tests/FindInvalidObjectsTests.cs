@@ -141,7 +141,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       using (var form = new Form())
       {
         var parameters = new ViewModel.FindInvalidObjectsSearchParametersViewModel(ServiceManager.GetContainer(Constants.SqlProviderId));
-        var view = new V3Ug.InvalidObjectParametersView { Dock = DockStyle.Fill };
+        var view = new Devart.SytaTor.FindInvalidObjects.View.InvalidObjectParametersView { Dock = DockStyle.Fill };
         form.Controls.Add(view);
         form.Show();
         view.SetViewModel(parameters);

@@ -9,7 +9,7 @@ using Devart.SytaTor.FindInvalidObjects.ViewModel;
 using Devart.Shell;
 using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
-using V3Ug;
+using Devart.SytaTor.FindInvalidObjects.View;
 
 namespace Devart.SytaTor.FindInvalidObjects.Beaker
 {

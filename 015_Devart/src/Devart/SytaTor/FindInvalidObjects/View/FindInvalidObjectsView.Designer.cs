@@ -1,6 +1,5 @@
 using Devart.SytaTor.FindInvalidObjects.Beaker;
 using Devart.SytaTor.FindInvalidObjects.Controls;
-using V3Ug;
 
 namespace Devart.SytaTor.FindInvalidObjects.View
 {

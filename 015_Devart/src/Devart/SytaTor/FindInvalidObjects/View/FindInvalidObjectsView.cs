@@ -16,7 +16,6 @@ using Devart.SytaTor.FindInvalidObjects.ViewModel;
 using Devart.Shell.Controls;
 using Devart.SytaTor.FindInvalidObjects.Beaker;
 using Devart.SytaTor.FindInvalidObjects.Controls;
-using V3Ug;
 
 namespace Devart.SytaTor.FindInvalidObjects.View
 {

@@ -9,7 +9,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using V3Ug;
+using Devart.SytaTor.FindInvalidObjects.View;
 
 namespace Devart.SytaTor.FindInvalidObjects.Beaker.ViewModel
 {

@@ -15,7 +15,7 @@ using Devart.Shell.UI;
 using Devart.SytaTor.FindInvalidObjects;
 using Devart.SytaTor.FindInvalidObjects.ViewModel;
 
-namespace V3Ug {
+namespace Devart.SytaTor.FindInvalidObjects.View {
 /// <summary>
 /// Parameters panel: connection picker with tooltip, above the databases view.
 /// </summary>

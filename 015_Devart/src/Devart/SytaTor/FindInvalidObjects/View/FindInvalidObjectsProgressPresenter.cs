@@ -9,7 +9,7 @@ using Devart.SytaTor.FindInvalidObjects.Models;
 using Devart.Shell;
 using Devart.SytaTor.FindInvalidObjects;
 
-namespace V3Ug
+namespace Devart.SytaTor.FindInvalidObjects.View
 {
 	/// <summary>
 	/// Owns the progress control and the per-database task list for one search and forwards found

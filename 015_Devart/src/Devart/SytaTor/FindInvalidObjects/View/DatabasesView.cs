@@ -16,11 +16,11 @@ using Devart.SytaTor.FindInvalidObjects.Beaker.ViewModel;
 using SytaTor.FindInvalidObjects.UI.Controls;
 using Padding = System.Windows.Forms.Padding;
 
-namespace V3Ug
+namespace Devart.SytaTor.FindInvalidObjects.View
 {
     /// <summary>
     /// Panel showing the databases checked for the search as accordion elements, with a flyout beak
-    /// form (the Q3lA list) for changing that choice.
+    /// form (the SelectDatabasesPopupControl list) for changing that choice.
     /// </summary>
     internal class DatabasesView : ScalableControl
     {

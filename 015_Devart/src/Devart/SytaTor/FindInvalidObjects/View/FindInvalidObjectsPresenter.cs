@@ -10,7 +10,7 @@ using Devart.SytaTor.FindInvalidObjects.Models;
 using Devart.SytaTor.FindInvalidObjects.ViewModel;
 using Devart.Shell;
 
-namespace V3Ug
+namespace Devart.SytaTor.FindInvalidObjects.View
 {
 	/// <summary>
 	/// Runs one analysis at a time over the checked databases of the selected connection and keeps

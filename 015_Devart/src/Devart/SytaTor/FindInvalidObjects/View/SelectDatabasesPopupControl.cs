@@ -7,7 +7,7 @@ using Devart.Shell.Controls;
 using Devart.SytaTor.FindInvalidObjects.Beaker.ViewModel;
 using SytaTor.FindInvalidObjects.UI.Controls;
 
-namespace V3Ug
+namespace Devart.SytaTor.FindInvalidObjects.View
 {
     internal partial class SelectDatabasesPopupControl : DevExpress.XtraEditors.XtraUserControl
     {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using Devart.SytaTor.FindInvalidObjects.ViewModel;
 using Devart.Shell;
 
-namespace V3Ug
+namespace Devart.SytaTor.FindInvalidObjects.View
 {
 	/// <summary>
 	/// Holds the result rows chosen for the source preview; the presenter pushes the result list's

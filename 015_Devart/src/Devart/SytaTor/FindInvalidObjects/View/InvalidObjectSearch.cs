@@ -5,7 +5,7 @@ using Devart.SytaTor.FindInvalidObjects.Interfaces;
 using Devart.Shell;
 using Devart.Shell.Common;
 
-namespace V3Ug
+namespace Devart.SytaTor.FindInvalidObjects.View
 {
 	/// <summary>
 	/// Resolves a fresh strategy for each search and drops it when the search ends, succeeds or

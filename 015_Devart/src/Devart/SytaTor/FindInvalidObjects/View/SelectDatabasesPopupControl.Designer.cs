@@ -5,7 +5,7 @@ using Devart.Shell.Common.Utils;
 using Devart.Shell.Controls;
 using Devart.SytaTor.FindInvalidObjects;
 
-namespace V3Ug
+namespace Devart.SytaTor.FindInvalidObjects.View
 {	
 	partial class SelectDatabasesPopupControl
 	{

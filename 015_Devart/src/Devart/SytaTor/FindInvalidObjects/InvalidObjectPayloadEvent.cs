@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 using DPM3iMA3aDMsxYUlXOC;
 using Devart.Shell;
 
-namespace vTQkWaAOIlpl74Pn0tI
+namespace Devart.SytaTor.FindInvalidObjects
 {
     /// <summary>
     /// Event type carrying InvalidObjectPayload; it adds nothing to its base.
