@@ -105,7 +105,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       {
         var connection = new SqlDataConnection(DeadServer);
         var parameters = new FindInvalidObjectParameters(new[] { "Sales" }, ObjectTypeConverter.ObjectTypes().ToList(), connection);
-        IInvalidObjectsInvalidator searcher = new E3AT.PrimarySearcher(ServiceManager.GetContainer(Constants.SqlProviderId));
+        IInvalidObjectsInvalidator searcher = new PrimarySearcher(ServiceManager.GetContainer(Constants.SqlProviderId));
         var results = new List<InvalidObjectModel>();
 
         var error = Assert.Throws<Devart.Data.SqlServer.SqlException>(() =>

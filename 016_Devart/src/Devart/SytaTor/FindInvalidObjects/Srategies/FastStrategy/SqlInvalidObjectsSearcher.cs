@@ -100,10 +100,10 @@ namespace Devart.SytaTor.FindInvalidObjects.Srategies.FastStrategy
         {
             return new List<IInvalidObjectsInvalidator>
             {
-                new E3AT.PrimarySearcher(container),
-                new E3AT.SynonymSearcher(container),
-                new E3AT.ParametersSearcher(container),
-                new E3AT.IndexesSearcher(container)
+                new PrimarySearcher(container),
+                new SynonymSearcher(container),
+                new ParametersSearcher(container),
+                new IndexesSearcher(container)
             };
         }
     }

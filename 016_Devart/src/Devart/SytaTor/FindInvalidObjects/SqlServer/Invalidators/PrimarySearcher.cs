@@ -15,7 +15,7 @@ using Devart.SytaTor.Utils;
 using Devart.Shell;
 using Devart.Shell.Common;
 
-namespace E3AT
+namespace Devart.SytaTor.FindInvalidObjects.SqlServer.Invalidators
 {
     /// <summary>
     /// Searches the following invalid objects primary

@@ -12,7 +12,7 @@ using Devart.SytaTor.FindInvalidObjects.Srategies.FastStrategy;
 using Devart.SytaTor.Utils;
 using Devart.Shell;
 
-namespace E3AT
+namespace Devart.SytaTor.FindInvalidObjects.SqlServer.Invalidators
 {
     /// <summary>
     /// Searches broken links in synonyms i.e. links to the non existing objects

@@ -14,7 +14,7 @@ using Devart.SytaTor.FindInvalidObjects.Srategies.FastStrategy;
 using Devart.SytaTor.Utils;
 using Devart.Shell;
 
-namespace E3AT
+namespace Devart.SytaTor.FindInvalidObjects.SqlServer.Invalidators
 {
     /// <summary>
     /// Finds invalid arguments passed to Functions and Stored Procedures

@@ -11,7 +11,7 @@ using Devart.SytaTor.FindInvalidObjects.Srategies.FastStrategy;
 using Devart.SytaTor.Utils;
 using Devart.Shell;
 
-namespace E3AT
+namespace Devart.SytaTor.FindInvalidObjects.SqlServer.Invalidators
 {
     /// <summary>
     /// Finds broken indexes 
