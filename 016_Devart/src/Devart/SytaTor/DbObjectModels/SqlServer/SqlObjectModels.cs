@@ -43,7 +43,7 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
   }
 
   /// <summary>
-  /// The models 016's server readers read (SqlServer/10-6900.cs): the server with its properties, its databases, their
+  /// The models 016's server readers read (SqlServer/SqlServerObjectReaders.cs): the server with its properties, its databases, their
   /// schemas and their DML triggers with the object each is on.
   /// </summary>
   public class SqlTriggerModel : TriggerModel

@@ -6,7 +6,7 @@ using Devart.SytaTor.Repository;
 namespace Devart.SytaTor.FindInvalidObjects.SqlServer
 {
   /// <summary>
-  /// The SQL Server readers' base (SqlServer/10-6900.cs) under the name they use: the reader base of
+  /// The SQL Server readers' base (SqlServer/SqlServerObjectReaders.cs) under the name they use: the reader base of
   /// ServerReaders/SqlServerReader.cs, with the helpers those readers call on it.
   /// </summary>
   internal abstract class SQLServerReader : ServerReaders.SqlServerReader
