@@ -138,7 +138,7 @@ WHERE object_id = object_id('{objectRef.Name?.Replace("'", "''")}')
                     }
 
                     // Evaluated after every reference, so a module with one error is added to invalidObjects
-                    // and passed to k3F4 again for each later reference.
+                    // and passed to recalculateErrorPosition again for each later reference.
                     if (item.Errors.Count > 0)
                     {
                         invalidObjects.Add(item);

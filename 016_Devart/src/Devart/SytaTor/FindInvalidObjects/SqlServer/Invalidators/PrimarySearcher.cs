@@ -176,7 +176,7 @@ WHERE obj_type in ({typeSpec})
                     }
                     foreach (var err in o.Errors)
                     {
-                        // Requires U3FS to have produced "database" and "schema" keys, or the
+                        // Requires GetParts to have produced "database" and "schema" keys, or the
                         // indexer throws.
                         foreach (var item in GetObjectParts(err.BrokenObjectName, o.FullNameParts["database"], o.FullNameParts["schema"]))
                         {

@@ -105,7 +105,7 @@ WHERE OBJECT_ID(
                     }
                     foreach (var err in o.Errors)
                     {
-                        // Relies on U3FS having supplied "database" and "schema" keys; the indexer
+                        // Relies on GetParts having supplied "database" and "schema" keys; the indexer
                         // throws otherwise.
                         foreach (var item in GetObjectParts(err.BrokenObjectName, o.FullNameParts["database"], o.FullNameParts["schema"]))
                         {
