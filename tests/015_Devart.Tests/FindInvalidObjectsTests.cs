@@ -105,7 +105,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       {
         var connection = new SqlDataConnection(DeadServer);
         var parameters = new FindInvalidObjectParameters(new[] { "Sales" }, ObjectTypeConverter.ObjectTypes().ToList(), connection);
-        IInvalidObjectsInvalidator searcher = new E3AT.PrimarySearcher(ServiceManager.GetContainer(Constants.SqlProviderId));
+        IInvalidObjectsInvalidator searcher = new PrimarySearcher(ServiceManager.GetContainer(Constants.SqlProviderId));
         var results = new List<InvalidObjectModel>();
 
         var error = Assert.Throws<Devart.Data.SqlServer.SqlException>(() =>
@@ -141,7 +141,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       using (var form = new Form())
       {
         var parameters = new ViewModel.FindInvalidObjectsSearchParametersViewModel(ServiceManager.GetContainer(Constants.SqlProviderId));
-        var view = new V3Ug.InvalidObjectParametersView { Dock = DockStyle.Fill };
+        var view = new Devart.SytaTor.FindInvalidObjects.View.InvalidObjectParametersView { Dock = DockStyle.Fill };
         form.Controls.Add(view);
         form.Show();
         view.SetViewModel(parameters);
