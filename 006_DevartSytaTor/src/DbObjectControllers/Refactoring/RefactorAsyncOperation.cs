@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Devart.Shell.Common.AsyncOperation;
 using Devart.SytaTor;
 
-namespace hjHEfNSQ9w3hSCplUq
+namespace Devart.SytaTor.DbObjectControllers.Refactoring
 {
 	/// <summary>
 	/// Runs one of two callbacks on the background worker: a rename that keeps a list of refactor
