@@ -29,7 +29,7 @@ namespace DeleteTemplates
             // RawSql values use SqlTextRenderer, so a template can write $procedure; format="id"$
             // to get the quoted form.
             this.group.RegisterRenderer(typeof(RawSql), new Renderers.SqlTextRenderer(this.nameConverter));
-            this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.DbObjectModels.TableModel), new S5cEmKbpYmSNo03s65.TableModelAdapter());
+            this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.DbObjectModels.TableModel), new TableModelAdapters.TableModelAdapter());
             this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.IColumnModel), new ColumnModelAdapters.ColumnModelAdapter(this.nameConverter));
 
             if (errorProvider != null)

@@ -27,7 +27,7 @@ namespace SelectTemplates
             this.nameConverter = nameConverter;
             this.group = new TemplateGroup('$', '$');
             this.group.RegisterRenderer(typeof(RawSql), new Renderers.SqlTextRenderer(this.nameConverter));
-            this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.DbObjectModels.TableModel), new S5cEmKbpYmSNo03s65.TableModelAdapter());
+            this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.DbObjectModels.TableModel), new TableModelAdapters.TableModelAdapter());
             this.group.RegisterModelAdaptor(typeof(Devart.SytaTor.IColumnModel), new ColumnModelAdapters.ColumnModelAdapter(this.nameConverter));
 
             if (errorProvider != null)

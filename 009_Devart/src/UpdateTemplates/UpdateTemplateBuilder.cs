@@ -57,7 +57,7 @@ namespace UpdateTemplates
             // Values wrapped in RawSql are written by the SQL renderer instead of as plain
             // strings.
             this.templateGroup.RegisterRenderer(typeof(RawSql), new SqlTextRenderer(schemaObjectNameConverter));
-            templateGroup.RegisterModelAdaptor(typeof(TableModel), new S5cEmKbpYmSNo03s65.TableModelAdapter());
+            templateGroup.RegisterModelAdaptor(typeof(TableModel), new TableModelAdapters.TableModelAdapter());
             templateGroup.RegisterModelAdaptor(typeof(IColumnModel), new ColumnModelAdapter(schemaObjectNameConverter));
 
             // When given, the error provider receives compile and render errors instead of the

@@ -3,7 +3,7 @@ using Antlr4.StringTemplate;
 using Antlr4.StringTemplate.Misc;
 using Devart.SytaTor.DbObjectModels;
 
-namespace S5cEmKbpYmSNo03s65
+namespace TableModelAdapters
 {
     /// <summary>
     /// Exposes only Name of a table to templates; any other property is reported as missing.
