@@ -169,5 +169,8 @@ namespace Devart.SytaTor.DbObjects.SqlServer
       int open = typeName?.IndexOf('(') ?? -1;
       return (open < 0 ? typeName ?? string.Empty : typeName.Substring(0, open)).Trim();
     }
+
+    /// <summary>geometry and geography.</summary>
+    public bool IsSpatial => Key == "geometry" || Key == "geography";
   }
 }

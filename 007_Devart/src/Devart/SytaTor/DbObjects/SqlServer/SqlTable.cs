@@ -9,6 +9,14 @@ using Devart.SytaTor.SqlServer;
 
 namespace Devart.SytaTor.DbObjects.SqlServer
 {
+  /// <summary>A table's part in system versioning (SQL Server's temporal_type of sys.tables).</summary>
+  public enum VersionedTemporalTableType
+  {
+    NonTemporalTable = 0,
+    HistoryTable = 1,
+    SystemVersionedTemporalTable = 2
+  }
+
   /// <summary>
   /// A SQL Server table: Owner is its database, SchemaName its schema. Its CREATE script lists the columns (type,
   /// identity, nullability, default) and then the primary and unique keys and foreign keys; its ALTER script against an
@@ -28,6 +36,9 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     /// <summary>The table's owner when it is not the schema's (null: the schema's owner).</summary>
     public string PrincipalName { get; set; }
+
+    /// <summary>The temporal kind of a table, which 021's Generate Script reads (it leaves out history tables).</summary>
+    public VersionedTemporalTableType TemporalType { get; set; }
 
     public bool Partitioned { get; set; }
 
@@ -151,6 +162,14 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     /// <summary>The column's data is kept in FILESTREAM files.</summary>
     public bool IsFileStream { get; set; }
+
+    // The kinds of column that 021's Generate Script leaves out of the data it scripts: a virtual column, the XML
+    // column set of sparse columns, and a system-versioned table's period (row start or end) column.
+    public bool IsVirtual { get; set; }
+
+    public bool IsXmlColumnSet { get; set; }
+
+    public bool IsTemporalDateTime { get; set; }
 
     public long IdentitySeed { get; set; } = 1;
 
