@@ -6,7 +6,7 @@ namespace X3wr
 	/// <summary>
 	/// Keeps DebugContext in step with the window layout.
 	/// </summary>
-	internal class DebugLayoutManager : qRRy
+	internal class DebugLayoutManager : WindowLayoutManager
 	{
 		private WindowsLayout layout;
 

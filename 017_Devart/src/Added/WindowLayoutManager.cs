@@ -3,10 +3,10 @@ using Devart.Shell;
 namespace X3wr
 {
   /// <summary>
-  /// The host's window layout manager (the files name its base qRRy): what changes in the host as the add-in's windows
+  /// The host's window layout manager: what changes in the host as the add-in's windows
   /// take the edit or the debug layout (DebugLayoutManager: the host's debugging UI context).
   /// </summary>
-  internal abstract class qRRy
+  internal abstract class WindowLayoutManager
   {
     public abstract WindowsLayout Layout { get; set; }
   }
