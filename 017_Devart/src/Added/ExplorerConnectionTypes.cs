@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 
-// Types that the host's connection (X3wr/ExplorerNodeConnection) declares on members that no part calls.
+// Types that the host's connection (Ssms/ExplorerNodeConnection) declares on members that no part calls.
 namespace Devart.SytaTor.Data
 {
   /// <summary>A data adapter of a connection of the program's model.</summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 
-// The host's query result grid as the add-in reads it (SSMS19/Contexts/Grid, X3wr/Dev10AddInEditorGrid*): its rows'
+// The host's query result grid as the add-in reads it (SSMS19/Contexts/Grid, Ssms/Dev10AddInEditorGrid*): its rows'
 // storage, its columns and its keys, with the members their classes in this part hold; the grids of a query's results
 // (QueryResultGridContainer) and each grid's parts (QueryResultGrid), with the members their callers use.
 namespace Devart.SytaTor.Integration.Interfaces

@@ -15,7 +15,7 @@ namespace Devart.SytaTor.Integration.Interfaces
   }
 
   /// <summary>
-  /// Adds the add-in's items to the object explorer's context menus of a kind of node (X3wr/ObjectExplorerMenuHandler):
+  /// Adds the add-in's items to the object explorer's context menus of a kind of node (Ssms/ObjectExplorerMenuHandler):
   /// items are added before Start, which attaches them to each node's menu as it is first selected.
   /// </summary>
   [Guid("64A12199-750E-4B24-A1F3-DC5C1BB26CCB")]
@@ -36,7 +36,7 @@ namespace Devart.SytaTor.Integration.Interfaces
     void Start();
   }
 
-  /// <summary>Puts the marks (INodeExtension) on the object explorer's nodes (X3wr/ObjectExplorerNodeExtensionManager).</summary>
+  /// <summary>Puts the marks (INodeExtension) on the object explorer's nodes (Ssms/ObjectExplorerNodeExtensionManager).</summary>
   [Guid("4B516C07-14A0-4548-8F89-F7559089FD1E")]
   public interface IObjectExplorerNodeExtensionManager
   {

@@ -28,7 +28,7 @@ namespace Devart.SytaTor.Integration
 
 namespace Devart.SytaTor.Integration.Interfaces
 {
-  /// <summary>The object explorer as the add-in sees it (X3wr/ObjectExplorerHelper, the explorer service in the host).</summary>
+  /// <summary>The object explorer as the add-in sees it (Ssms/ObjectExplorerHelper, the explorer service in the host).</summary>
   public interface IObjectExplorerHelper
   {
     System.Windows.Forms.TreeView GetObjectExplorerTree();

@@ -42,7 +42,7 @@ namespace Devart.SytaTor.Integration.Services
   {
     protected readonly List<ToolWindowHolder> toolWindows = new List<ToolWindowHolder>();
     private readonly List<IWindow> windows = new List<IWindow>();
-    private readonly X3wr.WindowLayoutManager layoutManager = new X3wr.DebugLayoutManager();
+    private readonly Ssms.WindowLayoutManager layoutManager = new Ssms.DebugLayoutManager();
     private IWindow activeWindow;
 
     public PackageWindowService()

@@ -5,7 +5,7 @@ using Microsoft.SqlServer.Management.Smo.RegSvrEnum;
 using Microsoft.SqlServer.Management.UserSettings;
 
 // The add-in's interop layer over SSMS's user settings and connection information: the protection scopes that
-// X3wr/SettingsProtector gives, and the adapters it reads them through.
+// Ssms/SettingsProtector gives, and the adapters it reads them through.
 namespace Devart.SytaTor.Integration.Interop.Management
 {
   /// <summary>

@@ -5,7 +5,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 
 namespace Devart.SytaTor.Integration.Interfaces
 {
-  /// <summary>A document that takes a connection itself (X3wr/SsmsOpenDocumentProvider connects it so first).</summary>
+  /// <summary>A document that takes a connection itself (Ssms/SsmsOpenDocumentProvider connects it so first).</summary>
   public interface ISupportConnection
   {
     Task SetConnection(string connectionString, string database);

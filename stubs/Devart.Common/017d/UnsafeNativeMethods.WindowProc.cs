@@ -1,5 +1,5 @@
 // Stand-in for Devart.Common (not served): the user32 calls with which the add-in's (017) result grid takes over the
-// grid window's position messages (X3wr/Dev10AddInEditorNonScrollArea). Win32 is called on Windows only; elsewhere
+// grid window's position messages (Ssms/Dev10AddInEditorNonScrollArea). Win32 is called on Windows only; elsewhere
 // there is no native procedure to replace (zero), the client rectangle is left empty and no point is mapped.
 using System;
 using System.Runtime.InteropServices;

@@ -1,6 +1,6 @@
 // Plain stand-in of the host's (SSMS's) query results: its results control, whose grid results page holds a query's
 // grids, and its grid control with its column list, storage, selection and scroll managers, under the names by which
-// the add-in (017's SSMS19/Contexts/Grid and X3wr grid classes) reads the host's grid. A grid shows a DataTable's rows;
+// the add-in (017's SSMS19/Contexts/Grid and Integration/Ssms grid classes) reads the host's grid. A grid shows a DataTable's rows;
 // the add-in sets its current cell (StartNewBlock), the user drags over blocks of cells.
 using System;
 using System.Collections;

@@ -7,7 +7,7 @@ using EnvDTE80;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
-using X3wr;
+using Devart.SytaTor.Integration.Ssms;
 
 namespace Devart.SytaTor.Integration
 {

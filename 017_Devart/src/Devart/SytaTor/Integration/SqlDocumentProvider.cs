@@ -208,7 +208,7 @@ namespace Devart.SytaTor.Integration
         }
 
         /// <summary>
-        /// Connects the editor of that document data (X3wr's SsmsWindowFrameView gives a window frame's); nothing
+        /// Connects the editor of that document data (SsmsWindowFrameView gives a window frame's); nothing
         /// connects when the connection string is null or empty.
         /// </summary>
         internal void SetConnection(IVsPackage package, object docData, string connectionString, string databaseName)

@@ -102,7 +102,7 @@ namespace Devart.SytaTor.Integration
         _Log.TraceInformation("--Service is not implementing " + iOleCommandTargetType.AssemblyQualifiedName + ". ServiceType: " + oleCommandTarget.GetType().AssemblyQualifiedName);
       // The original target is captured before RemoveService, since removing it first would lose
       // the wrapped instance.
-      X3wr.IOleCommandTargetWithIntegrationService service = new X3wr.IOleCommandTargetWithIntegrationService((IOleCommandTarget)oleCommandTarget, _integrationModule);
+      Ssms.IOleCommandTargetWithIntegrationService service = new Ssms.IOleCommandTargetWithIntegrationService((IOleCommandTarget)oleCommandTarget, _integrationModule);
       ((IServiceContainer)sqlVsPackage).RemoveService(iOleCommandTargetType);
       ((IServiceContainer)sqlVsPackage).AddService(iOleCommandTargetType, (object)service);
     }

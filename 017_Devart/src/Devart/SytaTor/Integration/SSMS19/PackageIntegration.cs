@@ -20,7 +20,6 @@ using Microsoft.VisualStudio.Text.Classification;
 using Microsoft.VisualStudio.Text.Editor;
 using Microsoft.VisualStudio.Text.Tagging;
 using System;
-using X3wr;
 
 namespace Devart.SytaTor.Integration.SSMS19
 {

@@ -38,7 +38,7 @@ namespace Devart.SytaTor.Integration.Ssms
                 }
 
                 // Nodes with no navigable item, such as placeholders, cannot be dragged.
-                INavigableItem nav_item = X3wr.DbExplorerNodeProvider.GetNavigableItem(tree_node);
+                INavigableItem nav_item = DbExplorerNodeProvider.GetNavigableItem(tree_node);
 
                 if (nav_item == null)
                 {
@@ -49,7 +49,7 @@ namespace Devart.SytaTor.Integration.Ssms
                 TreeView tree_view = (TreeView)sender;
 
                 // Decide from Context where drag initialized 
-                DbExplorerNode deN = X3wr.DbExplorerNodeProvider.GetDbExplorerNode(nav_item.Context);
+                DbExplorerNode deN = DbExplorerNodeProvider.GetDbExplorerNode(nav_item.Context);
                 
                 // The node must also opt in through CanDrag; otherwise nothing is dragged.
                 INodeWithDrag drag_node = e.Item as INodeWithDrag;

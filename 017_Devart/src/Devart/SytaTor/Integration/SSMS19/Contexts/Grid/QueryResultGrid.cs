@@ -5,7 +5,7 @@ using Devart.SytaTor.Integration;
 using Devart.SytaTor.Integration.Interfaces;
 using Devart.Shell.Common;
 using Devart.Shell.Common.Utils;
-using X3wr;
+using Devart.SytaTor.Integration.Ssms;
 
 namespace Devart.SytaTor.Integration.SSMS19.Contexts.Grid
 {

@@ -1,7 +1,7 @@
 using System;
 using Devart.SytaTor.Integration.Interfaces;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
   /// <summary>
   /// Reflection wrapper over the grid's data storage; after Dispose, IsValid is false.

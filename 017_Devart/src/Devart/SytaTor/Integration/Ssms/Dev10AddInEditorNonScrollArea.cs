@@ -7,7 +7,7 @@ using Devart.Shell.Common.Utils;
 using Devart.Common;
 using Devart.SytaTor.Integration.SSMS19.Contexts.Grid;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
   /// <summary>
   /// While the grid has a bottom padding, shrinks the grid's scrollable area by that padding and

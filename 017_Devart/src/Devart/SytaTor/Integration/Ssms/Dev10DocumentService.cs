@@ -9,7 +9,7 @@ using Devart.SytaTor.Integration.Services;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell.Interop;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
   /// <summary>
   /// The host's own documents (feature AddinNativeDocuments): the documents the program opens, made by its

@@ -1,7 +1,7 @@
 using static Devart.SytaTor.Integration.SSMS2018.UIContexts;
 using Devart.Shell;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
 	/// <summary>
 	/// Keeps DebugContext in step with the window layout.

@@ -7,7 +7,7 @@ using Devart.Shell;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.OLE.Interop;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
 	/// <summary>
 	/// IOleCommandTarget implementation that intercept messages to sytaTor Integration package.

@@ -7,7 +7,7 @@ using Devart.SytaTor.Integration.Interfaces;
 using Devart.Shell;
 using Microsoft.SqlServer.Management.UI.VSIntegration.ObjectExplorer;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
   /// <summary>
   /// Bridges the studio's Object Explorer service to the add-in's explorer interfaces, turning

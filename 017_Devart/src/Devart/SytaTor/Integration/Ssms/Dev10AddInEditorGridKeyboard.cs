@@ -4,7 +4,7 @@ using Devart.SytaTor;
 using Devart.SytaTor.Integration.Interfaces;
 using Devart.Shell.Common.Utils;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
   /// <summary>
   /// Relays the native grid's key processing event with key, modifiers and the handled flag read by

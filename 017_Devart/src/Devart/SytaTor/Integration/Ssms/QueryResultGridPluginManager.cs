@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Devart.SytaTor.Integration.Interfaces;
 using Devart.Shell.Common;
-namespace X3wr {
+namespace Devart.SytaTor.Integration.Ssms {
 /// <summary>
 /// Keeps plugin types, not instances; each call to GetPlugins creates fresh instances.
 /// </summary>

@@ -1,6 +1,6 @@
 using System;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
     /// <summary>
     /// Language service GUIDs used to select editor services when hosted in SSMS.

@@ -10,7 +10,7 @@ using Devart.Shell;
 using Devart.SytaTor.DbObjects;
 using SchemaType = Devart.SytaTor.SchemaType;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
   /// <summary>
   /// Wraps an Object Explorer node as a connection whose only working member is the

@@ -10,7 +10,7 @@ using Devart.SytaTor.Integration;
 using Devart.SytaTor.Integration.Interfaces;
 using Devart.Shell;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
     // Менеджер доабвления IconOverlay-ов в ObjectExplorer
     internal class ObjectExplorerNodeExtensionManager : IObjectExplorerNodeExtensionManager

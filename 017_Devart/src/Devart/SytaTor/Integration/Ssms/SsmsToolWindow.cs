@@ -1,7 +1,7 @@
 using Devart.SytaTor.Integration.Interfaces;
 using Microsoft.VisualStudio.Shell.Interop;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
     /// <summary>
     /// Wrapper для IVsWindowFrame и ISsmsToolWindowPane

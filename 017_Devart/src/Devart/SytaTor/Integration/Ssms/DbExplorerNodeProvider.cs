@@ -7,7 +7,7 @@ using Devart.SytaTor;
 using Devart.SytaTor.Integration;
 using Devart.Shell;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
     internal static class DbExplorerNodeProvider
     {

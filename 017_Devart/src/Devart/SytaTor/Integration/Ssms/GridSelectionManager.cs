@@ -10,7 +10,7 @@ using Devart.SytaTor.Integration.SSMS19.Contexts.Grid;
 using Devart.Shell.Common;
 using Devart.Shell.Common.Utils;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
     internal class GridSelectionManager : ISelectionManager, IDisposable
     {

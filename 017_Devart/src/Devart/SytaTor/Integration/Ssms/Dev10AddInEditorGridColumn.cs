@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using Devart.SytaTor.Integration.Interfaces;
 using Devart.Shell.Common.Utils;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
   /// <summary>
   /// Reflection wrapper over one native grid column; only the type is read once, other values are

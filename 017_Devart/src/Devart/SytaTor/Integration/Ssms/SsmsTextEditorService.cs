@@ -2,7 +2,7 @@ using System;
 using Devart.SytaTor.Integration;
 using Devart.Shell;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
     class SsmsTextEditorService : AddInTextEditorService
     {

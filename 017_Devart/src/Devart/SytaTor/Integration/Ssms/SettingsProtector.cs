@@ -7,7 +7,7 @@ using Microsoft.SqlServer.Management.UserSettings;
 using Devart.SytaTor.Integration.Interop.Management.UserSettings;
 using Devart.SytaTor.Integration.Interop.Smo.RegSrvEnum;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
     internal class SettingsProtector : IConnectionSettingsProtector, IGlobalSettingsProtector
     {

@@ -5,7 +5,7 @@ using Devart.SytaTor.Integration.Documents;
 using Devart.SytaTor.Integration.Editor;
 using Microsoft.VisualStudio.Text;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
   /// <summary>
   /// Per-editor handle; all editors on one buffer share one DocumentBreakpoints, counted through a

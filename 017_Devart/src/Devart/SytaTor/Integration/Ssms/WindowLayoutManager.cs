@@ -1,6 +1,6 @@
 using Devart.Shell;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
   /// <summary>
   /// The host's window layout manager: what changes in the host as the add-in's windows

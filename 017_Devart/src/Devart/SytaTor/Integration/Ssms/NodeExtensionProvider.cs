@@ -3,7 +3,7 @@ using System.Drawing;
 
 using Devart.SytaTor.Integration.Interfaces;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
     // Базовый класс для провайдера пользовательского отображения
     internal class NodeExtensionProvider : INodeExtensionProvider

@@ -12,7 +12,7 @@ using Devart.SytaTor.Integration.Interfaces;
 using Devart.SytaTor.Integration.Ssms;
 using Devart.Shell;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
     // Менеджер добавления элементов в контекстное меню ObjectExplorer
     internal class ObjectExplorerMenuHandler : IObjectExplorerMenuHandler

@@ -12,10 +12,10 @@ using Microsoft.SqlServer.Management.UI.VSIntegration;
 using Microsoft.SqlServer.Management.UI.VSIntegration.Editors;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
-using ScriptType = Microsoft.SqlServer.Management.UI.VSIntegration.Editors.ScriptType;
 using VSITEMID_CONST = Microsoft.VisualStudio.VSConstants;
 
-namespace X3wr {
+namespace Devart.SytaTor.Integration.Ssms {
+using ScriptType = Microsoft.SqlServer.Management.UI.VSIntegration.Editors.ScriptType;
 /// <summary>
 /// Opens SQL text, blank scripts and files in the studio editor and binds them to a connection and
 /// database.

@@ -3,7 +3,7 @@ using System.Text;
 
 using Devart.SytaTor.Integration.Interfaces;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
     /// <summary>
     /// Класс для формирования Urn на сервер и на Database

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Devart.SytaTor;
 using Devart.SytaTor.Integration.Interfaces;
 
-namespace X3wr
+namespace Devart.SytaTor.Integration.Ssms
 {
   /// <summary>
   /// Wraps the native grid's column list read by reflection and rebuilds it whenever the grid
