@@ -49,7 +49,7 @@ namespace Devart.SytaTor.Integration.Ssms
                 TreeView tree_view = (TreeView)sender;
 
                 // Decide from Context where drag initialized 
-                DbExplorerNode deN = DbExplorerNodeProvider.GetDbExplorerNode(nav_item.Context);
+                DbExplorerNode explorer_node = DbExplorerNodeProvider.GetDbExplorerNode(nav_item.Context);
                 
                 // The node must also opt in through CanDrag; otherwise nothing is dragged.
                 INodeWithDrag drag_node = e.Item as INodeWithDrag;
@@ -58,7 +58,7 @@ namespace Devart.SytaTor.Integration.Ssms
                     System.Windows.DataObject data = new System.Windows.DataObject();
                     // Stored under the interface type, so drop targets must ask for
                     // IDbExplorerNode to find it.
-                    data.SetData(typeof(IDbExplorerNode), deN);
+                    data.SetData(typeof(IDbExplorerNode), explorer_node);
                     tree_view.DoDragDrop(data, DragDropEffects.Copy);
                 }
             }
