@@ -7,7 +7,7 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
 
-namespace htjj
+namespace HostIntegration
 {
 	// 
 	// Editor implementation that hosts the code window inside an ElementHost

@@ -13,7 +13,7 @@ using Devart.Shell;
 
 using EnvDTE80;
 
-namespace htjj
+namespace HostIntegration
 {
     internal class PackageIntegration : Devart.SytaTor.Integration.PackageIntegrationBase, IIocModuleRegistration 
     {

@@ -6,7 +6,7 @@ using Devart.SytaTor.Integration.Interfaces;
 using Devart.Shell.Common.Utils;
 using PHnqbjEu6snyxLpuxY2;
 
-namespace DhLKhDEtVmQOMtivesx
+namespace ScrollManagers
 {
 	/// <summary>
 	/// Exposes the grid's internal scroll manager through IScrollManager, reading its members by
