@@ -33,7 +33,7 @@ namespace Devart.SytaTor
         private const int GA_ROOT = 2;
 
         /// <summary>
-        /// Reloads key metadata for the current edit table at most once, through the cAb flag.
+        /// Reloads key metadata for the current edit table at most once, through the keyInfoReloaded flag.
         /// Returns false when the table cannot be refreshed, has no text query, is a stored
         /// procedure or was already queried.
         /// </summary>
@@ -43,7 +43,7 @@ namespace Devart.SytaTor
             if (table == null || !table.GetInfo().GetKeyInfoLater || !table.GetInfo().CanRefreshData)
                 return false;
 
-            if (cAb || table.SelectCommand == null || string.IsNullOrEmpty(table.SelectCommand.CommandText) || table.SelectCommand.CommandType == CommandType.StoredProcedure)
+            if (keyInfoReloaded || table.SelectCommand == null || string.IsNullOrEmpty(table.SelectCommand.CommandText) || table.SelectCommand.CommandType == CommandType.StoredProcedure)
                 return false;
 
             // AddWithKey makes the schema refresh bring back primary key information, which
@@ -71,8 +71,8 @@ namespace Devart.SytaTor
                 // GetColumn indexes EditTable.Columns by schema row position.
                 if (schema != null && schema.Rows.Count == table.Columns.Count)
                 {
-                    Fqt = schema;
-                    table.GetInfo().Schema = Fqt;
+                    resultSchema = schema;
+                    table.GetInfo().Schema = resultSchema;
                 }
             }
             catch (DbException ex)
@@ -87,20 +87,20 @@ namespace Devart.SytaTor
                     ConnectionSupport.UnlockIDbConnection(table.SelectCommand.Connection, true, false);
                     table.SelectCommand.Connection = null;
                 }
-                cAb = true;
+                keyInfoReloaded = true;
             }
 
             // The table map is rebuilt from whatever schema is current, whether or not the query
             // succeeded.
             if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
-                columnIndexesByName = CreateUpdatableTablesDictionary(Fqt, false, ConnectionSupport, SqlExecutor.Database);
+                columnIndexesByName = CreateUpdatableTablesDictionary(resultSchema, false, ConnectionSupport, SqlExecutor.Database);
 
             return true;
         }
 
         protected override void OnDefaultStyleChanged(IVisualStyleService visualStyleService)
         {
-            Iq0 = visualStyleService.GetColor(SkinColors.DisabledForeColor);
+            disabledForeColor = visualStyleService.GetColor(SkinColors.DisabledForeColor);
             base.OnDefaultStyleChanged(visualStyleService);
         }
 
@@ -110,7 +110,7 @@ namespace Devart.SytaTor
         /// </summary>
         private void FillProperties()
         {
-            uqs = new List<ExtendedGridColumnProperties>();
+            extendedColumnProperties = new List<ExtendedGridColumnProperties>();
             ColumnView view;
             if (CardViewMode)
                 view = CVDataGridView;
@@ -118,7 +118,7 @@ namespace Devart.SytaTor
                 view = LVDataGridView;
 
             foreach (GridColumn col in view.Columns)
-                uqs.Add(new ExtendedGridColumnProperties(col.OptionsColumn.AllowEdit, col.OptionsColumn.AllowSort, col.OptionsFilter.AllowFilter, col.AbsoluteIndex));
+                extendedColumnProperties.Add(new ExtendedGridColumnProperties(col.OptionsColumn.AllowEdit, col.OptionsColumn.AllowSort, col.OptionsFilter.AllowFilter, col.AbsoluteIndex));
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace Devart.SytaTor
             if (currentTable != null)
             {
                 SqlExecutor.Database = currentTable.GetInfo().Database;
-                columnIndexesByName = CreateUpdatableTablesDictionary(Fqt, false, ConnectionSupport, SqlExecutor.Database);
+                columnIndexesByName = CreateUpdatableTablesDictionary(resultSchema, false, ConnectionSupport, SqlExecutor.Database);
             }
             else
             {
@@ -157,7 +157,7 @@ namespace Devart.SytaTor
         private void InitColumnEditors()
         {
             IDbDataTable table = EditTable;
-            wqz.Clear();
+            lookupColumns.Clear();
             if (table != null && SqlExecutor != null && SqlExecutor.ConnectionSupport != null)
             {
                 // Only lookups whose link columns are all present get a picker, and a column that
@@ -169,7 +169,7 @@ namespace Devart.SytaTor
                     {
                         if (IsJoinedField(lookUpInfo, table))
                         {
-                            wqz[lookUpInfo] = new List<GridColumn>(lookUpInfo.ColumnInfo.Count);
+                            lookupColumns[lookUpInfo] = new List<GridColumn>(lookUpInfo.ColumnInfo.Count);
 
                             foreach (LookupColumnInfo link in lookUpInfo.ColumnInfo)
                             {
@@ -191,10 +191,10 @@ namespace Devart.SytaTor
                                             // how values are shown.
                                             editor.Appearance.TextOptions.HAlignment = viewColumn.RealColumnEdit.Appearance.TextOptions.HAlignment;
                                             viewColumn.ColumnEdit = editor;
-                                            // wqz records which grid columns belong to each
+                                            // lookupColumns records which grid columns belong to each
                                             // lookup, in link order; the popup handler reads them
                                             // back in that order.
-                                            wqz[lookUpInfo].Add(viewColumn);
+                                            lookupColumns[lookUpInfo].Add(viewColumn);
                                             break;
                                         }
                                     }
@@ -213,9 +213,9 @@ namespace Devart.SytaTor
         /// </summary>
         private DataColumn GetColumn(LookupTableInfo tableInfo, string columnName)
         {
-            for (int i = 0; i < Fqt.Rows.Count; i++)
+            for (int i = 0; i < resultSchema.Rows.Count; i++)
             {
-                DataRow row = Fqt.Rows[i];
+                DataRow row = resultSchema.Rows[i];
 
                 // Without a schema name, the schema-name column is checked as the catalog part;
                 // with one, the catalog and schema columns are checked separately.
@@ -302,7 +302,7 @@ namespace Devart.SytaTor
                 {
                     // Restoring requires that FillProperties has already run for the same set of
                     // columns.
-                    ExtendedGridColumnProperties prop = uqs[column.AbsoluteIndex];
+                    ExtendedGridColumnProperties prop = extendedColumnProperties[column.AbsoluteIndex];
                     column.OptionsColumn.AllowEdit = prop.AllowEdit;
                     column.OptionsColumn.AllowSort = prop.AllowSort;
                     column.OptionsFilter.AllowFilter = prop.AllowFilter;
@@ -451,12 +451,12 @@ namespace Devart.SytaTor
 
         private void FillChooseEditTableCombo()
         {
-            iqy.Items.Clear();
-            iqy.Items.Add(DataEditorSR.ReadOnly);
+            edChooseEditTableEdit.Items.Clear();
+            edChooseEditTableEdit.Items.Add(DataEditorSR.ReadOnly);
             // The last chosen table is kept across refills, so a previous editable choice triggers
             // the metadata query.
-            gAJ = gAJ ?? Qqf.EditValue as string;
-            bool hasLastCorrectUpdateTable = !string.IsNullOrEmpty(gAJ) && gAJ != DataEditorSR.ReadOnly;
+            chosenEditTable = chosenEditTable ?? edChooseEditTable.EditValue as string;
+            bool hasLastCorrectUpdateTable = !string.IsNullOrEmpty(chosenEditTable) && chosenEditTable != DataEditorSR.ReadOnly;
             bool tablesFilled = hasLastCorrectUpdateTable || GetMetadataRetrievingMode() == DataEditorInitialMode.RetrieveMetadata;
             if (tablesFilled)
                 ProceedMetadataQuery();
@@ -467,19 +467,19 @@ namespace Devart.SytaTor
                 {
                     foreach (string key in columnIndexesByName.Keys)
                     {
-                        iqy.Items.Add(key);
+                        edChooseEditTableEdit.Items.Add(key);
                     }
                 }
             }
 
-            if (!iqy.Items.Contains(Qqf.EditValue))
+            if (!edChooseEditTableEdit.Items.Contains(edChooseEditTable.EditValue))
             {
                 bool needEditMode = !IsReadOnlyRequested() && columnIndexesByName != null && columnIndexesByName.Keys.Count > 0;
                 // Item 1 is the first real table, since index 0 always holds the read-only entry.
                 if (!ReadOnly && needEditMode && tablesFilled && !string.IsNullOrEmpty(EditTable.SelectCommand?.CommandText))
-                    Qqf.EditValue = iqy.Items[1].ToString();
+                    edChooseEditTable.EditValue = edChooseEditTableEdit.Items[1].ToString();
                 else
-                    Qqf.EditValue = DataEditorSR.ReadOnly;
+                    edChooseEditTable.EditValue = DataEditorSR.ReadOnly;
             }
             else
             {
@@ -494,37 +494,37 @@ namespace Devart.SytaTor
             IDbDataTable editTable = EditTable;
             if (editTable == null) return;
 
-            // Lqv is true exactly when the read-only entry is selected.
-            Lqv = iqy.Items.IndexOf(Qqf.EditValue) == 0;
+            // readOnlyTableChosen is true exactly when the read-only entry is selected.
+            readOnlyTableChosen = edChooseEditTableEdit.Items.IndexOf(edChooseEditTable.EditValue) == 0;
 
             // While the top-level window is disabled, for example under a modal dialog, the column
             // editing state is left untouched.
             if (!UnsafeNativeMethods.IsWindowEnabled(UnsafeNativeMethods.GetAncestor(Handle, GA_ROOT)))
                 return;
 
-            string tableName = Qqf.EditValue as string;
-            gAJ = null;
+            string tableName = edChooseEditTable.EditValue as string;
+            chosenEditTable = null;
             if (!string.IsNullOrWhiteSpace(tableName) && tableName != DataEditorSR.ReadOnly)
             {
                 // Lookup editors are built lazily, the first time an editable table is chosen.
-                if (!sAu)
+                if (!columnEditorsInitialized)
                 {
-                    sAu = true;
+                    columnEditorsInitialized = true;
                     ProceedMetadataQuery();
                     InitColumnEditors();
                 }
                 editTable.UpdatingTable = tableName;
                 // Tables that cannot be refreshed by key get whole-table refresh instead.
                 EditTable.RefreshMode = GetMetaDataProvider().GetIsTableUnrefreshable(editTable, tableName) ? RefreshRowMode.WholeTable : RefreshRowMode.ByKeys;
-                gAJ = tableName;
+                chosenEditTable = tableName;
             }
 
             gridControl.BeginUpdate();
             try
             {
-                if (!string.IsNullOrEmpty(tableName) && uqs != null)
+                if (!string.IsNullOrEmpty(tableName) && extendedColumnProperties != null)
                 {
-                    foreach (ExtendedGridColumnProperties prop in uqs)
+                    foreach (ExtendedGridColumnProperties prop in extendedColumnProperties)
                     {
                         if (prop.AllowEdit)
                         {
@@ -556,7 +556,7 @@ namespace Devart.SytaTor
             // Values are gathered in link order. The focused column takes the editor's pending
             // value, converted to the column type when possible, and the other columns take values
             // from the focused row.
-            IList<GridColumn> columns = wqz[lookUp.Constraint];
+            IList<GridColumn> columns = lookupColumns[lookUp.Constraint];
             object[] array = new object[columns.Count];
             int controlColumnIndex = 0;
             DataRow focusedRow = viewInfo.GetFocusedDataRow();
@@ -638,46 +638,46 @@ namespace Devart.SytaTor
         }
 
         // The edit-table chooser on the toolbar (edChooseEditTable) and its list of tables.
-        private BarEditItem Qqf;
-        private RepositoryItemComboBox iqy;
+        private BarEditItem edChooseEditTable;
+        private RepositoryItemComboBox edChooseEditTableEdit;
 
         private void CreateChooseEditTableCommands()
         {
-            Qqf = new BarEditItem();
-            iqy = new RepositoryItemComboBox();
-            Qqf.Id = 15;
-            Qqf.Name = "edChooseEditTable";
-            Qqf.Edit = iqy;
-            Qqf.PaintStyle = BarItemPaintStyle.Caption;
-            Qqf.Width = 250;
-            Qqf.EditValueChanged += new EventHandler(ChooseEditTable_EditValueChanged);
-            Qqf.ShowingEditor += new ItemCancelEventHandler(repositoryEditChooseEditTable_ShowingEditor);
-            iqy.AutoComplete = false;
-            iqy.AllowFocused = true;
-            iqy.AllowNullInput = DefaultBoolean.False;
-            iqy.TextEditStyle = TextEditStyles.DisableTextEditor;
-            iqy.EditValueChanging += new ChangingEventHandler(edChooseEditTableEdit_EditValueChanging);
-            barManager.Items.Add(Qqf);
-            toolBar.LinksPersistInfo.Add(new LinkPersistInfo(Qqf, true));
-            Qqf.Hint = DataEditorSR.ChooseEditTableCmdTooltip;
-            Qqf.Caption = DataEditorSR.ChooseEditTableCmdText;
+            edChooseEditTable = new BarEditItem();
+            edChooseEditTableEdit = new RepositoryItemComboBox();
+            edChooseEditTable.Id = 15;
+            edChooseEditTable.Name = "edChooseEditTable";
+            edChooseEditTable.Edit = edChooseEditTableEdit;
+            edChooseEditTable.PaintStyle = BarItemPaintStyle.Caption;
+            edChooseEditTable.Width = 250;
+            edChooseEditTable.EditValueChanged += new EventHandler(ChooseEditTable_EditValueChanged);
+            edChooseEditTable.ShowingEditor += new ItemCancelEventHandler(repositoryEditChooseEditTable_ShowingEditor);
+            edChooseEditTableEdit.AutoComplete = false;
+            edChooseEditTableEdit.AllowFocused = true;
+            edChooseEditTableEdit.AllowNullInput = DefaultBoolean.False;
+            edChooseEditTableEdit.TextEditStyle = TextEditStyles.DisableTextEditor;
+            edChooseEditTableEdit.EditValueChanging += new ChangingEventHandler(edChooseEditTableEdit_EditValueChanging);
+            barManager.Items.Add(edChooseEditTable);
+            toolBar.LinksPersistInfo.Add(new LinkPersistInfo(edChooseEditTable, true));
+            edChooseEditTable.Hint = DataEditorSR.ChooseEditTableCmdTooltip;
+            edChooseEditTable.Caption = DataEditorSR.ChooseEditTableCmdText;
             LVDataGridView.RowCellStyle += new RowCellStyleEventHandler(gridView_RowCellStyle);
 
-            iqy.Tag = DataEditorSR.ReadOnly;
-            components.Add(iqy);
+            edChooseEditTableEdit.Tag = DataEditorSR.ReadOnly;
+            components.Add(edChooseEditTableEdit);
         }
 
         private KeyValuePair<string, string> GetChooseEditTableBaloonMessage()
         {
-            if ((string)Qqf.EditValue == DataEditorSR.ReadOnly)
+            if ((string)edChooseEditTable.EditValue == DataEditorSR.ReadOnly)
                 return new KeyValuePair<string, string>(DataEditorSR.BaloonReadOnlyTitle, DataEditorSR.BaloonReadOnlyText);
 
-            return new KeyValuePair<string, string>(DataEditorSR.BaloonEditableTitle, string.Format(CultureInfo.CurrentCulture, DataEditorSR.BaloonEditableText, Qqf.EditValue));
+            return new KeyValuePair<string, string>(DataEditorSR.BaloonEditableTitle, string.Format(CultureInfo.CurrentCulture, DataEditorSR.BaloonEditableText, edChooseEditTable.EditValue));
         }
 
         private KeyValuePair<string, string> GetChooseEditTableBaloonErrorMessage()
         {
-            if ((string)Qqf.EditValue == DataEditorSR.ReadOnly)
+            if ((string)edChooseEditTable.EditValue == DataEditorSR.ReadOnly)
                 throw new InvalidOperationException();
 
             return new KeyValuePair<string, string>(DataEditorSR.BaloonEditableTitle, DataEditorSR.BaloonTableInJoinText);
@@ -689,7 +689,7 @@ namespace Devart.SytaTor
         private void ApplyEditTableCommandEnabled()
         {
             // The command is disabled during the fetching operation.
-            Qqf.Enabled = !IsRefreshing;
+            edChooseEditTable.Enabled = !IsRefreshing;
         }
 
         private void repositoryEditChooseEditTable_ShowingEditor(object sender, ItemCancelEventArgs e)
@@ -697,13 +697,13 @@ namespace Devart.SytaTor
             if (!ProceedMetadataQuery())
                 return;
 
-            iqy.Items.Clear();
-            iqy.Items.Add(DataEditorSR.ReadOnly);
+            edChooseEditTableEdit.Items.Clear();
+            edChooseEditTableEdit.Items.Add(DataEditorSR.ReadOnly);
             if (columnIndexesByName != null && columnIndexesByName.Count > 0)
             {
                 foreach (string tableName in columnIndexesByName.Keys)
                 {
-                    iqy.Items.Add(tableName);
+                    edChooseEditTableEdit.Items.Add(tableName);
                 }
             }
         }
@@ -722,12 +722,12 @@ namespace Devart.SytaTor
                 // Deferred so that the command state is updated after the combo finishes its value
                 // change.
                 BeginInvoke(new MethodInvoker(UpdateEditTableCommandState));
-                Qqf.EditValue = gAJ = (string)e.NewValue;
+                edChooseEditTable.EditValue = chosenEditTable = (string)e.NewValue;
             }
             catch (Exception ex)
             {
                 e.Cancel = true;
-                Qqf.EditValue = e.OldValue;
+                edChooseEditTable.EditValue = e.OldValue;
                 ServiceManager.HandleException(this, ex);
             }
         }
@@ -735,8 +735,8 @@ namespace Devart.SytaTor
         private void ChooseEditTable_EditValueChanged(object sender, EventArgs e)
         {
             this.OnChooseEditTableEditValueChanged();
-            IqK = true;
-            if (!jqE && this.EditTable != null)
+            editTableChosen = true;
+            if (!inViewData && this.EditTable != null)
                 StartRefreshCommand(false);
             EditTableChanged();
             UpdateControls();
@@ -768,7 +768,7 @@ namespace Devart.SytaTor
             if (!ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
                 return true;
 
-            if (jqE)
+            if (inViewData)
                 return false;
 
             if (column == editorColumn)
@@ -777,7 +777,7 @@ namespace Devart.SytaTor
             if (editTableIsBroken())
                 return false;
 
-            string table = Qqf.EditValue as string;
+            string table = edChooseEditTable.EditValue as string;
             if (table == DataEditorSR.ReadOnly)
                 return false;
             if (string.IsNullOrEmpty(table))

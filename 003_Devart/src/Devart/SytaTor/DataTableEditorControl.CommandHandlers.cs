@@ -800,9 +800,9 @@ namespace Devart.SytaTor
 			command.Enabled = AllowEdit();
 			if (command.Enabled)
 			{
-				// Select 0 is a placeholder. Only the existence of any non-editable row in Fqt
+				// Select 0 is a placeholder. Only the existence of any non-editable row in resultSchema
 				// matters, and Any stops at the first one.
-				IEnumerable<int> notEditableIndices = from DataRow row in Fqt.Rows
+				IEnumerable<int> notEditableIndices = from DataRow row in resultSchema.Rows
 													  where IsRowNotEditable(row)
 													  select 0;
 

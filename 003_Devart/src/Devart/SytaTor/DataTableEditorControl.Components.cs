@@ -574,11 +574,11 @@ namespace Devart.SytaTor
 
             // Guards against reentry: showing the message box moves focus and can raise Validating
             // again, which would stack error dialogs.
-            if (e.Cancel && !this.LqN)
+            if (e.Cancel && !this.showingPageLengthError)
             {
-                this.LqN = true;
+                this.showingPageLengthError = true;
                 Devart.Shell.ServiceManager.Messages.ShowError(sender as Control, DataEditorSR.DataViewControl_InvalidPageLength);
-                this.LqN = false;
+                this.showingPageLengthError = false;
             }
         }
 
@@ -729,7 +729,7 @@ namespace Devart.SytaTor
 
         private void dataGridView_MasterRowGetLevelDefaultView(object sender, MasterRowGetLevelDefaultViewEventArgs e)
         {
-            if (this.HqT)
+            if (this.cardViewIsMain)
             {
                 e.DefaultView = this.CVDataGridView;
             }

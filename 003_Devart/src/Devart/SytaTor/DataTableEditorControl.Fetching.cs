@@ -48,32 +48,32 @@ namespace Devart.SytaTor
 
 		/// <summary>
 		/// Lock-free add and remove: the handler list is rebuilt and swapped in with
-		/// CompareExchange, retrying until no other thread changed WAI in between. Concurrent
+		/// CompareExchange, retrying until no other thread changed tableTypeChanged in between. Concurrent
 		/// subscribers are never lost and no lock is taken.
 		/// </summary>
 		internal event EventHandler TableTypeChanged
 		{
 			add
 			{
-				EventHandler current = WAI;
+				EventHandler current = tableTypeChanged;
 				EventHandler original;
 				do
 				{
 					original = current;
 					EventHandler combined = (EventHandler)Delegate.Combine(original, value);
-					current = Interlocked.CompareExchange(ref WAI, combined, original);
+					current = Interlocked.CompareExchange(ref tableTypeChanged, combined, original);
 				}
 				while (current != original);
 			}
 			remove
 			{
-				EventHandler current = WAI;
+				EventHandler current = tableTypeChanged;
 				EventHandler original;
 				do
 				{
 					original = current;
 					EventHandler reduced = (EventHandler)Delegate.Remove(original, value);
-					current = Interlocked.CompareExchange(ref WAI, reduced, original);
+					current = Interlocked.CompareExchange(ref tableTypeChanged, reduced, original);
 				}
 				while (current != original);
 			}
@@ -88,7 +88,7 @@ namespace Devart.SytaTor
         /// </summary>
         public void StopRefreshData()
         {
-            if (uAR)
+            if (backgroundFilling)
             {
                 if (gridControl.DataSource == null)
                     EditTable.SuspendFill();
@@ -129,8 +129,8 @@ namespace Devart.SytaTor
 			if (newLength != pageLength)
 			{
 				pageLength = newLength;
-				if (WAI != null)
-					WAI(this, EventArgs.Empty);
+				if (tableTypeChanged != null)
+					tableTypeChanged(this, EventArgs.Empty);
 
 				// Parsing rejects values of zero or less, so pageLength cannot be zero at this point
 				// unless it was already zero before.
@@ -155,12 +155,12 @@ namespace Devart.SytaTor
 		/// Prepares the grid before the query is re-run on the server. When a filter or sort is
 		/// active without grouping, both are cleared and a warning is posted from the finally
 		/// block. When no columns are visible, the data is shown client-side instead and false is
-		/// returned. When grouping is active, uq5 is set and true is returned.
+		/// returned. When grouping is active, groupedOnClient is set and true is returned.
 		/// </summary>
 		internal bool CheckColumns()
 		{
 			bool showWarning = false;
-			uq5 = false;
+			groupedOnClient = false;
 
 			try
 			{
@@ -172,7 +172,7 @@ namespace Devart.SytaTor
 				{
 					if (LVDataGridView.GroupCount == 0)
 					{
-						if (!IqL && (HasActiveFilter || HasActiveSort()) && !UqS)
+						if (!boundToWrapper && (HasActiveFilter || HasActiveSort()) && !queryNotWrappable)
 						{
 							IList<int> visibleColumns = GetVisibleColumns();
 							if (visibleColumns.Count == 0)
@@ -189,7 +189,7 @@ namespace Devart.SytaTor
 					}
 					else
 					{
-						uq5 = true;
+						groupedOnClient = true;
 						return true;
 					}
 				}
@@ -206,20 +206,20 @@ namespace Devart.SytaTor
 
 		/// <summary>
 		/// Configures SqlExecutor and runs the query. It returns at once while a previous setup or
-		/// a refresh is running, or when there is neither SQL nor a table. fqp is held only for the
+		/// a refresh is running, or when there is neither SQL nor a table. settingUpQuery is held only for the
 		/// duration of the setup.
 		/// </summary>
 		void SetDataTable(string relationName, bool allowRefreshData)
 		{
-			if (Pqx || fqp || this.IsRefreshing 
+			if (setDataTableSuppressed || settingUpQuery || this.IsRefreshing 
 				|| (string.IsNullOrEmpty(relationName) && dataTable == null)
 				)
 				return;
 			try
 			{
-				DAr = true;
-				fqp = true;
-				oqY = false;
+				reusingSchema = true;
+				settingUpQuery = true;
+				lastPageReached = false;
 				// When no refresh is allowed, the columns are checked first. This is the
 				// server-side retry path.
 				if (!allowRefreshData)
@@ -245,19 +245,19 @@ namespace Devart.SytaTor
 				{
 					SqlExecutor.Parameters.Add(((ICloneable)EditTable.SelectCommand.Parameters[i]).Clone());
 				}
-				SqlExecutor.SetProperty("PropertyEnforceKeyInfo", !Lqv);
+				SqlExecutor.SetProperty("PropertyEnforceKeyInfo", !readOnlyTableChosen);
 
 				if (paginalMode)
 				{
 					SqlExecutor.PageLength = pageLength;
-					lqo = SqlExecutor.PageOffset != gridControl.CurrentPageOffset;
+					pageOffsetChanged = SqlExecutor.PageOffset != gridControl.CurrentPageOffset;
 					SqlExecutor.PageOffset = gridControl.CurrentPageOffset;
-					// Aqh caps the total row count. The last page is shortened so the fetch never
+					// totalRecordCount caps the total row count. The last page is shortened so the fetch never
 					// goes past that cap. For example, with offset 90, length 20 and cap 100,
 					// delta is 10 and the page length becomes 10.
-					if (Aqh > 0)
+					if (totalRecordCount > 0)
 					{
-						int delta = SqlExecutor.PageOffset + pageLength - Aqh;
+						int delta = SqlExecutor.PageOffset + pageLength - totalRecordCount;
 						if (delta > 0)
 							SqlExecutor.PageLength -= delta;
 					}
@@ -265,26 +265,26 @@ namespace Devart.SytaTor
 				else
 				{
 					SqlExecutor.PageLength = 0;
-					lqo = SqlExecutor.PageOffset != 0;
+					pageOffsetChanged = SqlExecutor.PageOffset != 0;
 					SqlExecutor.PageOffset = 0;
 				}
 				SqlExecutor.IsFragmentaryExecute = false;
 				// The cap applies to this execution only.
-				Aqh = -1;
+				totalRecordCount = -1;
 			}
 			finally
 			{
-				fqp = false;
+				settingUpQuery = false;
 			}
             
 			try
 			{
 				bool waitControlVisible = SqlExecutor.ExternalConnection != null && SqlExecutor.ExternalConnection.State != ConnectionState.Open;
-				GA3 = true;
+				startingExecution = true;
 
 				Action invoke = () => ExecuteQuery(waitControlVisible, allowRefreshData);
 				// With a refresh the query runs synchronously. Otherwise it runs through an
-				// asynchronous delegate call, and GA3 is reset only when starting it throws.
+				// asynchronous delegate call, and startingExecution is reset only when starting it throws.
 				if (allowRefreshData)
 					invoke();
 				else
@@ -292,7 +292,7 @@ namespace Devart.SytaTor
 			}
 			catch
 			{
-				GA3 = false;
+				startingExecution = false;
 			}
 		}
 
@@ -305,7 +305,7 @@ namespace Devart.SytaTor
 
 		void ShowData()
 		{
-			IqL = true;
+			boundToWrapper = true;
 			if (gridWrapper == null)
 			{
 				gridWrapper = CreateTableGridWrapper((Devart.SytaTor.Data.IDbDataTable)dataTable);
@@ -328,7 +328,7 @@ namespace Devart.SytaTor
 		public void AbortFetch(bool moveToLastVisible)
 		{
 			if (!QueryCanBeChanged())
-				uq5 = false;
+				groupedOnClient = false;
 			try
 			{
 				if (GetFetchConnection() != null && !EditTable.IsFetchFinished)
@@ -379,7 +379,7 @@ namespace Devart.SytaTor
 				dbDataTable.RowUpdating -= rowUpdatingHandler;
 				if (gridWrapper != null)
 					gridWrapper.Active = false;
-				uAR = false;
+				backgroundFilling = false;
 				replacedDataTable.ReleaseDataTable(this);
 			}
 		}
@@ -393,7 +393,7 @@ namespace Devart.SytaTor
 		private void SetEditMode(bool newMode, bool allowRefreshData, bool forceFill)
 		{
 			CheckChanges();
-			zqa = true;
+			editModeSet = true;
 			paginalMode = newMode;
 			if (SqlExecutor != null)
 				SqlExecutor.PageLength = paginalMode ? pageLength : 0;
@@ -401,7 +401,7 @@ namespace Devart.SytaTor
 			if (newMode)
 				LVDataGridView.ClearGrouping();
 
-			oqY = false;
+			lastPageReached = false;
 
 			UpdateControls();
 			if (IsControlReady())
@@ -431,9 +431,9 @@ namespace Devart.SytaTor
 
 		private void ViewRefreshQueryChanged(object sender, QueryChangedEventArgs e)
 		{
-			// Query changes are ignored while Aqn or jqE is set. A new filter starts again at the
+			// Query changes are ignored while bindingData or inViewData is set. A new filter starts again at the
 			// first page.
-			if (Aqn || jqE)
+			if (bindingData || inViewData)
 				return;
 			if (e.FilterChanged)
 				gridControl.CurrentPageOffset = 0;
@@ -452,23 +452,23 @@ namespace Devart.SytaTor
 				dt.ReleaseFetchConnection();
 
 			if (!paginalMode)
-				oqY = true;
+				lastPageReached = true;
 
-			if (ServiceManager.Features.IsAvailable("ExtendedDataEditor") && !jqE && !IsRegularTable())
+			if (ServiceManager.Features.IsAvailable("ExtendedDataEditor") && !inViewData && !IsRegularTable())
                 CreateConstraints(GetVisibleColumns(), false, true);
          
-			// BAt records whether the completion event has been deferred. When set, the event is
+			// fetchFinishedWhileBinding records whether the completion event has been deferred. When set, the event is
 			// raised later by the background fill continuation.
-			BAt = Aqn;
+			fetchFinishedWhileBinding = bindingData;
 			if (pendingLayoutUpdate)
 				ShowFetchedData();
-			if (!BAt)
+			if (!fetchFinishedWhileBinding)
 				SendEventCompleteExecution();
 		}
 
 		void SendEventCompleteExecution()
 		{
-			BAt = false;
+			fetchFinishedWhileBinding = false;
 			if (FetchFinished != null)
 				FetchFinished(this, System.EventArgs.Empty);
 		}
@@ -506,7 +506,7 @@ namespace Devart.SytaTor
 		/// </summary>
 		private void RefreshDataImp(MethodInvoker dataBindingsCreated, bool forceFill, bool invokeFetchFinished)
 		{
-			if (uAR || gridControl.DataSource == null)
+			if (backgroundFilling || gridControl.DataSource == null)
 				return;
 
 			if (EditTable != null && !PaginalMode && !EditTable.IsFetchFinished)
@@ -535,7 +535,7 @@ namespace Devart.SytaTor
 				string saveFormat = gridControl.EmbeddedNavigator.TextStringFormat;
 				gridControl.EmbeddedNavigator.TextStringFormat = "...";
 				EditTable.FetchFinished -= Adapter_FetchFinished;
-				uAR = true;
+				backgroundFilling = true;
 				EditTable.RowFetched += new EventHandler(tableAdapter_RowFetched);
 
 				UpdateControls();
@@ -551,7 +551,7 @@ namespace Devart.SytaTor
 					task =>
 					{
 						forceUpdate = true;
-						if (!invokeFetchFinished || BAt && !oqY)
+						if (!invokeFetchFinished || fetchFinishedWhileBinding && !lastPageReached)
 						{
 							SendEventCompleteExecution();
 						}
@@ -561,8 +561,8 @@ namespace Devart.SytaTor
 							if (forceFill)
 								StartFillData(true);
 
-							if (WAI != null)
-								WAI(this, System.EventArgs.Empty);
+							if (tableTypeChanged != null)
+								tableTypeChanged(this, System.EventArgs.Empty);
 
 							IPropertiesObserver observer = DataTable.GetInfo().PropertiesObserver;
 							if (refreshCounter == 0)
@@ -576,7 +576,7 @@ namespace Devart.SytaTor
 							}
 
 							forceUpdate = false;
-							uAR = false;
+							backgroundFilling = false;
 							refreshCounter = 0;
 
 							if (invokeFetchFinished)
@@ -608,12 +608,12 @@ namespace Devart.SytaTor
             if (IsDisposed || gridControl == null)
                 return;
 
-            if (JqI != -1)
-                gridControl.CurrentPageOffset = JqI;
-            if (!fqp)
-                GA3 = false;
+            if (savedPageOffset != -1)
+                gridControl.CurrentPageOffset = savedPageOffset;
+            if (!settingUpQuery)
+                startingExecution = false;
 
-            gridControl.Tag = Xqk;
+            gridControl.Tag = savedGridTag;
 
             UpdateControls();
         }
@@ -623,8 +623,8 @@ namespace Devart.SytaTor
 			if (IsDisposed || gridControl == null)
 				return;
 
-			JqI = -1;
-			if (DAr)
+			savedPageOffset = -1;
+			if (reusingSchema)
 			{
 				if (gridControl.DataSource == gridWrapper && gridWrapper != null && gridWrapper.GetIsUnapplied())
 				{
@@ -650,9 +650,9 @@ namespace Devart.SytaTor
 						
 						errorMessages = String.Format(CultureInfo.CurrentCulture, DataEditorSR.ServerSideFailed, errorMessages); 
 
-						// UqS stops CheckColumns from clearing a filter or sort again on the
+						// queryNotWrappable stops CheckColumns from clearing a filter or sort again on the
 						// retry.
-						UqS = true;
+						queryNotWrappable = true;
 						gridWrapper.Active = false;
 						if (ServiceManager.Messages.ShowMessage(this, errorMessages, null, null, new string[] { GlossaryRes.RetryButton, GlossaryRes.CancelButton }, 0, 1, MessageIcon.Warning) == 0)
 						{
@@ -679,14 +679,14 @@ namespace Devart.SytaTor
             // Errors are cleared after every execution so they are not reported twice.
             if (errors != null)
                 errors.Clear();
-            DAr = false;
+            reusingSchema = false;
 			
 			HideWaitMessage();
-			Xqk = gridControl.Tag;
-            if (!fqp)
-                GA3 = false;
+			savedGridTag = gridControl.Tag;
+            if (!settingUpQuery)
+                startingExecution = false;
 			UpdateControls();
-            if (!this.uAR)
+            if (!this.backgroundFilling)
             {
                 LostFocusTimer.Enabled = false;
                 fetchingProgressIndicator.Visible = false;
@@ -753,8 +753,8 @@ namespace Devart.SytaTor
 
 		internal string FilePath
 		{
-			get { return RAh; }
-			set { RAh = value; }
+			get { return filePath; }
+			set { filePath = value; }
 		}
 
 		#endregion

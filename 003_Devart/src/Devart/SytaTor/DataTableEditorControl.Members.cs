@@ -41,9 +41,9 @@ namespace Devart.SytaTor
     private int endRow = int.MaxValue;
     private bool forceUpdate;
     private int refreshCounter;
-    private DataEditorOperationMode CqJ;
+    private DataEditorOperationMode operationMode;
     private DataEditorControlRefreshOption refreshOption;
-    private List<ExtendedGridColumnProperties> uqs;
+    private List<ExtendedGridColumnProperties> extendedColumnProperties;
     private SaveFileDialog saveDialog;
 
     // ---- data: fetch, refresh, execute ----
@@ -60,7 +60,7 @@ namespace Devart.SytaTor
     /// <summary>Whether the grid holds every row of the query, so that it filters and sorts them itself.</summary>
     private bool IsClientMode() => IsAllDataFetched;
 
-    private bool CanUseGridWrapper() => !UqS && EditTable != null && !string.IsNullOrEmpty(EditTable.SelectCommand?.CommandText);
+    private bool CanUseGridWrapper() => !queryNotWrappable && EditTable != null && !string.IsNullOrEmpty(EditTable.SelectCommand?.CommandText);
 
     private bool RequiresGridWrapper() => HasCustomFilter() || HasCustomSorting();
 
@@ -93,8 +93,6 @@ namespace Devart.SytaTor
 
     private void StartRefreshCommand(bool allowRefreshData) => SetDataTable(null, allowRefreshData);
 
-    private void HlR(bool allowRefreshData) => StartRefreshCommand(allowRefreshData);
-
     /// <summary>Runs the executor's query; its ShowData event brings the new table to ViewData.</summary>
     private void ExecuteQuery(bool waitControlVisible, bool allowRefreshData)
     {
@@ -102,12 +100,12 @@ namespace Devart.SytaTor
       {
         if (waitControlVisible)
           BeginInvoke(new MethodInvoker(() => fetchingProgressIndicator.Active = true));
-        JqI = gridControl.CurrentPageOffset;
+        savedPageOffset = gridControl.CurrentPageOffset;
         SqlExecutor.Start(true);
       }
       finally
       {
-        GA3 = false;
+        startingExecution = false;
       }
     }
 
@@ -167,8 +165,6 @@ namespace Devart.SytaTor
         RefreshData(null, false);
     }
 
-    private void k1I(MethodInvoker action, bool fetchAll, bool unused) => ExecuteWhenReady(action, fetchAll);
-
     private void Begin(MethodInvoker action, bool unused) => ExecuteWhenReady(action, true);
 
     private void LastRow(MethodInvoker delayedAction, bool force)
@@ -181,7 +177,7 @@ namespace Devart.SytaTor
         delayedAction();
     }
 
-    private bool g8A()
+    private bool FetchMoreRows()
     {
       if (EditTable == null || EditTable.IsFetchFinished)
         return false;
@@ -232,7 +228,7 @@ namespace Devart.SytaTor
 
     private IDbConnectionExtension GetConnectionProvider() => connectionSource?.Connection;
 
-    private bool QueryCanBeChanged() => !UqS && gridWrapper != null;
+    private bool QueryCanBeChanged() => !queryNotWrappable && gridWrapper != null;
 
     private DataTable ConvertSchemaWithExpressions(DataTable oldSchema, DataTable newSchema) => newSchema ?? oldSchema;
 
@@ -280,28 +276,26 @@ namespace Devart.SytaTor
 
     private bool IsReadOnlyRequested() => ReadOnly || GetActualInitialReadOnlyState() == DataEditorInitialMode.ReadOnly;
 
-    private bool kZX() => IsEditingLocked || Lqv;
+    private bool IsEditingDisabled() => IsEditingLocked || readOnlyTableChosen;
 
-    private bool AllowEdit() => !kZX() && dataTable != null && !IsRefreshing;
+    private bool AllowEdit() => !IsEditingDisabled() && dataTable != null && !IsRefreshing;
 
-    private bool LZ5() => GridControl.FocusedView is ColumnView view && view.Columns.Count > 0;
+    private bool HasFocusedViewColumns() => GridControl.FocusedView is ColumnView view && view.Columns.Count > 0;
 
     /// <summary>The copy commands' state: enabled while rows are selected.</summary>
-    private void E1X(ICommand command, ref CommandStatus status, object parameter) => command.Enabled = CopyEnabled;
+    private void OnHandlerGetStatus_OnCopyEnabled(ICommand command, ref CommandStatus status, object parameter) => command.Enabled = CopyEnabled;
 
     private bool CanManageSelection() => dataTable != null && GridControl.MainView.RowCount > 0;
 
-    private bool HZs() => !IsClientMode();
+    private bool IsSQLResultsetView() => EditTable == null || string.IsNullOrEmpty(EditTable.UpdatingTable) && readOnlyTableChosen;
 
-    private bool IsSQLResultsetView() => EditTable == null || string.IsNullOrEmpty(EditTable.UpdatingTable) && Lqv;
-
-    private bool IsTableNotEditable() => IsSQLResultsetView() || UqS;
+    private bool IsTableNotEditable() => IsSQLResultsetView() || queryNotWrappable;
 
     private bool IsRegularTable() => !IsTableInGroupingContent();
 
     private bool IsRowNotEditable(DataRow schemaRow) => schemaRow.Table.Columns.Contains(SchemaTableOptionalColumn.IsReadOnly) && true.Equals(schemaRow[SchemaTableOptionalColumn.IsReadOnly]);
 
-    private bool editTableIsBroken() => EditTable == null || Fqt == null;
+    private bool editTableIsBroken() => EditTable == null || resultSchema == null;
 
     private bool IsFromFileEnabled() => AllowEdit();
 
@@ -332,7 +326,7 @@ namespace Devart.SytaTor
 
     private DataTable GetMainTable() => dataTable;
 
-    private string n1c() => QueryName ?? GetBaseTableName();
+    private string GetQueryOrTableName() => QueryName ?? GetBaseTableName();
 
     private KeyValuePair<string, string> GetNotGroupingContentHintContent() =>
       new KeyValuePair<string, string>(DataEditorSR.ReadOnly, DataEditorSR.WarningNoColumnNames);
@@ -352,7 +346,7 @@ namespace Devart.SytaTor
     private void UpdateViewOptions()
     {
       LVDataGridView.OptionsView.ColumnAutoWidth = ReadSetting<bool>("AutoWidth", true);
-      LVDataGridView.EnableBestFitColumns = mq1 && ReadSetting<bool>("BestFitColumns", true);
+      LVDataGridView.EnableBestFitColumns = bestFitNeeded && ReadSetting<bool>("BestFitColumns", true);
     }
 
     private void UpdateToolbarState(bool force)
@@ -393,7 +387,7 @@ namespace Devart.SytaTor
 
     private void UpdateLookupDataBindings() => UpdateEditable();
 
-    private void UpdatedColumnInfoSchemaMaped() => columnsInitialized = Fqt != null;
+    private void UpdatedColumnInfoSchemaMaped() => columnsInitialized = resultSchema != null;
 
     private void SetCellsEditState(bool editing) => editingLocked = editing;
 
@@ -438,13 +432,9 @@ namespace Devart.SytaTor
 
     private void CheckReturnBallon() => ShowHint(false);
 
-    private void Pl8() => LobDataChanged?.Invoke(this, new LobDataChangedEventArgs(false));
+    private void RaiseLobDataChanged() => LobDataChanged?.Invoke(this, new LobDataChangedEventArgs(false));
 
-    private void ilT() => Dismiss?.Invoke(this, EventArgs.Empty);
-
-    private void ele() => ShowHint(true);
-
-    private void kl2(object sender, EventArgs e) => OnViewStateChanged(sender, e);
+    private void RaiseDismiss() => Dismiss?.Invoke(this, EventArgs.Empty);
 
     private void ClearCaches()
     {

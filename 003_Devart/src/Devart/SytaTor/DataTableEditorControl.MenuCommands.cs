@@ -426,12 +426,12 @@ namespace Devart.SytaTor
             this.RegisterCommandHandlers("CopySpecial", "DataEditor", null, OnHandlerGetStatus_OnCopyAsEnabled);
             // CopyWithHeader shares its second handler OnHandlerGetStatus_OnCopyAsEnabled with CopySpecial.
             this.RegisterCommandHandlers("CopyWithHeader", "DataEditor", OnHandlerExecute_OnCopyWithHeader, OnHandlerGetStatus_OnCopyAsEnabled);
-            this.RegisterCommandHandlers("CopyColNames", "DataEditor", OnHandlerExecute_OnCopyColNames, E1X);
-            this.RegisterCommandHandlers("CopyColNamesTypes", "DataEditor", OnHandlerExecute_OnCopyColNamesTypes, E1X);
-            this.RegisterCommandHandlers("CopyCsv", "DataEditor", null, E1X);
-            this.RegisterCommandHandlers("CopyXml", "DataEditor", null, E1X);
-            this.RegisterCommandHandlers("CopyHtml", "DataEditor", null, E1X);
-            this.RegisterCommandHandlers("CopyJson", "DataEditor", null, E1X);
+            this.RegisterCommandHandlers("CopyColNames", "DataEditor", OnHandlerExecute_OnCopyColNames, OnHandlerGetStatus_OnCopyEnabled);
+            this.RegisterCommandHandlers("CopyColNamesTypes", "DataEditor", OnHandlerExecute_OnCopyColNamesTypes, OnHandlerGetStatus_OnCopyEnabled);
+            this.RegisterCommandHandlers("CopyCsv", "DataEditor", null, OnHandlerGetStatus_OnCopyEnabled);
+            this.RegisterCommandHandlers("CopyXml", "DataEditor", null, OnHandlerGetStatus_OnCopyEnabled);
+            this.RegisterCommandHandlers("CopyHtml", "DataEditor", null, OnHandlerGetStatus_OnCopyEnabled);
+            this.RegisterCommandHandlers("CopyJson", "DataEditor", null, OnHandlerGetStatus_OnCopyEnabled);
             this.RegisterCommandHandlers("CopyCsvToClipboard", "DataEditor", (ICommand c, ref CommandStatus s, object p) => ExportSelectedRows(FileFormats.Csv), null);
             this.RegisterCommandHandlers("CopyCsvToFile", "DataEditor", (ICommand c, ref CommandStatus s, object p) => ExportSelectedRows(FileFormats.Csv, true), null);
             this.RegisterCommandHandlers("CopyXmlClipboard", "DataEditor", (ICommand c, ref CommandStatus s, object p) => ExportSelectedRows(FileFormats.Xml), null);

@@ -29,7 +29,7 @@ namespace Devart.SytaTor
 	{
         private void ExportSelectedRows(FileFormats format, bool saveToFile = false)
         {
-            DataRow[] item = GetSelectedInfoFromView((DataTable)EditTable, ActiveView, Fqt, false).Item1;
+            DataRow[] item = GetSelectedInfoFromView((DataTable)EditTable, ActiveView, resultSchema, false).Item1;
             List<int> list = ActiveView.GetSelectedRows().Select(GetDataSourceRowIndex).ToList();
             Export export = new Export(ServiceManager.GetContainer(ConnectionSupport.Provider));
             export.ConnectionSupport = ConnectionSupport;
@@ -37,7 +37,7 @@ namespace Devart.SytaTor
             ((DataExportOptionGroup)export.GeneralOptions).ExportRecordCount = list.Count;
             export.ExportFormat = format;
             export.SetDataSource(new DataViewListWrapper(((DataTable)EditTable).DefaultView, ActiveView), true);
-            DataTable dataTable = Fqt.Clone();
+            DataTable dataTable = resultSchema.Clone();
             DataRow[] array = item;
             foreach (DataRow row in array)
             {
@@ -75,12 +75,12 @@ namespace Devart.SytaTor
                 throw new NullReferenceException("ActiveDocument - " + ServiceManager.Documents.ActiveDocument.Moniker + ", ActiveWindow - " + ServiceManager.Windows.ActiveWindow.Caption, ex);
             }
             IIocContainer container = ServiceManager.GetContainer(connectionSupport.Provider);
-            // Asks for key information to be loaded later, then ele() runs before the schema is
+            // Asks for key information to be loaded later, then ShowHint(true) runs before the schema is
             // read for the script.
             EditTable.ExtendedProperties["GetKeyInfoLater"] = true;
-            ele();
+            ShowHint(true);
             string script = null;
-            (DataRow[] schemaColumns, IEnumerable<object[]> values, IEnumerable<int> uniqueIndexes) = GetSelectedInfoFromView((DataTable)EditTable, LVDataGridView, Fqt, command == "GenerateAsUpdate");
+            (DataRow[] schemaColumns, IEnumerable<object[]> values, IEnumerable<int> uniqueIndexes) = GetSelectedInfoFromView((DataTable)EditTable, LVDataGridView, resultSchema, command == "GenerateAsUpdate");
             Func<IDataViewScriptGenerator> createGenerator = () => container.Resolve<IDataViewScriptGenerator>(new object[] { connectionSupport.ServerInformation });
             switch (command)
             {
@@ -211,7 +211,7 @@ namespace Devart.SytaTor
         {
             if (paginalMode && EditTable != null && !IsRefreshing)
             {
-                return !oqY;
+                return !lastPageReached;
             }
             return false;
         }
@@ -262,7 +262,7 @@ namespace Devart.SytaTor
                 ((IDbCommand)tempTable.SelectCommand).CommandText = ((IDbCommand)tempTable.SelectCommand).CommandText.TrimEnd(Array.Empty<char>()).TrimEnd(';');
                 tempTable.QueryRecordCount = true;
                 tempTable.Prepare();
-                Aqh = tempTable.RecordCount;
+                totalRecordCount = tempTable.RecordCount;
             }
             catch (QueryRecordCountException ex)
             {
@@ -287,11 +287,11 @@ namespace Devart.SytaTor
             // page length of 100, 250 / 100 = 2 and 2 * 100 < 250, so the last page starts at
             // offset 200.
             int num = PageLength;
-            int num2 = Aqh / num;
+            int num2 = totalRecordCount / num;
             // When the count is an exact multiple, the quotient points one page past the end. With
             // 200 rows and a page length of 100, 200 / 100 = 2 and 2 * 100 >= 200, so the page
             // drops to 1 and starts at offset 100. With zero rows the page stays at 0.
-            if (num2 * num >= Aqh && num2 > 0)
+            if (num2 * num >= totalRecordCount && num2 > 0)
             {
                 num2--;
             }
@@ -299,19 +299,19 @@ namespace Devart.SytaTor
             // and Last.
             if (gridControl.CurrentPageOffset == num2 * num)
             {
-                oqY = true;
+                lastPageReached = true;
             }
             else
             {
                 gridControl.CurrentPageOffset = num2 * num;
                 StartRefreshData();
-                oqY = true;
+                lastPageReached = true;
             }
         }
 
         private bool CanMoveNextPage()
         {
-            if (!IsRefreshing && paginalMode && ((BaseView)LVDataGridView).GridControl != null && !oqY && pageLength > 0)
+            if (!IsRefreshing && paginalMode && ((BaseView)LVDataGridView).GridControl != null && !lastPageReached && pageLength > 0)
             {
                 return EditTable != null;
             }
@@ -321,7 +321,7 @@ namespace Devart.SytaTor
         private void MoveNextPage()
         {
             // The current offset is saved before it moves, so the previous position stays known.
-            JqI = gridControl.CurrentPageOffset;
+            savedPageOffset = gridControl.CurrentPageOffset;
             gridControl.CurrentPageOffset += pageLength;
             StartRefreshData();
         }
@@ -337,7 +337,7 @@ namespace Devart.SytaTor
 
         private void MovePreviousPage()
         {
-            JqI = gridControl.CurrentPageOffset;
+            savedPageOffset = gridControl.CurrentPageOffset;
             gridControl.CurrentPageOffset -= pageLength;
             // The offset is clamped so a partial first page never gives a negative offset.
             if (gridControl.CurrentPageOffset < 0)
@@ -388,7 +388,7 @@ namespace Devart.SytaTor
             {
                 if (view is ColumnView)
                 {
-                    ((ColumnView)(object)view).OptionsBehavior.Editable = !kZX();
+                    ((ColumnView)(object)view).OptionsBehavior.Editable = !IsEditingDisabled();
                 }
             }
         }
@@ -401,7 +401,7 @@ namespace Devart.SytaTor
 
         protected override void OnEnter(EventArgs e)
         {
-            if (RqO)
+            if (enterSuppressed)
             {
                 return;
             }
@@ -410,7 +410,7 @@ namespace Devart.SytaTor
             if (service != null)
             {
                 service.ActiveLobDataControl = this;
-                Pl8();
+                RaiseLobDataChanged();
             }
             base.OnEnter(e);
         }
@@ -418,7 +418,7 @@ namespace Devart.SytaTor
         protected override void OnLeave(EventArgs e)
         {
             ((IBarManagerControl)barManager)?.Deactivate();
-            ilT();
+            RaiseDismiss();
             base.OnLeave(e);
         }
 
@@ -455,7 +455,7 @@ namespace Devart.SytaTor
             }
             refreshCommand.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
             refreshCancelCommand.Visibility = (Embedded ? BarItemVisibility.Never : BarItemVisibility.Always);
-            showFilterRowCommand.Enabled = !IqL && !HqT;
+            showFilterRowCommand.Enabled = !boundToWrapper && !cardViewIsMain;
             showFilterRowCommand.Checked = LVDataGridView.OptionsView.ShowGroupPanel;
             if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
             {
@@ -464,8 +464,8 @@ namespace Devart.SytaTor
             SetNavigatorColumns();
             UpdateEditable();
             miExecuteQueryPageLength.Enabled = paginalModeCommand.Checked;
-            LVDataGridView.OptionsCustomization.AllowGroup = !IqL;
-            LVDataGridView.OptionsView.ShowGroupPanel &= !IqL;
+            LVDataGridView.OptionsCustomization.AllowGroup = !boundToWrapper;
+            LVDataGridView.OptionsView.ShowGroupPanel &= !boundToWrapper;
         }
 
         private bool CancelEditing()
@@ -513,7 +513,7 @@ namespace Devart.SytaTor
             }
             // When hide is set, the other view is made main first, so switching to the wanted view
             // always counts as a real change and columns are rebuilt.
-            if (!HqT)
+            if (!cardViewIsMain)
             {
                 if (hide)
                 {
@@ -545,7 +545,7 @@ namespace Devart.SytaTor
                 }
             }
             LVDataGridView.CollapseAllDetails();
-            kl2(gridControl.MainView, EventArgs.Empty);
+            OnViewStateChanged(gridControl.MainView, EventArgs.Empty);
         }
 
         private void AdjustView()
@@ -558,7 +558,7 @@ namespace Devart.SytaTor
             {
                 return;
             }
-            columnView.OptionsBehavior.Editable = !kZX();
+            columnView.OptionsBehavior.Editable = !IsEditingDisabled();
             foreach (GridColumn column in columnView.Columns)
             {
                 // Multi-line captions are joined into one line so the column headers keep a
@@ -572,9 +572,9 @@ namespace Devart.SytaTor
                     column.Caption = string.Concat(array);
                 }
             }
-            // Master rows are expanded only when the first row is an FT2.hFE, because only those
+            // Master rows are expanded only when the first row is an FT2.MasterRow, because only those
             // rows have details to show.
-            if (columnView.RowCount <= 0 || !(columnView.GetRow(0) is FT2.hFE))
+            if (columnView.RowCount <= 0 || !(columnView.GetRow(0) is FT2.MasterRow))
             {
                 return;
             }
@@ -639,7 +639,7 @@ namespace Devart.SytaTor
                     return;
                 }
             }
-            Vqq = columnView.ActiveFilterEnabled;
+            savedActiveFilterEnabled = columnView.ActiveFilterEnabled;
             GridColumn focusedColumn = columnView.FocusedColumn;
             focusedColumnFieldName = focusedColumn?.FieldName ?? string.Empty;
             savedFocusedRowHandle = columnView.FocusedRowHandle;
@@ -668,7 +668,7 @@ namespace Devart.SytaTor
         {
             // A restore asked for during a pending operation is only marked with pendingLayoutUpdate and done
             // later.
-            if (uAR)
+            if (backgroundFilling)
             {
                 pendingLayoutUpdate = true;
                 return;
@@ -684,23 +684,23 @@ namespace Devart.SytaTor
             }
             // If the saved focused row has not been fetched yet, fetching continues and the layout
             // is saved again in a callback instead of being applied now.
-            if ((savedFocusedRowHandle > cView.RowCount || uq5) && EditTable != null && !EditTable.IsFetchFinished && !uAR)
+            if ((savedFocusedRowHandle > cView.RowCount || groupedOnClient) && EditTable != null && !EditTable.IsFetchFinished && !backgroundFilling)
             {
-                if (!uq5)
+                if (!groupedOnClient)
                 {
                     EditTable.RowFetched += OnRowFetched;
                 }
-                bool qeOption = DAr;
-                k1I(delegate
+                bool wasReusingSchema = reusingSchema;
+                ExecuteWhenReady(delegate
                 {
-                    uq5 = uAR;
-                    IqL = qeOption;
+                    groupedOnClient = backgroundFilling;
+                    boundToWrapper = wasReusingSchema;
                     SaveLayout();
                     if (columnInfos != null)
                     {
                         savedColumnInfos = GetColumnInfos();
                     }
-                }, true, false);
+                }, true);
             }
             else
             {
@@ -743,7 +743,7 @@ namespace Devart.SytaTor
                                 {
                                     break;
                                 }
-                                columnInfo.Update(gridColumn, mq1, CardViewMode || !HZs() || IqL);
+                                columnInfo.Update(gridColumn, bestFitNeeded, CardViewMode || IsClientMode() || boundToWrapper);
                                 if (hiddenColumnNames.Contains(columnInfo.Name))
                                 {
                                     break;
@@ -758,7 +758,7 @@ namespace Devart.SytaTor
                 // The count leaves out one service column and the hiddenColumnNames columns.
                 if (num == view.Columns.Count - 1 - hiddenColumnNames.Count)
                 {
-                    view.ActiveFilterEnabled = Vqq;
+                    view.ActiveFilterEnabled = savedActiveFilterEnabled;
                 }
                 // The row number column stays first. When best fit is off it gets its width from sVX.
                 if (editorColumn != null && editorColumn.Visible)

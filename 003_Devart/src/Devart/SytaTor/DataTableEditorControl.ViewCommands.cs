@@ -192,7 +192,7 @@ namespace Devart.SytaTor
 
 		private void QueryCommandEnabledStatus(ICommand sender, ref CommandStatus status, object parameter)
 		{
-			sender.Enabled = LZ5();
+			sender.Enabled = HasFocusedViewColumns();
 		}
 
 		private void ExecuteClearSorting(ICommand sender, ref CommandStatus status, object parameter)
@@ -252,7 +252,7 @@ namespace Devart.SytaTor
 			{
 				database = (string)dbDataTable.ExtendedProperties["Database"];
 			}
-			service.CreateReport(n1c(), database, dbDataTable.SelectCommand, ConnectionSupport, ReportElementType.Chart);
+			service.CreateReport(GetQueryOrTableName(), database, dbDataTable.SelectCommand, ConnectionSupport, ReportElementType.Chart);
 			ServiceManager.Analytics.TrackFeature("DataViewer.GenerateCharts");
 		}
 
@@ -282,7 +282,7 @@ namespace Devart.SytaTor
 			{
 				database = (string)dbDataTable.ExtendedProperties["Database"];
 			}
-			service.CreateReport(n1c(), database, dbDataTable.SelectCommand, ConnectionSupport);
+			service.CreateReport(GetQueryOrTableName(), database, dbDataTable.SelectCommand, ConnectionSupport);
 			ServiceManager.Analytics.TrackFeature("DataViewer.NewReport");
 		}
 
@@ -313,7 +313,7 @@ namespace Devart.SytaTor
 			{
 				// First throws if the column menu has no ungroup item. Every item's Tag must be a
 				// GridStringId, or the cast throws.
-				gridViewColumnMenu.Items.First((DXMenuItem item) => (GridStringId)item.Tag == GridStringId.MenuColumnUnGroup).Enabled = !IqL;
+				gridViewColumnMenu.Items.First((DXMenuItem item) => (GridStringId)item.Tag == GridStringId.MenuColumnUnGroup).Enabled = !boundToWrapper;
 			}
 		}
 
@@ -342,12 +342,12 @@ namespace Devart.SytaTor
 
 		private void RefreshWithoutAdditionalData()
 		{
-			HlR(false);
+			StartRefreshCommand(false);
 		}
 
-		private void OnEleRequested(object sender, EventArgs e)
+		private void OnShowHintRequested(object sender, EventArgs e)
 		{
-			ele();
+			ShowHint(true);
 		}
 
 		private int GetDataSourceRowIndex(int handle)
@@ -355,23 +355,23 @@ namespace Devart.SytaTor
 			return ActiveView.GetDataSourceRowIndex(handle);
 		}
 
-		private void RunPl8()
+		private void RunRaiseLobDataChanged()
 		{
-			Pl8();
+			RaiseLobDataChanged();
 		}
 
-		private bool RunG8ASuspended()
+		private bool RunFetchMoreRows()
 		{
-			// uAR is cleared while g8A runs and set to true again afterwards, even if g8A throws.
+			// backgroundFilling is cleared while FetchMoreRows runs and set to true again afterwards, even if FetchMoreRows throws.
 			// It ends up true whatever its earlier value was.
-			uAR = false;
+			backgroundFilling = false;
 			try
 			{
-				return g8A();
+				return FetchMoreRows();
 			}
 			finally
 			{
-				uAR = true;
+				backgroundFilling = true;
 			}
 		}
 

@@ -30,15 +30,15 @@ namespace Devart.SytaTor
     ILobDataProvider, ITextSearchProvider, IDataTableEditor, IDataAwarable, IErrorProvider, ICommandTarget, IClipboardUser
   {
     // The control's state that the pieces use and no file declares, under the names they use.
-    private bool Aqn, BAt, DAr, GA3, HqT, IqK, IqL, Lqv, LqN, Pqx, RqO, Sq6, UqS, Vqq, aq9, cAb, fqp, hqR, jqE, lqo, mq1,
-      oqY, sAu, uAR, uq5, zqa;
-    private int Aqh, JqI;
-    private string RAh, gAJ;
-    private object Xqk;
-    private DataTable Fqt;
-    private System.Drawing.Color Iq0;
-    private EventHandler WAI;
-    private readonly Dictionary<LookupConstraintInfo, List<GridColumn>> wqz = new Dictionary<LookupConstraintInfo, List<GridColumn>>();
+    private bool bindingData, fetchFinishedWhileBinding, reusingSchema, startingExecution, cardViewIsMain, editTableChosen, boundToWrapper, readOnlyTableChosen, showingPageLengthError, setDataTableSuppressed, enterSuppressed, canManagePaginalOptions, queryNotWrappable, savedActiveFilterEnabled, aq9, keyInfoReloaded, settingUpQuery, initialModeAsked, inViewData, pageOffsetChanged, bestFitNeeded,
+      lastPageReached, columnEditorsInitialized, backgroundFilling, groupedOnClient, editModeSet;
+    private int totalRecordCount, savedPageOffset;
+    private string filePath, chosenEditTable;
+    private object savedGridTag;
+    private DataTable resultSchema;
+    private System.Drawing.Color disabledForeColor;
+    private EventHandler tableTypeChanged;
+    private readonly Dictionary<LookupConstraintInfo, List<GridColumn>> lookupColumns = new Dictionary<LookupConstraintInfo, List<GridColumn>>();
 
     /// <summary>
     /// Resolves whether the editor opens read-only or editable. A read-only control or an empty
@@ -49,11 +49,11 @@ namespace Devart.SytaTor
     {
       if (ReadOnly || String.IsNullOrEmpty(EditTable.SelectCommand.CommandText))
         return DataEditorInitialMode.ReadOnly;
-      if (hqR)
+      if (initialModeAsked)
         return (DataEditorInitialMode)ServiceManager.Options.GetValue("DataEditor", "InitialEditorMode");
       // Set before the prompt, so the question is asked at most once per control even if the user
       // dismisses it.
-      hqR = true;
+      initialModeAsked = true;
       DataEditorInitialMode res;
       // A per-table mode overrides the global option. It must be a concrete mode, because "Ask"
       // here throws NotSupportedException.
@@ -108,24 +108,24 @@ namespace Devart.SytaTor
       SytaTorUtils.AddReferenceToDataTable(newDataTable, this);
 
       if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
-        Qqf.Enabled = true;
+        edChooseEditTable.Enabled = true;
 
       GetBottomEditor().SetAdditionalProperties((IDbDataTable)newDataTable);
       GetBottomEditor().Reset();
 
       // When the schema is being reused, the statement kind from the previous load is kept.
-      if (!DAr)
-        UqS = newDataTable.GetInfo().StatementType != SqlStatementType.Select;
+      if (!reusingSchema)
+        queryNotWrappable = newDataTable.GetInfo().StatementType != SqlStatementType.Select;
 
-      jqE = true;
+      inViewData = true;
       if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
-        sAu = false;
-      cAb = false;
-      Lqv = false;
+        columnEditorsInitialized = false;
+      keyInfoReloaded = false;
+      readOnlyTableChosen = false;
 
       // Without schema reuse, the old wrapper is detached so its QueryChanged handler no longer
       // fires. A new wrapper is created later if one is needed.
-      if (!DAr && gridWrapper != null)
+      if (!reusingSchema && gridWrapper != null)
       {
         gridWrapper.QueryChanged -= TableGridWrapper_QueryChanged;
         gridWrapper = null;
@@ -139,16 +139,16 @@ namespace Devart.SytaTor
       {
         DisableDSControls();
 
-        mq1 = false;
+        bestFitNeeded = false;
         LVDataGridView.EnableBestFitColumns = false;
         // The flag stays set once any load has moved the grid's page offset away from the data's
         // offset. It is cleared only in the finally below.
-        lqo = lqo || (sqlExecutor != null && gridControl.CurrentPageOffset != sqlExecutor.PageOffset);
+        pageOffsetChanged = pageOffsetChanged || (sqlExecutor != null && gridControl.CurrentPageOffset != sqlExecutor.PageOffset);
         // A different select text means a different column set, so column widths are best-fitted
         // again.
-        if (!DAr && lastQueryText != ((IDbDataTable)newDataTable).SelectCommand.CommandText)
+        if (!reusingSchema && lastQueryText != ((IDbDataTable)newDataTable).SelectCommand.CommandText)
         {
-          mq1 = true;
+          bestFitNeeded = true;
           LVDataGridView.EnableBestFitColumns = true;
         }
 
@@ -168,27 +168,27 @@ namespace Devart.SytaTor
           System.Data.DataTable schemaForEdit = EditTable.GetInfo().Schema;
           // With reuse, the previous schema is converted against the new one. Getting the same
           // schema object back counts as a schema change for best-fit purposes.
-          if (DAr)
+          if (reusingSchema)
           {
-            Fqt = ConvertSchemaWithExpressions(Fqt, schemaForEdit);
-            if (!mq1 && (Fqt == schemaForEdit))
-              mq1 = true;
+            resultSchema = ConvertSchemaWithExpressions(resultSchema, schemaForEdit);
+            if (!bestFitNeeded && (resultSchema == schemaForEdit))
+              bestFitNeeded = true;
           }
           else
           {
-            if (!mq1 && (schemaForEdit == ConvertSchemaWithExpressions(Fqt, schemaForEdit)))
-              mq1 = true;
-            Fqt = schemaForEdit;
+            if (!bestFitNeeded && (schemaForEdit == ConvertSchemaWithExpressions(resultSchema, schemaForEdit)))
+              bestFitNeeded = true;
+            resultSchema = schemaForEdit;
           }
         }
 
-        Xqk = gridControl.Tag;
-        if (!DAr)
-          oqY = false;
+        savedGridTag = gridControl.Tag;
+        if (!reusingSchema)
+          lastPageReached = false;
         // This flag accumulates across reused loads. It is set when paging is on and the table
         // holds fewer rows than the page threshold.
-        oqY |= paginalMode && EditTable.Rows.Count < pageLength;
-        Aqn = true;
+        lastPageReached |= paginalMode && EditTable.Rows.Count < pageLength;
+        bindingData = true;
         gridControl.BeginUpdate();
 
         try
@@ -243,13 +243,13 @@ namespace Devart.SytaTor
           }
           finally
           {
-            lqo = false;
+            pageOffsetChanged = false;
             UpdateLookupDataBindings();
 
             // Column info is captured before the loading flag is cleared and stored last, so the
             // state and column checks below see it as the current set.
             Devart.Shell.Controls.ColumnInfo[] curCols = GetColumnsInfo();
-            Aqn = false;
+            bindingData = false;
 
             if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
               ActualizeDSControlStatesExtended(EditTable);
@@ -278,17 +278,17 @@ namespace Devart.SytaTor
         }
         finally
         {
-          jqE = false;
+          inViewData = false;
           UpdateControls();
 
           UpdateIndicatorAppearance();
         }
 
-        if (!uAR)
+        if (!backgroundFilling)
         {
           // Statement results other than select, or a case where no wrapper is bound, fall back to
           // activating the plain data source.
-          if (UqS || !TryBindGridWrapper(DAr))
+          if (queryNotWrappable || !TryBindGridWrapper(reusingSchema))
             ActivateDataSource();
 
           ResetDataModified();
@@ -319,7 +319,7 @@ namespace Devart.SytaTor
         // the schema rows becomes an exception that carries the schema dump.
         if (e.GetColumn() != null && e.GetColumn().ColumnHandle > -1)
         {
-          DataRow columnRow = Fqt.Rows[e.GetColumn().ColumnHandle];
+          DataRow columnRow = resultSchema.Rows[e.GetColumn().ColumnHandle];
           e.SetCaption(DataViewEditorHelper.AddTypeStringToColumnHeader(columnRow, ConnectionSupport.Provider, e.GetColumn().FieldName));
         }
       }
@@ -335,7 +335,7 @@ namespace Devart.SytaTor
       {
         if (e.Column != null && e.Column.ColumnHandle > -1)
         {
-          DataRow columnRow = Fqt.Rows[e.Column.ColumnHandle];
+          DataRow columnRow = resultSchema.Rows[e.Column.ColumnHandle];
           e.Info.Caption = DataViewEditorHelper.AddTypeStringToColumnHeader(columnRow, ConnectionSupport.Provider, e.Column.FieldName);
         }
       }
@@ -344,7 +344,7 @@ namespace Devart.SytaTor
         // The schema table is written to the trace before rethrowing, so the log shows which
         // columns were known.
         StringBuilder schemaText = new StringBuilder();
-        Fqt.WriteXml(new StringWriter(schemaText));
+        resultSchema.WriteXml(new StringWriter(schemaText));
         Devart.Shell.Common.Tracer.WriteErrorLine(schemaText.ToString());
 
         throw new System.IndexOutOfRangeException(String.Format("Column {0}, Handle {1}, FieldName {2} not found in schema",
@@ -360,7 +360,7 @@ namespace Devart.SytaTor
       writer.WriteLine("Dataset schema: ");
       ((System.Data.DataTable)EditTable).WriteXmlSchema(writer);
       writer.WriteLine("schemaTable:");
-      Fqt.WriteXml(writer);
+      resultSchema.WriteXml(writer);
       throw new System.IndexOutOfRangeException(writer.ToString());
     }
 
@@ -378,7 +378,7 @@ namespace Devart.SytaTor
         {
           // Looks up the schema row by the column's ordinal in the edit table. This assumes the
           // schema rows are in the same order as the table columns.
-          DataRow columnRow = Fqt.Rows[EditTable.Columns[column.FieldName].Ordinal];
+          DataRow columnRow = resultSchema.Rows[EditTable.Columns[column.FieldName].Ordinal];
           IDbColumnType columnType = typesMap.TypeToColumnType(columnRow);
           names.Append(" ").Append(columnType.GetTypeString());
         }
@@ -388,21 +388,21 @@ namespace Devart.SytaTor
 
     void ActivateDataSource()
     {
-      DAr = false;
+      reusingSchema = false;
       if (gridWrapper != null && gridWrapper.DataTable != null)
         gridWrapper.Active = true;
 
       // A pending move-to-last request is used once and then reset. Otherwise the saved page
       // position is restored only in paging mode.
-      if (CqJ == DataEditorOperationMode.MoveLast)
+      if (operationMode == DataEditorOperationMode.MoveLast)
       {
-        CqJ = DataEditorOperationMode.None;
+        operationMode = DataEditorOperationMode.None;
         ((ColumnView)GridControl.MainView).MoveLast();
       }
       else
       {
         UpdateControls();
-        if (paginalMode && BAt)
+        if (paginalMode && fetchFinishedWhileBinding)
           RestorePagePosition();
       }
 
@@ -419,14 +419,14 @@ namespace Devart.SytaTor
     /// </summary>
     bool TryBindGridWrapper(bool reuseSchema)
     {
-      if (uq5)
+      if (groupedOnClient)
         return false;
       bool serverMode = !IsClientMode();
-      bool useWrapper = (serverMode || IqL) && CanUseGridWrapper();
+      bool useWrapper = (serverMode || boundToWrapper) && CanUseGridWrapper();
       bool needWrapper = serverMode && RequiresGridWrapper();
       if (useWrapper | needWrapper)
       {
-        IqL = true;
+        boundToWrapper = true;
         if (gridWrapper == null)
         {
           gridWrapper = CreateTableGridWrapper((IDbDataTable)dataTable);
@@ -449,7 +449,7 @@ namespace Devart.SytaTor
         }
         gridControl.DataSource = gridWrapper;
         gridWrapper.Active = true;
-        DAr = false;
+        reusingSchema = false;
         return true;
       }
       return false;
@@ -527,17 +527,17 @@ namespace Devart.SytaTor
       gridControl.BindingContext = new BindingContext();
       // A plain table is bound when client mode has no custom filter or sort, or for the two flag
       // conditions. Everything else goes through the wrapper.
-      if (IsClientMode() && !HasCustomFilter() && !HasCustomSorting() || (UqS || uq5))
+      if (IsClientMode() && !HasCustomFilter() && !HasCustomSorting() || (queryNotWrappable || groupedOnClient))
       {
-        IqL = false;
+        boundToWrapper = false;
         gridControl.DataSource = table;
         return;
       }
 
       // An active wrapper already bound to this table is paused while it is reassigned, so the
       // rebinding does not re-run its query. The finally reactivates it even if binding throws.
-      bool reactivate = IqL && gridWrapper != null && gridWrapper.DataTable == dbTable && gridWrapper.Active;
-      IqL = true;
+      bool reactivate = boundToWrapper && gridWrapper != null && gridWrapper.DataTable == dbTable && gridWrapper.Active;
+      boundToWrapper = true;
       if (gridWrapper == null)
       {
         gridWrapper = CreateTableGridWrapper(dbTable);
@@ -806,7 +806,7 @@ namespace Devart.SytaTor
     {
       get
       {
-        if (uAR)
+        if (backgroundFilling)
           return true;
         else
           return (IsRefreshing && sqlExecutor != null && !sqlExecutor.CancelRequested);
@@ -823,8 +823,8 @@ namespace Devart.SytaTor
 
     public bool CanManagePaginalOptions
     {
-      get { return Sq6; }
-      set { Sq6 = value; }
+      get { return canManagePaginalOptions; }
+      set { canManagePaginalOptions = value; }
     }
 
     internal bool CalcPaginalOptionsEnabled()
@@ -886,7 +886,7 @@ namespace Devart.SytaTor
             {
               list = view.GetSelectedRows();
             }
-            CqJ = DataEditorOperationMode.ExportData;
+            operationMode = DataEditorOperationMode.ExportData;
             ExecuteWhenReady(
               delegate
               {
@@ -924,17 +924,17 @@ namespace Devart.SytaTor
     /// </summary>
     IList<int> GetMismatchedColumns()
     {
-      DataEditorTableAdapter.LogImplementWithRender(EditTable, Fqt);
+      DataEditorTableAdapter.LogImplementWithRender(EditTable, resultSchema);
       List<int> result = new List<int>();
       System.Data.DataTable table = (System.Data.DataTable)EditTable;
-      if (table != null && Fqt != null)
+      if (table != null && resultSchema != null)
       {
-        for (int i = 0; i < Fqt.Rows.Count; i++)
+        for (int i = 0; i < resultSchema.Rows.Count; i++)
         {
-          if (String.IsNullOrEmpty((string)Fqt.Rows[i][SchemaTableColumn.ColumnName])
-            && !SytaTorUtils.SafeGetSchemaValue<bool>(Fqt, i, SchemaTableOptionalColumn.IsHidden, false))
+          if (String.IsNullOrEmpty((string)resultSchema.Rows[i][SchemaTableColumn.ColumnName])
+            && !SytaTorUtils.SafeGetSchemaValue<bool>(resultSchema, i, SchemaTableOptionalColumn.IsHidden, false))
             result.Add(i);
-          else if ((string)Fqt.Rows[i][SchemaTableColumn.ColumnName] != table.Columns[i].ColumnName)
+          else if ((string)resultSchema.Rows[i][SchemaTableColumn.ColumnName] != table.Columns[i].ColumnName)
             result.Add(-i);
         }
       }

@@ -94,7 +94,7 @@ namespace Devart.SytaTor
 namespace FT2
 {
   /// <summary>A row of the grid that has detail rows (a master row).</summary>
-  internal class hFE
+  internal class MasterRow
   {
   }
 }
