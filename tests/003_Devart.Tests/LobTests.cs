@@ -5,7 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using Devart.Shell;
 using Devart.SytaTor.DataEditor.UI;
-using FT2;
 using Xunit;
 
 namespace Devart.SytaTor.Tests

@@ -2,7 +2,6 @@ namespace Devart.SytaTor
 {
 	using DevExpress.Data;
 	using DevExpress.Data.Helpers;
-	using FT2;
 
 	/// <summary>
 	/// Currency controller that skips the row keeper during sequential fetch and detects detail

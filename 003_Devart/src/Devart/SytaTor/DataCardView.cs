@@ -25,7 +25,6 @@ using DevExpress.XtraGrid.Views.Card.Drawing;
 using DevExpress.XtraGrid.Views.Card.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;
 using Devart.SytaTor.Resources;
-using FT2;
 
 
 namespace Devart.SytaTor

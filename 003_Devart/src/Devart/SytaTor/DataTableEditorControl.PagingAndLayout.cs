@@ -572,9 +572,9 @@ namespace Devart.SytaTor
                     column.Caption = string.Concat(array);
                 }
             }
-            // Master rows are expanded only when the first row is an FT2.MasterRow, because only those
+            // Master rows are expanded only when the first row is a MasterRow, because only those
             // rows have details to show.
-            if (columnView.RowCount <= 0 || !(columnView.GetRow(0) is FT2.MasterRow))
+            if (columnView.RowCount <= 0 || !(columnView.GetRow(0) is MasterRow))
             {
                 return;
             }

@@ -89,10 +89,7 @@ namespace Devart.SytaTor
   public class PatternEditColumn : DevExpress.XtraEditors.Repository.RepositoryItemTextEdit
   {
   }
-}
 
-namespace FT2
-{
   /// <summary>A row of the grid that has detail rows (a master row).</summary>
   internal class MasterRow
   {

@@ -1,4 +1,3 @@
-using FT2;
 using System;
 
 namespace Devart.SytaTor
