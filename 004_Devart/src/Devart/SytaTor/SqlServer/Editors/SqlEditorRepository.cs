@@ -6,7 +6,7 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.ViewInfo;
 using nml2AKRlIJdqQw3K1m;
 
-namespace tnFrdI5tAhekSlQGAI
+namespace Devart.SytaTor.SqlServer.Editors
 {
 	/// <summary>
 	/// Time-of-day cell editor; it also acts as the provider converter for values it produces.
