@@ -221,7 +221,7 @@ namespace Devart.SytaTor
 		{
 			String tableName = GetBaseTableName();
 
-			DataTableInfo tableInfo = (DataTableInfo)GetMainTable().ExtendedProperties["DataTableInfo"];
+			DataTableInfo tableInfo = (DataTableInfo)dataTable.ExtendedProperties["DataTableInfo"];
 
 			foreach (DataRow datarow in tableInfo.Schema.Rows)
 			{
@@ -351,8 +351,8 @@ namespace Devart.SytaTor
 
 		private void OnHandlerExecute_LoadMoreData(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			// Loading runs through Begin with the parameterless overload as the worker.
-			Begin(new System.Windows.Forms.MethodInvoker(OnHandlerExecute_LoadMoreData), false);
+			// Loading runs through ExecuteWhenReady with the parameterless overload as the worker.
+			ExecuteWhenReady(new System.Windows.Forms.MethodInvoker(OnHandlerExecute_LoadMoreData), true);
 		}
 
 		private void OnHandlerExecuteDataForm_PageSizeList(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
@@ -497,7 +497,7 @@ namespace Devart.SytaTor
 
 		private void OnHandlerGetStatus_OnStartRefreshDataEnabled(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			command.Enabled = IsRefreshCommandEnabled();
+			command.Enabled = IsRefreshDataAvailable;
 		}
 
 		private void OnHandlerExecute_OnStartRefreshData(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
@@ -517,7 +517,7 @@ namespace Devart.SytaTor
 
 		private void OnHandlerGetStatus_OnPagingModeChecked(Devart.Shell.ICommand command, ref Devart.Shell.CommandStatus status, object parameter)
 		{
-			command.Enabled = CanUsePaginalMode();
+			command.Enabled = CalcPaginalOptionsEnabled();
 			command.Checked = (command.Enabled == true) && (this.PaginalMode == true);
 		}
 
@@ -761,12 +761,12 @@ namespace Devart.SytaTor
 		{
 			var del = new System.Windows.Forms.MethodInvoker(OnHandlerExecute_LoadAllData);
 			// If every row is already fetched, the loader runs at once. Otherwise it runs through
-			// Begin.
+			// ExecuteWhenReady.
 			if (EditTable.IsFetchFinished)
 				del();
 			else
 			{
-				Begin(del, false);
+				ExecuteWhenReady(del, true);
 			}
 		}
 

@@ -172,7 +172,7 @@ namespace Devart.SytaTor
 				{
 					if (LVDataGridView.GroupCount == 0)
 					{
-						if (!boundToWrapper && (HasActiveFilter || HasActiveSort()) && !queryNotWrappable)
+						if (!boundToWrapper && (HasActiveFilter || HasSorting) && !queryNotWrappable)
 						{
 							IList<int> visibleColumns = GetVisibleColumns();
 							if (visibleColumns.Count == 0)
@@ -331,10 +331,10 @@ namespace Devart.SytaTor
 				groupedOnClient = false;
 			try
 			{
-				if (GetFetchConnection() != null && !EditTable.IsFetchFinished)
+				if (FetchConnection != null && !EditTable.IsFetchFinished)
 				{
 					if (ConnectionSupport.SupportKillIDbConnection)
-						ConnectionSupport.KillIDbConnection(GetFetchConnection());
+						ConnectionSupport.KillIDbConnection(FetchConnection);
 					else
 					{
 						if (EditTable.SelectCommand != null)

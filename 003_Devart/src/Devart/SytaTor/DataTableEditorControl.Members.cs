@@ -62,13 +62,7 @@ namespace Devart.SytaTor
 
     private bool CanUseGridWrapper() => !queryNotWrappable && EditTable != null && !string.IsNullOrEmpty(EditTable.SelectCommand?.CommandText);
 
-    private bool RequiresGridWrapper() => HasCustomFilter() || HasCustomSorting();
-
-    private bool HasCustomFilter() => HasActiveFilter;
-
-    private bool HasCustomSorting() => HasSorting;
-
-    private bool HasActiveSort() => HasSorting;
+    private bool RequiresGridWrapper() => HasActiveFilter || HasSorting;
 
     private bool IsControlReady() => IsHandleCreated && !Initializing && !IsRefreshing && dataTable != null;
 
@@ -165,8 +159,6 @@ namespace Devart.SytaTor
         RefreshData(null, false);
     }
 
-    private void Begin(MethodInvoker action, bool unused) => ExecuteWhenReady(action, true);
-
     private void LastRow(MethodInvoker delayedAction, bool force)
     {
       if (delayedAction == null)
@@ -184,8 +176,6 @@ namespace Devart.SytaTor
       FetchRows();
       return true;
     }
-
-    private void StopFetch(bool moveToLastVisible) => AbortFetch(moveToLastVisible);
 
     private void ShowFetchedData()
     {
@@ -224,8 +214,6 @@ namespace Devart.SytaTor
       refreshCounter++;
     }
 
-    private IDbConnection GetFetchConnection() => FetchConnection;
-
     private IDbConnectionExtension GetConnectionProvider() => connectionSource?.Connection;
 
     private bool QueryCanBeChanged() => !queryNotWrappable && gridWrapper != null;
@@ -233,12 +221,6 @@ namespace Devart.SytaTor
     private DataTable ConvertSchemaWithExpressions(DataTable oldSchema, DataTable newSchema) => newSchema ?? oldSchema;
 
     private bool IsRefreshed() => dataTable != null && !IsRefreshing;
-
-    private bool IsRefreshCommandEnabled() => IsRefreshDataAvailable;
-
-    private bool CanUsePaginalMode() => CalcPaginalOptionsEnabled();
-
-    private void InternalPaginalModeChanged(bool newMode, bool allowRefreshData, bool forceFill) => SetEditMode(newMode, allowRefreshData, forceFill);
 
     private void SetPaginalMode(bool enabled) => paginalModeCommand.Enabled = enabled;
 
@@ -320,11 +302,7 @@ namespace Devart.SytaTor
       return result;
     }
 
-    private ColumnInfo[] GetColumnsInfo() => GetColumnInfos();
-
     private string GetBaseTableName() => EditTable?.UpdatingTable ?? EditTable?.TableName;
-
-    private DataTable GetMainTable() => dataTable;
 
     private string GetQueryOrTableName() => QueryName ?? GetBaseTableName();
 
@@ -470,8 +448,6 @@ namespace Devart.SytaTor
     private void TableGridWrapper_QueryChanged(object sender, QueryChangedEventArgs e) => ViewRefreshQueryChanged(sender, e);
 
     private void TableGridWrapper_UpdatedSchemaTableNeeded(object sender, EventArgs e) => ProceedMetadataQuery();
-
-    private void Options_OptionsChanged(object sender, OptionsChangedEventArgs e) => OptionsChanged(sender, e);
 
     private void ParentForm_Deactivate(object sender, EventArgs e) => notificatorTooltipController.HideHint();
 

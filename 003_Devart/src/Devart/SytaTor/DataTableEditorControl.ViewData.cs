@@ -248,7 +248,7 @@ namespace Devart.SytaTor
 
             // Column info is captured before the loading flag is cleared and stored last, so the
             // state and column checks below see it as the current set.
-            Devart.Shell.Controls.ColumnInfo[] curCols = GetColumnsInfo();
+            Devart.Shell.Controls.ColumnInfo[] curCols = GetColumnInfos();
             bindingData = false;
 
             if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
@@ -527,7 +527,7 @@ namespace Devart.SytaTor
       gridControl.BindingContext = new BindingContext();
       // A plain table is bound when client mode has no custom filter or sort, or for the two flag
       // conditions. Everything else goes through the wrapper.
-      if (IsClientMode() && !HasCustomFilter() && !HasCustomSorting() || (queryNotWrappable || groupedOnClient))
+      if (IsClientMode() && !HasActiveFilter && !HasSorting || (queryNotWrappable || groupedOnClient))
       {
         boundToWrapper = false;
         gridControl.DataSource = table;
@@ -624,7 +624,7 @@ namespace Devart.SytaTor
 
     void actionStopFetch_ExecuteSimple(object sender, EventArgs e)
     {
-      StopFetch(true);
+      AbortFetch(true);
     }
 
     #region ITextSearchProvider Members

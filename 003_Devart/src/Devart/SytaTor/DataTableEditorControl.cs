@@ -268,7 +268,7 @@ namespace Devart.SytaTor
 			}
 
 			barManager.Form = this;
-			ServiceManager.Options.OptionsChanged += Options_OptionsChanged;
+			ServiceManager.Options.OptionsChanged += OptionsChanged;
 
 			components.Add(LostFocusTimer);
 
@@ -397,7 +397,7 @@ namespace Devart.SytaTor
 				IOptionService os = ServiceManager.TryGetService<IOptionService>();
 				if (os != null)
 				{
-					os.OptionsChanged -= Options_OptionsChanged;
+					os.OptionsChanged -= OptionsChanged;
 				}
 
 				// Pending changes are cancelled only when no refresh, execution or fetch is still
@@ -507,7 +507,7 @@ namespace Devart.SytaTor
 					if (paginalMode != value)
 					{
 						ServiceManager.Analytics?.Track($"{nameof(DataTableEditorControl)}.{nameof(PaginalMode)}", new { State = value });
-						InternalPaginalModeChanged(value, false, true);
+						SetEditMode(value, false, true);
 						EventHandler handler = paginalModeChanged;
 						if (handler != null)
 						{
