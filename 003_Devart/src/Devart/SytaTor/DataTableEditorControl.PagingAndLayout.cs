@@ -760,7 +760,7 @@ namespace Devart.SytaTor
                 {
                     view.ActiveFilterEnabled = savedActiveFilterEnabled;
                 }
-                // The row number column stays first. When best fit is off it gets its width from sVX.
+                // The row number column stays first. When best fit is off it gets its best width from the view.
                 if (editorColumn != null && editorColumn.Visible)
                 {
                     editorColumn.VisibleIndex = 0;
