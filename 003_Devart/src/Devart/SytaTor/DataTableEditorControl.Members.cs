@@ -57,9 +57,6 @@ namespace Devart.SytaTor
 
     private DataEditorTableAdapter GetFilterCommands() => tableAdapter;
 
-    /// <summary>Whether the grid holds every row of the query, so that it filters and sorts them itself.</summary>
-    private bool IsClientMode() => IsAllDataFetched;
-
     private bool CanUseGridWrapper() => !queryNotWrappable && EditTable != null && !string.IsNullOrEmpty(EditTable.SelectCommand?.CommandText);
 
     private bool RequiresGridWrapper() => HasActiveFilter || HasSorting;

@@ -743,7 +743,7 @@ namespace Devart.SytaTor
                                 {
                                     break;
                                 }
-                                columnInfo.Update(gridColumn, bestFitNeeded, CardViewMode || IsClientMode() || boundToWrapper);
+                                columnInfo.Update(gridColumn, bestFitNeeded, CardViewMode || IsAllDataFetched || boundToWrapper);
                                 if (hiddenColumnNames.Contains(columnInfo.Name))
                                 {
                                     break;

@@ -421,7 +421,7 @@ namespace Devart.SytaTor
     {
       if (groupedOnClient)
         return false;
-      bool serverMode = !IsClientMode();
+      bool serverMode = !IsAllDataFetched;
       bool useWrapper = (serverMode || boundToWrapper) && CanUseGridWrapper();
       bool needWrapper = serverMode && RequiresGridWrapper();
       if (useWrapper | needWrapper)
@@ -527,7 +527,7 @@ namespace Devart.SytaTor
       gridControl.BindingContext = new BindingContext();
       // A plain table is bound when client mode has no custom filter or sort, or for the two flag
       // conditions. Everything else goes through the wrapper.
-      if (IsClientMode() && !HasActiveFilter && !HasSorting || (queryNotWrappable || groupedOnClient))
+      if (IsAllDataFetched && !HasActiveFilter && !HasSorting || (queryNotWrappable || groupedOnClient))
       {
         boundToWrapper = false;
         gridControl.DataSource = table;
@@ -564,7 +564,7 @@ namespace Devart.SytaTor
     void CheckColumnNames()
     {
       IList<int> mismatchedColumns = GetMismatchedColumns();
-      bool serverMode = !IsClientMode();
+      bool serverMode = !IsAllDataFetched;
       if (mismatchedColumns.Count > 0)
       {
         if (serverMode && sqlExecutor.ErrorProvider != null)
