@@ -41,9 +41,9 @@ namespace Devart.SytaTor
     private int endRow = int.MaxValue;
     private bool forceUpdate;
     private int refreshCounter;
-    private DataEditorOperationMode CqJ;
+    private DataEditorOperationMode operationMode;
     private DataEditorControlRefreshOption refreshOption;
-    private List<ExtendedGridColumnProperties> uqs;
+    private List<ExtendedGridColumnProperties> extendedColumnProperties;
     private SaveFileDialog saveDialog;
 
     // ---- data: fetch, refresh, execute ----
@@ -57,18 +57,9 @@ namespace Devart.SytaTor
 
     private DataEditorTableAdapter GetFilterCommands() => tableAdapter;
 
-    /// <summary>Whether the grid holds every row of the query, so that it filters and sorts them itself.</summary>
-    private bool IsClientMode() => IsAllDataFetched;
+    private bool CanUseGridWrapper() => !queryNotWrappable && EditTable != null && !string.IsNullOrEmpty(EditTable.SelectCommand?.CommandText);
 
-    private bool CanUseGridWrapper() => !UqS && EditTable != null && !string.IsNullOrEmpty(EditTable.SelectCommand?.CommandText);
-
-    private bool RequiresGridWrapper() => HasCustomFilter() || HasCustomSorting();
-
-    private bool HasCustomFilter() => HasActiveFilter;
-
-    private bool HasCustomSorting() => HasSorting;
-
-    private bool HasActiveSort() => HasSorting;
+    private bool RequiresGridWrapper() => HasActiveFilter || HasSorting;
 
     private bool IsControlReady() => IsHandleCreated && !Initializing && !IsRefreshing && dataTable != null;
 
@@ -93,8 +84,6 @@ namespace Devart.SytaTor
 
     private void StartRefreshCommand(bool allowRefreshData) => SetDataTable(null, allowRefreshData);
 
-    private void HlR(bool allowRefreshData) => StartRefreshCommand(allowRefreshData);
-
     /// <summary>Runs the executor's query; its ShowData event brings the new table to ViewData.</summary>
     private void ExecuteQuery(bool waitControlVisible, bool allowRefreshData)
     {
@@ -102,12 +91,12 @@ namespace Devart.SytaTor
       {
         if (waitControlVisible)
           BeginInvoke(new MethodInvoker(() => fetchingProgressIndicator.Active = true));
-        JqI = gridControl.CurrentPageOffset;
+        savedPageOffset = gridControl.CurrentPageOffset;
         SqlExecutor.Start(true);
       }
       finally
       {
-        GA3 = false;
+        startingExecution = false;
       }
     }
 
@@ -167,10 +156,6 @@ namespace Devart.SytaTor
         RefreshData(null, false);
     }
 
-    private void k1I(MethodInvoker action, bool fetchAll, bool unused) => ExecuteWhenReady(action, fetchAll);
-
-    private void Begin(MethodInvoker action, bool unused) => ExecuteWhenReady(action, true);
-
     private void LastRow(MethodInvoker delayedAction, bool force)
     {
       if (delayedAction == null)
@@ -181,15 +166,13 @@ namespace Devart.SytaTor
         delayedAction();
     }
 
-    private bool g8A()
+    private bool FetchMoreRows()
     {
       if (EditTable == null || EditTable.IsFetchFinished)
         return false;
       FetchRows();
       return true;
     }
-
-    private void StopFetch(bool moveToLastVisible) => AbortFetch(moveToLastVisible);
 
     private void ShowFetchedData()
     {
@@ -228,21 +211,13 @@ namespace Devart.SytaTor
       refreshCounter++;
     }
 
-    private IDbConnection GetFetchConnection() => FetchConnection;
-
     private IDbConnectionExtension GetConnectionProvider() => connectionSource?.Connection;
 
-    private bool QueryCanBeChanged() => !UqS && gridWrapper != null;
+    private bool QueryCanBeChanged() => !queryNotWrappable && gridWrapper != null;
 
     private DataTable ConvertSchemaWithExpressions(DataTable oldSchema, DataTable newSchema) => newSchema ?? oldSchema;
 
     private bool IsRefreshed() => dataTable != null && !IsRefreshing;
-
-    private bool IsRefreshCommandEnabled() => IsRefreshDataAvailable;
-
-    private bool CanUsePaginalMode() => CalcPaginalOptionsEnabled();
-
-    private void InternalPaginalModeChanged(bool newMode, bool allowRefreshData, bool forceFill) => SetEditMode(newMode, allowRefreshData, forceFill);
 
     private void SetPaginalMode(bool enabled) => paginalModeCommand.Enabled = enabled;
 
@@ -280,28 +255,26 @@ namespace Devart.SytaTor
 
     private bool IsReadOnlyRequested() => ReadOnly || GetActualInitialReadOnlyState() == DataEditorInitialMode.ReadOnly;
 
-    private bool kZX() => IsEditingLocked || Lqv;
+    private bool IsEditingDisabled() => IsEditingLocked || readOnlyTableChosen;
 
-    private bool AllowEdit() => !kZX() && dataTable != null && !IsRefreshing;
+    private bool AllowEdit() => !IsEditingDisabled() && dataTable != null && !IsRefreshing;
 
-    private bool LZ5() => GridControl.FocusedView is ColumnView view && view.Columns.Count > 0;
+    private bool HasFocusedViewColumns() => GridControl.FocusedView is ColumnView view && view.Columns.Count > 0;
 
     /// <summary>The copy commands' state: enabled while rows are selected.</summary>
-    private void E1X(ICommand command, ref CommandStatus status, object parameter) => command.Enabled = CopyEnabled;
+    private void OnHandlerGetStatus_OnCopyEnabled(ICommand command, ref CommandStatus status, object parameter) => command.Enabled = CopyEnabled;
 
     private bool CanManageSelection() => dataTable != null && GridControl.MainView.RowCount > 0;
 
-    private bool HZs() => !IsClientMode();
+    private bool IsSQLResultsetView() => EditTable == null || string.IsNullOrEmpty(EditTable.UpdatingTable) && readOnlyTableChosen;
 
-    private bool IsSQLResultsetView() => EditTable == null || string.IsNullOrEmpty(EditTable.UpdatingTable) && Lqv;
-
-    private bool IsTableNotEditable() => IsSQLResultsetView() || UqS;
+    private bool IsTableNotEditable() => IsSQLResultsetView() || queryNotWrappable;
 
     private bool IsRegularTable() => !IsTableInGroupingContent();
 
     private bool IsRowNotEditable(DataRow schemaRow) => schemaRow.Table.Columns.Contains(SchemaTableOptionalColumn.IsReadOnly) && true.Equals(schemaRow[SchemaTableOptionalColumn.IsReadOnly]);
 
-    private bool editTableIsBroken() => EditTable == null || Fqt == null;
+    private bool editTableIsBroken() => EditTable == null || resultSchema == null;
 
     private bool IsFromFileEnabled() => AllowEdit();
 
@@ -326,13 +299,9 @@ namespace Devart.SytaTor
       return result;
     }
 
-    private ColumnInfo[] GetColumnsInfo() => GetColumnInfos();
-
     private string GetBaseTableName() => EditTable?.UpdatingTable ?? EditTable?.TableName;
 
-    private DataTable GetMainTable() => dataTable;
-
-    private string n1c() => QueryName ?? GetBaseTableName();
+    private string GetQueryOrTableName() => QueryName ?? GetBaseTableName();
 
     private KeyValuePair<string, string> GetNotGroupingContentHintContent() =>
       new KeyValuePair<string, string>(DataEditorSR.ReadOnly, DataEditorSR.WarningNoColumnNames);
@@ -352,7 +321,7 @@ namespace Devart.SytaTor
     private void UpdateViewOptions()
     {
       LVDataGridView.OptionsView.ColumnAutoWidth = ReadSetting<bool>("AutoWidth", true);
-      LVDataGridView.EnableBestFitColumns = mq1 && ReadSetting<bool>("BestFitColumns", true);
+      LVDataGridView.EnableBestFitColumns = bestFitNeeded && ReadSetting<bool>("BestFitColumns", true);
     }
 
     private void UpdateToolbarState(bool force)
@@ -393,7 +362,7 @@ namespace Devart.SytaTor
 
     private void UpdateLookupDataBindings() => UpdateEditable();
 
-    private void UpdatedColumnInfoSchemaMaped() => columnsInitialized = Fqt != null;
+    private void UpdatedColumnInfoSchemaMaped() => columnsInitialized = resultSchema != null;
 
     private void SetCellsEditState(bool editing) => editingLocked = editing;
 
@@ -438,13 +407,9 @@ namespace Devart.SytaTor
 
     private void CheckReturnBallon() => ShowHint(false);
 
-    private void Pl8() => LobDataChanged?.Invoke(this, new LobDataChangedEventArgs(false));
+    private void RaiseLobDataChanged() => LobDataChanged?.Invoke(this, new LobDataChangedEventArgs(false));
 
-    private void ilT() => Dismiss?.Invoke(this, EventArgs.Empty);
-
-    private void ele() => ShowHint(true);
-
-    private void kl2(object sender, EventArgs e) => OnViewStateChanged(sender, e);
+    private void RaiseDismiss() => Dismiss?.Invoke(this, EventArgs.Empty);
 
     private void ClearCaches()
     {
@@ -480,8 +445,6 @@ namespace Devart.SytaTor
     private void TableGridWrapper_QueryChanged(object sender, QueryChangedEventArgs e) => ViewRefreshQueryChanged(sender, e);
 
     private void TableGridWrapper_UpdatedSchemaTableNeeded(object sender, EventArgs e) => ProceedMetadataQuery();
-
-    private void Options_OptionsChanged(object sender, OptionsChangedEventArgs e) => OptionsChanged(sender, e);
 
     private void ParentForm_Deactivate(object sender, EventArgs e) => notificatorTooltipController.HideHint();
 
