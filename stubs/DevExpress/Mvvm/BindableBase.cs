@@ -1,5 +1,5 @@
-// Stand-in for DevExpress MVVM (not served): the view-model base and the list helper that 023's session view
-// models use, written from those callers; property changes go out through INotifyPropertyChanged.
+// Stand-in for DevExpress MVVM (not served): the view-model base and the list helper that the document history's
+// session view models use, written from those callers; property changes go out through INotifyPropertyChanged.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -69,7 +69,7 @@ namespace DevExpress.Data.Extensions
   }
 }
 
-// Marker types: 023's code-behind of its WPF views imports these namespaces but names nothing in them.
+// Marker types: the document history's code-behind of its WPF views imports these namespaces but names nothing in them.
 namespace DevExpress.Mvvm.UI
 {
   public interface IMvvmUIMarker { }

@@ -1,4 +1,4 @@
-// Stand-in for the DevExpress suite (not served by any registry): the members 015 (find invalid objects) calls.
+// Stand-in for the DevExpress suite (not served by any registry): the members the Find Invalid Objects window calls.
 using System.ComponentModel;
 
 namespace DevExpress.Mvvm
@@ -383,7 +383,7 @@ namespace DevExpress.XtraBars
 
 namespace DevExpress.XtraEditors
 {
-  /// <summary>A panel takes the designer's BeginInit/EndInit (015's window), which change nothing here.</summary>
+  /// <summary>A panel takes the designer's BeginInit/EndInit (the Find Invalid Objects window), which change nothing here.</summary>
   public partial class PanelControl : System.ComponentModel.ISupportInitialize
   {
     void System.ComponentModel.ISupportInitialize.BeginInit()

@@ -1,4 +1,4 @@
-// Stand-in for DevExpress WinForms (not served): members the program part (027) calls that the rest of
+// Stand-in for DevExpress WinForms (not served): members the program's own windows call that the rest of
 // this stand-in lacks, written from those callers: the licence image drawing fills a RectangleF, and the
 // activation panel's designer code brackets an editor's settings with ISupportInitialize.
 using System.ComponentModel;

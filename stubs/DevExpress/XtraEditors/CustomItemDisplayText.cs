@@ -1,4 +1,4 @@
-// Stand-in for DevExpress WinForms (not served): types and members that the data export and import (005) use, written
+// Stand-in for DevExpress WinForms (not served): types and members that the data export and import wizards use, written
 // from their callers.
 using System;
 using System.Windows.Forms;

@@ -1,5 +1,5 @@
-// Stand-in for DevExpress WinForms (not served): members the data editor (003, 004) calls that the rest of
-// this stand-in lacks, written from those callers.
+// Stand-in for DevExpress WinForms (not served): members the data editor and its SQL Server table adapter call that
+// the rest of this stand-in lacks, written from those callers.
 using System.Drawing;
 using System;
 using System.Windows.Forms;

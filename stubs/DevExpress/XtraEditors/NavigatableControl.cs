@@ -1,5 +1,5 @@
-// Stand-in for DevExpress WinForms (not served): members the shell controls (024) call that the rest of
-// this stand-in lacks, written from those callers: the record navigator contract of the grid.
+// Stand-in for DevExpress WinForms (not served): members the shell's grid control (CustomGridControl) calls that the
+// rest of this stand-in lacks, written from those callers: the record navigator contract of the grid.
 namespace DevExpress.XtraEditors
 {
   /// <summary>A control a record navigator moves in.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for DevExpress WinForms (not served): the radio group editor that 020's Run Script on Multiple Targets
+// Stand-in for DevExpress WinForms (not served): the radio group editor that the Run Script on Multiple Targets
 // view shows, written from that caller: its items (a value and a caption each) are WinForms radio buttons, and the
 // edit value is the value of the checked one.
 using System.Collections.Generic;
