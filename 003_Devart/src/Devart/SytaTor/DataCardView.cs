@@ -65,13 +65,13 @@ namespace Devart.SytaTor
 			this.OptionsBehavior.AutoHorzWidth = false;
 			this.OptionsBehavior.Sizeable = true;
 			this.OptionsBehavior.FieldAutoHeight = true;
-			((ColumnViewOptionsBehavior)this.OptionsBehavior).ImmediateUpdateRowPosition = true;
+            OptionsBehavior.ImmediateUpdateRowPosition = true;
 			this.OptionsSelection.MultiSelect = true;
 			this.OptionsView.ShowLines = true;
 			this.OptionsView.ShowCardCaption = true;
 			this.OptionsView.ShowCardExpandButton = true;
 			this.OptionsView.ShowEmptyFields = true;
-			((ColumnViewOptionsView)this.OptionsView).ShowFilterPanelMode = ShowFilterPanelMode.Default;
+            OptionsView.ShowFilterPanelMode = ShowFilterPanelMode.Default;
 			this.OptionsView.ShowHorzScrollBar = true;
 			this.OptionsView.ShowQuickCustomizeButton = true;
 			this.VertScrollVisibility = ScrollVisibility.Auto;
@@ -457,7 +457,7 @@ namespace Devart.SytaTor
 			{
 				// Setting the focused column to itself never raises BeforeNavigation. Any real
 				// change can be cancelled by a handler.
-				if ((object)value == (object)base.FocusedColumn || this.CanNavigate())
+				if (value == base.FocusedColumn || this.CanNavigate())
 				{
 					base.FocusedColumn = value;
 				}
@@ -504,14 +504,14 @@ namespace Devart.SytaTor
 			{
 				// When the editors end above the container's bottom, the popup is shrunk to 25 px
 				// below the last editor, or 30 px with large system fonts.
-				if (base.Editors.Count > 0 && base.ContainerControl.ClientSize.Height > ((Control)(base.Editors[base.Editors.Count - 1] as BaseEdit)).Bottom)
+				if (base.Editors.Count > 0 && base.ContainerControl.ClientSize.Height > (base.Editors[base.Editors.Count - 1] as BaseEdit).Bottom)
 				{
 					int margin = WinUtils.SystemHasLargeFonts ? 30 : 25;
-					base.ContainerControl.Parent.Height = ((Control)(base.Editors[base.Editors.Count - 1] as BaseEdit)).Bottom + margin;
+					base.ContainerControl.Parent.Height = (base.Editors[base.Editors.Count - 1] as BaseEdit).Bottom + margin;
 				}
 				if (base.Editors.Count > 0)
 				{
-					int bottom = ((Control)(base.Editors[base.Editors.Count - 1] as BaseEdit)).Bottom;
+					int bottom = (base.Editors[base.Editors.Count - 1] as BaseEdit).Bottom;
 					for (int i = 0; i < base.Editors.Count; i++)
 					{
 						BaseEdit editor = base.Editors[i] as BaseEdit;

@@ -237,7 +237,7 @@ namespace Devart.SytaTor
             // lbGeneral
             // 
             this.lbGeneral.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-            this.lbGeneral.Appearance.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+            this.lbGeneral.Appearance.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 204);
             this.lbGeneral.Appearance.Options.UseFont = true;
             this.lbGeneral.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
             this.tableLayoutPanel.SetColumnSpan(this.lbGeneral, 2);
@@ -321,7 +321,7 @@ namespace Devart.SytaTor
             // lbGrid
             // 
             this.lbGrid.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-            this.lbGrid.Appearance.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+            this.lbGrid.Appearance.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 204);
             this.lbGrid.Appearance.Options.UseFont = true;
             this.lbGrid.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
             this.tableLayoutPanel.SetColumnSpan(this.lbGrid, 2);
@@ -383,7 +383,7 @@ namespace Devart.SytaTor
             // lbCard
             // 
             this.lbCard.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-            this.lbCard.Appearance.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+            this.lbCard.Appearance.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 204);
             this.lbCard.Appearance.Options.UseFont = true;
             this.lbCard.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
             this.tableLayoutPanel.SetColumnSpan(this.lbCard, 2);

@@ -39,7 +39,7 @@ namespace Devart.SytaTor
             // cell before the base handling runs.
             if (e.Button == MouseButtons.Right && hitInfo.InRowCell && !base.View.IsCellSelected(hitInfo.RowHandle, hitInfo.Column))
             {
-                ((ColumnView)base.View).ClearSelection();
+                View.ClearSelection();
                 base.View.SelectCell(hitInfo.RowHandle, hitInfo.Column);
             }
             return base.OnMouseDown(hitInfo, e);
@@ -51,7 +51,7 @@ namespace Devart.SytaTor
             DevExpress.XtraGrid.Columns.GridColumn gridColumn = null;
             // num is a visible row index, not a row handle; Shift+Home/End select from the focus
             // to column 0 or the last visible column of that row.
-            int num = ((ColumnView)base.View).GetVisibleIndex(((ColumnView)base.View).FocusedRowHandle);
+            int num = View.GetVisibleIndex(View.FocusedRowHandle);
             if (e.Shift)
             {
                 switch (e.KeyCode)
@@ -63,7 +63,7 @@ namespace Devart.SytaTor
                             // row 0 instead.
                             num = base.View.RowCount - 1;
                         }
-                        ((DataGridView)(object)base.View).MoveFocusAndSelect(num, ((ColumnView)base.View).VisibleColumns.Count - 1);
+                        ((DataGridView)(object)base.View).MoveFocusAndSelect(num, View.VisibleColumns.Count - 1);
                         return;
                     case Keys.Home:
                         if (e.Control)
@@ -76,30 +76,30 @@ namespace Devart.SytaTor
             }
             else if (e.KeyCode == Keys.Home || e.KeyCode == Keys.End)
             {
-                ((ColumnView)base.View).ClearSelection();
+                View.ClearSelection();
                 // Plain Home/End drop the selection and look up this named column, which is
                 // scrolled into view after navigation if it ends up at the edge being moved to.
-                gridColumn = ((ColumnView)base.View).Columns.ColumnByName("{17ECA200-FCD7-4e61-8082-C85F16EDCB60}");
+                gridColumn = View.Columns.ColumnByName("{17ECA200-FCD7-4e61-8082-C85F16EDCB60}");
             }
             else if (e.KeyCode == Keys.Down && num == base.View.RowCount - 1 && base.View.OptionsBehavior.Editable)
             {
-                ((ColumnView)base.View).CloseEditor();
-                ((ColumnView)base.View).AddNewRow();
+                View.CloseEditor();
+                View.AddNewRow();
             }
             // Ctrl+End also moves focus to the last visible row before the base navigation.
             if (e.Control && e.KeyCode == Keys.End)
             {
-                ((ColumnView)base.View).MoveLastVisible();
+                View.MoveLastVisible();
             }
             base.DoNavigation(e);
-            if (gridColumn != null && ((e.KeyCode == Keys.Home && gridColumn.VisibleIndex == 0) || (e.KeyCode == Keys.End && gridColumn.VisibleIndex == ((ColumnView)base.View).VisibleColumns.Count - 1)))
+            if (gridColumn != null && ((e.KeyCode == Keys.Home && gridColumn.VisibleIndex == 0) || (e.KeyCode == Keys.End && gridColumn.VisibleIndex == View.VisibleColumns.Count - 1)))
             {
                 base.View.MakeColumnVisible(gridColumn);
             }
             // Ensures the focused cell always ends up selected, whatever the key did.
-            if (!base.View.IsCellSelected(((ColumnView)base.View).FocusedRowHandle, ((ColumnView)base.View).FocusedColumn))
+            if (!base.View.IsCellSelected(View.FocusedRowHandle, View.FocusedColumn))
             {
-                base.View.SelectCell(((ColumnView)base.View).FocusedRowHandle, ((ColumnView)base.View).FocusedColumn);
+                base.View.SelectCell(View.FocusedRowHandle, View.FocusedColumn);
             }
         }
 

@@ -171,7 +171,7 @@ namespace Devart.SytaTor
     internal string GetColumnCaption(GridColumn column)
     {
       GetColumnCaptionEventArgs e = new GetColumnCaptionEventArgs(column);
-      this.QueryColumnCaption?.Invoke((object) this, e);
+      this.QueryColumnCaption?.Invoke(this, e);
       return e.Caption;
     }
 
@@ -184,7 +184,7 @@ namespace Devart.SytaTor
     private bool RaiseBeforeNavigation()
     {
       CancelEventArgs e = new CancelEventArgs();
-      this.BeforeNavigation?.Invoke((object) this, e);
+      this.BeforeNavigation?.Invoke(this, e);
       return !e.Cancel;
     }
 
@@ -227,7 +227,7 @@ namespace Devart.SytaTor
     /// </summary>
     public void DeleteFullySelectedRows(bool ask)
     {
-      int[] selectedRows = ((DataController) base.DataController).Selection.GetNormalizedSelectedRowsEx();
+      int[] selectedRows = DataController.Selection.GetNormalizedSelectedRowsEx();
       List<int> rowsToDelete = new List<int>();
       foreach (int iRow in selectedRows)
       {
@@ -248,17 +248,17 @@ namespace Devart.SytaTor
         return;
       // The new-row check looks only at the first normalized selected row. A detached DataRow, or
       // a focused row that has an object but no DataRow, counts as new.
-      DataRow row = ((ColumnView) this).GetDataRow(selectedRows[0]);
+      DataRow row = this.GetDataRow(selectedRows[0]);
       bool new_row = row != null && row.RowState == DataRowState.Detached || (row == null && this.GetRow(base.FocusedRowHandle) != null);
       // When ask is true, deleting one new row skips the confirmation. In every other case the
       // user must confirm.
-      if (!ask || rowsToDelete.Count == 1 & new_row || ServiceManager.Messages.AskQuestion((IWin32Window) null, DataEditorSR.AskRowsDelete))
+      if (!ask || rowsToDelete.Count == 1 & new_row || ServiceManager.Messages.AskQuestion(null, DataEditorSR.AskRowsDelete))
       {
         try
         {
-          this.ProcessRowActions((MethodIntInvoker) delegate(int param)
+          this.ProcessRowActions(delegate (int param)
           {
-            ((DataController) ((BaseView) this).DataController).DeleteRows(rowsToDelete.ToArray());
+              DataController.DeleteRows(rowsToDelete.ToArray());
           }, 0);
         }
         catch (Exception ex)
@@ -303,7 +303,7 @@ namespace Devart.SytaTor
       catch (DbException ex)
       {
         this.SetColumnError(column, ex.Message);
-        return (object) null;
+        return null;
       }
     }
 
@@ -313,7 +313,7 @@ namespace Devart.SytaTor
     public override void ApplyColumnsFilter()
     {
       base.ApplyColumnsFilter();
-      ((DataGridControl) base.GridControl).RaiseLastRowRequested(new LastRowRequestedEventArgs((MethodInvoker) null, false));
+      ((DataGridControl) base.GridControl).RaiseLastRowRequested(new LastRowRequestedEventArgs(null, false));
     }
 
     /// <summary>
@@ -350,16 +350,16 @@ namespace Devart.SytaTor
         if (repositoryItemLobEdit != null)
         {
           RepositoryItemDataGridLookup filterLobEdit = new RepositoryItemDataGridLookup();
-          filterLobEdit.Assign((RepositoryItem) repositoryItemLobEdit);
+          filterLobEdit.Assign(repositoryItemLobEdit);
           filterLobEdit.ReorganizeForStandaloneWork(column.FieldName);
-          column.ColumnEdit = (RepositoryItem) filterLobEdit;
+          column.ColumnEdit = filterLobEdit;
         }
         return base.DoCustomFilter(column, filterInfo);
       }
       finally
       {
         if (repositoryItemLobEdit != null)
-          column.ColumnEdit = (RepositoryItem) repositoryItemLobEdit;
+          column.ColumnEdit = repositoryItemLobEdit;
       }
     }
 
@@ -380,13 +380,13 @@ namespace Devart.SytaTor
       DataColumnInfo columnInfo = ((DataControllerBase) base.DataController).Columns[column.FieldName];
       // Returns null, not an empty array, when the controller has no column for the field.
       if (columnInfo == null)
-        return (object[]) null;
-      object[] values = new DataControllerFilterHelper((DataController) base.DataController).GetUniqueColumnValues(columnInfo, columnValues, completed);
+        return null;
+      object[] values = new DataControllerFilterHelper(DataController).GetUniqueColumnValues(columnInfo, columnValues, completed);
       // Only the first null-like value is normalized to DBNull.Value. This gives the popup one
       // consistent null entry.
-      int index = Array.FindIndex<object>(values, (Predicate<object>) (value => MiscUtils.IsNull(value)));
+      int index = Array.FindIndex<object>(values, value => MiscUtils.IsNull(value));
       if (index >= 0)
-        values[index] = (object) DBNull.Value;
+        values[index] = DBNull.Value;
       return values;
     }
 
@@ -401,9 +401,9 @@ namespace Devart.SytaTor
     /// </summary>
     protected override void RaiseInvalidRowException(InvalidRowExceptionEventArgs ex)
     {
-      ((ExceptionEventArgs) ex).ExceptionMode = ExceptionMode.NoAction;
+            ex.ExceptionMode = ExceptionMode.NoAction;
       base.RaiseInvalidRowException(ex);
-      if (((ExceptionEventArgs) ex).ExceptionMode != ExceptionMode.NoAction)
+      if (ex.ExceptionMode != ExceptionMode.NoAction)
         return;
       DataColumnViewHelper.view_InvalidRowException(this, ex);
     }
@@ -443,7 +443,7 @@ namespace Devart.SytaTor
       {
         base.CloseEditor();
         if (!this.RowDataModified && !base.IsInListChangedEvent)
-          ((ColumnView) this).CancelUpdateCurrentRow();
+                    this.CancelUpdateCurrentRow();
       }
       // Handles that are not valid can always be left.
       if (this.IsValidRowHandle(currentRowHandle))
@@ -503,8 +503,8 @@ namespace Devart.SytaTor
       if (service1 == null)
         return;
       IDictionary<string, ColoredElement> dictionary = (IDictionary<string, ColoredElement>) service1.GetValue("DataEditor", "DataEditorStyles");
-      DevExpress.Skins.Skin skin1 = DevExpress.Skins.GridSkins.GetSkin((DevExpress.Skins.ISkinProvider) DevExpress.LookAndFeel.UserLookAndFeel.Default);
-      DevExpress.Skins.Skin skin2 = DevExpress.Skins.CommonSkins.GetSkin((DevExpress.Skins.ISkinProvider) DevExpress.LookAndFeel.UserLookAndFeel.Default);
+      DevExpress.Skins.Skin skin1 = DevExpress.Skins.GridSkins.GetSkin(DevExpress.LookAndFeel.UserLookAndFeel.Default);
+      DevExpress.Skins.Skin skin2 = DevExpress.Skins.CommonSkins.GetSkin(DevExpress.LookAndFeel.UserLookAndFeel.Default);
       this.OptionsView.EnableAppearanceOddRow = (bool) service1.GetValue("DataEditor", "EnableAppearanceOddRows");
       this.OptionsView.EnableAppearanceEvenRow = (bool) service1.GetValue("DataEditor", "EnableAppearanceEvenRows");
       AppearanceOptions options1 = this.Appearance.OddRow.Options;
@@ -602,14 +602,14 @@ namespace Devart.SytaTor
     internal int CalcColumnBestWidth(GridColumn column)
     {
       int width = base.ViewInfo.CalcColumnBestBounds(column).Width;
-      Graphics graphics = ((BaseViewInfo) base.ViewInfo).GInfo.AddGraphics((Graphics) null);
+      Graphics graphics = ViewInfo.GInfo.AddGraphics(null);
       try
       {
-        width += (int) graphics.MeasureString("00", ((Control) base.GridControl).Font).Width;
+        width += (int) graphics.MeasureString("00", GridControl.Font).Width;
       }
       finally
       {
-        ((BaseViewInfo) base.ViewInfo).GInfo.ReleaseGraphics();
+                ViewInfo.GInfo.ReleaseGraphics();
       }
       return width;
     }
@@ -674,7 +674,7 @@ namespace Devart.SytaTor
     {
       if (!(dataObject.GetData(CommonConstants.DataEditorClipboardFormat) is List<CellData> data1))
         return;
-      data1.Sort((Comparison<CellData>) ((x, y) => x.RowOffset - y.RowOffset));
+      data1.Sort((x, y) => x.RowOffset - y.RowOffset);
       // num1 counts the target rows, so a paste of more than one row asks first. On the new item
       // row the count is 1 however many rows are pasted.
       int num1 = 0;
@@ -689,12 +689,12 @@ namespace Devart.SytaTor
             num2 = cell.RowOffset;
             // Rows beyond the last valid handle are not counted, because the loop below stops
             // there.
-            if (!((ColumnView) this).IsValidRowHandle(((ColumnView) this).FocusedRowHandle + cell.RowOffset))
+            if (!this.IsValidRowHandle(this.FocusedRowHandle + cell.RowOffset))
               return;
             ++num1;
           }
         });
-      if (num1 > 1 && !ServiceManager.Messages.AskQuestion((IWin32Window) null, string.Format(DataEditorSR.PasteNRows, (object) num1)))
+      if (num1 > 1 && !ServiceManager.Messages.AskQuestion(null, string.Format(DataEditorSR.PasteNRows, num1)))
         return;
       // Pasting happens inside Begin/End update, with the selection cleared. Only the cells
       // written end up selected. Focus returns to the starting row in finally.
@@ -703,7 +703,7 @@ namespace Devart.SytaTor
       this.ClearSelection();
       int focusedRowHandle = base.FocusedRowHandle;
       int num3 = 0;
-      CellData cellData1 = (CellData) null;
+      CellData cellData1 = null;
       try
       {
         foreach (CellData cellData2 in data1)
@@ -731,7 +731,7 @@ namespace Devart.SytaTor
           }
           num3 = cellData2.RowOffset;
           cellData1 = cellData2;
-          int visibleIndex = ((ColumnView) this).FocusedColumn.VisibleIndex + cellData2.ColOffset;
+          int visibleIndex = this.FocusedColumn.VisibleIndex + cellData2.ColOffset;
           // Cells to the right of the last visible column are dropped, and read-only columns are
           // skipped.
           if (visibleIndex < this.VisibleColumns.Count)
@@ -750,7 +750,7 @@ namespace Devart.SytaTor
       {
         // The column and value used for the message come from the last cell reached. This assumes
         // at least one cell was processed.
-        if (!this.HandlePasteException(ex, ((ColumnView) this).FocusedColumn.VisibleIndex + cellData1.ColOffset, cellData1.Data))
+        if (!this.HandlePasteException(ex, this.FocusedColumn.VisibleIndex + cellData1.ColOffset, cellData1.Data))
           throw;
       }
       finally
@@ -766,9 +766,9 @@ namespace Devart.SytaTor
       string text = Clipboard.GetText();
       // Nothing is pasted when the clipboard text is empty or there is no focused or visible
       // column.
-      if (text == string.Empty || ((ColumnView) this).FocusedColumn == null || this.VisibleColumns.Count == 0)
+      if (text == string.Empty || this.FocusedColumn == null || this.VisibleColumns.Count == 0)
         return;
-      int visibleIndex = this.VisibleColumns.IndexOf(((ColumnView) this).FocusedColumn);
+      int visibleIndex = this.VisibleColumns.IndexOf(this.FocusedColumn);
       // Only the first line of clipboard text is pasted, into the focused row, starting at the
       // focused column.
       this.PasteTextRow(text.Split(new char[1]{ '\n' })[0], base.FocusedRowHandle, visibleIndex);
@@ -780,20 +780,20 @@ namespace Devart.SytaTor
       Image image = Clipboard.GetImage();
       // In-memory bitmaps cannot be saved in their own format, so they are stored as PNG. Other
       // images keep their original format.
-      image.Save((Stream) memoryStream, image.RawFormat.Guid == ImageFormat.MemoryBmp.Guid ? ImageFormat.Png : image.RawFormat);
+      image.Save(memoryStream, image.RawFormat.Guid == ImageFormat.MemoryBmp.Guid ? ImageFormat.Png : image.RawFormat);
       base.DataController.BeginCurrentRowEdit();
       try
       {
-        this.SetRowCellValueCore(base.FocusedRowHandle, ((ColumnView) this).FocusedColumn, (object) memoryStream.ToArray(), false);
+        this.SetRowCellValueCore(base.FocusedRowHandle, this.FocusedColumn, memoryStream.ToArray(), false);
         base.DataController.EndCurrentRowEdit();
       }
       catch (Exception ex)
       {
-        ((ColumnView) this).CancelUpdateCurrentRow();
+                this.CancelUpdateCurrentRow();
         if (ex is FormatException || ex is DbException)
           throw new MessageException(ex.Message, ex);
         if (ex is InvalidCastException)
-          throw new MessageException(string.Format((IFormatProvider) CultureInfo.CurrentCulture, DataEditorSR.CannotPaste, (object) GlossaryRes.Data, (object) ((ColumnView) this).FocusedColumn.FieldName, (object) ""));
+          throw new MessageException(string.Format(CultureInfo.CurrentCulture, DataEditorSR.CannotPaste, GlossaryRes.Data, FocusedColumn.FieldName, ""));
         if (!(ex is OperationCanceledException))
           throw;
       }
@@ -881,7 +881,7 @@ namespace Devart.SytaTor
     {
       // Distinct columns of the selected cells. Negative column handles are excluded, and the
       // result is ordered by visible index.
-      return ((IEnumerable<GridColumn>) ((IEnumerable<GridCell>) this.GetSelectedCells()).Select<GridCell, GridColumn>((Func<GridCell, GridColumn>) (c => c.Column)).Distinct<GridColumn>()).Where<GridColumn>((Func<GridColumn, bool>) (c => c.ColumnHandle >= 0)).OrderBy<GridColumn, int>((Func<GridColumn, int>) (col => col.VisibleIndex));
+      return this.GetSelectedCells().Select<GridCell, GridColumn>(c => c.Column).Distinct<GridColumn>().Where<GridColumn>(c => c.ColumnHandle >= 0).OrderBy<GridColumn, int>(col => col.VisibleIndex);
     }
 
     /// <summary>
@@ -908,7 +908,7 @@ namespace Devart.SytaTor
           dataObject.SetData(CommonConstants.DataEditorClipboardFormat, selectedData);
         try
         {
-          Clipboard.SetDataObject((object) dataObject, true);
+          Clipboard.SetDataObject(dataObject, true);
         }
         catch
         {
@@ -960,21 +960,21 @@ namespace Devart.SytaTor
           // while num1 is not yet a valid handle.
           if (gridCell.RowHandle >= 0 && gridCell.RowHandle < num1 || !this.IsValidRowHandle(num1))
             num1 = gridCell.RowHandle;
-          selectedCell.Add(new CellData(gridCell.RowHandle, gridCell.Column.VisibleIndex, ((ColumnView) this).GetRowCellValue(gridCell.RowHandle, gridCell.Column), gridCell.Column.ColumnEdit is RepositoryItemLobEdit repositoryItemLobEdit && ((Lob) repositoryItemLobEdit.DefaultLobData).Binary));
+          selectedCell.Add(new CellData(gridCell.RowHandle, gridCell.Column.VisibleIndex, this.GetRowCellValue(gridCell.RowHandle, gridCell.Column), gridCell.Column.ColumnEdit is RepositoryItemLobEdit repositoryItemLobEdit && ((Lob) repositoryItemLobEdit.DefaultLobData).Binary));
         }
       }
-      selectedCell.ForEach((Action<CellData>) (cellData =>
+      selectedCell.ForEach(cellData =>
       {
-        cellData.RowOffset -= num1;
-        cellData.ColOffset -= num2;
-      }));
-      return (object) selectedCell;
+          cellData.RowOffset -= num1;
+          cellData.ColOffset -= num2;
+      });
+      return selectedCell;
     }
 
     protected override GridRowSelectionInfo GetSelectionInfo(int rowHandle)
     {
       GridRowSelectionInfo selectionInfo = base.GetSelectionInfo(rowHandle);
-      GridColumn column = this.VisibleColumns.Count != 0 ? this.VisibleColumns[0] : (GridColumn) null;
+      GridColumn column = this.VisibleColumns.Count != 0 ? this.VisibleColumns[0] : null;
       // Keeps the first visible column out of the row selection when it has no data handle.
       if (selectionInfo != null && column != null && column.ColumnHandle == -1)
         selectionInfo.Remove(column);
@@ -1026,14 +1026,14 @@ namespace Devart.SytaTor
         return base.IsNavigatorActionEnabled(type);
       // Removing is disabled while editing, while the new row is being edited, or when there are
       // no rows.
-      if (!((DataController) base.DataController).AllowRemove || this.RowCount == 0 || (this.IsEditing || ((BaseListSourceDataController) this.DataController).IsNewItemRowEditing))
+      if (!DataController.AllowRemove || this.RowCount == 0 || (this.IsEditing || ((BaseListSourceDataController) this.DataController).IsNewItemRowEditing))
         return false;
       return this.GetAllowDeleteRows();
     }
 
     protected override ColumnViewHelper CreateColumnViewHelper()
     {
-      return (ColumnViewHelper) new DataColumnViewHelper(this);
+      return new DataColumnViewHelper(this);
     }
 
     /// <summary>
@@ -1046,20 +1046,20 @@ namespace Devart.SytaTor
       if (dataController is CustomServerDataController || dataController is CustomCurrencyDataController)
         return dataController;
       if (this.requireDataControllerType == BaseView.DataControllerType.ServerMode)
-        return (BaseGridController) new CustomServerDataController();
-      return (BaseGridController) new CustomCurrencyDataController();
+        return new CustomServerDataController();
+      return new CustomCurrencyDataController();
     }
 
     protected override BaseView CreateInstance()
     {
       DataGridView dataGridView = new DataGridView();
       dataGridView.SetGridControl(base.GridControl);
-      return (BaseView) dataGridView;
+      return dataGridView;
     }
 
     protected override ScrollInfo CreateScrollInfo()
     {
-      return (ScrollInfo) new DataGridScroolInfo(this);
+      return new DataGridScroolInfo(this);
     }
 
     protected override void RaiseInvalidValueException(InvalidValueExceptionEventArgs e)
@@ -1096,7 +1096,7 @@ namespace Devart.SytaTor
           {
             if (!fromEditor)
             {
-              TypeConverter typeConverter = (TypeConverter) null;
+              TypeConverter typeConverter = null;
               if (_value != null)
                 typeConverter = TypeConvertersTable.GetConverterToProviderType(column.ColumnType, _value.GetType());
               // When no converter exists from the value's type, the value is converted through its
@@ -1130,7 +1130,7 @@ namespace Devart.SytaTor
             {
               // A failed provider conversion is recorded rather than thrown. The unconverted value
               // is then still written.
-              this.valueConversionError = !(ex is NotSupportedException) ? ex.Message : string.Format((IFormatProvider) CultureInfo.InvariantCulture, ErrorsRes.EditorInvalidValue, _value == null ? (object) "NULL" : (object) _value.ToString());
+              this.valueConversionError = !(ex is NotSupportedException) ? ex.Message : string.Format(CultureInfo.InvariantCulture, ErrorsRes.EditorInvalidValue, _value == null ? "NULL" : _value.ToString());
             }
           }
         }
@@ -1197,7 +1197,7 @@ namespace Devart.SytaTor
         ServiceManager.GetService<IDataViewService>().ShowDataViewer();
         return;
       }
-      GridCellInfo cellInfo = (GridCellInfo) this.GetCellInfo((BaseHitInfo) gridHitInfo);
+      GridCellInfo cellInfo = this.GetCellInfo((BaseHitInfo)gridHitInfo);
       ButtonEditViewInfo editViewInfo = this.GetCellEditInfo(cellInfo) as ButtonEditViewInfo;
       if (editViewInfo == null || editViewInfo.Item.Buttons.VisibleCount != 1)
         return;
@@ -1226,15 +1226,15 @@ namespace Devart.SytaTor
       {
         try
         {
-          this.SetRowCellValueCore(focusedRowHandle, this.VisibleColumns[focColumn + index], (object) strArray[index], false);
+          this.SetRowCellValueCore(focusedRowHandle, this.VisibleColumns[focColumn + index], strArray[index], false);
         }
         catch (Exception ex)
         {
-          if (!this.HandlePasteException(ex, focColumn + index, (object) strArray[index]))
+          if (!this.HandlePasteException(ex, focColumn + index, strArray[index]))
             throw;
         }
       }
-      ((Control) base.GridControl.EmbeddedNavigator).Refresh();
+            GridControl.EmbeddedNavigator.Refresh();
     }
 
     /// <summary>
@@ -1249,10 +1249,10 @@ namespace Devart.SytaTor
         string str = value.ToString();
         if (str.Length > 200)
           str = str.Substring(0, 200) + "...";
-        throw new MessageException(string.Format((IFormatProvider) CultureInfo.CurrentCulture, DataEditorSR.CannotPaste, (object) ("'" + str + "'"), (object) this.VisibleColumns[columnVisIdx].FieldName, (object) e.Message));
+        throw new MessageException(string.Format(CultureInfo.CurrentCulture, DataEditorSR.CannotPaste, "'" + str + "'", VisibleColumns[columnVisIdx].FieldName, e.Message));
       }
       if (e is InvalidCastException)
-        throw new MessageException(string.Format((IFormatProvider) CultureInfo.CurrentCulture, DataEditorSR.CannotPaste, (object) DataEditorSR.Data, (object) this.VisibleColumns[columnVisIdx].FieldName, (object) DataEditorSR.IncompatibleDataTypes), e);
+        throw new MessageException(string.Format(CultureInfo.CurrentCulture, DataEditorSR.CannotPaste, DataEditorSR.Data, VisibleColumns[columnVisIdx].FieldName, DataEditorSR.IncompatibleDataTypes), e);
       return e is OperationCanceledException;
     }
 
@@ -1279,9 +1279,9 @@ namespace Devart.SytaTor
     internal void MoveFocusAndSelect(int iVisibleIndex, int iVisibleIndexTo)
     {
       this.DoMoveFocusedRow(iVisibleIndex - this.GetVisibleIndex(base.FocusedRowHandle), new KeyEventArgs(Keys.Down));
-      GridCell gridCell = new GridCell(base.FocusedRowHandle, ((ColumnView) this).FocusedColumn);
-      ((ColumnView) this).FocusedColumn = base.GetNearestCanFocusedColumn(((ColumnView) this).FocusedColumn, iVisibleIndexTo - ((ColumnView) this).FocusedColumn.VisibleIndex, true);
-      GridCell nextCell = new GridCell(base.FocusedRowHandle, ((ColumnView) this).FocusedColumn);
+      GridCell gridCell = new GridCell(base.FocusedRowHandle, this.FocusedColumn);
+            this.FocusedColumn = base.GetNearestCanFocusedColumn(this.FocusedColumn, iVisibleIndexTo - this.FocusedColumn.VisibleIndex, true);
+      GridCell nextCell = new GridCell(base.FocusedRowHandle, this.FocusedColumn);
       if (!this.IsCellSelect)
         return;
       if (this.SelectionAnchorRowHandle == int.MinValue)
@@ -1301,8 +1301,8 @@ namespace Devart.SytaTor
         return;
       // A conversion error recorded in SetRowCellValueCore replaces the default error text.
       if (!string.IsNullOrEmpty(this.valueConversionError))
-        ((ExceptionEventArgs) e).ErrorText = this.valueConversionError;
-      ((ExceptionEventArgs) e).ExceptionMode = DataColumnViewHelper.HandleInvalidValueException(gridControl, ((ExceptionEventArgs) e).ErrorText);
+                e.ErrorText = this.valueConversionError;
+            e.ExceptionMode = DataColumnViewHelper.HandleInvalidValueException(gridControl, e.ErrorText);
     }
 
     private void MakeLastRowVisible()

@@ -458,8 +458,8 @@ namespace Devart.SytaTor.DataEditor
 					// this code checks whether we're inside UI thread already, and if so disposes the object, 
 					// otherwise calls Dispose to be executed in UI thread
 
-					if (((ISynchronizeInvoke)ServiceManager.AsyncOperations.Target).InvokeRequired)
-						((ISynchronizeInvoke)ServiceManager.AsyncOperations.Target).BeginInvoke(new Action<IDisposable>(arg => arg.Dispose()), new object[] { d });
+					if (ServiceManager.AsyncOperations.Target.InvokeRequired)
+                        ServiceManager.AsyncOperations.Target.BeginInvoke(new Action<IDisposable>(arg => arg.Dispose()), new object[] { d });
 					else
 						d.Dispose();
 				}
@@ -635,7 +635,7 @@ namespace Devart.SytaTor.DataEditor
 					}
 
 					var fkMap = new LookupConstraintInfo(
-						new LookupTableInfo(((IDbObject)dbTable).Owner, ((IDbObject) dbTable).SchemaName, ((IDbObject) dbTable).Name),
+						new LookupTableInfo(dbTable.Owner, dbTable.SchemaName, dbTable.Name),
 						columns, name);
 
 					fkMaps.Add(fkMap);

@@ -310,7 +310,7 @@ namespace Devart.SytaTor
 			// The connection is passed to the wizard only when one exists. Otherwise the wizard
 			// starts without ConnectionSupport set.
 			if (connection != null)
-				((IPropertyProvider)wizard).SetProperty("ConnectionSupport", connection.ConnectionSupport);
+                wizard.SetProperty("ConnectionSupport", connection.ConnectionSupport);
 
 			wizard.Execute();
 

@@ -33,8 +33,8 @@ namespace Devart.SytaTor
             List<int> list = ActiveView.GetSelectedRows().Select(GetDataSourceRowIndex).ToList();
             Export export = new Export(ServiceManager.GetContainer(ConnectionSupport.Provider));
             export.ConnectionSupport = ConnectionSupport;
-            ((DataExportOptionGroup)export.GeneralOptions).Rows = list;
-            ((DataExportOptionGroup)export.GeneralOptions).ExportRecordCount = list.Count;
+            export.GeneralOptions.Rows = list;
+            export.GeneralOptions.ExportRecordCount = list.Count;
             export.ExportFormat = format;
             export.SetDataSource(new DataViewListWrapper(((DataTable)EditTable).DefaultView, ActiveView), true);
             DataTable dataTable = resultSchema.Clone();
@@ -45,7 +45,7 @@ namespace Devart.SytaTor
             }
             export.CreateMapping(dataTable);
             StringBuilder stringBuilder = new StringBuilder();
-            export.DestinationWriter = (TextWriter)new StringWriter(stringBuilder);
+            export.DestinationWriter = new StringWriter(stringBuilder);
             export.Execute(null);
             if (saveToFile)
             {
@@ -226,7 +226,7 @@ namespace Devart.SytaTor
             // command yet, so that connection is adopted here before its state is checked.
             if (keepConnection && EditTable.Connection == null)
             {
-                EditTable.Connection = (IDbConnectionExtension)((IDbCommand)EditTable.SelectCommand).Connection;
+                EditTable.Connection = (IDbConnectionExtension)EditTable.SelectCommand.Connection;
                 if (EditTable.Connection == null)
                 {
                     throw new ArgumentNullException("EditTable.Connection (keeping connection)");
@@ -234,11 +234,11 @@ namespace Devart.SytaTor
             }
             // A fresh connection is locked when the table does not keep one or the kept one is
             // closed. The select command must use that same connection.
-            if (!keepConnection || ((IDbConnection)EditTable.Connection).State != ConnectionState.Open)
+            if (!keepConnection || EditTable.Connection.State != ConnectionState.Open)
             {
                 EditTable.Connection = ConnectionSupport.LockIDbConnection(null);
                 Guard.ArgumentNotNull(EditTable.SelectCommand, "EditTable.SelectCommand");
-                ((IDbCommand)EditTable.SelectCommand).Connection = (IDbConnection)(object)EditTable.Connection;
+                EditTable.SelectCommand.Connection = (IDbConnection)(object)EditTable.Connection;
             }
             // A table that has fetched all its rows cannot run its select command again to count
             // rows. The count runs on a new table with a cloned command, so the grid's rows stay
@@ -251,15 +251,15 @@ namespace Devart.SytaTor
             if (!string.IsNullOrEmpty(DataTableExtensions.GetInfo(EditTable).Database))
             {
                 string database = DataTableExtensions.GetInfo(EditTable).Database;
-                Guard.ArgumentNotNull(((IDbCommand)tempTable.SelectCommand).Connection, "tempTable.SelectCommand.Connection");
-                if (!string.IsNullOrEmpty(database) && ((IDbCommand)tempTable.SelectCommand).Connection.Database != database)
+                Guard.ArgumentNotNull(tempTable.SelectCommand.Connection, "tempTable.SelectCommand.Connection");
+                if (!string.IsNullOrEmpty(database) && tempTable.SelectCommand.Connection.Database != database)
                 {
-                    ((IDbCommand)tempTable.SelectCommand).Connection.ChangeDatabase(database);
+                    tempTable.SelectCommand.Connection.ChangeDatabase(database);
                 }
             }
             try
             {
-                ((IDbCommand)tempTable.SelectCommand).CommandText = ((IDbCommand)tempTable.SelectCommand).CommandText.TrimEnd(Array.Empty<char>()).TrimEnd(';');
+                tempTable.SelectCommand.CommandText = tempTable.SelectCommand.CommandText.TrimEnd(Array.Empty<char>()).TrimEnd(';');
                 tempTable.QueryRecordCount = true;
                 tempTable.Prepare();
                 totalRecordCount = tempTable.RecordCount;
@@ -279,7 +279,7 @@ namespace Devart.SytaTor
             {
                 if (!DataTableExtensions.GetInfo(EditTable).KeepConnection)
                 {
-                    ConnectionSupport.UnlockIDbConnection((IDbConnection)EditTable.Connection, true, false);
+                    ConnectionSupport.UnlockIDbConnection(EditTable.Connection, true, false);
                 }
                 UpdateControls();
             }
@@ -311,7 +311,7 @@ namespace Devart.SytaTor
 
         private bool CanMoveNextPage()
         {
-            if (!IsRefreshing && paginalMode && ((BaseView)LVDataGridView).GridControl != null && !lastPageReached && pageLength > 0)
+            if (!IsRefreshing && paginalMode && LVDataGridView.GridControl != null && !lastPageReached && pageLength > 0)
             {
                 return EditTable != null;
             }

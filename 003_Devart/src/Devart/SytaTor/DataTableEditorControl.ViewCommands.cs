@@ -321,7 +321,7 @@ namespace Devart.SytaTor
 		{
 			if (e.PropertyName == "ShowGroupPanel")
 			{
-				showFilterRowCommand.Checked = ((GridView)LVDataGridView).OptionsView.ShowGroupPanel;
+				showFilterRowCommand.Checked = LVDataGridView.OptionsView.ShowGroupPanel;
 			}
 		}
 
@@ -379,22 +379,22 @@ namespace Devart.SytaTor
 		{
 			// Above 5000 rows, the user must confirm before the print preview opens. Declining
 			// returns without showing anything.
-			if (((GridControl)gridControl).DefaultView.RowCount > 5000 && !ServiceManager.Messages.AskQuestion(null, DbStringsRes.PrintWarning))
+			if (gridControl.DefaultView.RowCount > 5000 && !ServiceManager.Messages.AskQuestion(null, DbStringsRes.PrintWarning))
 			{
 				return;
 			}
-			((GridControl)gridControl).ShowPrintPreview();
+            gridControl.ShowPrintPreview();
 		}
 
 		private void SelectFocusedColumnCells()
 		{
-			((GridView)LVDataGridView).SelectCells(LVDataGridView.GetVisibleRowHandle(0), LVDataGridView.FocusedColumn, LVDataGridView.GetVisibleRowHandle(LVDataGridView.RowCount - 1), LVDataGridView.FocusedColumn);
+            LVDataGridView.SelectCells(LVDataGridView.GetVisibleRowHandle(0), LVDataGridView.FocusedColumn, LVDataGridView.GetVisibleRowHandle(LVDataGridView.RowCount - 1), LVDataGridView.FocusedColumn);
 		}
 
 		private bool IsFocusedColumnRequired(DataRow schemaRow)
 		{
 			// Only the focused column is checked. Any other schema row returns false.
-			if (((ColumnView)((GridControl)gridControl).FocusedView).FocusedColumn.FieldName.Equals(schemaRow[SchemaTableColumn.ColumnName]))
+			if (((ColumnView)gridControl.FocusedView).FocusedColumn.FieldName.Equals(schemaRow[SchemaTableColumn.ColumnName]))
 			{
 				// The column counts as required only when AllowDBNull is the boxed false. A DBNull
 				// or missing value gives false.

@@ -845,7 +845,7 @@ namespace Devart.SytaTor
 
         if (res)
         {
-          ColumnView baseView = CardViewMode ? (ColumnView)CVDataGridView : LVDataGridView;
+          ColumnView baseView = CardViewMode ? CVDataGridView : LVDataGridView;
           return baseView.FocusedColumn != null && baseView.FocusedColumn.OptionsColumn.AllowEdit;
         }
         return res;
@@ -974,11 +974,11 @@ namespace Devart.SytaTor
         sqlTableName = converter.Build(new string[] { converter.Validate(databaseName, ValidateOptions.QuoteIdentifier | ValidateOptions.IgnoreCase), sqlTableName });
 
       IWizard wizard = ServiceManager.GetContainer(ConnectionSupport.Provider).Resolve<IWizard>("DataExportWizard");
-      ((IPropertyProvider)wizard).SetProperty("ConnectionSupport", ConnectionSupport);
-      ((IPropertyProvider)wizard).SetProperty("WizardPropertyTableName", tableName);
-      ((IPropertyProvider)wizard).SetProperty("WizardPropertyDataSource", table);
-      ((IPropertyProvider)wizard).SetProperty("WizardPropertySqlTableName", sqlTableName);
-      ((IPropertyProvider)wizard).SetProperty("WizardPropertyGridView", view);
+            wizard.SetProperty("ConnectionSupport", ConnectionSupport);
+            wizard.SetProperty("WizardPropertyTableName", tableName);
+            wizard.SetProperty("WizardPropertyDataSource", table);
+            wizard.SetProperty("WizardPropertySqlTableName", sqlTableName);
+            wizard.SetProperty("WizardPropertyGridView", view);
       return wizard;
     }
     #endregion

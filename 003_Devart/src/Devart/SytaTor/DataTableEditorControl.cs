@@ -667,7 +667,7 @@ namespace Devart.SytaTor
 
 						miCardViewMode.Down = cardViewMode;
 
-						ColumnView newView = cardViewMode ? (ColumnView) CVDataGridView : LVDataGridView;
+						ColumnView newView = cardViewMode ? CVDataGridView : LVDataGridView;
 
 						if (DataTable != null)
 						{

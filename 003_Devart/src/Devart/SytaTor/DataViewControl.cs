@@ -50,7 +50,7 @@ namespace Devart.SytaTor
     {
       get
       {
-        return IsTextMode ? (IClipboardUser)textDataControl : currentDataEditor;
+        return IsTextMode ? textDataControl : currentDataEditor;
       }
     }
 
@@ -139,7 +139,7 @@ namespace Devart.SytaTor
       {
         // The shared option group is cloned so that forcing CardViewMode off does not leak into
         // saved settings.
-        options = (IOptionGroup)((ICloneable)ServiceManager.Options.GetOptionGroup(OptionGroupName)).Clone();
+        options = (IOptionGroup)ServiceManager.Options.GetOptionGroup(OptionGroupName).Clone();
         options.SetValue("CardViewMode", false);
       }
 

@@ -57,7 +57,7 @@ namespace Devart.SytaTor
 
 			if (view != null && lineCount > 1)
 			{
-				GridViewInfo viewInfo = view.GetViewInfo() as GridViewInfo;
+				GridViewInfo viewInfo = view.GetViewInfo();
 				Graphics graphics = viewInfo.GInfo.AddGraphics(null);
 				try
 				{

@@ -32,13 +32,13 @@ namespace Devart.SytaTor
       IToolWindow toolWindow = ServiceManager.Windows.FindToolWindow(ToolWindows.DataViewer);
       // A viewer that is neither visible nor active is skipped, so updates cost nothing while it
       // is hidden.
-      if (toolWindow == null || (!((IWindow) toolWindow).Visible && ServiceManager.Windows.ActiveWindow != toolWindow))
-        return (IDataViewGrid) null;
+      if (toolWindow == null || (!toolWindow.Visible && ServiceManager.Windows.ActiveWindow != toolWindow))
+        return null;
       if (!toolWindow.IsControlCreated)
-        return (IDataViewGrid) null;
+        return null;
       IDataViewGrid control = (IDataViewGrid) (object) toolWindow.HostedControl;
       if (((Control) control).IsDisposed)
-        return (IDataViewGrid) null;
+        return null;
       return control;
     }
 
@@ -47,9 +47,9 @@ namespace Devart.SytaTor
       IDataViewGrid control = this.GetDataViewer();
       if (control == null)
         return;
-      ILobData newData = (ILobData) null;
-      ILobData oldData = (ILobData) null;
-      string message = (string) null;
+      ILobData newData = null;
+      ILobData oldData = null;
+      string message = null;
       if (!clear)
       {
         try
@@ -67,7 +67,7 @@ namespace Devart.SytaTor
         catch (DbException ex)
         {
           message = ex.Message;
-          Tracer.WriteException((Exception) ex);
+          Tracer.WriteException(ex);
         }
       }
       if (newData != null)
@@ -79,7 +79,7 @@ namespace Devart.SytaTor
       // in progress without saving it.
       control.ClearAllView();
       control.EndEdit(false);
-      control.BeginEdit((ILobData) null, (ILobData) null, true);
+      control.BeginEdit(null, null, true);
       if (string.IsNullOrEmpty(message))
         return;
       // The message is set after clearing so the clear does not wipe it.
@@ -154,8 +154,8 @@ namespace Devart.SytaTor
           // service.
           activeProvider.Dismiss -= new EventHandler<EventArgs>(OnProviderDismiss);
           activeProvider.LobDataChanged -= new EventHandler<LobDataChangedEventArgs>(OnLobDataChanged);
-          activeProvider = (ILobDataProvider) null;
-          diffProvider = (IDiffLobDataProvider) null;
+          activeProvider = null;
+          diffProvider = null;
         }
         activeProvider = value;
         // The diff provider is either the same object as the active provider or null.
@@ -181,14 +181,14 @@ namespace Devart.SytaTor
     {
       get
       {
-        return (IWindow) this.dataWindow;
+        return dataWindow;
       }
     }
 
     /// <summary>Creates a data view (IDataView interface of a grid) that can be used to display grid data.</summary>
     public IDataView CreateDataView()
     {
-      return (IDataView) new DataViewControl();
+      return new DataViewControl();
     }
 
     /// <summary>Creates a data table editor.</summary>
@@ -198,7 +198,7 @@ namespace Devart.SytaTor
     /// <returns>An object that implements the IDataTableEditor interface.</returns>
     public virtual IDataTableEditor CreateDataTableEditor(bool externalRefresh, IOptionGroup options, bool canSetOptions)
     {
-      return (IDataTableEditor) new DataTableEditorControl(externalRefresh, options, canSetOptions);
+      return new DataTableEditorControl(externalRefresh, options, canSetOptions);
     }
 
     /// <summary>Creates a lob data instance.</summary>
@@ -206,7 +206,7 @@ namespace Devart.SytaTor
     /// <returns>An object that implements the ILobData interface.</returns>
     public ILobData CreateLobData(bool binary)
     {
-      return (ILobData) new Lob(binary);
+      return new Lob(binary);
     }
 
     /// <summary>Shows Data Viewer window.</summary>
@@ -215,8 +215,8 @@ namespace Devart.SytaTor
       IToolWindow toolWindow = ServiceManager.Windows.FindToolWindow(ToolWindows.DataViewer);
       // Updates were skipped while the viewer was hidden, so its content is refreshed only when
       // this call makes it visible.
-      bool flag = !((IWindow) toolWindow).Visible;
-      ((IWindow) toolWindow).Activate();
+      bool flag = !toolWindow.Visible;
+            toolWindow.Activate();
       if (!flag)
         return;
       this.UpdateDataViewer(false);
@@ -230,7 +230,7 @@ namespace Devart.SytaTor
         UpdateDataViewer(true);
       if (sender != activeProvider)
         return;
-      activeProvider = (ILobDataProvider) null;
+      activeProvider = null;
     }
   }
 }

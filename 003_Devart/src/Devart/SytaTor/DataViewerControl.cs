@@ -1478,7 +1478,7 @@ namespace Devart.SytaTor
       updateTimer = new System.Windows.Forms.Timer();
       mainPanel = new XtraPanel();
       ((ISupportInitialize)barManager).BeginInit();
-      ((ISupportInitialize)barAndDockingController).BeginInit();
+            barAndDockingController.BeginInit();
       SuspendLayout();
       // 
       // updateTimer
@@ -1727,7 +1727,7 @@ namespace Devart.SytaTor
       components.Add(updateTimer);
       Size = new Size(656, 432);
       ((ISupportInitialize)barManager).EndInit();
-      ((ISupportInitialize)barAndDockingController).EndInit();
+            barAndDockingController.EndInit();
       ResumeLayout(false);
     }
 

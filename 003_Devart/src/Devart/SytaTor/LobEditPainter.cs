@@ -30,7 +30,7 @@ namespace Devart.SytaTor
 
 		protected override void DrawButtons( ControlGraphicsInfoArgs info )
 		{
-			BaseEditViewInfo viewInfo = (BaseEditViewInfo)info.ViewInfo;
+			BaseEditViewInfo viewInfo = info.ViewInfo;
 			GridCellInfo gci = viewInfo.Tag as GridCellInfo;
 			// Outside a grid cell, or in an editable column, the buttons are always drawn. In a
 			// read-only column they are drawn only when the icon is shown.
@@ -41,7 +41,7 @@ namespace Devart.SytaTor
 		protected override void DrawText( ControlGraphicsInfoArgs info )
 		{
 			// The icon replaces the text, so text is drawn only when there is no icon.
-			if( !NeedDrawIcon( (BaseEditViewInfo)info.ViewInfo ) )
+			if( !NeedDrawIcon(info.ViewInfo) )
 				base.DrawText( info );
 		}
 
@@ -49,14 +49,14 @@ namespace Devart.SytaTor
 		{
 			// Draw the content first so the icon is painted over it.
 			base.DrawContent( info );
-			BaseEditViewInfo vi = info.ViewInfo as BaseEditViewInfo;
+			BaseEditViewInfo vi = info.ViewInfo;
 			if( NeedDrawIcon( vi ) )
 				LobEditPainter.DrawLobIcon( this.image, info );
 		}
 
 		public static void DrawLobIcon( Image image, ControlGraphicsInfoArgs info )
 		{
-			BaseEditViewInfo vi = info.ViewInfo as BaseEditViewInfo;
+			BaseEditViewInfo vi = info.ViewInfo;
 			if( image == null )
 				return;
 

@@ -256,7 +256,7 @@ namespace Devart.SytaTor
     { // InvokeCommand
       if (_textEditor != null && ((Control)_textEditor).ContainsFocus)
         { // if
-        return((ICommandTarget)_textEditor).InvokeCommand(command, instance);
+        return _textEditor.InvokeCommand(command, instance);
         } // if
       else
         { // else
@@ -270,7 +270,7 @@ namespace Devart.SytaTor
     { // UpdateCommand
       if (_textEditor != null && ((Control)_textEditor).ContainsFocus)
         { // if
-        return((ICommandTarget)_textEditor).UpdateCommand(command, instance);
+        return _textEditor.UpdateCommand(command, instance);
         } // if
       else
         { // else
