@@ -56,7 +56,7 @@ namespace DataImportWizards
         {
             BinaryReader br = new BinaryReader(stream);
             // The reader is not disposed, because disposing it would close the caller's stream.
-            Data = br.ReadBytes((int)RecordLength());
+            Data = br.ReadBytes(RecordLength());
         }
 
         public static BiffRecord2 ReadRecordFrom(Stream stream, bool loadData)

@@ -96,7 +96,7 @@ namespace DataImportWizards
             // A file that has only a "Book" stream is reported as an unsupported version, not as
             // an invalid file.
             if (!compoundDocument.IsDirectoryExist(WorkbookStreamName) && compoundDocument.IsDirectoryExist(BookStreamName))
-                throw new ArgumentException(string.Format((IFormatProvider) CultureInfo.CurrentCulture, DataExportImportSR.InvalidExcelFileVersion, (object) path));
+                throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, DataExportImportSR.InvalidExcelFileVersion, path));
             if (!compoundDocument.IsDirectoryExist(WorkbookStreamName) && !compoundDocument.IsDirectoryExist(BookStreamName))
                 throw new ArgumentException(DataExportImportSR.InvalidExcelFile);
             return compoundDocument;
@@ -264,7 +264,7 @@ namespace DataImportWizards
                 {
                     recordStream.ReadData(workbookStream);
                     var formatRecord = new FormatRecord2(recordStream);
-                    GetFormatCodes().Add((uint) formatRecord.Index, formatRecord.FormatString);
+                    GetFormatCodes().Add(formatRecord.Index, formatRecord.FormatString);
                 }
                 else
                 {

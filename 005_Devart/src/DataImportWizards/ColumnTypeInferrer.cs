@@ -60,7 +60,7 @@ namespace DataImportWizards
 		{
 			// Matched by reference against the shared encoding instances, so an equivalent
 			// encoding created separately counts as non-Unicode.
-			bool isUnicode = (object)encoding == (object)Encoding.BigEndianUnicode || (object)encoding == (object)Encoding.Unicode || (object)encoding == (object)Encoding.UTF32 || (object)encoding == (object)Encoding.UTF8;
+			bool isUnicode = encoding == Encoding.BigEndianUnicode || encoding == Encoding.Unicode || encoding == Encoding.UTF32 || encoding == Encoding.UTF8;
 			object[] values = new object[reader.GetSchemaTable().Rows.Count];
 			// One source column is needed per reader field, because the two lists are indexed in
 			// parallel.
@@ -163,7 +163,7 @@ namespace DataImportWizards
 				}
 				// The two entries are the same object when either side was null, and then there is
 				// nothing to merge.
-				if ((object)previousType != (object)currentType)
+				if (previousType != currentType)
 				{
 					if (previousType.GetDataType() != currentType.GetDataType())
 					{

@@ -203,8 +203,8 @@ internal class TextMappingPage : DataImportMappingControl
 		// This guard only rejects an index above Count; an index equal to Count still reaches the
 		// row indexer below.
 		if (rowIndex > GetMappingTable().Rows.Count) return;
-		object position = rangeIndex < 0 ? DBNull.Value : (object)preview.Ranges[rangeIndex].X1;
-		object length = rangeIndex < 0 ? DBNull.Value : (object)(preview.Ranges[rangeIndex].X2 - (int)position);
+		object position = rangeIndex < 0 ? DBNull.Value : preview.Ranges[rangeIndex].X1;
+		object length = rangeIndex < 0 ? DBNull.Value : preview.Ranges[rangeIndex].X2 - (int)position;
 		// The source caption is set only when a header column exists for this range. When there is
 		// no such column and the range index is not negative, the old caption is left as it is.
 		if (rangeIndex >= 0 && sourceColumns != null && rangeIndex < sourceColumns.Count) GetMappingTable().Rows[rowIndex]["source"] = sourceColumns[rangeIndex].Caption;

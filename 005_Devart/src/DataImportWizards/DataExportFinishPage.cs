@@ -23,7 +23,7 @@ namespace DataImportWizards
 		{
 			// Read before InitializeComponent, and LoadStateInternal relies on it, so the wizard
 			// must supply an "OptionGroup" property.
-			this.optionGroup = (DataExportOptionGroup) ((Devart.Shell.IPropertyProvider) wizard).GetProperty("OptionGroup");
+			this.optionGroup = (DataExportOptionGroup)wizard.GetProperty("OptionGroup");
 			this.InitializeComponent();
 			this.LocalizeComponent();
 		}
@@ -38,7 +38,7 @@ namespace DataImportWizards
 			this.LogFilePath = optionGroup.LogFileName;
 
 			// Unboxed as bool, so the wizard must return a boolean for this property.
-			this.btOpenFile.Enabled = (bool) ((Devart.Shell.IPropertyProvider) this.Wizard).GetProperty("WizardPropertyExportFileOpenEnabled");
+			this.btOpenFile.Enabled = (bool)Wizard.GetProperty("WizardPropertyExportFileOpenEnabled");
 			this.lbOpenDescription.Visible = false;
 
 			// The folder button shows when the wizard can open results, and is enabled only after

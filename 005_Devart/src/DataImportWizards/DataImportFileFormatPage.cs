@@ -342,7 +342,7 @@ namespace DataImportWizards
             // multiple results, and export to one file is not forced.
             bool folderWasSelected = dataWizard.GetFormatItem().Format != FileFormats.GoogleSheets
                 && dataWizard.MultipleResults
-                && !(bool)((Devart.Shell.Wizards.Wizard)dataWizard).GetProperty("WizardPropertyForceExportToOneFile");
+                && !(bool)dataWizard.GetProperty("WizardPropertyForceExportToOneFile");
             if (folderWasSelected ? dataWizard.BrowseFolder(ref fileName) : dataWizard.BrowseFile(ref fileName, importFolder))
             {
                 cbFileName.Text = fileName;

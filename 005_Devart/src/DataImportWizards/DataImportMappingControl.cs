@@ -68,7 +68,7 @@ namespace DataImportWizards {
 		protected bool IsNewTable() {
 			// A Pending table is one the import will create. Only such a table allows adding,
 			// deleting and reordering columns.
-			return ((IDbObject)GetTargetTable()).ObjectState == DbObjectState.Pending;
+			return GetTargetTable().ObjectState == DbObjectState.Pending;
 		}
 
 		protected IDbTable GetTargetTable() {
@@ -209,7 +209,7 @@ namespace DataImportWizards {
 		protected virtual object[] GetColumnRow(IDbColumn column) {
 			ColumnMapping mapping = GetColumnMappings().FindByTargetIndex(((IDbObjectCollection)((IDbColumnsContainer)GetTargetTable()).Columns).IndexOf(column));
 			string defaultValue = mapping == null ? null : mapping.DefaultValue;
-			return new object[] {IsKeyColumn(column), column, ((DbColumnType)column.DataType).GetTypeString(((IDbObject)column).ServerInformation), DataExportImportSR.None, defaultValue};
+			return new object[] {IsKeyColumn(column), column, ((DbColumnType)column.DataType).GetTypeString(column.ServerInformation), DataExportImportSR.None, defaultValue};
 		}
 
 		protected bool IsKeyColumn(IDbColumn column) {
@@ -276,7 +276,7 @@ namespace DataImportWizards {
 				targetView.Columns["customKey"].OptionsColumn.AllowSize = false;
 				targetView.Columns["customKey"].OptionsColumn.FixedWidth = true;
 				// A VisibleIndex of -1 hides the key column for a table that does not exist yet.
-				targetView.Columns["customKey"].VisibleIndex = ((IDbObject)DataImportWizard.GetTargetTable()).ObjectState == DbObjectState.Pending ? -1 : 0;
+				targetView.Columns["customKey"].VisibleIndex = DataImportWizard.GetTargetTable().ObjectState == DbObjectState.Pending ? -1 : 0;
 				targetView.Columns["column"].OptionsColumn.AllowEdit = false;
 				targetView.Columns["column"].ColumnEdit = repositoryItemName;
 				targetView.Columns["type"].OptionsColumn.AllowEdit = false;
@@ -520,7 +520,7 @@ namespace DataImportWizards {
 			((System.ComponentModel.ISupportInitialize)(targetView)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(popupMenu)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(barManager)).BeginInit();
-			((System.ComponentModel.ISupportInitialize)(barAndDockingController)).BeginInit();
+            barAndDockingController.BeginInit();
 			SuspendLayout();
 			// 
 			// repositoryItemName
@@ -591,7 +591,7 @@ namespace DataImportWizards {
 			targetView.AllowEditorNullInput = false;
 			targetView.AllowReorderingDuringCustomization = false;
 			targetView.AlwaysShowHint = true;
-			targetView.BestFitMaxColumnsCount = ((ushort)(0));
+			targetView.BestFitMaxColumnsCount = 0;
 			targetView.CustomizationHelpKeyword = "Devart.Shell.VisibleColumns";
 			targetView.DoubleClickSupressesClick = false;
 			targetView.GridControl = targetGrid;
@@ -791,7 +791,7 @@ namespace DataImportWizards {
 			((System.ComponentModel.ISupportInitialize)(targetView)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(popupMenu)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(barManager)).EndInit();
-			((System.ComponentModel.ISupportInitialize)(barAndDockingController)).EndInit();
+            barAndDockingController.EndInit();
 			ResumeLayout(false);
 			PerformLayout();
 

@@ -85,7 +85,7 @@ namespace DataImportWizards
 			}
 			// A table that does not exist yet can only be appended to, so every other mode is
 			// disabled and Append is forced.
-			if (((IDbObject)dataImport.TargetTable).ObjectState == DbObjectState.Missing)
+			if (dataImport.TargetTable.ObjectState == DbObjectState.Missing)
 			{
 				rbUpdate.Enabled = (rbReplace.Enabled = (rbDelete.Enabled = (rbRepopulate.Enabled = false)));
 				lbUpdate.Enabled = (lbReplace.Enabled = (lbDelete.Enabled = (lbRepopulate.Enabled = false)));

@@ -68,18 +68,18 @@ namespace DataImportWizards
 					// call back into this page through the old control.
 					optionsControl.RemovePreviewStarting(new EventHandler(OnPreviewStarting));
 					optionsControl.RemovePreviewCompleted(new Action<object, object>(OnPreviewCompleted));
-					((System.ComponentModel.Component)optionsControl).Dispose();
+                    optionsControl.Dispose();
 				}
 				// Stays false until the new control reports a completed preview.
 				CanContinue = false;
-				((System.Windows.Forms.Control)this).SuspendLayout();
+                this.SuspendLayout();
 
 				optionsControl = CreateOptionsControl(importWizard.DataImport.Format);
-				((System.Windows.Forms.Control)optionsControl).Dock = System.Windows.Forms.DockStyle.Fill;
+                optionsControl.Dock = System.Windows.Forms.DockStyle.Fill;
 				optionsControl.AddPreviewStarting(new EventHandler(OnPreviewStarting));
 				optionsControl.AddPreviewCompleted(new Action<object, object>(OnPreviewCompleted));
-				((System.Windows.Forms.Control)this).Controls.Add((System.Windows.Forms.Control)optionsControl);
-				((System.Windows.Forms.Control)this).ResumeLayout(false);
+                this.Controls.Add(optionsControl);
+                this.ResumeLayout(false);
 
 			}
 			// Runs on every activation; without a prior reload the control field is still null
@@ -89,11 +89,11 @@ namespace DataImportWizards
 
 		private void InitializeComponent()
 		{
-			((System.Windows.Forms.Control)this).SuspendLayout();
-			((System.Windows.Forms.ContainerControl)this).AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
-			((System.Windows.Forms.ContainerControl)this).AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			((System.Windows.Forms.Control)this).Name = "DataImportOptionsPage";
-			((System.Windows.Forms.Control)this).ResumeLayout(false);
+            this.SuspendLayout();
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Name = "DataImportOptionsPage";
+            this.ResumeLayout(false);
 		}
 
 		private void OnPreviewStarting(object sender, EventArgs e)
@@ -121,8 +121,8 @@ namespace DataImportWizards
 		private OptionsControl CreateOptionsControl(FileFormats format)
 		{
 			OptionsControl result = new OptionsControl(importWizard.DataImport);
-			((System.Windows.Forms.Control)result).Dock = System.Windows.Forms.DockStyle.Fill;
-			((System.Windows.Forms.Control)result).Padding = new System.Windows.Forms.Padding(8);
+            result.Dock = System.Windows.Forms.DockStyle.Fill;
+            result.Padding = new System.Windows.Forms.Padding(8);
 			return result;
 		}
 	}

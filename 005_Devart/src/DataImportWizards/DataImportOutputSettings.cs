@@ -60,13 +60,13 @@ namespace DataImportWizards
 
 		public bool ExecuteToDatabase
 		{
-			get => options.SynchronizeType == (SynchronizeType)0;
+			get => options.SynchronizeType == 0;
 
 			set
 			{
 				if (value)
 				{
-					options.SynchronizeType = (SynchronizeType)0;
+					options.SynchronizeType = 0;
 				}
 			}
 		}

@@ -138,7 +138,7 @@ namespace DataImportWizards
 
                 if (GetFormatItem() != null && GetFormatItem().GetShowFileName())
                 {
-                    if (GetTargetTable() != null && ((Devart.SytaTor.IDbObject)GetTargetTable()).ObjectState == DbObjectState.Create)
+                    if (GetTargetTable() != null && GetTargetTable().ObjectState == DbObjectState.Create)
                         SetTargetTable(null);
                 }
                 else
@@ -170,10 +170,10 @@ namespace DataImportWizards
             IDbTable table = value;
             if (table != null)
             {
-                ConnectionSupport = ((Devart.SytaTor.IDbObject)table).ConnectionSupport;
-                database = ((Devart.SytaTor.IDbObject)table).Owner;
+                ConnectionSupport = table.ConnectionSupport;
+                database = table.Owner;
 
-                IList<Devart.SytaTor.IDbObject> clones = CloneDbObjects(new Devart.SytaTor.IDbObject[] { (Devart.SytaTor.IDbObject)table });
+                IList<Devart.SytaTor.IDbObject> clones = CloneDbObjects(new Devart.SytaTor.IDbObject[] { table });
                 if (clones.Count > 0)
                 {
                     List<IDbTable> tables = new List<IDbTable>();
@@ -192,7 +192,7 @@ namespace DataImportWizards
 
             // The mapping page is reloaded only when the target really changes, so reassigning the
             // same table keeps the existing mappings.
-            if (DbObject.Equals((Devart.SytaTor.IDbObject)DataImport.TargetTable, (Devart.SytaTor.IDbObject)table) == false)
+            if (DbObject.Equals(DataImport.TargetTable, table) == false)
             {
                 DataImport.TargetTable = table;
                 ForcePagesReload("DataImportMapping");
@@ -341,7 +341,7 @@ namespace DataImportWizards
                     : null,
                 InputTable = table,
                 TargetTable = (DataImport?.TargetTable as DbObject)?.GetNameWithSchema(),
-                CreateTable = DataImport?.TargetTable != null && ((Devart.SytaTor.IDbObject)DataImport.TargetTable).ObjectState == DbObjectState.Create,
+                CreateTable = DataImport?.TargetTable != null && DataImport.TargetTable.ObjectState == DbObjectState.Create,
                 Connection = ConnectionSupport,
                 DatabaseName = database,
                 ErrorAction = errorAction
@@ -619,7 +619,7 @@ namespace DataImportWizards
                         // completion does not run the finish logic.
                         if (waitForCompletion)
                             SubscribeAsyncOperation(false);
-                        ((Devart.Shell.Common.AsyncOperation.AsyncOperation)DataImport).Cancel();
+                        DataImport.Cancel();
                         base.Abort(waitForCompletion);
                     }
                 }
@@ -685,9 +685,9 @@ namespace DataImportWizards
             
             // The connection comes from the target table, so GetTargetTable must not be null by
             // this point.
-            ConnectionSupport = ((Devart.SytaTor.IDbObject)GetTargetTable()).ConnectionSupport;
+            ConnectionSupport = GetTargetTable().ConnectionSupport;
 
-            statisticsMessage = string.Format(CultureInfo.CurrentCulture, DataExportImportSR.ImportProgress, Path.GetFileName(FileName), ((Devart.SytaTor.IDbObject)DataImport.TargetTable).FullName);
+            statisticsMessage = string.Format(CultureInfo.CurrentCulture, DataExportImportSR.ImportProgress, Path.GetFileName(FileName), DataImport.TargetTable.FullName);
 
             if (DataImport.InformativeProgress)
                 progressTemplate = DataExportImportSR.ProgressTemplatePercents;
@@ -703,7 +703,7 @@ namespace DataImportWizards
 
             ServiceManager.Output.StartGroup("General", DataExportImportSR.DataImportStarted, false);
             ServiceManager.Output.OutputString("General", string.Format(CultureInfo.CurrentCulture, DataExportImportSR.DataImportImportingSource, FileName), false);
-            ServiceManager.Output.OutputString("General", string.Format(CultureInfo.CurrentCulture, DataExportImportSR.DataImportImportingTarget, ((Devart.SytaTor.IDbObject)import.TargetTable).FullName), false);
+            ServiceManager.Output.OutputString("General", string.Format(CultureInfo.CurrentCulture, DataExportImportSR.DataImportImportingTarget, import.TargetTable.FullName), false);
 
             ((IDataImport)DataImport).Import();
         }
@@ -908,7 +908,7 @@ namespace DataImportWizards
               "Table");
             try
             {
-                ((Devart.SytaTor.IDbObject)DataImport.TargetTable).Describe(false, null);
+                DataImport.TargetTable.Describe(false, null);
             }
             catch (NotExistedException)
             {
@@ -1236,9 +1236,9 @@ namespace DataImportWizards
 
                 return false;
             }
-            else if (((Devart.SytaTor.IDbObject)DataImport.TargetTable).ObjectState != DbObjectState.Create)
+            else if (DataImport.TargetTable.ObjectState != DbObjectState.Create)
             {
-                ((Devart.SytaTor.IDbObject)DataImport.TargetTable).PartialDescribe(false, "General", "Columns", "Constraints", "Indexes");
+                DataImport.TargetTable.PartialDescribe(false, "General", "Columns", "Constraints", "Indexes");
             }
 
             return true;
@@ -1259,7 +1259,7 @@ namespace DataImportWizards
                     !column.IsAutoIncrement)
                 {
                     ServiceManager.Messages.ShowWarning(Window, string.Format(DataExportImportSR.ErrorNonNullColumnNoDefault,
-                        ((DbObject)column).Name, DataExportImportSR.ImportFormatsOptionsPage_Caption));
+                        column.Name, DataExportImportSR.ImportFormatsOptionsPage_Caption));
                     return false;
                 }
             }
@@ -1293,14 +1293,14 @@ namespace DataImportWizards
                     if (type == SynchronizeType.ToFile)
                     {
                         openDocumentProvider.OpenDocumentFromFileAsync(path,
-                          ((Devart.SytaTor.IDbObject)this.DataImport.TargetTable).ConnectionSupport.ConnectionString,
-                          this.GetProviderId(), ((Devart.SytaTor.IDbObject)((DbObject)this.DataImport.TargetTable).Database).Name);
+                          DataImport.TargetTable.ConnectionSupport.ConnectionString,
+                          this.GetProviderId(), ((DbObject)DataImport.TargetTable).Database.Name);
                     }
                     else
                     {
                         openDocumentProvider.OpenSqlDocumentAsync(File.ReadAllText(path),
-                          ((Devart.SytaTor.IDbObject)this.DataImport.TargetTable).ConnectionSupport.ConnectionString,
-                          this.GetProviderId(), ((Devart.SytaTor.IDbObject)((DbObject)this.DataImport.TargetTable).Database).Name);
+                          DataImport.TargetTable.ConnectionSupport.ConnectionString,
+                          this.GetProviderId(), ((DbObject)DataImport.TargetTable).Database.Name);
 
                         // For ToEditor the script lives in its own directory. The whole directory
                         // is deleted once the text has been read into memory by ReadAllText.
@@ -1313,10 +1313,10 @@ namespace DataImportWizards
                       ServiceManager.Documents.CreateDocument(
                         DocumentUtils.GenerateSqlMoniker(string.Empty, "Text"),
                         "Code",
-                        ((Devart.SytaTor.IDbObject)DataImport.TargetTable).ConnectionSupport.Factory.EditorFactoryId,
+                        DataImport.TargetTable.ConnectionSupport.Factory.EditorFactoryId,
                         true, null, null, null) as ISqlDocument;
-                    doc.AsyncSqlOperation.ConnectionSupport = ((Devart.SytaTor.IDbObject)DataImport.TargetTable).ConnectionSupport;
-                    doc.AsyncSqlOperation.Database = ((Devart.SytaTor.IDbObject)((DbObject)DataImport.TargetTable).Database).Name;
+                    doc.AsyncSqlOperation.ConnectionSupport = DataImport.TargetTable.ConnectionSupport;
+                    doc.AsyncSqlOperation.Database = ((DbObject)DataImport.TargetTable).Database.Name;
                     if (type == SynchronizeType.ToEditor)
                     {
                         doc.Reload(path);

@@ -28,7 +28,7 @@ namespace DataImportWizards
             while (true)
             {
                 EventHandler<AuthEventArgs> obj = val;
-                val = Interlocked.CompareExchange(ref authRequired, (EventHandler<AuthEventArgs>)Delegate.Combine((Delegate)obj, (Delegate)value), obj);
+                val = Interlocked.CompareExchange(ref authRequired, (EventHandler<AuthEventArgs>)Delegate.Combine(obj, value), obj);
                 if (val != obj) continue;
                 break;
             }
@@ -42,7 +42,7 @@ namespace DataImportWizards
             while (true)
             {
                 EventHandler<AuthEventArgs> obj2 = val2;
-                val2 = Interlocked.CompareExchange(ref authRequired, (EventHandler<AuthEventArgs>)Delegate.Remove((Delegate)obj2, (Delegate)value), obj2);
+                val2 = Interlocked.CompareExchange(ref authRequired, (EventHandler<AuthEventArgs>)Delegate.Remove(obj2, value), obj2);
                 if (val2 != obj2) continue;
                 break;
             }

@@ -176,19 +176,19 @@ namespace DataImportWizards
                         }
                         else
                         {
-                            typesMap.SetType(iDbColumn.DataType, dataRow.Field<Type>("DataType"), num.GetValueOrDefault(), (int)num3.GetValueOrDefault(), (int)num2.GetValueOrDefault());
+                            typesMap.SetType(iDbColumn.DataType, dataRow.Field<Type>("DataType"), num.GetValueOrDefault(), num3.GetValueOrDefault(), num2.GetValueOrDefault());
                         }
                         break;
                     case FileFormats.Access:
                         // OLE DB and ODBC rows carry provider-native types, so those are mapped
                         // instead of the .NET type.
-                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<OleDbType?>("ProviderType").GetValueOrDefault(), num.GetValueOrDefault(), (int)num3.GetValueOrDefault(), (int)num2.GetValueOrDefault());
+                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<OleDbType?>("ProviderType").GetValueOrDefault(), num.GetValueOrDefault(), num3.GetValueOrDefault(), num2.GetValueOrDefault());
                         break;
                     case FileFormats.Odbc:
-                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<OdbcType>("ProviderType"), num.GetValueOrDefault(), (int)num3.GetValueOrDefault(), (int)num2.GetValueOrDefault());
+                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<OdbcType>("ProviderType"), num.GetValueOrDefault(), num3.GetValueOrDefault(), num2.GetValueOrDefault());
                         break;
                     default:
-                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<Type>("DataType"), num.GetValueOrDefault(), (int)num3.GetValueOrDefault(), (int)num2.GetValueOrDefault());
+                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<Type>("DataType"), num.GetValueOrDefault(), num3.GetValueOrDefault(), num2.GetValueOrDefault());
                         break;
                 }
                 ((IDbObjectCollection)table.Columns).Add(iDbColumn);

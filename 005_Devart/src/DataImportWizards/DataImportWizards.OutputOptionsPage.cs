@@ -341,7 +341,7 @@ namespace DataImportWizards
             // 
             // lbFilesOlder
             // 
-            this.lbFilesOlder.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
+            this.lbFilesOlder.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left);
             this.lbFilesOlder.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
             this.lbFilesOlder.Location = new System.Drawing.Point(8, 8);
             this.lbFilesOlder.Margin = new System.Windows.Forms.Padding(0, 0, 0, 8);
@@ -377,7 +377,7 @@ namespace DataImportWizards
             // 
             // lblDays
             // 
-            this.lblDays.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
+            this.lblDays.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left);
             this.lblDays.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
             this.lblDays.Location = new System.Drawing.Point(160, 8);
             this.lblDays.Margin = new System.Windows.Forms.Padding(0, 0, 0, 8);
@@ -389,7 +389,7 @@ namespace DataImportWizards
             // 
             // lbQuantityMore
             // 
-            this.lbQuantityMore.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
+            this.lbQuantityMore.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left);
             this.lbQuantityMore.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
             this.lbQuantityMore.Location = new System.Drawing.Point(8, 36);
             this.lbQuantityMore.Margin = new System.Windows.Forms.Padding(0);
@@ -425,7 +425,7 @@ namespace DataImportWizards
             // 
             // lbCompressionLevel
             // 
-            this.lbCompressionLevel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
+            this.lbCompressionLevel.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left);
             this.lbCompressionLevel.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
             this.lbCompressionLevel.Location = new System.Drawing.Point(8, 11);
             this.lbCompressionLevel.Margin = new System.Windows.Forms.Padding(0, 0, 4, 8);
@@ -436,7 +436,7 @@ namespace DataImportWizards
             // 
             // lbCompressionComment
             // 
-            this.lbCompressionComment.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
+            this.lbCompressionComment.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left);
             this.lbCompressionComment.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
             this.lbCompressionComment.Location = new System.Drawing.Point(8, 39);
             this.lbCompressionComment.Margin = new System.Windows.Forms.Padding(0, 0, 4, 0);
@@ -447,7 +447,7 @@ namespace DataImportWizards
             // 
             // cbCompressionLevel
             // 
-            this.cbCompressionLevel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.cbCompressionLevel.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
             this.cbCompressionLevel.Location = new System.Drawing.Point(61, 8);
             this.cbCompressionLevel.Margin = new System.Windows.Forms.Padding(0, 0, 4, 8);
             this.cbCompressionLevel.Name = "cbCompressionLevel";
@@ -459,7 +459,7 @@ namespace DataImportWizards
             // 
             // edCompressionComment
             // 
-            this.edCompressionComment.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.edCompressionComment.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
             this.edCompressionComment.Location = new System.Drawing.Point(61, 36);
             this.edCompressionComment.Margin = new System.Windows.Forms.Padding(0, 0, 4, 0);
             this.edCompressionComment.Name = "edCompressionComment";
@@ -475,7 +475,7 @@ namespace DataImportWizards
             // 
             // gbCompression
             // 
-            this.gbCompression.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.gbCompression.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
             this.gbCompression.AutoSize = true;
             this.gbCompression.Checked = false;
             this.gbCompression.CheckEditEnabled = true;
@@ -520,7 +520,7 @@ namespace DataImportWizards
             // 
             // lbEcnryption
             // 
-            this.lbEcnryption.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
+            this.lbEcnryption.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left);
             this.lbEcnryption.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
             this.lbEcnryption.Location = new System.Drawing.Point(187, 11);
             this.lbEcnryption.Margin = new System.Windows.Forms.Padding(4, 0, 4, 8);
@@ -531,7 +531,7 @@ namespace DataImportWizards
             // 
             // lbPassword
             // 
-            this.lbPassword.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
+            this.lbPassword.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left);
             this.lbPassword.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
             this.lbPassword.Location = new System.Drawing.Point(187, 39);
             this.lbPassword.Margin = new System.Windows.Forms.Padding(4, 0, 0, 0);
@@ -542,7 +542,7 @@ namespace DataImportWizards
             // 
             // cbEncryption
             // 
-            this.cbEncryption.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.cbEncryption.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
             this.cbEncryption.Location = new System.Drawing.Point(246, 8);
             this.cbEncryption.Margin = new System.Windows.Forms.Padding(0, 0, 0, 8);
             this.cbEncryption.Name = "cbEncryption";
@@ -554,7 +554,7 @@ namespace DataImportWizards
             // 
             // edPassword
             // 
-            this.edPassword.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.edPassword.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
             this.edPassword.Location = new System.Drawing.Point(246, 36);
             this.edPassword.Margin = new System.Windows.Forms.Padding(0);
             this.edPassword.Name = "edPassword";
@@ -672,9 +672,9 @@ namespace DataImportWizards
             // 
             // tplExportFiles
             // 
-            this.tplExportFiles.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this.tplExportFiles.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                         | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
+                        | System.Windows.Forms.AnchorStyles.Right);
             this.tplExportFiles.ColumnCount = 1;
             this.tplMain.SetColumnSpan(this.tplExportFiles, 2);
             this.tplExportFiles.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
@@ -701,9 +701,9 @@ namespace DataImportWizards
             // 
             // cbListPreview
             // 
-            this.cbListPreview.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this.cbListPreview.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                         | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
+                        | System.Windows.Forms.AnchorStyles.Right);
             this.cbListPreview.Cursor = System.Windows.Forms.Cursors.Default;
             this.cbListPreview.Location = new System.Drawing.Point(0, 33);
             this.cbListPreview.Margin = new Padding(0);

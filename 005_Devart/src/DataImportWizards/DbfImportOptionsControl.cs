@@ -58,12 +58,12 @@ namespace DataImportWizards
 		{
 			// The preview uses a fresh options object built from the current control values, so
 			// the saved options stay untouched until SaveState; 50 limits the rows read.
-			return new DataReaderImportTask((IOptionGroup)new Devart.SytaTor.DataImport.DbfImportOptions
-			{
-				FileName = ((Devart.SytaTor.DataImport.DbfImportOptions)DataImport.Options).FileName,
-				ReadDeletedRows = chkReadDeletedRows.Checked,
-				Encoding = encodingControl.SelectedEncoding()
-			}, DataImport, 50);
+			return new DataReaderImportTask(new Devart.SytaTor.DataImport.DbfImportOptions
+            {
+                FileName = ((Devart.SytaTor.DataImport.DbfImportOptions)DataImport.Options).FileName,
+                ReadDeletedRows = chkReadDeletedRows.Checked,
+                Encoding = encodingControl.SelectedEncoding()
+            }, DataImport, 50);
 		}
 
 		public void BeginLoadPreview()
@@ -122,7 +122,7 @@ namespace DataImportWizards
 			// to the selector once the new preview arrives.
 			if (focusEncodingOnLoad)
 			{
-				((System.Windows.Forms.Control)encodingControl).Focus();
+                encodingControl.Focus();
 				focusEncodingOnLoad = false;
 			}
 		}
@@ -140,7 +140,7 @@ namespace DataImportWizards
 			this.tlpOptions.SuspendLayout();
 			((ISupportInitialize)this.chkReadDeletedRows).BeginInit();
 			((System.ComponentModel.ISupportInitialize)this.chkReadDeletedRows.Properties).BeginInit();
-			((System.Windows.Forms.Control)this).SuspendLayout();
+            this.SuspendLayout();
 			this.tlpOptions.AutoSize = true;
 			this.tlpOptions.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
 			this.tlpOptions.ColumnCount = 1;
@@ -154,45 +154,45 @@ namespace DataImportWizards
 			this.tlpOptions.RowStyles.Add(new System.Windows.Forms.RowStyle());
 			this.tlpOptions.Size = new System.Drawing.Size(260, 80);
 			this.tlpOptions.TabIndex = 0;
-			((System.Windows.Forms.Control)this.chkReadDeletedRows).Location = new System.Drawing.Point(0, 45);
-			((System.Windows.Forms.Control)this.chkReadDeletedRows).Margin = new System.Windows.Forms.Padding(0, 8, 0, 8);
-			((System.Windows.Forms.Control)this.chkReadDeletedRows).Name = "chkReadDeletedRows";
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)this.chkReadDeletedRows.Properties).AutoWidth = true;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)this.chkReadDeletedRows.Properties).Caption = "&Read deleted rows";
-			((System.Windows.Forms.Control)this.chkReadDeletedRows).Size = new System.Drawing.Size(112, 19);
-			((System.Windows.Forms.Control)this.chkReadDeletedRows).TabIndex = 3;
+            chkReadDeletedRows.Location = new System.Drawing.Point(0, 45);
+            chkReadDeletedRows.Margin = new System.Windows.Forms.Padding(0, 8, 0, 8);
+            chkReadDeletedRows.Name = "chkReadDeletedRows";
+            chkReadDeletedRows.Properties.AutoWidth = true;
+            chkReadDeletedRows.Properties.Caption = "&Read deleted rows";
+            chkReadDeletedRows.Size = new System.Drawing.Size(112, 19);
+            chkReadDeletedRows.TabIndex = 3;
 			this.chkReadDeletedRows.CheckedChanged += new System.EventHandler(chkReadDeletedRows_CheckedChanged);
-			((System.Windows.Forms.Control)this.encodingControl).Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right | System.Windows.Forms.AnchorStyles.Left);
-			((System.Windows.Forms.Control)this.encodingControl).AutoSize = true;
+            encodingControl.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right | System.Windows.Forms.AnchorStyles.Left);
+            encodingControl.AutoSize = true;
 			this.encodingControl.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
 			this.encodingControl.DataImport = null;
-			((System.Windows.Forms.Control)this.encodingControl).Location = new System.Drawing.Point(0, 0);
-			((System.Windows.Forms.Control)this.encodingControl).Margin = new System.Windows.Forms.Padding(0);
-			((System.Windows.Forms.Control)this.encodingControl).Name = "encodingControl";
+            encodingControl.Location = new System.Drawing.Point(0, 0);
+            encodingControl.Margin = new System.Windows.Forms.Padding(0);
+            encodingControl.Name = "encodingControl";
 			this.encodingControl.ScaleControls = true;
 			this.encodingControl.SetReadOnly(false);
-			((System.Windows.Forms.Control)this.encodingControl).Size = new System.Drawing.Size(260, 37);
-			((System.Windows.Forms.Control)this.encodingControl).TabIndex = 4;
+            encodingControl.Size = new System.Drawing.Size(260, 37);
+            encodingControl.TabIndex = 4;
 			this.encodingControl.UseCustomActiveControlTracking = false;
 			this.encodingControl.AddEncodingChanged(new System.EventHandler(encodingControl_EncodingChanged));
-			((System.Windows.Forms.ContainerControl)this).AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
-			((System.Windows.Forms.ContainerControl)this).AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			((System.Windows.Forms.Control)this).AutoSize = true;
-			((System.Windows.Forms.UserControl)this).AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-			((System.Windows.Forms.Control.ControlCollection)((System.Windows.Forms.Control)this).Controls).Add(this.tlpOptions);
-			((System.Windows.Forms.Control)this).Name = "DbfOptionsControl";
-			((System.Windows.Forms.Control)this).Size = new System.Drawing.Size(263, 83);
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.AutoSize = true;
+            this.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            Controls.Add(this.tlpOptions);
+            this.Name = "DbfOptionsControl";
+            this.Size = new System.Drawing.Size(263, 83);
 			this.tlpOptions.ResumeLayout(false);
 			this.tlpOptions.PerformLayout();
 			((System.ComponentModel.ISupportInitialize)this.chkReadDeletedRows.Properties).EndInit();
 			((ISupportInitialize)this.chkReadDeletedRows).EndInit();
-			((System.Windows.Forms.Control)this).ResumeLayout(false);
-			((System.Windows.Forms.Control)this).PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
 		}
 
 		private void LocalizeComponent()
 		{
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)this.chkReadDeletedRows.Properties).Caption = Devart.SytaTor.DataExportImportRes.DbfOptionsControl_chkReadDeletedRows_Properties_Caption;
+            chkReadDeletedRows.Properties.Caption = Devart.SytaTor.DataExportImportRes.DbfOptionsControl_chkReadDeletedRows_Properties_Caption;
 		}
 
 		private void chkReadDeletedRows_CheckedChanged(object sender, System.EventArgs e)

@@ -18,7 +18,7 @@ namespace DataImportWizards
             version = reader.ReadByte();
             // The version byte must appear in SupportedVersions; anything else stops construction
             // before any other header value is read.
-            if (Array.IndexOf(SupportedVersions, (int) version) < 0)
+            if (Array.IndexOf(SupportedVersions, version) < 0)
                 throw new ArgumentException("Unsupported dBase file version.");
             // Offsets 4, 8 and 10 hold the record count and the header and record lengths, read in
             // that order with no seeks between them.
@@ -32,7 +32,7 @@ namespace DataImportWizards
             {
                 // Each field descriptor is 32 bytes and the first starts at offset 32, so the
                 // third descriptor begins at 32 + 32 * 2 = 96.
-                reader.BaseStream.Position = (long) (32 + 32 * fields.Count);
+                reader.BaseStream.Position = 32 + 32 * fields.Count;
                 // A byte of 13 in place of a descriptor ends the field list, so a file with no
                 // fields yields an empty list.
                 if (reader.ReadByte() != 13)
@@ -53,14 +53,14 @@ namespace DataImportWizards
         /// </summary>
         public static void CheckFileVersion(string fileName)
         {
-            FileStream fileStream = (FileStream) null;
+            FileStream fileStream = null;
             try
             {
                 fileStream = File.OpenRead(fileName);
                 int index = fileStream.ReadByte();
                 if (Array.IndexOf(SupportedVersions, index) < 0)
-                    throw new ArgumentException(string.Format((IFormatProvider) CultureInfo.CurrentCulture,
-                        DataExportImportSR.DbfHasUnsupportedVersion, (object) fileName));
+                    throw new ArgumentException(string.Format(CultureInfo.CurrentCulture,
+                        DataExportImportSR.DbfHasUnsupportedVersion, fileName));
             }
             finally
             {
@@ -121,8 +121,8 @@ namespace DataImportWizards
             fieldType = System.Convert.ToChar(reader.ReadByte());
             // Skips the four bytes between the type byte and the length byte.
             reader.BaseStream.Position += 4L;
-            length = (int) reader.ReadByte();
-            decimalCount = (int) reader.ReadByte();
+            length = reader.ReadByte();
+            decimalCount = reader.ReadByte();
         }
 
         public string name;

@@ -491,7 +491,7 @@ namespace DataImportWizards
 			if (Devart.SytaTor.DataExport.ColumnInfoCollection.IsFloat(GetDataType()))
 			{
 				Decimal = scale;
-				if ((int)(GetLength() - Decimal) < (int)DbfConstants.DecimalOffset)
+				if (GetLength() - Decimal < DbfConstants.DecimalOffset)
 				{
 					SetLength((byte)(Decimal + DbfConstants.DecimalOffset));
 				}
@@ -508,7 +508,7 @@ namespace DataImportWizards
 			{
 				// A memo column with a known size below 254 becomes a character field of that
 				// size. Any other memo column keeps the 10-byte block number field.
-				if (column.ColumnSize <= 0 || column.ColumnSize >= (int)DbfConstants.MaxCharFieldLength)
+				if (column.ColumnSize <= 0 || column.ColumnSize >= DbfConstants.MaxCharFieldLength)
 				{
 					field.SetLength(DbfConstants.MemoFieldSize);
 				}
@@ -769,21 +769,21 @@ namespace Devart.SytaTor.DataExport.Dbf
 			binaryWriter.Write(recordCount);
 			// The header length is a 32-byte file header, plus 32 bytes per field, plus 1
 			// terminator byte. For example, 5 fields give 32 + 160 + 1 = 193.
-			short value = (short)(32 + (int)fields.GetFieldCount() * 32 + 1);
+			short value = (short)(32 + fields.GetFieldCount() * 32 + 1);
 			binaryWriter.Write(value);
 			// Starts at 1 for the deletion flag byte that RowExport writes before each record.
 			short num = 1;
-			for (int i = 0; i < (int)fields.GetFieldCount(); i++)
+			for (int i = 0; i < fields.GetFieldCount(); i++)
 			{
 				DataImportWizards.DbfField2 field = fields.GetField(i);
-				num += (short)field.GetLength();
+				num += field.GetLength();
 			}
 			binaryWriter.Write(num);
 			// Positioning past the end of the stream leaves the skipped header bytes as zero.
 			binaryWriter.BaseStream.Position = 29L;
 			binaryWriter.Write((byte)87);
 			binaryWriter.BaseStream.Position = 32L;
-			for (int j = 0; j < (int)fields.GetFieldCount(); j++)
+			for (int j = 0; j < fields.GetFieldCount(); j++)
 			{
 				DataImportWizards.DbfField2 field2 = fields.GetField(j);
 				binaryWriter.Write(field2.ToBytes());

@@ -67,13 +67,13 @@ namespace DataImportWizards
 			// length only for Bit8 and Bit16.
 			if (sizeOfLenthField == Devart.SytaTor.DataExport.Excel.LengthSize.Bit8)
 			{
-				length = (int)reader.ReadByte();
+				length = reader.ReadByte();
 			}
 			else
 			{
 				length = reader.ReadUInt16();
 			}
-			byte flag = (byte)reader.ReadByte();
+			byte flag = reader.ReadByte();
 			bool isUnicode = ((flag & 1) == 1);
 			bool hasAsian = ((flag & 4) == 4);
 			bool hasRTF = ((flag & 8) == 8);

@@ -41,7 +41,7 @@ namespace DataImportWizards
 			// hidden state from InitializeComponent.
 			if (dataWizard.LimitedRows)
 			{
-				lbExpressLimitation.Text = (string)((IPropertyProvider)Wizard).GetProperty("WizardPropertyExpressLimitationText");
+				lbExpressLimitation.Text = (string)Wizard.GetProperty("WizardPropertyExpressLimitationText");
 				lbExpressLimitation.Font = VisualStyleConstants.FontUIBold;
 				lbExpressLimitation.ForeColor = ServiceManager.VisualStyle.GetColor(SkinColors.ExpressText);
 				lbExpressLimitation.Visible = true;
@@ -349,7 +349,7 @@ namespace DataImportWizards
 			openFileDialog.CheckPathExists = true;
 			openFileDialog.InitialDirectory = directory;
 			openFileDialog.Multiselect = true;
-			openFileDialog.Filter = (string)((IPropertyProvider)Wizard).GetProperty("WizardPropertyTemplateFilter");
+			openFileDialog.Filter = (string)Wizard.GetProperty("WizardPropertyTemplateFilter");
 			openFileDialog.FilterIndex = 0;
 			if (openFileDialog.ShowDialog() == DialogResult.OK)
 			{

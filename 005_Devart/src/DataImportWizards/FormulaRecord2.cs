@@ -111,7 +111,7 @@ namespace DataImportWizards
 
             // Get bits of signature from ffff
             SetIsDouble(((num >> 48) & 0xFFFF) != 0xFFFF);
-            ulong bits = (ulong)0xFF;
+            ulong bits = 0xFF;
 
             if (GetIsDouble())
             {

@@ -983,8 +983,8 @@ namespace DataImportWizards
       // 
       // cbSheets
       // 
-      this.cbSheets.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+      this.cbSheets.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
       this.tlpDataLocation.SetColumnSpan(this.cbSheets, 2);
       this.cbSheets.Location = new System.Drawing.Point(55, 0);
       this.cbSheets.Margin = new System.Windows.Forms.Padding(0, 0, 0, 8);
@@ -1038,8 +1038,8 @@ namespace DataImportWizards
       // 
       // edLeftTop
       // 
-      this.edLeftTop.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+      this.edLeftTop.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
       this.edLeftTop.Location = new System.Drawing.Point(55, 28);
       this.edLeftTop.Margin = new System.Windows.Forms.Padding(0, 0, 4, 8);
       this.edLeftTop.Name = "edLeftTop";
@@ -1054,8 +1054,8 @@ namespace DataImportWizards
       // 
       // edRightBottom
       // 
-      this.edRightBottom.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+      this.edRightBottom.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
       this.edRightBottom.Location = new System.Drawing.Point(55, 56);
       this.edRightBottom.Margin = new System.Windows.Forms.Padding(0, 0, 4, 4);
       this.edRightBottom.Name = "edRightBottom";
@@ -1145,8 +1145,8 @@ namespace DataImportWizards
       // 
       // edPosition
       // 
-      this.edPosition.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+      this.edPosition.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
       this.edPosition.Enabled = false;
       this.edPosition.Location = new System.Drawing.Point(16, 81);
       this.edPosition.Margin = new System.Windows.Forms.Padding(16, 0, 4, 0);

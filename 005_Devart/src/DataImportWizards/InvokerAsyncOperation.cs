@@ -21,7 +21,7 @@ namespace DataImportWizards
 		/// to the UI thread.
 		/// </summary>
 		public InvokerAsyncOperation(MethodInvoker method)
-			: base((ISynchronizeInvoke) null, true)
+			: base(null, true)
 		{
 			this.method = method;
 		}

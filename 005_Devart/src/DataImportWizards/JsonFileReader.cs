@@ -151,7 +151,7 @@ namespace DataImportWizards
 						value = string.Join(",", list.Select(jp => jp.Value).Where(v => !string.IsNullOrEmpty(v.ToString())));
 					}
 					else
-						value = ((object)p.Value).ToString();
+						value = p.Value.ToString();
 
 					data[i] = value;
 					i++;

@@ -29,7 +29,7 @@ namespace DataImportWizards
       this.OptionsView.ShowGroupPanel = false;
       this.OptionsView.ShowIndicator = false;
 
-      ((DevExpress.XtraGrid.Views.Base.ColumnViewOptionsSelection)this.OptionsSelection).MultiSelect = false;
+            OptionsSelection.MultiSelect = false;
       this.OptionsView.ColumnAutoWidth = false;
 
       this.OptionsCustomization.AllowColumnMoving = false;
@@ -38,7 +38,7 @@ namespace DataImportWizards
       this.OptionsCustomization.AllowFilter = false;
 
       this.OptionsView.RowAutoHeight = false;
-      ((DevExpress.XtraGrid.Views.Base.ColumnViewOptionsBehavior)this.OptionsBehavior).Editable = false;
+            OptionsBehavior.Editable = false;
       this.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.Default;
       this.OptionsNavigation.UseTabKey = false;
 

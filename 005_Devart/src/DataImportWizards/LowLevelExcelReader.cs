@@ -58,7 +58,7 @@ namespace DataImportWizards {
 			// three cases (empty string, boolean or error), the first six
 			// bytes are 0xFFFF, followed by the type and data.
 
-			result = (ulong)reader.ReadUInt64();
+			result = reader.ReadUInt64();
 			// The value is a plain double unless its top 16 bits are all ones; only then does the
 			// low byte carry a type tag.
 			isDouble = !(((result >> 48) & 0xFFFF) == 0xFFFF);
@@ -85,7 +85,7 @@ namespace DataImportWizards {
 					isString = true;
 				} else if (type == 1) {
 					// Then it is a boolean value, we need to read the third significant byte
-					doubleValue = (double)((byte)((result >> 0x10) & lastByte));
+					doubleValue = (byte)((result >> 0x10) & lastByte);
 					isBoolean = true;
 				} else if ((type == 2) || (type == 3)) {
 					doubleValue = null;
@@ -96,7 +96,7 @@ namespace DataImportWizards {
 			
 			// The option flags come after the eight value bytes, so the read order here must
 			// follow the record layout.
-			flags = (ushort)reader.ReadUInt16();
+			flags = reader.ReadUInt16();
 			recalculateAlways = System.Convert.ToBoolean(flags & 0x01);
 			calculateOnOpen = System.Convert.ToBoolean(flags & 0x02);
 			sharedFormula = System.Convert.ToBoolean(flags & 0x08);
@@ -479,7 +479,7 @@ namespace DataImportWizards {
 			long availableBytes = Data.Length;
 			foreach (ContinueRecord2 continueRecord in continueRecords)
 				availableBytes += continueRecord.Data.Length;
-			stringList = new Dictionary<int, string>((int)Math.Min((long)uniqueStringsInDocument, availableBytes / 3));
+			stringList = new Dictionary<int, string>((int)Math.Min(uniqueStringsInDocument, availableBytes / 3));
 			int counter = -1;
 			for (int i = 0; i < uniqueStringsInDocument; i++) {
 				sb = new StringBuilder(ReadStringContinued(reader, Devart.SytaTor.Excel.LengthSize.Bit16, ref info));
@@ -555,14 +555,14 @@ namespace DataImportWizards {
 			if (value) {
 				// T must be convertible to a byte, and only the low 8 bits are stored. A flag
 				// outside that range makes Convert.ToByte throw.
-				flags |= Convert.ToByte((object)flag);
+				flags |= Convert.ToByte(flag);
 				return;
 			}
-			flags &= (byte)~Convert.ToByte((object)flag);
+			flags &= (byte)~Convert.ToByte(flag);
 		}
 
 		public bool HasFlag(T flag) {
-			byte mask = Convert.ToByte((object)flag);
+			byte mask = Convert.ToByte(flag);
 			// This returns true only when every bit of the mask is set, so a flag made of several
 			// bits needs all of them.
 			return (flags & mask) == mask;

@@ -234,7 +234,7 @@ namespace DataImportWizards
             // 
             // edConnectionString
             // 
-            this.edConnectionString.Anchor = ((AnchorStyles)(AnchorStyles.Left | AnchorStyles.Right));
+            this.edConnectionString.Anchor = AnchorStyles.Left | AnchorStyles.Right;
             this.edConnectionString.Location = new System.Drawing.Point(16, 86);
             this.edConnectionString.Margin = new Padding(16, 0, 4, 0);
             this.edConnectionString.Name = "edConnectionString";
@@ -245,7 +245,7 @@ namespace DataImportWizards
             // 
             // bnBuild
             // 
-            this.bnBuild.Anchor = ((AnchorStyles)(AnchorStyles.Right | AnchorStyles.Top));
+            this.bnBuild.Anchor = AnchorStyles.Right | AnchorStyles.Top;
             this.bnBuild.Location = new System.Drawing.Point(436, 85);
             this.bnBuild.Margin = new Padding(0);
             this.bnBuild.Name = "bnBuild";
@@ -256,7 +256,7 @@ namespace DataImportWizards
             // 
             // gbSpecification
             // 
-            this.gbSpecification.Anchor = ((AnchorStyles)(AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top));
+            this.gbSpecification.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
             this.gbSpecification.AutoSize = true;
             this.gbSpecification.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.gbSpecification.Controls.Add(this.tlpDataSource);
@@ -308,7 +308,7 @@ namespace DataImportWizards
             // 
             // bnRefresh
             // 
-            this.bnRefresh.Anchor = ((AnchorStyles)(AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top));
+            this.bnRefresh.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
             this.bnRefresh.Margin = new Padding(0);
             this.bnRefresh.Name = "bnRefresh";
             this.bnRefresh.Size = new System.Drawing.Size(100, 23);
@@ -318,7 +318,7 @@ namespace DataImportWizards
             // 
             // rbConnectionString
             // 
-            this.rbConnectionString.Anchor = ((AnchorStyles)(AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top));
+            this.rbConnectionString.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
             this.rbConnectionString.Location = new System.Drawing.Point(0, 58);
             this.rbConnectionString.Margin = new Padding(0, 8, 0, 8);
             this.rbConnectionString.Name = "rbConnectionString";
@@ -333,7 +333,7 @@ namespace DataImportWizards
             // 
             // cbDsn
             // 
-            this.cbDsn.Anchor = ((AnchorStyles)(AnchorStyles.Left | AnchorStyles.Right));
+            this.cbDsn.Anchor = AnchorStyles.Left | AnchorStyles.Right;
             this.cbDsn.Location = new System.Drawing.Point(16, 28);
             this.cbDsn.Margin = new Padding(16, 0, 4, 0);
             this.cbDsn.Name = "cbDsn";
@@ -347,7 +347,7 @@ namespace DataImportWizards
             // 
             // gbLogin
             // 
-            this.gbLogin.Anchor = ((AnchorStyles)(AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top));
+            this.gbLogin.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
             this.gbLogin.AutoSize = true;
             this.gbLogin.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.gbLogin.Controls.Add(this.tlpLogin);
@@ -382,7 +382,7 @@ namespace DataImportWizards
             // 
             // lbName
             // 
-            this.lbName.Anchor = ((AnchorStyles)(AnchorStyles.Left));
+            this.lbName.Anchor = AnchorStyles.Left;
             this.lbName.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
             this.lbName.Location = new System.Drawing.Point(0, 3);
             this.lbName.Margin = new Padding(0, 0, 4, 8);
@@ -394,7 +394,7 @@ namespace DataImportWizards
             // 
             // edPassword
             // 
-            this.edPassword.Anchor = ((AnchorStyles)(AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top));
+            this.edPassword.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
             this.edPassword.Location = new System.Drawing.Point(63, 28);
             this.edPassword.Margin = new Padding(0);
             this.edPassword.Name = "edPassword";
@@ -405,7 +405,7 @@ namespace DataImportWizards
             // 
             // edName
             // 
-            this.edName.Anchor = ((AnchorStyles)(AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top));
+            this.edName.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
             this.edName.Location = new System.Drawing.Point(63, 0);
             this.edName.Margin = new Padding(0, 0, 0, 8);
             this.edName.Name = "edName";
@@ -415,7 +415,7 @@ namespace DataImportWizards
             // 
             // lbPassword
             // 
-            this.lbPassword.Anchor = ((AnchorStyles)(AnchorStyles.Left));
+            this.lbPassword.Anchor = AnchorStyles.Left;
             this.lbPassword.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
             this.lbPassword.Location = new System.Drawing.Point(0, 31);
             this.lbPassword.Margin = new Padding(0, 0, 4, 0);
@@ -427,7 +427,7 @@ namespace DataImportWizards
             // 
             // bnTestConnection
             // 
-            this.bnTestConnection.Anchor = ((AnchorStyles)(AnchorStyles.Right | AnchorStyles.Top));
+            this.bnTestConnection.Anchor = AnchorStyles.Right | AnchorStyles.Top;
             this.bnTestConnection.Location = new System.Drawing.Point(446, 250);
             this.bnTestConnection.Margin = new Padding(0, 8, 0, 0);
             this.bnTestConnection.Name = "bnTestConnection";

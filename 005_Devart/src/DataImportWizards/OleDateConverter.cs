@@ -106,10 +106,10 @@ namespace DataImportWizards
 					long num2 = num % 86400000L;
 					if (num2 != 0L)
 					{
-						num = checked(num - (86400000L + num2) * (long)2);
+						num = checked(num - (86400000L + num2) * 2);
 					}
 				}
-				double num3 = (double)num / 86400000.0;
+				double num3 = num / 86400000.0;
 				// Serial 60 is the nonexistent 29 Feb 1900, so every day after 28 Feb 1900 (serial
 				// 59) is shifted up by one.
 				if (num3 > 59.0)
@@ -136,10 +136,10 @@ namespace DataImportWizards
 					long num2 = num % 86400000L;
 					if (num2 != 0L)
 					{
-						num = checked(num - (86400000L + num2) * (long)2);
+						num = checked(num - (86400000L + num2) * 2);
 					}
 				}
-				result = (double)num / 86400000.0;
+				result = num / 86400000.0;
 			}
 			catch (OverflowException innerException)
 			{
@@ -164,7 +164,7 @@ namespace DataImportWizards
 				{
 					// Undoes the negative-serial mirroring so the time fraction again counts
 					// forward within its day.
-					num = checked(num - num % 86400000L * (long)2);
+					num = checked(num - num % 86400000L * 2);
 				}
 				result = checked((num + baseDate.Ticks / 10000L) * 10000L);
 			}
@@ -183,7 +183,7 @@ namespace DataImportWizards
 				long num = checked((long)(d * 86400000.0 + ((d >= 0.0) ? 0.5 : -0.5)));
 				if (num < 0L)
 				{
-					num = checked(num - num % 86400000L * (long)2);
+					num = checked(num - num % 86400000L * 2);
 				}
 				result = checked(num * 10000L);
 			}

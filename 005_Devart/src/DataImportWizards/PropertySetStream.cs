@@ -78,7 +78,7 @@ namespace DataImportWizards
                 bw.Write(offset.Key.ToByteArray());
                 // The 20 added bytes are one FMTID/offset entry (16 + 4). With a single section,
                 // the section therefore starts at 28 + 20 = 48.
-                bw.Write((uint)(offset.Value + 20));
+                bw.Write(offset.Value + 20);
             }
 
             // Section data goes after the whole offset table, which is why the sections are first

@@ -121,11 +121,11 @@ namespace DataImportWizards
 		public void WriteColor(StreamWriter writer)
 		{
 			writer.Write(@"\red");
-			writer.Write((int)color.R);
+			writer.Write(color.R);
 			writer.Write(@"\green");
-			writer.Write((int)color.G);
+			writer.Write(color.G);
 			writer.Write(@"\blue");
-			writer.Write((int)color.B);
+			writer.Write(color.B);
 			// Each colour entry, including the empty first one, ends in a semicolon.
 			writer.Write(";"); // Terminating semicolon is required
 		}

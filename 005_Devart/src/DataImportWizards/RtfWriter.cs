@@ -44,7 +44,7 @@ namespace DataImportWizards
       switch (sizeUnit)
       {
         case Devart.SytaTor.DataExport.Rtf.RtfSizeUnit.Inch:
-          num = (float) value / 1440f;
+          num = value / 1440f;
           break;
         case Devart.SytaTor.DataExport.Rtf.RtfSizeUnit.Millimeter:
           num = value * 25.4f / 1440f;
@@ -53,7 +53,7 @@ namespace DataImportWizards
           num = value * 2.54f / 1440f;
           break;
         case Devart.SytaTor.DataExport.Rtf.RtfSizeUnit.Twip:
-          num = (float) value;
+          num = value;
           break;
       }
       return num;
@@ -195,7 +195,7 @@ namespace DataImportWizards
     /// cells.
     /// </summary>
     public RtfTable(int columnCount)
-      : base((IList<RtfTableCell>) new List<RtfTableCell>())
+      : base(new List<RtfTableCell>())
     {
       for (int index = 0; index < columnCount; ++index)
         this.Items.Add(new RtfTableCell());

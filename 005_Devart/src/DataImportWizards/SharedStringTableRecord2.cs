@@ -137,7 +137,7 @@ namespace DataImportWizards
 			dbCellBuilder.BeginBlock(s.Position);
 			SetSize(ComputeSize());
 
-			ms = new MemoryStream((int)GetSize());
+			ms = new MemoryStream(GetSize());
 			bw = new BinaryWriter(ms, Encoding.Unicode);
 			WriteBody(bw);
 			ms.WriteTo(s);

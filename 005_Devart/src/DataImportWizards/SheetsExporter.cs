@@ -66,8 +66,8 @@ namespace DataImportWizards
 			_sheetTitle = sheetInfo.Title;
 
 			// A missing grid size counts as one cell, so _maxColumn starts at (0,0).
-			var columnsCount = (int) (sheetInfo.GridProperties.ColumnCount ?? 1);
-			var rowCount = (int) (sheetInfo.GridProperties.RowCount ?? 1);
+			var columnsCount = sheetInfo.GridProperties.ColumnCount ?? 1;
+			var rowCount = sheetInfo.GridProperties.RowCount ?? 1;
 
 			// Holds the last valid zero-based column and row indices, not counts: a 26x1000 grid
 			// gives (25,999).

@@ -473,9 +473,9 @@ namespace DataImportWizards
 			// 
 			// gbTarget
 			// 
-			this.gbTarget.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
-									| System.Windows.Forms.AnchorStyles.Left)
-									| System.Windows.Forms.AnchorStyles.Right)));
+			this.gbTarget.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+                                    | System.Windows.Forms.AnchorStyles.Left)
+                                    | System.Windows.Forms.AnchorStyles.Right);
 			this.gbTarget.Controls.Add(this.pnTarget);
 			this.gbTarget.Location = new System.Drawing.Point(344, 0);
 			this.gbTarget.Margin = new System.Windows.Forms.Padding(4, 0, 0, 0);
@@ -525,9 +525,9 @@ namespace DataImportWizards
 			// 
 			// gbSource
 			// 
-			this.gbSource.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
-									| System.Windows.Forms.AnchorStyles.Left)
-									| System.Windows.Forms.AnchorStyles.Right)));
+			this.gbSource.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+                                    | System.Windows.Forms.AnchorStyles.Left)
+                                    | System.Windows.Forms.AnchorStyles.Right);
 			this.gbSource.Controls.Add(this.pnSource);
 			this.gbSource.Controls.Add(this.waitControl);
 			this.gbSource.Location = new System.Drawing.Point(0, 0);
@@ -557,7 +557,7 @@ namespace DataImportWizards
 			// 
 			// btSourceQuery
 			// 
-			this.btSourceQuery.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btSourceQuery.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.btSourceQuery.Location = new System.Drawing.Point(174, 323);
 			this.btSourceQuery.Margin = new System.Windows.Forms.Padding(0);
 			this.btSourceQuery.Name = "btSourceQuery";
@@ -567,9 +567,9 @@ namespace DataImportWizards
 			// 
 			// lbxSource
 			// 
-			this.lbxSource.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
-									| System.Windows.Forms.AnchorStyles.Left)
-									| System.Windows.Forms.AnchorStyles.Right)));
+			this.lbxSource.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+                                    | System.Windows.Forms.AnchorStyles.Left)
+                                    | System.Windows.Forms.AnchorStyles.Right);
 			this.lbxSource.ForceSelectionOnFocus = false;
 			this.lbxSource.HorizontalScrollbar = true;
 			this.lbxSource.ImageList = null;
@@ -588,8 +588,8 @@ namespace DataImportWizards
 			// 
 			// lbSource
 			// 
-			this.lbSource.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-									| System.Windows.Forms.AnchorStyles.Right)));
+			this.lbSource.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                                    | System.Windows.Forms.AnchorStyles.Right);
 			this.lbSource.Location = new System.Drawing.Point(3, 0);
 			this.lbSource.Margin = new System.Windows.Forms.Padding(3, 0, 0, 4);
 			this.lbSource.Name = "lbSource";

@@ -56,7 +56,7 @@ namespace DataImportWizards
             }
 
             // A document security value of 0 is always written, in both branches.
-            this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_DOC_SECURITY, PropertyType.VT_I4, (int)0);
+            this.SetProperty(SectionFormatId, (uint)SummaryPropertyId.GKPIDSI_DOC_SECURITY, PropertyType.VT_I4, 0);
         }
 
         protected override string GetPropertyName(uint id)

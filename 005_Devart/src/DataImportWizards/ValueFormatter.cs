@@ -46,13 +46,13 @@ namespace DataImportWizards
 
 		static string Format(DBNull dbNull, DbfField2 col)
 		{
-			return String.Empty.PadRight((int)col.GetLength(), ' ');
+			return String.Empty.PadRight(col.GetLength(), ' ');
 		}
 
 		static string Format(TimeSpan span, DbfField2 col)
 		{
 			return string.Format(CultureInfo.InvariantCulture, "{0}:{1,2:D}:{2}", 
-				span.Hours, span.Minutes, span.Seconds).PadRight((int)col.GetLength(), ' ');
+				span.Hours, span.Minutes, span.Seconds).PadRight(col.GetLength(), ' ');
 		}		
 
 		static string Format(DateTime date)
@@ -68,9 +68,9 @@ namespace DataImportWizards
 		{
 			var res = val;
 			if (val.Length < col.GetLength())
-				res = res.PadRight((int)col.GetLength(), ' ');
+				res = res.PadRight(col.GetLength(), ' ');
 			else
-				res = res.Remove((int)col.GetLength(), res.Length - col.GetLength());
+				res = res.Remove(col.GetLength(), res.Length - col.GetLength());
 
 			return res;
 		}
@@ -92,7 +92,7 @@ namespace DataImportWizards
 			string formatStr = string.Format(CultureInfo.InvariantCulture, "{{0,{0}:F{1}}}", col.GetLength(), col.Decimal);
 			string res = string.Format(CultureInfo.InvariantCulture, formatStr, val);
 			// Cuts the text back to the field length when the number is wider than its field.
-			res = res.Remove((int)col.GetLength(), res.Length - col.GetLength());		
+			res = res.Remove(col.GetLength(), res.Length - col.GetLength());		
 			res = res.Replace(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator, ".");
 			// When the cut ends at the decimal point, the point is dropped and a leading zero
 			// keeps the width, e.g. "12345." becomes "012345".
@@ -109,10 +109,10 @@ namespace DataImportWizards
 		{
 			// A negative number needs one place for the minus sign, so it gets one digit fewer,
 			// e.g. -5 in width 4 gives "-005".
-			int j = (int)(val < 0 ? col.GetLength() - 1 : col.GetLength());
+			int j = val < 0 ? col.GetLength() - 1 : col.GetLength();
 			string formatStr = string.Format(CultureInfo.InvariantCulture, "{{0:D{0}}}", j);			
 			string res = string.Format(CultureInfo.InvariantCulture, formatStr, val);
-			res = res.Remove((int)col.GetLength(), res.Length - col.GetLength());
+			res = res.Remove(col.GetLength(), res.Length - col.GetLength());
 			return res;
 		}
 

@@ -62,44 +62,44 @@ namespace Devart.SytaTor.DataExport
     {
       add
       {
-        this.events.AddHandler(ExportBase<TOptions>.EventExportStarted, (Delegate) value);
+        this.events.AddHandler(ExportBase<TOptions>.EventExportStarted, value);
       }
       remove
       {
-        this.events.RemoveHandler(ExportBase<TOptions>.EventExportStarted, (Delegate) value);
+        this.events.RemoveHandler(ExportBase<TOptions>.EventExportStarted, value);
       }
     }
     public event EventHandler<ExportFinishedEventArgs> ExportFinished
     {
       add
       {
-        this.events.AddHandler(ExportBase<TOptions>.EventExportFinished, (Delegate) value);
+        this.events.AddHandler(ExportBase<TOptions>.EventExportFinished, value);
       }
       remove
       {
-        this.events.RemoveHandler(ExportBase<TOptions>.EventExportFinished, (Delegate) value);
+        this.events.RemoveHandler(ExportBase<TOptions>.EventExportFinished, value);
       }
     }
     public event EventHandler<RowExportEventArgs> RowExporting
     {
       add
       {
-        this.events.AddHandler(ExportBase<TOptions>.EventRowExporting, (Delegate) value);
+        this.events.AddHandler(ExportBase<TOptions>.EventRowExporting, value);
       }
       remove
       {
-        this.events.RemoveHandler(ExportBase<TOptions>.EventRowExporting, (Delegate) value);
+        this.events.RemoveHandler(ExportBase<TOptions>.EventRowExporting, value);
       }
     }
     public event EventHandler<RowErrorEventArgs> RowError
     {
       add
       {
-        this.events.AddHandler(ExportBase<TOptions>.EventRowError, (Delegate) value);
+        this.events.AddHandler(ExportBase<TOptions>.EventRowError, value);
       }
       remove
       {
-        this.events.RemoveHandler(ExportBase<TOptions>.EventRowError, (Delegate) value);
+        this.events.RemoveHandler(ExportBase<TOptions>.EventRowError, value);
       }
     }
 
@@ -273,7 +273,7 @@ namespace Devart.SytaTor.DataExport
     {
       get
       {
-        return (IOptionGroup) this.options;
+        return options;
       }
     }
 
@@ -325,8 +325,8 @@ namespace Devart.SytaTor.DataExport
         // Callers get the file name for file exports and the TextWriter for stream exports, so
         // they must check DestinationType before casting.
         if (this.DestinationType == ExportDestinationType.FileName)
-          return (object) fileName;
-        return (object) this.destinationWriter;
+          return fileName;
+        return destinationWriter;
       }
     }
 
@@ -353,17 +353,17 @@ namespace Devart.SytaTor.DataExport
 
     public void Execute(string destination)
     {
-      ExportHelpers.ValidateNotNull((object) destination, nameof (destination));
+      ExportHelpers.ValidateNotNull(destination, nameof (destination));
       // Passing a null writer is what later stops EndExport from dropping a caller's writer for
       // file exports.
-      this.PrepareExport(ExportBase<TOptions>.ExportDestinationType.FileName, destination, (TextWriter) null, DestinationSequence.None);
+      this.PrepareExport(ExportBase<TOptions>.ExportDestinationType.FileName, destination, null, DestinationSequence.None);
       this.ExportInternal();
     }
 
     public void Execute(TextWriter destination, DestinationSequence sequence)
     {
-      ExportHelpers.ValidateNotNull((object) destination, nameof (destination));
-      this.PrepareExport(ExportBase<TOptions>.ExportDestinationType.Stream, (string) null, destination, sequence);
+      ExportHelpers.ValidateNotNull(destination, nameof (destination));
+      this.PrepareExport(ExportBase<TOptions>.ExportDestinationType.Stream, null, destination, sequence);
       this.ExportInternal();
     }
 
@@ -388,7 +388,7 @@ namespace Devart.SytaTor.DataExport
     {
       try
       {
-        this.options.Save((XmlWriter) writer);
+        this.options.Save(writer);
       }
       catch (Exception ex)
       {
@@ -419,9 +419,9 @@ namespace Devart.SytaTor.DataExport
       this.CheckExportParams();
       // The flag is cleared here so a Cancel from an earlier run does not stop this one.
       canceled = false;
-      this.OnExportStarted((object) this);
+      this.OnExportStarted(this);
       this.GetMetaData(false);
-      Exception ex1 = (Exception) null;
+      Exception ex1 = null;
       try
       {
         this.BeginExport();
@@ -441,7 +441,7 @@ namespace Devart.SytaTor.DataExport
         // This runs on success, failure and cancel, so the enumerator is disposed and the finished
         // event is raised exactly once per run.
         this.EndExport();
-        this.OnExportFinished((object) this, ex1);
+        this.OnExportFinished(this, ex1);
       }
     }
 
@@ -454,22 +454,22 @@ namespace Devart.SytaTor.DataExport
       IFormattable formattable = value as IFormattable;
       IConvertible convertible = value as IConvertible;
       if (convertible == null && formattable == null)
-        return (object) null;
+        return null;
       try
       {
         // Formattable values become culture-formatted strings, so Decimal conversion is reached
         // only for values that are IConvertible but not IFormattable.
         if (formattable != null)
-          return (object) formattable.ToString((string) null, (IFormatProvider) this.CultureInfo);
+          return formattable.ToString(null, CultureInfo);
         if (dataType == typeof (Decimal))
-          return (object) convertible.ToDecimal((IFormatProvider) this.CultureInfo);
+          return convertible.ToDecimal(CultureInfo);
       }
       catch (FormatException)
       {
         // A format failure falls back to the culture-free ToString instead of failing the row.
-        return (object) value.ToString();
+        return value.ToString();
       }
-      return (object) null;
+      return null;
     }
 
     protected virtual void EndExport()
@@ -483,7 +483,7 @@ namespace Devart.SytaTor.DataExport
         ExportHelpers.OpenFile(fileName);
       if (this.PrintAfterExport && !string.IsNullOrEmpty(fileName) && File.Exists(fileName))
         ExportHelpers.PrintFile(fileName);
-      fileName = (string) null;
+      fileName = null;
       if (dataEnumerator == null)
         return;
       ((IDisposable) dataEnumerator).Dispose();
@@ -527,7 +527,7 @@ namespace Devart.SytaTor.DataExport
 
     protected virtual void OnRowExporting(RowExportEventArgs e)
     {
-      (this.events[ExportBase<TOptions>.EventRowExporting] as EventHandler<RowExportEventArgs>)?.Invoke((object) this, e);
+      (this.events[ExportBase<TOptions>.EventRowExporting] as EventHandler<RowExportEventArgs>)?.Invoke(this, e);
     }
 
     protected virtual void OnRowError(object sender, RowErrorEventArgs e)
@@ -548,8 +548,8 @@ namespace Devart.SytaTor.DataExport
       dataEnumerator = new RowSource(dataSource, dataMember, dataReaderColumnInfo, this.ForceProviderSpecificFetchType);
       this.dataEnumerator.SetPosition(this.StartRecordIndex);
       dataEnumerator.Rows = this.Rows;
-      object[] destinationValues = (object[]) null;
-      int[] numArray = (int[]) null;
+      object[] destinationValues = null;
+      int[] numArray = null;
       // A remap is needed when the mapping selects fewer or reordered columns than the reader
       // returns.
       bool flag = metaData.Count != dataReaderColumnInfo.Count;
@@ -601,14 +601,14 @@ namespace Devart.SytaTor.DataExport
             {
               // The shared buffer is cleared so values from the previous row cannot leak into this
               // one.
-              Array.Clear((Array) destinationValues, 0, destinationValues.Length);
+              Array.Clear(destinationValues, 0, destinationValues.Length);
               for (int index = 0; index < numArray.Length; ++index)
                 destinationValues[index] = objArray[numArray[index]];
             }
             if (!flag && num1 > 0)
-              Array.Copy((Array) objArray, (Array) destinationValues, objArray.Length);
+              Array.Copy(objArray, destinationValues, objArray.Length);
             for (int index = 0; index < num1; ++index)
-              destinationValues[destinationValues.Length - num1 + index] = (object) this.columnsMap.UnmappedNotNullColumns[index].DefaultValue;
+              destinationValues[destinationValues.Length - num1 + index] = columnsMap.UnmappedNotNullColumns[index].DefaultValue;
           }
           bool flag1 = true;
           // The loop repeats only when a RowError handler asks for Retry; the retry reuses the
@@ -627,7 +627,7 @@ namespace Devart.SytaTor.DataExport
                   {
                     if (Devart.Shell.Common.Utils.MiscUtils.IsNull(obj))
                     {
-                      destinationValues[index] = (object) DBNull.Value;
+                      destinationValues[index] = DBNull.Value;
                     }
                     else
                     {
@@ -643,13 +643,13 @@ namespace Devart.SytaTor.DataExport
                             stream.Seek(0L, SeekOrigin.Begin);
                           // The buffer is limited to int.MaxValue bytes, so a larger blob is cut
                           // off at that size.
-                          byte[] buffer = new byte[stream.Length > (long)int.MaxValue ? (long)int.MaxValue : stream.Length];
+                          byte[] buffer = new byte[stream.Length > int.MaxValue ? int.MaxValue : stream.Length];
                           if (stream.Length > 0L)
                             stream.Read(buffer, 0, buffer.Length);
-                          destinationValues[index] = (object) buffer;
+                          destinationValues[index] = buffer;
                         }
                         else if (columnInfo.ColumnInfoType == ColumnInfoType.TextStream)
-                          destinationValues[index] = (object) obj.ToString();
+                          destinationValues[index] = obj.ToString();
                         else if (columnInfo.ColumnInfoType == ColumnInfoType.TypeConvertertable)
                           destinationValues[index] = columnInfo.TryGetFrameworkValue(obj, !this.NeedsTextRepresentation, this.CultureInfo);
                         else if (columnInfo.ColumnInfoType == ColumnInfoType.Default && columnInfo.FetchType == ReaderReturnType.CharArray && columnInfo.DataType == typeof (string) || columnInfo.FetchType == ReaderReturnType.ByteArray)
@@ -659,16 +659,16 @@ namespace Devart.SytaTor.DataExport
                           {
                             // continue only moves to the next column; the hex text starts with
                             // MiscUtils.HexPrefix.
-                            destinationValues[index] = (object) ExportHelpers.ToHexString(data, false);
+                            destinationValues[index] = ExportHelpers.ToHexString(data, false);
                             continue;
                           }
-                          destinationValues[index] = (object) obj.ToString();
+                          destinationValues[index] = obj.ToString();
                         }
                       }
                       catch (Exception ex)
                       {
                         if (ex is OverflowException || ex is InvalidCastException)
-                          throw new MessageException(string.Format(DataExportImportSR.CannotConvert, (object) metaData[index].ColumnName, (object) (this.StartRecordIndex + num2 + 1)), ex);
+                          throw new MessageException(string.Format(DataExportImportSR.CannotConvert, metaData[index].ColumnName, this.StartRecordIndex + num2 + 1), ex);
                         throw;
                       }
                     }
@@ -698,14 +698,14 @@ namespace Devart.SytaTor.DataExport
               // wrapper is thrown instead of the original.
               if (ex1 is FormatException || ex1 is OverflowException)
               {
-                ex1 = (Exception) new MessageException(ex1.Message, ex1);
+                ex1 = new MessageException(ex1.Message, ex1);
                 exceptionInnerException = false;
                 flag2 = false;
               }
               // The third argument is false for ConversionException and for the wrapped format or
               // overflow errors.
               RowErrorEventArgs e = new RowErrorEventArgs(destinationValues, ex1, !(ex1 is ConversionException) && exceptionInnerException);
-              this.OnRowError((object) this, e);
+              this.OnRowError(this, e);
               if (e.Action == RowErrorAction.Cancel)
               {
                 canceled = true;

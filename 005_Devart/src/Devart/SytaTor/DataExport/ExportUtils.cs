@@ -16,14 +16,14 @@ namespace Devart.SytaTor.DataExport
       if (subKey != null)
       {
         string name ="DataExportWizardDirectory";
-        subKey.SetValue(name, (object) targetPath);
+        subKey.SetValue(name, targetPath);
         subKey.Close();
       }
     }
 
     public static string GetDirectory()
     {
-      string str = (string) null;
+      string str = null;
       RegistryKey subKey = Registry.CurrentUser.CreateSubKey(Shell.ServiceManager.Shell.GetRegistryRoot() + "Folders\\");
       if (subKey != null)
       {

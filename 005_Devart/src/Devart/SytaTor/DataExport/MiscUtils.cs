@@ -328,7 +328,7 @@ namespace Devart.SytaTor.DataExport
 						// in a 100px column gives 2.5, so 4 characters, then trims until it fits
 						// while keeping at least one.
 						float overhead = wordWidth / columnWidth;
-						int ncount = (int)Math.Ceiling(((double)word.Length / (double)overhead));
+						int ncount = (int)Math.Ceiling((word.Length / (double)overhead));
 						string sub = word.Substring(0, ncount);
 						while (sub.Length > 1 && g.MeasureString(sub, font).Width > columnWidth)
 							sub = sub.Remove(sub.Length - 1, 1);

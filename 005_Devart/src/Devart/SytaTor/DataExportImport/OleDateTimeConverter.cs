@@ -155,7 +155,7 @@ namespace Devart.SytaTor.DataExportImport
 						num = checked(num - (86400000L + num2) * 2L);
 					}
 				}
-				double num3 = (double)num / 86400000.0;
+				double num3 = num / 86400000.0;
 				// Past day 59 the number is shifted up by one, so no DateTime maps to 60. The
 				// reverse conversion undoes this shift.
 				if (num3 > 59.0)
@@ -187,7 +187,7 @@ namespace Devart.SytaTor.DataExportImport
 						num = checked(num - (86400000L + num2) * 2L);
 					}
 				}
-				return (double)num / 86400000.0;
+				return num / 86400000.0;
 			}
 			catch (OverflowException e)
 			{

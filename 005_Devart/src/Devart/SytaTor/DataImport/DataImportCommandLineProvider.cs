@@ -189,7 +189,7 @@ namespace Devart.SytaTor.DataImport
 			{
 				this.CancelRequested = true;
 				if (import != null)
-					((import as Devart.Shell.Common.AsyncOperation.AsyncOperation)).Cancel();
+					import.Cancel();
 			}
 		}
 
@@ -526,8 +526,8 @@ namespace Devart.SytaTor.DataImport
 			import.Error += new EventHandler<ErrorEventArgs>(OnError);
 			import.ImportCompleted += new EventHandler<System.ComponentModel.RunWorkerCompletedEventArgs>(OnImportComplete);
 			import.Progress += new EventHandler<ProgressChangedEventArgs>(OnProgress);
-			(import as Devart.Shell.Common.AsyncOperation.AsyncOperation).Failed += new EventHandler<Devart.Shell.AsyncExceptionEventArgs>(import_Failed);
-			(import as Devart.Shell.Common.AsyncOperation.AsyncOperation).Done += new EventHandler<Devart.Shell.AsyncOperationEventArgs>(import_Done);
+			import.Failed += new EventHandler<Devart.Shell.AsyncExceptionEventArgs>(import_Failed);
+			import.Done += new EventHandler<Devart.Shell.AsyncOperationEventArgs>(import_Done);
 			
             try
 			{
@@ -535,7 +535,7 @@ namespace Devart.SytaTor.DataImport
 				{
 					if (CancelRequested)
 						throw new OperationCanceledException();
-					(import as Devart.Shell.Common.AsyncOperation.AsyncOperation).Start(false);
+					import.Start(false);
 				}
 				// Start(false) returns at once; events are pumped here until ImportCompleted or
 				// Done sets operationDone.
@@ -550,7 +550,7 @@ namespace Devart.SytaTor.DataImport
 				import.Error -= new EventHandler<ErrorEventArgs>(OnError);
 				import.ImportCompleted -= new EventHandler<System.ComponentModel.RunWorkerCompletedEventArgs>(OnImportComplete);
 				import.Progress -= new EventHandler<ProgressChangedEventArgs>(OnProgress);
-				(import as Devart.Shell.Common.AsyncOperation.AsyncOperation).Failed -= new EventHandler<Devart.Shell.AsyncExceptionEventArgs>(import_Failed);
+				import.Failed -= new EventHandler<Devart.Shell.AsyncExceptionEventArgs>(import_Failed);
 			}
 
 			// Exit codes: 103 when the import failed or was aborted, 0 with no errors, 2 when

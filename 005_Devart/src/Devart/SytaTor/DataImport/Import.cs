@@ -519,7 +519,7 @@ namespace Devart.SytaTor.DataImport
 				IDataImportSynchronizationStrategy synchronizationStrategy = SynapseTargetTable(options.SynchronizeType);
 				// The last argument is true when the connection's Encoding property is not the
 				// same object as Encoding.Default.
-				synchronizationStrategy.Initialize(options, this, _dataConnection, TargetTable.ConnectionSupport.GetProperty("Encoding") != (object)Encoding.Default);
+				synchronizationStrategy.Initialize(options, this, _dataConnection, TargetTable.ConnectionSupport.GetProperty("Encoding") != Encoding.Default);
 				CreateNewTable();
 
 				try
@@ -837,7 +837,7 @@ namespace Devart.SytaTor.DataImport
 					foreach (UnmappedNotNullTargetColumn target in _colMapping.GetUnmappedColumns())
 						if (target.Column is DbColumn)
 						{
-							int ti = ((IDbObjectCollection)cList).IndexOf((IDbObject)target.Column);
+							int ti = ((IDbObjectCollection)cList).IndexOf(target.Column);
 							if (ti >= 0)
 							{
 								string warning;

@@ -383,7 +383,7 @@ namespace Devart.SytaTor.DataImport
             // Rounds to the nearest cell boundary rather than truncating, so a click past the
             // middle of a character snaps right. With a 9-pixel cell, x = 40 gives 4.44 and
             // becomes 4; x = 41 gives 4.56 and becomes 5.
-            return Convert.ToInt32((float)mousePosX / (float)fontWidth);
+            return Convert.ToInt32(mousePosX / (float)fontWidth);
         }
 
         private static Marker GetMarkerIndex(List<Marker> Markers, int fontWidth, int mousePosX)
@@ -498,7 +498,7 @@ namespace Devart.SytaTor.DataImport
             }
             else if (isRangesTable)
             {
-                float pos = (float)mouseX / (float)this.backgroundTable.GetCellSize().Width;
+                float pos = mouseX / (float)this.backgroundTable.GetCellSize().Width;
                 foreach (Range item in this.ranges)
                 {
                     // Strict comparisons mean a click exactly on a boundary selects nothing. A

@@ -103,7 +103,7 @@ namespace Devart.SytaTor.Excel
 		public void InitData(Stream stream)
 		{
 			BinaryReader binaryReader = new BinaryReader(stream);
-			this.Data = binaryReader.ReadBytes((int)this.Size);
+			this.Data = binaryReader.ReadBytes(Size);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -136,7 +136,7 @@ namespace Devart.SytaTor.Excel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected static string ReadString(BinaryReader reader, LengthSize lensize, ref ContinueInfo continueInfo)
 		{
-			if (reader.BaseStream.Length == (long)0)
+			if (reader.BaseStream.Length == 0)
 			{
 				return string.Empty;
 			}
@@ -145,7 +145,7 @@ namespace Devart.SytaTor.Excel
 			{
 				// A length prefix is read only at the start of a string; a continuation resumes
 				// with the stored count.
-				num = (lensize != LengthSize.Bit8 ? (int)reader.ReadUInt16() : (int)reader.ReadByte());
+				num = (lensize != LengthSize.Bit8 ? reader.ReadUInt16() : reader.ReadByte());
 				if (num == 0)
 				{
 					reader.ReadByte();
@@ -184,9 +184,9 @@ namespace Devart.SytaTor.Excel
 			int num2 = num + (flag2 ? 4 * richTextRuns : 0) + (flag1 ? phoneticSize : 0);
 			// When the string runs past the stream end, the remainder is recorded for the next
 			// record and only the available bytes are read.
-			if (reader.BaseStream.Position + (long)num2 > reader.BaseStream.Length)
+			if (reader.BaseStream.Position + num2 > reader.BaseStream.Length)
 			{
-				int length = (int)(reader.BaseStream.Position + (long)num - reader.BaseStream.Length);
+				int length = (int)(reader.BaseStream.Position + num - reader.BaseStream.Length);
 				if (flag && length > 0)
 				{
 					length = length / 2;

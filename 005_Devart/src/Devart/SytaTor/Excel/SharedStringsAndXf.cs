@@ -71,7 +71,7 @@ namespace Devart.SytaTor.Excel
       int num = -1;
       // Only the unique string count drives the loop; the total workbook count is kept for
       // reference only.
-      for (int index = 0; (long)index < (long)this.sstStringCount; ++index)
+      for (int index = 0; index < sstStringCount; ++index)
       {
         StringBuilder stringBuilder = new StringBuilder(BiffRecord.ReadString(binaryReader, LengthSize.Bit16, ref continueInfo));
         // A string longer than the remaining bytes spills into the next CONTINUE record; switching
@@ -148,15 +148,15 @@ namespace Devart.SytaTor.Excel
     {
       // The flag enum value is converted to a byte, so only values that fit in 8 bits can be used.
       if (set)
-        this.flags |= Convert.ToByte((object)flag);
+        this.flags |= Convert.ToByte(flag);
       else
-        this.flags &= (byte)~Convert.ToByte((object)flag);
+        this.flags &= (byte)~Convert.ToByte(flag);
     }
     public bool GetFlag(T flag)
     {
-      byte num = Convert.ToByte((object)flag);
+      byte num = Convert.ToByte(flag);
       // Returns true only when every bit of a multi-bit flag is set.
-      return ((int)this.flags & (int)num) == (int)num;
+      return (flags & num) == num;
     }
     public void Fill(byte data)
     {
@@ -212,12 +212,12 @@ namespace Devart.SytaTor.Excel
           // Rich text items have no single Text element, so the code falls back to InnerText and
           // then InnerXml. An item where all three are null gets no key, and later items shift
           // down by one.
-          if (((RstType) sharedStringItem).Text != null)
-            this.strings.Add(num++, Devart.SytaTor.DataExport.Xml.XmlConverter.FromXml(((RstType) sharedStringItem).Text.Text));
-          else if (((OpenXmlElement) sharedStringItem).InnerText != null)
-            this.strings.Add(num++, Devart.SytaTor.DataExport.Xml.XmlConverter.FromXml(((OpenXmlElement) sharedStringItem).InnerText));
-          else if (((OpenXmlElement) sharedStringItem).InnerXml != null)
-            this.strings.Add(num++, Devart.SytaTor.DataExport.Xml.XmlConverter.FromXml(((OpenXmlElement) sharedStringItem).InnerXml));
+          if (sharedStringItem.Text != null)
+            this.strings.Add(num++, Devart.SytaTor.DataExport.Xml.XmlConverter.FromXml(sharedStringItem.Text.Text));
+          else if (sharedStringItem.InnerText != null)
+            this.strings.Add(num++, Devart.SytaTor.DataExport.Xml.XmlConverter.FromXml(sharedStringItem.InnerText));
+          else if (sharedStringItem.InnerXml != null)
+            this.strings.Add(num++, Devart.SytaTor.DataExport.Xml.XmlConverter.FromXml(sharedStringItem.InnerXml));
         }
       }
     }

@@ -989,10 +989,10 @@ namespace Devart.SytaTor.Wizards {
             // differs from the system default. In interactive mode the start log is posted to the
             // UI thread without waiting.
             if (isConfigOnly) {
-                if (ConnectionSupport.GetProperty("Encoding") != (object) Encoding.Default)
+                if (ConnectionSupport.GetProperty("Encoding") != Encoding.Default)
                     ((SqlExportOptionGroup) Export.FormatOptions).Encoding = (Encoding) ConnectionSupport.GetProperty("Encoding");
             } else {
-                ((ISynchronizeInvoke) ServiceManager.AsyncOperations.Target).BeginInvoke(new MethodInvoker(() => WriteStartLog(outputPath, errorText)), null);
+                ServiceManager.AsyncOperations.Target.BeginInvoke(new MethodInvoker(() => WriteStartLog(outputPath, errorText)), null);
             }
 
             // Starts the throttle timer used by OnRowExport.
@@ -1022,7 +1022,7 @@ namespace Devart.SytaTor.Wizards {
                     lastException = ex.Message;
             } finally {
                 if (!isConfigOnly)
-                    ((ISynchronizeInvoke) ServiceManager.AsyncOperations.Target).BeginInvoke(new MethodInvoker(WriteExportFinishLog), null);
+                    ServiceManager.AsyncOperations.Target.BeginInvoke(new MethodInvoker(WriteExportFinishLog), null);
             }
         }
 
@@ -1478,7 +1478,7 @@ namespace Devart.SytaTor.Wizards {
         private bool OptionsPageValidate() {
             if (Export.ExportFormat == FileFormats.Csv) {
                 if (((CsvOptions) Export.FormatOptions).ColumnSeparator == 0) {
-                    ServiceManager.Messages.ShowWarning((IWin32Window) null, DbErrorsRes.ColumnSeparatorNotSpecified);
+                    ServiceManager.Messages.ShowWarning(null, DbErrorsRes.ColumnSeparatorNotSpecified);
                     return false;
                 }
             } else if (Export.ExportFormat == FileFormats.Access) {
@@ -2152,8 +2152,8 @@ namespace Devart.SytaTor.Wizards {
             ResetDefaultSingeFileName();
             bool exportToOneFile = true;
             if (Export.ExportFormat != FileFormats.Access) {
-                exportToOneFile = ((Wizard) this).IsPropertySupported("WizardPropertyForceExportToOneFile")
-                                  && (bool) ((Wizard) this).GetProperty("WizardPropertyForceExportToOneFile");
+                exportToOneFile = this.IsPropertySupported("WizardPropertyForceExportToOneFile")
+                                  && (bool)this.GetProperty("WizardPropertyForceExportToOneFile");
             }
 
             string dir = ExportUtils.GetDirectory();
@@ -2562,8 +2562,8 @@ namespace Devart.SytaTor.Wizards {
                     // Invoke while the export worker waits. The initial value 1 ("No") cancels if
                     // no answer is set.
                     int messageResult = 1;
-                    ((ISynchronizeInvoke) ServiceManager.AsyncOperations.Target).Invoke(new MethodInvoker(() =>
-                        messageResult = ServiceManager.Messages.ShowMessage((IWin32Window) null, string.Format(CultureInfo.CurrentCulture, DataEditorSR.ErrorDataExport, e.Exception.Message), DataExportImportSR.ExportWizard_NameText,
+                    ServiceManager.AsyncOperations.Target.Invoke(new MethodInvoker(() =>
+                        messageResult = ServiceManager.Messages.ShowMessage(null, string.Format(CultureInfo.CurrentCulture, DataEditorSR.ErrorDataExport, e.Exception.Message), DataExportImportSR.ExportWizard_NameText,
                             buttons.ToArray(), 0, 1, MessageIcon.Warning)), null);
 
                     // Button indexes follow the list built above: 0 Yes, 1 No, 2 Retry when

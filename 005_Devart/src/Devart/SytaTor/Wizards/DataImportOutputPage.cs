@@ -43,7 +43,7 @@ namespace Devart.SytaTor.Wizards
 			// Read once at construction, so later changes to this option are not reflected in the
 			// timestamp caption.
 			timestampFormat = importWizard.DataImport.Options.GetValue<string>("AddTimestampToSynchronizationFileNameFormat");
-			((System.Windows.Forms.Control)edOutFile).Size = new System.Drawing.Size(((System.Windows.Forms.Control)edOutFile).Width, Devart.Shell.Common.Utils.WinUtils.Scale(((System.Windows.Forms.Control)edOutFile).Height));
+            edOutFile.Size = new System.Drawing.Size(edOutFile.Width, Devart.Shell.Common.Utils.WinUtils.Scale(edOutFile.Height));
 		}
 
 		protected override void LoadStateInternal(bool reload)
@@ -51,29 +51,29 @@ namespace Devart.SytaTor.Wizards
 			base.LoadStateInternal(reload);
 			if (reload)
 			{
-				((System.Windows.Forms.Control)rbOpenScriptInEditor).DataBindings.Clear();
-				((System.Windows.Forms.Control)rbSaveToFile).DataBindings.Clear();
-				((System.Windows.Forms.Control)edOutFile).DataBindings.Clear();
-				((System.Windows.Forms.Control)edOutFile).DataBindings.Clear();
-				((System.Windows.Forms.Control)chkAddTimestampToFileName).DataBindings.Clear();
-				((System.Windows.Forms.Control)chkAddTimestampToFileName).DataBindings.Clear();
-				((System.Windows.Forms.Control)chkOpenScriptInEditor).DataBindings.Clear();
-				((System.Windows.Forms.Control)chkOpenScriptInEditor).DataBindings.Clear();
-				((System.Windows.Forms.Control)rbExecuteToDatabase).DataBindings.Clear();
+                rbOpenScriptInEditor.DataBindings.Clear();
+                rbSaveToFile.DataBindings.Clear();
+                edOutFile.DataBindings.Clear();
+                edOutFile.DataBindings.Clear();
+                chkAddTimestampToFileName.DataBindings.Clear();
+                chkAddTimestampToFileName.DataBindings.Clear();
+                chkOpenScriptInEditor.DataBindings.Clear();
+                chkOpenScriptInEditor.DataBindings.Clear();
+                rbExecuteToDatabase.DataBindings.Clear();
 				settings = new DataImportOutputSettings(importWizard);
 				// Always true after the clears above; the bindings are rebuilt on every reload
 				// against the new settings object.
-				if (((System.Windows.Forms.Control)rbOpenScriptInEditor).DataBindings.Count == 0)
+				if (rbOpenScriptInEditor.DataBindings.Count == 0)
 				{
-					((System.Windows.Forms.Control)rbOpenScriptInEditor).DataBindings.Add("Checked", (object)settings, "OpenFileInEditor");
-					((System.Windows.Forms.Control)rbSaveToFile).DataBindings.Add("Checked", (object)settings, "SaveToFile");
-					((System.Windows.Forms.Control)edOutFile).DataBindings.Add("Enabled", (object)rbSaveToFile, "Checked");
-					((System.Windows.Forms.Control)edOutFile).DataBindings.Add("Text", (object)settings, "FileName");
-					((System.Windows.Forms.Control)chkAddTimestampToFileName).DataBindings.Add("Enabled", (object)rbSaveToFile, "Checked");
-					((System.Windows.Forms.Control)chkAddTimestampToFileName).DataBindings.Add("Checked", (object)settings, "AddTimestampToFileName");
-					((System.Windows.Forms.Control)chkOpenScriptInEditor).DataBindings.Add("Enabled", (object)rbSaveToFile, "Checked");
-					((System.Windows.Forms.Control)chkOpenScriptInEditor).DataBindings.Add("Checked", (object)settings, "OpenFileInEditorAfterSave");
-					((System.Windows.Forms.Control)rbExecuteToDatabase).DataBindings.Add("Checked", (object)settings, "ExecuteToDatabase");
+                    rbOpenScriptInEditor.DataBindings.Add("Checked", settings, "OpenFileInEditor");
+                    rbSaveToFile.DataBindings.Add("Checked", settings, "SaveToFile");
+                    edOutFile.DataBindings.Add("Enabled", rbSaveToFile, "Checked");
+                    edOutFile.DataBindings.Add("Text", settings, "FileName");
+                    chkAddTimestampToFileName.DataBindings.Add("Enabled", rbSaveToFile, "Checked");
+                    chkAddTimestampToFileName.DataBindings.Add("Checked", settings, "AddTimestampToFileName");
+                    chkOpenScriptInEditor.DataBindings.Add("Enabled", rbSaveToFile, "Checked");
+                    chkOpenScriptInEditor.DataBindings.Add("Checked", settings, "OpenFileInEditorAfterSave");
+                    rbExecuteToDatabase.DataBindings.Add("Checked", settings, "ExecuteToDatabase");
 
 					// The caption depends on the bound timestamp value, so it is refreshed after
 					// the bindings are in place.
@@ -97,7 +97,7 @@ namespace Devart.SytaTor.Wizards
 				{
 					// The error is shown next to the file box; this method does not block leaving
 					// the page.
-					errorProvider.SetError((System.Windows.Forms.Control)edOutFile, error);
+					errorProvider.SetError(edOutFile, error);
 				}
 			}
 			else if (errorProvider.HasErrors)
@@ -189,7 +189,7 @@ namespace Devart.SytaTor.Wizards
 		private void OnOutFileButtonClick(object sender, ButtonPressedEventArgs e)
 		{
 			BrowseFile();
-			((System.Windows.Forms.Control)edOutFile).Text = settings.FileName;
+            edOutFile.Text = settings.FileName;
 		}
 
 		private void OnAddTimestampCheckedChanged(object sender, EventArgs e)
@@ -232,82 +232,82 @@ namespace Devart.SytaTor.Wizards
 			((System.ComponentModel.ISupportInitialize)rbOpenScriptInEditor.Properties).BeginInit();
 			tlpLayout.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)errorProvider).BeginInit();
-			((System.Windows.Forms.Control)this).SuspendLayout();
-			tlpLayout.SetColumnSpan((System.Windows.Forms.Control)rbOpenScriptInEditor, 2);
-			((System.Windows.Forms.Control)rbOpenScriptInEditor).Anchor = System.Windows.Forms.AnchorStyles.Left;
-			((System.Windows.Forms.Control)rbOpenScriptInEditor).Margin = new System.Windows.Forms.Padding(0, 0, 0, 8);
-			((System.Windows.Forms.Control)rbOpenScriptInEditor).Name = "rbOpenScriptInEditor";
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)rbOpenScriptInEditor.Properties).AutoWidth = true;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)rbOpenScriptInEditor.Properties).Caption = "&Open the data import script in the internal editor";
+            this.SuspendLayout();
+			tlpLayout.SetColumnSpan(rbOpenScriptInEditor, 2);
+            rbOpenScriptInEditor.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            rbOpenScriptInEditor.Margin = new System.Windows.Forms.Padding(0, 0, 0, 8);
+            rbOpenScriptInEditor.Name = "rbOpenScriptInEditor";
+            rbOpenScriptInEditor.Properties.AutoWidth = true;
+            rbOpenScriptInEditor.Properties.Caption = "&Open the data import script in the internal editor";
 			rbOpenScriptInEditor.Properties.CheckStyle = ((DevExpress.XtraEditors.Controls.CheckStyles)(-1));
 			rbOpenScriptInEditor.Properties.RadioGroupIndex = 0;
-			((System.Windows.Forms.Control)rbOpenScriptInEditor).Size = new System.Drawing.Size(274, 19);
-			((System.Windows.Forms.Control)rbOpenScriptInEditor).TabIndex = 0;
-			((DevExpress.XtraEditors.BaseEdit)rbOpenScriptInEditor).TabStop = false;
-			tlpLayout.SetColumnSpan((System.Windows.Forms.Control)rbSaveToFile, 2);
-			((System.Windows.Forms.Control)rbSaveToFile).Anchor = System.Windows.Forms.AnchorStyles.Left;
-			((System.Windows.Forms.Control)rbSaveToFile).Location = new System.Drawing.Point(32, 59);
-			((System.Windows.Forms.Control)rbSaveToFile).Margin = new System.Windows.Forms.Padding(0, 0, 0, 4);
-			((System.Windows.Forms.Control)rbSaveToFile).Name = "rbSaveToFile";
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)rbSaveToFile.Properties).AutoWidth = true;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)rbSaveToFile.Properties).Caption = "&Save the data import script to a file";
+            rbOpenScriptInEditor.Size = new System.Drawing.Size(274, 19);
+            rbOpenScriptInEditor.TabIndex = 0;
+            rbOpenScriptInEditor.TabStop = false;
+			tlpLayout.SetColumnSpan(rbSaveToFile, 2);
+            rbSaveToFile.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            rbSaveToFile.Location = new System.Drawing.Point(32, 59);
+            rbSaveToFile.Margin = new System.Windows.Forms.Padding(0, 0, 0, 4);
+            rbSaveToFile.Name = "rbSaveToFile";
+            rbSaveToFile.Properties.AutoWidth = true;
+            rbSaveToFile.Properties.Caption = "&Save the data import script to a file";
 			rbSaveToFile.Properties.CheckStyle = ((DevExpress.XtraEditors.Controls.CheckStyles)(-1));
 			rbSaveToFile.Properties.RadioGroupIndex = 0;
-			((System.Windows.Forms.Control)rbSaveToFile).Size = new System.Drawing.Size(133, 19);
-			((System.Windows.Forms.Control)rbSaveToFile).TabIndex = 1;
-			((DevExpress.XtraEditors.BaseEdit)rbSaveToFile).TabStop = false;
-			((System.Windows.Forms.Control)edOutFile).Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-			((DevExpress.XtraEditors.BaseEdit)edOutFile).EditValue = "";
-			((System.Windows.Forms.Control)edOutFile).Enabled = false;
-			((System.Windows.Forms.Control)edOutFile).Margin = new System.Windows.Forms.Padding(4, 0, 0, 0);
-			((System.Windows.Forms.Control)edOutFile).Name = "edOutFile";
-			((DevExpress.XtraEditors.Repository.RepositoryItem)((DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit)edOutFile.Properties)).AutoHeight = false;
-			((DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit)edOutFile.Properties).Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[2]
+            rbSaveToFile.Size = new System.Drawing.Size(133, 19);
+            rbSaveToFile.TabIndex = 1;
+            rbSaveToFile.TabStop = false;
+            edOutFile.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+            edOutFile.EditValue = "";
+            edOutFile.Enabled = false;
+            edOutFile.Margin = new System.Windows.Forms.Padding(4, 0, 0, 0);
+            edOutFile.Name = "edOutFile";
+            edOutFile.Properties.AutoHeight = false;
+            edOutFile.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[2]
 			{
-				new DevExpress.XtraEditors.Controls.EditorButton((DevExpress.XtraEditors.Controls.ButtonPredefines)0, "", -1, false, true, false, (DevExpress.XtraEditors.ImageLocation)2, (System.Drawing.Image)null, new DevExpress.Utils.KeyShortcut(System.Windows.Forms.Keys.None), (DevExpress.Utils.AppearanceObject)obj, "", (object)null, (DevExpress.Utils.SuperToolTip)null, true),
+				new DevExpress.XtraEditors.Controls.EditorButton(0, "", -1, false, true, false, (DevExpress.XtraEditors.ImageLocation)2, null, new DevExpress.Utils.KeyShortcut(System.Windows.Forms.Keys.None), obj, "", null, null, true),
 				new DevExpress.XtraEditors.Controls.EditorButton()
 			});
-			((System.Windows.Forms.Control)edOutFile).Size = new System.Drawing.Size(400, 20);
-			((System.Windows.Forms.Control)edOutFile).TabIndex = 2;
+            edOutFile.Size = new System.Drawing.Size(400, 20);
+            edOutFile.TabIndex = 2;
 			edOutFile.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(OnOutFileButtonClick);
-			((System.Windows.Forms.Control)chkAddTimestampToFileName).Anchor = System.Windows.Forms.AnchorStyles.Left;
-			((System.Windows.Forms.Control)chkAddTimestampToFileName).Enabled = false;
-			((System.Windows.Forms.Control)chkAddTimestampToFileName).Margin = new System.Windows.Forms.Padding(8, 4, 0, 4);
-			((System.Windows.Forms.Control)chkAddTimestampToFileName).Name = "chkAddTimespampToFileName";
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)chkAddTimestampToFileName.Properties).AutoWidth = true;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)chkAddTimestampToFileName.Properties).Caption = "Add &timestamp to the file name";
-			((System.Windows.Forms.Control)chkAddTimestampToFileName).Size = new System.Drawing.Size(148, 19);
-			((System.Windows.Forms.Control)chkAddTimestampToFileName).TabIndex = 3;
+            chkAddTimestampToFileName.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            chkAddTimestampToFileName.Enabled = false;
+            chkAddTimestampToFileName.Margin = new System.Windows.Forms.Padding(8, 4, 0, 4);
+            chkAddTimestampToFileName.Name = "chkAddTimespampToFileName";
+            chkAddTimestampToFileName.Properties.AutoWidth = true;
+            chkAddTimestampToFileName.Properties.Caption = "Add &timestamp to the file name";
+            chkAddTimestampToFileName.Size = new System.Drawing.Size(148, 19);
+            chkAddTimestampToFileName.TabIndex = 3;
 			chkAddTimestampToFileName.CheckedChanged += new System.EventHandler(OnAddTimestampCheckedChanged);
-			((System.Windows.Forms.Control)chkOpenScriptInEditor).Anchor = System.Windows.Forms.AnchorStyles.Left;
-			((System.Windows.Forms.Control)chkOpenScriptInEditor).Enabled = false;
-			((System.Windows.Forms.Control)chkOpenScriptInEditor).Margin = new System.Windows.Forms.Padding(8, 4, 0, 8);
-			((System.Windows.Forms.Control)chkOpenScriptInEditor).Name = "chkOpenScriptInEditor";
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)chkOpenScriptInEditor.Properties).AutoWidth = true;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)chkOpenScriptInEditor.Properties).Caption = "Open in the internal &editor";
-			((System.Windows.Forms.Control)chkOpenScriptInEditor).Size = new System.Drawing.Size(148, 19);
-			((System.Windows.Forms.Control)chkOpenScriptInEditor).TabIndex = 4;
-			tlpLayout.SetColumnSpan((System.Windows.Forms.Control)rbExecuteToDatabase, 2);
-			((System.Windows.Forms.Control)rbExecuteToDatabase).Location = new System.Drawing.Point(32, 136);
-			((System.Windows.Forms.Control)rbExecuteToDatabase).Margin = new System.Windows.Forms.Padding(0, 0, 0, 8);
-			((System.Windows.Forms.Control)rbExecuteToDatabase).Name = "rbExecuteToDatabase";
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)rbExecuteToDatabase.Properties).AutoWidth = true;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)rbExecuteToDatabase.Properties).Caption = "Import data &directly to the database";
+            chkOpenScriptInEditor.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            chkOpenScriptInEditor.Enabled = false;
+            chkOpenScriptInEditor.Margin = new System.Windows.Forms.Padding(8, 4, 0, 8);
+            chkOpenScriptInEditor.Name = "chkOpenScriptInEditor";
+            chkOpenScriptInEditor.Properties.AutoWidth = true;
+            chkOpenScriptInEditor.Properties.Caption = "Open in the internal &editor";
+            chkOpenScriptInEditor.Size = new System.Drawing.Size(148, 19);
+            chkOpenScriptInEditor.TabIndex = 4;
+			tlpLayout.SetColumnSpan(rbExecuteToDatabase, 2);
+            rbExecuteToDatabase.Location = new System.Drawing.Point(32, 136);
+            rbExecuteToDatabase.Margin = new System.Windows.Forms.Padding(0, 0, 0, 8);
+            rbExecuteToDatabase.Name = "rbExecuteToDatabase";
+            rbExecuteToDatabase.Properties.AutoWidth = true;
+            rbExecuteToDatabase.Properties.Caption = "Import data &directly to the database";
 			rbExecuteToDatabase.Properties.CheckStyle = ((DevExpress.XtraEditors.Controls.CheckStyles)(-1));
 			rbExecuteToDatabase.Properties.RadioGroupIndex = 0;
-			((System.Windows.Forms.Control)rbExecuteToDatabase).Size = new System.Drawing.Size(292, 19);
-			((System.Windows.Forms.Control)rbExecuteToDatabase).TabIndex = 5;
-			((DevExpress.XtraEditors.BaseEdit)rbExecuteToDatabase).TabStop = false;
+            rbExecuteToDatabase.Size = new System.Drawing.Size(292, 19);
+            rbExecuteToDatabase.TabIndex = 5;
+            rbExecuteToDatabase.TabStop = false;
 			tlpLayout.ColumnCount = 3;
 			tlpLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 16f));
 			tlpLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100f));
 			tlpLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 50f));
-			tlpLayout.Controls.Add((System.Windows.Forms.Control)rbOpenScriptInEditor, 0, 0);
-			tlpLayout.Controls.Add((System.Windows.Forms.Control)rbSaveToFile, 0, 1);
-			tlpLayout.Controls.Add((System.Windows.Forms.Control)edOutFile, 1, 2);
-			tlpLayout.Controls.Add((System.Windows.Forms.Control)chkAddTimestampToFileName, 1, 3);
-			tlpLayout.Controls.Add((System.Windows.Forms.Control)chkOpenScriptInEditor, 1, 4);
-			tlpLayout.Controls.Add((System.Windows.Forms.Control)rbExecuteToDatabase, 0, 5);
+			tlpLayout.Controls.Add(rbOpenScriptInEditor, 0, 0);
+			tlpLayout.Controls.Add(rbSaveToFile, 0, 1);
+			tlpLayout.Controls.Add(edOutFile, 1, 2);
+			tlpLayout.Controls.Add(chkAddTimestampToFileName, 1, 3);
+			tlpLayout.Controls.Add(chkOpenScriptInEditor, 1, 4);
+			tlpLayout.Controls.Add(rbExecuteToDatabase, 0, 5);
 			tlpLayout.Dock = System.Windows.Forms.DockStyle.Fill;
 			tlpLayout.Margin = new System.Windows.Forms.Padding(4);
 			tlpLayout.Name = "tlpLayout";
@@ -321,13 +321,13 @@ namespace Devart.SytaTor.Wizards
 			tlpLayout.RowStyles.Add(new System.Windows.Forms.RowStyle());
 			tlpLayout.Size = new System.Drawing.Size(602, 301);
 			tlpLayout.TabIndex = 0;
-			errorProvider.ContainerControl = (System.Windows.Forms.ContainerControl)this;
-			((System.Windows.Forms.ContainerControl)this).AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
-			((System.Windows.Forms.ContainerControl)this).AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			((System.Windows.Forms.Control)this).Controls.Add((System.Windows.Forms.Control)tlpLayout);
-			((System.Windows.Forms.Control)this).Margin = new System.Windows.Forms.Padding(0);
-			((System.Windows.Forms.Control)this).Name = "DataImportOutputPage";
-			((System.Windows.Forms.Control)this).Size = new System.Drawing.Size(602, 389);
+			errorProvider.ContainerControl = this;
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(tlpLayout);
+            this.Margin = new System.Windows.Forms.Padding(0);
+            this.Name = "DataImportOutputPage";
+            this.Size = new System.Drawing.Size(602, 389);
 			((System.ComponentModel.ISupportInitialize)chkAddTimestampToFileName.Properties).EndInit();
 			((System.ComponentModel.ISupportInitialize)chkAddTimestampToFileName).EndInit();
 			((System.ComponentModel.ISupportInitialize)chkOpenScriptInEditor.Properties).EndInit();
@@ -342,16 +342,16 @@ namespace Devart.SytaTor.Wizards
 			((System.ComponentModel.ISupportInitialize)rbOpenScriptInEditor).EndInit();
 			tlpLayout.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)errorProvider).EndInit();
-			((System.Windows.Forms.Control)this).ResumeLayout(false);
+            this.ResumeLayout(false);
 		}
 
 		private void LocalizeComponent()
 		{
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)rbOpenScriptInEditor.Properties).Caption = Devart.SytaTor.DataExportImportRes.DataImportOutputPage_rbOpenScriptInEditor_Properties_Caption;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)rbSaveToFile.Properties).Caption = Devart.SytaTor.DataExportImportRes.DataImportOutputPage_rbSaveToFile_Properties_Caption;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)chkAddTimestampToFileName.Properties).Caption = Devart.SytaTor.DataExportImportRes.DataImportOutputPage_chkAddTimespampToFileName_Properties_Caption;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)chkOpenScriptInEditor.Properties).Caption = Devart.SytaTor.DataExportImportRes.DataImportOutputPage_chkOpenScriptInEditor_Properties_Caption;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)rbExecuteToDatabase.Properties).Caption = Devart.SytaTor.DataExportImportRes.DataImportOutputPage_rbExecuteToDatabase_Properties_Caption;
+            rbOpenScriptInEditor.Properties.Caption = Devart.SytaTor.DataExportImportRes.DataImportOutputPage_rbOpenScriptInEditor_Properties_Caption;
+            rbSaveToFile.Properties.Caption = Devart.SytaTor.DataExportImportRes.DataImportOutputPage_rbSaveToFile_Properties_Caption;
+            chkAddTimestampToFileName.Properties.Caption = Devart.SytaTor.DataExportImportRes.DataImportOutputPage_chkAddTimespampToFileName_Properties_Caption;
+            chkOpenScriptInEditor.Properties.Caption = Devart.SytaTor.DataExportImportRes.DataImportOutputPage_chkOpenScriptInEditor_Properties_Caption;
+            rbExecuteToDatabase.Properties.Caption = Devart.SytaTor.DataExportImportRes.DataImportOutputPage_rbExecuteToDatabase_Properties_Caption;
 		}
 	}
 }

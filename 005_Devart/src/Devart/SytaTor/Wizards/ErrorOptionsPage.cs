@@ -238,7 +238,7 @@ namespace Devart.SytaTor.Wizards
 			// 
 			// lbErrorsHandling
 			// 
-			lbErrorsHandling.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right)));
+			lbErrorsHandling.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
 			lbErrorsHandling.AutoSizeMode = LabelAutoSizeMode.Vertical;
 			tlpLayout.SetColumnSpan(lbErrorsHandling, 2);
 			lbErrorsHandling.LineVisible = true;
@@ -293,7 +293,7 @@ namespace Devart.SytaTor.Wizards
 			// 
 			// lbLogSettings
 			// 
-			lbLogSettings.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right)));
+			lbLogSettings.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
 			lbLogSettings.AutoSizeMode = LabelAutoSizeMode.Vertical;
 			tlpLayout.SetColumnSpan(lbLogSettings, 2);
 			lbLogSettings.LineVisible = true;
@@ -329,7 +329,7 @@ namespace Devart.SytaTor.Wizards
 			// 
 			// edLogFile
 			// 
-			edLogFile.Anchor = ((AnchorStyles)((AnchorStyles.Left | AnchorStyles.Right)));
+			edLogFile.Anchor = (AnchorStyles.Left | AnchorStyles.Right);
 			edLogFile.Location = new System.Drawing.Point(82, 160);
 			edLogFile.Margin = new Padding(0, 0, 0, 8);
 			edLogFile.Name = "edLogFile";

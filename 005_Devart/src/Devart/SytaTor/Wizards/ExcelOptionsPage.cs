@@ -71,21 +71,21 @@ namespace Devart.SytaTor.Wizards
 
 			this.cbLineWidth.Properties.SmallImages = images;
 			this.cbLineWidth.Properties.Items.Add(
-				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, (int)1, 0));
+				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, 1, 0));
 			this.cbLineWidth.Properties.Items.Add(
-				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, (int)2, 1));
+				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, 2, 1));
 			this.cbLineWidth.Properties.Items.Add(
-				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, (int)3, 2));
+				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, 3, 2));
 			this.cbLineWidth.Properties.Items.Add(
-				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, (int)4, 3));
+				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, 4, 3));
 			this.cbLineWidth.Properties.Items.Add(
-				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, (int)5, 4));
+				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, 5, 4));
 			this.cbLineWidth.Properties.Items.Add(
-				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, (int)6, 5));
+				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, 6, 5));
 			this.cbLineWidth.Properties.Items.Add(
-				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, (int)7, 6));
+				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, 7, 6));
 			this.cbLineWidth.Properties.Items.Add(
-				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, (int)8, 7));
+				new DevExpress.XtraEditors.Controls.ImageComboBoxItem(string.Empty, 8, 7));
 			this.cbLineWidth.Properties.AllowFocused = false;
 			this.cbLineWidth.Size = new System.Drawing.Size(53, 20);
 			this.cbLineWidth.TabIndex = 20;

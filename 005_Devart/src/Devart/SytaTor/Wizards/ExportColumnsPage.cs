@@ -444,14 +444,14 @@ namespace Devart.SytaTor.Wizards
       this.colView.Columns["DataType"].Caption = DataEditorSR.ExportColumnsPage_ColumnDataType;
       this.colView.Columns["DataType"].ColumnEdit = typesEdit;
       this.colView.Columns[MappingIndexFieldName].Caption = GlossaryRes.Table;
-      ((GridView)this.colView).ClearGrouping();
+            colView.ClearGrouping();
       // With several tables the rows are grouped by table index. With one table the index column
       // is just hidden.
       if (mappings.Count > 1)
         this.colView.Columns[MappingIndexFieldName].Group();
       else
         this.colView.Columns[MappingIndexFieldName].Visible = false;
-      ((GridView)this.colView).ExpandAllGroups();
+            colView.ExpandAllGroups();
       this.colView.Columns["DataType"].OptionsColumn.AllowEdit = CanEditDataType;
     }
 

@@ -188,7 +188,7 @@
 				// 
 				// cbHeaderTextColor
 				// 
-				this.cbHeaderTextColor.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+				this.cbHeaderTextColor.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 				this.cbHeaderTextColor.EditValue = System.Drawing.Color.Empty;
 				this.cbHeaderTextColor.Location = new System.Drawing.Point(65, 0);
 				this.cbHeaderTextColor.Margin = new System.Windows.Forms.Padding(0, 0, 16, 8);
@@ -226,7 +226,7 @@
 				// 
 				// btHeaderFont
 				// 
-				this.btHeaderFont.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+				this.btHeaderFont.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 				this.btHeaderFont.Location = new System.Drawing.Point(221, 28);
 				this.btHeaderFont.Margin = new System.Windows.Forms.Padding(0);
 				this.btHeaderFont.Name = "btHeaderFont";
@@ -249,8 +249,8 @@
 				// 
 				// gbPreview
 				// 
-				this.gbPreview.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-							| System.Windows.Forms.AnchorStyles.Right)));
+				this.gbPreview.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                            | System.Windows.Forms.AnchorStyles.Right);
 				this.tlpLayout.SetColumnSpan(this.gbPreview, 2);
 				this.gbPreview.Controls.Add(this.tablePreview);
 				this.gbPreview.Location = new System.Drawing.Point(0, 224);
@@ -294,8 +294,8 @@
 				// 
 				// gbBorders
 				// 
-				this.gbBorders.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-							| System.Windows.Forms.AnchorStyles.Left)));
+				this.gbBorders.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+                            | System.Windows.Forms.AnchorStyles.Left);
 				this.gbBorders.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
 				this.gbBorders.Controls.Add(this.borderGroupLayout);
 				this.gbBorders.Location = new System.Drawing.Point(324, 0);
@@ -327,7 +327,7 @@
 				// 
 				// edBorderWidth
 				// 
-				this.edBorderWidth.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+				this.edBorderWidth.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 				this.edBorderWidth.EditValue = new decimal(new int[] {
             1,
             0,
@@ -390,8 +390,8 @@
 				// 
 				// gbRows
 				// 
-				this.gbRows.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-							| System.Windows.Forms.AnchorStyles.Right)));
+				this.gbRows.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                            | System.Windows.Forms.AnchorStyles.Right);
 				this.gbRows.AutoSize = true;
 				this.gbRows.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
 				this.gbRows.Controls.Add(this.tlpRows);
@@ -444,7 +444,7 @@
 				// 
 				// cbRowTextColor
 				// 
-				this.cbRowTextColor.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+				this.cbRowTextColor.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 				this.cbRowTextColor.EditValue = System.Drawing.Color.Empty;
 				this.cbRowTextColor.Location = new System.Drawing.Point(64, 0);
 				this.cbRowTextColor.Margin = new System.Windows.Forms.Padding(0, 0, 16, 8);
@@ -492,7 +492,7 @@
 				// 
 				// cbRowAltTextColor
 				// 
-				this.cbRowAltTextColor.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+				this.cbRowAltTextColor.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 				this.cbRowAltTextColor.EditValue = System.Drawing.Color.Empty;
 				this.cbRowAltTextColor.Location = new System.Drawing.Point(64, 28);
 				this.cbRowAltTextColor.Margin = new System.Windows.Forms.Padding(0, 0, 16, 8);
@@ -530,7 +530,7 @@
 				// 
 				// btRowFont
 				// 
-				this.btRowFont.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+				this.btRowFont.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 				this.btRowFont.Location = new System.Drawing.Point(221, 56);
 				this.btRowFont.Margin = new System.Windows.Forms.Padding(0);
 				this.btRowFont.Name = "btRowFont";

@@ -28,7 +28,7 @@ namespace Devart.SytaTor.Wizards
       LoadTableStyle<int>(options.TableStyle);
       // Assigning a decimal outside the control's Minimum–Maximum range throws, so a stored line
       // width outside the border-width control's configured range fails the load.
-      edBorderWidth.Value = (decimal)options.TableStyle.LineWidth;
+      edBorderWidth.Value = options.TableStyle.LineWidth;
     }
 
     private void InitializeComponent()

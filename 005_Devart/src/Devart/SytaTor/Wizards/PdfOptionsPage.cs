@@ -33,7 +33,7 @@ namespace Devart.SytaTor.Wizards
 			// The base class loads colours and flags first; the border width editor is set after,
 			// from the same table style.
 			LoadTableStyle(options.TableStyle);
-			edBorderWidth.Value = (decimal)options.TableStyle.LineWidth;
+			edBorderWidth.Value = options.TableStyle.LineWidth;
 		}
 
 		private void InitializeComponent()

@@ -37,7 +37,7 @@ namespace Devart.SytaTor.DataExport.Dbf
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-				return (DbfColumn)this.arColumns[pos];
+				return this.arColumns[pos];
 			}
 		}
 		

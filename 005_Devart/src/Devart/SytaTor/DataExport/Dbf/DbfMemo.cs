@@ -126,7 +126,7 @@ namespace Devart.SytaTor.DataExport.Dbf
 			{
 				buf += sizeof(int) * 2;
 			}
-			binWriter.Write((int)buf);
+			binWriter.Write(buf);
 			if (binary)
 			{
 				binWriter.Write((long)0);

@@ -96,7 +96,7 @@ namespace Devart.SytaTor.DataExport.Dbf
 			// the result is padded or cut to the column width.
 			return string.Format(CultureInfo.InvariantCulture
 				 , "{0}:{1,2:D}:{2}", span.Hours, span.Minutes
-				 , span.Seconds).PadRight((int)col.Len).Remove((int)col.Len, 0);
+				 , span.Seconds).PadRight(col.Len).Remove(col.Len, 0);
 		}
 		/// <summary>
 		/// Format datetime value
@@ -189,7 +189,7 @@ namespace Devart.SytaTor.DataExport.Dbf
 		{
 			// One digit is reserved for the minus sign so a padded negative fits: -5 in width 4 is
 			// "-005".
-			int colSize = (int)(val < 0 ? col.Len - 1 : col.Len);//for minus sign
+			int colSize = val < 0 ? col.Len - 1 : col.Len;//for minus sign
 			string strFormat = string.Format(CultureInfo.InvariantCulture, "{{0:D{0}}}", colSize);//colSize for form size
 			string tmp = string.Format(CultureInfo.InvariantCulture, strFormat, val);
 			// Numbers longer than the width keep their leftmost digits.

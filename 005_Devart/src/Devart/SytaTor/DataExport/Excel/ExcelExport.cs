@@ -255,7 +255,7 @@ namespace Devart.SytaTor.DataExport.Excel
 				if(valueType == typeof(bool))
 				{
 					bool value = (bool) values[i];
-					newCell = new XlsCell((object)(_document.Workbook.AddStringToSst(value ? Columns.Options.GetTrueText(): Columns.Options.GetFalseText())), _document.Workbook.GetIndex(WorkbookList.Xf, string.Format(rowAlias, i)), CellTypes.SST);
+					newCell = new XlsCell(_document.Workbook.AddStringToSst(value ? Columns.Options.GetTrueText() : Columns.Options.GetFalseText()), _document.Workbook.GetIndex(WorkbookList.Xf, string.Format(rowAlias, i)), CellTypes.SST);
 				}
 				else if (valueType == typeof(char) ||
 				         valueType == typeof(string) ||
@@ -272,7 +272,7 @@ namespace Devart.SytaTor.DataExport.Excel
 					if (value.Length == 0 )
 						newCell = new XlsCell(null, _document.Workbook.GetIndex(WorkbookList.Xf,string.Format(rowAlias, i)), CellTypes.Blank);
 					else
-						newCell = new XlsCell((object)(_document.Workbook.AddStringToSst(value)), _document.Workbook.GetIndex(WorkbookList.Xf,string.Format(rowAlias, i)), CellTypes.SST);
+						newCell = new XlsCell(_document.Workbook.AddStringToSst(value), _document.Workbook.GetIndex(WorkbookList.Xf,string.Format(rowAlias, i)), CellTypes.SST);
 				}
 				else if (valueType == typeof(DateTime) ||
 				         valueType == typeof(TimeSpan) ||
@@ -286,7 +286,7 @@ namespace Devart.SytaTor.DataExport.Excel
 				}
 				else
 				{
-					newCell = new XlsCell((object)(_document.Workbook.AddStringToSst(values[i].ToString())), _document.Workbook.GetIndex(WorkbookList.Xf,string.Format(rowAlias, i)), CellTypes.SST);
+					newCell = new XlsCell(_document.Workbook.AddStringToSst(values[i].ToString()), _document.Workbook.GetIndex(WorkbookList.Xf,string.Format(rowAlias, i)), CellTypes.SST);
 				}
 
 				xRow.Add(newCell);				
@@ -341,7 +341,7 @@ namespace Devart.SytaTor.DataExport.Excel
 			_document.Workbook.ActiveSheet.ColumnFormats = new List<int>(MetaData.Count);
 			foreach (ColumnInfo info in MetaData)
 			{
-				_document.Workbook.ActiveSheet.ColumnFormats.Add((int)ExcelBinaryHelpers.GetCellTypeCode(info.DataType));
+				_document.Workbook.ActiveSheet.ColumnFormats.Add(ExcelBinaryHelpers.GetCellTypeCode(info.DataType));
 			}
 		}
 
@@ -695,7 +695,7 @@ namespace Devart.SytaTor.DataExport.Excel
 			}
             else
             {
-                return (ushort)_document.Workbook.ExcelFormats.GetFormatIndex(formatString);
+                return _document.Workbook.ExcelFormats.GetFormatIndex(formatString);
             }
 		}
 		

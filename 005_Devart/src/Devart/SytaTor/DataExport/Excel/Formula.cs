@@ -125,7 +125,7 @@ namespace Devart.SytaTor.DataExport.Excel
                 {
                     // The boolean sits in the third byte; for example, bits 0x...0100_01 give
                     // Value 1.
-                    Value = (double)(byte)((bits >> 16) & stringBits);
+                    Value = (byte)((bits >> 16) & stringBits);
                     IsBoolean = true;
                 }
                 else if (type == 3 || type == 2)

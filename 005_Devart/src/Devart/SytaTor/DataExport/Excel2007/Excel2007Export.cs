@@ -580,7 +580,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
                     SetNumberType(ExcelCellFormat, formatStyle, this.MetaData[i].DataType);
                     SetCellAlignment(ExcelCellFormat, Options.TableStyle.HorizontalAlignment, Options.TableStyle.VerticalAlignment);
 
-                    ExcelCellFormat.NumberFormatId = (UInt32Value)(uint)ExcelBinaryHelpers.GetCellTypeCode(this.MetaData[i].DataType);
+                    ExcelCellFormat.NumberFormatId = (UInt32Value)ExcelBinaryHelpers.GetCellTypeCode(this.MetaData[i].DataType);
 
                     ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableRightRowBorderKey);
 
@@ -628,7 +628,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
         private void SetNumberType(CellFormat excelCellFormat, string formatStyle, Type dataType)
         {
             excelCellFormat.ApplyNumberFormat = true;
-            excelCellFormat.NumberFormatId = (UInt32Value)(!string.IsNullOrEmpty(formatStyle) ? (uint)xlDoc.Workbook.Styles.DataFormats.GetDataFormatIndex(formatStyle) : (uint)ExcelBinaryHelpers.GetCellTypeCode(dataType));
+            excelCellFormat.NumberFormatId = (UInt32Value)(!string.IsNullOrEmpty(formatStyle) ? xlDoc.Workbook.Styles.DataFormats.GetDataFormatIndex(formatStyle) : ExcelBinaryHelpers.GetCellTypeCode(dataType));
         }
 
         private void SetCellAlignment(CellFormat excelCellFormat, HorizontalAlignment horizontalAlignment, VerticalAlignment verticalAlignment)

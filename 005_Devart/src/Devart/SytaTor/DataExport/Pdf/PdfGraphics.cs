@@ -225,7 +225,7 @@ namespace Devart.SytaTor.DataExport.Pdf
 			foreach (float width in widths.Values)
 			{
 				x += width;
-				Line(x, (float)rowsY[0], x, rowsY[rowsY.Count - 1], GridLineColor, GridLineVerWidthDots);
+				Line(x, rowsY[0], x, rowsY[rowsY.Count - 1], GridLineColor, GridLineVerWidthDots);
 			}
 		}
 

@@ -68,7 +68,7 @@ namespace Devart.SytaTor.DataExport.Pdf
         {
             get
             {
-                return ExportHelpers.ConvertToString((object)this.Encoding);
+                return ExportHelpers.ConvertToString(Encoding);
             }
             set
             {

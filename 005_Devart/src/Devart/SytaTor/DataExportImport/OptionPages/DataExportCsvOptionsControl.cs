@@ -24,7 +24,7 @@ namespace Devart.SytaTor.DataExportImport.OptionPages
 		{
 			this.InitializeControl();
 			this.MyInitializeControl();
-			((ColumnViewOptionsBehavior)this.optionsControl.GridView.OptionsBehavior).EditorShowMode = EditorShowMode.MouseDown;
+            optionsControl.GridView.OptionsBehavior.EditorShowMode = EditorShowMode.MouseDown;
 		}
 		public override bool IsPageAvailable
 		{

@@ -11,7 +11,7 @@ namespace Devart.SytaTor.DataImport.ConsoleMode
 	public class DataImportCommandLineGenerator : ConnectableCommandLineGenerator
 	{
 		public DataImportCommandLineGenerator(IIocContainer container, DataImportCommandLineParameters parameters) :
-			base(container, (ConnectableCommandLineParameters)parameters)
+			base(container, parameters)
 		{
 		}
 
