@@ -865,9 +865,9 @@ namespace Devart.SytaTor.DbObjectControllers
                   // ones split off to break a cycle. They are emitted right after the object,
                   // always with ";" as the delimiter, and are never formatted with the object's
                   // settings.
-                  if (DependencySorter.Appendices.ContainsKey((IDependencySortProvider)describedObjects[i]))
+                  if (DependencySorter.Appendices.ContainsKey(describedObjects[i]))
                   {
-                    foreach (IObjectInfo objInfo in DependencySorter.Appendices[(IDependencySortProvider)describedObjects[i]])
+                    foreach (IObjectInfo objInfo in DependencySorter.Appendices[describedObjects[i]])
                     {
                       text.Length = 0;
                       if (useSourceDelimiter)

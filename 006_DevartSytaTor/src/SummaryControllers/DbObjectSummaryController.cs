@@ -193,8 +193,8 @@ namespace Devart.SytaTor.SummaryControllers
         // With a sub-object name, the sub-object is returned, created in the scope of the main
         // object type.
         if ((result != null) && !string.IsNullOrEmpty(subObjectFullName))
-          return (ISummaryObject)connectionSupport.CreateObjectByType(subObjectFullName, true, true, false, mainObjectType, subObjectType);
-        return (ISummaryObject)result;
+          return connectionSupport.CreateObjectByType(subObjectFullName, true, true, false, mainObjectType, subObjectType);
+        return result;
       }
 
       throw new NotImplementedException();

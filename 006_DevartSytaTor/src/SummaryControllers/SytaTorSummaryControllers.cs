@@ -67,11 +67,11 @@ namespace Devart.SytaTor.SummaryControllers
 			}
 			// A null result here, either no database or no registered controller, leaves the
 			// window with no properties.
-			ISummaryObject database = dataConnectionSupport.FindDatabase(dataConnectionSupport.Database, null) as ISummaryObject;
+			ISummaryObject database = dataConnectionSupport.FindDatabase(dataConnectionSupport.Database, null);
 			if (database != null)
 			{
 				((IDbObject)(object)database).Describe(forceRefresh);
-				DbDatabaseSummaryController dbDatabaseSummaryController = (DbDatabaseSummaryController)ServiceManager.Container.Resolve<ISummaryWindowService>().GetController(((object)database).GetType());
+				DbDatabaseSummaryController dbDatabaseSummaryController = (DbDatabaseSummaryController)ServiceManager.Container.Resolve<ISummaryWindowService>().GetController(database.GetType());
 				if (dbDatabaseSummaryController != null)
 				{
 					return dbDatabaseSummaryController.GetConnectionProperties(database, forceRefresh, asyncOperation, onStartInternalOperationHandler);
@@ -99,7 +99,7 @@ namespace Devart.SytaTor.SummaryControllers
 
 		public override ISummaryObject GetParent(ISummaryObject summaryObject)
 		{
-			return (summaryObject as DbObjectCollection).OwnerObject as ISummaryObject;
+			return (summaryObject as DbObjectCollection).OwnerObject;
 		}
 
 		public override ISummaryObject GetChild(ISummaryObject summaryObject, string childName)
@@ -155,7 +155,7 @@ namespace Devart.SytaTor.SummaryControllers
 			SummaryController summaryController = null;
 			// The first item decides which controller supplies the columns and rows for the whole
 			// collection, so every item is expected to share one type.
-			IDbObject dbObject = ((((CollectionBase)dbObjectCollection).Count > 0) ? dbObjectCollection[0] : null);
+			IDbObject dbObject = ((dbObjectCollection.Count > 0) ? dbObjectCollection[0] : null);
 			if (dbObject != null)
 			{
 				summaryController = (SummaryController)ServiceManager.Container.Resolve<ISummaryWindowService>().GetController(dbObject.GetType());
@@ -178,7 +178,7 @@ namespace Devart.SytaTor.SummaryControllers
 			// When items are present, subcollection rows carry no count (3 cells against 4
 			// columns) and are not loaded; with no items, each subcollection is loaded and
 			// counted.
-			bool flag2 = ((CollectionBase)dbObjectCollection).Count > 0;
+			bool flag2 = dbObjectCollection.Count > 0;
 			if (dbObjectExtendedCollection != null)
 			{
 				foreach (DbObjectCollection subCollection in dbObjectExtendedCollection.SubCollections)
@@ -211,7 +211,7 @@ namespace Devart.SytaTor.SummaryControllers
 		public override object[] GetDataRow(ISummaryObject summaryObject)
 		{
 			DbObjectCollection collection = (DbObjectCollection)(object)summaryObject;
-			return GetDataRow(collection, ((CollectionBase)collection).Count);
+			return GetDataRow(collection, collection.Count);
 		}
 
 		/// <summary>
@@ -381,7 +381,7 @@ namespace Devart.SytaTor.SummaryControllers
 				{
 					return null;
 				}
-				ISummaryObject child = ((SummaryController)ServiceManager.Container.Resolve<ISummaryWindowService>().GetController(((object)dbObject).GetType())).GetChild((ISummaryObject)dbObject, subObjectFullName);
+				ISummaryObject child = ((SummaryController)ServiceManager.Container.Resolve<ISummaryWindowService>().GetController(dbObject.GetType())).GetChild(dbObject, subObjectFullName);
 				// With no sub-object type, the child found by subObjectFullName is returned;
 				// otherwise that child is searched again by type.
 				if (subObjectType == null)
@@ -399,7 +399,7 @@ namespace Devart.SytaTor.SummaryControllers
 		protected override string GetText(ISummaryObject summaryObject, bool forceRefresh, IAsyncOperation asyncOperation, OnStartInternalOperationHandler onStartInternalOperationHandler)
 		{
 			DbColumn dbColumn = (DbColumn)(object)summaryObject;
-			return ((DbObject)dbColumn).GetDdlText(null, ((DbObject)dbColumn).ServerInformation);
+			return dbColumn.GetDdlText(null, dbColumn.ServerInformation);
 		}
 
 		public override int GetIconIndex(ISummaryObject summaryObject)
@@ -442,7 +442,7 @@ namespace Devart.SytaTor.SummaryControllers
 				obj2 = DBNull.Value;
 				try
 				{
-					((DbObject)dbForeignKey).Describe(forceRefresh: false);
+                    dbForeignKey.Describe(forceRefresh: false);
 					obj = GlossaryRes.ForeignKey;
 					obj2 = dbForeignKey.Unique;
 				}
@@ -493,7 +493,7 @@ namespace Devart.SytaTor.SummaryControllers
 	{
 		public override ISummaryObject GetParent(ISummaryObject summaryObject)
 		{
-			return ((IDbObject)(IDatabase)(object)summaryObject).ConnectionSupport as ISummaryObject;
+			return ((IDatabase)(object)summaryObject).ConnectionSupport as ISummaryObject;
 		}
 
 		public override ISummaryObject GetChild(ISummaryObject summaryObject, string childName)
@@ -514,8 +514,8 @@ namespace Devart.SytaTor.SummaryControllers
 		{
 			DbDatabase dbDatabase = summaryObject as DbDatabase;
 			ArrayList arrayList = new ArrayList();
-			((IContainerObject)(object)dbDatabase).CreateChildren(arrayList, null, forceRefresh, ((DbObject)dbDatabase).ConnectionSupport.SchemaType, asyncOperation);
-			return LoadDatabaseObjectsDescribed(((DbObject)dbDatabase).Name, arrayList, ((DbObject)dbDatabase).ConnectionSupport, asyncOperation);
+			((IContainerObject)(object)dbDatabase).CreateChildren(arrayList, null, forceRefresh, dbDatabase.ConnectionSupport.SchemaType, asyncOperation);
+			return LoadDatabaseObjectsDescribed(dbDatabase.Name, arrayList, dbDatabase.ConnectionSupport, asyncOperation);
 		}
 
 		protected virtual void FillProperties(ISummaryProperties properties, string databaseName, IList objectCollections, DbCollectionSummaryController collectionController, IDataConnectionSupport connectionSupport, IAsyncOperation asyncOperation)
@@ -599,7 +599,7 @@ namespace Devart.SytaTor.SummaryControllers
 		{
 			if (summaryObject is IDbDependency dbDependency)
 			{
-				return base.GetText((ISummaryObject)dbDependency.ReferencedObject, forceRefresh, asyncOperation, onStartInternalOperationHandler);
+				return base.GetText(dbDependency.ReferencedObject, forceRefresh, asyncOperation, onStartInternalOperationHandler);
 			}
 			return base.GetText(summaryObject, forceRefresh, asyncOperation, onStartInternalOperationHandler);
 		}
