@@ -274,7 +274,7 @@ namespace Devart.SytaTor.DbObjectControllers
         /// </summary>
         static SqlVariantType GetSqlVariantType(SqlColumnType type)
         {
-            switch ((string)(DbColumnType)type)
+            switch ((string)type)
             {
                 case "bigint":
                     return SqlVariantType.BigInt;

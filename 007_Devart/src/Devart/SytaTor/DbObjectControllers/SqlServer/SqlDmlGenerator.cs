@@ -374,7 +374,7 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 			case "bit":
 				if (val is bool)
 				{
-					output.Write(((IConvertible)val).ToByte((IFormatProvider)CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
+					output.Write(((IConvertible)val).ToByte(CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
 				}
 				else
 				{
@@ -716,7 +716,7 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 			// ColumnLength must have a value here; otherwise .Value throws.
 			_tempColumnType.Length = column.ColumnLength.Value;
 			string text2 = ((!string.IsNullOrEmpty(format)) ? string.Format(CultureInfo.InvariantCulture, DmlGenerator.AsFormat, format) : string.Empty);
-			return string.Format(CultureInfo.InvariantCulture, "CONVERT({0}, {1}{2}){3}", _tempColumnType.GetTypeString((IServerInformation)null, Options), valueExpression, text, text2);
+			return string.Format(CultureInfo.InvariantCulture, "CONVERT({0}, {1}{2}){3}", _tempColumnType.GetTypeString(null, Options), valueExpression, text, text2);
 		}
 
 		private void WriteBlob(OutputProvider output, object val, DmlColumnInfo column)
@@ -962,7 +962,7 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 				// Skips the 10 bytes that already went into the initial INSERT or UPDATE.
 				val2.Position = 10L;
 			}
-			DmlColumnInfo column2 = new DmlColumnInfo(column.ColumnName, column.ColumnType, column.ConvertType, (IList)null);
+			DmlColumnInfo column2 = new DmlColumnInfo(column.ColumnName, column.ColumnType, column.ConvertType, null);
 			// Legacy text, ntext and image columns, and CLR columns, are appended through
 			// TEXTPTR/UPDATETEXT. The pointer is looked up once per EXEC, using the same WHERE
 			// clause as the row.

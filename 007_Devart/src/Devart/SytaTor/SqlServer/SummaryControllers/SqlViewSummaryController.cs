@@ -24,14 +24,14 @@ namespace Devart.SytaTor.SqlServer.SummaryControllers
       // since each value lines up with the column at its index.
       return new ArrayList()
       {
-        (object) sqlView,
-        (object) this.GetImage((ISummaryObject) sqlView),
-        (object) sqlView.Name,
-        (object) sqlView.SchemaName,
-        (object) sqlView.PrincipalName,
-        (object) sqlView.CreateDate,
-        (object) sqlView.ModifyDate,
-        (object) sqlView.IsEncrypted
+         sqlView,
+         this.GetImage( sqlView),
+         sqlView.Name,
+         sqlView.SchemaName,
+         sqlView.PrincipalName,
+         sqlView.CreateDate,
+         sqlView.ModifyDate,
+         sqlView.IsEncrypted
       }.ToArray();
     }
 
@@ -39,10 +39,10 @@ namespace Devart.SytaTor.SqlServer.SummaryControllers
     /// The first column carries the object itself and the second its 16-pixel icon; the rest are
     /// the visible properties, matched by index to GetDataRow.
     /// </summary>
-    public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c) => (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[8]
+    public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c) => new SummaryPropertyColumn[8]
     {
       new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
-      new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+      new SummaryPropertyColumn( null, typeof (Image), 16 /*0x10*/),
       new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
       new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200),
       new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100),
@@ -57,7 +57,7 @@ namespace Devart.SytaTor.SqlServer.SummaryControllers
       // The "Statistics" command returns the view's statistics; every other command is passed to
       // the base controller.
       if (command == "Statistics")
-        return (ISummaryObject) sqlView.Statistics;
+        return sqlView.Statistics;
       return base.GetChild(c, command);
     }
   }

@@ -22,11 +22,11 @@ namespace Devart.SytaTor.SqlServer.SummaryControllers
       // here means adding a column there.
       return new ArrayList()
       {
-        (object) xmlSchemaCollection,
-        (object) this.GetImage((ISummaryObject) xmlSchemaCollection),
-        (object) xmlSchemaCollection.Name,
-        (object) xmlSchemaCollection.SchemaName,
-        (object) xmlSchemaCollection.PrincipalName
+         xmlSchemaCollection,
+         this.GetImage( xmlSchemaCollection),
+         xmlSchemaCollection.Name,
+         xmlSchemaCollection.SchemaName,
+         xmlSchemaCollection.PrincipalName
       }.ToArray();
     }
 
@@ -34,10 +34,10 @@ namespace Devart.SytaTor.SqlServer.SummaryControllers
     /// This controller has no date or encryption columns, so the schema stops after the principal
     /// column.
     /// </summary>
-    public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c) => (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[5]
+    public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c) => new SummaryPropertyColumn[5]
     {
       new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
-      new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+      new SummaryPropertyColumn( null, typeof (Image), 16 /*0x10*/),
       new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
       new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200),
       new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100)

@@ -24,7 +24,7 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
 #region Регистрация контроллеров для Sql-провайдера
 
       //Server
-      summaryWindowService.RegisterController(((IDataConnectionSupport)ServiceManager.GetContainer(Constants.SqlProviderId).Resolve<IDataConnectionSupport>(new object[0])).GetType(), typeof(DatabaseViews.DatabaseSummaryController));
+      summaryWindowService.RegisterController(ServiceManager.GetContainer(Constants.SqlProviderId).Resolve<IDataConnectionSupport>(new object[0]).GetType(), typeof(DatabaseViews.DatabaseSummaryController));
       // Collections
       summaryWindowService.RegisterController(typeof(DbColumnCollection), typeof(DbCollectionSummaryController));
       // Database
@@ -126,13 +126,13 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
       ArrayList row = 
       new ArrayList()
       {
-        (object) sqlTrigger,
-        (object) this.GetImage((ISummaryObject) sqlTrigger),
-        (object) sqlTrigger.Name,
-        (object) sqlTrigger.SchemaName,
-        (object) sqlTrigger.ModifyDate,
-        (object) sqlTrigger.IsEncrypted,
-        (object) sqlTrigger.IsDisabled
+         sqlTrigger,
+         this.GetImage( sqlTrigger),
+         sqlTrigger.Name,
+         sqlTrigger.SchemaName,
+         sqlTrigger.ModifyDate,
+         sqlTrigger.IsEncrypted,
+         sqlTrigger.IsDisabled
       };
       // The row must line up cell for cell with the 11 columns in GetPropertySchema. The first
       // seven come from the list initializer and the last four from the Add calls below.
@@ -143,21 +143,21 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
       if (sqlTrigger.ObjectType == "DdlTrigger")
       {
         StringBuilder sb = new StringBuilder();
-        ((SqlDdlTrigger) sqlTrigger).TriggerEventsList.ForEach((Action<string>) (st =>
+        ((SqlDdlTrigger) sqlTrigger).TriggerEventsList.ForEach(st =>
         {
-          if (sb.Length > 0)
-            sb.Append(", ");
-          sb.Append(st);
-        }));
+            if (sb.Length > 0)
+                sb.Append(", ");
+            sb.Append(st);
+        });
         str = sb.ToString();
       }
       else
         str = sqlTrigger.Event;
       // The event cell must stay at index 7, under the Event column.
-      row.Add((object) str);
-      row.Add((object) sqlTrigger.Type);
-      row.Add((object) sqlTrigger.TableName);
-      row.Add((object) sqlTrigger.Database);
+      row.Add(str);
+      row.Add(sqlTrigger.Type);
+      row.Add(sqlTrigger.TableName);
+      row.Add(sqlTrigger.Database);
       return row;
     }
 
@@ -166,10 +166,10 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
       // The first two columns are the object itself and its 16-pixel icon, and every controller in
       // this file starts its schema the same way. A column's position must match the position of
       // its cell in GetDataRow.
-      return (IList<SummaryPropertyColumn>) new List<SummaryPropertyColumn>((IEnumerable<SummaryPropertyColumn>) new SummaryPropertyColumn[11]
+      return new List<SummaryPropertyColumn>(new SummaryPropertyColumn[11]
       {
         new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
-        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn( null, typeof (Image), 16 /*0x10*/),
         new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
         new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200),
         new SummaryPropertyColumn(MsSqlSR.ModifyDate, typeof (DateTime), 70),
@@ -194,24 +194,24 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
     public override object[] GetDataRow(ISummaryObject c)
     {
       SqlUserDataType sqlUserDataType = (SqlUserDataType) c;
-      return (object[]) new ArrayList()
+      return new ArrayList()
       {
-        (object) sqlUserDataType,
-        (object) this.GetImage((ISummaryObject) sqlUserDataType),
-        (object) sqlUserDataType.Name,
-        (object) sqlUserDataType.SchemaName,
-        (object) sqlUserDataType.PrincipalName,
-        (object) sqlUserDataType.Nullable,
-        (object) sqlUserDataType.BaseType.GetTypeString(((DbObject) sqlUserDataType).ServerInformation)
+         sqlUserDataType,
+         this.GetImage( sqlUserDataType),
+         sqlUserDataType.Name,
+         sqlUserDataType.SchemaName,
+         sqlUserDataType.PrincipalName,
+         sqlUserDataType.Nullable,
+         sqlUserDataType.BaseType.GetTypeString( sqlUserDataType.ServerInformation)
       }.ToArray();
     }
 
     public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
     {
-      return (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[7]
+      return new SummaryPropertyColumn[7]
       {
         new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
-        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn( null, typeof (Image), 16 /*0x10*/),
         new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
         new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200),
         new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100),
@@ -232,23 +232,23 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
     public override object[] GetDataRow(ISummaryObject c)
     {
       SqlUserTableType sqlUserTableType = (SqlUserTableType) c;
-      return (object[]) new ArrayList()
+      return new ArrayList()
       {
-        (object) sqlUserTableType,
-        (object) this.GetImage((ISummaryObject) sqlUserTableType),
-        (object) sqlUserTableType.Name,
-        (object) sqlUserTableType.SchemaName,
-        (object) sqlUserTableType.PrincipalName,
-        (object) sqlUserTableType.ModifyDate
+         sqlUserTableType,
+         this.GetImage( sqlUserTableType),
+         sqlUserTableType.Name,
+         sqlUserTableType.SchemaName,
+         sqlUserTableType.PrincipalName,
+         sqlUserTableType.ModifyDate
       }.ToArray();
     }
 
     public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
     {
-      return (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[6]
+      return new SummaryPropertyColumn[6]
       {
         new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
-        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn( null, typeof (Image), 16 /*0x10*/),
         new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
         new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200),
         new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100),
@@ -268,22 +268,22 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
     public override object[] GetDataRow(ISummaryObject c)
     {
       Devart.SytaTor.Security.Sql.SqlUser sqlUser = (Devart.SytaTor.Security.Sql.SqlUser) c;
-      return (object[]) new ArrayList()
+      return new ArrayList()
       {
-        (object) sqlUser,
-        (object) this.GetImage((ISummaryObject) sqlUser),
-        (object) sqlUser.Name,
-        (object) sqlUser.LoginName,
-        (object) sqlUser.DefaultSchema
+         sqlUser,
+         this.GetImage( sqlUser),
+         sqlUser.Name,
+         sqlUser.LoginName,
+         sqlUser.DefaultSchema
       }.ToArray();
     }
 
     public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
     {
-      return (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[5]
+      return new SummaryPropertyColumn[5]
       {
         new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
-        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn( null, typeof (Image), 16 /*0x10*/),
         new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
         new SummaryPropertyColumn(MsSqlSR.LoginName, typeof (string), 100),
         new SummaryPropertyColumn(MsSqlSR.DefaultSchemaName, typeof (string), 100)
@@ -294,7 +294,7 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
     {
       // The parent of a user is the Users collection of its database. This assumes the database is
       // a SqlDatabase; for any other type the "as" cast gives null and reading Users throws.
-      return (ISummaryObject) (((DbObject) (Devart.SytaTor.Security.Sql.SqlUser) c).Database as SqlDatabase).Users;
+      return (((Security.Sql.SqlUser)c).Database as SqlDatabase).Users;
     }
   }
 
@@ -309,25 +309,25 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
     public override object[] GetDataRow(ISummaryObject c)
     {
       SqlSynonym sqlSynonym = (SqlSynonym) c;
-      return (object[]) new ArrayList()
+      return new ArrayList()
       {
-        (object) sqlSynonym,
-        (object) this.GetImage((ISummaryObject) sqlSynonym),
-        (object) sqlSynonym.Name,
-        (object) sqlSynonym.SchemaName,
-        (object) sqlSynonym.PrincipalName,
-        (object) SytaTorUtils.GetStringResourceByType(sqlSynonym.BaseObjectType, false),
-        (object) sqlSynonym.BaseObjectName,
-        (object) sqlSynonym.CreateDate
+         sqlSynonym,
+         this.GetImage( sqlSynonym),
+         sqlSynonym.Name,
+         sqlSynonym.SchemaName,
+         sqlSynonym.PrincipalName,
+         SytaTorUtils.GetStringResourceByType(sqlSynonym.BaseObjectType, false),
+         sqlSynonym.BaseObjectName,
+         sqlSynonym.CreateDate
       }.ToArray();
     }
 
     public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
     {
-      return (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[8]
+      return new SummaryPropertyColumn[8]
       {
         new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
-        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn( null, typeof (Image), 16 /*0x10*/),
         new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
         new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200),
         new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100),
@@ -355,25 +355,25 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
     public override object[] GetDataRow(ISummaryObject c)
     {
       SqlSymmetricKey sqlSymmetricKey = (SqlSymmetricKey) c;
-      return (object[]) new ArrayList()
+      return new ArrayList()
       {
-        (object) sqlSymmetricKey,
-        (object) this.GetImage((ISummaryObject) sqlSymmetricKey),
-        (object) sqlSymmetricKey.Name,
-        (object) sqlSymmetricKey.PrincipalName,
-        (object) sqlSymmetricKey.CreateDate,
-        (object) sqlSymmetricKey.ModifyDate,
-        (object) sqlSymmetricKey.IsMasterKey,
-        (object) sqlSymmetricKey.EncryptedByMasterKey
+         sqlSymmetricKey,
+         this.GetImage( sqlSymmetricKey),
+         sqlSymmetricKey.Name,
+         sqlSymmetricKey.PrincipalName,
+         sqlSymmetricKey.CreateDate,
+         sqlSymmetricKey.ModifyDate,
+         sqlSymmetricKey.IsMasterKey,
+         sqlSymmetricKey.EncryptedByMasterKey
       }.ToArray();
     }
 
     public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
     {
-      return (IList<SummaryPropertyColumn>) new SummaryPropertyColumn[8]
+      return new SummaryPropertyColumn[8]
       {
         new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)),
-        new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/),
+        new SummaryPropertyColumn( null, typeof (Image), 16 /*0x10*/),
         new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200),
         new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100),
         new SummaryPropertyColumn(MsSqlSR.CreateDate, typeof (DateTime), 70),

@@ -23,31 +23,31 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
     {
       SqlTable sqlTable = (SqlTable) c;
       ArrayList row = new ArrayList();
-      row.Add((object) sqlTable);
-      row.Add((object) this.GetImage((ISummaryObject) sqlTable));
-      row.Add((object) sqlTable.Name);
-      row.Add((object) sqlTable.SchemaName);
-      row.Add((object) sqlTable.PrincipalName);
-      row.Add((object) sqlTable.Partitioned);
-      row.Add((object) sqlTable.CreateDate);
-      row.Add((object) sqlTable.ModifyDate);
-      row.Add((object) sqlTable.Filegroup);
+      row.Add(sqlTable);
+      row.Add(this.GetImage(sqlTable));
+      row.Add(sqlTable.Name);
+      row.Add(sqlTable.SchemaName);
+      row.Add(sqlTable.PrincipalName);
+      row.Add(sqlTable.Partitioned);
+      row.Add(sqlTable.CreateDate);
+      row.Add(sqlTable.ModifyDate);
+      row.Add(sqlTable.Filegroup);
       // Only servers reporting a version number of at least 10000000 get the last two cells. This
       // check must match the one in GetPropertySchema, or the row and the column schema differ in
       // length and the values land under the wrong headers.
       if (sqlTable.ServerInformation.ServerVersionNumber >= 10000000)
       {
-        row.Add((object) sqlTable.ChangeTracking);
-        row.Add((object) sqlTable.LockEscalation);
+        row.Add(sqlTable.ChangeTracking);
+        row.Add(sqlTable.LockEscalation);
       }
       return row.ToArray();
     }
 
     public override IList<SummaryPropertyColumn> GetPropertySchema(ISummaryObject c)
     {
-      IList<SummaryPropertyColumn> propertyColumnList = (IList<SummaryPropertyColumn>) new List<SummaryPropertyColumn>();
+      IList<SummaryPropertyColumn> propertyColumnList = new List<SummaryPropertyColumn>();
       propertyColumnList.Add(new SummaryPropertyColumn("SummaryObject", typeof (ISummaryObject)));
-      propertyColumnList.Add(new SummaryPropertyColumn((string) null, typeof (Image), 16 /*0x10*/));
+      propertyColumnList.Add(new SummaryPropertyColumn(null, typeof (Image), 16 /*0x10*/));
       propertyColumnList.Add(new SummaryPropertyColumn(GlossaryRes.Name, typeof (string), 200));
       propertyColumnList.Add(new SummaryPropertyColumn(GlossaryRes.Schema, typeof (string), 200));
       propertyColumnList.Add(new SummaryPropertyColumn(MsSqlSR.Principal, typeof (string), 100));
@@ -78,7 +78,7 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
       SqlTable sqlTable = (SqlTable) c;
       // Statistics is answered here because the base controller has no branch for it. Every other
       // child type is passed on to the base class.
-      return childType == "Statistics" ? (ISummaryObject) sqlTable.Statistics : base.GetChild(c, childType);
+      return childType == "Statistics" ? sqlTable.Statistics : base.GetChild(c, childType);
     }
 
     protected override ISummaryProperties GetProperties(
@@ -91,23 +91,23 @@ namespace Devart.SytaTor.SummaryControllers.SqlServer
       ISummaryProperties properties = base.GetProperties(c, previewMode, waiter, execCallback);
       // Drops the base class's single Constraints entry, found by its first cell being the table's
       // Constraints collection. First throws if the base class returned no such entry.
-      properties.Values.Remove(properties.Values.First<IList>((Func<IList, bool>) (item => item[0] == (object) ((DbTable) sqlTable).Constraints)));
+      properties.Values.Remove(properties.Values.First<IList>(item => item[0] == sqlTable.Constraints));
       // Keys go in at position 1 and the remaining constraints at position 2, right after the
       // first entry, so the table summary shows them as two separate entries. Each entry is laid
       // out as collection, image, caption, item count.
-      properties.Values.Insert(1, (IList) new object[4]
+      properties.Values.Insert(1, new object[4]
       {
-        (object) sqlTable.Keys,
-        (object) this.GetImage((ISummaryObject) sqlTable.Keys),
-        (object) GlossaryRes.Keys,
-        (object) ((CollectionBase) sqlTable.Keys).Count
+         sqlTable.Keys,
+         this.GetImage( sqlTable.Keys),
+         GlossaryRes.Keys,
+          sqlTable.Keys.Count
       });
-      properties.Values.Insert(2, (IList) new object[4]
+      properties.Values.Insert(2, new object[4]
       {
-        (object) sqlTable.ConstraintsWithoutKeys,
-        (object) this.GetImage((ISummaryObject) sqlTable.ConstraintsWithoutKeys),
-        (object) GlossaryRes.Constraints,
-        (object) ((CollectionBase) sqlTable.ConstraintsWithoutKeys).Count
+         sqlTable.ConstraintsWithoutKeys,
+         this.GetImage( sqlTable.ConstraintsWithoutKeys),
+         GlossaryRes.Constraints,
+          sqlTable.ConstraintsWithoutKeys.Count
       });
       return properties;
     }
