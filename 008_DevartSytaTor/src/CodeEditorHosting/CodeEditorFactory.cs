@@ -42,7 +42,7 @@ static void SetPropertyIfSupported(ICodeEditor editor, string propertyName, obje
 {
 // Unsupported property names are skipped silently, so a misspelled name leaves that setting at its
 // default.
-if (((IPropertyProvider) editor).IsPropertySupported(propertyName)) ((IPropertyProvider) editor).SetProperty(propertyName, value);
+if (editor.IsPropertySupported(propertyName)) editor.SetProperty(propertyName, value);
 }
 
     }

@@ -143,7 +143,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
             if (!result)
             {
                 // Error is shown over the owning form and the page reports failure.
-                ServiceManager.Messages.ShowError(((Control)this).FindForm(), message.ToString());
+                ServiceManager.Messages.ShowError(this.FindForm(), message.ToString());
                 return false;
             }
             return true;

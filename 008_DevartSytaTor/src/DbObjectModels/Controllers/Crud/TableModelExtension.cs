@@ -90,7 +90,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 		/// </summary>
 		public static IEnumerable<IColumnModel> GetPrimaryKeyColumns(this ITableModel model, ColumnsOrder order)
 		{
-			IEnumerable<IColumnModel> enumerable = model.Columns.Where<IColumnModel>((Func<IColumnModel, bool>)(c => c.IsPrimary));
+			IEnumerable<IColumnModel> enumerable = model.Columns.Where<IColumnModel>(c => c.IsPrimary);
 			switch (order)
 			{
 				case ColumnsOrder.Original:
@@ -104,7 +104,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 
 		public static IEnumerable<IColumnModel> GetColumnsExceptPrimaryKeys(this ITableModel model, ColumnsOrder order)
 		{
-			IEnumerable<IColumnModel> enumerable = model.Columns.Where<IColumnModel>((Func<IColumnModel, bool>)(c => !c.IsPrimary));
+			IEnumerable<IColumnModel> enumerable = model.Columns.Where<IColumnModel>(c => !c.IsPrimary);
 			switch (order)
 			{
 				case ColumnsOrder.Original:
@@ -157,7 +157,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 
 		public static IEnumerable<IColumnModel> GetAutoIncrementColumns(this ITableModel model, ColumnsOrder order)
 		{
-			IEnumerable<IColumnModel> enumerable = model.Columns.Where<IColumnModel>((Func<IColumnModel, bool>)(c => c.IsAutoIncrement));
+			IEnumerable<IColumnModel> enumerable = model.Columns.Where<IColumnModel>(c => c.IsAutoIncrement);
 			switch (order)
 			{
 				case ColumnsOrder.Original:
@@ -171,7 +171,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 
 		public static IEnumerable<IColumnModel> GetColumnsExceptAutoIncrement(this ITableModel model, ColumnsOrder order)
 		{
-			IEnumerable<IColumnModel> enumerable = model.Columns.Where<IColumnModel>((Func<IColumnModel, bool>)(c => !c.IsAutoIncrement));
+			IEnumerable<IColumnModel> enumerable = model.Columns.Where<IColumnModel>(c => !c.IsAutoIncrement);
 			switch (order)
 			{
 				case ColumnsOrder.Original:
@@ -189,7 +189,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 		/// </summary>
 		private static IEnumerable<IColumnModel> OrderByAlphabetically(this IEnumerable<IColumnModel> c)
 		{
-			return c.OrderBy<IColumnModel, string>((Func<IColumnModel, string>)(o => o.Name), (IComparer<string>)StringComparer.Ordinal);
+			return c.OrderBy<IColumnModel, string>(o => o.Name, StringComparer.Ordinal);
 		}
 	}
 }

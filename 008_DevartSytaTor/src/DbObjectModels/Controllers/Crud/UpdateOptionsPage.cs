@@ -199,7 +199,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 			// 
 			// txeProdecureNameTemplate
 			// 
-			this.txeProdecureNameTemplate.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+			this.txeProdecureNameTemplate.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
 			this.txeProdecureNameTemplate.Location = new System.Drawing.Point(0, 17);
 			this.txeProdecureNameTemplate.Margin = new System.Windows.Forms.Padding(0, 4, 1, 0);
 			this.txeProdecureNameTemplate.Name = "txeProdecureNameTemplate";
@@ -217,7 +217,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 			// 
 			// cheReturnRow
 			// 
-			this.cheReturnRow.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+			this.cheReturnRow.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
 			this.cheReturnRow.Location = new System.Drawing.Point(0, 41);
 			this.cheReturnRow.Margin = new System.Windows.Forms.Padding(0, 4, 0, 0);
 			this.cheReturnRow.Name = "cheReturnRow";
