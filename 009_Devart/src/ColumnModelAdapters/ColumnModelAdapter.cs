@@ -27,7 +27,7 @@ namespace ColumnModelAdapters
             {
                 // A type with no Object is spelled out from its name parts, database-qualified;
                 // otherwise its own text form is used.
-                var type = ((ITypedObjectModel)(IColumnModel)model).DataType;
+                var type = ((IColumnModel)model).DataType;
                 if (type.Object == null)
                 {
                     return this.converter.Build(SchemaObjectNameFormat.TypeNameDatabaseQualified, System.Linq.Enumerable.ToArray(GetTypeNameParts(type)));
@@ -41,12 +41,12 @@ namespace ColumnModelAdapters
             if (System.String.Equals(propertyName, "Name", System.StringComparison.Ordinal))
             {
                 // Property names are compared ordinally, so templates must match the case exactly.
-                return this.converter.Validate(((IDbObjectModel)(IColumnModel)model).Name, ValidateOptions.AllowDuplicates | ValidateOptions.EmptyForDefaultSchemeDbo | ValidateOptions.SchemaQualified);
+                return this.converter.Validate(((IColumnModel)model).Name, ValidateOptions.AllowDuplicates | ValidateOptions.EmptyForDefaultSchemeDbo | ValidateOptions.SchemaQualified);
             }
 
             if (System.String.Equals(propertyName, "AsParameter", System.StringComparison.Ordinal))
             {
-                return this.AsParameter(((IDbObjectModel)(IColumnModel)model).Name);
+                return this.AsParameter(((IColumnModel)model).Name);
             }
 
             if (System.String.Equals(propertyName, "WhereName", System.StringComparison.Ordinal))
@@ -58,13 +58,13 @@ namespace ColumnModelAdapters
                 if (IsSpatial(column))
                 {
                     return this.converter.Validate(
-                        ((IDbObjectModel)column).Name,
+                        column.Name,
                         ValidateOptions.AllowDuplicates | ValidateOptions.EmptyForDefaultSchemeDbo
                             | ValidateOptions.SchemaQualified) + ".STEquals(" + this.AsParameter(
-                            ((IDbObjectModel)column).Name) + ")";
+                            column.Name) + ")";
                 }
                 
-                return this.converter.Validate(((IDbObjectModel)column).Name, ValidateOptions.AllowDuplicates | ValidateOptions.EmptyForDefaultSchemeDbo | ValidateOptions.SchemaQualified);
+                return this.converter.Validate(column.Name, ValidateOptions.AllowDuplicates | ValidateOptions.EmptyForDefaultSchemeDbo | ValidateOptions.SchemaQualified);
             }
 
             if (System.String.Equals(propertyName, "WhereAsParameter", System.StringComparison.Ordinal))
@@ -77,7 +77,7 @@ namespace ColumnModelAdapters
                     return "1";
                 }
 
-                return this.AsParameter(((IDbObjectModel)column).Name) ?? "";
+                return this.AsParameter(column.Name) ?? "";
             }
 
             throw new Antlr4.StringTemplate.Misc.TemplateNoSuchPropertyException();
@@ -88,7 +88,7 @@ namespace ColumnModelAdapters
         {
             // The type name is compared case-insensitively, so "Geography" and "GEOMETRY" also
             // count as spatial.
-            return System.String.Equals(((ITypedObjectModel)column).DataType.Name, "geography", System.StringComparison.OrdinalIgnoreCase) || System.String.Equals(((ITypedObjectModel)column).DataType.Name, "geometry", System.StringComparison.OrdinalIgnoreCase);
+            return System.String.Equals(column.DataType.Name, "geography", System.StringComparison.OrdinalIgnoreCase) || System.String.Equals(column.DataType.Name, "geometry", System.StringComparison.OrdinalIgnoreCase);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -48,7 +48,7 @@ namespace SelectTemplates
         public SelectTemplateSet ForTable(Devart.SytaTor.ITableModel table)
         {
             this.procedureTemplate = this.group.CreateStringTemplate(this.group.RawGetTemplate("/procedure"));
-            this.procedureTemplate.Add("table", ((IDbObjectModel)table).Name);
+            this.procedureTemplate.Add("table", table.Name);
             this.scriptTemplate = this.group.CreateStringTemplate(this.group.RawGetTemplate("/script"));
             this.scriptTemplate.Add("schema", new RawSql(table.Owner(this.nameConverter)));
             this.scriptTemplate.Add("table", new RawSql(table.ValidName(this.nameConverter)));

@@ -19,7 +19,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
             foreach (IColumnModel column in model.Columns)
             {
                 SqlColumnModel sqlColumn = ((SqlColumnModel)(column));
-                if (((((ColumnModel)(sqlColumn)).IsAutoIncrement == false) 
+                if (((sqlColumn.IsAutoIncrement == false) 
                             && (sqlColumn.GeneratedAsRow == TemporalColumnType.None)))
                 {
                     return false;
@@ -50,7 +50,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
             foreach (IColumnModel column in model.Columns)
             {
                 SqlColumnModel sqlColumn = ((SqlColumnModel)(column));
-                if (((((ColumnModel)(sqlColumn)).IsPrimary == false) 
+                if (((sqlColumn.IsPrimary == false) 
                             && (sqlColumn.GeneratedAsRow == TemporalColumnType.None)))
                 {
                     return false;
@@ -80,7 +80,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
         {
             // Identity columns and generated-always columns are left out. Primary key columns stay
             // unless they are also one of those.
-            IEnumerable<IColumnModel> responce = model.Columns.Select(column => new { First = column, Second = ((SqlColumnModel)(column)) }).Where(pair => ((((ColumnModel)(pair.Second)).IsAutoIncrement == false) 
+            IEnumerable<IColumnModel> responce = model.Columns.Select(column => new { First = column, Second = ((SqlColumnModel)(column)) }).Where(pair => ((pair.Second.IsAutoIncrement == false) 
                         && (pair.Second.GeneratedAsRow == TemporalColumnType.None))).Select(pair => pair.First);
             switch (order)
             {
