@@ -149,7 +149,7 @@ namespace Devart.SytaTor.Debugger
 					// changed the field meanwhile, otherwise the loop retries.
 					newHandler = (EventHandler)System.Delegate.Combine(comparand, value);
 					handler = System.Threading.Interlocked.CompareExchange(ref m_callStackChanged, newHandler, comparand);
-				} while ((object)handler != (object)comparand);
+				} while (handler != (object)comparand);
 
 			}
 			remove
@@ -163,7 +163,7 @@ namespace Devart.SytaTor.Debugger
 					comparand = handler;
 					newHandler = (EventHandler)System.Delegate.Remove(comparand, value);
 					handler = System.Threading.Interlocked.CompareExchange(ref m_callStackChanged, newHandler, comparand);
-				} while ((object)handler != (object)comparand);
+				} while (handler != (object)comparand);
 			}
 		}
 
@@ -180,7 +180,7 @@ namespace Devart.SytaTor.Debugger
 					comparand = handler;
 					newHandler = (EventHandler<FrameChangedEventArgs>)System.Delegate.Combine(comparand, value);
 					handler = System.Threading.Interlocked.CompareExchange(ref m_currentFrameChanged, newHandler, comparand);
-				} while ((object)handler != (object)comparand);
+				} while (handler != (object)comparand);
 			}
 			remove
 			{
@@ -193,7 +193,7 @@ namespace Devart.SytaTor.Debugger
 					comparand = handler;
 					newHandler = (EventHandler<FrameChangedEventArgs>)System.Delegate.Remove(comparand, value);
 					handler = System.Threading.Interlocked.CompareExchange(ref m_currentFrameChanged, newHandler, comparand);
-				} while ((object)handler != (object)comparand);
+				} while (handler != (object)comparand);
 			}
 		}
 

@@ -43,7 +43,7 @@ namespace Devart.SytaTor.Debugger
 
 		protected IDbCommand CreateCommand()
 		{
-			IDbCommand dbCommand = (IDbCommand)connectionSupport.CreateCommand(null);
+			IDbCommand dbCommand = connectionSupport.CreateCommand(null);
 			dbCommand.Connection = connection;
 			return dbCommand;
 		}

@@ -9,7 +9,7 @@ namespace Devart.SytaTor.Debugger
 		/// No synchronizing object is passed, so the work is not marshalled to the UI thread.
 		/// </summary>
 		public DebugAsyncOperation()
-			: base((System.ComponentModel.ISynchronizeInvoke)null, true)
+			: base(null, true)
 		{
 		}
 

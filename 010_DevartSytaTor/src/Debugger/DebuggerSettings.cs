@@ -203,7 +203,7 @@ namespace Devart.SytaTor.Debugger
 			// lbSettingsPan
 			// 
 			this.lbSettingsPan.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-			this.lbSettingsPan.Appearance.Font = new Font("Tahoma", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(204)));
+			this.lbSettingsPan.Appearance.Font = new Font("Tahoma", 8.25F, FontStyle.Bold, GraphicsUnit.Point, 204);
 			this.lbSettingsPan.Appearance.Options.UseFont = true;
 			this.lbSettingsPan.AutoSizeMode = LabelAutoSizeMode.Vertical;
 			this.lbSettingsPan.LineLocation = LineLocation.Center;
@@ -355,7 +355,7 @@ namespace Devart.SytaTor.Debugger
 			// lbEditAndContinue
 			// 
 			this.lbEditAndContinue.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-			this.lbEditAndContinue.Appearance.Font = new Font("Tahoma", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(204)));
+			this.lbEditAndContinue.Appearance.Font = new Font("Tahoma", 8.25F, FontStyle.Bold, GraphicsUnit.Point, 204);
 			this.lbEditAndContinue.Appearance.Options.UseFont = true;
 			this.lbEditAndContinue.AutoSizeMode = LabelAutoSizeMode.Vertical;
 			this.lbEditAndContinue.LineLocation = LineLocation.Center;

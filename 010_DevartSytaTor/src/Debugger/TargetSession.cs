@@ -328,14 +328,14 @@ namespace Devart.SytaTor.Debugger
 						while (currentResultSet.Fill() && !operation.CancelRequested)
 						{
 							if (currentResultSet != null)
-								OnBatchExecutionComplete(new BatchExecutedEventArgs(currentStatement, command, 0, (IDataReader)currentResultSet));
+								OnBatchExecutionComplete(new BatchExecutedEventArgs(currentStatement, command, 0, currentResultSet));
 							currentResultSet = queryResultsReader;
 						}
 
 						// Raises the last batch, which is filled but not raised by the loop when
 						// Fill returns false or cancellation stops it.
 						if (currentResultSet != null)
-							OnBatchExecutionComplete(new BatchExecutedEventArgs(currentStatement, command, 0, (IDataReader)currentResultSet));
+							OnBatchExecutionComplete(new BatchExecutedEventArgs(currentStatement, command, 0, currentResultSet));
 					}
 					// Cleared after the reader is disposed so that nothing can reach a disposed
 					// result set through this field.

@@ -153,7 +153,7 @@ namespace Devart.SytaTor.Debugger.Internal
         {
             // Watches are shared across projects, so they are cleared only after the last project
             // has been removed.
-            if (((ICollection<IProject>)ServiceManager.Projects.Projects).Count == 0)
+            if (ServiceManager.Projects.Projects.Count == 0)
             {
                 lock (syncRoot)
                 {
