@@ -151,7 +151,7 @@ namespace SqlDebugging
 		private void OnStatementCompleted(object sender, System.Data.StatementCompletedEventArgs e)
 		{
 			OnBatchExecutionComplete(new Shell.Core.Interfaces.Services.Debugger.BatchExecutedEventArgs(
-				currentStatement, (System.Data.IDbCommand)this.command, e.RecordCount, (System.Data.IDataReader)currentResultSet));
+				currentStatement, command, e.RecordCount, currentResultSet));
 			// The result set belongs to the statement just finished, so it is cleared before the
 			// next one.
 			currentResultSet = null;

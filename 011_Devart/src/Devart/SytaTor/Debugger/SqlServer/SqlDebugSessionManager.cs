@@ -219,7 +219,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 			int offset = 0;
 			for (int j = 0; j < count; j++)
 			{
-				IntPtr itemPointer = new IntPtr(address + (long)offset);
+				IntPtr itemPointer = new IntPtr(address + offset);
 				int size;
 				T item = reader(itemPointer, out size);
 				list.Add(item);
@@ -344,9 +344,9 @@ namespace Devart.SytaTor.Debugger.SqlServer
 					// because the debug events arrive on other threads.
 					if (enable && position != validPosition)
 					{
-						if (((ISynchronizeInvoke)ServiceManager.SyncInvoke).InvokeRequired)
+						if (ServiceManager.SyncInvoke.InvokeRequired)
 						{
-							((ISynchronizeInvoke)ServiceManager.SyncInvoke).Invoke(new MethodInvoker(delegate
+                            ServiceManager.SyncInvoke.Invoke(new MethodInvoker(delegate
 							{
 								breakpoint.UpdateRuntimeSpan(location.Value.EditorRange);
 							}), null);
@@ -638,7 +638,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 						};
 						UnitType unitType = this.GetUnitType(type);
 						// The span count is a ushort, so the cast to int cannot overflow.
-						List<DebugSpan> spans = ReadStructs<DebugSpan>((int)key.SpanCount, key.Spans);
+						List<DebugSpan> spans = ReadStructs<DebugSpan>(key.SpanCount, key.Spans);
 						frameInfo = new FrameInfo(null, name, names, unitType, (NameSpace)127);
 						source = new DebugSource(definition, spans, Point.Empty);
 						pair = new Pair<FrameInfo, DebugSource>(frameInfo, source);
@@ -768,7 +768,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 			});
 			try
 			{
-				List<DebugSpan> collection = ReadStructs<DebugSpan>((int)spanCount, spans);
+				List<DebugSpan> collection = ReadStructs<DebugSpan>(spanCount, spans);
 				// Dynamic text is positioned relative to the current statement, so its ranges line
 				// up in the editor of the calling script.
 				DebugSource source = new DebugSource(text, collection, this.CurrentStatementPosition);
@@ -1090,7 +1090,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 			{
 				// Equality leaves out the spans pointer, so the same routine reached again with a
 				// new span buffer hits the cache.
-				return this.database.GetHashCode() ^ this.objectName.GetHashCode() ^ this.dbid.GetHashCode() ^ this.objectId.GetHashCode() ^ (int)this.spanCount;
+				return this.database.GetHashCode() ^ this.objectName.GetHashCode() ^ this.dbid.GetHashCode() ^ this.objectId.GetHashCode() ^ spanCount;
 			}
 
 			public override bool Equals(object obj)

@@ -282,7 +282,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 			// Example: a 10-byte value with fieldOffset 8 and length 5 copies 2 bytes. An offset
 			// past the end gives a negative count and throws, and an offset exactly at the end
 			// returns 0.
-			int count = (int)Math.Min((long)bytes.Length - fieldOffset, length);
+			int count = (int)Math.Min(bytes.Length - fieldOffset, length);
 			if (count > 0)
 			{
 				Array.Copy(bytes, fieldOffset, buffer, bufferoffset, count);
@@ -315,7 +315,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 			}
 
 			// Same offset rules as GetBytes, counted in chars.
-			int count = (int)Math.Min((long)chars.Length - fieldoffset, length);
+			int count = (int)Math.Min(chars.Length - fieldoffset, length);
 			if (count > 0)
 			{
 				Array.Copy(chars, fieldoffset, buffer, bufferoffset, count);
