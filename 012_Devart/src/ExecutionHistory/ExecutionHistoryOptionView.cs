@@ -336,7 +336,7 @@ namespace ExecutionHistory
             this.edFolder.TabIndex = 10;
             this.edFolder.ButtonClick += new ButtonPressedEventHandler(this.btnBrowseFolderToStore_ButtonClick);
             this.btClearHistory.Anchor = AnchorStyles.Left;
-            this.btClearHistory.Appearance.Font = new Font("Tahoma", 8.25F, FontStyle.Regular, GraphicsUnit.Point, (Byte)(204));
+            this.btClearHistory.Appearance.Font = new Font("Tahoma", 8.25F, FontStyle.Regular, GraphicsUnit.Point, 204);
             this.btClearHistory.Appearance.Options.UseFont = true;
             this.lcMain.SetColumnSpan(this.btClearHistory, 3);
             this.btClearHistory.Location = new System.Drawing.Point(0, 551);

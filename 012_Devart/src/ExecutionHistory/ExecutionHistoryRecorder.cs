@@ -242,8 +242,8 @@ namespace ExecutionHistory
 			});
 
 			// Both dialogs must run on the UI thread; timer callbacks arrive on pool threads.
-			if (((ISynchronizeInvoke)ServiceManager.SyncInvoke).InvokeRequired)
-				((ISynchronizeInvoke)ServiceManager.SyncInvoke).Invoke(act, null);
+			if (ServiceManager.SyncInvoke.InvokeRequired)
+                ServiceManager.SyncInvoke.Invoke(act, null);
 			else
 				act();
 
@@ -251,7 +251,7 @@ namespace ExecutionHistory
 			{
 				// A clone is kept so that later edits to the shared option group do not change
 				// this recorder's settings without SetOptions.
-				_options = (IExecutionHistoryOptions)((ICloneable)ServiceManager.Options.GetOptionGroup("ExecutionHistoryOptions")).Clone();
+				_options = (IExecutionHistoryOptions)ServiceManager.Options.GetOptionGroup("ExecutionHistoryOptions").Clone();
 			}
 		}
 
@@ -261,8 +261,8 @@ namespace ExecutionHistory
 			{
 				ServiceManager.Messages.ShowError(null, message);
 			});
-			if (((ISynchronizeInvoke)ServiceManager.SyncInvoke).InvokeRequired)
-				((ISynchronizeInvoke)ServiceManager.SyncInvoke).Invoke(act, null);
+			if (ServiceManager.SyncInvoke.InvokeRequired)
+                ServiceManager.SyncInvoke.Invoke(act, null);
 			else
 				act();
 		}

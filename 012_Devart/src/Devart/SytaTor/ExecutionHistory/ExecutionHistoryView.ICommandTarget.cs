@@ -14,7 +14,7 @@ namespace Devart.SytaTor.ExecutionHistory
       {
         if (!textEditorControl.ContainsFocus)
           return "ExecutionHistory";
-        return ((ICommandTarget)textEditor).ShortcutContext;
+        return textEditor.ShortcutContext;
       }
     }
 
@@ -39,7 +39,7 @@ namespace Devart.SytaTor.ExecutionHistory
           break;
       }
 
-      return ((ICommandTarget)textEditor).InvokeCommand(command, instance);
+      return textEditor.InvokeCommand(command, instance);
     }
 
     public void RegisterCommandHandlers(string commandName, string commandGroup, CommandHandler invoke, CommandHandler update)
@@ -68,7 +68,7 @@ namespace Devart.SytaTor.ExecutionHistory
           break;
       }
 
-      return ((ICommandTarget)textEditor).UpdateCommand(command, instance);
+      return textEditor.UpdateCommand(command, instance);
     }
   }
 }

@@ -143,9 +143,9 @@ namespace Devart.SytaTor.ExecutionHistory
       // Properties are set by name through IPropertyProvider, so a misspelt name is not caught by
       // the compiler.
       textEditor = (ICodeEditor)ServiceManager.TextEditors.CreateEditor(TextEditorType.Sql);
-      ((IPropertyProvider)textEditor).SetProperty("GutterVisible", false);
-      ((IPropertyProvider)textEditor).SetProperty("AllowSplit", false);
-      ((IPropertyProvider)textEditor).SetProperty("BorderVisible", false);
+            textEditor.SetProperty("GutterVisible", false);
+            textEditor.SetProperty("AllowSplit", false);
+            textEditor.SetProperty("BorderVisible", false);
       textEditor.ReadOnly = true;
 
       textEditorControl = (Control)textEditor;
@@ -284,7 +284,7 @@ namespace Devart.SytaTor.ExecutionHistory
             var source = (IDbSource)ServiceManager.GetService<ILanguageService>().CreateSource();
             source.StartParseRule = StartParseRule.Script;
             source.ScriptState.Database = viewModel.ActiveQueryInfo.Database;
-            textEditor.Source = (ICodeSource)source;
+            textEditor.Source = source;
           }
           viewModel.LoadQueryText();
           break;
@@ -473,7 +473,7 @@ namespace Devart.SytaTor.ExecutionHistory
     {
       if (e.KeyCode == Keys.Apps)
       {
-        GridCellInfo cellInfo = ((GridViewInfo)gvExecutedItems.GetViewInfo()).GetGridCellInfo(gvExecutedItems.FocusedRowHandle, gvExecutedItems.FocusedColumn);
+        GridCellInfo cellInfo = gvExecutedItems.GetViewInfo().GetGridCellInfo(gvExecutedItems.FocusedRowHandle, gvExecutedItems.FocusedColumn);
         if (cellInfo == null)
           return;
         popupMenuGrid.ShowPopup(barManager, gcExecutedItems.PointToScreen(cellInfo.Bounds.Location));
