@@ -118,7 +118,7 @@ namespace Devart.SytaTor.FindInvalidObjects
 			// The window learns its connection and selection through this event, so it is
 			// published before the window is activated.
 			ServiceManager.Events.GetEvent<FindInvalidObjectsRequestedEvent>().Publish(new FindInvalidObjectsRequest { Connection = connection, Databases = selected });
-			((IWindow)window).Activate();
+            window.Activate();
 
 			status = CommandStatus.Ok;
 		}

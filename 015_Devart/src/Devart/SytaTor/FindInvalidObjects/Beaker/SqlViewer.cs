@@ -279,7 +279,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Beaker
 			barButtonItemShowNumbers = new BarCheckItem();
 			((System.ComponentModel.ISupportInitialize)barManager).BeginInit();
 			((System.ComponentModel.ISupportInitialize)editorPopupMenu).BeginInit();
-			((System.Windows.Forms.Control)border).SuspendLayout();
+            border.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// barManager
@@ -371,7 +371,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Beaker
 			this.Size = new System.Drawing.Size(486, 251);
 			((System.ComponentModel.ISupportInitialize)barManager).EndInit();
 			((System.ComponentModel.ISupportInitialize)editorPopupMenu).EndInit();
-			((System.Windows.Forms.Control)border).ResumeLayout(false);
+            border.ResumeLayout(false);
 			this.ResumeLayout(false);
 
 		}

@@ -141,7 +141,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Controls
       // The default name joins the view name with the current time in invariant culture, for
       // example "InvalidObjects 20240131 0945" at 9:45 on 31 January 2024, and then
       // ValidateDocumentName runs on it before ".csv" is appended.
-      string initialFileName = string.Format("{0} {1}", (object) InvalidObjectResultView.ViewName, (object) DateTime.Now.ToString("yyyyMMdd' 'HHmm", (IFormatProvider) System.Globalization.CultureInfo.InvariantCulture));
+      string initialFileName = string.Format("{0} {1}", ViewName, DateTime.Now.ToString("yyyyMMdd' 'HHmm", System.Globalization.CultureInfo.InvariantCulture));
       initialFileName = string.Concat(FileUtils.ValidateDocumentName(initialFileName), ".csv");
       using (SaveFileDialog saveFileDialog = new SaveFileDialog())
       {
@@ -425,7 +425,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Controls
       this.gridView.AllowEditorNullInput = false;
       this.gridView.AllowReorderingDuringCustomization = false;
       this.gridView.AlwaysShowHint = true;
-      this.gridView.BestFitMaxColumnsCount = (ushort) 0;
+      this.gridView.BestFitMaxColumnsCount = 0;
       this.gridView.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
       this.gridView.CustomizationHelpKeyword = "Devart.Shell.VisibleColumns";
       this.gridView.DoubleClickSupressesClick = false;
@@ -507,11 +507,11 @@ namespace Devart.SytaTor.FindInvalidObjects.Controls
       // 
       this.AutoScaleDimensions = new SizeF(6F, 13F);
       this.AutoScaleMode = AutoScaleMode.Font;
-      this.Controls.Add((Control) this.border);
-      this.Controls.Add((Control) this.barDockControl2);
-      this.Controls.Add((Control) this.barDockControl3);
-      this.Controls.Add((Control) this.barDockControl4);
-      this.Controls.Add((Control) this.barDockControl1);
+      this.Controls.Add(border);
+      this.Controls.Add(barDockControl2);
+      this.Controls.Add(barDockControl3);
+      this.Controls.Add(barDockControl4);
+      this.Controls.Add(barDockControl1);
       this.Margin = new Padding(0);
       this.Name = nameof (InvalidObjectResultView);
       this.Size = new Size(661, 234);

@@ -29,8 +29,8 @@ namespace Devart.SytaTor.FindInvalidObjects.View
 			this.Settings = new FindInvalidObjectsSearchParametersViewModel(container);
 			this.SqlViewerViewModel = new SqlPreviewViewModel(container);
 			this.Settings.PropertyChanged += this.Settings_PropertyChanged;
-			((IEventAggregator)ServiceManager.Events)
-				.GetEvent<FindInvalidObjectsRequestedEvent>()
+            ServiceManager.Events
+                .GetEvent<FindInvalidObjectsRequestedEvent>()
 				.Subscribe(this.OnAnalyzeRequested, true);
 		}
 
