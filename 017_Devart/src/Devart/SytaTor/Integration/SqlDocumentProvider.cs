@@ -104,7 +104,7 @@ namespace Devart.SytaTor.Integration
                 return null;
 
             var reBuilder = new SqlConnectionStringBuilder();
-            foreach (KeyValuePair<string, object> param in (IEnumerable)builder)
+            foreach (KeyValuePair<string, object> param in builder)
             {
                 try
                 {

@@ -104,7 +104,7 @@ namespace Devart.SytaTor.Integration
       // the wrapped instance.
       Ssms.IOleCommandTargetWithIntegrationService service = new Ssms.IOleCommandTargetWithIntegrationService((IOleCommandTarget)oleCommandTarget, _integrationModule);
       ((IServiceContainer)sqlVsPackage).RemoveService(iOleCommandTargetType);
-      ((IServiceContainer)sqlVsPackage).AddService(iOleCommandTargetType, (object)service);
+      ((IServiceContainer)sqlVsPackage).AddService(iOleCommandTargetType, service);
     }
 
     private void CacheIntegration()

@@ -41,7 +41,7 @@ namespace Devart.SytaTor.Integration
 
     public object GetDataBuffer(IVsTextLines vsTextLines)
     {
-      return GetFactoryService().GetDataBuffer((IVsTextBuffer)vsTextLines);
+      return GetFactoryService().GetDataBuffer(vsTextLines);
     }
   }
 }

@@ -22,7 +22,7 @@ namespace Devart.SytaTor.Integration
 
     public VsPropertyBrowserService()
     {
-      _vsToolWindow = ServiceManager.Windows.FindToolWindow((Guid)ShellToolWindows.PropertyBrowser) as VsToolWindow;
+      _vsToolWindow = ServiceManager.Windows.FindToolWindow(ShellToolWindows.PropertyBrowser) as VsToolWindow;
       _vsUIShell = (IVsUIShell)Devart.Shell.ServiceManager.GetService<IPackageIntegration>().GetService<SVsUIShell>();
     }
 

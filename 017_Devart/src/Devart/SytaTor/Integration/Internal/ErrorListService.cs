@@ -115,7 +115,7 @@ namespace Devart.SytaTor.Integration.Internal
 		public void RemoveErrors(IErrorProvider provider)
 		{
 			// Only providers that are also IDocument have errors removed; others are ignored.
-			IDocument doc_ = (IDocument)(provider as IDocument);
+			IDocument doc_ = provider as IDocument;
 			if (doc_ != null)
 			{
 				this.RemoveErrors(doc_.Moniker);

@@ -174,7 +174,7 @@ namespace Devart.SytaTor.Integration.Internal
 			// incrementally.
 			List<RegionInfo> newRegions = new List<RegionInfo>();
 			ITextSnapshot textSnapshot = Buffer.CurrentSnapshot;
-			CollectRegions(editor.Source.Tree.RootNode as ISyntaxNode, newRegions);
+			CollectRegions(editor.Source.Tree.RootNode, newRegions);
 
 			List<Span> oldSpans, newSpans;
 			try

@@ -30,7 +30,7 @@ namespace Devart.SytaTor.Integration.SSMS19
     class PackageIntegration : PackageIntegrationBase, IIocModuleRegistration
     {
         public PackageIntegration(DTE2 application, Guid guid)
-            : base(application, guid, (AddIn)null)
+            : base(application, guid, null)
         {
         }
 
@@ -123,11 +123,11 @@ namespace Devart.SytaTor.Integration.SSMS19
         /// </summary>
         public void Register(IIocContainerBuilder builder)
         {
-            ((IIocContainerBuilder)ServiceManager.Container).RegisterSingletone<SqlDocumentProvider, IOpenDocumentProvider>();
-            ((IIocContainerBuilder)ServiceManager.Container).RegisterSingletone<ObjectExplorerHelper, IExplorerService>();
-            ((IIocContainerBuilder)ServiceManager.Container).RegisterSingletone<SqlConnectionStringComparer, IConnectionStringComparer>();
-            ((IIocContainerBuilder)ServiceManager.Container).Register<NativeTextHighlighter, INativeTextHighlighter>();
-            ((IIocContainerBuilder)ServiceManager.Container).Register<EditorOptionsService, IEditorOptionsService>();
+            ServiceManager.Container.RegisterSingletone<SqlDocumentProvider, IOpenDocumentProvider>();
+            ServiceManager.Container.RegisterSingletone<ObjectExplorerHelper, IExplorerService>();
+            ServiceManager.Container.RegisterSingletone<SqlConnectionStringComparer, IConnectionStringComparer>();
+            ServiceManager.Container.Register<NativeTextHighlighter, INativeTextHighlighter>();
+            ServiceManager.Container.Register<EditorOptionsService, IEditorOptionsService>();
             builder.RegisterSingletone<QueryResultGridPluginManager, IQueryResultGridPluginManager>();
             builder.Register<QueryResultGridContainer, IQueryResultGridContainer>();
 

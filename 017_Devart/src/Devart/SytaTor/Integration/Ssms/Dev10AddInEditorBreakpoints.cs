@@ -23,7 +23,7 @@ namespace Devart.SytaTor.Integration.Ssms
         typeof(KeyValuePair<DocumentBreakpoints, HashSet<IEditorBreakpoints>>), out KeyValuePair<DocumentBreakpoints, HashSet<IEditorBreakpoints>> pair))
       {
         pair = new KeyValuePair<DocumentBreakpoints, HashSet<IEditorBreakpoints>>(
-          new DocumentBreakpoints((AddInDocument)((AddInEditor)editor).Document, textBuffer), new HashSet<IEditorBreakpoints>());
+          new DocumentBreakpoints((AddInDocument)editor.Document, textBuffer), new HashSet<IEditorBreakpoints>());
         textBuffer.Properties.AddProperty(typeof(KeyValuePair<DocumentBreakpoints, HashSet<IEditorBreakpoints>>), pair);
       }
       pair.Value.Add(this);

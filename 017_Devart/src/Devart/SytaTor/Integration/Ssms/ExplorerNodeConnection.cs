@@ -51,7 +51,7 @@ namespace Devart.SytaTor.Integration.Ssms
     /// Returns this same instance, since the class implements IDataConnectionSupport itself;
     /// callers that reach its members still get NotImplementedException.
     /// </summary>
-    public IDataConnectionSupport ConnectionSupport => (IDataConnectionSupport) this;
+    public IDataConnectionSupport ConnectionSupport => this;
 
     public string DisplayConnectionString
     {
@@ -164,31 +164,31 @@ namespace Devart.SytaTor.Integration.Ssms
       if (eventHandler == null)
         return;
       // With no subscribers this point is never reached, so closing is silent when nobody listens.
-      eventHandler((object) this, EventArgs.Empty);
+      eventHandler(this, EventArgs.Empty);
     }
 
     /// <summary>
     /// Unlike OnClosing, this invokes the event without a null check and throws
     /// NullReferenceException when nothing is subscribed.
     /// </summary>
-    private void OnDbObjectManagerInvalidated() => DbObjectManagerInvalidated((object) this, EventArgs.Empty);
+    private void OnDbObjectManagerInvalidated() => DbObjectManagerInvalidated(this, EventArgs.Empty);
 
     /// <summary>
     /// Reports success: no error, not cancelled and no user state. Like the other raisers below, it
     /// throws when the event has no subscribers.
     /// </summary>
-    private void OnOpenAsyncCompleted() => OpenAsyncCompleted((object) this, new AsyncCompletedEventArgs((Exception) null, false, (object) null));
+    private void OnOpenAsyncCompleted() => OpenAsyncCompleted(this, new AsyncCompletedEventArgs(null, false, null));
 
     /// <summary>
     /// The exception is passed on to subscribers inside OpeningErrorEventArgs, not thrown.
     /// </summary>
-    private void OnOpeningError(Exception exception) => OpeningError((object) this, new OpeningErrorEventArgs(exception));
+    private void OnOpeningError(Exception exception) => OpeningError(this, new OpeningErrorEventArgs(exception));
 
-    private void OnStateChange() => StateChange((object) this, EventArgs.Empty);
+    private void OnStateChange() => StateChange(this, EventArgs.Empty);
 
-    private void OnCategoryChanged() => CategoryChanged((object) this, EventArgs.Empty);
+    private void OnCategoryChanged() => CategoryChanged(this, EventArgs.Empty);
 
-    private void OnStateChanged() => StateChanged((object) this, EventArgs.Empty);
+    private void OnStateChanged() => StateChanged(this, EventArgs.Empty);
 
     public void N3zo() => throw new NotImplementedException();
 

@@ -42,7 +42,7 @@ namespace Devart.SytaTor.Integration.Ssms
     public IDbExplorerNode FindNode(string urnPath)
     {
       if (objectExplorerService == null)
-        return (IDbExplorerNode) null;
+        return null;
       INodeInformation nodeInformation = objectExplorerService.FindNode(urnPath);
       return nodeInformation == null ? (IDbExplorerNode) null : DbExplorerNodeProvider.GetDbExplorerNode(nodeInformation);
     }
@@ -100,7 +100,7 @@ namespace Devart.SytaTor.Integration.Ssms
       {
         IDbExplorerNode selectedNode = GetSelectedNode();
         // Without a selected item there is no current connection, and null is returned.
-        return selectedNode == null ? (IDataConnection) null : GetConnection(selectedNode);
+        return selectedNode == null ? null : GetConnection(selectedNode);
       }
       set => throw new NotImplementedException();
     }
@@ -109,11 +109,11 @@ namespace Devart.SytaTor.Integration.Ssms
     /// Reaches the explorer's TreeView through reflection on a member named "Tree", so it depends
     /// on that member existing on the service object.
     /// </summary>
-    public TreeView GetObjectExplorerTree() => (TreeView) Devart.SytaTor.ReflectionUtils.Get<object>((object) objectExplorerService, "Tree");
+    public TreeView GetObjectExplorerTree() => (TreeView) Devart.SytaTor.ReflectionUtils.Get<object>(objectExplorerService, "Tree");
 
     public IHierarchyWindow HierarchyWindow => throw new NotImplementedException();
 
-    public IWindow Window => (IWindow) null;
+    public IWindow Window => null;
 
     public void RefreshNodes(IDataConnectionSupport connection, IEnumerable<string> names) => throw new NotImplementedException();
 
@@ -137,7 +137,7 @@ namespace Devart.SytaTor.Integration.Ssms
       ConnectionEventHandler connectionChanged = CurrentConnectionChanged;
       if (connectionChanged == null)
         return;
-      connectionChanged((object) this, connection);
+      connectionChanged(this, connection);
     }
 
     private INodeInformation GetNodeInformation(TreeNode treeNode)
@@ -146,12 +146,12 @@ namespace Devart.SytaTor.Integration.Ssms
       {
         // Reads "ContainedItem" by reflection, and a missing item gives null; trees whose nodes
         // lack that member are handled by the catch below.
-        return Devart.Shell.Common.Utils.Accessor.Get<INavigableItem>((object) treeNode, "ContainedItem")?.Context;
+        return Devart.Shell.Common.Utils.Accessor.Get<INavigableItem>(treeNode, "ContainedItem")?.Context;
       }
       catch (System.MissingMemberException)
       {
         // A missing member is treated as "not an explorer node", not as an error.
-        return (INodeInformation) null;
+        return null;
       }
     }
   }

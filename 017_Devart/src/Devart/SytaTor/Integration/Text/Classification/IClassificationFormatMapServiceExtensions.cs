@@ -18,8 +18,8 @@ namespace Devart.SytaTor.Integration.Text.Classification
 		/// </summary>
 		public static void RegisterClassificationFormat<T>(this IClassificationFormatMapService service) where T: ClassificationFormatDefinition
         {
-            IList info = (IList)((object)service).GetType().GetProperty("_formats",
-                                                            BindingFlags.Instance | BindingFlags.NonPublic).GetValue((object)service);
+            IList info = (IList)service.GetType().GetProperty("_formats",
+                                                            BindingFlags.Instance | BindingFlags.NonPublic).GetValue(service);
 			Type type = info.GetType().GetGenericArguments()[0];
 			// Second generic argument of the lazy element type is the metadata interface to proxy.
 			Type storeType = type.GetGenericArguments()[1];

@@ -18,8 +18,8 @@ namespace Devart.SytaTor.Integration.Text.Classification
 		/// </summary>
 		public static void RegisterClassificationType(this IClassificationTypeRegistryService service, string name)
         {
-			IList typeDefinitions = (IList)((object)service).GetType().GetProperty("_classificationTypeDefinitions",
-			                                                     BindingFlags.Instance | BindingFlags.NonPublic).GetValue((object)service);
+			IList typeDefinitions = (IList)service.GetType().GetProperty("_classificationTypeDefinitions",
+			                                                     BindingFlags.Instance | BindingFlags.NonPublic).GetValue(service);
 			Type type = typeDefinitions.GetType().GetGenericArguments()[0];
 			Type storeType = type.GetGenericArguments()[1];
 
@@ -33,8 +33,8 @@ namespace Devart.SytaTor.Integration.Text.Classification
 			
 			typeDefinitions.Add(item);
 
-			IDictionary classificationTypes = (IDictionary)((object)service).GetType().GetField("_classificationTypes",
-			                                                     BindingFlags.Instance | BindingFlags.NonPublic).GetValue((object)service);
+			IDictionary classificationTypes = (IDictionary)service.GetType().GetField("_classificationTypes",
+			                                                     BindingFlags.Instance | BindingFlags.NonPublic).GetValue(service);
 			// A null cache means types are not built yet and will be read from the definitions; a
 			// present cache is filled only when the name is missing, to avoid creating it twice.
 			if (classificationTypes != null && classificationTypes.GetValueOrDefault<object>(name, null) == null)

@@ -17,8 +17,8 @@ namespace Devart.SytaTor.Integration.Text.Classification
 		/// </summary>
 		public static void RegisterEditFormatDefinition<T>(this IEditorFormatMapService service) where T: EditorFormatDefinition
         {
-            IList formats = (IList)((object)service).GetType().GetProperty("_formats",
-                                                            BindingFlags.Instance | BindingFlags.NonPublic).GetValue((object)service);
+            IList formats = (IList)service.GetType().GetProperty("_formats",
+                                                            BindingFlags.Instance | BindingFlags.NonPublic).GetValue(service);
 			Type type = formats.GetType().GetGenericArguments()[0];
 			Type storeType = type.GetGenericArguments()[1];
 

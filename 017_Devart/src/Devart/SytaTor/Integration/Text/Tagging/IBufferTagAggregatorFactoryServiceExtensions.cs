@@ -13,9 +13,9 @@ public static void RegisterTaggerProvider<T>(this IBufferTagAggregatorFactorySer
 var providers = (IList)service.GetType().GetProperty("BufferTaggerProviders", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(service);
 var entryType = providers.GetType().GetGenericArguments()[0];
 var metadataType = entryType.GetGenericArguments()[1];
-Func<ITaggerProvider> provider = () => 
-(ITaggerProvider)(Activator.CreateInstance < T > 
-());
+Func<ITaggerProvider> provider = () =>
+Activator.CreateInstance<T>
+();
 var proxy = ProxyGenerator.Generator.CreateInterfaceProxyWithoutTarget(metadataType, new Devart.SytaTor.Integration.Internal.ContentTypeAndTagTypeAttributesMetadataView < T >
 ());
 var entry = entryType.GetConstructor(new[] {typeof(Func < ITaggerProvider >), metadataType}).Invoke(new object[] {provider, proxy});

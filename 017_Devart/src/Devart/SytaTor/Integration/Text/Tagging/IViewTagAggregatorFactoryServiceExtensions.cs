@@ -16,9 +16,9 @@ var providers = (IList)service.GetType().GetProperty("ViewTaggerProviders", Bind
 var entryType = providers.GetType().GetGenericArguments()[0];
 var metadataType = entryType.GetGenericArguments()[1];
 // The provider is created lazily, one new T each time the delegate is invoked.
-Func<IViewTaggerProvider> provider = () => 
-(IViewTaggerProvider)(Activator.CreateInstance < T > 
-());
+Func<IViewTaggerProvider> provider = () =>
+Activator.CreateInstance<T>
+();
 // The metadata interface has no concrete class here, so a proxy with no target answers it from T.
 var proxy = ProxyGenerator.Generator.CreateInterfaceProxyWithoutTarget(metadataType, new Devart.SytaTor.Integration.Internal.ContentTypeAndTagTypeAttributesMetadataView < T >
 ());

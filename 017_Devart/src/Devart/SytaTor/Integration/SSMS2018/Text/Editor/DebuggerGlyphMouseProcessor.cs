@@ -67,7 +67,7 @@ namespace Devart.SytaTor.Integration.SSMS2018.Text.Editor
 							ICodeEditor codeEditor;
 							// Adding needs an ICodeEditor to find a valid statement span starting
 							// at column 0 of the line; without one nothing is added.
-							System.Drawing.Rectangle? rectangle = ((codeEditor = document.ActiveTextEditor as ICodeEditor) == null) ? ((System.Drawing.Rectangle?)null) : codeEditor.GetValidBreakpointSpan(container, new System.Drawing.Point(0, lineNumberFromPosition))?.ToRect();
+							System.Drawing.Rectangle? rectangle = ((codeEditor = document.ActiveTextEditor as ICodeEditor) == null) ? null : codeEditor.GetValidBreakpointSpan(container, new System.Drawing.Point(0, lineNumberFromPosition))?.ToRect();
 							// The span start is checked too, as the statement may begin on another
 							// line that already holds a breakpoint.
 							if (rectangle.HasValue && breakpointManager.GetBreakpoints(document.Moniker, rectangle.Value.Location).Count == 0)

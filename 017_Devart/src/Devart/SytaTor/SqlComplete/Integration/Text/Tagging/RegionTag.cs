@@ -10,7 +10,7 @@ namespace Devart.SytaTor.SqlComplete.Integration.Text.Tagging
         /// Parameter order is swapped: "name" is passed as the collapsed form and "hoverText" as
         /// the tooltip, matching how the tagger calls it.
         /// </summary>
-        public RegionTag(string name, string hoverText) : base(false, true, (object)name, (object)hoverText)
+        public RegionTag(string name, string hoverText) : base(false, true, name, hoverText)
         {
             
         }
