@@ -406,7 +406,7 @@ namespace Devart.SytaTor.SchemaTools
 			this.failed = true;
 			base.WriteLineFormat(DbErrorsRes.ErrorGeneral, new object[]
 			{
-				((System.Threading.ThreadExceptionEventArgs)e).Exception.Message
+                e.Exception.Message
 			});
 		}
 

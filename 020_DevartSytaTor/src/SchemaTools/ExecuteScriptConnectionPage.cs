@@ -485,8 +485,8 @@ namespace Devart.SytaTor.SchemaTools
             //
             // lbWarningText
             //
-            this.lbWarningText.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
+            this.lbWarningText.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+                        | System.Windows.Forms.AnchorStyles.Right);
             this.lbWarningText.AutoSizeMode = LabelAutoSizeMode.Vertical;
             this.lbWarningText.Appearance.TextOptions.WordWrap = DevExpress.Utils.WordWrap.Wrap;
             this.lbWarningText.Name = "lbWarningText";

@@ -791,9 +791,9 @@ namespace Devart.SytaTor.SchemaTools
 		private void OnFailed(object s, AsyncExceptionEventArgs e)
 		{
 			// A cancellation is not recorded as an error message. The abort path sets its own.
-			if (((ThreadExceptionEventArgs)e).Exception != null && !(((ThreadExceptionEventArgs)e).Exception is OperationCanceledException))
+			if (e.Exception != null && !(e.Exception is OperationCanceledException))
 			{
-				error = ((ThreadExceptionEventArgs)e).Exception.Message;
+				error = e.Exception.Message;
 			}
 		}
 

@@ -455,7 +455,7 @@ namespace Devart.SytaTor.SchemaTools
 					string nodeType = ((IDbObjectCollection)nd.NodeObject).ItemType;
 					if (node.CheckState == Crownwood.DotNetMagic.Controls.CheckState.Checked && ht_objs.ContainsKey(nodeType))
 					{
-						((List<string>)ht_objs[nodeType]).Clear();
+                        ht_objs[nodeType].Clear();
 						break;
 					}
 				}
@@ -494,7 +494,7 @@ namespace Devart.SytaTor.SchemaTools
 			if (!innerNodeExists)
 			{
 				if (ht_objs.ContainsKey(type))
-					((List<string>)ht_objs[type]).Remove(name);
+                    ht_objs[type].Remove(name);
 				foreach (INode nd in nodes)
 					// check for root node - skip it
 					if (nd.ParentNode != null)
@@ -512,7 +512,7 @@ namespace Devart.SytaTor.SchemaTools
 			}
 
 			// no items selected in this collection, delete the collection
-			if (ht_objs.ContainsKey(type) && ((List<string>)ht_objs[type]).Count == 0)
+			if (ht_objs.ContainsKey(type) && ht_objs[type].Count == 0)
 				ht_objs.Remove(type);
 		}
 

@@ -677,7 +677,7 @@ namespace Devart.SytaTor.SchemaTools
 			{
 				// Offset wraps at int.MaxValue, so each wrap counted in writedExcededUINT adds
 				// int.MaxValue to the position before it is scaled to a percentage of bufferSize.
-				long position = Convert.ToInt32((double)(factReaded + (long)int.MaxValue * writedExcededUINT) / (double)this.bufferSize * 100.00);
+				long position = Convert.ToInt32((factReaded + (long)int.MaxValue * writedExcededUINT) / (double)this.bufferSize * 100.00);
 				var positionResult = GetReadPosition(position, length);
 
 				if (positionResult != -1)
@@ -858,7 +858,7 @@ namespace Devart.SytaTor.SchemaTools
 
 			// The percentage is the share of statement text executed so far against the estimated
 			// script size. An event is raised only when the whole-number value changes.
-			var position = Convert.ToInt32((float)readedSize / (float)bufferSize * 100f);
+			var position = Convert.ToInt32(readedSize / (float)bufferSize * 100f);
 			if (position != previousPosition)
 			{
 				previousPosition = position;

@@ -1085,7 +1085,7 @@ namespace Devart.SytaTor.SchemaTools
 			Log(string.Empty);
 			Log(string.Format(SR.SchemaExportNotIncludedObjects, SytaTorUtils.GetStringResourceByType(group, true)));
 
-			DbObject emptyObject = new EmptyDbObject((IIocContainer)null, null, null, null, null, (IDataConnectionSupport)null, (IServerInformation)null);
+			DbObject emptyObject = new EmptyDbObject(null, null, null, null, null, null, null);
 
 			var notIncludedObjects =
 				from requestedName in requestedObjectNames
@@ -1275,7 +1275,7 @@ namespace Devart.SytaTor.SchemaTools
 		{
 			IOptionGroup options = this.SchemaExportTemplate.Options;
 
-			if ((bool)SytaTorUtils.GetOptionValue(options, "GenerateScriptHeader", false))
+			if (SytaTorUtils.GetOptionValue(options, "GenerateScriptHeader", false))
 				WriteSchemaExportBuffer(SytaTorUtils.GenerateScriptHeader(ConnectionSupport, false), false);
 		}
 
@@ -2074,7 +2074,7 @@ namespace Devart.SytaTor.SchemaTools
 				// the clone, so index is decremented to stay aligned.
 				for (int k = 0, index = 0; k < table.Constraints.Count; k++)
 				{
-					IDbObject constraint = (IDbObject)table.Constraints[k];
+					IDbObject constraint = table.Constraints[k];
 					if (constraint.ObjectType == "ForeignKey")
 					{
 						if (newTable == null)

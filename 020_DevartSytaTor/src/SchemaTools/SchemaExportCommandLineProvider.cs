@@ -156,7 +156,7 @@ namespace Devart.SytaTor.SchemaTools
             this.schemaExportTemplate = new SchemaExportTemplate();
             // Clones the global option group so that changes made for this run do not alter the
             // shared options.
-            this.schemaExportTemplate.Options = (SchemaExportOptionGroup)((ICloneable)ServiceManager.Options.GetOptionGroup(SchemaExportOptionGroupName)).Clone();
+            this.schemaExportTemplate.Options = (SchemaExportOptionGroup)ServiceManager.Options.GetOptionGroup(SchemaExportOptionGroupName).Clone();
 
             if (string.IsNullOrEmpty(this.projectFile))
             {

@@ -591,7 +591,7 @@ namespace Devart.SytaTor.SchemaTools
 			// 
 			// ckAutodelete
 			// 
-			this.ckAutodelete.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+			this.ckAutodelete.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 204);
 			this.ckAutodelete.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.ckAutodelete.Enabled = false;
 			this.ckAutodelete.Margin = new System.Windows.Forms.Padding(0);
@@ -671,7 +671,7 @@ namespace Devart.SytaTor.SchemaTools
 			// 
 			// ckCompression
 			// 
-			this.ckCompression.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+			this.ckCompression.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 204);
 			this.ckCompression.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.ckCompression.Margin = new System.Windows.Forms.Padding(24, 0, 0, 0);
 			this.ckCompression.Name = "ckCompression";

@@ -18,16 +18,16 @@ namespace Devart.SytaTor.SchemaTools
 			base.LoadStateInternal(reload);
 			// The log path comes from the wizard's option group. The open-log button is enabled
 			// only when logging was turned on.
-			Devart.Shell.IOptionGroup optionGroup = (Devart.Shell.IOptionGroup)((Devart.Shell.IPropertyProvider)base.Wizard).GetProperty("OptionGroup");
+			Devart.Shell.IOptionGroup optionGroup = (Devart.Shell.IOptionGroup)Wizard.GetProperty("OptionGroup");
 			base.LogFilePath = (string)optionGroup.GetValue("LogFileName");
 			base.OpenLogFileButtonEnabled = (bool)optionGroup.GetValue("WriteLog");
 		}
 
 		private void InitializeComponent()
 		{
-			((System.Windows.Forms.Control)this).SuspendLayout();
-			((System.Windows.Forms.Control)this).Name = "SchemaExportFinishPage";
-			((System.Windows.Forms.Control)this).ResumeLayout(false);
+            this.SuspendLayout();
+            this.Name = "SchemaExportFinishPage";
+            this.ResumeLayout(false);
 		}
 	}
 }

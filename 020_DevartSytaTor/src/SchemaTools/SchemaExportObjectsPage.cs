@@ -60,9 +60,9 @@ namespace Devart.SytaTor.SchemaTools
 			StopRefresh(false);
 			if (this._structureHierarchy != null)
 			{
-				((Devart.Shell.IHierarchy)_structureHierarchy).RefreshStarted -= _refreshStartedHandler;
-				((Devart.Shell.IHierarchy)_structureHierarchy).Refreshed -= _refreshedHandler;
-				((Devart.Shell.IHierarchy)_structureHierarchy).AsyncError -= _asyncErrorHandler;
+                _structureHierarchy.RefreshStarted -= _refreshStartedHandler;
+                _structureHierarchy.Refreshed -= _refreshedHandler;
+                _structureHierarchy.AsyncError -= _asyncErrorHandler;
 				Devart.SytaTor.ObjectExtensions.TryDispose(_structureHierarchy);
 				this._structureHierarchy = null;
 			}
@@ -76,7 +76,7 @@ namespace Devart.SytaTor.SchemaTools
 				// True while the tree control has its selection locked, while OnHierarchyRefreshed
 				// runs, or while the hierarchy is loading. Buttons stay disabled during any of
 				// these.
-				return _locked || _hierarchyRefreshing || ((Devart.Shell.IHierarchy)_structureHierarchy).IsRefreshing;
+				return _locked || _hierarchyRefreshing || _structureHierarchy.IsRefreshing;
 			}
 		}
 
@@ -88,13 +88,13 @@ namespace Devart.SytaTor.SchemaTools
 			this._wizard.ExportAll = chkAllObjects.CheckState == CheckState.Checked;
 			// A refresh still in progress is stopped with rollback before the selection is read,
 			// so a half-loaded tree is not taken as the selection.
-			if (((Devart.Shell.IHierarchy)this._structureHierarchy).IsRefreshing)
+			if (_structureHierarchy.IsRefreshing)
 			{
 				StopRefresh(true);
 			}
-			if (((Devart.Shell.IPropertyProvider)base.Wizard).IsPropertySupported("SelectedObjects"))
+			if (Wizard.IsPropertySupported("SelectedObjects"))
 			{
-				System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>> selectedObjects = (System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>>)((Devart.Shell.IPropertyProvider)base.Wizard).GetProperty("SelectedObjects");
+				System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>> selectedObjects = (System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>>)Wizard.GetProperty("SelectedObjects");
 				// Writes the tree's selection back only when the shared dictionary is empty, so
 				// pending preselected objects are kept. Each list is copied so later tree changes
 				// do not alter the saved selection.
@@ -105,7 +105,7 @@ namespace Devart.SytaTor.SchemaTools
 					{
 						selection[key] = new System.Collections.Generic.List<string>(objectSelectControl.SelectedObjects[key]);
 					}
-					((Devart.Shell.IPropertyProvider)base.Wizard).SetProperty("SelectedObjects", (object)selection);
+                    Wizard.SetProperty("SelectedObjects", selection);
 				}
 			}
 		}
@@ -113,7 +113,7 @@ namespace Devart.SytaTor.SchemaTools
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
-			lbChoose.Text = (string)((Devart.Shell.IPropertyProvider)base.Wizard).GetProperty("WizardPropertyChooseContentText");
+			lbChoose.Text = (string)Wizard.GetProperty("WizardPropertyChooseContentText");
 		}
 
 		protected override void LoadStateInternal(bool reload)
@@ -134,29 +134,29 @@ namespace Devart.SytaTor.SchemaTools
 			{
 				if (this._structureHierarchy != null)
 				{
-					((Devart.Shell.IHierarchy)_structureHierarchy).RefreshStarted -= _refreshStartedHandler;
-					((Devart.Shell.IHierarchy)_structureHierarchy).Refreshed -= _refreshedHandler;
-					((Devart.Shell.IHierarchy)_structureHierarchy).AsyncError -= _asyncErrorHandler;
+                    _structureHierarchy.RefreshStarted -= _refreshStartedHandler;
+                    _structureHierarchy.Refreshed -= _refreshedHandler;
+                    _structureHierarchy.AsyncError -= _asyncErrorHandler;
 					Devart.SytaTor.ObjectExtensions.TryDispose(_structureHierarchy);
 					this._structureHierarchy = null;
 				}
-				this._structureHierarchy = (Devart.SytaTor.IDataConnectionHierarchy)((Devart.Shell.IPropertyProvider)base.Wizard).GetProperty("StructureHierarchy");
-				((Devart.Shell.Wizards.Wizard)_wizard).SetButtonsState(Devart.Shell.WizardButtons.All, false);
+				this._structureHierarchy = (Devart.SytaTor.IDataConnectionHierarchy)Wizard.GetProperty("StructureHierarchy");
+                _wizard.SetButtonsState(Devart.Shell.WizardButtons.All, false);
 				objectSelectControl.InitializeTree(_structureHierarchy);
 				// Set before the event subscriptions, so a failure after InitializeTree still lets
 				// SelectedObjectsChanged refresh the buttons.
 				_initialized = true;
 				objectSelectControl.DatabaseName = this._wizard.DatabaseName;
-				((Devart.Shell.IHierarchy)_structureHierarchy).RefreshStarted += _refreshStartedHandler;
-				((Devart.Shell.IHierarchy)_structureHierarchy).Refreshed += _refreshedHandler;
-				((Devart.Shell.IHierarchy)_structureHierarchy).AsyncError += _asyncErrorHandler;
+                _structureHierarchy.RefreshStarted += _refreshStartedHandler;
+                _structureHierarchy.Refreshed += _refreshedHandler;
+                _structureHierarchy.AsyncError += _asyncErrorHandler;
 			}
 			catch (System.Exception exception)
 			{
 				// Marks the page for a full reload next time, then re-evaluates the buttons
 				// disabled above so the wizard is not left locked.
 				NextTimeReload();
-				Devart.Shell.ServiceManager.HandleException((object)this, exception);
+				Devart.Shell.ServiceManager.HandleException(this, exception);
 				SelectedObjectsChanged();
 			}
 		}
@@ -182,11 +182,11 @@ namespace Devart.SytaTor.SchemaTools
 						_objectsInvalidated = true;
 						objectSelectControl.ClearObjects();
 						objectSelectControl.SelectFirstNode();
-						((Devart.Shell.IHierarchy)_structureHierarchy).ClearHierarchy();
-						((Devart.Shell.IHierarchy)_structureHierarchy).StartRefresh((Devart.Shell.INode)null);
+                        _structureHierarchy.ClearHierarchy();
+                        _structureHierarchy.StartRefresh(null);
 						return;
 					}
-					System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>> preselectedObjects = (System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>>)((Devart.Shell.IPropertyProvider)base.Wizard).GetProperty("SelectedObjects");
+					System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>> preselectedObjects = (System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>>)Wizard.GetProperty("SelectedObjects");
 					// Preselected objects are applied only while this page is current, and the
 					// dictionary is cleared afterwards so a later refresh does not reapply them
 					// over the user's choices.
@@ -211,7 +211,7 @@ namespace Devart.SytaTor.SchemaTools
 
 		protected override void UpdateButtons()
 		{
-			((Devart.Shell.Wizards.Wizard)_wizard).SetButtonsState(Devart.Shell.WizardButtons.All, !Updating && _initialized);
+            _wizard.SetButtonsState(Devart.Shell.WizardButtons.All, !Updating && _initialized);
 		}
 
 		protected void ShowWarning(bool show)
@@ -235,9 +235,9 @@ namespace Devart.SytaTor.SchemaTools
 					warningHeight *= -1;
 					verticalSpace *= -1;
 				}
-				((Control)objectSelectControl).Height -= warningHeight + verticalSpace;
-				((Control)chkAllObjects).Top -= warningHeight + verticalSpace;
-				pnWarning.Top = ((Control)chkAllObjects).Bottom + verticalSpace;
+                objectSelectControl.Height -= warningHeight + verticalSpace;
+                chkAllObjects.Top -= warningHeight + verticalSpace;
+				pnWarning.Top = chkAllObjects.Bottom + verticalSpace;
 				pnWarning.Height = warningHeight;
 				pnWarning.Visible = show;
 			}
@@ -273,79 +273,79 @@ namespace Devart.SytaTor.SchemaTools
 			this.lbWarning = new DevExpress.XtraEditors.LabelControl();
 			this.pnWarning.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)this.pbWarning).BeginInit();
-			((Control)this).SuspendLayout();
+            this.SuspendLayout();
 			this.lbChoose.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
-			((Control)this.lbChoose).Location = new System.Drawing.Point(20, 16);
-			((Control)this.lbChoose).Name = "lbChoose";
-			((Control)this.lbChoose).TabIndex = 0;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)this.chkStructure.Properties).AutoWidth = true;
-			((Control)this.chkStructure).Name = "chkStructure";
-			((Control)this.chkStructure).Location = new System.Drawing.Point(50, 40);
-			((Control)this.chkStructure).Text = "S&tructure";
-			((Control)this.chkStructure).TabIndex = 1;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)this.chkData.Properties).AutoWidth = true;
-			((Control)this.chkData).Name = "chkData";
-			((Control)this.chkData).Location = new System.Drawing.Point(50, 65);
-			((Control)this.chkData).Text = "&Data";
-			((Control)this.chkData).TabIndex = 2;
-			((Control)this.objectSelectControl).Name = "objectSelectControl";
-			((Control)this.objectSelectControl).Location = new System.Drawing.Point(20, 100);
-			((Control)this.objectSelectControl).Size = new System.Drawing.Size(450, 130);
-			((Control)this.objectSelectControl).TabIndex = 3;
-			((Control)this.objectSelectControl).Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            lbChoose.Location = new System.Drawing.Point(20, 16);
+            lbChoose.Name = "lbChoose";
+            lbChoose.TabIndex = 0;
+            chkStructure.Properties.AutoWidth = true;
+            chkStructure.Name = "chkStructure";
+            chkStructure.Location = new System.Drawing.Point(50, 40);
+            chkStructure.Text = "S&tructure";
+            chkStructure.TabIndex = 1;
+            chkData.Properties.AutoWidth = true;
+            chkData.Name = "chkData";
+            chkData.Location = new System.Drawing.Point(50, 65);
+            chkData.Text = "&Data";
+            chkData.TabIndex = 2;
+            objectSelectControl.Name = "objectSelectControl";
+            objectSelectControl.Location = new System.Drawing.Point(20, 100);
+            objectSelectControl.Size = new System.Drawing.Size(450, 130);
+            objectSelectControl.TabIndex = 3;
+            objectSelectControl.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			this.objectSelectControl.Lock += new System.EventHandler(Lock_Event);
 			this.objectSelectControl.Unlock += new System.EventHandler(Unlock_Event);
 			this.objectSelectControl.SelectedObjectsChanged += new System.EventHandler(SelectedObjectsChanged_Event);
-			((Control)this.chkAllObjects).Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-			((DevExpress.XtraEditors.Repository.BaseRepositoryItemCheckEdit)this.chkAllObjects.Properties).AutoWidth = true;
-			((Control)this.chkAllObjects).Location = new System.Drawing.Point(20, 238);
-			((Control)this.chkAllObjects).Name = "chkAllObjects";
-			((Control)this.chkAllObjects).TabIndex = 4;
+            chkAllObjects.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            chkAllObjects.Properties.AutoWidth = true;
+            chkAllObjects.Location = new System.Drawing.Point(20, 238);
+            chkAllObjects.Name = "chkAllObjects";
+            chkAllObjects.TabIndex = 4;
 			this.chkAllObjects.CheckedChanged += new System.EventHandler(chkAllObjects_CheckedChanged);
-			((Control)this.chkAllObjects).Text = "&Include all objects";
+            chkAllObjects.Text = "&Include all objects";
 			this.pnWarning.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			this.pnWarning.Controls.Add(this.lbWarning);
 			this.pnWarning.Controls.Add(this.pbWarning);
 			this.pnWarning.Location = new System.Drawing.Point(20, 238);
 			this.pnWarning.Margin = new System.Windows.Forms.Padding(3, 3, 12, 3);
-			((Control)this.pnWarning).Name = "pnWarning";
-			((Control)this.pnWarning).Size = new System.Drawing.Size(450, 22);
-			((Control)this.pnWarning).BackColor = System.Drawing.SystemColors.Info;
-			((Control)this.pnWarning).TabIndex = 5;
-			((Control)this.pnWarning).Visible = false;
+            pnWarning.Name = "pnWarning";
+            pnWarning.Size = new System.Drawing.Size(450, 22);
+            pnWarning.BackColor = System.Drawing.SystemColors.Info;
+            pnWarning.TabIndex = 5;
+            pnWarning.Visible = false;
 			this.pbWarning.Location = new System.Drawing.Point(3, 3);
-			((Control)this.pbWarning).Name = "pbWarning";
-			((Control)this.pbWarning).Size = new System.Drawing.Size(16, 16);
+            pbWarning.Name = "pbWarning";
+            pbWarning.Size = new System.Drawing.Size(16, 16);
 			((Control)this.pbWarning).TabIndex = 0;
 			this.pbWarning.TabStop = false;
-			((Control)this.lbWarning).Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-			((DevExpress.Utils.AppearanceOptions)this.lbWarning.Appearance.Options).UseTextOptions = true;
-			((DevExpress.Utils.AppearanceObject)this.lbWarning.Appearance).TextOptions.WordWrap = DevExpress.Utils.WordWrap.NoWrap;
-			((Control)this.lbWarning).AutoSize = true;
+            lbWarning.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            lbWarning.Appearance.Options.UseTextOptions = true;
+            lbWarning.Appearance.TextOptions.WordWrap = DevExpress.Utils.WordWrap.NoWrap;
+            lbWarning.AutoSize = true;
 			this.lbWarning.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
-			((Control)this.lbWarning).Location = new System.Drawing.Point(25, 2);
-			((Control)this.lbWarning).Name = "lbWarning";
-			((Control)this.lbWarning).Size = new System.Drawing.Size(391, 17);
-			((Control)this.lbWarning).TabIndex = 1;
-			((Control)this).Name = "SchemaExportObjectsPage";
-			((Control)this).Controls.Add(this.pnWarning);
-			((Control)this).Controls.Add(this.chkAllObjects);
-			((Control)this).Controls.Add(this.chkStructure);
-			((Control)this).Controls.Add(this.chkData);
-			((Control)this).Controls.Add(this.lbChoose);
-			((Control)this).Controls.Add(this.objectSelectControl);
-			((Control)this).Size = new System.Drawing.Size(488, 344);
+            lbWarning.Location = new System.Drawing.Point(25, 2);
+            lbWarning.Name = "lbWarning";
+            lbWarning.Size = new System.Drawing.Size(391, 17);
+            lbWarning.TabIndex = 1;
+            this.Name = "SchemaExportObjectsPage";
+            this.Controls.Add(this.pnWarning);
+            this.Controls.Add(this.chkAllObjects);
+            this.Controls.Add(this.chkStructure);
+            this.Controls.Add(this.chkData);
+            this.Controls.Add(this.lbChoose);
+            this.Controls.Add(this.objectSelectControl);
+            this.Size = new System.Drawing.Size(488, 344);
 			this.pnWarning.ResumeLayout(false);
 			this.pnWarning.PerformLayout();
 			((System.ComponentModel.ISupportInitialize)this.pbWarning).EndInit();
-			((Control)this).ResumeLayout();
+            this.ResumeLayout();
 		}
 
 		private void InitializeLanguage()
 		{
-			((Control)this.chkStructure).Text = Devart.SytaTor.SchemaToolsRes.SchemaExportObjectsPage_chkStructure_Text;
-			((Control)this.chkData).Text = Devart.SytaTor.SchemaToolsRes.SchemaExportObjectsPage_chkData_Text;
-			((Control)this.chkAllObjects).Text = Devart.SytaTor.SchemaToolsRes.SchemaExportObjectsPage_chkAllObjects_Text;
+            chkStructure.Text = Devart.SytaTor.SchemaToolsRes.SchemaExportObjectsPage_chkStructure_Text;
+            chkData.Text = Devart.SytaTor.SchemaToolsRes.SchemaExportObjectsPage_chkData_Text;
+            chkAllObjects.Text = Devart.SytaTor.SchemaToolsRes.SchemaExportObjectsPage_chkAllObjects_Text;
 		}
 
 		private void Lock_Event(object sender, System.EventArgs args)

@@ -105,7 +105,7 @@ namespace Devart.SytaTor.SchemaTools
 			// The project dialogs start in the folder of the most recent project, or else in the
 			// application documents folder.
 			if (customTemplates.ItemList.Count > 0)
-				saveWorkingDir = System.IO.Path.GetDirectoryName(customTemplates.ItemList[0] as string);
+				saveWorkingDir = System.IO.Path.GetDirectoryName(customTemplates.ItemList[0]);
 			else if (ServiceManager.IsServiceLoaded<IGlobalsService>())
 				saveWorkingDir = RegUtils.GetApplicationDocumentsDirectory(true);
 
@@ -949,7 +949,7 @@ namespace Devart.SytaTor.SchemaTools
 			this.SchemaExport.ConnectionSupport = ConnectionSupport;
 			// Messages from the export are marshalled to the UI thread; a file name that fails
 			// validation cancels the run by throwing OperationCanceledException.
-			this.SchemaExport.FileOperationCallback = (message) => ((ISynchronizeInvoke)ServiceManager.SyncInvoke).Invoke(new Action(() => {
+			this.SchemaExport.FileOperationCallback = (message) => ServiceManager.SyncInvoke.Invoke(new Action(() => {
 				if (!ValidateFile(ref message, false))
 				{
 					throw new OperationCanceledException(ErrorsRes.InvalidFileName);

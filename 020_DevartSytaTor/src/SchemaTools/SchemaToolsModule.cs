@@ -143,7 +143,7 @@ namespace Devart.SytaTor.SchemaTools
       exporter.SchemaExportTemplate = new SchemaExportTemplate();
       // The global option group is cloned so the changes made in PrepareGenerateScriptAsOptions
       // stay with this export and do not alter the stored options.
-      exporter.SchemaExportTemplate.Options = (IOptionGroup)((ICloneable)ServiceManager.Options.GetOptionGroup(this.GenerateScriptAsOptionsName)).Clone();
+      exporter.SchemaExportTemplate.Options = (IOptionGroup)ServiceManager.Options.GetOptionGroup(this.GenerateScriptAsOptionsName).Clone();
       exporter.SchemaExportTemplate.Mode = SchemaExportMode.Metadata;
       // For a child object (such as a column) the database comes from its parent object's owner.
       exporter.SchemaExportTemplate.Database = dbObject.OwnerObject?.Owner ?? dbObject.Owner;

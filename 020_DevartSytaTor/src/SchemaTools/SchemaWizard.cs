@@ -37,7 +37,7 @@ namespace Devart.SytaTor.SchemaTools
           {
             if (item.Name == value)
             {
-              ConnectionSupport = (IDataConnectionSupport)item.ConnectionSupport;
+              ConnectionSupport = item.ConnectionSupport;
               OnConnectionNameChanged();
               break;
             }
@@ -122,7 +122,7 @@ namespace Devart.SytaTor.SchemaTools
 					else
 						DatabaseName = dbObject.Name;
 
-					ConnectionSupport = (IDataConnectionSupport)dbObject.ConnectionSupport;
+					ConnectionSupport = dbObject.ConnectionSupport;
 				}
 			}
 		}

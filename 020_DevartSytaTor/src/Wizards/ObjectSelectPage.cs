@@ -66,7 +66,7 @@ namespace Devart.SytaTor.Wizards
 			// Without the AllowShowAll property, or with it false, the checkbox is hidden, short
 			// names are used and the tree takes the checkbox's space; no checkbox handler is
 			// attached.
-			if (!((IPropertyProvider)Wizard).IsPropertySupported("AllowShowAll") || !(bool)((IPropertyProvider)Wizard).GetProperty("AllowShowAll"))
+			if (!Wizard.IsPropertySupported("AllowShowAll") || !(bool)Wizard.GetProperty("AllowShowAll"))
 			{
 				this.ocSelect.UseFullName = false;
                 this.chkShowAll.Enabled = chkShowAll.Visible = false;
@@ -82,8 +82,8 @@ namespace Devart.SytaTor.Wizards
             this.chkShowAll.CheckedChanged += chkShowAll_CheckedChanged_Handler;
 
 			allowShowAll = true;
-			if (((IPropertyProvider)Wizard).IsPropertySupported("WizardPropertyShowAllText"))
-				this.chkShowAll.Text = (string)((IPropertyProvider)Wizard).GetProperty("WizardPropertyShowAllText");
+			if (Wizard.IsPropertySupported("WizardPropertyShowAllText"))
+				this.chkShowAll.Text = (string)Wizard.GetProperty("WizardPropertyShowAllText");
 		}
 
 		protected override void Dispose( bool disposing )
@@ -143,7 +143,7 @@ namespace Devart.SytaTor.Wizards
             { 
                 // Show-all off always gives Simplified; when on, any wizard type except Advanced
                 // becomes Mixed.
-                SchemaType type = (SchemaType)((IPropertyProvider)Wizard).GetProperty("SchemaType");
+                SchemaType type = (SchemaType)Wizard.GetProperty("SchemaType");
                 if (!chkShowAll.Checked)
                     return SchemaType.Simplified;
 
@@ -161,10 +161,10 @@ namespace Devart.SytaTor.Wizards
             // Detach events
             UnlockControl();
 
-            if (((IPropertyProvider)Wizard).IsPropertySupported("SchemaType"))
-                ((IPropertyProvider)Wizard).SetProperty("SchemaType", SchemaType);
+            if (Wizard.IsPropertySupported("SchemaType"))
+                Wizard.SetProperty("SchemaType", SchemaType);
             
-            if (((IPropertyProvider)Wizard).IsPropertySupported("SelectedObjects"))
+            if (Wizard.IsPropertySupported("SelectedObjects"))
             {
                 // SelectedObjects maps each key to a SortedList of nodes; these are flattened into
                 // one list of their database objects.
@@ -175,7 +175,7 @@ namespace Devart.SytaTor.Wizards
                     foreach( DictionaryEntry entry in schemaPair )
                         list.Add((IDbObject)((INode)entry.Value).NodeObject);
                 }
-                ((IPropertyProvider)Wizard).SetProperty("SelectedObjects", list);
+                Wizard.SetProperty("SelectedObjects", list);
             }
         }
 
@@ -188,8 +188,8 @@ namespace Devart.SytaTor.Wizards
 			if (reload)
 			{
 				// Get initial object
-				if (this.initialObject == null && ((IPropertyProvider)Wizard).IsPropertySupported("InitialObject"))
-					this.initialObject = ((IPropertyProvider)Wizard).GetProperty("InitialObject");
+				if (this.initialObject == null && Wizard.IsPropertySupported("InitialObject"))
+					this.initialObject = Wizard.GetProperty("InitialObject");
 
 
                 this.hierarchyRefreshed = false;
@@ -244,7 +244,7 @@ namespace Devart.SytaTor.Wizards
 		/// </summary>
 		protected virtual object GetNewHierarchy()
 		{
-			return ((IPropertyProvider)Wizard).GetProperty("StructureHierarchy");
+			return Wizard.GetProperty("StructureHierarchy");
 		}
 		#endregion
 
@@ -285,8 +285,8 @@ namespace Devart.SytaTor.Wizards
                         // The initial object is used only once and is cleared on the wizard too,
                         // so a later reload does not select it again.
                         this.initialObject = null;
-						if (((IPropertyProvider)Wizard).IsPropertySupported("InitialObject"))
-							((IPropertyProvider)Wizard).SetProperty("InitialObject", null);
+						if (Wizard.IsPropertySupported("InitialObject"))
+                            Wizard.SetProperty("InitialObject", null);
                     }
                     else if (this.allowShowAll && showEmptyHierarchy)
                     {
@@ -384,9 +384,9 @@ namespace Devart.SytaTor.Wizards
             // 
             // ocSelect
             // 
-            this.ocSelect.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this.ocSelect.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                         | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
+                        | System.Windows.Forms.AnchorStyles.Right);
             this.ocSelect.Location = new System.Drawing.Point(8, 8);
             this.ocSelect.Name = "ocSelect";
             this.ocSelect.ShowHeader = false;
@@ -401,7 +401,7 @@ namespace Devart.SytaTor.Wizards
             // 
             // chkShowAll
             // 
-            this.chkShowAll.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.chkShowAll.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
             this.chkShowAll.Location = new System.Drawing.Point(8, 244);
             this.chkShowAll.Name = "chkShowAll";
             this.chkShowAll.Size = new System.Drawing.Size(206, 16);

@@ -18,7 +18,7 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase
 		public DatabaseCopier(IOptionGroup optionGroup, IDataConnectionSupport source, IDataConnectionSupport target)
 		{
       // Works on a clone, so the overrides below never change the user's stored options.
-      options = (IOptionGroup)((ICloneable)optionGroup).Clone();
+      options = (IOptionGroup)optionGroup.Clone();
       // Errors are ignored so a single failing object doesn't abort the copy; they are still
       // reported through the error provider.
       options.SetValue("ErrorHandlingMode", ErrorHandlingMode.IgnoreErrors);

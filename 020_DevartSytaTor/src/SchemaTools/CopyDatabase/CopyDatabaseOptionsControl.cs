@@ -29,7 +29,7 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase
             InitializeComponent();
             LocalizeStrings();
 
-            ((ColumnViewOptionsBehavior)this.optionsControl.GridView.OptionsBehavior).EditorShowMode = EditorShowMode.MouseDown;
+            optionsControl.GridView.OptionsBehavior.EditorShowMode = EditorShowMode.MouseDown;
         }
 
         /// <summary>

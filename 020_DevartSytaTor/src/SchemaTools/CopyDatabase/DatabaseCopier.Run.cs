@@ -24,7 +24,7 @@ namespace Devart.SytaTor.SchemaTools.CopyDatabase
         target.Open();
 
       // Copies run side by side on one copier: each export gets its own options with its target's name.
-      IOptionGroup exportOptions = (IOptionGroup)((ICloneable)options).Clone();
+      IOptionGroup exportOptions = (IOptionGroup)options.Clone();
       if (exportOptions.IsOptionSupported("TargetDatabaseName"))
         exportOptions.SetValue("TargetDatabaseName", settings.TargetDatabase);
 

@@ -431,7 +431,7 @@ namespace Devart.SytaTor.SchemaTools.Views
 			this.gridView.AllowEditorNullInput = false;
 			this.gridView.AllowReorderingDuringCustomization = false;
 			this.gridView.AlwaysShowHint = true;
-			this.gridView.BestFitMaxColumnsCount = ((ushort)(0));
+			this.gridView.BestFitMaxColumnsCount = 0;
 			this.gridView.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
 			this.gridView.CustomizationHelpKeyword = "Devart.Shell.VisibleColumns";
 			this.gridView.DoubleClickSupressesClick = false;
@@ -465,8 +465,8 @@ namespace Devart.SytaTor.SchemaTools.Views
 			// 
 			// cbeConnection
 			// 
-			this.cbeConnection.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
+			this.cbeConnection.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                        | System.Windows.Forms.AnchorStyles.Right);
 			this.tableLayoutPanel.SetColumnSpan(this.cbeConnection, 2);
 			this.cbeConnection.Location = new System.Drawing.Point(62, 0);
 			this.cbeConnection.Margin = new System.Windows.Forms.Padding(0, 0, 0, 8);
@@ -513,8 +513,8 @@ namespace Devart.SytaTor.SchemaTools.Views
 			// 
 			// cbeFileName
 			// 
-			this.cbeFileName.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
+			this.cbeFileName.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                        | System.Windows.Forms.AnchorStyles.Right);
 			this.tableLayoutPanel.SetColumnSpan(this.cbeFileName, 2);
 			this.cbeFileName.Location = new System.Drawing.Point(62, 28);
 			this.cbeFileName.Margin = new System.Windows.Forms.Padding(0, 0, 0, 8);
@@ -528,7 +528,7 @@ namespace Devart.SytaTor.SchemaTools.Views
 			// 
 			// filterControl
 			// 
-			this.filterControl.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this.filterControl.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this.filterControl.BarManager = null;
 			this.tableLayoutPanel.SetColumnSpan(this.filterControl, 3);
 			this.filterControl.EditorBorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.Default;
@@ -547,7 +547,7 @@ namespace Devart.SytaTor.SchemaTools.Views
 			// 
 			// btnRefresh
 			// 
-			this.btnRefresh.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnRefresh.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this.btnRefresh.Location = new System.Drawing.Point(525, 323);
 			this.btnRefresh.Margin = new System.Windows.Forms.Padding(0, 0, 0, 16);
 			this.btnRefresh.Name = "btnRefresh";
@@ -558,8 +558,8 @@ namespace Devart.SytaTor.SchemaTools.Views
 			// 
 			// lineControl
 			// 
-			this.lineControl.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
+			this.lineControl.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                        | System.Windows.Forms.AnchorStyles.Right);
 			this.lineControl.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
 			this.tableLayoutPanel.SetColumnSpan(this.lineControl, 3);
 			this.lineControl.LineLocation = DevExpress.XtraEditors.LineLocation.Bottom;
@@ -572,8 +572,8 @@ namespace Devart.SytaTor.SchemaTools.Views
 			// 
 			// tlpButtons
 			// 
-			this.tlpButtons.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)
-						| System.Windows.Forms.AnchorStyles.Right)));
+			this.tlpButtons.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)
+                        | System.Windows.Forms.AnchorStyles.Right);
 			this.tlpButtons.AutoSize = true;
 			this.tlpButtons.ColumnCount = 2;
 			this.tableLayoutPanel.SetColumnSpan(this.tlpButtons, 2);
@@ -591,7 +591,7 @@ namespace Devart.SytaTor.SchemaTools.Views
 			// 
 			// btnExecute
 			// 
-			this.btnExecute.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnExecute.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this.btnExecute.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.btnExecute.Location = new System.Drawing.Point(8, 0);
 			this.btnExecute.Margin = new System.Windows.Forms.Padding(0);
@@ -602,7 +602,7 @@ namespace Devart.SytaTor.SchemaTools.Views
 			// 
 			// btnClose
 			// 
-			this.btnClose.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnClose.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this.btnClose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.btnClose.Location = new System.Drawing.Point(91, 0);
 			this.btnClose.Margin = new System.Windows.Forms.Padding(8, 0, 0, 0);
