@@ -227,18 +227,18 @@ namespace SqlSchemaExport
 		{
 			if (groupName == "User")
 			{
-				((CollectionBase)((DbSecurity)sqlSecurity).Users).Clear();
+                sqlSecurity.Users.Clear();
 				using (IEnumerator<IDbObject> enumerator = list.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						SqlUser item = (SqlUser)enumerator.Current;
-						((DbSecurity)sqlSecurity).Users.Add(item);
+                        sqlSecurity.Users.Add(item);
 					}
 					return;
 				}
 			}
-			((CollectionBase)sqlSecurity.Roles).Clear();
+            sqlSecurity.Roles.Clear();
 			using (IEnumerator<IDbObject> enumerator = list.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -424,10 +424,10 @@ namespace SqlSchemaExport
 						break;
 					case "char":
 					case "nchar":
-						num += (long)(sqlColumnType.Length * 2);
+						num += sqlColumnType.Length * 2;
 						break;
 					case "binary":
-						num += (long)sqlColumnType.Length;
+						num += sqlColumnType.Length;
 						break;
 					default:
 						// Any type not listed is treated as variable-length and adds nothing to
