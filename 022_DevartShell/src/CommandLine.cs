@@ -301,7 +301,7 @@ namespace Devart.Shell {
 
     public virtual bool HasOption(string optionName) {
       foreach (CommandLineOption option in this.options) {
-        if (string.Compare(((ICommandLineOption)option).Name, optionName, StringComparison.OrdinalIgnoreCase) == 0)
+        if (string.Compare(option.Name, optionName, StringComparison.OrdinalIgnoreCase) == 0)
           return true;
       }
       return string.Compare(this.argument, optionName, StringComparison.OrdinalIgnoreCase) == 0;

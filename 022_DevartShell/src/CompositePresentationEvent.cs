@@ -48,7 +48,7 @@ namespace Devart.Shell
     {
       // The cast only names the filter type for the four-argument overload. A null filter means
       // the accept-all filter is used.
-      return this.Subscribe(action, threadOption, keepSubscriberReferenceAlive, (Func<object, TPayload, bool>)null);
+      return this.Subscribe(action, threadOption, keepSubscriberReferenceAlive, null);
     }
 
     public SubscriptionToken Subscribe(Action<TPayload> action, Func<object, TPayload, bool> filter)
@@ -172,7 +172,7 @@ namespace Devart.Shell
     {
       // The cast only names the filter type for the four-argument overload. A null filter means
       // the accept-all filter is used.
-      return this.Subscribe(action, threadOption, keepSubscriberReferenceAlive, (Predicate<TPayload>)null);
+      return this.Subscribe(action, threadOption, keepSubscriberReferenceAlive, null);
     }
 
     public SubscriptionToken Subscribe(Action<TPayload> action, Predicate<TPayload> filter)

@@ -337,7 +337,7 @@ namespace Devart.Shell
     {
       if (SyncInvoke?.InvokeRequired ?? false)
       {
-        SyncInvoke.Invoke((Action)(() => HandleException(sender, exception)));
+        SyncInvoke.Invoke(() => HandleException(sender, exception));
       }
       else
       {

@@ -353,7 +353,7 @@ namespace Devart.Shell.Common
 			for (int i = 63; i >= 0; i--)
 			{
 				//  finding top significant bit
-				if (((ulong)op1[opLength - 1] & ((ulong)1 << i)) != 0)
+				if ((op1[opLength - 1] & ((ulong)1 << i)) != 0)
 				{
 					topBit = i;
 					break;

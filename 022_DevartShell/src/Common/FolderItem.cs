@@ -629,7 +629,7 @@ namespace Devart.Shell.Common
 
 		public virtual bool ConfirmDeleteNode()
 		{
-			return ServiceManager.Messages.AskQuestion((IWin32Window)null, string.Format(UtilsSR.AskFolderDelete, Name));
+			return ServiceManager.Messages.AskQuestion(null, string.Format(UtilsSR.AskFolderDelete, Name));
 		}
 
 		public virtual IDataObject CreateDataObject()

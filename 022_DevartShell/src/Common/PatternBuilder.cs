@@ -251,7 +251,7 @@ namespace Devart.Shell.Common
 
       if (openBraceCount != 0 || strBldr.Length <= 0 || tagExpCount > 9)
       {
-        ServiceManager.Messages.ShowError((System.Windows.Forms.IWin32Window)null, ErrorsRes.InvalidRegex);
+        ServiceManager.Messages.ShowError(null, ErrorsRes.InvalidRegex);
         throw new OperationCanceledException();
       }
 

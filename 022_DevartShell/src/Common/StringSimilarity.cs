@@ -64,7 +64,7 @@ namespace Devart.Shell.Common
 				maxLength = to.Length;
 			if (maxLength == 0.0F)
 				return 1.0F;
-			return 1.0F - (float)distance / maxLength;
+			return 1.0F - distance / maxLength;
 		}
 		#endregion
 	}

@@ -99,14 +99,14 @@ namespace Devart.Shell.Common.ImageRepository
     public Image GetImage(int imageId, SkinColors keyColor)
     {
       if (ServiceManager.SyncInvoke != null && ServiceManager.SyncInvoke.InvokeRequired)
-        return (Image)ServiceManager.SyncInvoke.Invoke((Func<Image>)(() => GetStripImage(imageId, keyColor)), null);
+        return (Image)ServiceManager.SyncInvoke.Invoke(() => GetStripImage(imageId, keyColor), null);
       return GetStripImage(imageId, keyColor);
     }
 
     public Image GetImage(int imageId, int width, int height, SkinColors keyColor)
     {
       if (ServiceManager.SyncInvoke != null && ServiceManager.SyncInvoke.InvokeRequired)
-        return (Image)ServiceManager.SyncInvoke.Invoke((Func<Image>)(() => GetXamlImage(imageId, width, height, keyColor)), null);
+        return (Image)ServiceManager.SyncInvoke.Invoke(() => GetXamlImage(imageId, width, height, keyColor), null);
       return GetXamlImage(imageId, width, height, keyColor);
     }
 
@@ -119,14 +119,14 @@ namespace Devart.Shell.Common.ImageRepository
       if (imageId < 0)
         return -1;
       if (ServiceManager.SyncInvoke != null && ServiceManager.SyncInvoke.InvokeRequired)
-        return (int)ServiceManager.SyncInvoke.Invoke((Func<int>)(() => GetStripImageIndex(imageId, keyColor)), null);
+        return (int)ServiceManager.SyncInvoke.Invoke(() => GetStripImageIndex(imageId, keyColor), null);
       return GetStripImageIndex(imageId, keyColor);
     }
 
     public Image GetImage(int imageId, int overlayImageId, SkinColors keyColor)
     {
       if (ServiceManager.SyncInvoke != null && ServiceManager.SyncInvoke.InvokeRequired)
-        return (Image)ServiceManager.SyncInvoke.Invoke((Func<Image>)(() => GetOverlayImage(imageId, overlayImageId, keyColor)), null);
+        return (Image)ServiceManager.SyncInvoke.Invoke(() => GetOverlayImage(imageId, overlayImageId, keyColor), null);
       return GetOverlayImage(imageId, overlayImageId, keyColor);
     }
 

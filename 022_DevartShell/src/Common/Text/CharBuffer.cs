@@ -87,7 +87,7 @@ namespace Devart.Shell.Common.Text
       this.offset += count;
 
       if (this.offset < this.buffer.Length) 
-        this.buffer[this.offset++] = (byte)0;
+        this.buffer[this.offset++] = 0;
     }
   }
 }

@@ -327,7 +327,7 @@ namespace Devart.Shell.Common.Utils {
       long frequency = 0;
       hasPerfGauge = UnsafeNativeMethods.QueryPerformanceFrequency(ref frequency) != 0;
       if (hasPerfGauge) {
-        secondsPerTick = 1.0 / (double)frequency;
+        secondsPerTick = 1.0 / frequency;
         long overhead = StartTiming();
         for (int i = 0; i < 999; i++) {
           long discreteOverhead = StartTiming();
@@ -351,7 +351,7 @@ namespace Devart.Shell.Common.Utils {
       if (hasPerfGauge) {
         long end = 0;
         UnsafeNativeMethods.QueryPerformanceCounter(ref end);
-        double elapsedSeconds = (double)(end - startCounter) * secondsPerTick + timeCorrection;
+        double elapsedSeconds = (end - startCounter) * secondsPerTick + timeCorrection;
         if (elapsedSeconds < 0.0)
           elapsedSeconds = 0.0;
         return elapsedSeconds;
