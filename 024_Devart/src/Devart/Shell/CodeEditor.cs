@@ -64,7 +64,7 @@ namespace Devart.Shell {
 
           if (navigationBarProvider != null) {
             navigationBarProvider.SynchRequired -= new EventHandler(navigationBarProvider_SynchRequired);
-            ((IDisposable)navigationBarProvider).Dispose();
+                        navigationBarProvider.Dispose();
           }
         }
 
@@ -215,7 +215,7 @@ namespace Devart.Shell {
       if (HideNavigationBarIfEmpty) {
         // When a bar that is empty may be hidden, it is treated as empty if it has fewer than two
         // objects. With zero or one entry there is nothing to choose between.
-        if (visible && ((DevExpress.XtraEditors.Controls.ImageComboBoxItemCollection)cbObjects.Properties.Items).Count < 2) {
+        if (visible && cbObjects.Properties.Items.Count < 2) {
           visible = false;
         }
       }
@@ -247,12 +247,12 @@ namespace Devart.Shell {
       // 
       // cbMembers
       // 
-      this.cbMembers.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+      this.cbMembers.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
       this.cbMembers.EditValue = "";
       this.cbMembers.Location = new System.Drawing.Point(464, 2);
       this.cbMembers.Name = "cbMembers";
       this.cbMembers.ToolTip = "Subobjects";
-      ((DevExpress.XtraEditors.Repository.RepositoryItemComboBox)cbMembers.Properties).AutoComplete = true;
+            cbMembers.Properties.AutoComplete = true;
       cbMembers.Properties.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.Default;
       cbMembers.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
                                 new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
@@ -267,7 +267,7 @@ namespace Devart.Shell {
       this.cbObjects.Location = new System.Drawing.Point(0, 2);
       this.cbObjects.Name = "cbObjects";
       this.cbObjects.ToolTip = "Objects";
-      ((DevExpress.XtraEditors.Repository.RepositoryItemComboBox)cbObjects.Properties).AutoComplete = true;
+            cbObjects.Properties.AutoComplete = true;
       cbObjects.Properties.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.Default;
       cbObjects.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
                                 new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
@@ -406,7 +406,7 @@ namespace Devart.Shell {
           if (e.Modifiers == 0) {
             ICodeNavigationBarItem item = null;
             if (cb.SelectedIndex >= 0) {
-              item = (ICodeNavigationBarItem)((DevExpress.XtraEditors.Controls.ImageComboBoxItem)cb.Properties.Items[cb.SelectedIndex]).Value;
+              item = (ICodeNavigationBarItem)cb.Properties.Items[cb.SelectedIndex].Value;
             }
             // Return always jumps to the editor. Tab does so only from the members combo, so Tab
             // from the objects combo stays in the bar.
@@ -428,15 +428,15 @@ namespace Devart.Shell {
       IList<ICodeNavigationBarItem> navItems = navigationBarProvider.GetItems(CodeNavigationLevel.Objects);
 
       // block repaints
-      UnsafeNativeMethods.SendMessage((IntPtr)syntaxEdit.Handle, WM_SETREDRAW, 0, 0);
-      UnsafeNativeMethods.SendMessage((IntPtr)this.Handle, WM_SETREDRAW, 0, 0);
+      UnsafeNativeMethods.SendMessage(syntaxEdit.Handle, WM_SETREDRAW, 0, 0);
+      UnsafeNativeMethods.SendMessage(Handle, WM_SETREDRAW, 0, 0);
       try {
         UpdateComboUI(cbObjects, navItems);
         UpdateCombosUISelection();
       } finally {
         // unblock repaints
-        UnsafeNativeMethods.SendMessage((IntPtr)syntaxEdit.Handle, WM_SETREDRAW, 1, 0);
-        UnsafeNativeMethods.SendMessage((IntPtr)this.Handle, WM_SETREDRAW, 1, 0);
+        UnsafeNativeMethods.SendMessage(syntaxEdit.Handle, WM_SETREDRAW, 1, 0);
+        UnsafeNativeMethods.SendMessage(Handle, WM_SETREDRAW, 1, 0);
         // Turning redraw back on does not repaint what was skipped, so the whole control and its
         // children are invalidated here. This runs in finally, so a failure while refilling still
         // leaves painting enabled.

@@ -52,7 +52,7 @@ namespace Devart.Shell {
       // 
       // btOK
       // 
-      this.btOK.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+      this.btOK.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
       this.btOK.DialogResult = System.Windows.Forms.DialogResult.OK;
       this.btOK.Location = new System.Drawing.Point(585, 392);
       this.btOK.Margin = new System.Windows.Forms.Padding(0, 0, 8, 0);
@@ -81,7 +81,7 @@ namespace Devart.Shell {
       // 
       // btCancel
       // 
-      this.btCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+      this.btCancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
       this.btCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
       this.btCancel.Location = new System.Drawing.Point(668, 392);
       this.btCancel.Margin = new System.Windows.Forms.Padding(0);
@@ -91,9 +91,9 @@ namespace Devart.Shell {
       // 
       // pnEditor
       // 
-      this.pnEditor.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+      this.pnEditor.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                   | System.Windows.Forms.AnchorStyles.Left)
-                  | System.Windows.Forms.AnchorStyles.Right)));
+                  | System.Windows.Forms.AnchorStyles.Right);
       this.tlpLayout.SetColumnSpan(this.pnEditor, 2);
       this.pnEditor.Location = new System.Drawing.Point(0, 20);
       this.pnEditor.Margin = new System.Windows.Forms.Padding(0, 0, 0, 8);

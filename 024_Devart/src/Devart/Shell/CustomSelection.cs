@@ -23,7 +23,7 @@ namespace Devart.Shell
 			FOwner = owner;
 
 			owner.SourceStateChanged += Owner_SourceStateChanged;
-			((IUndo)owner.Source).UndoEvent += CustomSelection_UndoEvent;
+            owner.Source.UndoEvent += CustomSelection_UndoEvent;
 		}
 
 		public override bool CanPaste()

@@ -69,7 +69,7 @@ namespace Devart.Shell {
         }
 
         /// <summary>Initializes a new instance of the editor control.</summary>
-        public CustomSyntaxEdit() : this((ITextEditor)null) {
+        public CustomSyntaxEdit() : this(null) {
             ChangeTimer();
         }
         private void ChangeTimer() {
@@ -337,7 +337,7 @@ namespace Devart.Shell {
             if (textSource.EndFmtTimer() || (textSource.UpdateCount != 0 && textSource.Modified)) {
                 textSource.BeginUpdate(UpdateReason.HScroll);
                 try {
-                    (Lexer as ISyntaxParser).Strings = (IStringList)textSource.Lines;
+                    (Lexer as ISyntaxParser).Strings = textSource.Lines;
                     source.Parse();
                     // These state flags make EndUpdate notify blocks, outlining and parsing, so
                     // the views refresh.
@@ -354,8 +354,8 @@ namespace Devart.Shell {
         }
 
         internal bool CustomColoring {
-            get { return ((EditSyntaxPaint)SyntaxPaint).StyleModifier != null; }
-            set { ((EditSyntaxPaint)SyntaxPaint).StyleModifier = value ? new StyleModifierDelegate(UpdateColorizer) : null; }
+            get { return SyntaxPaint.StyleModifier != null; }
+            set { SyntaxPaint.StyleModifier = value ? new StyleModifierDelegate(UpdateColorizer) : null; }
         }
 
         internal void ExtendSelectionToLines() {
@@ -420,7 +420,7 @@ namespace Devart.Shell {
         }
 
         internal void InsertText(Point position, Point oppositePosition, string text) {
-            InsertTextFromProvider((ICodeCompletionProvider)null, text, position, oppositePosition, true, UpdateReason.Undo, false);
+            InsertTextFromProvider(null, text, position, oppositePosition, true, UpdateReason.Undo, false);
         }
 
         internal void SelectCurrentLine() {
@@ -533,7 +533,7 @@ namespace Devart.Shell {
 
         public virtual void GoToResult(ISearchResult result) {
             SearchResult searchResult = (SearchResult)result;
-            this.MoveToResult(((TextAddress)searchResult).TextSpan, false);
+            this.MoveToResult(searchResult.TextSpan, false);
             (ownerTextEditor as Control).Select();
         }
 
@@ -905,7 +905,7 @@ namespace Devart.Shell {
         private bool FindIncremental() {
             incrSearchFlag = true;
             try {
-                return this.Find(this.IncrementalSearchString, this.SearchOptions, (Regex)null);
+                return this.Find(this.IncrementalSearchString, this.SearchOptions, null);
             }
             finally {
                 incrSearchFlag = false;
@@ -1284,7 +1284,7 @@ namespace Devart.Shell {
                     syntaxUpdating = true;
                     // A new syntax gets the current lines and its own delimiters, and outlining is
                     // switched on unless the user has already set it.
-                    codeLexer.SetStrings((IList<string>)Lines);
+                    codeLexer.SetStrings(Lines);
                     UpdateDelimiters(codeLexer);
                 }
                 finally {
@@ -1810,9 +1810,9 @@ namespace Devart.Shell {
             // originalHalfSize). It is sampled at i*PI/(n+1), and the endpoints at angle 0 and PI
             // come from the neighbouring fixed points.
             double angle = Math.PI / (halfPointsCount + 1d);
-            double x0 = (double)originalHalfSize;
+            double x0 = originalHalfSize;
             for (int i = 1; i <= halfPointsCount; ++i) {
-                double newAngle = (double)i * angle;
+                double newAngle = i * angle;
                 edgePoints[destPos++] = new Point(edgeRightPos + (int)(Math.Sin(newAngle)*x0), originalHalfSize - (int)(Math.Cos(newAngle)*x0));
             }
 

@@ -640,8 +640,8 @@ namespace Devart.Shell
 			// 
 			// pnFontSample
 			// 
-			this.pnFontSample.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+			this.pnFontSample.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
 			this.tlpLayout.SetColumnSpan(this.pnFontSample, 4);
 			this.pnFontSample.Controls.Add(this.lbFontSample);
 			this.pnFontSample.Font = new System.Drawing.Font("Tahoma", 8.25F);

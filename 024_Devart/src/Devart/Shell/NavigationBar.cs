@@ -26,7 +26,7 @@ namespace Devart.Shell {
             this.CbMembers = new ComboBox();
             this.CbTypes = new ComboBox();
             this.SuspendLayout();
-            this.CbMembers.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.CbMembers.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
             this.CbMembers.DrawMode = DrawMode.OwnerDrawFixed;
             this.CbMembers.DropDownStyle = ComboBoxStyle.DropDownList;
             this.CbMembers.FormattingEnabled = true;

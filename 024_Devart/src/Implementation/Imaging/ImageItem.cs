@@ -248,13 +248,13 @@ namespace Implementation.Imaging
                     float scale = 1.5f;
                     // Luminance is boosted by 1.5 and clamped. Grey 100 gives 150, and white gives
                     // 382, which is clamped to 255.
-                    int rgb = (int)(((float)pixel.R * 0.3f + (float)pixel.G * 0.59f + (float)pixel.B * 0.11f) * scale);
+                    int rgb = (int)((pixel.R * 0.3f + pixel.G * 0.59f + pixel.B * 0.11f) * scale);
                     if (rgb > 255)
                     {
                         rgb = 255;
                     }
 
-                    bitmap.SetPixel(x, y, Color.FromArgb((int)pixel.A, rgb, rgb, rgb));
+                    bitmap.SetPixel(x, y, Color.FromArgb(pixel.A, rgb, rgb, rgb));
                 }
             }
             return bitmap;

@@ -118,15 +118,15 @@ namespace Devart.Shell.Controls
       // An empty category name is shown under the "all items" caption.
       if (string.IsNullOrEmpty(category))
         category = ControlsSR.AllItems;
-      tvCategories.AppendNode((object)new object[1]
+      tvCategories.AppendNode(new object[1]
       {
-        (object) category
-      }, -1, (object)group);
+         category
+      }, -1, group);
     }
 
     public void RefreshItems()
     {
-      List<GroupInfo> groupInfoList = (List<GroupInfo>)null;
+      List<GroupInfo> groupInfoList = null;
       // A focused node that carries a GroupInfo shows only that group. A focused node without one,
       // such as an "all items" entry, shows every group.
       if (tvCategories.FocusedNode != null)
@@ -139,7 +139,7 @@ namespace Devart.Shell.Controls
         else
           groupInfoList = GetGroups();
       }
-      ShowGroups((IList<GroupInfo>)groupInfoList);
+      ShowGroups(groupInfoList);
     }
 
     public void ShowGroups(IList<GroupInfo> groups)
@@ -149,9 +149,9 @@ namespace Devart.Shell.Controls
       try
       {
         this.lvNewItems.Items.Clear();
-        List<GroupInfo> list = new List<GroupInfo>((IEnumerable<GroupInfo>)groups);
+        List<GroupInfo> list = new List<GroupInfo>(groups);
         // The items are sorted on a copy, so the caller's list keeps its order.
-        list.Sort((IComparer<GroupInfo>)new GroupInfoComparer());
+        list.Sort(new GroupInfoComparer());
         foreach (GroupInfo groupInfo in list)
         {
           // The group label falls back from Description to DisplayName and then to Name, using the
@@ -213,12 +213,12 @@ namespace Devart.Shell.Controls
         CreateHandle();
       // Reading the flag through the click handler keeps both buttons' Pushed states and the view
       // style in step. If the value is absent, the current Small Icons state is the default.
-      if (Convert.ToBoolean(key.GetValue("SmallIcons", (object)btSmallIcons.Pushed), (IFormatProvider)System.Globalization.CultureInfo.InvariantCulture))
-        ViewButton_Click((object)btSmallIcons, EventArgs.Empty);
+      if (Convert.ToBoolean(key.GetValue("SmallIcons", btSmallIcons.Pushed), System.Globalization.CultureInfo.InvariantCulture))
+        ViewButton_Click(btSmallIcons, EventArgs.Empty);
       if (ShowCategories && tvCategories.Nodes.Count > 0)
       {
-        TreeListNode treeListNode = (TreeListNode)null;
-        string selectedGroup = key.GetValue("SelectedGroup", (object)string.Empty) as string;
+        TreeListNode treeListNode = null;
+        string selectedGroup = key.GetValue("SelectedGroup", string.Empty) as string;
         if (!string.IsNullOrEmpty(selectedGroup))
         {
           foreach (TreeListNode node in tvCategories.Nodes)
@@ -267,7 +267,7 @@ namespace Devart.Shell.Controls
     {
       if (key == null)
         return;
-      key.SetValue("SmallIcons", (object)btSmallIcons.Pushed);
+      key.SetValue("SmallIcons", btSmallIcons.Pushed);
       // SmallIcons is always written. The group and item are written only when categories are
       // shown or the caller asks for the selection to be saved.
       if (!ShowCategories && !saveSelectedElement)
@@ -279,13 +279,13 @@ namespace Devart.Shell.Controls
         return;
       GroupInfo tag = tvCategories.FocusedNode?.Tag as GroupInfo;
       if (ShowCategories)
-        key.SetValue("SelectedGroup", (object)(tag == null ? string.Empty : tag.Name));
+        key.SetValue("SelectedGroup", tag == null ? string.Empty : tag.Name);
       if (!saveSelectedElement)
         return;
-      key.SetValue("SelectedItem", (object)selectedItem.Text);
+      key.SetValue("SelectedItem", selectedItem.Text);
       if (selectedItem.GroupName == null)
         return;
-      key.SetValue("SelectedItemGroup", (object)selectedItem.GroupName);
+      key.SetValue("SelectedItemGroup", selectedItem.GroupName);
     }
 
     public void SelectLastItem()
@@ -299,7 +299,7 @@ namespace Devart.Shell.Controls
     {
       // FindIndex gives -1 when no text matches (culture-sensitive, case-sensitive compare), and
       // the method then returns false.
-      lvNewItems.SelectedIndex = lvNewItems.Items.FindIndex((Predicate<ImageListViewItem>)(ili => string.Compare(ili.Text, name) == 0));
+      lvNewItems.SelectedIndex = lvNewItems.Items.FindIndex(ili => string.Compare(ili.Text, name) == 0);
       return lvNewItems.SelectedIndex >= 0;
     }
 
@@ -334,7 +334,7 @@ namespace Devart.Shell.Controls
       EventHandler<CategoryListEventArgs> eventHandler = this.SelectedIndexChanged;
       if (eventHandler == null)
         return;
-      eventHandler((object)this, args);
+      eventHandler(this, args);
     }
 
     protected void OnItemChosen(CategoryListEventArgs e)
@@ -342,7 +342,7 @@ namespace Devart.Shell.Controls
       EventHandler<CategoryListEventArgs> eventHandler = this.ItemChosen;
       if (eventHandler == null)
         return;
-      eventHandler((object)this, e);
+      eventHandler(this, e);
     }
 
     protected void OnItemDelete(CategoryItemDeleteEventArgs e)
@@ -350,7 +350,7 @@ namespace Devart.Shell.Controls
       EventHandler<CategoryItemDeleteEventArgs> eventHandler = this.ItemDelete;
       if (eventHandler == null)
         return;
-      eventHandler((object)this, e);
+      eventHandler(this, e);
       // A handler can set Cancel to keep the item. Otherwise the item is removed from the first
       // group that holds it, and the selected entry is removed from the view.
       if (e.Cancel)
@@ -410,7 +410,7 @@ namespace Devart.Shell.Controls
 
     private void InitializeComponent()
     {
-      this.components = (IContainer) new System.ComponentModel.Container();
+      this.components = new System.ComponentModel.Container();
       this.lbCategories = new LabelControl();
       this.toolTipController = new ToolTipController(this.components);
       this.btSmallIcons = new CalculatorButton();
@@ -492,12 +492,12 @@ namespace Devart.Shell.Controls
       this.tlpLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(SizeType.Percent, 100f));
       this.tlpLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
       this.tlpLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-      this.tlpLayout.Controls.Add((Control)this.lbCategories, 0, 0);
-      this.tlpLayout.Controls.Add((Control)this.edDescription, 0, 2);
-      this.tlpLayout.Controls.Add((Control)this.lvNewItems, 1, 1);
-      this.tlpLayout.Controls.Add((Control)this.btSmallIcons, 3, 0);
-      this.tlpLayout.Controls.Add((Control)this.btLargeIcons, 2, 0);
-      this.tlpLayout.Controls.Add((Control)this.tvCategories, 0, 1);
+      this.tlpLayout.Controls.Add(lbCategories, 0, 0);
+      this.tlpLayout.Controls.Add(edDescription, 0, 2);
+      this.tlpLayout.Controls.Add(lvNewItems, 1, 1);
+      this.tlpLayout.Controls.Add(btSmallIcons, 3, 0);
+      this.tlpLayout.Controls.Add(btLargeIcons, 2, 0);
+      this.tlpLayout.Controls.Add(tvCategories, 0, 1);
       this.tlpLayout.Dock = DockStyle.Fill;
       this.tlpLayout.Location = new System.Drawing.Point(0, 0);
       this.tlpLayout.Name = "tlpLayout";
@@ -508,7 +508,7 @@ namespace Devart.Shell.Controls
       this.tlpLayout.Size = new System.Drawing.Size(647, 436);
       this.tlpLayout.TabIndex = 12;
       this.lvNewItems.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-      this.tlpLayout.SetColumnSpan((Control)this.lvNewItems, 3);
+      this.tlpLayout.SetColumnSpan(lvNewItems, 3);
       this.lvNewItems.GroupCount = 0;
       this.lvNewItems.Location = new System.Drawing.Point(59, 27);
       this.lvNewItems.Margin = new Padding(0);
@@ -522,8 +522,8 @@ namespace Devart.Shell.Controls
       this.lvNewItems.ItemDoubleClick += new EventHandler(this.lvNewItems_ItemDoubleClick);
       this.lvNewItems.PreviewKeyDown += new PreviewKeyDownEventHandler(this.lvNewItems_PreviewKeyDown);
       this.edDescription.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-      this.tlpLayout.SetColumnSpan((Control)this.edDescription, 4);
-      this.edDescription.EditValue = (object)"";
+      this.tlpLayout.SetColumnSpan(edDescription, 4);
+      this.edDescription.EditValue = "";
       this.edDescription.Location = new System.Drawing.Point(0, 416);
       this.edDescription.Margin = new Padding(0, 4, 0, 0);
       this.edDescription.Name = "edDescription";
@@ -533,7 +533,7 @@ namespace Devart.Shell.Controls
       this.edDescription.TabStop = false;
       this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
       this.AutoScaleMode = AutoScaleMode.Font;
-      this.Controls.Add((Control)this.tlpLayout);
+      this.Controls.Add(tlpLayout);
       this.Name = "CategoryListView";
       this.Size = new System.Drawing.Size(647, 436);
       ((ISupportInitialize)this.tvCategories).EndInit();
@@ -572,7 +572,7 @@ namespace Devart.Shell.Controls
     private void ViewButton_Click(object sender, EventArgs e)
     {
       // Exactly one of the two buttons stays pushed.
-      btSmallIcons.Pushed = sender == (object)btSmallIcons;
+      btSmallIcons.Pushed = sender == btSmallIcons;
       btLargeIcons.Pushed = !btSmallIcons.Pushed;
       lvNewItems.BeginUpdate();
       try
@@ -598,7 +598,7 @@ namespace Devart.Shell.Controls
       EventHandler<CategoryListEventArgs> eventHandler = this.ItemDoubleClick;
       if (eventHandler == null)
         return;
-      eventHandler((object)this, this.CreateEventArgs());
+      eventHandler(this, this.CreateEventArgs());
     }
 
     private void lvNewItems_SelectedIndexChanged(object sender, EventArgs e) => OnSelectedIndexChanged(CreateEventArgs());
@@ -616,7 +616,7 @@ namespace Devart.Shell.Controls
       // The tooltip key combines the control name and the row handle, so each item counts as a
       // separate tooltip object. The row handle is mapped to the data-source index before Items is
       // indexed.
-      e.Info = new ToolTipControlInfo((object)(lvNewItems.Name + hitInfo.RowHandle.ToString()), lvNewItems.Items[mainView.GetDataSourceRowIndex(hitInfo.RowHandle)].Tooltip);
+      e.Info = new ToolTipControlInfo(lvNewItems.Name + hitInfo.RowHandle.ToString(), lvNewItems.Items[mainView.GetDataSourceRowIndex(hitInfo.RowHandle)].Tooltip);
     }
 
     public event EventHandler<CategoryListEventArgs> SelectedIndexChanged;

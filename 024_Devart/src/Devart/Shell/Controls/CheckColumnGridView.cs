@@ -374,7 +374,7 @@ namespace Devart.Shell.Controls {
         for (int i = 0; i < count; i++) {
           if (IsValidRowHandle(i)) {
             object v = GetRowCellValue(i, checkColumn);
-            CheckState state = (CheckState)edit.Properties.GetStateByValue(v);
+            CheckState state = edit.Properties.GetStateByValue(v);
             // A disabled ICheckable counts as disabled whatever its state; indeterminate values
             // fall into none of the three counts but still add to TotalCount.
             var item = v as ICheckable;
@@ -418,7 +418,7 @@ namespace Devart.Shell.Controls {
             groupInfo.TotalCount = count;
             for (int i = 0; i < count; i++) {
               object v = GetRowCellValue(GetChildRowHandle(row.Handle, i), checkColumn);
-              CheckState state = (CheckState)edit.Properties.GetStateByValue(v);
+              CheckState state = edit.Properties.GetStateByValue(v);
               var item = v as ICheckable;
               if (item != null && !item.Enabled)
                 groupInfo.DisabledCount++;

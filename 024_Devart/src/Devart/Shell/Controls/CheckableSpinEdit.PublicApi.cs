@@ -407,13 +407,13 @@ namespace Devart.Shell.Controls
     /// <inheritdoc/>
     public decimal ToDecimal(IFormatProvider provider)
     {
-      return (decimal)EditValue;
+      return EditValue;
     }
 
     /// <inheritdoc/>
     public double ToDouble(IFormatProvider provider)
     {
-      return (double)EditValue;
+      return EditValue;
     }
 
     /// <inheritdoc/>
@@ -431,7 +431,7 @@ namespace Devart.Shell.Controls
     /// <inheritdoc/>
     public long ToInt64(IFormatProvider provider)
     {
-      return (long)EditValue;
+      return EditValue;
     }
 
     /// <inheritdoc/>
@@ -443,7 +443,7 @@ namespace Devart.Shell.Controls
     /// <inheritdoc/>
     public float ToSingle(IFormatProvider provider)
     {
-      return (float)EditValue;
+      return EditValue;
     }
 
     /// <inheritdoc/>

@@ -210,9 +210,9 @@ namespace Devart.Shell.Controls
 			}
 			PopupMenu tempMenu = new PopupMenu(barManager);
 			BarButtonItem biTmp;
-			for (int i = 0; i < ((DXSubMenuItem)originalMenu).Items.Count; i++)
+			for (int i = 0; i < originalMenu.Items.Count; i++)
 			{
-				DXMenuItem itm = ((DXSubMenuItem)originalMenu).Items[i];
+				DXMenuItem itm = originalMenu.Items[i];
 				// The Group By and footer-sort entries are left out of the rebuilt menu.
 				if (itm.Tag is DevExpress.XtraGrid.Localization.GridStringId && ((DevExpress.XtraGrid.Localization.GridStringId)itm.Tag) == DevExpress.XtraGrid.Localization.GridStringId.MenuGroupBy)
         {
@@ -248,7 +248,7 @@ namespace Devart.Shell.Controls
         // Links[0] exists only after AddItem, so the group separator has to be set after the item
         // is added.
         biTmp.Links[0].BeginGroup = itm.BeginGroup;
-        biTmp.Tag = ((DXSubMenuItem)originalMenu).Items[i];
+        biTmp.Tag = originalMenu.Items[i];
         biTmp.ItemClick += new ItemClickEventHandler(PopupMenu_ItemClick);
       }
       return tempMenu;

@@ -96,7 +96,7 @@ namespace Devart.Shell.Controls
     {
       // Tab moves focus between controls inside the popup, Shift+Tab backwards, instead of closing
       // the popup; AllowPopupTabOut is false for the same reason.
-      if (msg.Msg == (int)Constants.WM_KEYDOWN && keyData == Keys.Tab)
+      if (msg.Msg == Constants.WM_KEYDOWN && keyData == Keys.Tab)
       {
         SelectNextControl(ActiveControl, (Control.ModifierKeys & Keys.Shift) == 0, false, true, true);
         return true;

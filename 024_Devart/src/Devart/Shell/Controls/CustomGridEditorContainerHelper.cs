@@ -44,7 +44,7 @@ namespace Devart.Shell.Controls
       BaseEdit be = base.GetEditor(item);
 
       // Menu images are adjusted on every editor this helper hands out that supports DX menus.
-      IDXMenuSupport irms = be as IDXMenuSupport;
+      IDXMenuSupport irms = be;
       if (irms != null)
       {
         EditorsUtils.FixMenuImages(irms);

@@ -264,11 +264,11 @@ namespace Devart.Shell.Controls {
           // click compares against this one.
           this.selectedCellWhenMouseDown = cells[0];
         }
-        DXMouseEventArgs ea = e as DXMouseEventArgs;
+        DXMouseEventArgs ea = e;
         if (ea.Button != MouseButtons.Left) return;
         GridHitInfo hi = base.CalcHitInfo(ea.Location);
         if (!hi.InRowCell) return;
-        GridCellInfo cellInfo = (GridCellInfo)this.GetCellInfo(hi) as GridCellInfo;
+        GridCellInfo cellInfo = this.GetCellInfo(hi);
         Point p = ea.Location;
         // Button hit testing works in coordinates relative to the cell value area, so the mouse
         // point is shifted by the value rectangle's origin.

@@ -234,8 +234,8 @@ namespace Devart.Shell.Controls
         // A null value is passed to the mask box as DateTime.MinValue, because the mask needs a
         // DateTime even when there is no date.
         object dt = MiscUtils.IsNull(EditValue) ? null 
-          : (object)(Properties as RepositoryItemDateTimeEdit).ToDateTime(EditValue);
-        string dispText = Properties.GetDisplayText(dt == null ? (object)DateTime.MinValue : EditValue);
+          : (Properties as RepositoryItemDateTimeEdit).ToDateTime(EditValue);
+        string dispText = Properties.GetDisplayText(dt == null ? DateTime.MinValue : EditValue);
         if (dt == null) dt = DateTime.MinValue;
         MaskBox.SetEditValue(dt, dispText, false);
       }

@@ -181,8 +181,8 @@ namespace Devart.Shell.Controls
       //
       // lbCaption
       //
-      this.m_captionLabel.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-                  | System.Windows.Forms.AnchorStyles.Right)));
+      this.m_captionLabel.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                  | System.Windows.Forms.AnchorStyles.Right);
       this.m_captionLabel.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
       m_layout.SetColumnSpan(this.m_captionLabel, 3);
       this.m_captionLabel.Location = new System.Drawing.Point(2, 0);
@@ -193,8 +193,8 @@ namespace Devart.Shell.Controls
       //
       // cbIntValue
       //
-      this.m_intEditor.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Left |
-                  System.Windows.Forms.AnchorStyles.Right))));
+      this.m_intEditor.Anchor = ((System.Windows.Forms.AnchorStyles.Left |
+                  System.Windows.Forms.AnchorStyles.Right));
       m_layout.SetColumnSpan(this.m_intEditor, 3);
       this.m_intEditor.Enabled = false;
       this.m_intEditor.Location = new System.Drawing.Point(0, 28);
@@ -211,8 +211,8 @@ namespace Devart.Shell.Controls
       //
       // edStringValue
       //
-      this.m_stringEditor.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Left |
-                  System.Windows.Forms.AnchorStyles.Right))));
+      this.m_stringEditor.Anchor = ((System.Windows.Forms.AnchorStyles.Left |
+                  System.Windows.Forms.AnchorStyles.Right));
       m_layout.SetColumnSpan(this.m_stringEditor, 3);
       this.m_stringEditor.Enabled = false;
       this.m_stringEditor.Location = new System.Drawing.Point(0, 8);

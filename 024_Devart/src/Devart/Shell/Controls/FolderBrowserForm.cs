@@ -1168,9 +1168,9 @@ namespace Devart.Shell.Controls
       // 
       // edSelectedPath
       // 
-      this.edSelectedPath.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+      this.edSelectedPath.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right));
+            | System.Windows.Forms.AnchorStyles.Right;
       this.edSelectedPath.Location = new System.Drawing.Point(74, 4);
       this.edSelectedPath.Margin = new System.Windows.Forms.Padding(0, 0, 0, 4);
       this.edSelectedPath.Name = "edSelectedPath";
@@ -1190,9 +1190,9 @@ namespace Devart.Shell.Controls
       // 
       // cbFilesType
       // 
-      this.cbFilesType.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+      this.cbFilesType.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right));
+            | System.Windows.Forms.AnchorStyles.Right;
       this.cbFilesType.Location = new System.Drawing.Point(74, 28);
       this.cbFilesType.Margin = new System.Windows.Forms.Padding(0, 0, 0, 4);
       this.cbFilesType.Name = "cbFilesType";
@@ -1217,9 +1217,9 @@ namespace Devart.Shell.Controls
       // 
       // edSelectedFile
       // 
-      this.edSelectedFile.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+      this.edSelectedFile.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right));
+            | System.Windows.Forms.AnchorStyles.Right;
       this.edSelectedFile.Location = new System.Drawing.Point(74, 52);
       this.edSelectedFile.Margin = new System.Windows.Forms.Padding(0);
       this.edSelectedFile.Name = "edSelectedFile";
@@ -1316,7 +1316,7 @@ namespace Devart.Shell.Controls
       // refreshCircle
       // 
       this.refreshCircle.Active = false;
-      this.refreshCircle.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+      this.refreshCircle.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
       this.refreshCircle.Color = System.Drawing.Color.MediumSeaGreen;
       this.refreshCircle.ForeColor = System.Drawing.SystemColors.HotTrack;
       this.refreshCircle.InnerCircleRadius = 7;
@@ -1332,7 +1332,7 @@ namespace Devart.Shell.Controls
       // 
       // lbLoading
       // 
-      this.lbLoading.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+      this.lbLoading.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
       this.lbLoading.AutoSize = true;
       this.lbLoading.FlatStyle = System.Windows.Forms.FlatStyle.System;
       this.lbLoading.ForeColor = System.Drawing.SystemColors.GrayText;

@@ -229,10 +229,10 @@ namespace Devart.Shell.Controls
 			// chkColumns
 			// 
 			this.chkColumns.AllowDrop = true;
-			this.chkColumns.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top
-				| System.Windows.Forms.AnchorStyles.Bottom)
-				| System.Windows.Forms.AnchorStyles.Left)
-				| System.Windows.Forms.AnchorStyles.Right)));
+			this.chkColumns.Anchor = (((System.Windows.Forms.AnchorStyles.Top
+                | System.Windows.Forms.AnchorStyles.Bottom)
+                | System.Windows.Forms.AnchorStyles.Left)
+                | System.Windows.Forms.AnchorStyles.Right);
 			this.chkColumns.CheckOnClick = true;
 			this.tableLayoutPanel1.SetColumnSpan(chkColumns, 2);
 			this.chkColumns.Location = new System.Drawing.Point(0, 0);
@@ -247,7 +247,7 @@ namespace Devart.Shell.Controls
 			// 
 			// btOk
 			// 
-			this.btOk.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btOk.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.btOk.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.btOk.Location = new System.Drawing.Point(110, 260);
 			this.btOk.Margin = new Padding(0, 8, 0, 0);
@@ -259,7 +259,7 @@ namespace Devart.Shell.Controls
 			// 
 			// btCancel
 			// 
-			this.btCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btCancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.btCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.btCancel.Location = new System.Drawing.Point(193, 260);
 			this.btCancel.Margin = new Padding(8, 8, 0, 0);
@@ -270,7 +270,7 @@ namespace Devart.Shell.Controls
 			// 
 			// chkAll
 			// 
-			this.chkAll.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.chkAll.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
 			this.tableLayoutPanel1.SetColumnSpan(chkAll, 2);
 			this.chkAll.Location = new System.Drawing.Point(0, 210);
 			this.chkAll.Margin = new Padding(0, 8, 0, 0);
@@ -284,7 +284,7 @@ namespace Devart.Shell.Controls
 			// 
 			// chkSort
 			// 
-			this.chkSort.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.chkSort.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
 			this.tableLayoutPanel1.SetColumnSpan(chkSort, 2);
 			this.chkSort.Location = new System.Drawing.Point(0, 233);
 			this.chkSort.Margin = new Padding(0, 4, 0, 0);

@@ -741,9 +741,9 @@ namespace Devart.Shell.Controls {
     }
 
     public object CreateDataObject(INode node) {
-      IDataObject obj = ((IHierarchyDropSource)node).CreateDataObject();
+      IDataObject obj = node.CreateDataObject();
       RetrieveNodeDataObject(node, ref obj);
-      if (((IIocContainerBuilder)ServiceManager.Container).IsRegistered<IDataObjectConverter>()) {
+      if (ServiceManager.Container.IsRegistered<IDataObjectConverter>()) {
         return ServiceManager.Container.Resolve<IDataObjectConverter>().ConvertToOleDataObject(obj);
       } 
       return obj;
@@ -869,7 +869,7 @@ namespace Devart.Shell.Controls {
       foreach (INode node in nodes) {
         // A multi-node drag is all or nothing. If any node cannot supply data, no drag object is
         // made.
-        if (!((IHierarchyDropSource)node).HasDataObject) {
+        if (!node.HasDataObject) {
           return null;
         }
       }
@@ -877,7 +877,7 @@ namespace Devart.Shell.Controls {
       foreach (INode node in nodes) {
         IDataObject dataObject = null;
         try {
-          dataObject = ((IHierarchyDropSource)node).CreateDataObject();
+          dataObject = node.CreateDataObject();
         }
         catch (Exception exception) {
           ServiceManager.HandleException(this, exception);
@@ -889,7 +889,7 @@ namespace Devart.Shell.Controls {
       }
       // The per-node objects are wrapped as a list under a custom clipboard format.
       DataObject compoundDataObject = new DataObject(DataFormats.GetFormat("CF_DATA_OBJECTS").Name, dataObjects);
-      if (((IIocContainerBuilder)ServiceManager.Container).IsRegistered<IDataObjectConverter>()) {
+      if (ServiceManager.Container.IsRegistered<IDataObjectConverter>()) {
         return ServiceManager.Container.Resolve<IDataObjectConverter>().ConvertToOleDataObject(compoundDataObject);
       }
       return compoundDataObject;
@@ -904,13 +904,13 @@ namespace Devart.Shell.Controls {
       // any node has no data object.
       if (selectedNodes.Count > 1) {
         foreach (INode node2 in selectedNodes) {
-          if (!((IHierarchyDropSource)node2).HasDataObject) {
+          if (!node2.HasDataObject) {
             return;
           }
         }
         List<string> ids = new List<string>(selectedNodes.Count);
         foreach (INode node3 in selectedNodes) {
-          IDataObject obj2 = ((IHierarchyDropSource)node3).CreateDataObject();
+          IDataObject obj2 = node3.CreateDataObject();
           if (obj2 != null) {
             object customIdentified = obj2.GetData("CF_DATA_OBJECT_ID");
             if (customIdentified != null) {
@@ -924,7 +924,7 @@ namespace Devart.Shell.Controls {
         // A node without a data object is copied as its display text.
         object dataObject = string.Empty;
         if (node != null) {
-          if (((IHierarchyDropSource)node).HasDataObject) {
+          if (node.HasDataObject) {
             object obj3 = this.CreateDataObject(node);
             if (obj3 != null) {
               dataObject = obj3;
@@ -2070,7 +2070,7 @@ namespace Devart.Shell.Controls {
       if (nodes != null) {
         try {
           inContextShortcut_ = true;
-          ((IPopupService)ServiceManager.CommandBars).ShowPopup(position, nodes, commandTarget);
+                    ServiceManager.CommandBars.ShowPopup(position, nodes, commandTarget);
         }
         finally {
           inContextShortcut_ = false;
@@ -2084,13 +2084,13 @@ namespace Devart.Shell.Controls {
       // must share a provider. On a mismatch the target is null and the commands get only the
       // nodes.
       if (hierarchies_.Count == 1) {
-        commandTarget = ((IPopupService)ServiceManager.CommandBars).GetPopupProvider(hierarchies_[0].GetType());
+        commandTarget = ServiceManager.CommandBars.GetPopupProvider(hierarchies_[0].GetType());
       } else {
         for (int i = 0; i < contextObjects.Count; i++) {
           INode node = contextObjects[i];
           if (commandTarget == null) {
-            commandTarget = ((IPopupService)ServiceManager.CommandBars).GetPopupProvider(node.ParentHierarchy.GetType());
-          } else if (((IPopupService)ServiceManager.CommandBars).GetPopupProvider(node.ParentHierarchy.GetType()) != commandTarget) {
+            commandTarget = ServiceManager.CommandBars.GetPopupProvider(node.ParentHierarchy.GetType());
+          } else if (ServiceManager.CommandBars.GetPopupProvider(node.ParentHierarchy.GetType()) != commandTarget) {
             commandTarget = null;
             return contextObjects;
           }
@@ -2889,7 +2889,7 @@ namespace Devart.Shell.Controls {
       } else {
         draggedNode_ = args.Node;
         INode selectedNode = (INode)draggedNode_.Tag;
-        if (((IHierarchyDropSource)selectedNode).HasDataObject) {
+        if (selectedNode.HasDataObject) {
           object dataObject = null;
           try {
             dataObject = CreateDataObject(selectedNode);
@@ -2926,7 +2926,7 @@ namespace Devart.Shell.Controls {
       if (DataObjectCreated != null) {
         DataObjectCreatedArgs args = new DataObjectCreatedArgs(node, dataObject);
         DataObjectCreated(node.ParentHierarchy, args);
-        dataObject = (IDataObject)args.DataObject;
+        dataObject = args.DataObject;
       }
     }
     private void OnDragLeave(object sender, EventArgs e) {
@@ -3098,13 +3098,13 @@ namespace Devart.Shell.Controls {
           }
           // Commands are updated only in a popup, a shortcut or an explicit update pass, so that
           // idle toolbar polling skips the costly provider calls.
-          bool updateCommand = enableUpdateCommands_ || inContextShortcut_ || ((IPopupService)ServiceManager.CommandBars).PopupMenuVisible;
+          bool updateCommand = enableUpdateCommands_ || inContextShortcut_ || ServiceManager.CommandBars.PopupMenuVisible;
           IShortcutManager shortcutManager = ServiceManager.TryGetService<IShortcutManager>();
           if (shortcutManager != null) {
             updateCommand |= shortcutManager.InCommandShortcutProcessing;
           }
           if (updateCommand) {
-            status = ((IPopupService)ServiceManager.CommandBars).UpdateCommand(command, contextNodes, commandTarget);
+            status = ServiceManager.CommandBars.UpdateCommand(command, contextNodes, commandTarget);
           }
         }
         finally {
@@ -3138,7 +3138,7 @@ namespace Devart.Shell.Controls {
           return;
         }
         ICollection contextNodes = GetCurrentCommandTargetAndContextNodes(ref commandTarget) as ICollection;
-        status = ((IPopupService)ServiceManager.CommandBars).InvokeCommand(command, contextNodes, commandTarget);
+        status = ServiceManager.CommandBars.InvokeCommand(command, contextNodes, commandTarget);
       }
       finally {
         inCommandHandler_ = false;

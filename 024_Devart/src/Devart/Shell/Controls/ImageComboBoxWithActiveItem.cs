@@ -495,7 +495,7 @@ namespace Devart.Shell.Controls
                 // it returns the lookup result itself.
                 var item = Properties.Items.GetItem(EditValue);
                 if (item is DevExpress.XtraEditors.Controls.ImageComboBoxItem)
-                    return ((DevExpress.XtraEditors.Controls.ImageComboBoxItem)item).Value;
+                    return item.Value;
                 return item;
             }
             set

@@ -597,7 +597,7 @@ namespace Devart.Shell.Controls
             // The hit is mapped to the value editor of the clicked row to decide between toggling
             // a check box and opening the special editor.
             GridHitInfo hi = gridView.CalcHitInfo(e.Location);
-            GridViewInfo vi = (GridViewInfo)gridView.GetViewInfo();
+            GridViewInfo vi = gridView.GetViewInfo();
             GridCellInfo ci = vi.GetGridCellInfo(hi);
             RepositoryItem ri = ((GridDataRowInfo)vi.RowsInfo.FindRow(e.RowHandle)).Cells[gridView.Columns[ColValue]].Editor;
             ButtonEditViewInfo bi = ci.ViewInfo as ButtonEditViewInfo;

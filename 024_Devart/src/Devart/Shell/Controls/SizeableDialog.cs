@@ -372,7 +372,7 @@ namespace Devart.Shell.Controls {
           }
           // The owner is being minimized. The dialog records the owner's placement, hides itself,
           // and waits for the next activation.
-          if ((int)m.LParam == (int)User32.SW_PARENTCLOSING) {
+          if ((int)m.LParam == User32.SW_PARENTCLOSING) {
             IntPtr owner = UnsafeNativeMethods.GetWindow(Handle, User32.GW_OWNER);
             if (owner != IntPtr.Zero) {
               showIconOnActivate = (UnsafeNativeMethods.GetForegroundWindow() == Handle);

@@ -44,8 +44,8 @@ namespace Devart.Shell.Controls
 			// collection.
 			Items = new SkinableListViewItemCollection(this);
 			DataSource = Items.Source;
-				((ColumnView)gridView).FocusedRowChanged += new FocusedRowChangedEventHandler(OnFocusedRowChanged);
-				((ColumnView)gridView).RowUpdated += new RowObjectEventHandler(OnRowUpdated);
+            gridView.FocusedRowChanged += new FocusedRowChangedEventHandler(OnFocusedRowChanged);
+            gridView.RowUpdated += new RowObjectEventHandler(OnRowUpdated);
 			gridView.RowStyle += new RowStyleEventHandler(gridView_RowStyle);
 			this.gridView.OptionsView.ShowAutoFilterRow = false;
 			this.gridView.OptionsView.ShowColumnHeaders = false;
@@ -56,7 +56,7 @@ namespace Devart.Shell.Controls
 			this.gridView.OptionsSelection.EnableAppearanceFocusedCell = false;
 			this.gridView.OptionsSelection.EnableAppearanceFocusedRow = true;
 			this.gridView.OptionsView.ShowVerticalLines = DefaultBoolean.False;
-			((ColumnViewOptionsBehavior )this.gridView.OptionsBehavior).EditorShowMode = EditorShowMode.Click;
+            gridView.OptionsBehavior.EditorShowMode = EditorShowMode.Click;
         }
         /// <summary>
         /// Per-row font comes from the item, which falls back to the control's font when none is
@@ -66,7 +66,7 @@ namespace Devart.Shell.Controls
         {
 					// Row handles for group or new-item rows are not valid indices into Items, so
 					// only valid handles are looked up.
-					if(((ColumnView) gridView).IsValidRowHandle(e.RowHandle))
+					if(gridView.IsValidRowHandle(e.RowHandle))
 		        e.Appearance.Font = Items[e.RowHandle].Font;
         }
 		/// <summary>
@@ -118,7 +118,7 @@ namespace Devart.Shell.Controls
 				// Selection is exclusive here: every other item is deselected, and a null value
 				// clears all.
 				foreach (SkinableListViewItem item in Items)
-					item.Selected = (object)item == value;
+					item.Selected = item == value;
 				OnSelectedIndexChanged();
 			}
 		}
@@ -145,7 +145,7 @@ namespace Devart.Shell.Controls
 					return ColumnHeaderStyle.None;
 				else
 				{
-					foreach (GridColumn column in ((ColumnView)this.gridView).Columns)
+					foreach (GridColumn column in gridView.Columns)
 						if (column.OptionsColumn.AllowSort != DefaultBoolean.True ||
 							!column.OptionsFilter.AllowAutoFilter ||
 							!column.OptionsFilter.AllowFilter)
@@ -176,7 +176,7 @@ namespace Devart.Shell.Controls
 		/// </summary>
 		public GridColumnCollection Columns
 		{
-			get { return ((ColumnView)gridView).Columns; }
+			get { return gridView.Columns; }
 		}
 		/// <summary>
 		/// Gets or sets a value whether more than one item can be selected
@@ -198,13 +198,13 @@ namespace Devart.Shell.Controls
 
 		public bool LabelEdit
 		{
-			get { return ((BaseView )this.gridView).Editable; }
-			set { ((ColumnViewOptionsBehavior )this.gridView.OptionsBehavior).Editable = value; }
+			get { return gridView.Editable; }
+			set { gridView.OptionsBehavior.Editable = value; }
 		}
 		public bool AllowDeleteRows
 		{
-			get { return ((ColumnViewOptionsBehavior )this.gridView.OptionsBehavior).AllowDeleteRows==DefaultBoolean.True; }
-			set { ((ColumnViewOptionsBehavior )this.gridView.OptionsBehavior).AllowDeleteRows = value?DefaultBoolean.True:DefaultBoolean.False; }
+			get { return gridView.OptionsBehavior.AllowDeleteRows==DefaultBoolean.True; }
+			set { gridView.OptionsBehavior.AllowDeleteRows = value?DefaultBoolean.True:DefaultBoolean.False; }
 		}
 		/// <summary>
 		/// Called when keyboard focus changed
@@ -232,7 +232,7 @@ namespace Devart.Shell.Controls
 		private void SetColumnStyle(bool clickable)
 		{
 			this.gridView.OptionsView.ShowColumnHeaders = true;
-			foreach (GridColumn column in ((ColumnView)this.gridView).Columns)
+			foreach (GridColumn column in gridView.Columns)
 			{
 				column.OptionsColumn.AllowSort = clickable ? DefaultBoolean.True : DefaultBoolean.False;
 				column.OptionsFilter.AllowAutoFilter = clickable;
@@ -245,7 +245,7 @@ namespace Devart.Shell.Controls
 		private void gridControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			for (int i = 0; i < Items.Count; i++)
-				Items[i].Selected = ((ColumnView)this.gridView).IsRowSelected(i);
+				Items[i].Selected = gridView.IsRowSelected(i);
 		}
 		/// <summary>
 		/// Reads the first column of the edited row as the new label; the cast to string assumes
@@ -429,7 +429,7 @@ namespace Devart.Shell.Controls
 		/// </summary>
 		public void BeginEdit()
 		{
-			((BaseView )(GridView )this.Parent.MainView).ShowEditor();
+			((GridView)this.Parent.MainView).ShowEditor();
 		}
 		private void AssignRow()
 		{

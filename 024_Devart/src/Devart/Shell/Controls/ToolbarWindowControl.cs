@@ -166,7 +166,7 @@ namespace Devart.Shell.Controls
           // Hands the window this control's help context. Reading HelpContext here may create it.
           window = value;
           if (window != null)
-            ((IWindow)window).HelpContext = HelpContext;
+                        window.HelpContext = HelpContext;
         }
       }
     }
@@ -290,7 +290,7 @@ namespace Devart.Shell.Controls
           IDocument document = ServiceManager.Documents.ActiveDocument;
           if (document != null && document.Window != ServiceManager.Windows.ActiveWindow)
           {
-            ((IWindow)document.Window).Activate();
+                        document.Window.Activate();
             return true;
           }
         }
@@ -598,7 +598,7 @@ namespace Devart.Shell.Controls
       this.barAndDockingController = new StyledBarAndDockingController(this.components);
       this.barDockControlTop = new DevExpress.XtraBars.BarDockControl();
       ((System.ComponentModel.ISupportInitialize)(this.barManager)).BeginInit();
-      ((System.ComponentModel.ISupportInitialize)(this.barAndDockingController)).BeginInit();
+            this.barAndDockingController.BeginInit();
       this.SuspendLayout();
 
       // 
@@ -637,7 +637,7 @@ namespace Devart.Shell.Controls
       // 
       this.components.Add(this.barManager);
       this.Name = "ConnectableToolWindowControl";
-      ((System.ComponentModel.ISupportInitialize)(this.barAndDockingController)).EndInit();
+            this.barAndDockingController.EndInit();
       ((System.ComponentModel.ISupportInitialize)(this.barManager)).EndInit();
       this.ResumeLayout(false);
     }

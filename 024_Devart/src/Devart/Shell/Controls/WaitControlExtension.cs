@@ -133,11 +133,11 @@ namespace Devart.Shell.Controls
     {
       // Marshalled through SyncInvoke because OnTimeDelay runs off the UI thread. The container is
       // disabled while the overlay is shown.
-      ServiceManager.SyncInvoke.Invoke((Action)(() =>
+      ServiceManager.SyncInvoke.Invoke(() =>
         {
-          parent.WaitControl.Visible = enable;
-          parent.Enabled = !enable;
-        }), null);
+            parent.WaitControl.Visible = enable;
+            parent.Enabled = !enable;
+        }, null);
     }
     #endregion
   }

@@ -135,7 +135,7 @@ namespace Devart.Shell.TextEditorPart {
       // lbDisplay
       //
       lbDisplay.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-      lbDisplay.Appearance.Font = new Font("Tahoma", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(204)));
+      lbDisplay.Appearance.Font = new Font("Tahoma", 8.25F, FontStyle.Bold, GraphicsUnit.Point, 204);
       lbDisplay.Appearance.Options.UseFont = true;
       lbDisplay.AutoSizeMode = LabelAutoSizeMode.None;
       lbDisplay.LineLocation = LineLocation.Center;
@@ -150,7 +150,7 @@ namespace Devart.Shell.TextEditorPart {
       // lbSettings
       //
       lbSettings.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-      lbSettings.Appearance.Font = new Font("Tahoma", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(204)));
+      lbSettings.Appearance.Font = new Font("Tahoma", 8.25F, FontStyle.Bold, GraphicsUnit.Point, 204);
       lbSettings.Appearance.Options.UseFont = true;
       lbSettings.AutoSizeMode = LabelAutoSizeMode.None;
       lbSettings.LineLocation = LineLocation.Center;

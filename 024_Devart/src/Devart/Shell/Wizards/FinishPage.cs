@@ -237,8 +237,8 @@ namespace Devart.Shell.Wizards
             // 
             // meResultText
             // 
-            this.meResultText.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this.meResultText.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
             this.meResultText.Location = new System.Drawing.Point(44, 40);
             this.meResultText.Margin = new System.Windows.Forms.Padding(4, 0, 0, 0);
             this.meResultText.Name = "meResultText";
@@ -252,8 +252,8 @@ namespace Devart.Shell.Wizards
             // 
             // lbOpenDescription
             // 
-            this.lbOpenDescription.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this.lbOpenDescription.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
             this.lbOpenDescription.AutoEllipsis = true;
             this.lbOpenDescription.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
             this.lbOpenDescription.Location = new System.Drawing.Point(43, 192);
