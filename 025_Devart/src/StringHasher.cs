@@ -13,7 +13,7 @@ internal sealed class StringHasher
       for (int i = 0; i < s.Length; i++)
       {
         // The multiplication wraps modulo 2^32, which is what the hash depends on.
-        n = ((uint)s[i] ^ n) * 16777619U;
+        n = (s[i] ^ n) * 16777619U;
       }
     }
     return n;

@@ -87,14 +87,14 @@ namespace BackupStreams {
             if (field.Major < 1) {
                 return null;
             }
-            byte[] buffer = new byte[(int) field.Major];
+            byte[] buffer = new byte[field.Major];
             // This seek uses absolute offsets and does not update position, so later ReadBytes
             // calls go back to the tracked position.
             if (this.stream.Seek(this.readOffset + field.Minor, SeekOrigin.Begin) < 0L ||
-                this.stream.Read(buffer, 0, (int) field.Major) != field.Major) {
+                this.stream.Read(buffer, 0, field.Major) != field.Major) {
                 throw new MtfStructureException(this.stream);
             }
-            return new ByteData(buffer).ReadString(0, (int) field.Major);
+            return new ByteData(buffer).ReadString(0, field.Major);
         }
     }
 }

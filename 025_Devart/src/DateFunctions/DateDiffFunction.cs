@@ -27,7 +27,7 @@ namespace DateFunctions
                 return null;
             }
 
-            return (long)s2.CompareTo(s3);
+            return s2.CompareTo(s3);
         }
     }
 }

@@ -89,7 +89,7 @@ namespace DecimalConverters
                 catch (OverflowException)
                 {
                     // Values beyond decimal's range fall back to double and lose precision.
-                    result = (double)val.ToDouble();
+                    result = val.ToDouble();
                 }
             }
             else

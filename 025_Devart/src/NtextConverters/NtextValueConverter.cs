@@ -26,7 +26,7 @@ namespace NtextConverters
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override object ReadValue(PartitionData data, ColumnInfo record, PageCache con)
         {
-            return new EncodedStringReader(con, (ByteData)data, Encoding.Unicode);
+            return new EncodedStringReader(con, data, Encoding.Unicode);
         }
     }
 }

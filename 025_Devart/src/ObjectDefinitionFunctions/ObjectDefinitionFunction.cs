@@ -28,7 +28,7 @@ namespace ObjectDefinitionFunctions
         // values by position, so parameter order must match the AddWithValue order.
         if (objectCommand == null)
         {
-          objectCommand = connection.CreateCommand() as SQLiteCommand;
+          objectCommand = connection.CreateCommand();
           objectCommand.CommandText = @"
             select
               v.imageval, v.value,
@@ -61,7 +61,7 @@ namespace ObjectDefinitionFunctions
         }
         if (filterCommand == null)
         {
-          filterCommand = connection.CreateCommand() as SQLiteCommand;
+          filterCommand = connection.CreateCommand();
           filterCommand.CommandText = @"
              select
                v.imageval, v.value,
@@ -88,7 +88,7 @@ namespace ObjectDefinitionFunctions
         long subObjectId = (long)args[1];
         if (subObjectCommand == null)
         {
-          subObjectCommand = connection.CreateCommand() as SQLiteCommand;
+          subObjectCommand = connection.CreateCommand();
           subObjectCommand.CommandText = @"
              select
                v.imageval, v.value,

@@ -83,7 +83,7 @@ namespace ObjectIdFunctions
       // rebinds them by index 0 to 2, so that order must not change.
       if (command == null)
       {
-        command = sqliteConnection.CreateCommand() as SQLiteCommand;
+        command = sqliteConnection.CreateCommand();
         // The name is matched case-insensitively through COLLATE NOCASE. Schema_Id is another
         // function registered on this connection. When type is "", the type filter is skipped.
         command.CommandText = @"

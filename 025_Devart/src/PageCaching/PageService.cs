@@ -63,7 +63,7 @@ namespace PageCaching  {
                 expected = current;
                 EventHandler combined = (EventHandler) Delegate.Combine(expected, handler);
                 current = System.Threading.Interlocked.CompareExchange(ref this.disposedHandler, combined, expected);
-            } while ((object) current != (object) expected);
+            } while (current != (object) expected);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -75,7 +75,7 @@ namespace PageCaching  {
                 expected = current;
                 EventHandler remaining = (EventHandler) Delegate.Remove(expected, handler);
                 current = System.Threading.Interlocked.CompareExchange(ref this.disposedHandler, remaining, expected);
-            } while ((object) current != (object) expected);
+            } while (current != (object) expected);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -25,7 +25,7 @@ namespace SchemaTree {
     {
       parent = c.parent;
       component = c.component == null ?
-        (SchemaComponent)null :
+        null :
         (SchemaComponent)c.component.Clone();
       // Children are shared with the source node, not copied, so adding to a clone's children
       // changes the original too.

@@ -441,20 +441,20 @@ namespace SqlBackupMetadata
         throw new InvalidOperationException("Unsupported SQL Server version.");
       }
 
-      _getFileIdCommand = new BackupMetadataCommand("SELECT COALESCE(OBJECT_ID(@fullName), 0)", (SQLiteConnection)_connection.GetMetadataConnection());
+      _getFileIdCommand = new BackupMetadataCommand("SELECT COALESCE(OBJECT_ID(@fullName), 0)", _connection.GetMetadataConnection());
       _getFileIdCommand.Parameters.Add("fullName", DbType.String);
 
       _getTableSchemaCommand = new BackupMetadataCommand(@"SELECT name, utype, length, status, colid, prec, scale, collationid
           FROM sys.syscolpars WHERE id = @objectId ORDER BY colid",
-        (SQLiteConnection)_connection.GetMetadataConnection());
+        _connection.GetMetadataConnection());
       _getTableSchemaCommand.Parameters.Add("objectId", DbType.Int32);
 
       _getFileGroupsCommand = new BackupMetadataCommand(@"SELECT * FROM sys.da_structure WHERE idmajor = @objectId",
-        (SQLiteConnection)_connection.GetMetadataConnection());
+        _connection.GetMetadataConnection());
       _getFileGroupsCommand.Parameters.Add("objectId", DbType.Int32);
 
       _getUserTypeCommand = new BackupMetadataCommand(@"select system_type_id from sys.types where user_type_id = @userTypeId",
-        (SQLiteConnection)_connection.GetMetadataConnection());
+        _connection.GetMetadataConnection());
       _getUserTypeCommand.Parameters.Add("userTypeId", DbType.Int32);
 
       string sql;
@@ -474,7 +474,7 @@ namespace SqlBackupMetadata
                 JOIN sys.syshobtcolumns hc ON hc.hobtid = rc.rowsetid AND hc.hobtcolumnid = rc.hobtcolid
                 WHERE rc.rowsetid = @allocationUnit";
 
-      _getPartitionStubCommand = new BackupMetadataCommand(sql, (SQLiteConnection)_connection.GetMetadataConnection());
+      _getPartitionStubCommand = new BackupMetadataCommand(sql, _connection.GetMetadataConnection());
       _getPartitionStubCommand.Parameters.Add("allocationUnit", DbType.Int64);
 
       // Commands must exist before the catalog load, because the load itself calls GetObjectId and
@@ -808,7 +808,7 @@ namespace SqlBackupMetadata
     {
       foreach (string script in scripts)
       {
-        using (SQLiteScript command = new SQLiteScript(BackupMetadataCommand.PreprocessSql(script), (SQLiteConnection)_connection.GetMetadataConnection()))
+        using (SQLiteScript command = new SQLiteScript(BackupMetadataCommand.PreprocessSql(script), _connection.GetMetadataConnection()))
           command.Execute();
       }
     }
@@ -956,7 +956,7 @@ namespace SqlBackupMetadata
     private void LoadStopwords()
     {
       string[] stopwords = ScriptResources.StopWordsText().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-      using (BackupMetadataCommand command = new BackupMetadataCommand((SQLiteConnection)_connection.GetMetadataConnection()))
+      using (BackupMetadataCommand command = new BackupMetadataCommand(_connection.GetMetadataConnection()))
       {
         command.CommandText = "insert into fulltext_system_stopwords values(@word, @lang)";
         command.Parameters.Add("word", DbType.String);
@@ -979,7 +979,7 @@ namespace SqlBackupMetadata
     {
       UnicodeRecord header = _connection.BackupSet.GetHeader().Value;
 
-      using (BackupMetadataCommand command = new BackupMetadataCommand((SQLiteConnection)_connection.GetMetadataConnection()))
+      using (BackupMetadataCommand command = new BackupMetadataCommand(_connection.GetMetadataConnection()))
       {
         command.Parameters.AddWithValue("name", _connection.BackupSet.DatabaseName);
         // The database id is fixed at 7 rather than read from the backup.
@@ -1001,7 +1001,7 @@ namespace SqlBackupMetadata
         // owner_sid becomes null when sysowners has no dbo row or the value is not binary. This
         // query needs sysowners to be loaded already, so AddVirtualColumns must run after the
         // extra catalog tables are refreshed.
-        using (BackupMetadataCommand nameQuery = new BackupMetadataCommand("select sid from sys.sysowners where name = 'dbo'", (SQLiteConnection)_connection.GetMetadataConnection()))
+        using (BackupMetadataCommand nameQuery = new BackupMetadataCommand("select sid from sys.sysowners where name = 'dbo'", _connection.GetMetadataConnection()))
           command.Parameters.AddWithValue("owner_sid", nameQuery.ExecuteScalar() as byte[]);
 
         command.Parameters.AddWithValue("state", 0);
@@ -1043,7 +1043,7 @@ namespace SqlBackupMetadata
         command.Parameters.AddWithValue("is_distributor", (miscFlags & 0x00000010) != 0);
         command.Parameters.AddWithValue("is_sync_with_backup", (miscFlags & 0x00000020) != 0);
 
-        using (BackupMetadataCommand palCommand = new BackupMetadataCommand("select name from sys.syspalvalues where class = @class and value = @value", (SQLiteConnection)_connection.GetMetadataConnection()))
+        using (BackupMetadataCommand palCommand = new BackupMetadataCommand("select name from sys.syspalvalues where class = @class and value = @value", _connection.GetMetadataConnection()))
         {
           // Bit 0x10 adds 1 and bit 0x10000 adds 2, so the value ranges from 0 to 3. For example,
           // status 0x10010 gives 3. The description comes from syspalvalues class DBPV and is null

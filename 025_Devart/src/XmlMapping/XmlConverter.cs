@@ -35,7 +35,7 @@ protected override object ConvertToSql(PartitionData data, ColumnInfo column)   
 [MethodImpl(MethodImplOptions.NoInlining)]
 protected override object ConvertToSql(PartitionData data, ColumnInfo column, PageCaching2.PageCache cache)   {
    // SqlXml takes a stream, so the binary value is exposed through a stream wrapper.
-   return  new SqlXml((Stream)new StreamWrapper((BinaryValue)base.ReadValue(data, column, cache))) ; }
+   return  new SqlXml(new StreamWrapper((BinaryValue)base.ReadValue(data, column, cache))) ; }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 protected override object ReadValue(PartitionData data, ColumnInfo column, PageCaching2.PageCache cache)   {

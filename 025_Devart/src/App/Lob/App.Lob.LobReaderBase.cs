@@ -115,7 +115,7 @@ namespace App.Lob
 					switch (treeKind)
 					{
 						case LobTreeKind.BlobPointerArray:
-							pointers = new ChunkPointer[(int)bd.ReadInt16(16)];
+							pointers = new ChunkPointer[(bd.ReadInt16(16))];
 
 							for (var i = 0; i < pointers.Length; i++)
 							{
@@ -128,7 +128,7 @@ namespace App.Lob
 							break;
 						case LobTreeKind.TextPointerArray:
 						case LobTreeKind.TextPointerArrayType2:
-							pointers = new ChunkPointer[(int)bd.ReadInt16(16)];
+							pointers = new ChunkPointer[(bd.ReadInt16(16))];
 							for (var i = 0; i < pointers.Length; i++)
 							{
 								segmentAddress = bd.ReadInt32(24 + (i * 12));
@@ -136,7 +136,7 @@ namespace App.Lob
 							}
 							break;
 						case LobTreeKind.SpecialFlagRoot:
-							SetDataBytes(new ByteData(bd, 20, (int)bd.ReadInt16(14)));
+							SetDataBytes(new ByteData(bd, 20, bd.ReadInt16(14)));
 							break;
 						case LobTreeKind.SpecialFlagInline:
 							SetDataBytes(new ByteData(bd, 14, bd.Size - 14));

@@ -79,7 +79,7 @@ namespace Converters.Binary
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override Object ReadValue(PartitionData data, ColumnInfo column, PageCache cache)
 		{
-			return new BinaryValue(cache, (ByteData)data);
+			return new BinaryValue(cache, data);
 		}
 	}
 }

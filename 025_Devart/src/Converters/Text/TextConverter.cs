@@ -82,7 +82,7 @@ namespace Converters.Text
 			Encoding encoding = CodePageTable.GetEncoding(column.GetCollationId());
 			// Returns a reader rather than a string. Decoding happens when Value is read, possibly
 			// pulling further pages from the cache.
-			return new EncodedStringReader(cache, (ByteData)data, encoding);
+			return new EncodedStringReader(cache, data, encoding);
 		}
 	}
 }

@@ -161,7 +161,7 @@ namespace Converters.Variant
 				case SqlType.Nchar:
 				case SqlType.Varchar:
 				case SqlType.Char:
-					variant.SetLengthCollation(data.ReadInt16(2), (Int32?)data.ReadInt32(4));
+					variant.SetLengthCollation(data.ReadInt16(2), data.ReadInt32(4));
 					offset += 6;
 					break;
 				// Time-based types store only the scale in byte 2 and keep the default precision,
@@ -189,7 +189,7 @@ namespace Converters.Variant
 			valueColumn = new ColumnInfo(null, (Int32)columnType, maxLength, (ColumnStatus)status, ordinal, precision, scale, collationId, converter);
 			// The payload covers everything after the header. For example, a 10-byte char variant
 			// leaves 2 bytes starting at offset 8.
-			valueData = new PartitionData((ByteData)data, offset, data.Size - offset, 0);
+			valueData = new PartitionData(data, offset, data.Size - offset, 0);
 		}
 	}
 }

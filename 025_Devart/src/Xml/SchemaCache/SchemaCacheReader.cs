@@ -104,7 +104,7 @@ namespace Xml.SchemaCache
     /// </summary>
     public DbCommand BuildFacetsCommand(string ids)
     {
-      DbCommand command = (DbCommand)connection.CreateCommand();
+      DbCommand command = connection.CreateCommand();
       command.CommandText =
         string.Format(@"SELECT * FROM xml_schema_facets
         WHERE xml_component_id IN ({0}) ORDER BY xml_component_id", ids);
@@ -117,7 +117,7 @@ namespace Xml.SchemaCache
     /// </summary>
     public DbCommand BuildAllFacetsCommand()
     {
-      DbCommand command = (DbCommand)connection.CreateCommand();
+      DbCommand command = connection.CreateCommand();
       command.CommandText = @"SELECT * FROM xml_schema_facets
         WHERE xml_component_id >= 0 AND xml_component_id <= 65535 ORDER BY xml_component_id";
       return command;
@@ -125,7 +125,7 @@ namespace Xml.SchemaCache
 
     public DbCommand BuildModelGroupsCommand(string ids)
     {
-      DbCommand command = (DbCommand)connection.CreateCommand();
+      DbCommand command = connection.CreateCommand();
       command.CommandText =
         string.Format(@"SELECT xml_component_id, compositor FROM xml_schema_model_groups
         WHERE xml_component_id IN ({0}) ORDER BY xml_component_id", ids);
@@ -134,7 +134,7 @@ namespace Xml.SchemaCache
 
     public DbCommand BuildAllModelGroupsCommand()
     {
-      DbCommand command = (DbCommand)connection.CreateCommand();
+      DbCommand command = connection.CreateCommand();
       command.CommandText = @"SELECT xml_component_id, compositor FROM xml_schema_model_groups
         WHERE xml_component_id >= 0 AND xml_component_id <= 65535 ORDER BY xml_component_id";
       return command;
@@ -142,7 +142,7 @@ namespace Xml.SchemaCache
 
     public DbCommand BuildAllPlacementsCommand()
     {
-      DbCommand command = (DbCommand)connection.CreateCommand();
+      DbCommand command = connection.CreateCommand();
       command.CommandText = @"SELECT * FROM xml_schema_component_placements
         WHERE xml_component_id >= 0 AND xml_component_id <= 65535 ORDER BY xml_component_id";
       return command;
@@ -150,7 +150,7 @@ namespace Xml.SchemaCache
 
     public DbCommand BuildPlacementsCommand(string ids)
     {
-      DbCommand command = (DbCommand)connection.CreateCommand();
+      DbCommand command = connection.CreateCommand();
 
       command.CommandText =
         string.Format(@"SELECT * FROM xml_schema_component_placements
@@ -160,7 +160,7 @@ namespace Xml.SchemaCache
 
     public DbCommand BuildAllComponentsCommand()
     {
-      DbCommand command = (DbCommand)connection.CreateCommand();
+      DbCommand command = connection.CreateCommand();
       command.CommandText = @"SELECT * FROM xml_schema_components
         WHERE xml_component_id >= 0 AND xml_component_id <= 65535
         AND symbol_space IN ('E','M','N','A','G','T') ORDER BY xml_component_id";
@@ -174,7 +174,7 @@ namespace Xml.SchemaCache
     /// </summary>
     public DbCommand BuildRelatedComponentsCommand(CodePointPair pair, string ids)
     {
-      DbCommand command = (DbCommand)connection.CreateCommand();
+      DbCommand command = connection.CreateCommand();
 
       command.CommandText =
         string.Format(@"SELECT * FROM xml_schema_components WHERE
