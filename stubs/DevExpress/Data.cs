@@ -570,11 +570,11 @@ namespace DevExpress.Data.Mask
       this.allowNull = allowNull;
     }
 
-    public override object GetCurrentEditValue() => value.HasValue ? (object)value.Value : (allowNull ? null : (object)DateTime.Today);
+    public override object GetCurrentEditValue() => value.HasValue ? value.Value : (allowNull ? null : DateTime.Today);
 
     public override void SetInitialEditValue(object initialEditValue)
     {
-      value = initialEditValue is DateTime d ? d : (DateTime?)null;
+      value = initialEditValue is DateTime d ? d : null;
       RaiseEditTextChanged();
     }
 

@@ -348,7 +348,7 @@ namespace DevExpress.XtraBars
       foreach (Bar bar in Bars)
       {
         bar.LinksPersistInfoApply();
-        Control host = bar.StandaloneBarDockControl ?? (DockControls.Count > 0 ? (Control)DockControls[0] : form);
+        Control host = bar.StandaloneBarDockControl ?? (DockControls.Count > 0 ? DockControls[0] : form);
         if (bar.ToolStrip.Parent == host) continue;
         bar.ToolStrip.Dock = bar.DockStyle == BarDockStyle.Bottom ? DockStyle.Bottom : bar.DockStyle == BarDockStyle.Left ? DockStyle.Left : bar.DockStyle == BarDockStyle.Right ? DockStyle.Right : DockStyle.Top;
         host.Controls.Add(bar.ToolStrip);

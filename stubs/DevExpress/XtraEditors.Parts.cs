@@ -309,7 +309,7 @@ namespace DevExpress.XtraEditors.Registrator
       : this(name, editorType, propertiesType, viewInfoType, painter, designTimeVisible, image, null) { }
 
     public EditorClassInfo(string name, Type editorType, Type propertiesType, Type viewInfoType, BaseEditPainter painter, bool designTimeVisible, int imageIndex, Type accessibleType)
-      : this(name, editorType, propertiesType, viewInfoType, painter, designTimeVisible, (Image)null, accessibleType) { ImageIndex = imageIndex; }
+      : this(name, editorType, propertiesType, viewInfoType, painter, designTimeVisible, null, accessibleType) { ImageIndex = imageIndex; }
 
     public int ImageIndex { get; } = -1;
 
@@ -875,7 +875,7 @@ namespace DevExpress.XtraEditors.ViewInfo
       CalcBestFitTextSize(g);
       return new Size(TextSize.Width + 4, TextSize.Height + 2);
     }
-    public Control OwnerEdit => Item?.OwnerEdit as Control;
+    public Control OwnerEdit => Item?.OwnerEdit;
 
     public virtual void CalcViewInfo(Graphics g)
     {

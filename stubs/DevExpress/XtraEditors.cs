@@ -1196,7 +1196,7 @@ namespace DevExpress.XtraEditors
 
     protected ScrollBarBase(bool vertical)
     {
-      inner = vertical ? (ScrollBar)new System.Windows.Forms.VScrollBar() : new System.Windows.Forms.HScrollBar();
+      inner = vertical ? new System.Windows.Forms.VScrollBar() : new System.Windows.Forms.HScrollBar();
       inner.Dock = DockStyle.Fill;
       inner.Scroll += (s, e) => OnScroll(e);
       inner.ValueChanged += (s, e) => ValueChanged?.Invoke(this, EventArgs.Empty);

@@ -787,7 +787,7 @@ namespace DevExpress.XtraGrid.Views.Base
       CustomRowCellEditEventArgs args = new CustomRowCellEditEventArgs(FocusedRowHandle, column, DefaultEdit);
       CustomRowCellEdit?.Invoke(this, args);
       if (args.RepositoryItem != null) return args.RepositoryItem;
-      return column.DefaultColumnEdit ?? (column.DefaultColumnEdit = column.ColumnType == typeof(bool) ? (RepositoryItem)new RepositoryItemCheckEdit() : new RepositoryItemTextEdit());
+      return column.DefaultColumnEdit ?? (column.DefaultColumnEdit = column.ColumnType == typeof(bool) ? new RepositoryItemCheckEdit() : new RepositoryItemTextEdit());
     }
 
     public string GetRowCellDisplayText(int rowHandle, GridColumn column)

@@ -280,7 +280,7 @@ namespace DevExpress.XtraTreeList
       if (node.ViewNode == null) return;
       TreeListColumn first = VisibleColumns.FirstOrDefault();
       object value = first != null ? node.GetValue(first) : node.GetValueCore(0);
-      node.ViewNode.Text = node.GetDisplayText(first != null ? (object)first : 0);
+      node.ViewNode.Text = node.GetDisplayText(first != null ? first : 0);
       node.ViewNode.Checked = node.CheckState == CheckState.Checked;
       GetStateImageEventArgs args = new GetStateImageEventArgs(node);
       GetStateImage?.Invoke(this, args);
@@ -555,7 +555,7 @@ namespace DevExpress.XtraTreeList.Handler
     public TreeListHandlerData Data { get; } = new TreeListHandlerData();
 
     protected virtual TreeListControlState CreateState(TreeListState state) =>
-      state == TreeListState.NodePressed ? new NodePressedState(this) : (TreeListControlState)new RegularState(this);
+      state == TreeListState.NodePressed ? new NodePressedState(this) : new RegularState(this);
 
     private TreeListControlState GetState(TreeListState state)
     {

@@ -84,7 +84,7 @@ namespace DevExpress.Data.Filtering
       {
         case UnaryOperatorType.Not: return !(value is bool b && b);
         case UnaryOperatorType.IsNull: return value == null || value is DBNull;
-        case UnaryOperatorType.Minus: return value == null ? null : (object)(-Convert.ToDecimal(value));
+        case UnaryOperatorType.Minus: return value == null ? null : -Convert.ToDecimal(value);
         default: return value;
       }
     }

@@ -147,7 +147,7 @@ namespace DevExpress.Data.Filtering
   public partial class BinaryOperator
   {
     /// <summary>An Equal operator whose operands are set afterwards.</summary>
-    public BinaryOperator() : this((CriteriaOperator)null, null, BinaryOperatorType.Equal) { }
+    public BinaryOperator() : this(null, null, BinaryOperatorType.Equal) { }
   }
 
   public abstract partial class CriteriaOperator

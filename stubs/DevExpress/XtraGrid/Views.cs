@@ -187,7 +187,7 @@ namespace DevExpress.XtraGrid.Views.Base
     protected virtual void ApplyColumnFilter(GridColumn column, FilterItem listBoxItem)
     {
       column.FilterInfo = listBoxItem == null ? new ColumnFilterInfo()
-        : new ColumnFilterInfo(listBoxItem.Value == null || listBoxItem.Value is DBNull ? (CriteriaOperator)new UnaryOperator(UnaryOperatorType.IsNull, new OperandProperty(column.FieldName)) : new BinaryOperator(column.FieldName, listBoxItem.Value));
+        : new ColumnFilterInfo(listBoxItem.Value == null || listBoxItem.Value is DBNull ? new UnaryOperator(UnaryOperatorType.IsNull, new OperandProperty(column.FieldName)) : new BinaryOperator(column.FieldName, listBoxItem.Value));
     }
 
     /// <summary>The custom filter dialog of the column: its filter when confirmed, the given one otherwise.</summary>
