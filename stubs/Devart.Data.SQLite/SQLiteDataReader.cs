@@ -29,7 +29,7 @@ namespace Devart.Data.SQLite
       DataRow column = (schema ?? (schema = Inner.GetSchemaTable())).Rows[ordinal];
       string type = column["DataTypeName"] as string;
       bool declaredInt = type != null && (type.ToUpperInvariant() == "INT" || type.ToUpperInvariant() == "INTEGER");
-      return declaredInt && !string.IsNullOrEmpty(column["BaseColumnName"] as string) ? (object)(int)number : value;
+      return declaredInt && !string.IsNullOrEmpty(column["BaseColumnName"] as string) ? (int)number : value;
     }
 
     public override int GetValues(object[] values)

@@ -65,7 +65,7 @@ namespace Devart.Data.SQLite
           inner.CreateFunction<object, object, object, object>(Name, (a, b, c) => Execute(new[] { a, b, c }, connection));
           break;
         default:
-          inner.CreateFunction<object>(Name, (Func<object[], object>)(args => Execute(args, connection)));
+          inner.CreateFunction<object>(Name, args => Execute(args, connection));
           break;
       }
     }
