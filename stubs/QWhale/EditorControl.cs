@@ -197,7 +197,7 @@ namespace QWhale.Editor
     protected virtual Selection CreateSelection() => new Selection(this);
     protected virtual IScrolling CreateScrolling() => new Scrolling(this);
     protected virtual DisplayStrings CreateDisplayStrings() => new DisplayStrings(this);
-    protected virtual IPrinting CreatePrinting() => new Printing((TextEditBase)this);
+    protected virtual IPrinting CreatePrinting() => new Printing(this);
     public virtual SyntaxEdit CreateSyntaxEdit() => (SyntaxEdit)Activator.CreateInstance(GetType());
 
     /// <summary>A second editor on the same text source.</summary>
