@@ -88,7 +88,7 @@ namespace Microsoft.SqlServer.Management.SqlParser.SqlCodeDom
   /// </summary>
   public sealed class SqlNullStatement : SqlStatement
   {
-    public override void Accept(ISqlCodeObjectVisitor visitor) => visitor.Visit((SqlStatement)this);
+    public override void Accept(ISqlCodeObjectVisitor visitor) => visitor.Visit(this);
   }
 
   /// <summary>
@@ -96,7 +96,7 @@ namespace Microsoft.SqlServer.Management.SqlParser.SqlCodeDom
   /// </summary>
   public sealed class SqlCompoundStatement : SqlStatement
   {
-    public override void Accept(ISqlCodeObjectVisitor visitor) => visitor.Visit((SqlStatement)this);
+    public override void Accept(ISqlCodeObjectVisitor visitor) => visitor.Visit(this);
   }
 
   public sealed class SqlDeleteStatement : SqlStatement
