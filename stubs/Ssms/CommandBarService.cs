@@ -222,7 +222,7 @@ namespace Ssms
       Name = name;
       DisplayName = name;
       Type = type;
-      Strip = type == CommandBarType.ToolBar ? new ToolStrip() : (ToolStrip)new ContextMenuStrip();
+      Strip = type == CommandBarType.ToolBar ? new ToolStrip() : new ContextMenuStrip();
       if (Strip is ToolStripDropDown dropDown)
       {
         dropDown.Opening += (sender, e) =>

@@ -141,7 +141,7 @@ namespace Ssms
     public void ShowWindowThreadSafe(IWindow window, bool activate)
     {
       if (window is Control control && control.InvokeRequired)
-        control.Invoke((Action)(() => ShowWindowThreadSafe(window, activate)));
+        control.Invoke(() => ShowWindowThreadSafe(window, activate));
       else if (activate)
         window.Activate();
       else
