@@ -20,7 +20,7 @@ namespace DataImportWizards
 
 		public bool OpenFileInEditor
 		{
-			get => options.SynchronizeType == (SynchronizeType)2;
+			get => options.SynchronizeType == SynchronizeType.ToEditor;
 
 			set
 			{
@@ -28,20 +28,20 @@ namespace DataImportWizards
 				// to whichever item becomes checked.
 				if (value)
 				{
-					options.SynchronizeType = (SynchronizeType)2;
+					options.SynchronizeType = SynchronizeType.ToEditor;
 				}
 			}
 		}
 
 		public bool SaveToFile
 		{
-			get => options.SynchronizeType == (SynchronizeType)1;
+			get => options.SynchronizeType == SynchronizeType.ToFile;
 
 			set
 			{
 				if (value)
 				{
-					options.SynchronizeType = (SynchronizeType)1;
+					options.SynchronizeType = SynchronizeType.ToFile;
 				}
 			}
 		}
@@ -84,7 +84,7 @@ namespace DataImportWizards
 			// used exactly as typed.
 			if (!AddTimestampToFileName)
 			{
-				validatePathOptions |= (ValidatePathOptions)2;
+				validatePathOptions |= ValidatePathOptions.OverwriteFilePrompt;
 			}
 
 			return wizard.ValidateSynchronizationPath(out error, validatePathOptions);

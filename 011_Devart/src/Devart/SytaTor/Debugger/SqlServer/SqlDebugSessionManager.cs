@@ -639,7 +639,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 						UnitType unitType = this.GetUnitType(type);
 						// The span count is a ushort, so the cast to int cannot overflow.
 						List<DebugSpan> spans = ReadStructs<DebugSpan>(key.SpanCount, key.Spans);
-						frameInfo = new FrameInfo(null, name, names, unitType, (NameSpace)127);
+						frameInfo = new FrameInfo(null, name, names, unitType, NameSpace.Invalid);
 						source = new DebugSource(definition, spans, Point.Empty);
 						pair = new Pair<FrameInfo, DebugSource>(frameInfo, source);
 						this.frameCache[key] = pair;
