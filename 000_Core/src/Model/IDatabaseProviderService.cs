@@ -6,8 +6,7 @@ namespace Devart.SytaTor
   /// <summary>
   /// The database providers the program knows (parts 003, 005, 006; fetched with ServiceManager.GetService): by position
   /// or by provider id, each able to create its provider-specific objects ("LanguageService", "Factory" ...).
-  /// Declared only: no class of the first commit implements it; the providers register with the part that owns them
-  /// (see /work/probe/missing.tsv).
+  /// The program's own is DatabaseProviderService, which the program registers at start.
   /// </summary>
   [System.Runtime.InteropServices.Guid("dcc8290a-95d4-4113-80e7-e4a66c0219db")]
   public partial interface IDatabaseProviderService : IEnumerable<IDatabaseProvider>

@@ -35,7 +35,7 @@ namespace Devart.SytaTor
     /// <summary>023 DocumentSessionToolWindow.</summary>
     public static readonly Guid DocumentSession = new Guid("4307087B-0DE9-4AC0-8497-06A6A6D34BBE");
 
-    /// <summary>The object summary window (006, 007), which no [ToolWindow] of the first commit declares: its window takes this id.</summary>
+    /// <summary>The object summary window (006, 007), which no [ToolWindow] declares: its window takes this id.</summary>
     public static readonly Guid Summary = new Guid("59340358-1718-400E-986F-D007EE2BC344");
   }
 }

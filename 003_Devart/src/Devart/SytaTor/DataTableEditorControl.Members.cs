@@ -18,7 +18,7 @@ using Devart.SytaTor.DataEditor;
 
 namespace Devart.SytaTor
 {
-  // The members of the data table editor that its pieces call and no file declares, written from their callers.
+  // Members of the data table editor that its pieces call.
   public partial class DataTableEditorControl
   {
     private enum State

@@ -29,7 +29,7 @@ namespace Devart.SytaTor
   public partial class DataTableEditorControl : ToolWindowControlWithToolbar,
     ILobDataProvider, ITextSearchProvider, IDataTableEditor, IDataAwarable, IErrorProvider, ICommandTarget, IClipboardUser
   {
-    // The control's state that the pieces use and no file declares, under the names they use.
+    // The control's state that the pieces share.
     private bool bindingData, fetchFinishedWhileBinding, reusingSchema, startingExecution, cardViewIsMain, editTableChosen, boundToWrapper, readOnlyTableChosen, showingPageLengthError, setDataTableSuppressed, enterSuppressed, canManagePaginalOptions, queryNotWrappable, savedActiveFilterEnabled, aq9, keyInfoReloaded, settingUpQuery, initialModeAsked, inViewData, pageOffsetChanged, bestFitNeeded,
       lastPageReached, columnEditorsInitialized, backgroundFilling, groupedOnClient, editModeSet;
     private int totalRecordCount, savedPageOffset;
