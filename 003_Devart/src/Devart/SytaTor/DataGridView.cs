@@ -498,22 +498,22 @@ namespace Devart.SytaTor
     /// </summary>
     internal void ApplyAppearanceOptions()
     {
-      IOptionService service1 = ServiceManager.TryGetService<IOptionService>();
+      IOptionService optionService = ServiceManager.TryGetService<IOptionService>();
       IVisualStyleService visualStyleService = ServiceManager.TryGetService<IVisualStyleService>();
-      if (service1 == null)
+      if (optionService == null)
         return;
-      IDictionary<string, ColoredElement> dictionary = (IDictionary<string, ColoredElement>) service1.GetValue("DataEditor", "DataEditorStyles");
-      DevExpress.Skins.Skin skin1 = DevExpress.Skins.GridSkins.GetSkin(DevExpress.LookAndFeel.UserLookAndFeel.Default);
-      DevExpress.Skins.Skin skin2 = DevExpress.Skins.CommonSkins.GetSkin(DevExpress.LookAndFeel.UserLookAndFeel.Default);
-      this.OptionsView.EnableAppearanceOddRow = (bool) service1.GetValue("DataEditor", "EnableAppearanceOddRows");
-      this.OptionsView.EnableAppearanceEvenRow = (bool) service1.GetValue("DataEditor", "EnableAppearanceEvenRows");
-      AppearanceOptions options1 = this.Appearance.OddRow.Options;
-      AppearanceOptions options2 = this.Appearance.OddRow.Options;
-      AppearanceOptions options3 = this.Appearance.EvenRow.Options;
-      AppearanceOptions options4 = this.Appearance.EvenRow.Options;
+      IDictionary<string, ColoredElement> dictionary = (IDictionary<string, ColoredElement>) optionService.GetValue("DataEditor", "DataEditorStyles");
+      DevExpress.Skins.Skin gridSkin = DevExpress.Skins.GridSkins.GetSkin(DevExpress.LookAndFeel.UserLookAndFeel.Default);
+      DevExpress.Skins.Skin commonSkin = DevExpress.Skins.CommonSkins.GetSkin(DevExpress.LookAndFeel.UserLookAndFeel.Default);
+      this.OptionsView.EnableAppearanceOddRow = (bool) optionService.GetValue("DataEditor", "EnableAppearanceOddRows");
+      this.OptionsView.EnableAppearanceEvenRow = (bool) optionService.GetValue("DataEditor", "EnableAppearanceEvenRows");
+      AppearanceOptions oddRowBackOptions = this.Appearance.OddRow.Options;
+      AppearanceOptions oddRowForeOptions = this.Appearance.OddRow.Options;
+      AppearanceOptions evenRowBackOptions = this.Appearance.EvenRow.Options;
+      AppearanceOptions evenRowForeOptions = this.Appearance.EvenRow.Options;
       // All use-flags are cleared first. A colour removed from the options then stops applying
       // instead of keeping its previous value.
-      options1.UseBackColor = options2.UseForeColor = options3.UseBackColor = options4.UseForeColor = this.Appearance.HideSelectionRow.Options.UseBackColor = this.Appearance.HideSelectionRow.Options.UseForeColor = false;
+      oddRowBackOptions.UseBackColor = oddRowForeOptions.UseForeColor = evenRowBackOptions.UseBackColor = evenRowForeOptions.UseForeColor = this.Appearance.HideSelectionRow.Options.UseBackColor = this.Appearance.HideSelectionRow.Options.UseForeColor = false;
       if (!dictionary["OddRow"].BackColor.IsEmpty)
       {
         this.Appearance.OddRow.Options.UseBackColor = true;
@@ -556,7 +556,7 @@ namespace Devart.SytaTor
       }
       else
       {
-        this.Appearance.SelectedRow.BackColor = skin2.Colors[DevExpress.Skins.CommonColors.Highlight];
+        this.Appearance.SelectedRow.BackColor = commonSkin.Colors[DevExpress.Skins.CommonColors.Highlight];
       }
       if (!dictionary["SelectedCell"].ForeColor.IsEmpty)
       {
@@ -564,7 +564,7 @@ namespace Devart.SytaTor
       }
       else
       {
-        this.Appearance.SelectedRow.ForeColor = skin2.Colors[DevExpress.Skins.CommonColors.HighlightText];
+        this.Appearance.SelectedRow.ForeColor = commonSkin.Colors[DevExpress.Skins.CommonColors.HighlightText];
       }
       if (!dictionary["FocusedRow"].BackColor.IsEmpty)
       {
@@ -575,14 +575,14 @@ namespace Devart.SytaTor
       else if (visualStyleService != null && visualStyleService.Style == VisualStyle.HighContrast)
         this.Appearance.FocusedRow.BackColor = Color.FromArgb(230, 230, 230);
       else
-        this.Appearance.FocusedRow.BackColor = skin2.Colors[DevExpress.Skins.CommonColors.Control];
+        this.Appearance.FocusedRow.BackColor = commonSkin.Colors[DevExpress.Skins.CommonColors.Control];
       if (!dictionary["FocusedRow"].ForeColor.IsEmpty)
       {
         this.Appearance.FocusedRow.ForeColor = dictionary["FocusedRow"].ForeColor;
       }
       else
       {
-        this.Appearance.FocusedRow.ForeColor = skin2.Colors[DevExpress.Skins.CommonColors.ControlText];
+        this.Appearance.FocusedRow.ForeColor = commonSkin.Colors[DevExpress.Skins.CommonColors.ControlText];
       }
       // The FPU state is reset before fonts are created from the option values.
       WinUtils.FixFPU();
@@ -591,7 +591,7 @@ namespace Devart.SytaTor
       Font font;
       // Rows, group rows and headers share one Font instance built from the FontFamily and
       // FontSize options.
-      groupRow.Font = font = this.Appearance.HeaderPanel.Font = new Font((string) service1.GetValue("DataEditor", "FontFamily"), (float) service1.GetValue("DataEditor", "FontSize"));
+      groupRow.Font = font = this.Appearance.HeaderPanel.Font = new Font((string) optionService.GetValue("DataEditor", "FontFamily"), (float) optionService.GetValue("DataEditor", "FontSize"));
       row.Font = font;
     }
 
@@ -672,29 +672,29 @@ namespace Devart.SytaTor
     /// </summary>
     private void PasteCellData(IDataObject dataObject)
     {
-      if (!(dataObject.GetData(CommonConstants.DataEditorClipboardFormat) is List<CellData> data1))
+      if (!(dataObject.GetData(CommonConstants.DataEditorClipboardFormat) is List<CellData> cells))
         return;
-      data1.Sort((x, y) => x.RowOffset - y.RowOffset);
-      // num1 counts the target rows, so a paste of more than one row asks first. On the new item
+      cells.Sort((x, y) => x.RowOffset - y.RowOffset);
+      // rowCount counts the target rows, so a paste of more than one row asks first. On the new item
       // row the count is 1 however many rows are pasted.
-      int num1 = 0;
-      int num2 = -1;
-      if (this.IsNewItemRow(base.FocusedRowHandle) && data1.Count > 0)
-        num1 = 1;
+      int rowCount = 0;
+      int lastRowOffset = -1;
+      if (this.IsNewItemRow(base.FocusedRowHandle) && cells.Count > 0)
+        rowCount = 1;
       else
-        data1.ForEach(cell =>
+        cells.ForEach(cell =>
         {
-          if (cell.RowOffset != num2)
+          if (cell.RowOffset != lastRowOffset)
           {
-            num2 = cell.RowOffset;
+            lastRowOffset = cell.RowOffset;
             // Rows beyond the last valid handle are not counted, because the loop below stops
             // there.
             if (!this.IsValidRowHandle(this.FocusedRowHandle + cell.RowOffset))
               return;
-            ++num1;
+            ++rowCount;
           }
         });
-      if (num1 > 1 && !ServiceManager.Messages.AskQuestion(null, string.Format(DataEditorSR.PasteNRows, num1)))
+      if (rowCount > 1 && !ServiceManager.Messages.AskQuestion(null, string.Format(DataEditorSR.PasteNRows, rowCount)))
         return;
       // Pasting happens inside Begin/End update, with the selection cleared. Only the cells
       // written end up selected. Focus returns to the starting row in finally.
@@ -702,36 +702,36 @@ namespace Devart.SytaTor
       this.BeginDataUpdate();
       this.ClearSelection();
       int focusedRowHandle = base.FocusedRowHandle;
-      int num3 = 0;
-      CellData cellData1 = null;
+      int previousRowOffset = 0;
+      CellData lastCell = null;
       try
       {
-        foreach (CellData cellData2 in data1)
+        foreach (CellData cell in cells)
         {
-          if (cellData2.RowOffset != num3)
+          if (cell.RowOffset != previousRowOffset)
           {
             // On the new item row, one row is added for each skipped offset, so a 3-row block adds
             // 2 rows after the first.
             if (this.IsNewItemRow(focusedRowHandle))
             {
-              for (int index = num3; index < cellData2.RowOffset; ++index)
+              for (int index = previousRowOffset; index < cell.RowOffset; ++index)
                 this.AddNewRow();
             }
             else
             {
               // On existing rows, pasting stops at the first offset past the end. Each earlier row
               // is saved before focus moves on.
-              if (!this.IsValidRowHandle(focusedRowHandle + cellData2.RowOffset))
+              if (!this.IsValidRowHandle(focusedRowHandle + cell.RowOffset))
                 break;
-              if (this.IsValidRowHandle(focusedRowHandle + num3))
+              if (this.IsValidRowHandle(focusedRowHandle + previousRowOffset))
                 this.UpdateCurrentRowCore(true);
-              base.FocusedRowHandle = cellData2.RowOffset + focusedRowHandle;
+              base.FocusedRowHandle = cell.RowOffset + focusedRowHandle;
               base.DataController.BeginCurrentRowEdit();
             }
           }
-          num3 = cellData2.RowOffset;
-          cellData1 = cellData2;
-          int visibleIndex = this.FocusedColumn.VisibleIndex + cellData2.ColOffset;
+          previousRowOffset = cell.RowOffset;
+          lastCell = cell;
+          int visibleIndex = this.FocusedColumn.VisibleIndex + cell.ColOffset;
           // Cells to the right of the last visible column are dropped, and read-only columns are
           // skipped.
           if (visibleIndex < this.VisibleColumns.Count)
@@ -739,7 +739,7 @@ namespace Devart.SytaTor
             GridColumn visibleColumn = this.VisibleColumns[visibleIndex];
             if (visibleColumn.OptionsColumn.AllowEdit)
             {
-              this.SetRowCellValueCore(base.FocusedRowHandle, visibleColumn, cellData2.Data, false);
+              this.SetRowCellValueCore(base.FocusedRowHandle, visibleColumn, cell.Data, false);
               this.SelectCell(base.FocusedRowHandle, visibleColumn);
             }
           }
@@ -750,7 +750,7 @@ namespace Devart.SytaTor
       {
         // The column and value used for the message come from the last cell reached. This assumes
         // at least one cell was processed.
-        if (!this.HandlePasteException(ex, this.FocusedColumn.VisibleIndex + cellData1.ColOffset, cellData1.Data))
+        if (!this.HandlePasteException(ex, this.FocusedColumn.VisibleIndex + lastCell.ColOffset, lastCell.Data))
           throw;
       }
       finally
@@ -948,25 +948,25 @@ namespace Devart.SytaTor
         return base.GetSelectedData();
       GridCell[] selectedCells = this.GetSelectedCells();
       List<CellData> selectedCell = new List<CellData>(selectedCells.Length);
-      int num1 = int.MinValue;
-      int num2 = int.MaxValue;
+      int topRowHandle = int.MinValue;
+      int leftVisibleIndex = int.MaxValue;
       foreach (GridCell gridCell in selectedCells)
       {
         if (!(gridCell.Column.Name == "{17ECA200-FCD7-4e61-8082-C85F16EDCB60}"))
         {
-          if (gridCell.Column.VisibleIndex < num2)
-            num2 = gridCell.Column.VisibleIndex;
+          if (gridCell.Column.VisibleIndex < leftVisibleIndex)
+            leftVisibleIndex = gridCell.Column.VisibleIndex;
           // Tracks the smallest non-negative row handle. Any handle, even a negative one, is taken
-          // while num1 is not yet a valid handle.
-          if (gridCell.RowHandle >= 0 && gridCell.RowHandle < num1 || !this.IsValidRowHandle(num1))
-            num1 = gridCell.RowHandle;
+          // while topRowHandle is not yet a valid handle.
+          if (gridCell.RowHandle >= 0 && gridCell.RowHandle < topRowHandle || !this.IsValidRowHandle(topRowHandle))
+            topRowHandle = gridCell.RowHandle;
           selectedCell.Add(new CellData(gridCell.RowHandle, gridCell.Column.VisibleIndex, this.GetRowCellValue(gridCell.RowHandle, gridCell.Column), gridCell.Column.ColumnEdit is RepositoryItemLobEdit repositoryItemLobEdit && ((Lob) repositoryItemLobEdit.DefaultLobData).Binary));
         }
       }
       selectedCell.ForEach(cellData =>
       {
-          cellData.RowOffset -= num1;
-          cellData.ColOffset -= num2;
+          cellData.RowOffset -= topRowHandle;
+          cellData.ColOffset -= leftVisibleIndex;
       });
       return selectedCell;
     }
@@ -998,14 +998,14 @@ namespace Devart.SytaTor
       if (args.OptionGroupId == "DataEditor")
       {
         this.ApplyAppearanceOptions();
-        bool optionGroup1 = args.OptionGroup.GetValue<bool>("BestFitColumns");
-        float optionGroup2 = args.OptionGroup.GetValue<float>("FontSize");
+        bool bestFit = args.OptionGroup.GetValue<bool>("BestFitColumns");
+        float fontSize = args.OptionGroup.GetValue<float>("FontSize");
         // Best fit runs again when its option changes, or when the new font size differs from the
         // current row font. This comparison happens after ApplyAppearanceOptions has already
         // applied the new font.
-        if (optionGroup1 != this.bestFitColumns || (double) optionGroup2 != (double) this.Appearance.Row.Font.Size)
+        if (bestFit != this.bestFitColumns || (double) fontSize != (double) this.Appearance.Row.Font.Size)
         {
-          this.bestFitColumns = optionGroup1;
+          this.bestFitColumns = bestFit;
           this.DoBestFitColumns();
         }
         this.OptionsPrint.AutoWidth = args.OptionGroup.GetValue<bool>("AutoWidth");
@@ -1092,7 +1092,7 @@ namespace Devart.SytaTor
           _value = DBNull.Value;
         else if (!column.ColumnType.IsAssignableFrom(_value.GetType()))
         {
-          if (!(column.ColumnEdit is IProviderValueConverter column1))
+          if (!(column.ColumnEdit is IProviderValueConverter converter))
           {
             if (!fromEditor)
             {
@@ -1124,7 +1124,7 @@ namespace Devart.SytaTor
           {
             try
             {
-              _value = column1.ConvertToProviderValue(_value);
+              _value = converter.ConvertToProviderValue(_value);
             }
             catch (Exception ex)
             {

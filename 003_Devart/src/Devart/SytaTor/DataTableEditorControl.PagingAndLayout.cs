@@ -152,16 +152,16 @@ namespace Devart.SytaTor
             // Compares the first column's name with the fixed name that also appears in
             // ApplyLayout.
             bool isLobsColumn = "{17ECA200-FCD7-4e61-8082-C85F16EDCB60}" == view.Columns[0].Name;
-            List<DataRow> list = new List<DataRow>();
+            List<DataRow> schemaRows = new List<DataRow>();
             foreach (GridColumn selectedColumn in GetSelectedColumns(view))
             {
-                list.Add(schemaTable.Rows[selectedColumn.ColumnHandle]);
+                schemaRows.Add(schemaTable.Rows[selectedColumn.ColumnHandle]);
             }
-            List<int> list2 = new List<int>(from p in GetSelectedColumns(view)
+            List<int> columnHandles = new List<int>(from p in GetSelectedColumns(view)
                                             select p.ColumnHandle);
-            List<int> list3 = new List<int>();
+            List<int> keyIndexes = new List<int>();
             // For UPDATE scripts, key columns the user did not select are added to the end so each
-            // row can still be identified. list3 records where each added key sits in the schema
+            // row can still be identified. keyIndexes records where each added key sits in the schema
             // list. Selecting columns 2 and 5 with key column 0 gives handles [2,5,0] and unique
             // index [2].
             if (withUnique)
@@ -176,16 +176,16 @@ namespace Devart.SytaTor
                     {
                         throw new Exception($"Invalid type {obj.GetType().FullName} in schema column for IsKey value. Value = {obj}");
                     }
-                    if ((bool)obj && !list2.Contains(i))
+                    if ((bool)obj && !columnHandles.Contains(i))
                     {
-                        list3.Add(list.Count);
-                        list2.Add(i);
-                        list.Add(dataRow);
+                        keyIndexes.Add(schemaRows.Count);
+                        columnHandles.Add(i);
+                        schemaRows.Add(dataRow);
                     }
                 }
             }
-            IEnumerable<object[]> item = new DataViewListWrapper(table.DefaultView, view).EnumerateValues(list2, view.GetSelectedRows());
-            return (schemaColumns: list.ToArray(), values: item, uniqueIndexes: list3);
+            IEnumerable<object[]> item = new DataViewListWrapper(table.DefaultView, view).EnumerateValues(columnHandles, view.GetSelectedRows());
+            return (schemaColumns: schemaRows.ToArray(), values: item, uniqueIndexes: keyIndexes);
         }
 
         private bool CanMoveFirstPage()
@@ -286,24 +286,24 @@ namespace Devart.SytaTor
             // Works out the offset of the last page from the total row count. With 250 rows and a
             // page length of 100, 250 / 100 = 2 and 2 * 100 < 250, so the last page starts at
             // offset 200.
-            int num = PageLength;
-            int num2 = totalRecordCount / num;
+            int pageSize = PageLength;
+            int lastPageIndex = totalRecordCount / pageSize;
             // When the count is an exact multiple, the quotient points one page past the end. With
             // 200 rows and a page length of 100, 200 / 100 = 2 and 2 * 100 >= 200, so the page
             // drops to 1 and starts at offset 100. With zero rows the page stays at 0.
-            if (num2 * num >= totalRecordCount && num2 > 0)
+            if (lastPageIndex * pageSize >= totalRecordCount && lastPageIndex > 0)
             {
-                num2--;
+                lastPageIndex--;
             }
             // Being on the last page already needs no reload, only the flag that turns off Next
             // and Last.
-            if (gridControl.CurrentPageOffset == num2 * num)
+            if (gridControl.CurrentPageOffset == lastPageIndex * pageSize)
             {
                 lastPageReached = true;
             }
             else
             {
-                gridControl.CurrentPageOffset = num2 * num;
+                gridControl.CurrentPageOffset = lastPageIndex * pageSize;
                 StartRefreshData();
                 lastPageReached = true;
             }
@@ -731,8 +731,8 @@ namespace Devart.SytaTor
                         ColumnInfo columnInfo = columnInfos[i];
                         for (int j = 0; j < savedColumnInfos.Length; j++)
                         {
-                            ColumnInfo columnInfo2 = savedColumnInfos[j];
-                            if (columnInfo2.Name != columnInfo.Name)
+                            ColumnInfo savedColumnInfo = savedColumnInfos[j];
+                            if (savedColumnInfo.Name != columnInfo.Name)
                             {
                                 continue;
                             }
