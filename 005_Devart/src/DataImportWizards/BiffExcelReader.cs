@@ -221,18 +221,18 @@ namespace DataImportWizards
                 if (recordStream.RecordKind() == RecordTypes.SST)
                 {
                     recordStream.ReadData(workbookStream);
-                    BiffRecord2 recordStream2 = null;
+                    BiffRecord2 nextRecord = null;
                     var list = new List<ContinueRecord2>();
                     do
                     {
-                        recordStream2 = BiffRecord2.ReadRecordFrom(workbookStream, false);
-                        if (recordStream2.RecordKind() == RecordTypes.CONTINUE)
+                        nextRecord = BiffRecord2.ReadRecordFrom(workbookStream, false);
+                        if (nextRecord.RecordKind() == RecordTypes.CONTINUE)
                         {
-                            recordStream2.ReadData(workbookStream);
-                            list.Add(new ContinueRecord2(recordStream2));
+                            nextRecord.ReadData(workbookStream);
+                            list.Add(new ContinueRecord2(nextRecord));
                         }
                     }
-                    while (recordStream2.RecordKind() == RecordTypes.CONTINUE);
+                    while (nextRecord.RecordKind() == RecordTypes.CONTINUE);
                     SetSharedStrings(new SharedStringTableRecord(recordStream, list));
                     break;
                 }

@@ -24,12 +24,12 @@ namespace DataImportWizards
         {
             // Lock-free add: retry the compare-exchange until no other thread changed the delegate
             // between the read and the swap.
-            EventHandler<AuthEventArgs> val = authRequired;
+            EventHandler<AuthEventArgs> current = authRequired;
             while (true)
             {
-                EventHandler<AuthEventArgs> obj = val;
-                val = Interlocked.CompareExchange(ref authRequired, (EventHandler<AuthEventArgs>)Delegate.Combine(obj, value), obj);
-                if (val != obj) continue;
+                EventHandler<AuthEventArgs> expected = current;
+                current = Interlocked.CompareExchange(ref authRequired, (EventHandler<AuthEventArgs>)Delegate.Combine(expected, value), expected);
+                if (current != expected) continue;
                 break;
             }
         }
@@ -38,12 +38,12 @@ namespace DataImportWizards
         {
             // Lock-free remove, retried the same way as AddAuthHandler so a concurrent add or
             // remove is not lost.
-            EventHandler<AuthEventArgs> val2 = authRequired;
+            EventHandler<AuthEventArgs> current = authRequired;
             while (true)
             {
-                EventHandler<AuthEventArgs> obj2 = val2;
-                val2 = Interlocked.CompareExchange(ref authRequired, (EventHandler<AuthEventArgs>)Delegate.Remove(obj2, value), obj2);
-                if (val2 != obj2) continue;
+                EventHandler<AuthEventArgs> expected = current;
+                current = Interlocked.CompareExchange(ref authRequired, (EventHandler<AuthEventArgs>)Delegate.Remove(expected, value), expected);
+                if (current != expected) continue;
                 break;
             }
         }

@@ -157,9 +157,9 @@ namespace DataImportWizards
                 }
                 IDbColumn iDbColumn = table.CreateColumn();
                 iDbColumn.Name = text;
-                int? num = dataRow.Field<int?>("ColumnSize");
-                short? num2 = dataRow.Field<short?>("NumericScale");
-                short? num3 = dataRow.Field<short?>("NumericPrecision");
+                int? columnSize = dataRow.Field<int?>("ColumnSize");
+                short? numericScale = dataRow.Field<short?>("NumericScale");
+                short? numericPrecision = dataRow.Field<short?>("NumericPrecision");
                 switch (dataImporter.Format)
                 {
                     case FileFormats.Text:
@@ -176,19 +176,19 @@ namespace DataImportWizards
                         }
                         else
                         {
-                            typesMap.SetType(iDbColumn.DataType, dataRow.Field<Type>("DataType"), num.GetValueOrDefault(), num3.GetValueOrDefault(), num2.GetValueOrDefault());
+                            typesMap.SetType(iDbColumn.DataType, dataRow.Field<Type>("DataType"), columnSize.GetValueOrDefault(), numericPrecision.GetValueOrDefault(), numericScale.GetValueOrDefault());
                         }
                         break;
                     case FileFormats.Access:
                         // OLE DB and ODBC rows carry provider-native types, so those are mapped
                         // instead of the .NET type.
-                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<OleDbType?>("ProviderType").GetValueOrDefault(), num.GetValueOrDefault(), num3.GetValueOrDefault(), num2.GetValueOrDefault());
+                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<OleDbType?>("ProviderType").GetValueOrDefault(), columnSize.GetValueOrDefault(), numericPrecision.GetValueOrDefault(), numericScale.GetValueOrDefault());
                         break;
                     case FileFormats.Odbc:
-                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<OdbcType>("ProviderType"), num.GetValueOrDefault(), num3.GetValueOrDefault(), num2.GetValueOrDefault());
+                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<OdbcType>("ProviderType"), columnSize.GetValueOrDefault(), numericPrecision.GetValueOrDefault(), numericScale.GetValueOrDefault());
                         break;
                     default:
-                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<Type>("DataType"), num.GetValueOrDefault(), num3.GetValueOrDefault(), num2.GetValueOrDefault());
+                        typesMap.SetType(iDbColumn.DataType, dataRow.Field<Type>("DataType"), columnSize.GetValueOrDefault(), numericPrecision.GetValueOrDefault(), numericScale.GetValueOrDefault());
                         break;
                 }
                 ((IDbObjectCollection)table.Columns).Add(iDbColumn);

@@ -87,8 +87,7 @@ namespace DataImportWizards
 			try
 			{
 				fileStream = System.IO.File.Open(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
-				bool flag = detectEncoding;
-				if (flag)
+				if (detectEncoding)
 				{
 					encoding = FileUtils.GetEncoding(fileStream);
 				}
@@ -107,8 +106,7 @@ namespace DataImportWizards
 			}
 			finally
 			{
-				bool flag = fileStream != null;
-				if (flag)
+				if (fileStream != null)
 				{
 					fileStream.Close();
 				}

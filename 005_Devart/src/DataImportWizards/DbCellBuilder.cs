@@ -50,13 +50,13 @@ namespace DataImportWizards
 			var result = new ExtSstRecord();
 			result.SetStringsInPortion(stringsInPortion);
 
-			foreach (var item in offsets)
+			foreach (var block in offsets)
 			{
-				foreach (var item2 in item.Value)
+				foreach (var stringOffset in block.Value)
 				{
 					// The index position adds the block start to the recorded offset, and the
 					// truncated offset becomes the in-block value.
-					result.AddPortion(item2 + item.Key, (ushort) item2);
+					result.AddPortion(stringOffset + block.Key, (ushort) stringOffset);
 				}
 			}
 

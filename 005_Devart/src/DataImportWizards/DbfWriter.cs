@@ -718,10 +718,10 @@ namespace Devart.SytaTor.DataExport.Dbf
 					long num = 0L;
 					if (fields.GetField(i).IsMemo() && values[i] != null && values[i].GetType() != typeof(DBNull))
 					{
-						string text2 = (string)values[i];
-						if (!string.IsNullOrEmpty(text2))
+						string memoText = (string)values[i];
+						if (!string.IsNullOrEmpty(memoText))
 						{
-							num = memoWriter.WriteText(text2);
+							num = memoWriter.WriteText(memoText);
 						}
 					}
 					else if (fields.GetField(i).IsBinary() && values[i] != null && values[i].GetType() != typeof(DBNull))
@@ -772,33 +772,33 @@ namespace Devart.SytaTor.DataExport.Dbf
 			short value = (short)(32 + fields.GetFieldCount() * 32 + 1);
 			binaryWriter.Write(value);
 			// Starts at 1 for the deletion flag byte that RowExport writes before each record.
-			short num = 1;
+			short recordLength = 1;
 			for (int i = 0; i < fields.GetFieldCount(); i++)
 			{
 				DataImportWizards.DbfField2 field = fields.GetField(i);
-				num += field.GetLength();
+				recordLength += field.GetLength();
 			}
-			binaryWriter.Write(num);
+			binaryWriter.Write(recordLength);
 			// Positioning past the end of the stream leaves the skipped header bytes as zero.
 			binaryWriter.BaseStream.Position = 29L;
 			binaryWriter.Write((byte)87);
 			binaryWriter.BaseStream.Position = 32L;
 			for (int j = 0; j < fields.GetFieldCount(); j++)
 			{
-				DataImportWizards.DbfField2 field2 = fields.GetField(j);
-				binaryWriter.Write(field2.ToBytes());
+				DataImportWizards.DbfField2 field = fields.GetField(j);
+				binaryWriter.Write(field.ToBytes());
 			}
 			binaryWriter.Write(DataImportWizards.DbfConstants.HeaderTerminator);
 			// The records are copied from the temporary file in 255-byte chunks until a read
 			// returns nothing. The end-of-file marker follows, and then the temporary file is
 			// deleted.
 			BinaryReader binaryReader = new BinaryReader(new FileStream(tempFilePath, FileMode.Open), encoding);
-			int num2 = 255;
-			byte[] array = binaryReader.ReadBytes(num2);
+			int chunkSize = 255;
+			byte[] array = binaryReader.ReadBytes(chunkSize);
 			binaryWriter.Write(array);
 			while (array.Length != 0)
 			{
-				array = binaryReader.ReadBytes(num2);
+				array = binaryReader.ReadBytes(chunkSize);
 				binaryWriter.Write(array);
 			}
 			binaryWriter.Write(DataImportWizards.DbfConstants.EndOfFileMarker);
@@ -881,17 +881,17 @@ namespace DataImportWizards
 		/// </summary>
 		public long GetNextBlockNumber()
 		{
-			long num = 0L;
-			long num2 = Math.DivRem(writer.BaseStream.Position, DbfConstants.MemoBlockSize, out num);
-			if (num2 == 0L)
+			long remainder = 0L;
+			long blockNumber = Math.DivRem(writer.BaseStream.Position, DbfConstants.MemoBlockSize, out remainder);
+			if (blockNumber == 0L)
 			{
-				num2 = 1L;
+				blockNumber = 1L;
 			}
-			if (num > 0L)
+			if (remainder > 0L)
 			{
-				num2 += 1L;
+				blockNumber += 1L;
 			}
-			return num2;
+			return blockNumber;
 		}
 		/// <summary>
 		/// Clears one block, then writes the block marker, the length and the data. Data longer

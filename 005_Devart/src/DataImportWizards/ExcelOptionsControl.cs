@@ -178,11 +178,11 @@ namespace DataImportWizards {
                 catch (ArgumentException) {
                     return Rectangle.Empty;
                 }
-                int num = Math.Min(location.X, point.X);
-                int num2 = Math.Min(location.Y, point.Y);
-                int num3 = Math.Max(location.X, point.X);
-                int num4 = Math.Max(location.Y, point.Y);
-                return Rectangle.FromLTRB(num, num2, num3 + 1, num4 + 1);
+                int left = Math.Min(location.X, point.X);
+                int top = Math.Min(location.Y, point.Y);
+                int right = Math.Max(location.X, point.X);
+                int bottom = Math.Max(location.Y, point.Y);
+                return Rectangle.FromLTRB(left, top, right + 1, bottom + 1);
             }
         }
 
@@ -230,14 +230,14 @@ namespace DataImportWizards {
                 if (IsXlsx()) {
                     // XLSX cells allow up to three letters and seven digits. XLS cells allow two
                     // letters and five digits. These masks replace the designer defaults.
-                    string value = "[A-Z][A-Z]?[A-Z]?\\d\\d?\\d?\\d?\\d?\\d?\\d?";
-                    edRightBottom.Properties.Mask.EditMask = value;
-                    edLeftTop.Properties.Mask.EditMask = value;
+                    string xlsxMask = "[A-Z][A-Z]?[A-Z]?\\d\\d?\\d?\\d?\\d?\\d?\\d?";
+                    edRightBottom.Properties.Mask.EditMask = xlsxMask;
+                    edLeftTop.Properties.Mask.EditMask = xlsxMask;
                 }
                 else {
-                    string value2 = "[A-Z][A-Z]?\\d\\d?\\d?\\d?\\d?";
-                    edRightBottom.Properties.Mask.EditMask = value2;
-                    edLeftTop.Properties.Mask.EditMask = value2;
+                    string xlsMask = "[A-Z][A-Z]?\\d\\d?\\d?\\d?\\d?";
+                    edRightBottom.Properties.Mask.EditMask = xlsMask;
+                    edLeftTop.Properties.Mask.EditMask = xlsMask;
                 }
                 ExcelImportOptions options = (ExcelImportOptions) stateStorage;
                 if (!string.IsNullOrEmpty(options.SheetName)) {
@@ -473,7 +473,7 @@ namespace DataImportWizards {
             if (reader == null) {
                 return;
             }
-            Exception ex = null;
+            Exception error = null;
             try {
                 sheets = reader.GetSheets();
                 if (reader.GetSheets().Count > 0) {
@@ -489,19 +489,19 @@ namespace DataImportWizards {
                     tcSheets.SelectedTabPageIndex = 0;
                 }
                 else {
-                    ex = new MessageException(DataExportImportSR.InvalidExcelFile);
+                    error = new MessageException(DataExportImportSR.InvalidExcelFile);
                 }
             }
-            catch (MessageException ex2) {
-                ex = ex2;
+            catch (MessageException ex) {
+                error = ex;
             }
             finally {
                 isLoading = false;
                 // The reader is always disposed, even when listing the sheets fails.
                 reader.Dispose();
             }
-            if (ex != null) {
-                SetError(ex);
+            if (error != null) {
+                SetError(error);
             }
         }
 
@@ -563,30 +563,30 @@ namespace DataImportWizards {
             }
             gridView.UpdateRange(GeneralRangeName, new ColorRange(RangeBounds, RangeColor, GeneralRangeName));
             if (GetHeaderLocation() == HeaderLocation.ByPosition || GetHeaderLocation() == HeaderLocation.FirstRowInRange) {
-                Point empty = Point.Empty;
+                Point headerStart = Point.Empty;
                 Rectangle rectangle = RangeBounds;
                 // If the position box is blank, the header falls back to cell (0,0).
                 if (GetHeaderLocation() == HeaderLocation.ByPosition && !string.IsNullOrEmpty(edPosition.Text)) {
-                    empty = HeaderPosition;
+                    headerStart = HeaderPosition;
                 }
                 else if (GetHeaderLocation() == HeaderLocation.FirstRowInRange) {
-                    empty = rectangle.Location;
+                    headerStart = rectangle.Location;
                 }
-                Rectangle empty2 = Rectangle.Empty;
+                Rectangle headerStrip = Rectangle.Empty;
                 // The header is a strip one cell thick that spans the range along the data
                 // direction: one row wide for data in rows, one column tall for data in columns.
                 if (GetDataDirection() == DataDirection.DataInRows) {
-                    empty2 = new Rectangle(empty.X, empty.Y, rectangle.Width, 1);
+                    headerStrip = new Rectangle(headerStart.X, headerStart.Y, rectangle.Width, 1);
                 }
                 else {
-                    empty2 = new Rectangle(empty.X, empty.Y, 1, rectangle.Height);
+                    headerStrip = new Rectangle(headerStart.X, headerStart.Y, 1, rectangle.Height);
                 }
                 // The strip is clipped to the range only when its start lies inside the range. A
                 // header outside the range is drawn unclipped.
-                if (rectangle.Contains(empty)) {
-                    empty2.Intersect(rectangle);
+                if (rectangle.Contains(headerStart)) {
+                    headerStrip.Intersect(rectangle);
                 }
-                gridView.UpdateRange(HeaderRangeName, new ColorRange(empty2, HeaderColor, HeaderRangeName));
+                gridView.UpdateRange(HeaderRangeName, new ColorRange(headerStrip, HeaderColor, HeaderRangeName));
                 return;
             }
             if (GetHeaderLocation() == HeaderLocation.None) {

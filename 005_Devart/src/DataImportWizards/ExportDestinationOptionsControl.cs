@@ -580,8 +580,7 @@ namespace DataImportWizards
 			// single-file output browse for a file.
 			bool folderSelect = this.dataExportWizard.GetFormatItem().Format != FileFormats.Access
 				&& this.dataExportWizard.MultipleResults && !(bool)this.dataExportWizard.GetProperty("WizardPropertyForceExportToOneFile");
-			bool result = folderSelect ? this.dataExportWizard.BrowseFolder(ref path) : this.dataExportWizard.BrowseFile(ref path, this.globalsDirectory);
-			if (result)
+			if (folderSelect ? this.dataExportWizard.BrowseFolder(ref path) : this.dataExportWizard.BrowseFile(ref path, this.globalsDirectory))
 			{
 				// The list gets the path without the trailing backslash, while the box shows it
 				// with one for folders.

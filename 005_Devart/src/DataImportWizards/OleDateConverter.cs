@@ -23,15 +23,15 @@ namespace DataImportWizards
 			// to FromOleDate.
 			OleDateConverter.SetOleEpoch(new DateTime(1899, 12, 31));
 			OleDateConverter.SetMinDate(DateTime.MinValue);
-			DateTime maxValue = DateTime.MaxValue;
+			DateTime maxDate = DateTime.MaxValue;
 			// Trimming 9999 ticks keeps the maximum whole in milliseconds, so it round-trips
 			// through the millisecond arithmetic below.
-			OleDateConverter.SetMaxDate(maxValue.AddTicks(-9999L));
+			OleDateConverter.SetMaxDate(maxDate.AddTicks(-9999L));
 			TimeSpan minValue = TimeSpan.MinValue;
 			// Drops the sub-millisecond remainder so the limits are whole milliseconds.
 			OleDateConverter.SetMinTimeSpan(minValue - new TimeSpan(minValue.Ticks % 10000L));
-			TimeSpan maxValue2 = TimeSpan.MaxValue;
-			OleDateConverter.SetMaxTimeSpan(maxValue2 - new TimeSpan(maxValue2.Ticks % 10000L));
+			TimeSpan maxTimeSpan = TimeSpan.MaxValue;
+			OleDateConverter.SetMaxTimeSpan(maxTimeSpan - new TimeSpan(maxTimeSpan.Ticks % 10000L));
 		}
 		public static DateTime GetOleEpoch()
 		{
@@ -97,26 +97,26 @@ namespace DataImportWizards
 			{
 				// Subtracts the ticks of 1899-12-31 and converts to milliseconds; the checked
 				// subtraction turns overflow into ConversionException.
-				long num = checked(ticks - 599265216000000000L) / 10000L;
+				long milliseconds = checked(ticks - 599265216000000000L) / 10000L;
 				// Before the epoch, the integer part counts days backward while the fraction still
 				// counts time forward, so the day remainder is mirrored. Example: -0.25 days
 				// (-21600000 ms) becomes -1.75 days (-151200000 ms).
-				if (num < 0L)
+				if (milliseconds < 0L)
 				{
-					long num2 = num % 86400000L;
-					if (num2 != 0L)
+					long dayRemainder = milliseconds % 86400000L;
+					if (dayRemainder != 0L)
 					{
-						num = checked(num - (86400000L + num2) * 2);
+						milliseconds = checked(milliseconds - (86400000L + dayRemainder) * 2);
 					}
 				}
-				double num3 = num / 86400000.0;
+				double days = milliseconds / 86400000.0;
 				// Serial 60 is the nonexistent 29 Feb 1900, so every day after 28 Feb 1900 (serial
 				// 59) is shifted up by one.
-				if (num3 > 59.0)
+				if (days > 59.0)
 				{
-					num3 += 1.0;
+					days += 1.0;
 				}
-				result = num3;
+				result = days;
 			}
 			catch (OverflowException innerException)
 			{
@@ -130,16 +130,16 @@ namespace DataImportWizards
 			double result;
 			try
 			{
-				long num = ticks / 10000L;
-				if (num < 0L)
+				long milliseconds = ticks / 10000L;
+				if (milliseconds < 0L)
 				{
-					long num2 = num % 86400000L;
-					if (num2 != 0L)
+					long dayRemainder = milliseconds % 86400000L;
+					if (dayRemainder != 0L)
 					{
-						num = checked(num - (86400000L + num2) * 2);
+						milliseconds = checked(milliseconds - (86400000L + dayRemainder) * 2);
 					}
 				}
-				result = num / 86400000.0;
+				result = milliseconds / 86400000.0;
 			}
 			catch (OverflowException innerException)
 			{

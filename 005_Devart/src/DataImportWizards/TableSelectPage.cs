@@ -205,14 +205,14 @@ namespace DataImportWizards
 				}
 				return;
 			}
-			IList<IDbTable> list2 = exportWizard.DataSource as IList<IDbTable>;
-			if (list2 == null || list2.Count == 0)
+			IList<IDbTable> sourceTables = exportWizard.DataSource as IList<IDbTable>;
+			if (sourceTables == null || sourceTables.Count == 0)
 			{
 				tableDestinationControl.SetProperty(DestinationProperty.SelectedObjects, exportWizard.GetDbObjectNameFromFileName());
 			}
 			else
 			{
-				tableDestinationControl.SetProperty(DestinationProperty.SelectedObjects, list2);
+				tableDestinationControl.SetProperty(DestinationProperty.SelectedObjects, sourceTables);
 			}
 			tableDestinationControl.MakeSelectedVisible();
 		}
@@ -230,12 +230,12 @@ namespace DataImportWizards
 			// it is.
 			if (tableDestinationControl.Visible)
 			{
-				IList<IDbTable> list = new List<IDbTable>(Algorithms.Convert((IList<IDbObject>)tableDestinationControl.GetProperty(DestinationProperty.SelectedObjects), (IDbObject t) => (IDbTable)t));
-				IList<IDbTable> list2 = exportWizard.DataSource as IList<IDbTable>;
+				IList<IDbTable> selectedTables = new List<IDbTable>(Algorithms.Convert((IList<IDbObject>)tableDestinationControl.GetProperty(DestinationProperty.SelectedObjects), (IDbObject t) => (IDbTable)t));
+				IList<IDbTable> sourceTables = exportWizard.DataSource as IList<IDbTable>;
 				// The data source is replaced only when the selection differs from the current
 				// table list. A non-list source, such as a name dictionary, always counts as
 				// different.
-				if (list2 == null || list == null || !Algorithms.EqualCollections(list, list2))
+				if (sourceTables == null || selectedTables == null || !Algorithms.EqualCollections(selectedTables, sourceTables))
 				{
 					if (!ServiceManager.Features.IsAvailable("DataExportLimitedRows"))
 					{
@@ -244,7 +244,7 @@ namespace DataImportWizards
 						// is swapped but existing column mappings are kept. They are copied first
 						// because assigning DataSource may clear them. The sequence is not
 						// changed.
-						if (dictionary != null && Export.AreDataSourcesEqual(list, dictionary))
+						if (dictionary != null && Export.AreDataSourcesEqual(selectedTables, dictionary))
 						{
 							DataExportMap dataExportMap = null;
 							if (exportWizard.Export.IsMappingsCreated)
@@ -252,7 +252,7 @@ namespace DataImportWizards
 								dataExportMap = new DataExportMap();
 								dataExportMap.AddRange(exportWizard.Export.Mappings);
 							}
-							exportWizard.DataSource = list;
+							exportWizard.DataSource = selectedTables;
 							if (dataExportMap != null)
 							{
 								exportWizard.Export.Mappings.Clear();
@@ -264,11 +264,11 @@ namespace DataImportWizards
 					}
 					// The connection follows the first selected table. An empty selection keeps
 					// the current connection.
-					if (list != null && list.Count > 0)
+					if (selectedTables != null && selectedTables.Count > 0)
 					{
-						exportWizard.ConnectionSupport = list[0].ConnectionSupport;
+						exportWizard.ConnectionSupport = selectedTables[0].ConnectionSupport;
 					}
-					exportWizard.DataSource = list;
+					exportWizard.DataSource = selectedTables;
 					exportWizard.ChangeSequence();
 				}
 			}

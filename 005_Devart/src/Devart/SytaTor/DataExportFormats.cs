@@ -13,30 +13,30 @@ namespace Devart.SytaTor
 		{
 			options.SetValue("FormatInt", DataExportFormats.StringInt);
 			options.SetValue("FormatFloat", DataExportFormats.StringFloat);
-			string text = DataExportFormats.StringCurrency;
+			string currencyFormat = DataExportFormats.StringCurrency;
 			NumberFormatInfo numberFormat = ServiceManager.OriginalCulture.NumberFormat;
 			DateTimeFormatInfo dateTimeFormat = ServiceManager.OriginalCulture.DateTimeFormat;
 			// Currency symbol is quoted so that its characters are taken literally in the format
 			// string.
-			string text2 = "'" + numberFormat.CurrencySymbol + "'";
+			string quotedSymbol = "'" + numberFormat.CurrencySymbol + "'";
 			// For a culture with symbol "$" and pattern 0 this yields "'$'# ##0.00"; pattern 3
 			// yields "# ##0.00 '$'". Other pattern values leave the plain number format.
 			switch (numberFormat.CurrencyPositivePattern)
 			{
 			case 0:
-				text = text2 + text;
+				currencyFormat = quotedSymbol + currencyFormat;
 				break;
 			case 1:
-				text += text2;
+				currencyFormat += quotedSymbol;
 				break;
 			case 2:
-				text = text2 + " " + text;
+				currencyFormat = quotedSymbol + " " + currencyFormat;
 				break;
 			case 3:
-				text = text + " " + text2;
+				currencyFormat = currencyFormat + " " + quotedSymbol;
 				break;
 			}
-			options.SetValue("FormatCurrency", text);
+			options.SetValue("FormatCurrency", currencyFormat);
 			options.SetValue("FormatBool", "true;false");
 			options.SetValue("FormatDate", dateTimeFormat.ShortDatePattern);
 			options.SetValue("FormatTime", "h:mm");

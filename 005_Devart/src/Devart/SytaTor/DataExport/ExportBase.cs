@@ -421,7 +421,7 @@ namespace Devart.SytaTor.DataExport
       canceled = false;
       this.OnExportStarted(this);
       this.GetMetaData(false);
-      Exception ex1 = null;
+      Exception error = null;
       try
       {
         this.BeginExport();
@@ -429,11 +429,11 @@ namespace Devart.SytaTor.DataExport
         if (dataReaderColumnInfo.Count > 0)
           this.ProcessExport();
       }
-      catch (Exception ex2)
+      catch (Exception ex)
       {
         // The exception is kept only so ExportFinished can report it; the rethrow still passes it
         // to the caller.
-        ex1 = ex2;
+        error = ex;
         throw;
       }
       finally
@@ -441,7 +441,7 @@ namespace Devart.SytaTor.DataExport
         // This runs on success, failure and cancel, so the enumerator is disposed and the finished
         // event is raised exactly once per run.
         this.EndExport();
-        this.OnExportFinished(this, ex1);
+        this.OnExportFinished(this, error);
       }
     }
 
@@ -552,44 +552,44 @@ namespace Devart.SytaTor.DataExport
       int[] numArray = null;
       // A remap is needed when the mapping selects fewer or reordered columns than the reader
       // returns.
-      bool flag = metaData.Count != dataReaderColumnInfo.Count;
+      bool needsRemap = metaData.Count != dataReaderColumnInfo.Count;
       // Unmapped not-null columns are added after the mapped values and always filled with their
       // default value.
-      int num1 = columnsMap == null ? 0 : columnsMap.UnmappedNotNullColumns.Count;
-      if (flag || num1 > 0)
+      int unmappedCount = columnsMap == null ? 0 : columnsMap.UnmappedNotNullColumns.Count;
+      if (needsRemap || unmappedCount > 0)
       {
         // Example: 3 mapped columns plus 2 unmapped not-null defaults give a 5-slot buffer, with
         // the defaults in slots 3 and 4.
-        destinationValues = new object[metaData.Count + num1];
-        if (flag)
+        destinationValues = new object[metaData.Count + unmappedCount];
+        if (needsRemap)
         {
           numArray = new int[metaData.Count];
-          for (int index1 = 0; index1 < metaData.Count; ++index1)
+          for (int metaIndex = 0; metaIndex < metaData.Count; ++metaIndex)
           {
-            ColumnInfo columnInfo1 = metaData[index1];
-            for (int index2 = 0; index2 < dataReaderColumnInfo.Count; ++index2)
+            ColumnInfo metaColumn = metaData[metaIndex];
+            for (int readerIndex = 0; readerIndex < dataReaderColumnInfo.Count; ++readerIndex)
             {
-              ColumnInfo columnInfo2 = dataReaderColumnInfo[index2];
+              ColumnInfo readerColumn = dataReaderColumnInfo[readerIndex];
               // Reference equality: this works only because MetaData holds the same ColumnInfo
               // objects it got from dataReaderColumnInfo.
-              if (columnInfo1 == columnInfo2)
-                numArray[index1] = index2;
+              if (metaColumn == readerColumn)
+                numArray[metaIndex] = readerIndex;
             }
           }
         }
       }
-      int num2 = 0;
+      int fetchedCount = 0;
       exportedRecordCount = 0;
       while (!this.dataEnumerator.IsEndOfData() && !canceled)
       {
         // Zero means no limit; otherwise the loop stops after exportRecordCount fetched rows, and
         // skipped or failed rows count too.
-        if (exportRecordCount != 0 && exportRecordCount == num2)
+        if (exportRecordCount != 0 && exportRecordCount == fetchedCount)
           break;
         object[] objArray = this.dataEnumerator.GetNextRow();
         if (objArray != null)
         {
-          if (!flag && num1 == 0)
+          if (!needsRemap && unmappedCount == 0)
           {
             // With no remap the reader's own array is passed on, so handlers and RowExport see the
             // fetched row directly.
@@ -597,7 +597,7 @@ namespace Devart.SytaTor.DataExport
           }
           else
           {
-            if (flag)
+            if (needsRemap)
             {
               // The shared buffer is cleared so values from the previous row cannot leak into this
               // one.
@@ -605,17 +605,17 @@ namespace Devart.SytaTor.DataExport
               for (int index = 0; index < numArray.Length; ++index)
                 destinationValues[index] = objArray[numArray[index]];
             }
-            if (!flag && num1 > 0)
+            if (!needsRemap && unmappedCount > 0)
               Array.Copy(objArray, destinationValues, objArray.Length);
-            for (int index = 0; index < num1; ++index)
-              destinationValues[destinationValues.Length - num1 + index] = columnsMap.UnmappedNotNullColumns[index].DefaultValue;
+            for (int index = 0; index < unmappedCount; ++index)
+              destinationValues[destinationValues.Length - unmappedCount + index] = columnsMap.UnmappedNotNullColumns[index].DefaultValue;
           }
-          bool flag1 = true;
+          bool retry = true;
           // The loop repeats only when a RowError handler asks for Retry; the retry reuses the
           // values already converted in place.
-          while (flag1)
+          while (retry)
           {
-            flag1 = false;
+            retry = false;
             try
             {
               if (!this.ForceProviderSpecificFetchType)
@@ -668,7 +668,7 @@ namespace Devart.SytaTor.DataExport
                       catch (Exception ex)
                       {
                         if (ex is OverflowException || ex is InvalidCastException)
-                          throw new MessageException(string.Format(DataExportImportSR.CannotConvert, metaData[index].ColumnName, this.StartRecordIndex + num2 + 1), ex);
+                          throw new MessageException(string.Format(DataExportImportSR.CannotConvert, metaData[index].ColumnName, this.StartRecordIndex + fetchedCount + 1), ex);
                         throw;
                       }
                     }
@@ -682,7 +682,7 @@ namespace Devart.SytaTor.DataExport
                 return;
               }
               // continue ends this attempt, and because the retry flag is false the row is counted
-              // in num2 but not written.
+              // in fetchedCount but not written.
               if (rowExportAction == RowExportAction.Skip)
                 continue;
               if (isListSource)
@@ -690,21 +690,21 @@ namespace Devart.SytaTor.DataExport
               this.RowExport(destinationValues);
               ++exportedRecordCount;
             }
-            catch (Exception ex1)
+            catch (Exception error)
             {
               bool exceptionInnerException = true;
-              bool flag2 = true;
+              bool rethrowOriginal = true;
               // Format and overflow errors are wrapped in MessageException, and on Fail that
               // wrapper is thrown instead of the original.
-              if (ex1 is FormatException || ex1 is OverflowException)
+              if (error is FormatException || error is OverflowException)
               {
-                ex1 = new MessageException(ex1.Message, ex1);
+                error = new MessageException(error.Message, error);
                 exceptionInnerException = false;
-                flag2 = false;
+                rethrowOriginal = false;
               }
               // The third argument is false for ConversionException and for the wrapped format or
               // overflow errors.
-              RowErrorEventArgs e = new RowErrorEventArgs(destinationValues, ex1, !(ex1 is ConversionException) && exceptionInnerException);
+              RowErrorEventArgs e = new RowErrorEventArgs(destinationValues, error, !(error is ConversionException) && exceptionInnerException);
               this.OnRowError(this, e);
               if (e.Action == RowErrorAction.Cancel)
               {
@@ -713,7 +713,7 @@ namespace Devart.SytaTor.DataExport
               }
               if (e.Action == RowErrorAction.Retry)
               {
-                flag1 = true;
+                retry = true;
               }
               else
               {
@@ -721,13 +721,13 @@ namespace Devart.SytaTor.DataExport
                 // next one.
                 if (e.Action != RowErrorAction.ThrowException)
                   break;
-                if (flag2)
+                if (rethrowOriginal)
                   throw;
                 throw e.Exception;
               }
             }
           }
-          ++num2;
+          ++fetchedCount;
         }
       }
     }
@@ -773,9 +773,9 @@ namespace Devart.SytaTor.DataExport
       for (int index = 0; index < columnsMap.Count; ++index)
       {
         string sourceColumnName = columnsMap[index].SourceColumnName;
-        for (int index1 = index + 1; index1 < columnsMap.Count; ++index1)
+        for (int otherIndex = index + 1; otherIndex < columnsMap.Count; ++otherIndex)
         {
-          if (columnsMap[index1].SourceColumnName == sourceColumnName)
+          if (columnsMap[otherIndex].SourceColumnName == sourceColumnName)
             throw new ArgumentException(DataExportImportSR.InvalidColumnNamesMapping, "Columns");
         }
       }
@@ -786,9 +786,9 @@ namespace Devart.SytaTor.DataExport
         if (string.IsNullOrEmpty(columnsMap[index].ExportColumnName))
           columnsMap[index].ExportColumnName = columnsMap[index].SourceColumnName;
         string exportColumnName = columnsMap[index].ExportColumnName;
-        for (int index1 = index + 1; index1 < columnsMap.Count; ++index1)
+        for (int otherIndex = index + 1; otherIndex < columnsMap.Count; ++otherIndex)
         {
-          if (columnsMap[index1].ExportColumnName == exportColumnName)
+          if (columnsMap[otherIndex].ExportColumnName == exportColumnName)
             throw new ArgumentException(DataExportImportSR.InvalidColumnNamesMapping, "Columns");
         }
       }

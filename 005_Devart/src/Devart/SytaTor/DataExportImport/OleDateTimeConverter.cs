@@ -143,26 +143,26 @@ namespace Devart.SytaTor.DataExportImport
 			{
 				// 599265216000000000 ticks is 1899-12-30, so day 1 lands on 1899-12-31. Ticks
 				// become milliseconds, and overflow is rethrown as ConversionException.
-				long num = checked(value - 599265216000000000L) / 10000L;
+				long milliseconds = checked(value - 599265216000000000L) / 10000L;
 				// A negative value keeps its day part, and its time of day is read forward from
 				// that day's midnight, not backward from zero. Example: -1.25 days (-108000000 ms)
 				// becomes -0.75 (-64800000 ms).
-				if (num < 0L)
+				if (milliseconds < 0L)
 				{
-					long num2 = num % 86400000L;
-					if (num2 != 0L)
+					long dayRemainder = milliseconds % 86400000L;
+					if (dayRemainder != 0L)
 					{
-						num = checked(num - (86400000L + num2) * 2L);
+						milliseconds = checked(milliseconds - (86400000L + dayRemainder) * 2L);
 					}
 				}
-				double num3 = num / 86400000.0;
+				double days = milliseconds / 86400000.0;
 				// Past day 59 the number is shifted up by one, so no DateTime maps to 60. The
 				// reverse conversion undoes this shift.
-				if (num3 > 59.0)
+				if (days > 59.0)
 				{
-					num3 += 1.0;
+					days += 1.0;
 				}
-				return num3;
+				return days;
 			}
 			catch (OverflowException e)
 			{
@@ -178,16 +178,16 @@ namespace Devart.SytaTor.DataExportImport
 			{
 				// No base offset and no day-60 shift apply to time spans, only the same
 				// negative-value handling.
-				long num = value / 10000L;
-				if (num < 0L)
+				long milliseconds = value / 10000L;
+				if (milliseconds < 0L)
 				{
-					long num2 = num % 86400000L;
-					if (num2 != 0L)
+					long dayRemainder = milliseconds % 86400000L;
+					if (dayRemainder != 0L)
 					{
-						num = checked(num - (86400000L + num2) * 2L);
+						milliseconds = checked(milliseconds - (86400000L + dayRemainder) * 2L);
 					}
 				}
-				return num / 86400000.0;
+				return milliseconds / 86400000.0;
 			}
 			catch (OverflowException e)
 			{

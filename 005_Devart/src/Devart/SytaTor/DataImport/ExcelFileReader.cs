@@ -152,112 +152,112 @@ namespace Devart.SytaTor.DataImport
 				return;
 			}
 
-			string[] array = CreateColumnNames();
-			int num = 0;
+			string[] columnNames = CreateColumnNames();
+			int sampleIndex = 0;
 			// When a header location is set, sampling starts on the row or column after the
 			// header; otherwise it starts at offset 0.
 			if (importOptions.HeaderLocation != 0)
 			{
-				num = headerOffset + 1;
+				sampleIndex = headerOffset + 1;
 			}
-			if (array != null && array.Length != 0)
+			if (columnNames != null && columnNames.Length != 0)
 			{
-				MakeColumnNamesUnique(array);
+				MakeColumnNamesUnique(columnNames);
 			}
-			int num2 = num;
-			DataRow[] array2 = new DataRow[array.Length];
-			Type type = typeof(string);
-			// Samples at most four rows after the header (num2 .. num2+3); the loop also stops
+			int firstSampleIndex = sampleIndex;
+			DataRow[] schemaRows = new DataRow[columnNames.Length];
+			Type stringType = typeof(string);
+			// Samples at most four rows after the header (firstSampleIndex .. firstSampleIndex+3); the loop also stops
 			// early once every column has a type, or when GetValues returns null past the end of
 			// the data.
-			for (; num < num2 + 4; num++)
+			for (; sampleIndex < firstSampleIndex + 4; sampleIndex++)
 			{
-				object[] value = GetValues(num, dataBounds);
-				CellRecord[] array3 = GetCellRecords(num, dataBounds);
+				object[] rowValues = GetValues(sampleIndex, dataBounds);
+				CellRecord[] cellRecords = GetCellRecords(sampleIndex, dataBounds);
 				// When the first sampled row is beyond the data, the header names themselves
 				// become the sample, so a header-only range still yields a schema.
-				if (num == num2 && value == null)
+				if (sampleIndex == firstSampleIndex && rowValues == null)
 				{
-					value = array;
+					rowValues = columnNames;
 				}
-				if (value == null)
+				if (rowValues == null)
 				{
 					break;
 				}
-				bool flag = true;
-				for (int i = 0; i < array.Length; i++)
+				bool allTyped = true;
+				for (int i = 0; i < columnNames.Length; i++)
 				{
-					if (array2[i] == null)
+					if (schemaRows[i] == null)
 					{
-						array2[i] = table.NewRow();
-						string text = array[i];
-						array2[i][SchemaTableColumn.ColumnName] = text;
-						array2[i][SchemaTableColumn.ColumnOrdinal] = i;
-						array2[i][SchemaTableColumn.NumericScale] = 0;
-						array2[i][SchemaTableColumn.NumericPrecision] = 0;
-						int value2 = 0;
-						array2[i][SchemaTableColumn.ColumnSize] = value2;
-						array2[i][SchemaTableColumn.AllowDBNull] = true;
-						array2[i][SchemaTableColumn.BaseTableName] = sheetTable.TableName;
-						array2[i][SchemaTableColumn.BaseColumnName] = text;
+						schemaRows[i] = table.NewRow();
+						string text = columnNames[i];
+						schemaRows[i][SchemaTableColumn.ColumnName] = text;
+						schemaRows[i][SchemaTableColumn.ColumnOrdinal] = i;
+						schemaRows[i][SchemaTableColumn.NumericScale] = 0;
+						schemaRows[i][SchemaTableColumn.NumericPrecision] = 0;
+						int columnSize = 0;
+						schemaRows[i][SchemaTableColumn.ColumnSize] = columnSize;
+						schemaRows[i][SchemaTableColumn.AllowDBNull] = true;
+						schemaRows[i][SchemaTableColumn.BaseTableName] = sheetTable.TableName;
+						schemaRows[i][SchemaTableColumn.BaseColumnName] = text;
 					}
-					object value3 = array2[i][SchemaTableColumn.DataType];
-					if (value3 == DBNull.Value)
+					object dataType = schemaRows[i][SchemaTableColumn.DataType];
+					if (dataType == DBNull.Value)
 					{
-						if (value[i] != null && value[i] != DBNull.Value)
+						if (rowValues[i] != null && rowValues[i] != DBNull.Value)
 						{
-							Type type2 = value[i].GetType();
+							Type valueType = rowValues[i].GetType();
 							// A string cell equal to the configured null text (case-insensitive)
 							// does not fix the column type; a later row may still decide it.
-							if (type2 != type || string.Compare(value[i].ToString(), importOptions.NullValue, StringComparison.OrdinalIgnoreCase) != 0)
+							if (valueType != stringType || string.Compare(rowValues[i].ToString(), importOptions.NullValue, StringComparison.OrdinalIgnoreCase) != 0)
 							{
-								array2[i][SchemaTableColumn.DataType] = type2;
+								schemaRows[i][SchemaTableColumn.DataType] = valueType;
 							}
 						}
 					}
-					value3 = array2[i][SchemaTableColumn.DataType];
-					// flag ends up true only if every column has a type after this row; the first
+					dataType = schemaRows[i][SchemaTableColumn.DataType];
+					// allTyped ends up true only if every column has a type after this row; the first
 					// untyped column clears it, and the cell format is not recorded for that
 					// column.
-					if (flag && value3 == DBNull.Value)
+					if (allTyped && dataType == DBNull.Value)
 					{
-						flag = false;
+						allTyped = false;
 					}
 					else
 					{
-						object value4 = string.Empty;
-						if (array3[i] != null)
+						object cellFormat = string.Empty;
+						if (cellRecords[i] != null)
 						{
-							CellFormatType rec = workbookReader.GetCellFormat(array3[i].FormatIndex());
+							CellFormatType rec = workbookReader.GetCellFormat(cellRecords[i].FormatIndex());
 							// Format values above Text are looked up as custom format codes and
 							// stored as strings; built-in formats are stored as the enum value
 							// itself.
 							if (rec > CellFormatType.Text)
 							{
-								value4 = workbookReader.GetFormatCode((uint)rec);
+								cellFormat = workbookReader.GetFormatCode((uint)rec);
 							}
 							else
 							{
-								value4 = rec;
+								cellFormat = rec;
 							}
 						}
-						array2[i][ExcelCellFormat] = value4;
+						schemaRows[i][ExcelCellFormat] = cellFormat;
 					}
 				}
-				if (flag)
+				if (allTyped)
 				{
 					break;
 				}
 			}
 			// Columns that stayed untyped after sampling default to string, so every schema row
 			// ends up with a DataType.
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < columnNames.Length; i++)
 			{
-				if (array2[i][SchemaTableColumn.DataType] == DBNull.Value)
+				if (schemaRows[i][SchemaTableColumn.DataType] == DBNull.Value)
 				{
-					array2[i][SchemaTableColumn.DataType] = typeof(string);
+					schemaRows[i][SchemaTableColumn.DataType] = typeof(string);
 				}
-				table.Rows.Add(array2[i]);
+				table.Rows.Add(schemaRows[i]);
 			}
 			table.AcceptChanges();
 			// Stores the schema per sheet; a second call for the same sheet returns early at the
@@ -384,47 +384,47 @@ namespace Devart.SytaTor.DataImport
 		/// </summary>
 		private static Rectangle ExpandBounds(Rectangle bounds, object[] row, int rowIndex)
 		{
-			int num = -1;
-			int num2 = -1;
-			int num3 = 0;
-			int num4 = 5;
+			int firstColumn = -1;
+			int endColumn = -1;
+			int emptyRun = 0;
+			int gapLimit = 5;
 			for (int i = 0; i < row.Length; i++)
 			{
-				if (num3 == num4)
+				if (emptyRun == gapLimit)
 				{
 					break;
 				}
 
 				if (row[i] != null && row[i] != DBNull.Value)
 				{
-					num3 = 0;
-					if (num < 0)
+					emptyRun = 0;
+					if (firstColumn < 0)
 					{
-						num = i;
-						num2 = i + 1;
+						firstColumn = i;
+						endColumn = i + 1;
 					}
 					else
 					{
-						num2 = i + 1;
+						endColumn = i + 1;
 					}
 				}
 				else
 				{
-					num3++;
+					emptyRun++;
 				}
 			}
 
-			if (num < 0)
+			if (firstColumn < 0)
 			{
 				return bounds;
 			}
 
 			if (bounds.IsEmpty)
 			{
-				return new Rectangle(num, rowIndex, num2 - num, 1);
+				return new Rectangle(firstColumn, rowIndex, endColumn - firstColumn, 1);
 			}
 
-			Rectangle rectangle = Rectangle.FromLTRB(num, rowIndex, num2, rowIndex + 1);
+			Rectangle rectangle = Rectangle.FromLTRB(firstColumn, rowIndex, endColumn, rowIndex + 1);
 			// A single-column area is replaced by the first wider row, treating it as a title
 			// above the real table.
 			if (bounds.Width == 1 && rectangle.Width > 1)
@@ -432,7 +432,7 @@ namespace Devart.SytaTor.DataImport
 				return rectangle;
 			}
 
-			if (rectangle.Left - bounds.Right >= num4 || rectangle.Top - bounds.Bottom >= num4)
+			if (rectangle.Left - bounds.Right >= gapLimit || rectangle.Top - bounds.Bottom >= gapLimit)
 			{
 				return bounds;
 			}
@@ -529,10 +529,10 @@ namespace Devart.SytaTor.DataImport
 				{
 					for (int l = 0; l < bounds.Width; l++)
 					{
-						CellRecord cell2 = workbookReader.ReadCell();
+						CellRecord cell = workbookReader.ReadCell();
 						if (index == l && k < num)
 						{
-							array[k] = cell2;
+							array[k] = cell;
 						}
 					}
 				}
@@ -546,43 +546,43 @@ namespace Devart.SytaTor.DataImport
 		/// </summary>
 		private object[] GetValues(int index, Rectangle bounds)
 		{
-			int num = 0;
+			int valueIndex = 0;
 			object[] array = null;
-			int num2 = index;
-			int num3 = 0;
-			int num4 = 0;
+			int sourceIndex = index;
+			int firstIndex = 0;
+			int length = 0;
 			if (importOptions.DataDirection == DataDirection.DataInRows)
 			{
-				num4 = Math.Min(bounds.Width, sheetTable.Columns.Count);
-				num2 = index + bounds.Top;
-				if (num2 >= sheetTable.Rows.Count)
+				length = Math.Min(bounds.Width, sheetTable.Columns.Count);
+				sourceIndex = index + bounds.Top;
+				if (sourceIndex >= sheetTable.Rows.Count)
 				{
 					return array;
 				}
 
-				num3 = bounds.Left;
-				array = new object[num4];
-				for (int i = num3; i < num3 + num4 && i < sheetTable.Columns.Count; i++)
+				firstIndex = bounds.Left;
+				array = new object[length];
+				for (int i = firstIndex; i < firstIndex + length && i < sheetTable.Columns.Count; i++)
 				{
-					array[num] = sheetTable.Rows[num2][i];
-					num++;
+					array[valueIndex] = sheetTable.Rows[sourceIndex][i];
+					valueIndex++;
 				}
 			}
 			else
 			{
-				num4 = Math.Min(bounds.Height, sheetTable.Rows.Count);
-				num2 = index + bounds.Left;
-				if (num2 >= sheetTable.Columns.Count)
+				length = Math.Min(bounds.Height, sheetTable.Rows.Count);
+				sourceIndex = index + bounds.Left;
+				if (sourceIndex >= sheetTable.Columns.Count)
 				{
 					return array;
 				}
 
-				num3 = bounds.Top;
-				array = new object[num4];
-				for (int j = num3; j < num3 + num4; j++)
+				firstIndex = bounds.Top;
+				array = new object[length];
+				for (int j = firstIndex; j < firstIndex + length; j++)
 				{
-					array[num] = sheetTable.Rows[j][num2];
-					num++;
+					array[valueIndex] = sheetTable.Rows[j][sourceIndex];
+					valueIndex++;
 				}
 			}
 
@@ -614,8 +614,8 @@ namespace Devart.SytaTor.DataImport
 					{
 						// Old-format records are wrapped in the typed record class; in the XML
 						// format the reader already returns the typed instance.
-						LabelSstRecord2 record2 = !flag ? new LabelSstRecord2(record) : (LabelSstRecord2)record;
-						string text = workbookReader.GetSharedString(record2.SstIndex());
+						LabelSstRecord2 labelSst = !flag ? new LabelSstRecord2(record) : (LabelSstRecord2)record;
+						string text = workbookReader.GetSharedString(labelSst.SstIndex());
 						if (!importOptions.ConsiderEmptyAsNull || !string.IsNullOrEmpty(text))
 						{
 							return text;
@@ -739,33 +739,33 @@ namespace Devart.SytaTor.DataImport
 
 		private string[] CreateColumnNames()
 		{
-			object[] array = null;
-			string[] array2 = new string[GetFieldCount()];
+			object[] headerValues = null;
+			string[] columnNames = new string[GetFieldCount()];
 			if (importOptions.HeaderLocation == HeaderLocation.FirstRowInRange)
 			{
-				array = GetValues(0, dataBounds);
+				headerValues = GetValues(0, dataBounds);
 				headerOffset = 0;
 			}
 			else if (importOptions.HeaderLocation == HeaderLocation.ByPosition)
 			{
-				Rectangle rectangle = Rectangle.Empty;
+				Rectangle headerBounds = Rectangle.Empty;
 				if (importOptions.DataDirection == DataDirection.DataInRows)
 				{
 					// In Horizontal mode the header is a row of the data width at HeaderPosition;
 					// a header that partly overlaps the data still gives an offset, and one fully
 					// outside gives -1.
-					rectangle = new Rectangle(importOptions.HeaderPosition.X, importOptions.HeaderPosition.Y, dataBounds.Width, 1);
-					Rectangle rectangle2 = rectangle;
-					if (dataBounds.Contains(rectangle))
+					headerBounds = new Rectangle(importOptions.HeaderPosition.X, importOptions.HeaderPosition.Y, dataBounds.Width, 1);
+					Rectangle overlap = headerBounds;
+					if (dataBounds.Contains(headerBounds))
 					{
-						headerOffset = rectangle.Top - dataBounds.Top;
+						headerOffset = headerBounds.Top - dataBounds.Top;
 					}
 					else
 					{
-						rectangle2.Intersect(dataBounds);
-						if (!rectangle2.IsEmpty)
+						overlap.Intersect(dataBounds);
+						if (!overlap.IsEmpty)
 						{
-							headerOffset = rectangle.Top - dataBounds.Top;
+							headerOffset = headerBounds.Top - dataBounds.Top;
 						}
 						else
 						{
@@ -775,16 +775,16 @@ namespace Devart.SytaTor.DataImport
 				}
 				else
 				{
-					rectangle = new Rectangle(importOptions.HeaderPosition.X, importOptions.HeaderPosition.Y, 1, dataBounds.Height);
+					headerBounds = new Rectangle(importOptions.HeaderPosition.X, importOptions.HeaderPosition.Y, 1, dataBounds.Height);
 					// In the other direction the header column is clipped to the data's bottom
 					// edge before the containment test.
-					if (rectangle.Bottom > dataBounds.Bottom)
+					if (headerBounds.Bottom > dataBounds.Bottom)
 					{
-						rectangle.Intersect(dataBounds);
+						headerBounds.Intersect(dataBounds);
 					}
-					if (dataBounds.Contains(rectangle))
+					if (dataBounds.Contains(headerBounds))
 					{
-						headerOffset = rectangle.Left - dataBounds.Left;
+						headerOffset = headerBounds.Left - dataBounds.Left;
 					}
 					else
 					{
@@ -792,27 +792,27 @@ namespace Devart.SytaTor.DataImport
 					}
 				}
 
-				array = GetValues(0, rectangle);
+				headerValues = GetValues(0, headerBounds);
 			}
 			else
 			{
 				headerOffset = -1;
 			}
 
-			if (array != null)
+			if (headerValues != null)
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < headerValues.Length; i++)
 				{
-					if (array[i] != null)
+					if (headerValues[i] != null)
 					{
 						// Missing header cells leave a null name; MakeColumnNamesUnique is relied
 						// on to deal with them.
-						array2[i] = array[i].ToString().Trim();
+						columnNames[i] = headerValues[i].ToString().Trim();
 					}
 				}
 			}
 
-			return array2;
+			return columnNames;
 		}
 
 		private SheetDescriptor FindSheet(string sheetName)

@@ -140,74 +140,74 @@ namespace Devart.SytaTor.Excel
 			{
 				return string.Empty;
 			}
-			int num = continueInfo.ContinueLength;
+			int size = continueInfo.ContinueLength;
 			if (continueInfo.IsEmpty)
 			{
 				// A length prefix is read only at the start of a string; a continuation resumes
 				// with the stored count.
-				num = (lensize != LengthSize.Bit8 ? reader.ReadUInt16() : reader.ReadByte());
-				if (num == 0)
+				size = (lensize != LengthSize.Bit8 ? reader.ReadUInt16() : reader.ReadByte());
+				if (size == 0)
 				{
 					reader.ReadByte();
 				}
 			}
-			byte num1 = 0;
-			if (num > 0)
+			byte optionFlags = 0;
+			if (size > 0)
 			{
-				num1 = reader.ReadByte();
+				optionFlags = reader.ReadByte();
 			}
 			// Option flags: bit 0 marks two-byte characters, bit 2 phonetic data, bit 3 rich-text
 			// runs.
-			bool flag = (num1 & 1) == 1;
-			bool flag1 = continueInfo.IsPhonetic;
-			bool flag2 = continueInfo.IsRichText;
+			bool isUnicode = (optionFlags & 1) == 1;
+			bool hasPhonetic = continueInfo.IsPhonetic;
+			bool hasRichText = continueInfo.IsRichText;
 			int richTextRuns = continueInfo.RichTextRuns;
 			int phoneticSize = continueInfo.PhoneticSize;
 			if (continueInfo.IsEmpty)
 			{
-				flag1 = (num1 & 4) == 4;
-				flag2 = (num1 & 8) == 8;
-				if (flag2)
+				hasPhonetic = (optionFlags & 4) == 4;
+				hasRichText = (optionFlags & 8) == 8;
+				if (hasRichText)
 				{
 					richTextRuns = reader.ReadUInt16();
 				}
-				if (flag1)
+				if (hasPhonetic)
 				{
 					phoneticSize = reader.ReadInt32();
 				}
 			}
-			if (flag)
+			if (isUnicode)
 			{
 				// The character count becomes a byte count for two-byte strings.
-				num = num * 2;
+				size = size * 2;
 			}
-			int num2 = num + (flag2 ? 4 * richTextRuns : 0) + (flag1 ? phoneticSize : 0);
+			int totalSize = size + (hasRichText ? 4 * richTextRuns : 0) + (hasPhonetic ? phoneticSize : 0);
 			// When the string runs past the stream end, the remainder is recorded for the next
 			// record and only the available bytes are read.
-			if (reader.BaseStream.Position + num2 > reader.BaseStream.Length)
+			if (reader.BaseStream.Position + totalSize > reader.BaseStream.Length)
 			{
-				int length = (int)(reader.BaseStream.Position + num - reader.BaseStream.Length);
-				if (flag && length > 0)
+				int length = (int)(reader.BaseStream.Position + size - reader.BaseStream.Length);
+				if (isUnicode && length > 0)
 				{
 					length = length / 2;
 				}
-				continueInfo = new ContinueInfo(length, flag2, flag1, richTextRuns, phoneticSize);
-				num = (int)(reader.BaseStream.Length - reader.BaseStream.Position);
+				continueInfo = new ContinueInfo(length, hasRichText, hasPhonetic, richTextRuns, phoneticSize);
+				size = (int)(reader.BaseStream.Length - reader.BaseStream.Position);
 			}
 			else
 			{
 				continueInfo = ContinueInfo.Empty;
 			}
 			byte[] numArray = null;
-			if (num > 0)
+			if (size > 0)
 			{
-				numArray = reader.ReadBytes(num);
+				numArray = reader.ReadBytes(size);
 			}
-			if (flag2 && richTextRuns > 0)
+			if (hasRichText && richTextRuns > 0)
 			{
 				reader.ReadBytes(4 * richTextRuns);
 			}
-			if (flag1 && phoneticSize > 0)
+			if (hasPhonetic && phoneticSize > 0)
 			{
 				reader.ReadBytes(phoneticSize);
 			}
@@ -215,7 +215,7 @@ namespace Devart.SytaTor.Excel
 			{
 				return string.Empty;
 			}
-			if (flag)
+			if (isUnicode)
 			{
 				return Encoding.Unicode.GetString(numArray);
 			}

@@ -90,19 +90,19 @@ namespace Devart.SytaTor.Wizards
 			float bottomMargin = ((!isMetric) ? PagePreviewControl.InchToMillimeters(pagePreview.BottomMargin) : pagePreview.BottomMargin);
 			float leftMargin = ((!isMetric) ? PagePreviewControl.InchToMillimeters(pagePreview.LeftMargin) : pagePreview.LeftMargin);
 			float rightMargin = ((!isMetric) ? PagePreviewControl.InchToMillimeters(pagePreview.RightMargin) : pagePreview.RightMargin);
-			float num = ((!isMetric) ? PagePreviewControl.InchToMillimeters(pagePreview.PageWidth) : pagePreview.PageWidth);
-			float num2 = ((!isMetric) ? PagePreviewControl.InchToMillimeters(pagePreview.PageHeight) : pagePreview.PageHeight);
+			float pageWidth = ((!isMetric) ? PagePreviewControl.InchToMillimeters(pagePreview.PageWidth) : pagePreview.PageWidth);
+			float pageHeight = ((!isMetric) ? PagePreviewControl.InchToMillimeters(pagePreview.PageHeight) : pagePreview.PageHeight);
 			// This is the minimum printable width and height. For example, a page 210 wide with
 			// left 100 and right 90 leaves 20, which is under 25, so the left/right message is
 			// added.
-			float num3 = (isMetric ? 25f : 1f);
-			float num4 = (isMetric ? 25f : 1f);
+			float minWidth = (isMetric ? 25f : 1f);
+			float minHeight = (isMetric ? 25f : 1f);
 			StringBuilder stringBuilder = new StringBuilder();
-			if (num - (leftMargin + rightMargin) < num3)
+			if (pageWidth - (leftMargin + rightMargin) < minWidth)
 			{
 				stringBuilder.AppendLine(DataEditorSR.PrintOptionsPage_LiftRightError);
 			}
-			if (num2 - (topMargin + bottomMargin) < num4)
+			if (pageHeight - (topMargin + bottomMargin) < minHeight)
 			{
 				stringBuilder.AppendLine(DataEditorSR.PrintOptionsPage_TopBottomError);
 			}
@@ -116,19 +116,19 @@ namespace Devart.SytaTor.Wizards
 			// These are the header and footer length caps. PDF keeps the first 95 characters and
 			// Excel keeps the first 200; RTF text is not shortened. The editors allow at most 100
 			// characters, so a full-length PDF header loses its last 5.
-			int num = 95;
-			int num2 = 200;
+			int pdfTextLimit = 95;
+			int excelTextLimit = 200;
 			if (formatOptions is ExcelOptions excelOptions)
 			{
 				excelOptions.PageOptions.SizeUnit = (isMetric ? ExcelSizeUnit.Millimeter : ExcelSizeUnit.Inch);
 				SavePageOptions(excelOptions.PageOptions, excelOptions.PageOptions.PageHeader, excelOptions.PageOptions.PageFooter);
-				if (excelOptions.PageOptions.PageHeader.Text.Length > num2)
+				if (excelOptions.PageOptions.PageHeader.Text.Length > excelTextLimit)
 				{
-					excelOptions.PageOptions.PageHeader.Text = excelOptions.PageOptions.PageHeader.Text.Remove(num2);
+					excelOptions.PageOptions.PageHeader.Text = excelOptions.PageOptions.PageHeader.Text.Remove(excelTextLimit);
 				}
-				if (excelOptions.PageOptions.PageFooter.Text.Length > num2)
+				if (excelOptions.PageOptions.PageFooter.Text.Length > excelTextLimit)
 				{
-					excelOptions.PageOptions.PageFooter.Text = excelOptions.PageOptions.PageFooter.Text.Remove(num2);
+					excelOptions.PageOptions.PageFooter.Text = excelOptions.PageOptions.PageFooter.Text.Remove(excelTextLimit);
 				}
 			}
 			else if (formatOptions is RtfOptions rtfOptions)
@@ -144,13 +144,13 @@ namespace Devart.SytaTor.Wizards
 				// from earlier saved options.
 				pdfOptions.PageOptions.PageHeader.DrawLine = edHeader.Text.Length > 0;
 				pdfOptions.PageOptions.PageFooter.DrawLine = edFooter.Text.Length > 0;
-				if (pdfOptions.PageOptions.PageHeader.Text.Length > num)
+				if (pdfOptions.PageOptions.PageHeader.Text.Length > pdfTextLimit)
 				{
-					pdfOptions.PageOptions.PageHeader.Text = pdfOptions.PageOptions.PageHeader.Text.Remove(num);
+					pdfOptions.PageOptions.PageHeader.Text = pdfOptions.PageOptions.PageHeader.Text.Remove(pdfTextLimit);
 				}
-				if (pdfOptions.PageOptions.PageFooter.Text.Length > num)
+				if (pdfOptions.PageOptions.PageFooter.Text.Length > pdfTextLimit)
 				{
-					pdfOptions.PageOptions.PageFooter.Text = pdfOptions.PageOptions.PageFooter.Text.Remove(num);
+					pdfOptions.PageOptions.PageFooter.Text = pdfOptions.PageOptions.PageFooter.Text.Remove(pdfTextLimit);
 				}
 			}
 			((DataExportWizard)base.Wizard).SetValidationMessage(ValidateMargins());

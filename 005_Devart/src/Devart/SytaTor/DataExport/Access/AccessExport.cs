@@ -101,10 +101,10 @@ namespace Devart.SytaTor.DataExport.Access
         // file keeps its password, which must already match Options.Password to open.
         if (this._isNewFile && ((this.Options.Password != null) && (this.Options.Password.Length > 0)))
         {
-          OleDbCommand command2 = this._connection.CreateCommand();
-          command2.CommandText = string.Format(CultureInfo.InvariantCulture, 
+          OleDbCommand passwordCommand = this._connection.CreateCommand();
+          passwordCommand.CommandText = string.Format(CultureInfo.InvariantCulture, 
             "ALTER DATABASE PASSWORD [{0}] []", this.Options.Password);
-          command2.ExecuteNonQuery();
+          passwordCommand.ExecuteNonQuery();
         }
         OleDbCommand command = new OleDbCommand();
         command.CommandType = CommandType.Text;
@@ -138,10 +138,10 @@ namespace Devart.SytaTor.DataExport.Access
           OleDbParameter parameter = null;
           for (int k = 0; k < this._insertCommand.Parameters.Count; k++)
           {
-            OleDbParameter parameter2 = this._insertCommand.Parameters[k];
-            if (string.Compare(parameter2.SourceColumn, columnMapping.ExportColumnName, StringComparison.OrdinalIgnoreCase) == 0)
+            OleDbParameter candidate = this._insertCommand.Parameters[k];
+            if (string.Compare(candidate.SourceColumn, columnMapping.ExportColumnName, StringComparison.OrdinalIgnoreCase) == 0)
             {
-              parameter = parameter2;
+              parameter = candidate;
               break;
             }
           }
@@ -171,19 +171,19 @@ namespace Devart.SytaTor.DataExport.Access
         if (this._parameters.ContainsKey(i))
         {
           OleDbParameter parameter = this._parameters[i];
-          object obj2 = values[i];
-          if (obj2 != null)
+          object value = values[i];
+          if (value != null)
           {
-            Type type = obj2.GetType();
+            Type type = value.GetType();
             // TimeSpan, Guid and DateTimeOffset are sent as their ToString() text, matching the
             // TEXT or DATETIME columns they map to.
             if ((type == typeof(TimeSpan)) || (type == typeof(Guid)) || DateTimeUtils.IsDateTimeOffset(type))
             {
-              parameter.Value = obj2.ToString();
+              parameter.Value = value.ToString();
             }
             else
             {
-              parameter.Value = obj2;
+              parameter.Value = value;
             }
           }
           else
