@@ -97,13 +97,12 @@ namespace ShowScheduling
 					}
 					else
 					{
-						List<ShowInfo> list2 = list;
-						ShowInfo showInfo2 = new ShowInfo();
-						showInfo2.Name = campaign.Name;
+						ShowInfo newShowInfo = new ShowInfo();
+						newShowInfo.Name = campaign.Name;
 						// New campaigns get the earliest possible date, so they sort as least
 						// recently shown.
-						showInfo2.LastShowed = DateTime.MinValue.Date;
-						list2.Add(showInfo2);
+						newShowInfo.LastShowed = DateTime.MinValue.Date;
+						list.Add(newShowInfo);
 					}
 				}
 			}
