@@ -152,10 +152,10 @@ namespace Compound.Writing
 			document.GetHeader().SetFirstDirectorySector(rootStorageSectorId);
 			// Directory entries take 128 bytes each; with 512-byte sectors, 5 entries need 2
 			// sectors.
-			int num2 = ByteUtil.CountSectors(document.GetDirectory().GetCount() * 128, document.GetHeader().GetSectorSize());
-			for (int j = 0; j < num2; j++)
+			int directorySectorCount = ByteUtil.CountSectors(document.GetDirectory().GetCount() * 128, document.GetHeader().GetSectorSize());
+			for (int j = 0; j < directorySectorCount; j++)
 			{
-				if (j == (num2 - 1))
+				if (j == (directorySectorCount - 1))
 				{
 					document.GetFatTable().GetSectors().Add(CfConstants.EndOfChain);
 				}
@@ -253,8 +253,8 @@ namespace Compound.Writing
 				document.GetFatTable().GetSectors().Add(CfConstants.DifatSector);
 			}
 			// Pads the final table sector with zeros to a whole 128 entries.
-			int num4 = (count * 128) - document.GetFatTable().GetSectors().Count;
-			for (int j = 0; j < num4; j++)
+			int paddingCount = (count * 128) - document.GetFatTable().GetSectors().Count;
+			for (int j = 0; j < paddingCount; j++)
 			{
 				document.GetFatTable().GetSectors().Add(0);
 			}

@@ -91,9 +91,9 @@ namespace Compound.Writing
 		/// </summary>
 		public void PadSectors(int value)
 		{
-			int num1 = value * 128;
-			int num2 = num1 - sectors.Count;
-			for (int i = 0; i < num2; i++)
+			int paddedCount = value * 128;
+			int paddingCount = paddedCount - sectors.Count;
+			for (int i = 0; i < paddingCount; i++)
 			{
 				// The i > 0 guard changes nothing, since (i + 1) % 128 is never 0 at i = 0.
 				if ((((i + 1) % 128) == 0) && (i > 0))
