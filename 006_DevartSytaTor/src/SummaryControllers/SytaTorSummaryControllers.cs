@@ -132,14 +132,14 @@ namespace Devart.SytaTor.SummaryControllers
 		}
 
 		/// <summary>
-		/// On a forced refresh every item is reset first, and flag records this so FillCollection
-		/// below is not asked to refresh a second time.
+		/// On a forced refresh every item is reset first, and itemsReset records this so
+		/// FillCollection below is not asked to refresh a second time.
 		/// </summary>
 		protected override ISummaryProperties GetProperties(ISummaryObject summaryObject, bool forceRefresh, IAsyncOperation asyncOperation, OnStartInternalOperationHandler onStartInternalOperationHandler)
 		{
 			DbObjectExtendedCollection dbObjectExtendedCollection = summaryObject as DbObjectExtendedCollection;
 			DbObjectCollection dbObjectCollection = (DbObjectCollection)(object)summaryObject;
-			bool flag = false;
+			bool itemsReset = false;
 			if (dbObjectCollection.OwnerObject != null)
 			{
 				if (forceRefresh)
@@ -148,7 +148,7 @@ namespace Devart.SytaTor.SummaryControllers
 					{
 						item.ResetDescribe();
 					}
-					flag = true;
+					itemsReset = true;
 				}
 				DescribeSubCollection(forceRefresh, asyncOperation, dbObjectCollection);
 			}
@@ -168,7 +168,7 @@ namespace Devart.SytaTor.SummaryControllers
 			// schema the group is the connection's database, otherwise the object's owner.
 			if (dbObject != null && dbObject.OwnerObject == null && !(dbObject is IDatabase))
 			{
-				FillCollection(dbObject.ConnectionSupport, dbObjectCollection, (dbObject.ConnectionSupport.SchemaType == SchemaType.ServerSchema) ? dbObject.ConnectionSupport.Database : dbObject.Owner, onStartInternalOperationHandler, !flag && forceRefresh);
+				FillCollection(dbObject.ConnectionSupport, dbObjectCollection, (dbObject.ConnectionSupport.SchemaType == SchemaType.ServerSchema) ? dbObject.ConnectionSupport.Database : dbObject.Owner, onStartInternalOperationHandler, !itemsReset && forceRefresh);
 			}
 			ISummaryProperties summaryProperties = new SummaryProperties();
 			foreach (SummaryPropertyColumn propertySchema in ((summaryController != null) ? summaryController.GetPropertySchema(summaryObject) : GetPropertySchema(summaryObject)))
@@ -178,12 +178,12 @@ namespace Devart.SytaTor.SummaryControllers
 			// When items are present, subcollection rows carry no count (3 cells against 4
 			// columns) and are not loaded; with no items, each subcollection is loaded and
 			// counted.
-			bool flag2 = dbObjectCollection.Count > 0;
+			bool hasItems = dbObjectCollection.Count > 0;
 			if (dbObjectExtendedCollection != null)
 			{
 				foreach (DbObjectCollection subCollection in dbObjectExtendedCollection.SubCollections)
 				{
-					if (flag2)
+					if (hasItems)
 					{
 						summaryProperties.Values.Add(FillRow(subCollection, describeSubCollection: false));
 					}
@@ -197,11 +197,11 @@ namespace Devart.SytaTor.SummaryControllers
 					}
 				}
 			}
-			if (flag2)
+			if (hasItems)
 			{
-				foreach (ISummaryObject item2 in (CollectionBase)dbObjectCollection)
+				foreach (ISummaryObject summaryItem in (CollectionBase)dbObjectCollection)
 				{
-					summaryProperties.Values.Add(summaryController.GetDataRow(item2));
+					summaryProperties.Values.Add(summaryController.GetDataRow(summaryItem));
 				}
 				return summaryProperties;
 			}
@@ -422,29 +422,29 @@ namespace Devart.SytaTor.SummaryControllers
 		public override object[] GetDataRow(ISummaryObject summaryObject)
 		{
 			IDbObject dbObject = summaryObject as IDbObject;
-			object obj = string.Empty;
-			object obj2 = false;
+			object constraintType = string.Empty;
+			object unique = false;
 			if (summaryObject is DbUniqueKey dbUniqueKey)
 			{
 				if (dbUniqueKey.IsPrimary)
 				{
-					obj = GlossaryRes.PrimaryKey;
+					constraintType = GlossaryRes.PrimaryKey;
 				}
 				else
 				{
-					obj = GlossaryRes.UniqueKey;
+					constraintType = GlossaryRes.UniqueKey;
 				}
-				obj2 = dbUniqueKey.Unique;
+				unique = dbUniqueKey.Unique;
 			}
 			else if (summaryObject is DbForeignKey dbForeignKey)
 			{
-				obj = DBNull.Value;
-				obj2 = DBNull.Value;
+				constraintType = DBNull.Value;
+				unique = DBNull.Value;
 				try
 				{
                     dbForeignKey.Describe(forceRefresh: false);
-					obj = GlossaryRes.ForeignKey;
-					obj2 = dbForeignKey.Unique;
+					constraintType = GlossaryRes.ForeignKey;
+					unique = dbForeignKey.Unique;
 				}
 				catch (DbException)
 				{
@@ -455,15 +455,15 @@ namespace Devart.SytaTor.SummaryControllers
 			}
 			else if (summaryObject is DbCheckConstraint)
 			{
-				obj = GlossaryRes.CheckConstraint;
+				constraintType = GlossaryRes.CheckConstraint;
 			}
 			return new ArrayList
 			{
 				dbObject,
 				GetImage(summaryObject),
 				dbObject.Name,
-				obj2,
-				obj
+				unique,
+				constraintType
 			}.ToArray();
 		}
 
