@@ -144,8 +144,8 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 				// The shared builder is cleared before and after use so that text from a previous
 				// row never leaks into this statement.
 				_dynamicSqlBuilder.Length = 0;
-				OutputProvider output2 = new OutputProvider(_dynamicSqlBuilder);
-				base.GenerateInsert(output2, parameters, columns);
+				OutputProvider dynamicSqlOutput = new OutputProvider(_dynamicSqlBuilder);
+				base.GenerateInsert(dynamicSqlOutput, parameters, columns);
 				ConvertSql(_dynamicSqlBuilder);
 				output.Write(_dynamicSqlBuilder.ToString());
 				_dynamicSqlBuilder.Length = 0;
@@ -171,8 +171,8 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 			if (CanSplit(columns))
 			{
 				StringBuilder sb = new StringBuilder();
-				OutputProvider output2 = new OutputProvider(sb);
-				base.GenerateUpdate(output2, parameters, columns);
+				OutputProvider dynamicSqlOutput = new OutputProvider(sb);
+				base.GenerateUpdate(dynamicSqlOutput, parameters, columns);
 				ConvertSql(sb);
 				output.Write(sb.ToString());
 			}
@@ -199,8 +199,8 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 				return;
 			}
 			string convertType = column.ConvertType;
-			string text;
-			string text2;
+			string realText;
+			string floatText;
 			byte[] array;
 			switch (convertType)
 			{
@@ -280,38 +280,38 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 			}
 			case "real":
 			{
-				text = val as string;
-				if (text != null)
+				realText = val as string;
+				if (realText != null)
 				{
 					// String inputs are passed through with a comma replaced by a dot, as for a
 					// decimal separator, and without a cast.
-					text = text.Replace(",", ".");
-					output.Write(text);
+					realText = realText.Replace(",", ".");
+					output.Write(realText);
 					return;
 				}
 				if (val is IFormattable)
 				{
 					// The "R" format gives the shortest text that round-trips to the same value,
 					// so no precision is lost in the script.
-					text = ((IFormattable)val).ToString("R", CultureInfo.InvariantCulture.NumberFormat);
+					realText = ((IFormattable)val).ToString("R", CultureInfo.InvariantCulture.NumberFormat);
 				}
 				else if (val is Devart.Data.SqlServer.SqlTypes.SqlSingle)
 				{
 					Devart.Data.SqlServer.SqlTypes.SqlSingle sqlSingle = (Devart.Data.SqlServer.SqlTypes.SqlSingle)val;
 					float value = sqlSingle.Value;
-					text = value.ToString("R", CultureInfo.InvariantCulture.NumberFormat);
+					realText = value.ToString("R", CultureInfo.InvariantCulture.NumberFormat);
 				}
 				else if (val is System.Data.SqlTypes.SqlSingle)
 				{
 					System.Data.SqlTypes.SqlSingle sqlSingle2 = (System.Data.SqlTypes.SqlSingle)val;
 					float value = sqlSingle2.Value;
-					text = value.ToString("R", CultureInfo.InvariantCulture.NumberFormat);
+					realText = value.ToString("R", CultureInfo.InvariantCulture.NumberFormat);
 				}
 				if (parameters.ForceRealCast)
 				{
-					text = string.Format(CultureInfo.InvariantCulture, "CAST ({0} AS REAL)", text);
+					realText = string.Format(CultureInfo.InvariantCulture, "CAST ({0} AS REAL)", realText);
 				}
-				output.Write(text);
+				output.Write(realText);
 				return;
 			}
 			case "decimal":
@@ -322,11 +322,11 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 				return;
 			case "float":
 			{
-				text2 = val as string;
-				if (text2 != null)
+				floatText = val as string;
+				if (floatText != null)
 				{
-					text2 = text2.Replace(",", ".");
-					output.Write(text2);
+					floatText = floatText.Replace(",", ".");
+					output.Write(floatText);
 					return;
 				}
 				double num = 0.0;
@@ -378,12 +378,12 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 				}
 				else
 				{
-					string text3 = val.ToString();
+					string bitText = val.ToString();
 					// Text that parses as an integer, such as "1", is written as a bare number;
 					// anything else goes through CONVERT(bit, '...').
-					if (!long.TryParse(text3, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out long result))
+					if (!long.TryParse(bitText, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out long result))
 					{
-						output.Write("CONVERT({0}, '{1}')", column.ConvertType, NameConverter.DoubleStringQuote(text3));
+						output.Write("CONVERT({0}, '{1}')", column.ConvertType, NameConverter.DoubleStringQuote(bitText));
 					}
 					else
 					{
@@ -501,25 +501,25 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 		/// </summary>
 		private string GetTrimmableTemplate(string type, IServerInformation serverInformation)
 		{
-			bool optionValue = Devart.SytaTor.SytaTorUtils.GetOptionValue(Options, "IgnoreLeadingSpaces", false);
-			bool optionValue2 = Devart.SytaTor.SytaTorUtils.GetOptionValue(Options, "IgnoreTrailingSpaces", false);
-			bool num = !optionValue2 && (type == "char" || type == "nchar");
-			bool flag = optionValue && (optionValue2 || num);
-			bool flag2 = serverInformation != null && ((IPropertyProvider)serverInformation).IsPropertySupported("SupportsSubstringFunction");
+			bool ignoreLeadingSpaces = Devart.SytaTor.SytaTorUtils.GetOptionValue(Options, "IgnoreLeadingSpaces", false);
+			bool ignoreTrailingSpaces = Devart.SytaTor.SytaTorUtils.GetOptionValue(Options, "IgnoreTrailingSpaces", false);
+			bool trimPadding = !ignoreTrailingSpaces && (type == "char" || type == "nchar");
+			bool trimBoth = ignoreLeadingSpaces && (ignoreTrailingSpaces || trimPadding);
+			bool supportsSubstring = serverInformation != null && ((IPropertyProvider)serverInformation).IsPropertySupported("SupportsSubstringFunction");
 			string result = null;
-			if (flag)
+			if (trimBoth)
 			{
-				result = ((!flag2) ? "LTRIM(RTRIM({0}))" : "SUBSTRING({0}, \r\n  (CASE \r\n  \tWHEN PATINDEX('%[^'+{1}+']%', {0})=0 THEN LEN({0} + '..') - 1\r\n  \tELSE PATINDEX('%[^'+{1}+']%', {0})\r\n  END),\r\nLEN({0} + '..') - (PATINDEX('%[^'+{1}+']%', REVERSE({0})) + PATINDEX('%[^'+{1}+']%', {0})))");
+				result = ((!supportsSubstring) ? "LTRIM(RTRIM({0}))" : "SUBSTRING({0}, \r\n  (CASE \r\n  \tWHEN PATINDEX('%[^'+{1}+']%', {0})=0 THEN LEN({0} + '..') - 1\r\n  \tELSE PATINDEX('%[^'+{1}+']%', {0})\r\n  END),\r\nLEN({0} + '..') - (PATINDEX('%[^'+{1}+']%', REVERSE({0})) + PATINDEX('%[^'+{1}+']%', {0})))");
 			}
-			else if (optionValue)
+			else if (ignoreLeadingSpaces)
 			{
-				result = ((!flag2) ? "LTRIM({0})" : "SUBSTRING({0}, PATINDEX('%[^'+{1}+']%', {0}), LEN({0} + '..') - \r\n(CASE \r\n  \tWHEN PATINDEX('%[^'+{1}+']%', {0})=0 THEN LEN({0} + '..') - 1\r\n  \tELSE PATINDEX('%[^'+{1}+']%', {0})\r\n  END) - 1)");
+				result = ((!supportsSubstring) ? "LTRIM({0})" : "SUBSTRING({0}, PATINDEX('%[^'+{1}+']%', {0}), LEN({0} + '..') - \r\n(CASE \r\n  \tWHEN PATINDEX('%[^'+{1}+']%', {0})=0 THEN LEN({0} + '..') - 1\r\n  \tELSE PATINDEX('%[^'+{1}+']%', {0})\r\n  END) - 1)");
 			}
-			else if (optionValue2)
+			else if (ignoreTrailingSpaces)
 			{
-				result = ((!flag2) ? "RTRIM({0})" : "SUBSTRING({0}, 1,  LEN({0} + '..') - \r\n(CASE \r\n  \tWHEN PATINDEX('%[^'+{1}+']%', REVERSE({0}))=0 THEN LEN({0} + '..') - 1\r\n  \tELSE PATINDEX('%[^'+{1}+']%', REVERSE({0}))\r\n  END\r\n  ) - 1)");
+				result = ((!supportsSubstring) ? "RTRIM({0})" : "SUBSTRING({0}, 1,  LEN({0} + '..') - \r\n(CASE \r\n  \tWHEN PATINDEX('%[^'+{1}+']%', REVERSE({0}))=0 THEN LEN({0} + '..') - 1\r\n  \tELSE PATINDEX('%[^'+{1}+']%', REVERSE({0}))\r\n  END\r\n  ) - 1)");
 			}
-			else if (num)
+			else if (trimPadding)
 			{
 				result = "RTRIM({0})";
 			}
@@ -709,14 +709,14 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 			_tempColumnType.Name = column.ColumnType;
 			// Style 21 is added only for date and time source types other than datetimeoffset, so
 			// their conversion to text is independent of culture.
-			string text = (_tempColumnType.IsDateTime && !_tempColumnType.IsDateTimeOffset) ? ", 21" : string.Empty;
+			string styleSuffix = (_tempColumnType.IsDateTime && !_tempColumnType.IsDateTimeOffset) ? ", 21" : string.Empty;
 			_tempColumnType.Name = column.ConvertType;
 			_tempColumnType.Precision = column.ColumnPrecision;
 			_tempColumnType.Scale = column.ColumnScale;
 			// ColumnLength must have a value here; otherwise .Value throws.
 			_tempColumnType.Length = column.ColumnLength.Value;
-			string text2 = ((!string.IsNullOrEmpty(format)) ? string.Format(CultureInfo.InvariantCulture, DmlGenerator.AsFormat, format) : string.Empty);
-			return string.Format(CultureInfo.InvariantCulture, "CONVERT({0}, {1}{2}){3}", _tempColumnType.GetTypeString(null, Options), valueExpression, text, text2);
+			string formatSuffix = ((!string.IsNullOrEmpty(format)) ? string.Format(CultureInfo.InvariantCulture, DmlGenerator.AsFormat, format) : string.Empty);
+			return string.Format(CultureInfo.InvariantCulture, "CONVERT({0}, {1}{2}){3}", _tempColumnType.GetTypeString(null, Options), valueExpression, styleSuffix, formatSuffix);
 		}
 
 		private void WriteBlob(OutputProvider output, object val, DmlColumnInfo column)
@@ -943,81 +943,81 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 		private void WriteUpdate(OutputProvider output, DmlParameters parameters, DmlColumnInfo column, object val, string conditions)
 		{
 			_tempColumnType.Name = column.ConvertType;
-			string text = column.ColumnName;
-			text = NameConverter.DoubleStringQuote(text);
+			string columnName = column.ColumnName;
+			columnName = NameConverter.DoubleStringQuote(columnName);
 			string arg = NameConverter.DoubleStringQuote(parameters.ObjectFullName);
 			IList list = null;
-			Stream val2 = null;
+			Stream blobStream = null;
 			// Text and ntext chunks are capped at 4000 characters, and binary chunks at
 			// VARBINARY_MAX_LENGTH. Image and other binary loops use half of this value per piece,
 			// 524288 bytes, which becomes 1048576 hex digits.
-			int num = _tempColumnType.IsText ? 4000 : VARBINARY_MAX_LENGTH;
+			int chunkLength = _tempColumnType.IsText ? 4000 : VARBINARY_MAX_LENGTH;
 			if (_tempColumnType.IsText || (string)_tempColumnType == "varchar(max)" || (string)_tempColumnType == "nvarchar(max)")
 			{
-				list = WriteSplit(NameConverter.DoubleStringQuote(val.ToString().Substring(10)), num);
+				list = WriteSplit(NameConverter.DoubleStringQuote(val.ToString().Substring(10)), chunkLength);
 			}
 			else
 			{
-				val2 = GetBlob(val, false, false);
+				blobStream = GetBlob(val, false, false);
 				// Skips the 10 bytes that already went into the initial INSERT or UPDATE.
-				val2.Position = 10L;
+				blobStream.Position = 10L;
 			}
-			DmlColumnInfo column2 = new DmlColumnInfo(column.ColumnName, column.ColumnType, column.ConvertType, null);
+			DmlColumnInfo chunkColumn = new DmlColumnInfo(column.ColumnName, column.ColumnType, column.ConvertType, null);
 			// Legacy text, ntext and image columns, and CLR columns, are appended through
 			// TEXTPTR/UPDATETEXT. The pointer is looked up once per EXEC, using the same WHERE
 			// clause as the row.
 			if (_tempColumnType.IsText || _tempColumnType.Name == "image" || _tempColumnType.IsClr)
 			{
-				output.Write("N'DECLARE @ptrval binary(16) SELECT @ptrval = TEXTPTR({0}) FROM {1}{2}'", new object[3] { text, arg, conditions });
+				output.Write("N'DECLARE @ptrval binary(16) SELECT @ptrval = TEXTPTR({0}) FROM {1}{2}'", new object[3] { columnName, arg, conditions });
 				// Each UPDATETEXT piece continues the N'...' string started by the DECLARE line.
 				// The quoted literals inside it are doubled because _unicodePrefix is set while
 				// WriteRowid runs.
-				string text3 = string.Format(CultureInfo.InvariantCulture, "{2}+ N' UPDATETEXT {0}.{1} @ptrval NULL 0 ", new object[3] { arg, text, output.TextWriter.NewLine });
+				string updateTextPrefix = string.Format(CultureInfo.InvariantCulture, "{2}+ N' UPDATETEXT {0}.{1} @ptrval NULL 0 ", new object[3] { arg, columnName, output.TextWriter.NewLine });
 				if (list != null)
 				{
 					for (int i = 0; i < list.Count; i++)
 					{
-						output.Write(text3);
-						FormatValue(output, parameters, column2, list[i]);
+						output.Write(updateTextPrefix);
+						FormatValue(output, parameters, chunkColumn, list[i]);
 						output.Write('\'');
 					}
 				}
 				else if (_tempColumnType.Name == "image")
 				{
-					long num2 = num / 2;
+					long imageChunkLength = chunkLength / 2;
 					try
 					{
-						while (val2.Position < val2.Length)
+						while (blobStream.Position < blobStream.Length)
 						{
-							if (val2.Position + num2 > val2.Length)
+							if (blobStream.Position + imageChunkLength > blobStream.Length)
 							{
-								num2 = val2.Length - val2.Position;
+								imageChunkLength = blobStream.Length - blobStream.Position;
 							}
-							output.Write(text3);
-							WriteStream(output, val2, num2);
+							output.Write(updateTextPrefix);
+							WriteStream(output, blobStream, imageChunkLength);
 							output.Write('\'');
 						}
 					}
 					finally
 					{
-						val2.Dispose();
+						blobStream.Dispose();
 					}
 				}
 				else
 				{
-					int num3 = num / 2;
-					int count = num3;
+					int binaryChunkLength = chunkLength / 2;
+					int count = binaryChunkLength;
 					byte[] buffer = new byte[count];
-					while (val2.Position < val2.Length)
+					while (blobStream.Position < blobStream.Length)
 					{
-						if (val2.Position + num3 > val2.Length)
+						if (blobStream.Position + binaryChunkLength > blobStream.Length)
 						{
-							count = (int)(val2.Length - val2.Position);
+							count = (int)(blobStream.Length - blobStream.Position);
 							buffer = new byte[count];
 						}
-						val2.Read(buffer, 0, count);
-						output.Write(text3);
-						FormatValue(output, parameters, column2, buffer);
+						blobStream.Read(buffer, 0, count);
+						output.Write(updateTextPrefix);
+						FormatValue(output, parameters, chunkColumn, buffer);
 						output.Write('\'');
 					}
 				}
@@ -1026,24 +1026,24 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 			{
 				// Max types are appended with .WRITE(value, NULL, 0), which adds the value at the
 				// end of the existing content.
-				string text4 = string.Format(CultureInfo.InvariantCulture, "N'UPDATE {0} SET {1} .WRITE(", new object[2] { arg, text });
-				string text5 = string.Format(CultureInfo.InvariantCulture, ", NULL, 0){0}'", new object[1] { conditions });
+				string writePrefix = string.Format(CultureInfo.InvariantCulture, "N'UPDATE {0} SET {1} .WRITE(", new object[2] { arg, columnName });
+				string writeSuffix = string.Format(CultureInfo.InvariantCulture, ", NULL, 0){0}'", new object[1] { conditions });
 				// For varchar(max) and nvarchar(max), list was filled earlier; for varbinary(max),
 				// list is null, and the left-hand test is false before list.Count is read.
 				if ((_tempColumnType.Name == "varchar(max)" || _tempColumnType.Name == "nvarchar(max)") && list.Count > 0)
 				{
-					output.Write(text4);
-					FormatValue(output, parameters, column2, list[0]);
-					output.Write(text5);
+					output.Write(writePrefix);
+					FormatValue(output, parameters, chunkColumn, list[0]);
+					output.Write(writeSuffix);
 					for (int j = 1; j < list.Count; j++)
 					{
 						output.Write(' ');
 						output.WriteLine();
 						output.Write('+');
 						output.Write(' ');
-						output.Write(text4);
-						FormatValue(output, parameters, column2, list[j]);
-						output.Write(text5);
+						output.Write(writePrefix);
+						FormatValue(output, parameters, chunkColumn, list[j]);
+						output.Write(writeSuffix);
 					}
 				}
 				else
@@ -1054,19 +1054,19 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 					{
 						return;
 					}
-					long num4 = VARBINARY_MAX_LENGTH / 2;
+					long varbinaryChunkLength = VARBINARY_MAX_LENGTH / 2;
 					try
 					{
-						while (val2.Position < val2.Length)
+						while (blobStream.Position < blobStream.Length)
 						{
-							if (val2.Position + num4 > val2.Length)
+							if (blobStream.Position + varbinaryChunkLength > blobStream.Length)
 							{
-								num4 = val2.Length - val2.Position;
+								varbinaryChunkLength = blobStream.Length - blobStream.Position;
 							}
-							output.Write(text4);
-							WriteStream(output, val2, num4);
-							output.Write(text5);
-							if (val2.Position < val2.Length)
+							output.Write(writePrefix);
+							WriteStream(output, blobStream, varbinaryChunkLength);
+							output.Write(writeSuffix);
+							if (blobStream.Position < blobStream.Length)
 							{
 								output.Write(' ');
 								output.WriteLine();
@@ -1077,7 +1077,7 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 					}
 					finally
 					{
-						val2.Dispose();
+						blobStream.Dispose();
 					}
 				}
 			}
@@ -1086,22 +1086,22 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 		private void WriteVarchar(OutputProvider output, DmlParameters parameters, DmlColumnInfo column, object val)
 		{
 			string text = val.ToString();
-			int num = text.Length;
-			if (num == 0)
+			int length = text.Length;
+			if (length == 0)
 			{
-				num = 1;
+				length = 1;
 			}
 			// An explicit varchar(n) CONVERT is used for variants, collated columns and servers
 			// that lack SupportsSystemView. An empty value is given length 1, because varchar(0)
 			// is not valid.
-			bool num2 = !string.IsNullOrEmpty(column.ColumnCollation);
-			if (column.ConvertType == "sql_variant" || num2 || (parameters.ServerInformation != null && !((IPropertyProvider)parameters.ServerInformation).IsPropertySupported("SupportsSystemView")))
+			bool hasCollation = !string.IsNullOrEmpty(column.ColumnCollation);
+			if (column.ConvertType == "sql_variant" || hasCollation || (parameters.ServerInformation != null && !((IPropertyProvider)parameters.ServerInformation).IsPropertySupported("SupportsSystemView")))
 			{
 				output.Write("CONVERT(varchar(");
-				output.Write(num.ToString());
+				output.Write(length.ToString());
 				output.Write("), ");
 				WriteString(output, text, column);
-				if (num2)
+				if (hasCollation)
 				{
 					output.Write(" COLLATE {0}", column.ColumnCollation);
 				}
@@ -1148,23 +1148,23 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 		/// </summary>
 		private bool CheckValueBlob(DmlColumnInfo column, object val)
 		{
-			bool flag = false;
-			object value;
-			if (column.ExtendedProperties.TryGetValue("ChangeTracking", out value))
+			bool changeTracking = false;
+			object changeTrackingValue;
+			if (column.ExtendedProperties.TryGetValue("ChangeTracking", out changeTrackingValue))
 			{
-				flag = (bool)value;
+				changeTracking = (bool)changeTrackingValue;
 			}
-			bool num = false;
+			bool tooLarge = false;
 			// This sets the shared _tempColumnType so that IsText can be tested below. Callers
 			// that rely on _tempColumnType must set it again after calling this method.
 			_tempColumnType.Name = column.ConvertType;
-			if ((column.ConvertType == "image" && !flag) || column.ConvertType == "varbinary(max)")
+			if ((column.ConvertType == "image" && !changeTracking) || column.ConvertType == "varbinary(max)")
 			{
-				num = GetBlobLength(val) > VARBINARY_MAX_LENGTH && _isSqlAzure;
+				tooLarge = GetBlobLength(val) > VARBINARY_MAX_LENGTH && _isSqlAzure;
 			}
-			else if (_tempColumnType.IsText && !flag)
+			else if (_tempColumnType.IsText && !changeTracking)
 			{
-				num = val.ToString().Length > 4000 && _isSqlAzure;
+				tooLarge = val.ToString().Length > 4000 && _isSqlAzure;
 			}
 			else
 			{
@@ -1172,13 +1172,13 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 				{
 					return false;
 				}
-				num = val.ToString().Length > VARBINARY_MAX_LENGTH;
+				tooLarge = val.ToString().Length > VARBINARY_MAX_LENGTH;
 			}
-			if (column.ExtendedProperties.TryGetValue("CanSplit", out var value2) && !(bool)value2)
+			if (column.ExtendedProperties.TryGetValue("CanSplit", out var canSplitValue) && !(bool)canSplitValue)
 			{
 				return false;
 			}
-			return num;
+			return tooLarge;
 		}
 
 		/// <summary>
@@ -1188,17 +1188,17 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 		/// </summary>
 		private bool CanSplit(IList<DmlColumnInfo> columns)
 		{
-			bool flag = Devart.SytaTor.SytaTorUtils.GetOptionValue(Options, "UseExec", true);
+			bool allCanSplit = Devart.SytaTor.SytaTorUtils.GetOptionValue(Options, "UseExec", true);
 			for (int i = 0; i < columns.Count; i++)
 			{
-				bool flag2 = flag && CheckColumn(columns[i]);
-				columns[i].ExtendedProperties["CanSplit"] = flag2;
-				if (!flag2)
+				bool columnCanSplit = allCanSplit && CheckColumn(columns[i]);
+				columns[i].ExtendedProperties["CanSplit"] = columnCanSplit;
+				if (!columnCanSplit)
 				{
-					flag = false;
+					allCanSplit = false;
 				}
 			}
-			return flag;
+			return allCanSplit;
 		}
 
 		/// <summary>
@@ -1351,38 +1351,38 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 			EscapeDynamicSql(dynamicSql);
 			// The cut point starts at 4000 counted before the leading N' is inserted, so the first
 			// chunk holds the N' plus 3998 characters of escaped text.
-			int num = 4000;
+			int cutPosition = 4000;
 			dynamicSql.Insert(0, "N'");
-			while (num < dynamicSql.Length)
+			while (cutPosition < dynamicSql.Length)
 			{
 				// A cut must not split a doubled quote or separate an N prefix from its opening
 				// quote. If an odd run of quotes ends at the cut, one quote moves to the next
 				// chunk so both halves stay balanced. For example, a chunk ending in x'' keeps
 				// both quotes, while x''' is cut one character earlier.
-				if (dynamicSql[num - 1] == '\'')
+				if (dynamicSql[cutPosition - 1] == '\'')
 				{
-					if (dynamicSql[num - 2] == 'N')
+					if (dynamicSql[cutPosition - 2] == 'N')
 					{
-						num -= 2;
+						cutPosition -= 2;
 					}
 					else
 					{
-						int num2 = 1;
-						while (dynamicSql[num - num2 - 1] == '\'')
+						int quoteCount = 1;
+						while (dynamicSql[cutPosition - quoteCount - 1] == '\'')
 						{
-							num2++;
+							quoteCount++;
 						}
-						if (num2 % 2 == 1)
+						if (quoteCount % 2 == 1)
 						{
-							num--;
+							cutPosition--;
 						}
 					}
 				}
-				dynamicSql.Insert(num, "'\r\n+ N'");
+				dynamicSql.Insert(cutPosition, "'\r\n+ N'");
 				// The next cut is 4000 characters after the current cut position, which already
 				// includes the inserted joiner. Later chunks are therefore shorter than 4000
 				// characters of original text.
-				num += 4000;
+				cutPosition += 4000;
 			}
 			dynamicSql.Append("'");
 			dynamicSql.Insert(0, "EXEC" + DmlGenerator.LeftBracket);
