@@ -349,17 +349,17 @@ namespace Devart.SytaTor.Debugger.SqlServer.Debugging
 		{
 			lock (syncObject)
 			{
-				List<DebugVariable> list = new List<DebugVariable>();
-				IList<DebugSymbol> list2 = providerDebugger.GetSymbols(frameIndex);
-				if (list2 != null)
+				List<DebugVariable> variables = new List<DebugVariable>();
+				IList<DebugSymbol> symbols = providerDebugger.GetSymbols(frameIndex);
+				if (symbols != null)
 				{
-					foreach (DebugSymbol item in list2)
+					foreach (DebugSymbol item in symbols)
 					{
 						DebugVariable debugVariable = CreateDebugVariable(item);
-						list.Add(debugVariable);
+						variables.Add(debugVariable);
 					}
 				}
-				return list;
+				return variables;
 			}
 		}
 
@@ -368,15 +368,15 @@ namespace Devart.SytaTor.Debugger.SqlServer.Debugging
 			lock (syncObject)
 			{
 				Guard.ArgumentNotNull(variable, "variable");
-				SqlServerDebugSymbol yJjc = (SqlServerDebugSymbol)variable.Data;
-				using SafeHGlobalHandle safeHGlobalHandle = AllocateValue(yJjc, value);
+				SqlServerDebugSymbol sqlSymbol = (SqlServerDebugSymbol)variable.Data;
+				using SafeHGlobalHandle safeHGlobalHandle = AllocateValue(sqlSymbol, value);
 				if (safeHGlobalHandle != null)
 				{
 					DebugSymbol symbol = default(DebugSymbol);
-					symbol.Name = yJjc.Name;
-					symbol.Properties = yJjc.Properties;
-					symbol.TypeName = yJjc.TypeName;
-					symbol.SymbolType = yJjc.SymbolType;
+					symbol.Name = sqlSymbol.Name;
+					symbol.Properties = sqlSymbol.Properties;
+					symbol.TypeName = sqlSymbol.TypeName;
+					symbol.SymbolType = sqlSymbol.SymbolType;
 					symbol.Value = (IntPtr)safeHGlobalHandle;
 					providerDebugger.SetSymbol(symbol, frameIndex);
 				}

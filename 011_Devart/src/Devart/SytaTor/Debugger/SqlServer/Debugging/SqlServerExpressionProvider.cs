@@ -30,32 +30,32 @@ namespace Devart.SytaTor.Debugger.SqlServer.Debugging
 			StringBuilder stringBuilder = new StringBuilder();
 			for (int i = 0; i < expression.Variables.Count; i++)
 			{
-				string text = expression.Variables[i];
-				if (dictionary.ContainsKey(text))
+				string variableName = expression.Variables[i];
+				if (dictionary.ContainsKey(variableName))
 				{
 					continue;
 				}
-				DebugVariable value = debugger.GetVariable(text, frame);
-				dictionary[text] = value;
-				if (value != null)
+				DebugVariable variable = debugger.GetVariable(variableName, frame);
+				dictionary[variableName] = variable;
+				if (variable != null)
 				{
-					Devart.SytaTor.Debugger.SqlServer.SqlServerDebugSymbol yJjc = (Devart.SytaTor.Debugger.SqlServer.SqlServerDebugSymbol)value.Data;
+					Devart.SytaTor.Debugger.SqlServer.SqlServerDebugSymbol sqlSymbol = (Devart.SytaTor.Debugger.SqlServer.SqlServerDebugSymbol)variable.Data;
 					if (stringBuilder.Length > 0)
 					{
 						stringBuilder.AppendLine();
 					}
-					string text2 = yJjc.TypeName;
+					string typeName = sqlSymbol.TypeName;
 					// A length is appended only for sizable types whose value is longer than 1
 					// character. The declared size is preferred, and the value length is used when
 					// the size is 0. For example, the value "abc" with size 0 gives varchar(3).
-					if (dataTypeHelper.IsInCategory(yJjc.TypeName, "SizableCategory") && value.Value.Length > 1)
+					if (dataTypeHelper.IsInCategory(sqlSymbol.TypeName, "SizableCategory") && variable.Value.Length > 1)
 					{
-						text2 = text2 + "(" + ((yJjc.SymbolSize > 0) ? yJjc.SymbolSize : value.Value.Length) + ")";
+						typeName = typeName + "(" + ((sqlSymbol.SymbolSize > 0) ? sqlSymbol.SymbolSize : variable.Value.Length) + ")";
 					}
-					stringBuilder.AppendFormat("DECLARE {0} {1};", value.Name, text2);
+					stringBuilder.AppendFormat("DECLARE {0} {1};", variable.Name, typeName);
 					stringBuilder.AppendLine();
-					string value2 = dataTypeHelper.FormatTypeValue(null, yJjc.TypeName, value.Value);
-					stringBuilder.AppendFormat("SET {0} = {1};", value.Name, value2);
+					string formattedValue = dataTypeHelper.FormatTypeValue(null, sqlSymbol.TypeName, variable.Value);
+					stringBuilder.AppendFormat("SET {0} = {1};", variable.Name, formattedValue);
 				}
 			}
 			return stringBuilder;
