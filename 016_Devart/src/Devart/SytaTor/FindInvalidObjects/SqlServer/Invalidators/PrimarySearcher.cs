@@ -291,11 +291,11 @@ END CATCH
 
                         // Walks all errors of the item, so name parts are added to every error it
                         // already holds.
-                        foreach (var err2 in item.Errors)
+                        foreach (var knownError in item.Errors)
                         {
-                            foreach (var item2 in GetObjectParts(err2.BrokenObjectName, item.FullNameParts["database"], item.FullNameParts["schema"]))
+                            foreach (var namePart in GetObjectParts(knownError.BrokenObjectName, item.FullNameParts["database"], item.FullNameParts["schema"]))
                             {
-                                err2.BrokenObjectNameParts.Add(item2.Item1, item2.Item2);
+                                knownError.BrokenObjectNameParts.Add(namePart.Item1, namePart.Item2);
                             }
                         }
 
