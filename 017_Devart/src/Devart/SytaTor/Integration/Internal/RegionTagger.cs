@@ -126,9 +126,9 @@ namespace Devart.SytaTor.Integration.Internal
 				// Single-line regions are skipped because there is nothing to collapse.
 				if (region.StartLine <= lastLine && region.EndLine >= firstLine && region.StartLine != region.EndLine)
 				{
-					ITextSnapshotLine start2 = snapshot.GetLineFromLineNumber(region.StartLine);
-					ITextSnapshotLine end = snapshot.GetLineFromLineNumber(region.EndLine);
-					SnapshotSpan span = new SnapshotSpan(start2.Start, end.End);
+					ITextSnapshotLine startLine = snapshot.GetLineFromLineNumber(region.StartLine);
+					ITextSnapshotLine endLine = snapshot.GetLineFromLineNumber(region.EndLine);
+					SnapshotSpan span = new SnapshotSpan(startLine.Start, endLine.End);
 					ISyntaxAttribute attribute = region.Node.FindAttribute("Outline_Text");
 					string hoverText = null;
 					if (attribute != null)
@@ -150,9 +150,9 @@ namespace Devart.SytaTor.Integration.Internal
 					// "...".
 					if (region.EndLine - region.StartLine > 20)
 					{
-						end = snapshot.GetLineFromLineNumber(region.StartLine + 20 - 1);
-						SnapshotSpan span2 = new SnapshotSpan(start2.Start, end.End);
-						name = snapshot.GetText(span2) + "...";
+						endLine = snapshot.GetLineFromLineNumber(region.StartLine + 20 - 1);
+						SnapshotSpan tooltipSpan = new SnapshotSpan(startLine.Start, endLine.End);
+						name = snapshot.GetText(tooltipSpan) + "...";
 					}
 					else
 					{
@@ -195,28 +195,28 @@ namespace Devart.SytaTor.Integration.Internal
 
 			NormalizedSpanCollection a = new NormalizedSpanCollection(oldSpans);
 			NormalizedSpanCollection b = new NormalizedSpanCollection(newSpans);
-			// Changed range covers removed regions plus all new ones; when both are empty, num
-			// stays above num2 and no event fires.
-			NormalizedSpanCollection normalizedSpanCollection3 = NormalizedSpanCollection.Difference(a, b);
-			int num = int.MaxValue;
-			int num2 = -1;
-			if (normalizedSpanCollection3.Count > 0)
+			// Changed range covers removed regions plus all new ones; when both are empty,
+			// changeStart stays above changeEnd and no event fires.
+			NormalizedSpanCollection removedSpans = NormalizedSpanCollection.Difference(a, b);
+			int changeStart = int.MaxValue;
+			int changeEnd = -1;
+			if (removedSpans.Count > 0)
 			{
-				num = normalizedSpanCollection3[0].Start;
-				num2 = normalizedSpanCollection3[normalizedSpanCollection3.Count - 1].End;
+				changeStart = removedSpans[0].Start;
+				changeEnd = removedSpans[removedSpans.Count - 1].End;
 			}
 			if (newSpans.Count > 0)
 			{
-				num = Math.Min(num, newSpans[0].Start);
-				num2 = Math.Max(num2, newSpans[newSpans.Count - 1].End);
+				changeStart = Math.Min(changeStart, newSpans[0].Start);
+				changeEnd = Math.Max(changeEnd, newSpans[newSpans.Count - 1].End);
 			}
 			// State is swapped only after both span lists succeeded, so a failed update leaves the
 			// previous regions intact.
 			currentSnapshot = textSnapshot;
 			regions = newRegions;
-			if (num <= num2)
+			if (changeStart <= changeEnd)
 			{
-				OnTagsChanged(new SnapshotSpanEventArgs(new SnapshotSpan(currentSnapshot, Span.FromBounds(num, num2))));
+				OnTagsChanged(new SnapshotSpanEventArgs(new SnapshotSpan(currentSnapshot, Span.FromBounds(changeStart, changeEnd))));
 			}
 		}
 
