@@ -232,8 +232,8 @@ namespace SqlSchemaExport
 				{
 					while (enumerator.MoveNext())
 					{
-						SqlUser item = (SqlUser)enumerator.Current;
-                        sqlSecurity.Users.Add(item);
+						SqlUser user = (SqlUser)enumerator.Current;
+                        sqlSecurity.Users.Add(user);
 					}
 					return;
 				}
@@ -243,8 +243,8 @@ namespace SqlSchemaExport
 			{
 				while (enumerator.MoveNext())
 				{
-					SqlRole item2 = (SqlRole)enumerator.Current;
-					sqlSecurity.Roles.Add(item2);
+					SqlRole role = (SqlRole)enumerator.Current;
+					sqlSecurity.Roles.Add(role);
 				}
 			}
 		}
@@ -262,18 +262,18 @@ namespace SqlSchemaExport
                 // matches only an empty schema.
                 foreach (string item in base.SchemaExportTemplate.DatabaseObjects[dbObject.ObjectType])
                 {
-                    string text = item;
-                    string text2 = string.Empty;
+                    string objectName = item;
+                    string schemaName = string.Empty;
                     if (SqlDbObjectUtils.IsSchemaObject(dbObject.ObjectType))
                     {
                         string[] array = NameConverter.Split(item);
                         if (array.Length == 2)
                         {
-                            text2 = array[0];
-                            text = array[1];
+                            schemaName = array[0];
+                            objectName = array[1];
                         }
                     }
-                    if (NameConverter.Compare(dbObject.Name, text, ValidateOptions.OutputParameters | ValidateOptions.OutputForDisplay) == 0 && NameConverter.Compare(dbObject.SchemaName, text2) == 0)
+                    if (NameConverter.Compare(dbObject.Name, objectName, ValidateOptions.OutputParameters | ValidateOptions.OutputForDisplay) == 0 && NameConverter.Compare(dbObject.SchemaName, schemaName) == 0)
                     {
                         return false;
                     }
@@ -645,7 +645,7 @@ namespace SqlSchemaExport
 
 		private bool ScriptKeys(IEnableKeyRoutine routine, IList<IDbTable> tables, bool enable)
 		{
-			IDictionary<IDbTable, IList<IDbColumn>> dictionary = new Dictionary<IDbTable, IList<IDbColumn>>();
+			IDictionary<IDbTable, IList<IDbColumn>> tableColumns = new Dictionary<IDbTable, IList<IDbColumn>>();
 			using (IEnumerator<IDbTable> enumerator = tables.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -653,17 +653,17 @@ namespace SqlSchemaExport
 					IDbTable key = enumerator.Current;
 					// Every table gets an empty column list. This lets the routine decide which
 					// keys to script for the whole table rather than for chosen columns.
-					dictionary.Add(key, new List<IDbColumn>());
+					tableColumns.Add(key, new List<IDbColumn>());
 				}
 			}
-			IDictionary<IDbTable, IList<string>> dictionary2 = routine.EnableKeys(dictionary, enable, base.SchemaExportTemplate.Options);
-			if (dictionary2 != null)
+			IDictionary<IDbTable, IList<string>> tableStatements = routine.EnableKeys(tableColumns, enable, base.SchemaExportTemplate.Options);
+			if (tableStatements != null)
 			{
-				using (IEnumerator<KeyValuePair<IDbTable, IList<string>>> enumerator2 = dictionary2.GetEnumerator())
+				using (IEnumerator<KeyValuePair<IDbTable, IList<string>>> statementEnumerator = tableStatements.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (statementEnumerator.MoveNext())
 					{
-						KeyValuePair<IDbTable, IList<string>> keyValuePair = enumerator2.Current;
+						KeyValuePair<IDbTable, IList<string>> keyValuePair = statementEnumerator.Current;
 						if ((bool)base.SchemaExportTemplate.Options.GetValue("GenerateComments"))
 						{
 							base.WriteSchemaExportBuffer(Environment.NewLine, false);
@@ -679,7 +679,7 @@ namespace SqlSchemaExport
 				}
 			}
 			// As with foreign keys, true only when some table produced statements to undo later.
-			return dictionary2 != null && dictionary2.Count > 0;
+			return tableStatements != null && tableStatements.Count > 0;
 		}
 
 		private void ReadIsolationLevel(IDataReader reader)
