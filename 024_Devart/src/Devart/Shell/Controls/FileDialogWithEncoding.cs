@@ -335,19 +335,19 @@ namespace Devart.Shell.Controls
         }
         if (this.filterIndex > 0)
         {
-          foreach (string text2 in array[num].Split(';'))
+          foreach (string pattern in array[num].Split(';'))
           {
-            int num2 = text2.LastIndexOf('.');
-            if (num2 >= 0)
+            int dotIndex = pattern.LastIndexOf('.');
+            if (dotIndex >= 0)
             {
-              list.Add(text2.Substring(num2 + 1, text2.Length - (num2 + 1)));
+              list.Add(pattern.Substring(dotIndex + 1, pattern.Length - (dotIndex + 1)));
             }
           }
         }
       }
-      string[] array2 = new string[list.Count];
-      list.CopyTo(array2, 0);
-      return array2;
+      string[] extensions = new string[list.Count];
+      list.CopyTo(extensions, 0);
+      return extensions;
     }
 
     public event CancelEventHandler FileOk;
@@ -587,52 +587,52 @@ namespace Devart.Shell.Controls
               UnsafeNativeMethods.SetWindowPos(parent, IntPtr.Zero, x, y, rect.right - rect.left, num, 4u);
               if (this.allowChangeEncoding)
               {
-                NativeMethods.RECT rect2 = default(NativeMethods.RECT);
+                NativeMethods.RECT itemRect = default(NativeMethods.RECT);
                 IntPtr intPtr = UnsafeNativeMethods.GetDlgItem(parent, 1184);
-                UnsafeNativeMethods.GetWindowRect(intPtr, ref rect2);
+                UnsafeNativeMethods.GetWindowRect(intPtr, ref itemRect);
                 Point point = default(Point);
-                point.X = rect2.left;
-                point.Y = rect2.top;
+                point.X = itemRect.left;
+                point.Y = itemRect.top;
                 UnsafeNativeMethods.ScreenToClient(parent, ref point);
-                int width = rect2.right - rect2.left;
+                int width = itemRect.right - itemRect.left;
                 // This control is stretched by 31 pixels, close to the 32 added to the dialog, so
                 // the row lies inside it.
-                num = rect2.bottom - rect2.top + 31;
+                num = itemRect.bottom - itemRect.top + 31;
                 UnsafeNativeMethods.SetWindowPos(intPtr, NativeMethods.HWND_TOP, point.X, point.Y, width, num, 0u);
                 IntPtr dlgItem = UnsafeNativeMethods.GetDlgItem(parent, 1089);
                 // The font is queried from the file-type label so the added controls can be given
                 // the same font.
                 uint mssg = (uint)UnsafeNativeMethods.SendMessage(dlgItem, 49, 0, 0);
-                UnsafeNativeMethods.GetWindowRect(dlgItem, ref rect2);
+                UnsafeNativeMethods.GetWindowRect(dlgItem, ref itemRect);
                 point = default(Point);
-                point.X = rect2.left;
-                point.Y = rect2.bottom;
+                point.X = itemRect.left;
+                point.Y = itemRect.bottom;
                 UnsafeNativeMethods.ScreenToClient(parent, ref point);
-                Point point2 = default(Point);
-                point2.X = rect2.right;
-                point2.Y = rect2.top;
-                UnsafeNativeMethods.ScreenToClient(parent, ref point2);
-                this.CreateEncodingLabel(parent, point, new Size(point2.X - point.X, point.Y - point2.Y), mssg);
-                IntPtr intPtr2 = UnsafeNativeMethods.GetDlgItem(parent, 1136);
-                UnsafeNativeMethods.GetWindowRect(intPtr2, ref rect2);
+                Point topRight = default(Point);
+                topRight.X = itemRect.right;
+                topRight.Y = itemRect.top;
+                UnsafeNativeMethods.ScreenToClient(parent, ref topRight);
+                this.CreateEncodingLabel(parent, point, new Size(topRight.X - point.X, point.Y - topRight.Y), mssg);
+                IntPtr fileTypeCombo = UnsafeNativeMethods.GetDlgItem(parent, 1136);
+                UnsafeNativeMethods.GetWindowRect(fileTypeCombo, ref itemRect);
                 // Inserting the new label after the file-type combo in z-order puts it next in the
                 // dialog's tab order.
-                UnsafeNativeMethods.SetWindowPos(this.encodingLabel.Handle, intPtr2, this.encodingLabel.Left, this.encodingLabel.Top, this.encodingLabel.Width, this.encodingLabel.Height, 0u);
+                UnsafeNativeMethods.SetWindowPos(this.encodingLabel.Handle, fileTypeCombo, this.encodingLabel.Left, this.encodingLabel.Top, this.encodingLabel.Width, this.encodingLabel.Height, 0u);
                 this.fileTypeWindow = new SizeWatcherWindow();
                 // The file-type combo is subclassed so the encoding combo follows its size.
-                this.fileTypeWindow.AssignHandle(intPtr2);
+                this.fileTypeWindow.AssignHandle(fileTypeCombo);
                 this.fileTypeWindow.AddSizeChanged(this.FileTypeWindow_SizeChanged);
                 point = default(Point);
-                point.X = rect2.left;
-                point.Y = rect2.bottom;
+                point.X = itemRect.left;
+                point.Y = itemRect.bottom;
                 UnsafeNativeMethods.ScreenToClient(parent, ref point);
-                point2 = default(Point);
-                point2.X = rect2.right;
-                point2.Y = rect2.top;
-                UnsafeNativeMethods.ScreenToClient(parent, ref point2);
+                topRight = default(Point);
+                topRight.X = itemRect.right;
+                topRight.Y = itemRect.top;
+                UnsafeNativeMethods.ScreenToClient(parent, ref topRight);
                 // The combo sits 6 pixels below the file-type combo with the same width. A height
                 // of 100 leaves room for the drop-down list.
-                this.CreateEncodingComboBox(parent, new Point(point.X, point.Y + 6), new Size(point2.X - point.X, 100), mssg);
+                this.CreateEncodingComboBox(parent, new Point(point.X, point.Y + 6), new Size(topRight.X - point.X, 100), mssg);
                 UnsafeNativeMethods.SetWindowPos(this.encodingComboBox.Handle, this.encodingLabel.Handle, this.encodingComboBox.Left, this.encodingComboBox.Top, this.encodingComboBox.Width, this.encodingComboBox.Height, 0u);
               }
             }
@@ -845,29 +845,29 @@ namespace Devart.Shell.Controls
         string[] array = this.GetFilterExtensions();
         for (int i = 0; i < this.fileNames.Length; i++)
         {
-          string text = this.fileNames[i];
+          string fileName = this.fileNames[i];
           // Only names without an extension get one. With CheckFileExists set, the first candidate
           // that exists wins; otherwise the first candidate is taken.
-          if (this.AddExtension && !Path.HasExtension(text))
+          if (this.AddExtension && !Path.HasExtension(fileName))
           {
             for (int j = 0; j < array.Length; j++)
             {
-              string extension = Path.GetExtension(text);
-              string text2 = text.Substring(0, text.Length - extension.Length);
+              string extension = Path.GetExtension(fileName);
+              string candidateName = fileName.Substring(0, fileName.Length - extension.Length);
               // Wildcard extensions such as "*" are not appended, so the name stays as it is.
               if (array[j].IndexOfAny(new char[2] { '*', '?' }) == -1)
               {
-                text2 = text2 + "." + array[j];
+                candidateName = candidateName + "." + array[j];
               }
-              if (!this.checkFileExists || FileExists(text2))
+              if (!this.checkFileExists || FileExists(candidateName))
               {
-                text = text2;
+                fileName = candidateName;
                 break;
               }
             }
-            this.fileNames[i] = text;
+            this.fileNames[i] = fileName;
           }
-          if (!this.ValidateFileName(text))
+          if (!this.ValidateFileName(fileName))
           {
             return false;
           }

@@ -903,16 +903,16 @@ namespace Devart.Shell.Controls {
       // For several nodes, only their identifiers go on the clipboard. Nothing is copied at all if
       // any node has no data object.
       if (selectedNodes.Count > 1) {
-        foreach (INode node2 in selectedNodes) {
-          if (!node2.HasDataObject) {
+        foreach (INode selectedNode in selectedNodes) {
+          if (!selectedNode.HasDataObject) {
             return;
           }
         }
         List<string> ids = new List<string>(selectedNodes.Count);
-        foreach (INode node3 in selectedNodes) {
-          IDataObject obj2 = node3.CreateDataObject();
-          if (obj2 != null) {
-            object customIdentified = obj2.GetData("CF_DATA_OBJECT_ID");
+        foreach (INode selectedNode in selectedNodes) {
+          IDataObject nodeData = selectedNode.CreateDataObject();
+          if (nodeData != null) {
+            object customIdentified = nodeData.GetData("CF_DATA_OBJECT_ID");
             if (customIdentified != null) {
               ids.Add((string)customIdentified);
             }
@@ -925,9 +925,9 @@ namespace Devart.Shell.Controls {
         object dataObject = string.Empty;
         if (node != null) {
           if (node.HasDataObject) {
-            object obj3 = this.CreateDataObject(node);
-            if (obj3 != null) {
-              dataObject = obj3;
+            object nodeData = this.CreateDataObject(node);
+            if (nodeData != null) {
+              dataObject = nodeData;
             }
           } else {
             dataObject = node.DisplayText;
@@ -2760,10 +2760,10 @@ namespace Devart.Shell.Controls {
           args.Cancel = true;
         }
         if (args.Node.Tag is INode && this.BeforeNodeSelected != null) {
-          Crownwood.DotNetMagic.Controls.CancelNodeEventArgs args2 = new Crownwood.DotNetMagic.Controls.CancelNodeEventArgs(args.Node);
-          args2.Cancel = args.Cancel;
-          this.BeforeNodeSelected(treeControl, args2);
-          args.Cancel = args2.Cancel;
+          Crownwood.DotNetMagic.Controls.CancelNodeEventArgs selectingArgs = new Crownwood.DotNetMagic.Controls.CancelNodeEventArgs(args.Node);
+          selectingArgs.Cancel = args.Cancel;
+          this.BeforeNodeSelected(treeControl, selectingArgs);
+          args.Cancel = selectingArgs.Cancel;
         }
       }
       nodeToSelect_ = null;
