@@ -177,14 +177,14 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 			}
 			catch (Exception ex)
 			{
-				Exception ex2 = ex.InnerException;
-				TemplateException ex3 = ex as TemplateException;
-				while (ex3 == null && ex2 != null)
+				Exception inner = ex.InnerException;
+				TemplateException templateError = ex as TemplateException;
+				while (templateError == null && inner != null)
 				{
-					ex3 = (ex2 as TemplateException);
-					ex2 = ex2.InnerException;
+					templateError = (inner as TemplateException);
+					inner = inner.InnerException;
 				}
-				if (ex3 == null)
+				if (templateError == null)
 				{
 					throw;
 				}
@@ -207,8 +207,8 @@ namespace Devart.SytaTor.DbObjectModels.Controllers.Crud
 			}
 			catch (Exception ex)
 			{
-				TemplateException ex2 = ex as TemplateException;
-				if (ex2 == null)
+				TemplateException templateError = ex as TemplateException;
+				if (templateError == null)
 				{
 					throw;
 				}
