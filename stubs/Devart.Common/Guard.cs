@@ -3,7 +3,7 @@ using System;
 
 namespace Devart.Common
 {
-  public static partial class Guard
+  public static class Guard
   {
     public static void ArgumentNotNull(object value, string name)
     {

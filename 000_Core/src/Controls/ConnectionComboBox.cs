@@ -12,7 +12,7 @@ namespace Devart.SytaTor.Controls
   /// A combo box of the connections of one provider: the provider's default connection, the ones set
   /// with SetValue, or the objects that ObjectsGetter gives; the value is the chosen IDataConnection.
   /// </summary>
-  public partial class ConnectionComboBox : ComboBoxEdit
+  public class ConnectionComboBox : ComboBoxEdit
   {
     private Guid provider;
 

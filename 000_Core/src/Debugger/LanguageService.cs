@@ -31,7 +31,7 @@ namespace Devart.SytaTor.LanguageService
 namespace Devart.Shell.LanguageService
 {
   /// <summary>A token of code: its kind and text; the last token of a text is its end.</summary>
-  public partial interface ICodeToken : IToken
+  public interface ICodeToken : IToken
   {
     int Type { get; }
 

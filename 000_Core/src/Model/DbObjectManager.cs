@@ -8,7 +8,7 @@ namespace Devart.SytaTor
   /// debugger follows them while a session runs). Those who rename and drop objects (the refactoring, the host's
   /// object explorer) are not built yet.
   /// </summary>
-  public partial class DbObjectManager : IDbObjectManager
+  public class DbObjectManager : IDbObjectManager
   {
     public event EventHandler<DbObjectEventArgs> ObjectRemoved;
 

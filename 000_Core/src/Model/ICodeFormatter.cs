@@ -1,6 +1,6 @@
 namespace Devart.SytaTor
 {
-  public partial interface ICodeFormatter
+  public interface ICodeFormatter
   {
     /// <summary>The text laid out by the formatter's settings (the DML and DDL generators run their scripts through it).</summary>
     string FormatText(string text);

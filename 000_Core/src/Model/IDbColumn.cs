@@ -1,7 +1,7 @@
 namespace Devart.SytaTor
 {
   /// <summary>A column of a table or view: a database object with its data type and flags.</summary>
-  public partial interface IDbColumn : IDbObject
+  public interface IDbColumn : IDbObject
   {
     IDbColumnType DataType { get; }
 

@@ -7,7 +7,7 @@ namespace Devart.SytaTor
   /// The statements of the DML generator (DmlGenerator, and the SQL Server one): INSERT, UPDATE, DELETE,
   /// SELECT and the values list, for the object and columns of the parameters.
   /// </summary>
-  public partial interface IDmlGenerator
+  public interface IDmlGenerator
   {
     IOptionGroup Options { get; set; }
 

@@ -6,7 +6,7 @@ namespace Devart.SytaTor
   /// SQL editors work on.
   /// </summary>
   [System.Runtime.InteropServices.Guid("cba01782-2b3b-4647-96ed-b07dbf55ceaa")]
-  public partial interface ILanguageService
+  public interface ILanguageService
   {
     Devart.Shell.LanguageService.ICodeSource CreateSource();
 

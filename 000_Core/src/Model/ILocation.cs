@@ -1,7 +1,7 @@
 namespace Devart.SytaTor
 {
   /// <summary>Where a model's objects come from (a snapshot file): its moniker (a path ...) and kind.</summary>
-  public partial interface ILocation
+  public interface ILocation
   {
     string Moniker { get; }
 

@@ -4,7 +4,7 @@ namespace Devart.SytaTor
   /// Texts of the data editor and the data export and import (missing resource data, written as plain English text; the placeholders are
   /// the arguments their callers format in).
   /// </summary>
-  public static partial class DataEditorSR
+  public static class DataEditorSR
   {
     public static string AccessOptionsPage_Description { get { return "Description"; } }
     public static string ApplyChangesCmdText { get { return "Apply changes cmd text"; } }

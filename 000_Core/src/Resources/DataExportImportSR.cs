@@ -4,7 +4,7 @@ namespace Devart.SytaTor
   /// Texts of the data editor and the data export and import (missing resource data, written as plain English text; the placeholders are
   /// the arguments their callers format in).
   /// </summary>
-  public static partial class DataExportImportSR
+  public static class DataExportImportSR
   {
     public static string AutoDetectDateTime { get { return "Auto detect date time"; } }
     public static string ButtonQuery { get { return "Button query"; } }

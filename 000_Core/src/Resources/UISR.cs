@@ -1,7 +1,7 @@
 namespace Devart.SytaTor
 {
   /// <summary>Texts of the schema tools' windows: a property per key the code uses.</summary>
-  public static partial class UISR
+  public static class UISR
   {
     public static string ExecuteScript => "Execute Script";
 

@@ -3,7 +3,7 @@ namespace Devart.Shell
   /// <summary>
   /// The form of AddCommand the modules call without a behaviour: the command has the default behaviour.
   /// </summary>
-  public static partial class CommandServiceExtensions
+  public static class CommandServiceExtensions
   {
     public static ICommand AddCommand(this ICommandService commands, string commandName, string commandGroup, string category,
       string displayText, string toolTipText, int imageId)

@@ -9,7 +9,7 @@ namespace Devart.SytaTor.Utils
   /// Runs a query on a connection of a connection support, in the given database: the connection is locked for the
   /// query and unlocked after it, also when it fails.
   /// </summary>
-  public static partial class QueryHelper
+  public static class QueryHelper
   {
     /// <summary>
     /// Runs the query and hands its reader to <paramref name="read"/>; parameters are given by name.

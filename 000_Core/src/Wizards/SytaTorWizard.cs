@@ -12,7 +12,7 @@ namespace Devart.SytaTor.Wizards
   /// property); the connection of the initial object is taken when none is set. It tracks its connection: when the
   /// program removes it, the wizard lets it go, unless tracking is suppressed (while the connection manager is open).
   /// </summary>
-  public abstract partial class SytaTorWizard : Wizard
+  public abstract class SytaTorWizard : Wizard
   {
     private const string InitialObjectProperty = "InitialObject";
     private const string ConnectionSupportProperty = "ConnectionSupport";

@@ -8,7 +8,7 @@ namespace Devart.SytaTor.Data
   /// What the program keeps about a data table beside its rows: the schema table of its query, the database and
   /// connection it was read from, and whether it may be edited.
   /// </summary>
-  public partial class DataTableInfo
+  public class DataTableInfo
   {
     public DataTable Schema { get; set; }
 
@@ -54,7 +54,7 @@ namespace Devart.SytaTor.Data
     public IPropertiesObserver PropertiesObserver { get; set; }
   }
 
-  public static partial class DataTableExtensions
+  public static class DataTableExtensions
   {
     private const string InfoKey = "DataTableInfo";
 

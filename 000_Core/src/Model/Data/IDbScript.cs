@@ -6,7 +6,7 @@ namespace Devart.SytaTor.Data
   /// A SQL script run statement by statement on a connection: its text (or a reader it opens),
   /// its connection, Execute and Reset, and an event per statement and per error.
   /// </summary>
-  public partial interface IDbScript
+  public interface IDbScript
   {
     string ScriptText { get; set; }
 

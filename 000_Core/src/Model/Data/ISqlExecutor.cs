@@ -1,7 +1,7 @@
 namespace Devart.SytaTor.Data
 {
   /// <summary>The data import's direct strategy runs its statements through the executor as an SQL operation.</summary>
-  public partial interface ISqlExecutor : IAsyncSqlOperation
+  public interface ISqlExecutor : IAsyncSqlOperation
   {
     /// <summary>Whether the command's parameters are checked (asked for) before it runs.</summary>
     bool ParameterCheck { get; set; }

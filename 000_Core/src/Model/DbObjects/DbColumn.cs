@@ -1,6 +1,6 @@
 namespace Devart.SytaTor.DbObjects
 {
-  public abstract partial class DbColumn : DbObject, IDbColumn
+  public abstract class DbColumn : DbObject, IDbColumn
   {
     /// <summary>
     /// An insert must give the column a value: it takes no null and the server fills it neither by a default, nor as

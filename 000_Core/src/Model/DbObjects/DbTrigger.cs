@@ -3,7 +3,7 @@ using Devart.Shell;
 namespace Devart.SytaTor.DbObjects
 {
   /// <summary>A trigger of the model (for the rename refactoring, the script generator and the schema export): its table and body.</summary>
-  public abstract partial class DbTrigger : DbObject
+  public abstract class DbTrigger : DbObject
   {
     protected DbTrigger(string name, string owner, string schemaName) : base("Trigger", name, owner, schemaName)
     {

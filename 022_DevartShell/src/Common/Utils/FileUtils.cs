@@ -10,7 +10,7 @@ namespace Devart.Shell.Common.Utils
   /// <summary>
   /// File and folder helpers of the shell.
   /// </summary>
-  public static partial class FileUtils
+  public static class FileUtils
   {
     /// <summary>
     /// baseFileName + extension when no such file exists, otherwise baseFileName + n + extension

@@ -4,7 +4,7 @@ namespace Devart.SytaTor.DataImport.Strategies
   /// The mappings that the data import hands to the strategies: a source column into a target column of its type, or a
   /// target column that no source column fills, with its default value.
   /// </summary>
-  public partial class ColumnMappingInfo
+  public class ColumnMappingInfo
   {
     public ColumnMappingInfo(int sourceColumnIndex, int targetColumnIndex, IDbColumnType targetColumnType)
     {

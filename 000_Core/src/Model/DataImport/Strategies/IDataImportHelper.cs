@@ -4,7 +4,7 @@ using System.Data;
 
 namespace Devart.SytaTor.DataImport.Strategies
 {
-  public partial interface IDataImportHelper
+  public interface IDataImportHelper
   {
     /// <summary>
     /// Reports an import error at a column and row of a statement (empty and -1 when there is none); the answer

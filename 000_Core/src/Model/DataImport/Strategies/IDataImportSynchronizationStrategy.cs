@@ -9,7 +9,7 @@ namespace Devart.SytaTor.DataImport.Strategies
   /// An import's way to the target (the direct and script strategies and their SQL Server forms): the table's
   /// script begun, its rows written per DML statement, then committed or rolled back, as the data import drives it.
   /// </summary>
-  public partial interface IDataImportSynchronizationStrategy
+  public interface IDataImportSynchronizationStrategy
   {
     event EventHandler<EventArgs<long>> RecordsProcessed;
 

@@ -11,7 +11,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   /// (nvarchar(50), nvarchar(max), decimal(10, 2), datetime2(3)). A length of -1 is max. A name the server doesn't
   /// know is a CLR type (hierarchyid, geometry, geography or a user's).
   /// </summary>
-  public partial class SqlColumnType : DbColumnType
+  public class SqlColumnType : DbColumnType
   {
     private static readonly HashSet<string> Known = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
     {

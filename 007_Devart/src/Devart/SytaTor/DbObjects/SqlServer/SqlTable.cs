@@ -22,7 +22,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   /// identity, nullability, default) and then the primary and unique keys and foreign keys; its ALTER script against an
   /// existing copy adds and drops the columns and constraints in which the two differ.
   /// </summary>
-  public partial class SqlTable : DbTable
+  public class SqlTable : DbTable
   {
     internal static readonly SqlServerNameConverter Names = new SqlServerNameConverter();
 
