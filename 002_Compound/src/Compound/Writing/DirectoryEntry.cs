@@ -213,7 +213,7 @@ namespace Compound.Writing
             if (_name == null)
 			{
 			    int length = GetNameSize() / 2 - 1;
-				if (length == 0)
+				if (length <= 0)
 				{
                     _name = String.Empty;
                 }
