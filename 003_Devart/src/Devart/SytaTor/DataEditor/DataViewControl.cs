@@ -335,7 +335,11 @@ namespace Devart.SytaTor.DataEditor
 				for (int i = 0; i < tables.Count; i++)
 				{
 					if (tables[i] == null)
+					{
+						if (i >= _tabControl.TabPages.Count)
+							CreateTableEditor(false);
 						continue;
+					}
 
 					DataTableEditorControl editor;
 					if (i < _tabControl.TabPages.Count)
@@ -531,7 +535,7 @@ namespace Devart.SytaTor.DataEditor
 			{
                 lock (this)
                 {
-                    return Guid.Empty;
+                    return _providerType;
                 }
 			}
 		}
