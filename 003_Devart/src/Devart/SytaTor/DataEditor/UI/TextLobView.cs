@@ -24,6 +24,7 @@ namespace Devart.SytaTor.DataEditor.UI
     readonly string[] editingCommands = new string[] { "Copy", "Cut", "Paste" };
 		readonly TextLobViewModel model;
     ITextEditor editor;
+    IOptionService optionService;
 
     private System.ComponentModel.IContainer components;
     private DevExpress.XtraBars.BarManager barManager1;
@@ -47,7 +48,7 @@ namespace Devart.SytaTor.DataEditor.UI
 
 			// The handler is attached once the option service exists and is detached through the
 			// second delegate.
-			ServiceManager.DoWhenServiceCreated<IOptionService>(s => s.OptionsChanged += OnOptionsChanged, s => s.OptionsChanged -= OnOptionsChanged);
+			ServiceManager.DoWhenServiceCreated<IOptionService>(s => { optionService = s; s.OptionsChanged += OnOptionsChanged; }, s => { s.OptionsChanged -= OnOptionsChanged; optionService = null; });
 		}
 
 		/// <summary>
@@ -90,10 +91,9 @@ namespace Devart.SytaTor.DataEditor.UI
 			var view = (Control)Editor;
 			this.SuspendLayout();
 			view.Dock = DockStyle.Fill;
-			// Removes every existing child control so that the editor is the only one filling the
-			// view.
-			Controls.Clear();
     	Controls.Add(view);
+			// Brings the editor to the front so that it fills the space left by the bar dock controls.
+			view.BringToFront();
     	FixEditorFont();
 			this.ResumeLayout();
 		}
@@ -186,6 +186,10 @@ namespace Devart.SytaTor.DataEditor.UI
 		#endregion
 
     protected override void Dispose(bool disposing) {
+			if (disposing && optionService != null) {
+				optionService.OptionsChanged -= OnOptionsChanged;
+				optionService = null;
+			}
 			if (disposing && (components != null)) {
 				components.Dispose();
 			}
