@@ -64,8 +64,8 @@ namespace Devart.SytaTor
 		[Persistent, DefaultValue( "G" )]
 		public string DateTimeEditFormat = "G";
 
-		[Persistent, DefaultValue( "yyyy-MM-dd hh:mm:ss.ffffff" )]
-		public string TimeStampFormat = "yyyy-MM-dd hh:mm:ss.ffffff";
+		[Persistent, DefaultValue( "yyyy-MM-dd HH:mm:ss.ffffff" )]
+		public string TimeStampFormat = "yyyy-MM-dd HH:mm:ss.ffffff";
 
 		[Persistent, DefaultValue( "c" )]
 		public string TimeFormat = "c";
