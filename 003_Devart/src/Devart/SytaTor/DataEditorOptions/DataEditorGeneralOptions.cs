@@ -56,9 +56,9 @@ namespace Devart.SytaTor.DataEditorOptions
 			edPageSize.Text = gr.PageLength.ToString();
 			chkBestFitColumns.Checked = gr.BestFitColumns;
 			chkShowNumbersInIndicator.Checked = gr.ShowNumbersInIndicator;
-			// The editing-mode radios are hidden when the feature is unavailable, so visibility
-			// doubles as the feature check; the stored mode is then left untouched.
-			if (rbAsk.Visible)
+			// The editing-mode radios are hidden when the feature is unavailable; the stored mode
+			// is then left untouched.
+			if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
 			{
 				// Any mode other than Ask or ReadOnly selects the editable option.
 				if (gr.InitialEditorMode == DataEditorInitialMode.Ask)
@@ -83,7 +83,7 @@ namespace Devart.SytaTor.DataEditorOptions
 			gr.PageLength = Convert.ToInt32(edPageSize.Text);
 			gr.BestFitColumns = chkBestFitColumns.Checked;
 			gr.ShowNumbersInIndicator = chkShowNumbersInIndicator.Checked;
-			if (rbAsk.Visible)
+			if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
 			{
 				// Since the three radios share one group, the remaining case is ReadOnly.
 				if (rbAsk.Checked)
