@@ -56,7 +56,7 @@ namespace Devart.SytaTor
 
     protected override void ClosePopup(PopupCloseMode closeMode)
     {
-      // Immediate closes skip this whole path. Every other mode holds the table wrapper inactive
+      // Immediate closes go straight to the base close. Every other mode holds the table wrapper inactive
       // while the base closes the popup, and the finally block restores the previous Active state
       // even if closing throws.
       if (closeMode != PopupCloseMode.Immediate)
@@ -73,6 +73,10 @@ namespace Devart.SytaTor
         {
           properties.TableWrapper.Active = tableWrapperStatus;
         }
+      }
+      else
+      {
+        base.ClosePopup(closeMode);
       }
     }
 
