@@ -158,6 +158,8 @@ namespace Devart.SytaTor
 
 		private bool disposed;
 
+		private Form deactivateForm;
+
 		private System.Drawing.Image _standardImage;
 
 		private System.Drawing.Image _hotImage;
@@ -369,7 +371,12 @@ namespace Devart.SytaTor
 				c = c.Parent;
 			Form form = c as Form;
 			if (form != null)
+			{
+				if (deactivateForm != null)
+					deactivateForm.Deactivate -= ParentForm_Deactivate;
 				form.Deactivate += ParentForm_Deactivate;
+				deactivateForm = form;
+			}
 		}
 
 		protected virtual void dataGridView_ColumnPopulated(GridColumn gridColumn, DataColumnInfo columnInfo, int columnIndex)
@@ -390,6 +397,12 @@ namespace Devart.SytaTor
 			if (disposing)
 			{
 				DetachDataTableEvents();
+
+				if (deactivateForm != null)
+				{
+					deactivateForm.Deactivate -= ParentForm_Deactivate;
+					deactivateForm = null;
+				}
 
 				ServiceManager.GetService<IDataViewService>()
 					.CloseLobProvider(this);
