@@ -587,6 +587,8 @@ namespace Devart.SytaTor
 					}
 					catch (ArgumentException aex)
 					{
+						_convertedFilterCriteria = null;
+						_filterCriteria = null;
 						ServiceManager.HandleException(this, new ArgumentException(GetUnSupportedString(filterCriteria, sortInfo), aex));
 					}
 				}
