@@ -291,7 +291,11 @@ namespace Devart.SytaTor
         if (i < fTabControl.TabPages.Count)
           tableEditor = TableEditors(i);
         else
+        {
+          while (fTabControl.TabPages.Count < i)
+            AddDataEditor(false);
           tableEditor = AddDataEditor(false);
+        }
 
         tableEditor.SuppressTechnicalColumns = suppressTechnicalColumns;
         XtraTabPage page = fTabControl.TabPages[i];
