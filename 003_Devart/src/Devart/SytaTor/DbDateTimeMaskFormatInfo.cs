@@ -349,14 +349,18 @@ namespace Devart.SytaTor
       // backslash falls through to the loop, and CreateElement then throws for it.
       if (mask.StartsWith("\\") && mask.Length >= 2)
         return 2;
-      // Otherwise a group is the run of identical leading characters, so "yyyy" is one group of 4
+      // Any other non-specifier character is a group of 1. A specifier group is the run of
+      // identical leading characters, capped as CreateElement caps it, so "yyyy" is one group of 4
       // and "yyMM" yields 2.
-      for (int i = 1; i < mask.Length; ++i)
+      if ("dFfghHmMstyz".IndexOf(mask[0]) < 0)
+        return 1;
+      int maxLength = mask[0] == 'M' ? 4 : (mask[0] == 'f' || mask[0] == 'F') ? 7 : mask.Length;
+      for (int i = 1; i < Math.Min(mask.Length, maxLength); ++i)
       {
         if (mask[i] != mask[0])
           return i;
       }
-      return mask.Length;
+      return Math.Min(mask.Length, maxLength);
     }
 
     /// <summary>
