@@ -160,9 +160,8 @@ namespace Devart.SytaTor
                     break;
 
                 case FunctionOperatorType.LocalDateTimeTwoWeeksAway:
-                    // Despite the case name, this returns the start of the week two weeks before
-                    // this one, not a future date.
-                    so = new OperandValue( GetWeekStartBefore(today, 2) );
+                    // Start of the week after next.
+                    so = new OperandValue( GetNextWeekStart(today).AddDays(7) );
 
                     break;
                 
