@@ -145,7 +145,17 @@ namespace Devart.SytaTor
 
       // The bounds include only non-null geometries. An empty or all-null input leaves an empty
       // rect, so the later sizing has no valid extent.
-      this.SourceRect = geometryGroup.Bounds;
+      Rect sourceRect = geometryGroup.Bounds;
+      // A single point or an axis-aligned line has a zero extent, so it is widened to a square
+      // around the same centre to give the later sizing a usable scale.
+      if (sourceRect.Width == 0 || sourceRect.Height == 0)
+      {
+        double extent = Math.Max(sourceRect.Width, sourceRect.Height);
+        if (extent == 0)
+          extent = 1;
+        sourceRect.Inflate((extent - sourceRect.Width) / 2, (extent - sourceRect.Height) / 2);
+      }
+      this.SourceRect = sourceRect;
       // Centering must run before the transform, because TransformFigures reads the TranslateX and
       // TranslateY values that it sets.
       this.CenterFigures();
@@ -247,8 +257,8 @@ namespace Devart.SytaTor
 
       Matrix matrix = Matrix.Identity;
       matrix.Translate(-fromPosition.X, -fromPosition.Y);
-      // A source rect with zero width or height makes these divisions infinite or NaN, so a single
-      // point or an axis-aligned line gives no usable scale.
+      // SetGeometry gives the source rect a non-zero width and height, so these divisions stay
+      // finite even for a single point or an axis-aligned line.
       matrix.Scale(toPosition.Width / fromPosition.Width, toPosition.Height / fromPosition.Height);
       // The Y scale is negated so that larger source Y values are drawn higher, as on a map. The
       // flip pivots on the vertical middle of the target box, so after the flip the shapes stay
