@@ -102,9 +102,9 @@ namespace Devart.SytaTor
         protected override void OnLoadData()
         {
             // Data that does not format as an Image, or missing data, is treated as a format error
-            // rather than an empty image.
+            // rather than an empty image. A NULL value is shown as null.
             Value = LobData?.GetFormattedValue(NativeFormat) as Image;
-            if (Value == null)
+            if (Value == null && (LobData == null || (LobData.Value != null && !(LobData.Value is DBNull))))
                 throw new LobFormatException();
 
             base.OnLoadData();
