@@ -287,7 +287,7 @@ namespace Devart.SytaTor
 						}
 					}
 					else if (initialValueType == typeof(string) && val.GetType() == typeof(byte[]))
-						val = Encoding.ASCII.GetString((byte[])val);
+						val = currentEncoding.GetString((byte[])val);
 				}
 
 				content = val;
@@ -496,8 +496,7 @@ namespace Devart.SytaTor
 			}
 			else if (val is Image)
 			{
-				// A format with no match here leaves imgFormat null and the save goes to
-				// Image.Save with that null.
+				// A format with no match here falls back to the image's own raw format.
 				ImageFormat imgFormat = null;
 				if (format == LobFormat.Bmp)
 					imgFormat = ImageFormat.Bmp;
@@ -511,6 +510,8 @@ namespace Devart.SytaTor
 					imgFormat = ImageFormat.Tiff;
 
 				Image img = val as Image;
+				if (imgFormat == null)
+					imgFormat = img.RawFormat;
 
 				try
 				{
@@ -740,6 +741,7 @@ namespace Devart.SytaTor
 				// image out of the data.
 				imageStream.SetLength(0);
 				imageStream.Write(bytes, 0, bytes.Length);
+				imageStream.Position = 0;
 
 				// The Image is built on imageStream, which stays open while the lob lives; Clear
 				// closes it.
