@@ -61,8 +61,9 @@ namespace Devart.SytaTor
         public void ShowEditorForm()
         {
 			var dataViewService = ServiceManager.TryGetService<IDataViewService>();
-            // TryGetService may return null, and the result is used without a check.
-            dataViewService.ShowDataViewer();
+            // TryGetService may return null when no data view service is registered.
+            if (dataViewService != null)
+                dataViewService.ShowDataViewer();
         }
 		#endregion
 		#region Base overrides
