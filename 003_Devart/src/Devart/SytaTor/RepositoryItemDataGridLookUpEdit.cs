@@ -231,6 +231,7 @@ internal class RepositoryItemDataGridLookUpEdit : DevExpress.XtraEditors.Reposit
       _connectionSupport = connectionSupport;
       _parentTable = parentTable;
       _sqlExecutor = null;
+      _dataWrapper = null;
 
       DataSource = DataWrapper;
 
