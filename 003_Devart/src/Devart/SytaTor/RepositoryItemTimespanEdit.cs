@@ -111,10 +111,10 @@ namespace Devart.SytaTor
                 // dropped from the format. Negative spans are formatted as absolute values with a
                 // leading minus, because custom TimeSpan formats do not print a sign.
                 if ((TimeEditFormat == "c" || TimeEditFormat =="g") && Math.Abs(time.Ticks) < 864000000000L)
-                    return time >= TimeSpan.Zero
+                    return time >= TimeSpan.Zero || _editFormat == "c"
                         ? time.ToString(_editFormat.Replace(@"d\.", ""))
                         : string.Format("-{0}", time.ToString(_editFormat.Replace(@"d\.", "")));
-                return time >= TimeSpan.Zero ? time.ToString(_editFormat) : string.Format("-{0}", time.ToString(_editFormat));
+                return time >= TimeSpan.Zero || _editFormat == "c" ? time.ToString(_editFormat) : string.Format("-{0}", time.ToString(_editFormat));
             }
         return base.GetDisplayText(format, editValue);
 		}
