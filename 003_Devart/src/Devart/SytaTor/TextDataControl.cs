@@ -68,6 +68,7 @@ namespace Devart.SytaTor
 			ResumeLayout();
 
 			Application.Idle += Application_Idle;
+			Disposed += (s, e) => { Application.Idle -= Application_Idle; _activityStoppedEvent.Set(); };
 		} // TextDataControl
 
     /// <summary>
