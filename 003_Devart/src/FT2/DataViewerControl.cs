@@ -1211,8 +1211,8 @@ namespace FT2
 			if(currentLobView.Modified)
 			{
 				// While the view holds unsaved edits, Clear is offered only when the edited value
-				// is null.
-				command.Enabled = command.Visible = currentLobView.IsNull;
+				// is not null.
+				command.Enabled = command.Visible = !currentLobView.IsNull;
 				return;
 			}
 			command.Enabled = command.Visible = !IsNullOrEmpty(lobData) && lobData.Value != DBNull.Value;
@@ -1282,6 +1282,12 @@ namespace FT2
 					break;
 				case "XmlView":
 					command.Enabled = availableViews.Contains(LSA.Xml);
+					break;
+				case "HtmlView":
+					command.Enabled = availableViews.Contains(LSA.Html);
+					break;
+				case "JsonView":
+					command.Enabled = availableViews.Contains(LSA.Json);
 					break;
 				case "RichTextView":
 					command.Enabled = availableViews.Contains(LSA.RichText);
