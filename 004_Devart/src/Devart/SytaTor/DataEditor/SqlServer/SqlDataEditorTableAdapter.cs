@@ -104,11 +104,11 @@ namespace Devart.SytaTor.DataEditor.SqlServer {
 				else if (columnFieldType == typeof(SqlDateTime) || columnFieldType == typeof(DateTime)) {
 					// Time columns get the plain date-time editor; other date and time columns get
 					// the millisecond editor.
-					if ((SqlType) schemaTable.Rows[columnIndex][SchemaTableColumn.ProviderType] == SqlType.Time)
+					if (schemaTableMeasuresEqual && (SqlType) schemaTable.Rows[columnIndex][SchemaTableColumn.ProviderType] == SqlType.Time)
 						table.Columns[columnIndex].ExtendedProperties["Editor"] = CreateRepositoryEditor(RepositoryEditorType.DateTime, null);
 					else {
 						var dateTimeEditor = (RepositoryItemDateTimeEdit) CreateRepositoryEditor(RepositoryEditorType.DateTimeWithMilliSeconds, null);
-						object numericScale = schemaTable.Rows[columnIndex][SchemaTableColumn.NumericScale];
+						object numericScale = schemaTableMeasuresEqual ? schemaTable.Rows[columnIndex][SchemaTableColumn.NumericScale] : null;
 						// When the schema gives no numeric scale, the editor keeps its default
 						// precision; a scale of 3 sets PrecisionOverride to 3.
 						if (!MiscUtils.IsNull(numericScale))
