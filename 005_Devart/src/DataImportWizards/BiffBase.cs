@@ -189,10 +189,10 @@ namespace DataImportWizards
 
             string res;
             // Strict ASCII decoding is tried first. Any byte outside ASCII throws, and the bytes
-            // are then decoded as UTF-7.
+            // are then decoded as 8-bit characters whose high byte is zero.
             if (TryGetString(Encoding.ASCII.EncodingName, data, out res))
                 return res;
-            return Encoding.UTF7.GetString(data);
+            return Encoding.GetEncoding("iso-8859-1").GetString(data);
         }
         
         private static bool TryGetString(string encodingName, Byte[] byteArray, out string res)
