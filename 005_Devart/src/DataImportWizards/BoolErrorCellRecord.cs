@@ -13,7 +13,7 @@ namespace DataImportWizards
         public BoolErrorCellRecord()
             : base()
         {
-            SetRecordKind(RecordTypes.LABEL);
+            SetRecordKind(RecordTypes.BOOLERR);
         }
 
         public BoolErrorCellRecord(BiffRecord2 rec)
@@ -24,8 +24,8 @@ namespace DataImportWizards
 
         #region Properties
         /// <summary>
-        /// This returns the first payload byte read as a flag, which is what tells a boolean apart
-        /// from an error.
+        /// This returns true when the second payload byte, the error flag, is zero, which is what
+        /// tells a boolean apart from an error.
         /// </summary>
         public Boolean IsBoolean()
         {
@@ -50,9 +50,9 @@ namespace DataImportWizards
 
         public override void Read(BinaryReader reader)
         {
-            mHasNull = Convert.ToBoolean(reader.ReadByte());
             // The value is kept as a raw byte. For an error cell it is a code, not text.
             mValue = reader.ReadByte();
+            mHasNull = reader.ReadByte() == 0;
         }
 
         private bool mHasNull;
