@@ -377,6 +377,11 @@ namespace DataImportWizards
             // All new indexes are worked out first and applied afterwards, so one shift cannot be
             // mistaken for the original position of another column.
             foreach (KeyValuePair<ColumnMapping, int> kvp in mappingChanges)
+            {
+                kvp.Key.TargetColumn = null;
+                kvp.Key.TargetColumnIndex = kvp.Value;
+            }
+            foreach (KeyValuePair<ColumnMapping, int> kvp in mappingChanges)
                 SetMapping(kvp.Key.SourceColumnIndex, kvp.Value);
             unmappedColumns.FillFromMappings(targetTable, this);
         }
