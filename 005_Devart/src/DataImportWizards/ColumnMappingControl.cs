@@ -441,10 +441,17 @@ namespace DataImportWizards
 					return 0;
 
 				System.Drawing.Graphics g = ViewInfo.GInfo.AddGraphics(null);
-				// Splitting on the newline characters keeps only the column name from a two-line
-				// caption. The appended "00" widens the measured text slightly.
-				string s = column.Caption.Split(System.Environment.NewLine.ToCharArray())[0] + "00";
-				return (int)g.MeasureString(s, GridControl.Font).Width;
+				try
+				{
+					// Splitting on the newline characters keeps only the column name from a two-line
+					// caption. The appended "00" widens the measured text slightly.
+					string s = column.Caption.Split(System.Environment.NewLine.ToCharArray())[0] + "00";
+					return (int)g.MeasureString(s, GridControl.Font).Width;
+				}
+				finally
+				{
+					ViewInfo.GInfo.ReleaseGraphics();
+				}
 			}
 		}
 	}
