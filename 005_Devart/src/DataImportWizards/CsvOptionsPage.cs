@@ -79,7 +79,12 @@ namespace DataImportWizards
 			CsvOptions options = (CsvOptions) ((DataExportWizard) this.Wizard).Export.FormatOptions;
 			options.Encoding = (this.chUseUnicode.Checked) ? Encoding.UTF8 : Encoding.Default;
 			options.ShowTableHeader = this.chShowTableHeader.Checked;
-			options.ColumnSeparator = this.Delimiter;
+			// An empty custom box keeps the separator that was stored before.
+			char delimiter = this.Delimiter;
+			if (delimiter != '\0')
+			{
+				options.ColumnSeparator = delimiter;
+			}
 			// The quote box allows one character, but an empty box is passed on as an empty
 			// string.
 			options.TextQuoteString = this.edQuoteString.Text;
