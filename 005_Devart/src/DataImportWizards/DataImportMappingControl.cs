@@ -887,7 +887,7 @@ namespace DataImportWizards {
 			if((downHitInfo != null) && targetView.IsValidRowHandle(downHitInfo.RowHandle) && e.Button == MouseButtons.Left) {
 				Rectangle dragRect = new Rectangle(new Point(downHitInfo.HitPoint.X - SystemInformation.DragSize.Width / 2,
 				  downHitInfo.HitPoint.Y - SystemInformation.DragSize.Height / 2), SystemInformation.DragSize);
-				if(dragRect.Contains(e.Location)) {
+				if(!dragRect.Contains(e.Location)) {
 					// The drag payload is the view plus a row handle. DragOver and DragDrop accept
 					// only this exact shape, from this same view.
 					targetGrid.DoDragDrop(new object[] { targetView, downHitInfo.RowHandle }, DragDropEffects.All);
