@@ -812,7 +812,7 @@ namespace DataImportWizards
                 {
                     bool generateNameViaTamestamp = DataImport.Options.GetValue<bool>("AddTimestampToSynchronizationFileName");
                     ValidatePathOptions options = ValidatePathOptions.SkipComputerPath |
-                        ValidatePathOptions.AvoidFolderNameQuestion | ValidatePathOptions.FileShouldExist;
+                        ValidatePathOptions.AvoidFolderNameQuestion;
                     // Without timestamping, an existing file is accepted and overwritten rather
                     // than rejected.
                     if (!generateNameViaTamestamp)
