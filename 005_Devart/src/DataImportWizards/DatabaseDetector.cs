@@ -13,7 +13,7 @@ namespace DataImportWizards {
 			DataRow provider = dbSchema.Rows[0];
 			// Exact names are compared after upper-casing. Firebird, InterBase and DB2 are matched
 			// as substrings instead, because their product names can vary.
-			string value = provider["DataSourceProductName"].ToString().ToUpper();
+			string value = provider["DataSourceProductName"].ToString().ToUpperInvariant();
 			if (value == "EXCEL")
 				connectionDatabaseType = DatabaseKind.Excel;
 			else if (value == "TEXT")
