@@ -918,7 +918,7 @@ namespace DataImportWizards
 				writer.Write(0L);
 			}
 			writer.Write(data);
-			blockCount++;
+			blockCount = (int)GetNextBlockNumber();
 			return num;
 		}
 		public long WriteText(string text)
