@@ -76,7 +76,7 @@ namespace DataImportWizards
 
 		internal void SetFillColor(Color color)
 		{
-			// The cached fill starts as white, so a first white fill writes nothing.
+			// The cached fill starts as black, matching the default fill color of a PDF page.
 			if (color == this.fillColor)
 			{
 				return;
@@ -141,16 +141,16 @@ namespace DataImportWizards
 			}
 			if (text.Contains("&"))
 			{
-				text = text.Replace("&", "\\46");
+				text = text.Replace("&", "\\046");
 			}
 			// Unescaped parentheses would end the PDF string literal early.
 			if (text.Contains("("))
 			{
-				text = text.Replace("(", "\\50");
+				text = text.Replace("(", "\\050");
 			}
 			if (text.Contains(")"))
 			{
-				text = text.Replace(")", "\\51");
+				text = text.Replace(")", "\\051");
 			}
 			this.SetFillColor(color);
 			string value = string.Format(CultureInfo.InvariantCulture, "BT\r\n/{0} {1} Tf\r\n{2} {3} Td\r\n({4}) Tj\r\nET", new object[]
@@ -364,7 +364,7 @@ namespace DataImportWizards
 
 		private Color strokeColor = Color.Black;
 
-		private Color fillColor = Color.White;
+		private Color fillColor = Color.Black;
 
 		/// <summary>
 		/// A screen device context is used only to measure text; it is shared by all instances.
