@@ -23,8 +23,8 @@ namespace DataImportWizards
 		public void WriteCrossReferenceTable(StreamWriter writer, PdfCatalog catalog, PdfDocumentInfo info)
 		{
 			writer.WriteLine("xref");
-			// The count is the number of offsets, not counting the free entry 0.
-			writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "0 {0}", this.offsets.Count));
+			// The count is the number of offsets plus the free entry 0.
+			writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "0 {0}", this.offsets.Count + 1));
 			string value = "0";
 			// The stream length is taken before the xref lines are written, so startxref points to
 			// the xref keyword.
@@ -38,7 +38,7 @@ namespace DataImportWizards
 				writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} 00000 n", value));
 			}
 			writer.WriteLine("trailer");
-			writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "<< /Size {0}", this.offsets.Count));
+			writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "<< /Size {0}", this.offsets.Count + 1));
 			writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "/Root {0} 0 R", catalog.Index));
 			// The Info entry is written only when document info has content.
 			if (!info.IsEmpty())
