@@ -78,7 +78,7 @@ namespace DataImportWizards
 			bool hasAsian = ((flag & 4) == 4);
 			bool hasRTF = ((flag & 8) == 8);
 
-			System.Text.Encoding encoding = System.Text.Encoding.ASCII;
+			System.Text.Encoding encoding = System.Text.Encoding.GetEncoding("iso-8859-1");
 			if (isUnicode)
 			{
 				// The stored length counts characters, so UTF-16 text needs twice as many bytes: 5
