@@ -3,6 +3,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Drawing;
 using System.Text;
 
@@ -173,10 +174,13 @@ namespace DataImportWizards
 				{
 					return val ? trueValueText : falseValueText;
 				}
+				decimal num;
+				if(strVal != null && decimal.TryParse(strVal, NumberStyles.Number, CultureInfo.InvariantCulture, out num))
+					return num != 0 ? trueValueText : falseValueText;
 				IConvertible iconverbaleValue = arg as IConvertible;
-				// Strings that are not "true" or "false" fall through to this call, so other
-				// strings can make ToBoolean throw.
-				if(iconverbaleValue != null && format != "null")
+				// Strings that are neither "true"/"false" nor numeric skip this call and are
+				// written as text below.
+				if(iconverbaleValue != null && strVal == null && format != "null")
 					return iconverbaleValue.ToBoolean(null) ? trueValueText : falseValueText;
 			}
 			
