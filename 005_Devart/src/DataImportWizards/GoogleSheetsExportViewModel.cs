@@ -25,7 +25,7 @@ namespace DataImportWizards
 				{
 					// The bound editors read through Options, so they must be told to refresh when
 					// the whole object is swapped.
-					OnPropertyChanged(new string[] { "SheetId", "StartCell" });
+					OnPropertyChanged(new string[] { "SheetId", "StartCell", "AppendColumnHeaders" });
 				}
 			}
 		}
