@@ -439,7 +439,7 @@ namespace DataImportWizards
         this.cbSheets.Properties.Items.Clear();
         // Waits on the asynchronous call synchronously. Only a MessageException is caught and
         // turned into the error state, and any other failure escapes the constructor.
-        foreach (string sheet in reader.LoadSheetsAsync(CancellationToken.None).Result) {
+        foreach (string sheet in reader.LoadSheetsAsync(CancellationToken.None).GetAwaiter().GetResult()) {
           this.cbSheets.Properties.Items.Add(sheet);
           this.tcSheets.TabPages.Add(sheet);
         }
