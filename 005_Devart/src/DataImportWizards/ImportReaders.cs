@@ -397,6 +397,7 @@ namespace DataImportWizards
 			// execute new command
 			lock (syncObject)
 			{
+				error = null;
 				worker = new BackgroundWorker();
 				worker.DoWork += new DoWorkEventHandler(BackgroundThreadDoWork);
 				worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(BackgroundThreadRunWorkerCompleted);
