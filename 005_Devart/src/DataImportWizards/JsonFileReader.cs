@@ -53,7 +53,7 @@ namespace DataImportWizards
 			}
 
 			// Every row has the width of the first object. A later object with more properties
-			// than that causes an index error in Read, which ends reading.
+			// than that causes an index error in Read, which is thrown as invalid data.
 			var length = GetColumnNames().Length;
 			var row = new string[length];
 			if (!Read(row))
@@ -164,7 +164,7 @@ namespace DataImportWizards
 
 				Tracer.WriteErrorLine(message);
 
-				return false;
+				throw new InvalidDataException(message, ex);
 			}
 
 			// Moves past the EndObject of the current element. Anything other than a following
