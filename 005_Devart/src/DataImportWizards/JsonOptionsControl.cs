@@ -263,7 +263,7 @@ namespace DataImportWizards
       this.encodingControl.Margin = new Padding(0);
       this.encodingControl.Name = "encodingControl";
       this.encodingControl.ScaleControls = true;
-      this.encodingControl.SetReadOnly(true);
+      this.encodingControl.SetReadOnly(false);
       this.encodingControl.Size = new System.Drawing.Size(260, 37);
       this.encodingControl.TabIndex = 1;
       this.encodingControl.UseCustomActiveControlTracking = false;
