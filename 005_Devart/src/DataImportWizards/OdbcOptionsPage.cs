@@ -25,7 +25,7 @@ namespace DataImportWizards
             this.LocalizeComponent();
             // Fills the DSN list and selects its first entry before the initial mode is applied.
             this.bnRefresh.PerformClick();
-            // Called with rbSystem as the sender, so the page starts in DSN mode. The
+            // Called while rbSystem is checked, so the page starts in DSN mode. The
             // connection-string box and the Build button start disabled.
             this.rbDataSource_CheckedChanged(this.rbSystem, new EventArgs());
         }
@@ -575,9 +575,9 @@ namespace DataImportWizards
 
         private void rbDataSource_CheckedChanged(object sender, EventArgs e)
         {
-            // Both radio buttons share this handler. The sender decides the mode: only
-            // rbConnectionString enables the free-text controls.
-            bool enabled = sender == this.rbConnectionString;
+            // Both radio buttons share this handler. The checked state decides the mode: only
+            // a checked rbConnectionString enables the free-text controls.
+            bool enabled = this.rbConnectionString.Checked;
             this.edConnectionString.Enabled = enabled;
             this.bnBuild.Enabled = enabled;
             this.cbDsn.Enabled = !enabled;
