@@ -137,7 +137,9 @@ namespace DataImportWizards
                     // "B2:F40".
                     if (!sizeFromAttribute)
                     {
-                        WorksheetPart wsPart = (WorksheetPart)document.WorkbookPart.GetPartById(_sheet.GetRangeText());
+                        WorksheetPart wsPart = document.WorkbookPart.GetPartById(_sheet.GetRangeText()) as WorksheetPart;
+                        if (wsPart == null)
+                            continue;
                         // If the worksheet has no sheetData element, FirstOrDefault returns null
                         // and the next line fails.
                         SheetData sheetData = wsPart.Worksheet.Elements<SheetData>().FirstOrDefault();
