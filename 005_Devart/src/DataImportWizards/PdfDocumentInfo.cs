@@ -81,8 +81,8 @@ namespace DataImportWizards
         }
 
         /// <summary>
-        /// Values are placed inside PDF literal strings without escaping, so parentheses or
-        /// backslashes in a value reach the output unchanged.
+        /// Values are placed inside PDF literal strings with backslashes and parentheses
+        /// escaped.
         /// </summary>
         public override void WriteContent(StreamWriter sw)
         {
@@ -93,17 +93,22 @@ namespace DataImportWizards
             this.WriteHeader(sw);
             sw.WriteLine("<<");
             if (!string.IsNullOrEmpty(this.title))
-                sw.WriteLine("/Title ({0})", (object)this.title);
+                sw.WriteLine("/Title ({0})", (object)EscapeLiteral(this.title));
             if (!string.IsNullOrEmpty(this.author))
-                sw.WriteLine("/Author ({0})", (object)this.author);
+                sw.WriteLine("/Author ({0})", (object)EscapeLiteral(this.author));
             if (!string.IsNullOrEmpty(this.creator))
-                sw.WriteLine("/Creator ({0})", (object)this.creator);
+                sw.WriteLine("/Creator ({0})", (object)EscapeLiteral(this.creator));
             if (!string.IsNullOrEmpty(this.producer))
-                sw.WriteLine("/Producer ({0})", (object)this.producer);
+                sw.WriteLine("/Producer ({0})", (object)EscapeLiteral(this.producer));
             if (!string.IsNullOrEmpty(this.subject))
-                sw.WriteLine("/Subject ({0})", (object)this.subject);
+                sw.WriteLine("/Subject ({0})", (object)EscapeLiteral(this.subject));
             sw.WriteLine(">>");
             this.WriteFooter(sw);
+        }
+
+        private static string EscapeLiteral(string value)
+        {
+            return value.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
         }
     }
 }
