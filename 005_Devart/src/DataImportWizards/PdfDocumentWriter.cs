@@ -255,8 +255,8 @@ namespace DataImportWizards
 		}
 
 		/// <summary>
-		/// Offsets are added in object-number order: each page's stream and length, then the page
-		/// objects, outlines, fonts, resources, page tree, catalog and document info. This matches
+		/// Offsets are added in object-number order: each page's stream, length and page object,
+		/// then the outlines, fonts, resources, page tree, catalog and document info. This matches
 		/// the numbering, and the table is only valid while the two orders agree.
 		/// </summary>
 		private PdfXrefWriter CreateXrefWriter()
@@ -266,10 +266,7 @@ namespace DataImportWizards
 			{
 				xrefWriter.AddOffset(this.catalog.GetPages().fvlM(i).GetContent().GetOffset());
 				xrefWriter.AddOffset(this.catalog.GetPages().fvlM(i).GetContent().GetLengthObject().GetOffset());
-			}
-			for (int j = 0; j < this.catalog.GetPages().pvla(); j++)
-			{
-				xrefWriter.AddOffset(this.catalog.GetPages().fvlM(j).GetOffset());
+				xrefWriter.AddOffset(this.catalog.GetPages().fvlM(i).GetOffset());
 			}
 			xrefWriter.AddOffset(this.catalog.GetOutlines().GetOffset());
 			for (int k = 0; k < this.resources.GetFontCount(); k++)
@@ -285,7 +282,7 @@ namespace DataImportWizards
 
 		/// <summary>
 		/// The write order here sets the object numbers, which CreateXrefWriter assumes. The
-		/// catalog is written last because it refers to the outlines and the page tree. The stream
+		/// catalog is written after the outlines and the page tree because it refers to them. The stream
 		/// writer is closed at the end, so nothing can be written afterwards.
 		/// </summary>
 		internal void FinishDocument()
@@ -320,13 +317,13 @@ namespace DataImportWizards
 				this.catalog.GetPages().fvlM(j).SetContentIndex(this.resources.Index);
 				this.catalog.GetPages().fvlM(j).WriteContent(this.writer);
 			}
+			this.catalog.Index = this.NextObjectIndex();
+			this.catalog.WriteContent(this.writer);
 			if (!this.documentInfo.IsEmpty())
 			{
 				this.documentInfo.Index = this.NextObjectIndex();
 				this.documentInfo.WriteContent(this.writer);
 			}
-			this.catalog.Index = this.NextObjectIndex();
-			this.catalog.WriteContent(this.writer);
 			PdfXrefWriter xrefWriter = this.CreateXrefWriter();
 			xrefWriter.WriteCrossReferenceTable(this.writer, this.catalog, this.documentInfo);
 			this.writer.WriteLine(PdfObjectIds.uv1i);
