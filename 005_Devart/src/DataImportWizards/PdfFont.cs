@@ -319,7 +319,6 @@ namespace DataImportWizards
                 sw.WriteLine("<</Type /FontDescriptor");
                 sw.WriteLine("/Flags 32");
                 sw.WriteLine("/FontBBox [0 0 0 0]>>");
-                sw.WriteLine(">>");
             }
 
             this.WriteFooter(sw);
