@@ -57,7 +57,7 @@ namespace DataImportWizards
         }
 
         /// <summary>
-        /// The offset is taken before the "obj" line, unlike PdfObject.WriteHeader.
+        /// The offset is taken before the "obj" line, as in PdfObject.WriteHeader.
         /// </summary>
         public void WriteStreamHeader(StreamWriter sw)
         {

@@ -63,13 +63,13 @@ namespace DataImportWizards
 
         /// <summary>
         /// Flushes so that BaseStream.Length reflects all text written so far. The stored offset is
-        /// taken after the "obj" line, plus 3.
+        /// taken before the "obj" line.
         /// </summary>
         protected void WriteHeader(StreamWriter sw)
         {
-            sw.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} 0 {1}", this.Index, PdfObjectIds.Dv1Y));
             sw.Flush();
-            this.SetOffset(sw.BaseStream.Length + 3);
+            this.SetOffset(sw.BaseStream.Length);
+            sw.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} 0 {1}", this.Index, PdfObjectIds.Dv1Y));
             // Objects without a type name open no dictionary here; WriteFooter skips the matching
             // ">>" under the same test.
             if (!string.IsNullOrEmpty(this.GetTypeName()))
