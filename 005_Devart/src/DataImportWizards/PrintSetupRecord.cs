@@ -108,8 +108,9 @@ namespace DataImportWizards
 			bw.Write(startPage);
 			bw.Write(fitWidth);
 			bw.Write(fitHeight);
-			// Flags are OR-ed into the stored options field and never cleared, so a flag turned
-			// off after a write or read stays set in the output.
+			// The known flag bits are cleared and then OR-ed back in from the current flags;
+			// any other bits in the stored options field are kept as they were.
+			options &= 0xFD00;
 			if (printPagesInRows)
 				options |= 0x1;
 			if (portrait)
