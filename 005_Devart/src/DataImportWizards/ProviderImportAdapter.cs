@@ -10,8 +10,8 @@ namespace DataImportWizards
     internal class ProviderImportAdapter : IImportDataAdapter, IDisposable
     {
         /// <summary>
-        /// Readers use the shared SheetsSource; Reset swaps in a new one, while a reader already
-        /// cached by GetReader keeps the old one.
+        /// Readers use the shared SheetsSource; Reset swaps in a new one and releases the reader
+        /// cached by GetReader.
         /// </summary>
         private GoogleSheetsImportOptions options;
         private SheetDataReader reader;
@@ -94,8 +94,12 @@ namespace DataImportWizards
         /// </summary>
         public void Reset()
         {
-            // Leaves the cached reader in place; only readers created after this use the new
-            // source.
+            // Releases the cached reader so the next GetReader call uses the new source.
+            if (this.reader != null)
+            {
+                this.reader.Dispose();
+                this.reader = null;
+            }
             this.source = new SheetsSource();
             this.MaxAllowedReadsCount = -1;
         }
