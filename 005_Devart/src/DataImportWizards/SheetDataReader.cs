@@ -567,7 +567,15 @@ namespace DataImportWizards
 
                 // Blocks on the asynchronous fill, because IDataReader.GetSchemaTable is
                 // synchronous.
-                FillSchemaAsync(CancellationToken.None).Wait();
+                try
+                {
+                    FillSchemaAsync(CancellationToken.None).Wait();
+                }
+                catch
+                {
+                    GetSheetState().SchemaTable = null;
+                    throw;
+                }
             }
 
             return GetSheetState().SchemaTable;
@@ -734,7 +742,7 @@ namespace DataImportWizards
             }
             else
             {
-                if (headerRowIndex >= 0)
+                if (headerRowIndex >= 0 && headerRowIndex < GetRowCount())
                 {
                     var rowValues = GetRow(headerRowIndex);
                     headerValues =  Enumerable.Cast<string>(rowValues);
@@ -772,6 +780,7 @@ namespace DataImportWizards
                     await LoadSheetsAsync(cancellationToken).ConfigureAwait(false);
                 // The sheet name and range are stored before the fetch, and the fetch uses the
                 // stored values, so the request and the cache key always agree.
+                GetSheetState().Values = null;
                 GetSheetState().SetSheetName(UnqualifiedTableName());
                 GetSheetState().SetDataRange(SettingsRange());
                 var sheetsService = await GetSheetsServiceAsync(cancellationToken).ConfigureAwait(false);
