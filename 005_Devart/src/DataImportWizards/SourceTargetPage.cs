@@ -292,8 +292,8 @@ namespace DataImportWizards
                 }
 
                 // connection can be null at this point if no current or default connection was
-                // found.
-                var nameConverter = ServiceManager.GetContainer(connection.Provider).Resolve<ISchemaObjectNameConverter>();
+                // found; the wizard provider is used then.
+                var nameConverter = ServiceManager.GetContainer(connection != null ? connection.Provider : this._wizard.GetProviderId()).Resolve<ISchemaObjectNameConverter>();
                 targetNameParts = nameConverter.Split(this._wizard.DataImport.TargetInfo.TargetTable);
                 // Two parts are read as database.table and three as database.schema.table. Any
                 // other count falls back to the wizard database and a name derived from the file
