@@ -76,8 +76,18 @@ namespace DataImportWizards
 
 		internal override ushort ComputeSize()
 		{
-			// The size always counts 4 bytes, which fits only the built-in form; a user-defined
-			// name is not included.
+			// The built-in form counts 4 bytes; a user-defined style counts the index and its
+			// name as written.
+			if (userDefined)
+			{
+				using (MemoryStream ms = new MemoryStream())
+				using (BinaryWriter bw = new BinaryWriter(ms, Encoding.Unicode))
+				{
+					bw.Write(userString);
+					bw.Flush();
+					return (ushort)(base.ComputeSize() + 2 + ms.Length);
+				}
+			}
 			return (ushort)(base.ComputeSize() + 4);
 		}
 
