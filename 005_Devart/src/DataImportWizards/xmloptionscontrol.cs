@@ -132,7 +132,8 @@ namespace DataImportWizards
 
             cbTags.Enabled = true;
 
-            ((ITextEditor)PreviewControl).Text = (string)info[0];
+            if (PreviewControl != null)
+                ((ITextEditor)PreviewControl).Text = (string)info[0];
             // A null tag list keeps the current combo items; only an actual list, even an empty
             // one, replaces them.
             if (info[1] == null)
