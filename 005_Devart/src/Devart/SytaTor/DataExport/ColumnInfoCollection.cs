@@ -309,15 +309,16 @@ namespace Devart.SytaTor.DataExport{
 				}
 				else
 				{
+					ReaderReturnType columnReturnType = readerReturnType;
 					if (providerTypesMap != null)
 					{
 						ReaderReturnType rrt = providerTypesMap.GetFetchType(schemaRow);
 						if (rrt == ReaderReturnType.String)
-							readerReturnType = ReaderReturnType.String;
+							columnReturnType = ReaderReturnType.String;
 						else if (rrt == ReaderReturnType.Bytes)
-							readerReturnType = ReaderReturnType.Bytes;
+							columnReturnType = ReaderReturnType.Bytes;
 					}
-					ci = ColumnInfo.FromDataColumn(col, (Type)schemaRow[ExportConstants.DataType], readerReturnType);
+					ci = ColumnInfo.FromDataColumn(col, (Type)schemaRow[ExportConstants.DataType], columnReturnType);
 					// The size cast assumes the schema stores ColumnSize as an int and precision
 					// and scale as shorts. Any other boxed type throws.
 					ci.ColumnSize = (int)schemaRow[ExportConstants.ColumnSize];
