@@ -165,7 +165,7 @@ namespace Devart.SytaTor.DataExport.Csv
 
 		StreamWriter CreateOutputStreamWriter(string fileName)
 		{
-			return Common.OutputStreamWriterHelper.CreateOutputStream(fileName, Options.Encoding, Options.UseCompression, Options.CompressionLevel, Options.ArchiveComment, false, Options.EncryptionAlgorithm, Options.Password);
+			return Common.OutputStreamWriterHelper.CreateOutputStream(fileName, Options.Encoding ?? Encoding.Default, Options.UseCompression, Options.CompressionLevel, Options.ArchiveComment, false, Options.EncryptionAlgorithm, Options.Password);
 		}
 
 		#endregion Private methods
