@@ -92,6 +92,10 @@ namespace Devart.SytaTor.DataExport
 			string readingElement = reader.Name;
 			switch (readingElement)
 			{
+				case "IsKey":
+					reader.Read();
+					bool.TryParse(reader.Value, out this.isKey);
+					break;
 				case "ExportColumn":
 					reader.Read();
 					if (!bool.TryParse(reader.Value, out this.exportColumn))
