@@ -133,7 +133,7 @@ namespace Devart.SytaTor.DataExport.Dbf
 			}
 			binWriter.Write(data);
 
-			this.iCount++;
+			this.iCount = (int)CurrentSector;
 			return pos;
 		}
 		/// <summary>
