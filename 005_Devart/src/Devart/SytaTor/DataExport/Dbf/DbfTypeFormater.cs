@@ -47,9 +47,9 @@ namespace Devart.SytaTor.DataExport.Dbf
 					{
 						return Format(Convert.ToDouble(val), col);
 					}
-					if (val is decimal)
+					if (val is decimal || (val is ulong && (ulong)val > long.MaxValue))
 					{
-						return Format((decimal)val, col);
+						return Format(Convert.ToDecimal(val), col);
 					}
 					// Any other numeric type is converted to a 64-bit integer, so fractions of
 					// other types are rounded off.
@@ -107,7 +107,7 @@ namespace Devart.SytaTor.DataExport.Dbf
 		private static string Format(DateTime date)
 		{
 			// Dates are written as eight digits, year first, as the date field width requires.
-			return date.ToString("yyyyMMdd");
+			return date.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
 		}
 		/// <summary>
 		/// Format char values
