@@ -52,7 +52,7 @@ namespace Devart.SytaTor.DataExport.Dbf
 			_typesCache.Add(typeof(TimeSpan), new DbfDataType("Time", DbfConfigRes.Char, 30));
 			_typesCache.Add(typeof(byte[]), new DbfDataType("Binary", DbfConfigRes.Binary, 10));
 			_typesCache.Add(typeof(string), new DbfDataType("Memo", DbfConfigRes.Memo, 10));
-			_typesCache.Add(typeof(Guid), new DbfDataType("Char", DbfConfigRes.Char, 16));
+			_typesCache.Add(typeof(Guid), new DbfDataType("Char", DbfConfigRes.Char, (byte)Guid.Empty.ToString().Length));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
