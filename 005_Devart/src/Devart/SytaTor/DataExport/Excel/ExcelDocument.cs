@@ -82,11 +82,12 @@ namespace Devart.SytaTor.DataExport.Excel
                     lTotal = brReader.BaseStream.Length - brReader.BaseStream.Position;
 
                     // A full 1024-byte block is read while at least that much remains; otherwise
-                    // the size is 1024 minus the remainder.
-                    byte[] buffer = new byte[lTotal >= 1024 ? 1024 : 1024 - lTotal];
+                    // the size is the remainder.
+                    byte[] buffer = new byte[lTotal >= 1024 ? 1024 : lTotal];
 
                     brReader.Read(buffer, 0, buffer.Length);
-                    mmap.Write(buffer);
+                    if (buffer.Length > 0)
+                        mmap.Write(buffer);
                 }
                 while (lTotal > 0);
 
@@ -127,9 +128,8 @@ namespace Devart.SytaTor.DataExport.Excel
         {
             ExportHelpers.ValidateNotNull(fileName, "fileName");
 
-            // OpenOrCreate does not truncate an existing file, so bytes beyond the new length of a
-            // longer older file stay in place.
-            System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.OpenOrCreate);
+            // Create truncates an existing file, so no bytes of a longer older file stay in place.
+            System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Create);
 
             try
             {
