@@ -53,8 +53,9 @@ namespace Devart.SytaTor.DataExport.Excel
         internal override void Read()
         {
             BinaryReader reader = new BinaryReader(new MemoryStream(Data));
-            // Read always attempts a string, even when the body of a written footer is empty.
-            _footerString = ReadString(reader, LengthSize.Bit16);
+            // An empty body means no footer string was written.
+            _footerString = reader.BaseStream.Position < reader.BaseStream.Length
+                ? ReadString(reader, LengthSize.Bit16) : null;
         }
 
         public override string ToString()
