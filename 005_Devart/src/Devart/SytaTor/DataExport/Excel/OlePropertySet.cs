@@ -72,9 +72,9 @@ namespace Devart.SytaTor.DataExport.Excel
       foreach (KeyValuePair<Guid, uint> p in offsets)
       {
         writer.Write(p.Key.ToByteArray()); //FMTID
-        // The 20 added bytes cover the FMTID (16) and offset (4) of one section entry. With a
+        // 20 bytes are added per section entry, covering its FMTID (16) and offset (4). With a
         // single section starting 28 bytes in, the section is written at 28 + 20 = 48.
-        writer.Write(p.Value + 20);      //Offset + Header Size
+        writer.Write(p.Value + 20 * (uint)offsets.Count);      //Offset + Header Size
       }
       writer.Write(propertiesStream.ToArray());
       propertiesWriter.Close();
