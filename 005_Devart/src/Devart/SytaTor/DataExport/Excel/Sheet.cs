@@ -108,12 +108,12 @@ namespace Devart.SytaTor.DataExport.Excel
         }
 
         /// <summary>
-        /// Rejects the row once 65535 rows are already held in memory. Rows that were flushed to
-        /// the cache and cleared do not count toward this limit.
+        /// Rejects the row once 65535 rows have been added to the sheet. Rows that were flushed to
+        /// the cache and cleared still count toward this limit.
         /// </summary>
         public void AddRow(XlsRowCollection row)
         {
-            if (RowsCount >= 65535)
+            if (_lastUsedRow >= 65535)
             {
                 throw new SheetSizeException(DataExportImportSR.ExcelSheetSizeException);
             }
