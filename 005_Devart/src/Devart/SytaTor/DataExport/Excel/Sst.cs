@@ -282,6 +282,7 @@ namespace Devart.SytaTor.DataExport.Excel
             String fileWOutExt = Path.GetFileNameWithoutExtension(fileName);
             String path = Path.GetDirectoryName(fileName);
             this.tmpFile = path + "\\" + fileWOutExt + ".$$$";
+            File.Delete(this.tmpFile);
         }
 
         internal override void Read()
@@ -394,7 +395,7 @@ namespace Devart.SytaTor.DataExport.Excel
                 BiffRecord.WriteString(strRestore, strRestore.Length, writer, LengthSize.Bit16, true);
             }
 
-            return fWriteNow;
+            return fEnoughRoom;
         }
 
         private void WriteStringToContinueSST(String str)
