@@ -1007,9 +1007,11 @@ namespace Devart.SytaTor.DataExport
                                 if (!exportOptions.IncludeDbName)
                                 {
                                     // Without the database name, the SQL target is named
-                                    // schema.table. The cast assumes a table source here, so this
-                                    // path expects dbTable to be non-null.
-                                    this.currentExportObjectName = ((DbObject)dbTable).GetNameWithSchema();
+                                    // schema.table. Name-based sources use the name built above.
+                                    if (dbTable != null)
+                                        this.currentExportObjectName = ((DbObject)dbTable).GetNameWithSchema();
+                                    else if (schemaName != null)
+                                        this.currentExportObjectName = schemaName;
                                 }
                                 exportOptions.TargetTableName = this.currentExportObjectName;
 
