@@ -645,7 +645,12 @@ namespace Devart.SytaTor.DataExport
                           // off at that size.
                           byte[] buffer = new byte[stream.Length > int.MaxValue ? int.MaxValue : stream.Length];
                           if (stream.Length > 0L)
-                            stream.Read(buffer, 0, buffer.Length);
+                          {
+                            int offset = 0;
+                            int read;
+                            while (offset < buffer.Length && (read = stream.Read(buffer, offset, buffer.Length - offset)) > 0)
+                              offset += read;
+                          }
                           destinationValues[index] = buffer;
                         }
                         else if (columnInfo.ColumnInfoType == ColumnInfoType.TextStream)
