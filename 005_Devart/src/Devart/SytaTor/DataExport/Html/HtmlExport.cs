@@ -58,9 +58,8 @@ namespace Devart.SytaTor.DataExport.Html
             try
             {
                 _writer.WriteLine("<html>" + Environment.NewLine + "<head>");
-                // Assumes Encoding is not null here, even though the writer creation falls back
-                // when it is.
-                _writer.WriteLine("<meta http-equiv=\"Content-Type\" content=\"text/html; charset=" + Options.Encoding.WebName + "\" />");
+                // Uses the same default encoding as the writer creation when Encoding is not set.
+                _writer.WriteLine("<meta http-equiv=\"Content-Type\" content=\"text/html; charset=" + (Options.Encoding ?? Encoding.Default).WebName + "\" />");
                 _writer.WriteLine(String.Format(System.Globalization.CultureInfo.InvariantCulture, "<title>{0}</title>", Options.Caption));
                 _writer.WriteLine("<style type=\"text/css\">" + Environment.NewLine + ".h {");
                 WriteFontStyle(Options.Paragraph.Color, Options.Paragraph.Font);
