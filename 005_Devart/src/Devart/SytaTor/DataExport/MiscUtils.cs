@@ -169,9 +169,14 @@ namespace Devart.SytaTor.DataExport
 				System.IConvertible convArg = arg as System.IConvertible;
 				if (convArg != null && format != "null")
 				{
-					if (convArg.ToBoolean(null))
-						return trueValueText;
-					return falseValueText;
+					try
+					{
+						if (convArg.ToBoolean(null))
+							return trueValueText;
+						return falseValueText;
+					}
+					catch (FormatException) { }
+					catch (InvalidCastException) { }
 				}
 			}
 
