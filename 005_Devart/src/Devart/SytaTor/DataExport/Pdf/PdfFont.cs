@@ -44,8 +44,8 @@ namespace Devart.SytaTor.DataExport.Pdf
 			_fontBase = FontToString(fontgdi);
 			Type = PdfConfigRes.TypeFont;
 			_charMax = 255;
-			// Holds 255 entries, codes 0 to 254, while LastChar is written as 255.
-			_itemWidths = new int[_charMax];
+			// Holds 256 entries, codes 0 to 255, matching LastChar 255.
+			_itemWidths = new int[_charMax + 1];
 			_encoding = encoding;
 			_gdiFont = fontgdi;
 			CalcFontWidth();
