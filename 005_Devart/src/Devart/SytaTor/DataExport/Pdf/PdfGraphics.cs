@@ -17,7 +17,7 @@ namespace Devart.SytaTor.DataExport.Pdf
 		private StreamWriter _writer;
 		private long _startGraphics = -1;
 		private Color _lineColor = Color.Black;
-		private Color _fillColor = Color.White;
+		private Color _fillColor = Color.Black;
 
 		static System.Drawing.Graphics gx = System.Drawing.Graphics.FromHwnd(IntPtr.Zero);
 
