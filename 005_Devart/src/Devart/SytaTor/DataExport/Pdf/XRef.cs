@@ -25,13 +25,13 @@ namespace Devart.SytaTor.DataExport.Pdf
 
         public void Write(StreamWriter writer, PdfCatalog root, PdfDocumentInfo info)
         {
+            // The startxref offset is taken at the "xref" keyword, after flushing buffered output.
+            writer.Flush();
+            long xrefOffset = writer.BaseStream.Length;
             writer.WriteLine("xref");
-            writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "0 {0}", _offsets.Count));
+            writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "0 {0}", _offsets.Count + 1));
 
             string Ref = "0";
-            // The startxref offset is taken at this point, just after the header lines, not at the
-            // "xref" keyword.
-            long xrefOffset = writer.BaseStream.Length;
 
             //0000000000 65535 f
             writer.WriteLine("0000000000 65535 f");
@@ -45,7 +45,7 @@ namespace Devart.SytaTor.DataExport.Pdf
             }
 
             writer.WriteLine("trailer");
-            writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "<< /Size {0}", _offsets.Count));
+            writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "<< /Size {0}", _offsets.Count + 1));
             writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "/Root {0} 0 R", root.Index));
             if (!info.IsEmpty)
                 writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "/Info {0} 0 R", info.Index));
