@@ -358,9 +358,8 @@ namespace Devart.SytaTor.DataExport.Rtf
 					result = twipsSize / TwipPerInch;
 					break;
 				case RtfSizeUnit.Millimeter:
-					// The millimetre result is truncated to a whole number: 567 twips gives 10.0,
-					// not 10.0013.
-					result = (int)(twipsSize * 25.4f / TwipPerInch);
+					// The millimetre result keeps its fraction: 567 twips gives 10.0013.
+					result = twipsSize * 25.4f / TwipPerInch;
 					break;
 				case RtfSizeUnit.Centimeter:
 					result = (float)(twipsSize * 2.54f / TwipPerInch);
