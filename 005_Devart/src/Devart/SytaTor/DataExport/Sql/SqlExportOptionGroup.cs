@@ -21,7 +21,7 @@ namespace Devart.SytaTor.DataExport.Sql
 
 		[DefaultValue(true)]
 		[Persistent] 
-		public bool IncludeDbName { get; set;}
+		public bool IncludeDbName { get; set;} = true;
 
 		[Persistent]
 		[DefaultValue(true)]
