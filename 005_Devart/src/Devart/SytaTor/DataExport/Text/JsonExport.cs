@@ -243,13 +243,15 @@ namespace Devart.SytaTor.DataExport.Text
                                  object2BFormatted is float ||
                                  object2BFormatted is double ||
                                  object2BFormatted is decimal) && (
-                                     float.TryParse(formattedValue, System.Globalization.NumberStyles.Any,
-                                         System.Globalization.CultureInfo.InvariantCulture, out float floatResult) ||
+                                     (float.TryParse(formattedValue, System.Globalization.NumberStyles.Float,
+                                         System.Globalization.CultureInfo.InvariantCulture, out float floatResult) &&
+                                         !float.IsNaN(floatResult) && !float.IsInfinity(floatResult)) ||
 
-                                     double.TryParse(formattedValue, System.Globalization.NumberStyles.Any,
-                                         System.Globalization.CultureInfo.InvariantCulture, out double doubleResult) ||
+                                     (double.TryParse(formattedValue, System.Globalization.NumberStyles.Float,
+                                         System.Globalization.CultureInfo.InvariantCulture, out double doubleResult) &&
+                                         !double.IsNaN(doubleResult) && !double.IsInfinity(doubleResult)) ||
 
-                                     decimal.TryParse(formattedValue, System.Globalization.NumberStyles.Any,
+                                     decimal.TryParse(formattedValue, System.Globalization.NumberStyles.Float,
                                          System.Globalization.CultureInfo.InvariantCulture, out decimal decimalResult)
                                   );
 
