@@ -411,9 +411,9 @@ namespace Devart.SytaTor
 				}
 			}
 
-			// A caught general exception still reaches this point, so the exit code depends only
-			// on ErrorsCount.
-			if (m_export.ErrorsCount == 0)
+			// A caught general exception still reaches this point, so the exit code depends on
+			// that exception and on ErrorsCount.
+			if (exception == null && m_export.ErrorsCount == 0)
 			{
 				return (int)ProviderExitCode.Normal;
 			}
