@@ -35,7 +35,7 @@ namespace Devart.SytaTor
 				if (embedded)
 					stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
 				else
-					stream = new FileStream(resourceName, FileMode.Open);
+					stream = new FileStream(resourceName, FileMode.Open, FileAccess.Read);
 
 				FileFormats format = FileFormats.Text;
 				bool found = false;
