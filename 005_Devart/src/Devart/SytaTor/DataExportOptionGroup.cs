@@ -248,6 +248,7 @@ namespace Devart.SytaTor
 				dataExportOptionGroup.FormatString = this.FormatString;
 				dataExportOptionGroup.FormatTime = this.FormatTime;
 				dataExportOptionGroup.NullText = this.NullText;
+				dataExportOptionGroup.SpreadsheetIdUrl = this.SpreadsheetIdUrl;
 			}
 		}
 
