@@ -260,9 +260,8 @@ namespace Devart.SytaTor.DataImport
 					// The option name "BulkInsert" maps to the UseBulkInsert property.
 					return this.UseBulkInsert;
 				case "DetectHexForBinary":
-					// Always reports true here, whatever the DetectHexForBinary property is set
-					// to.
-					return true;
+					// Reports the value of the DetectHexForBinary property.
+					return this.DetectHexForBinary;
 			}
 
 			return base.GetValue(optionName);
