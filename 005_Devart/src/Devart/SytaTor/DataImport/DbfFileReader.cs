@@ -36,7 +36,7 @@ namespace Devart.SytaTor.DataImport
 		{
 			get
 			{
-				if (this.reader == null)
+				if (this.reader == null || this.hdr.GetRecordCount() == 0)
 					return 0;
 				// Gives a whole-number percentage, for example 250 of 1000 records read gives 25.
 				return (this.readRecords * 100) / this.hdr.GetRecordCount();
@@ -254,10 +254,13 @@ namespace Devart.SytaTor.DataImport
 					int iTime = BitConverter.ToInt32(bl, 0);
 					int niDateofMSec = BitConverter.ToInt32(bl, 4);
 
-					DateTime d = JulianToDateTime(iTime);
-					d = d.AddMilliseconds(niDateofMSec);
+					if (iTime != 0)
+					{
+						DateTime d = JulianToDateTime(iTime);
+						d = d.AddMilliseconds(niDateofMSec);
 
-					result[i].DateTime = d;
+						result[i].DateTime = d;
+					}
 				}
 				else if (col.IsLogical())
 				{
@@ -429,9 +432,18 @@ namespace Devart.SytaTor.DataImport
 				this.memoReader.BaseStream.Position = fpos;
 			}
 
-			// In dBase III layout only one block is read, so a memo longer than 512 bytes is cut
-			// off at 512.
+			// In dBase III layout blocks are read until the 0x1A terminator or the end of the
+			// file.
 			bl = this.memoReader.ReadBytes(bytes);
+			while (blank && Array.IndexOf<byte>(bl, 0x1A) < 0)
+			{
+				byte[] next = this.memoReader.ReadBytes(this.memoBlockSize);
+				if (next.Length == 0)
+					break;
+				int old = bl.Length;
+				Array.Resize<byte>(ref bl, old + next.Length);
+				Array.Copy(next, 0, bl, old, next.Length);
+			}
 
 			if (blank)
 			{
@@ -464,8 +476,10 @@ namespace Devart.SytaTor.DataImport
 				return typeof(string[]);
 			if (col.IsFloatingPoint())
 				return typeof(double);
-			if (col.IsNumeric() || col.IsInteger())
+			if (col.IsInteger())
 				return typeof(int);
+			if (col.IsNumeric())
+				return typeof(long);
 			if (col.IsDate())
 				return typeof(DateTime);
 			if (col.IsLogical())
