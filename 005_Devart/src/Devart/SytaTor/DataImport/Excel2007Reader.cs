@@ -80,11 +80,11 @@ namespace Devart.SytaTor.DataImport
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void InitSst()
 		{
-			// Throws NullReferenceException when the workbook has no shared string part.
-			Stream stream = this.document.WorkbookPart.SharedStringTablePart.GetStream();
+			// A workbook without a shared string part gets an empty shared string table.
+			SharedStringTablePart sstPart = this.document.WorkbookPart.SharedStringTablePart;
 			try
 			{
-				using (OpenXmlReader reader = OpenXmlReader.Create(stream))
+				using (OpenXmlReader reader = sstPart == null ? OpenXmlReader.Create(new SharedStringTable()) : OpenXmlReader.Create(sstPart.GetStream()))
 				{
 					this.Sst = new Sst2007(reader);
 				}
