@@ -148,7 +148,15 @@ namespace Devart.SytaTor.DataImport
 
 			if (schemaCache.ContainsKey(currentSheet))
 			{
-				table = schemaCache[currentSheet];
+				DataTable cached = schemaCache[currentSheet];
+				if (cached != table)
+				{
+					foreach (DataRow cachedRow in cached.Rows)
+					{
+						table.ImportRow(cachedRow);
+					}
+					table.AcceptChanges();
+				}
 				return;
 			}
 
@@ -260,8 +268,8 @@ namespace Devart.SytaTor.DataImport
 				table.Rows.Add(schemaRows[i]);
 			}
 			table.AcceptChanges();
-			// Stores the schema per sheet; a second call for the same sheet returns early at the
-			// cache check without adding any rows to the passed table.
+			// Stores the schema per sheet; a second call for the same sheet copies the cached
+			// rows into the passed table at the cache check.
 			schemaCache.Add(currentSheet, table);
 		}
 
@@ -637,10 +645,9 @@ namespace Devart.SytaTor.DataImport
 				case RecordTypes.BOOLERR:
 					{
 						BoolErrorCellRecord boolError = flag ? (BoolErrorCellRecord)record : new BoolErrorCellRecord(record);
-						if (!boolError.IsBoolean())
+						if (boolError.IsBoolean())
 						{
-							// Converts the value only when IsBoolean() is false, and returns null
-							// otherwise.
+							// Converts the value only for a boolean cell; error cells return null.
 							return Convert.ToBoolean(boolError.Value());
 						}
 
