@@ -53,12 +53,17 @@ namespace Devart.SytaTor.DataImport
 		}
 
 		/// <summary>
-		/// Drops cached sheet values and the row cap. The reader already built keeps the old cache.
+		/// Drops cached sheet values and the row cap. The reader already built is released so the next one uses the new cache.
 		/// </summary>
 		public void Reset()
 		{
 			cachedValues = new GoogleSheetsCache();
 			MaxAllowedReadsCount = -1;
+			if (reader != null)
+			{
+				reader.Dispose();
+				reader = null;
+			}
 		}
 
 		#region IDisposable Support
