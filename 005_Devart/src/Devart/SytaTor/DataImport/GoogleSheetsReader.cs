@@ -445,7 +445,15 @@ namespace Devart.SytaTor.DataImport
                 Cache.DataDirection = options.DataDirection;
                 InitSchemaTable();
                 // Blocks on the async fill, since IDataReader.GetSchemaTable is synchronous.
-                FillSchemaTable(CancellationToken.None).Wait();
+                try
+                {
+                    FillSchemaTable(CancellationToken.None).Wait();
+                }
+                catch
+                {
+                    Cache.SchemaTable = null;
+                    throw;
+                }
             }
             return Cache.SchemaTable;
         }
