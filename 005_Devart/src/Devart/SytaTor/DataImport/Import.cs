@@ -487,6 +487,7 @@ namespace Devart.SytaTor.DataImport
 				// is locked.
 				do
 				{
+					_onError = ErrorAction.Ignore;
 					string currentColumn = string.Empty;
 					try
 					{
@@ -510,7 +511,10 @@ namespace Devart.SytaTor.DataImport
 					catch (Exception ex)
 					{
 						ProcessError(ex, ref _onError, true, currentColumn);
-						throw new OperationCanceledException();
+						if (_onError != ErrorAction.Retry)
+							throw new OperationCanceledException();
+						// A retried error is not counted, so it does not roll the import back.
+						_errorsCount--;
 					}
 				}
 				while (_onError == ErrorAction.Retry);
@@ -586,6 +590,7 @@ namespace Devart.SytaTor.DataImport
 						// the pool instead of being unlocked. A connection in an unknown state is
 						// not reused.
 						TargetTable.ConnectionSupport.RemoveIDbConnection(_dataConnection);
+						throw;
 					}
 					finally
 					{
