@@ -215,6 +215,7 @@ namespace Devart.SytaTor.DataImport
 
       lock (syncExecution)
       {
+        error = null;
         worker = new BackgroundWorker();
         worker.DoWork += worker_DoWork;
         worker.RunWorkerCompleted += worker_RunWorkerCompleted;
@@ -239,7 +240,7 @@ namespace Devart.SytaTor.DataImport
 
     /// <summary>
     /// Stored rather than thrown so the completion handler can report it on the UI side; it is
-    /// never reset between loads.
+    /// cleared when a new load starts.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected void RegisterError(Exception ex)
