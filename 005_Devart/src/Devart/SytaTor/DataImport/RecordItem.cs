@@ -380,8 +380,20 @@ namespace Devart.SytaTor.DataImport
 				// A TimeSpan is kept as its text form, since no kind holds time spans.
 				item.String = ((TimeSpan)obj).ToString();
 			}
+			else if (obj is decimal)
+			{
+				item.Decimal = ((decimal)obj);
+			}
+			else if (obj is float)
+			{
+				item.Single = ((float)obj);
+			}
+			else if (obj is byte)
+			{
+				item.Byte = ((byte)obj);
+			}
 			
-			// Unlisted types such as decimal, float or byte leave the item empty, so it reads as
+			// Unlisted types leave the item empty, so it reads as
 			// null.
 			return item;
 		}
