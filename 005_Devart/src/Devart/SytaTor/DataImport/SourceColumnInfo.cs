@@ -279,9 +279,13 @@ namespace Devart.SytaTor.DataImport
         /// </returns>
         public object Clone()
         {
-            // Caption, Name and the boolean words are not copied; the culture is deep-cloned so
+            // All settings are copied; the culture is deep-cloned so
             // separator changes do not spread between copies.
             SourceColumnInfo newObject = new SourceColumnInfo();
+            newObject.caption = this.caption;
+            newObject.name = this.name;
+            newObject.booleanTrue = this.booleanTrue;
+            newObject.booleanFalse = this.booleanFalse;
             newObject.nullValue = this.nullValue;
             newObject.leftQuoteString = this.leftQuoteString;
             newObject.rightQuoteString = this.rightQuoteString;
