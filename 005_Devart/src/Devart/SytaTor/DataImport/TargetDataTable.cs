@@ -237,7 +237,11 @@ namespace Devart.SytaTor.DataImport
 					name = name.Substring(0, MaxLengthOfIdentifier);
 				}
 				if (names.Contains(name)) {
-					name += (index++).ToString(System.Globalization.CultureInfo.InvariantCulture);
+					string baseName = name;
+					do {
+						string suffix = (index++).ToString(System.Globalization.CultureInfo.InvariantCulture);
+						name = baseName.Substring(0, Math.Min(baseName.Length, MaxLengthOfIdentifier - suffix.Length)) + suffix;
+					} while (names.Contains(name));
 				}
 				column.Name = name;
 				names.Add(name);
