@@ -50,7 +50,9 @@ namespace Devart.SytaTor.DataImport
 				var readSymbols = _storedLines != null && _storedLines.Count > 0 ? 
 					_readMemory : _sr.BaseStream.Position;
 				// Percentage of the file read. For example, 2500 of 10000 gives 25. A zero-length
-				// file divides by zero here.
+				// file reports 0.
+				if (_sr.BaseStream.Length == 0)
+					return 0;
 				return Convert.ToInt32(readSymbols * 100 / _sr.BaseStream.Length);
 			}
 		}
@@ -161,6 +163,7 @@ namespace Devart.SytaTor.DataImport
 				// Rewinds for the next candidate. The LineReader's own state has to be reset as
 				// well, or buffered text would carry over.
 				reader.BaseStream.Position = 0;
+				reader.DiscardBufferedData();
 				lineReader.Reset();
 				columnCount = 0;
 			}
@@ -183,13 +186,16 @@ namespace Devart.SytaTor.DataImport
 			string str;
 			// Lines buffered while the schema was built, by column counting or quote look-ahead,
 			// are replayed before any new line is read from the stream.
-			if (_storedLines != null && _storedLines.Count > 0)
+			str = null;
+			while (str == null && _storedLines != null && _storedLines.Count > 0)
 			{
 				str = _storedLines[0];
 				_storedLines.RemoveAt(0);
 				_readMemory += str.Length;
+				if (str.Length == 0)
+					str = null;
 			}
-			else
+			if (str == null)
 			{
 				do
 				{
