@@ -714,6 +714,8 @@ namespace Devart.SytaTor.DataImport
 
             Marker mark = new Marker(0);
             mark.MarkerPositionChanging += new EventHandler<MarkerPositionChangingEventArgs>(Mark_MarkerPositionChanging);
+            mark.Removable = false;
+            mark.Selectable = false;
 
             this.markers.Add(mark);
 
