@@ -128,8 +128,9 @@ namespace Devart.SytaTor.DataImport
         {
             // The column reference is shared with the copy, not cloned; the name is reassigned
             // because it may differ from column.Name.
-            return new UnmappedNotNullTargetColumn(column)
+            return new UnmappedNotNullTargetColumn()
             {
+                column = column, 
                 columnName = columnName, 
                 defaultValue = defaultValue, 
                 dateTimeFormat = dateTimeFormat
