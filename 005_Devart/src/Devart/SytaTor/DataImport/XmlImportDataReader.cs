@@ -175,6 +175,7 @@ namespace Devart.SytaTor.DataImport
 						parentElement = null;
 						break;
 					case XmlNodeType.Text:
+					case XmlNodeType.CDATA:
 						// Depth 2 is text directly inside a child of the row element. The element
 						// index is shifted past the attribute columns when attributes are read.
 						if (reader.Depth == 2)
@@ -261,7 +262,7 @@ namespace Devart.SytaTor.DataImport
 				xml.MoveToContent();
 				// With no row tag set, the first child of the root element is taken as the row tag
 				// and written back into the options.
-				if (xml.Read() && xml.Read())
+				if (xml.Read())
 				{
 					if (xml.NodeType == XmlNodeType.Element)
 					{
@@ -271,7 +272,7 @@ namespace Devart.SytaTor.DataImport
 			}
 			try
 			{
-				if (xml.ReadToFollowing(opts.TableRowTagName))
+				if ((xml.NodeType == XmlNodeType.Element && xml.Name == opts.TableRowTagName) || xml.ReadToFollowing(opts.TableRowTagName))
 				{
 					for (int i = 1; ; i++)
 					{
