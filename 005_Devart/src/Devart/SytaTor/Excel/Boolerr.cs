@@ -19,9 +19,9 @@ namespace Devart.SytaTor.Excel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Boolerr() : base()
 		{
-			// Sets the type to LABEL, not BOOLERR, so a Boolerr built this way reports a label
+			// Sets the type to BOOLERR, so a Boolerr built this way reports a boolean/error
 			// record type.
-			Type = RecordTypes.LABEL;
+			Type = RecordTypes.BOOLERR;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -55,10 +55,11 @@ namespace Devart.SytaTor.Excel
 		public override void Read(BinaryReader reader)
 		{
 			// Reads one byte as the value and the next as the flag: value first, then error flag.
+			byte value = reader.ReadByte();
 			_isError = Convert.ToBoolean(reader.ReadByte());
 			// Kept as a boxed byte; when IsError is set it is an error code, otherwise 0 or 1 for
 			// false or true.
-			_boolErrValue = reader.ReadByte();
+			_boolErrValue = value;
 		}
 #endregion
 	}
