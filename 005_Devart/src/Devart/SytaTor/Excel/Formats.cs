@@ -128,14 +128,13 @@ namespace Devart.SytaTor.Excel
 	internal enum UsedAttrib
 	{
 		/// <summary>
-		/// Bit values combined by OR; CellProtection is 0x12, which sets the BackStyle bit 0x10 as
-		/// well as 0x02.
+		/// Bit values combined by OR; each attribute uses its own bit.
 		/// </summary>
 		NumberFormat = 0x01,
 		Font = 0x02,
 		AlignAndWrap = 0x04,
 		BorderLines = 0x08,
 		BackStyle = 0x10,
-		CellProtection = 0x12
+		CellProtection = 0x20
 	}
 }
