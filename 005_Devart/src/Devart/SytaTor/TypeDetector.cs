@@ -476,9 +476,8 @@ namespace Devart.SytaTor
 			string str = "^[+-]?[0-9]+$";
 			if (!string.IsNullOrEmpty(columnInfo.CultureInfo.NumberFormat.NumberGroupSeparator))
 			{
-				// The group separator is placed inside a character class, so it may appear
-				// anywhere in the digits, not only between groups of three.
-				str = string.Concat("^[+-]?[", columnInfo.CultureInfo.NumberFormat.NumberGroupSeparator, "0-9]+$");
+				// The group separator may appear only between groups of three digits.
+				str = string.Concat("^[+-]?([0-9]+|[0-9]{1,3}(", Regex.Escape(columnInfo.CultureInfo.NumberFormat.NumberGroupSeparator), "[0-9]{3})+)$");
 			}
 			if (!Regex.IsMatch(value, str))
 			{
