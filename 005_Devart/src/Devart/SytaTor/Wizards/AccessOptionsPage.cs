@@ -102,6 +102,7 @@ namespace Devart.SytaTor.Wizards
 			this.edPassword.Properties.UseSystemPasswordChar = true;
 			this.edPassword.Size = new System.Drawing.Size(209, 20);
 			this.edPassword.TabIndex = 2;
+			this.edPassword.EditValueChanged += new System.EventHandler(this.edPassword_EditValueChanged);
 			// 
 			// lbPassword
 			// 
