@@ -341,7 +341,7 @@ namespace Devart.SytaTor.Wizards
                     if (string.CompareOrdinal(this.edNewTableName.Text, table.Key) == 0 ||
                       string.CompareOrdinal(this.edNewTableName.Text, table.Value) == 0)
                     {
-                      selectedIndex = lbxTables.ItemCount;
+                      selectedIndex = values.Count;
                     }
                   }
 
