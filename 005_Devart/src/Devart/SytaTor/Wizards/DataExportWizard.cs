@@ -2070,7 +2070,9 @@ namespace Devart.SytaTor.Wizards {
             }
 
             if (ConnectionSupport == null) {
-                ConnectionSupport = GetConnectionForProvider(Provider).ConnectionSupport;
+                IDataConnection connection = GetConnectionForProvider(Provider);
+                if (connection != null)
+                    ConnectionSupport = connection.ConnectionSupport;
             }
 
             return true;
@@ -2087,7 +2089,7 @@ namespace Devart.SytaTor.Wizards {
                 exportCount = Convert.ToInt64(QueryHelper.ExecuteScalar(sourceTableEntry.ConnectionSupport,
                     string.Format(CultureInfo.InvariantCulture, "SELECT COUNT(*) FROM {0}", sourceTableEntry.FullName), null), CultureInfo.InvariantCulture);
             } else {
-                if(sourceTable != null) {
+                if(sourceTable != null && properties.ContainsKey("WizardPropertyGridView")) {
                     ColumnView gridView = (ColumnView) GetProperty("WizardPropertyGridView");
                     switch(Export.GeneralOptions.RangeType) {
                         case RangeType.All:
