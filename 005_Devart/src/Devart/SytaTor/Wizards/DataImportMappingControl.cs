@@ -716,7 +716,7 @@ namespace Devart.SytaTor.Wizards
 				{
 					Rectangle dragSize = new Rectangle(new Point(dragHitInfo.HitPoint.X - SystemInformation.DragSize.Width / 2,
 						dragHitInfo.HitPoint.Y - SystemInformation.DragSize.Height / 2), SystemInformation.DragSize);
-					if (dragSize.Contains(e.Location))
+					if (!dragSize.Contains(e.Location))
 					{
 						// The payload is [view, rowHandle]. DragOver and DragDrop accept only that
 						// shape from this view.
