@@ -37,7 +37,7 @@ namespace Devart.SytaTor.Wizards
         private CheckEdit chkUseBulkInsert;
         private LabelControl lbBulkInsert;
         private TableLayoutPanel tlpMainPanel;
-        private bool _supportsUpsertInBulkInsertMode;
+        private bool _supportsUpsertInBulkInsertMode, _supportsAppendUpdate;
         private DataImportOptions options;
 
         public DataImportModesPage(IWizard wizard)
@@ -65,9 +65,9 @@ namespace Devart.SytaTor.Wizards
             }
 
             IServerInformation information = ((SytaTorWizard)wizard).ConnectionSupport.ServerInformation;
-            // Without server support, Append/Update is hidden but can still be enabled at line
-            // 118. A restored Upsert mode would then leave a hidden radio checked.
-            this.rbReplace.Visible = this.lbReplace.Visible = information.IsPropertySupported("SupportsAppendUpdate");
+            // Without server support, Append/Update is hidden and kept disabled, and a restored
+            // Upsert mode falls back to Append.
+            this.rbReplace.Visible = this.lbReplace.Visible = this._supportsAppendUpdate = information.IsPropertySupported("SupportsAppendUpdate");
             if (!information.IsPropertySupported("SupportsBulkInsert"))
             {
                 this.lbBulkInsert.Visible = this.chkUseBulkInsert.Visible = false;
@@ -91,7 +91,7 @@ namespace Devart.SytaTor.Wizards
                 {
                     case DmlType.Insert: this.rbAppend.Checked = true; break;
                     case DmlType.Update: this.rbUpdate.Checked = true; break;
-                    case DmlType.Upsert: this.rbReplace.Checked = true; break;
+                    case DmlType.Upsert: if (this._supportsAppendUpdate) this.rbReplace.Checked = true; else this.rbAppend.Checked = true; break;
                     case DmlType.Delete: this.rbDelete.Checked = true; break;
                     case DmlType.AutoDetect: this.rbRepopulate.Checked = true; break;
                 }
@@ -125,10 +125,9 @@ namespace Devart.SytaTor.Wizards
 
                 this.lbUpdate.Enabled =
                 this.rbUpdate.Enabled =
-                this.lbReplace.Enabled =
-                this.rbReplace.Enabled =
                 this.lbDelete.Enabled =
                 this.rbDelete.Enabled = hkc;
+                this.rbReplace.Enabled = this.lbReplace.Enabled = hkc && this._supportsAppendUpdate;
 
                 this.lbRepopulate.Enabled = this.rbRepopulate.Enabled = true;
 
