@@ -59,8 +59,9 @@ internal class DbfOptionsPage : WizardPage
 		DbfOptions options = (DbfOptions)((DataExportWizard)Wizard).Export.FormatOptions;
 		// The spin editor stops at 18, so the value fits a byte.
 		options.Scale = (byte)edScale.Value;
-		// Throws if nothing is selected, because SelectedIndex is then -1.
-		options.Encoding = Encoding.GetEncoding(encodings[cbEncoding.SelectedIndex].CodePage);
+		// If nothing is selected (SelectedIndex is -1), the current encoding is kept.
+		if (cbEncoding.SelectedIndex >= 0)
+			options.Encoding = Encoding.GetEncoding(encodings[cbEncoding.SelectedIndex].CodePage);
 	}
 
 	protected override void LoadStateInternal(bool reload)
