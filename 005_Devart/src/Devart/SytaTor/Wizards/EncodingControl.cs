@@ -201,6 +201,7 @@ namespace Devart.SytaTor.Wizards
 			// Detached while the list is filled so that setting the default selection does not
 			// write to DataImport.Options or raise EncodingChanged.
 			cbEncodings.SelectedIndexChanged -= cbEncoding_SelectedIndexChanged;
+			cbEncodings.Properties.Items.Clear();
 			for (int i = 0; i < encodings.Count; i++)
 			{
 				EncodingInfo encodingInfo = encodings[i];
@@ -208,8 +209,8 @@ namespace Devart.SytaTor.Wizards
 				if (encodingInfo.CodePage == Encoding.Default.CodePage)
 					defaultEncoding = i;
 
-				// Items are appended to whatever is already in the combo box, so the list index
-				// and the combo box index only line up while the combo box starts empty.
+				// The combo box is cleared before filling, so the list index and the combo box
+				// index line up.
 				cbEncodings.Properties.Items.Add(encodingInfo.DisplayName + " - Codepage " +
 					encodingInfo.CodePage.ToString(CultureInfo.CurrentCulture));
 			}
