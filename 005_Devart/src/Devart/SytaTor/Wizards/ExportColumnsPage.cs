@@ -409,7 +409,7 @@ namespace Devart.SytaTor.Wizards
         for (int j = 0; j < tm.Count; j++)
         {
           DataColumnMapping cm = tm[j];
-          dtColumns.Rows.Add(new object[] { i, new ExportCheckableItem(cm.ExportColumn), cm.SourceColumnName,
+          dtColumns.Rows.Add(new object[] { i, new ExportCheckableItem(true) { CheckState = cm.ExportColumn ? CheckState.Checked : CheckState.Unchecked }, cm.SourceColumnName,
             cm.ExportColumnName, cm.FormatStringAlias});
           if (!HasUnicode)
             HasUnicode = cm.FormatStringAlias == "FormatHexString";
