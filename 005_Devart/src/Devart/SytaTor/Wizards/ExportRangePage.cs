@@ -64,6 +64,8 @@ namespace Devart.SytaTor.Wizards
 
 				if (wizard.MultipleResults)
 					btSelected.Enabled = false;
+				else
+					btSelected.Enabled = wizard.DataSource is System.Data.DataTable;
 
 				if (wizard.Export.GeneralOptions.RangeType == RangeType.All)
 					btAll.Checked = true;
