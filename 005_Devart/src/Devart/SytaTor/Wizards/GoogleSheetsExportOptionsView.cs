@@ -99,10 +99,9 @@ namespace Devart.SytaTor.Wizards
             {
                 if (this.SetPropertyValue(ref this.options, value))
                 {
-                    // SheetId and StartCell read through the options object, so bound editors are
-                    // told to re-read them when it is replaced; AppendColumnHeaders is not in this
-                    // list.
-                    this.OnPropertyChanged(nameof(this.SheetId), nameof(this.StartCell));
+                    // SheetId, StartCell and AppendColumnHeaders read through the options object, so
+                    // bound editors are told to re-read them when it is replaced.
+                    this.OnPropertyChanged(nameof(this.SheetId), nameof(this.StartCell), nameof(this.AppendColumnHeaders));
                 }
             }
         }
