@@ -16,6 +16,7 @@ using Devart.Shell.Common.Utils;
 
 using Devart.SytaTor.Excel;
 using System.Threading;
+using System.Threading.Tasks;
 using Devart.SytaTor.DataExportImport.DataImport.Interfaces;
 using Devart.SytaTor.DataExportImport.DataImport.Wizards.Controls;
 
@@ -458,10 +459,10 @@ namespace Devart.SytaTor.Wizards {
 				_loading = true;
 				tabSheetControl.TabPages.Clear();
 				_cbSheets.Properties.Items.Clear();
-				// Result blocks the UI thread until the sheet list arrives. Only a
-				// MessageException is caught, and any other exception, wrapped or not, propagates
+				// The UI thread blocks until the sheet list, read on a pool thread, arrives. Only a
+				// MessageException is caught, and any other exception propagates
 				// out of the constructor.
-				var sheetNames = reader.GetSheets(CancellationToken.None).Result;
+				var sheetNames = Task.Run(async () => await reader.GetSheets(CancellationToken.None)).GetAwaiter().GetResult();
 				foreach (var item in sheetNames)
 				{
 					_cbSheets.Properties.Items.Add(item);
