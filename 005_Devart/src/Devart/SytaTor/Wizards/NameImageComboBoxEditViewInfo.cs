@@ -18,9 +18,11 @@ namespace Devart.SytaTor.Wizards
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                // The cast assumes every edit value is a DbColumn; null or another type throws
-                // here.
-                DbColumn value = (DbColumn)EditValue;
+                // A null edit value or one that is not a DbColumn falls back to the base display
+                // text.
+                DbColumn value = EditValue as DbColumn;
+                if (value == null)
+                    return base.DisplayText;
                 return GetValueText(value);
             }
         }
@@ -30,10 +32,11 @@ namespace Devart.SytaTor.Wizards
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                // EditValue must be a non-null DbColumn here; any other value makes the cast or
-                // the property reads throw. Primary is checked before unique, so a column that is
-                // both gets the primary key icon.
-                DbColumn value = (DbColumn)EditValue;
+                // A null edit value or one that is not a DbColumn gets no image. Primary is checked
+                // before unique, so a column that is both gets the primary key icon.
+                DbColumn value = EditValue as DbColumn;
+                if (value == null)
+                    return -1;
                 if (value.IsPrimary)
                     return ServiceManager.Images.GetImageIndex(1014);
                 else if (value.IsUnique)
