@@ -140,7 +140,7 @@ namespace Devart.SytaTor.Wizards
 			GridView view = (GridView)sender;
 			// Skip while an editor or drag is active or a modifier key is held, so Ctrl/Shift
 			// clicks only change the selection.
-			if (!view.IsDefaultState && Control.ModifierKeys != Keys.None)
+			if (!view.IsDefaultState || Control.ModifierKeys != Keys.None)
 				return;
 
 			GridHitInfo hitInfo = view.CalcHitInfo(e.Location);
