@@ -105,7 +105,8 @@ namespace Devart.SytaTor.Wizards
 				return;
 
 			this.cbTags.Enabled = true;
-			((ITextEditor)PreviewControl).Text = (string)xmlData[0];
+			if (PreviewControl != null)
+				((ITextEditor)PreviewControl).Text = (string)xmlData[0];
 			// A null tag list keeps the current items and selection.
 			if (xmlData[1] == null)
 				return;
