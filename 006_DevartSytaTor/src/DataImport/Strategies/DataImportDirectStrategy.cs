@@ -179,10 +179,12 @@ namespace Devart.SytaTor.DataImport.Strategies
 	    /// </summary>
 	    private void OnStatementReady(object sender, StatementReadyEventArgs e)
         {
+	        var initialAction = this.errorAction;
 	        try
 	        {
 		        do
 		        {
+			        this.errorAction = initialAction;
 			        try
 			        {
 				        this.currentStatementText = e.StatementText;
