@@ -1203,8 +1203,8 @@ namespace Devart.SytaTor.DbObjectControllers
         objOwner[owner] = null;
         return;
       }
-      if (!objOwner.ContainsKey(owner))
-        objOwner.Add(owner, new ArrayList());
+      if (!objOwner.ContainsKey(owner) || objOwner[owner] == null)
+        objOwner[owner] = new ArrayList();
       var list = objOwner[owner];
       // Collections are flattened, so a list of names and a single name end up in the same form.
       var collection = obj as ICollection;
