@@ -90,5 +90,19 @@ namespace Devart.SytaTor.DbObjectControllers
 				this.hashCode = (this.Owner + this.ObjectType + this.Schema + this.Name).GetHashCode();
 			return this.hashCode;
 		}
+
+		/// <summary>
+		/// Determines whether the specified object describes the same database object.
+		/// </summary>
+		public override bool Equals(object obj)
+		{
+			if (!(obj is ObjectInfo))
+				return false;
+			ObjectInfo other = (ObjectInfo)obj;
+			return string.Equals(this.Owner, other.Owner)
+				&& string.Equals(this.ObjectType, other.ObjectType)
+				&& string.Equals(this.Schema, other.Schema)
+				&& string.Equals(this.Name, other.Name);
+		}
 	}
 }
