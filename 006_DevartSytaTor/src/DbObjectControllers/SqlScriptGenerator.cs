@@ -525,7 +525,11 @@ END";
                 // The key column identifies the row, so it is left out of the SET list.
                 if (columns[i] != primaryKeyColumn)
                 {                    
-                    updateSource.AppendFormat(culture, "      {0} = @{1}", validatedName, correctColumnName).Append(fieldSeparator);
+                    if (updateSource.Length > 0)
+                    {
+                        updateSource.Append(",").Append(Environment.NewLine);
+                    }
+                    updateSource.AppendFormat(culture, "      {0} = @{1}", validatedName, correctColumnName);
                 }
             }
 
