@@ -55,11 +55,13 @@ namespace Devart.SytaTor
 				if (yUserType)
 					return -1;
 				// Types not listed sort after the listed ones, but before User. When both types
-				// are unknown the result depends on the argument order.
+				// are unknown they compare as equal.
 				int ix = collator.IndexOf(xType);
+				int iy = collator.IndexOf(yType);
+				if (ix == -1 && iy == -1)
+					return 0;
 				if (ix == -1)
 					return 1;
-				int iy = collator.IndexOf(yType);
 				if (iy == -1)
 					return -1;
 				// Types with the same rank compare in reverse, case-insensitively.
