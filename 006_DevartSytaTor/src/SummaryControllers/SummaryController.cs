@@ -360,11 +360,14 @@ namespace Devart.SytaTor.SummaryControllers
 			}
 			finally
 			{
-				this.runingOperations.Remove(asyncOperation);
-				if (this.runingOperations.Count > 0)
+				if (this.runingOperations != null)
 				{
-					this.currentOperation = this.runingOperations[0];
-					this.currentOperation.Start(false);
+					this.runingOperations.Remove(asyncOperation);
+					if (this.runingOperations.Count > 0)
+					{
+						this.currentOperation = this.runingOperations[0];
+						this.currentOperation.Start(false);
+					}
 				}
 			}
 		}
