@@ -355,7 +355,8 @@ namespace Devart.SytaTor {
 
     /// <summary>
     /// Normalizes a server type name and its size arguments before they are written to the column.
-    /// Binary and character types longer than 8000, or with length below 1, become the max form
+    /// Binary and character types longer than 8000 (4000 for nvarchar and nchar), or with length
+    /// below 1, become the max form
     /// when the server supports the max specifier, and the legacy LOB type otherwise. Example:
     /// varchar with length 0 becomes varchar(max), or text on a server without max support.
     /// </summary>
@@ -391,7 +392,7 @@ namespace Devart.SytaTor {
         }
       }
       else if (typeName == "nvarchar" || typeName == "nchar") {
-        if (length < 1 || length > 8000) {
+        if (length < 1 || length > 4000) {
           if (ServerInformation != null && ServerInformation.IsPropertySupported("SupportsMaxSpecifier"))
             typeName = "nvarchar(max)";
           else
@@ -443,7 +444,7 @@ namespace Devart.SytaTor {
         case OdbcType.Image: return "image";
         case OdbcType.Int: return "int";
         case OdbcType.NChar: return "nchar";
-        case OdbcType.NText: return "text";
+        case OdbcType.NText: return "ntext";
         case OdbcType.NVarChar: return "nvarchar";
         case OdbcType.Numeric: return "numeric";
         case OdbcType.Real: return "real";
