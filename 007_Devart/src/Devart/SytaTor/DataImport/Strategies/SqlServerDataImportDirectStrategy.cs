@@ -60,6 +60,7 @@ namespace Devart.SytaTor.DataImport.Strategies
 		public override void BeginDmlForObject(DmlType dmlType, DmlParameters dmlParams, System.Collections.Generic.IList<DmlColumnInfo> dmlColumns)
 		{			
 			base.BeginDmlForObject(dmlType, dmlParams, dmlColumns);
+			_bulkError = null;
 			
 			// In bulk mode the DML statement is processed up front, because rows are written by
 			// SqlBulkCopy rather than per-row statements.
