@@ -310,9 +310,9 @@ namespace Devart.SytaTor.DbObjectControllers.Internal
 			{
 				// True when nothing has been written yet, or when adding the last statement would
 				// take the batch past 1048576 characters. For example, with 1048000 written and a
-				// 1000-character statement, the sum is 1049000 and a new batch is needed. Assumes
-				// last_notBulkStatement is not null whenever the size is non-zero.
-				return bulkParamsCurrentWrittenSize == 0 || bulkParamsCurrentWrittenSize + last_notBulkStatement.Length > 1048576;
+				// 1000-character statement, the sum is 1049000 and a new batch is needed. A null
+				// last_notBulkStatement counts as zero characters.
+				return bulkParamsCurrentWrittenSize == 0 || bulkParamsCurrentWrittenSize + (last_notBulkStatement == null ? 0 : last_notBulkStatement.Length) > 1048576;
 			}
 		}
 
