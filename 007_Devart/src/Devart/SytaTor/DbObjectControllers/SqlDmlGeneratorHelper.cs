@@ -51,6 +51,7 @@ namespace Devart.SytaTor.DbObjectControllers
                     else
                     {
                         res.Name = "varbinary";
+                        res.Length = 8000;
                     }
                 }
                 else
