@@ -468,7 +468,7 @@ namespace Devart.SytaTor.DbObjectControllers.SqlServer
 			}
 			else if (Options != null && Options.IsOptionSupported("RoundFloatTypes") && (bool)Options.GetValue("RoundFloatTypes") && (SqlColumnType.IsFloatType(column.ColumnType) || SqlColumnType.IsMoneyType(column.ColumnType)))
 			{
-				result = RoundNumericExpression(column, converter);
+				result = RoundNumericExpression(column, result);
 				flag = true;
 			}
 			if (column.ColumnType != column.ConvertType)
