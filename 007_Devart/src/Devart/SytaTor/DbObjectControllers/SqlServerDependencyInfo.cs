@@ -44,8 +44,8 @@ namespace Devart.SytaTor.DbObjectControllers
         {
             if (name == "FunctionType")
                 return true;
-            // Unknown names throw rather than return false, so callers cannot probe for support.
-            throw new System.ArgumentNullException();
+            // Unknown names return false, so callers can probe for support.
+            return false;
         }
 
         public void  SetProperty(string name, object value)
