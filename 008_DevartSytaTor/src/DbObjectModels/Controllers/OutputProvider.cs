@@ -65,7 +65,7 @@ namespace Devart.SytaTor.DbObjectModels.Controllers
 
         public void Write(char c)
         {
-            _textWriter.Write(c);
+            Write(c.ToString());
         }
 
         public void Write(string format, object arg0)
@@ -166,7 +166,8 @@ namespace Devart.SytaTor.DbObjectModels.Controllers
             }
 
             // Clears text left over from the previous value, as the buffer is reused.
-            _valueBuilder.Length = 0;
+            if (_valueFormattingCount == 1)
+                _valueBuilder.Length = 0;
         }
         
         public void EndFormatValue()
@@ -177,6 +178,8 @@ namespace Devart.SytaTor.DbObjectModels.Controllers
             // The count drops before Write so the value goes to the real writer and adds to
             // Length.
             _valueFormattingCount--;
+            if (_valueFormattingCount > 0)
+                return;
             var value = _valueBuilder.ToString(); 
             if (_autoValuesNewLine && _remainValuesLength >= 0)
                 NewLineValueIfNeeds(value);
