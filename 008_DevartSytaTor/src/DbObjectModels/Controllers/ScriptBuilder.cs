@@ -645,6 +645,8 @@ namespace Devart.SytaTor.DbObjectModels.Controllers
 
             if (StatementReady != null)
                 statement = RaiseStatementReady(statement);
+            if (statement == null)
+                return;
 
             Writer.WriteLine();
             Writer.Write(statement);
