@@ -67,6 +67,7 @@ namespace Devart.SytaTor.Snapshot
 		public XmlWriter CreateWriter()
 		{
 			if (!IsOpened) Open();
+			_fileStream.SetLength(0);
 			// Wrapping replaces _fileStream, so Close later closes the gzip stream, and that also
 			// closes the file underneath it.
 			if (Compress)
