@@ -882,9 +882,9 @@ namespace Devart.SytaTor.Base.Debugger
     {
       if (IsColumn(gridView.FocusedColumn, "Value"))
       {
-        IWatch watch = gridView.GetDataRow(gridView.FocusedRowHandle)["Watch"] as IWatch;
+        IWatch watch = GetWatch(gridView.FocusedRowHandle);
         string newValue = e.Value.ToString();
-        if (watch.Value != newValue)
+        if (watch != null && watch.Value != newValue)
         {
           IStackFrame currentFrame = ServiceManager.GetService<Devart.Shell.Debugger.ICallStackManager>().CurrentFrame;
           if (currentFrame != null)
