@@ -113,7 +113,7 @@ namespace Devart.SytaTor.Debugger
 
 				if (operation != null && operation.AsyncWaitHandle == null)
 				{
-					operation.AsyncWaitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
+					operation.AsyncWaitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
 				}
 			}
 
@@ -154,15 +154,17 @@ namespace Devart.SytaTor.Debugger
 
 				// Setting the handle under the lock pairs with WaitForOperation creating it under
 				// the same lock.
+				Operation finished = current;
 				lock (syncRoot)
 				{
 					if (current.AsyncWaitHandle != null)
 					{
 						current.AsyncWaitHandle.Set();
 					}
+					current = null;
 				}
 
-				EventUtils.FireSync(OperationDone, this, new OperationDoneEventArgs(current.Name, current.Arguments));
+				EventUtils.FireSync(OperationDone, this, new OperationDoneEventArgs(finished.Name, finished.Arguments));
 			}
 		}
 
