@@ -151,6 +151,7 @@ namespace Devart.SytaTor.Debugger
 			HelpKeyword = CommonHelpKeywords.CallStackToolWindow;
 
 			InitializeColumns();
+			InitializeGrid();
 
 			ImageCollection iml = ServiceManager.Images.ImageList as ImageCollection;
 
@@ -165,10 +166,8 @@ namespace Devart.SytaTor.Debugger
 				repository.Items.Add(new ImageComboBoxItem(Indicator.CurrentWithInvalidBreakpoint, ServiceManager.Images.GetImageIndex(715, 710, SkinColors.Dark)));
 				repository.Items.Add(new ImageComboBoxItem(Indicator.CurrentWithOffBreakpoint, ServiceManager.Images.GetImageIndex(713, 710, SkinColors.Dark)));
 				((EditorContainer)gridControl).RepositoryItems.Add(repository);
-				// The grid is bound and its columns created only when an image collection is
-				// available; with no collection there is no "Indicator" grid column to give an
-				// editor.
-				InitializeGrid();
+				// The "Indicator" grid column gets the image editor only when an image collection
+				// is available.
 				gridView.Columns["Indicator"].ColumnEdit = repository;
 			}
 			var window = ServiceManager.MainWindow as IBarManagerProvider;
@@ -184,9 +183,9 @@ namespace Devart.SytaTor.Debugger
 
 			miCopy.ItemShortcut = new BarShortcut(Keys.C | Keys.Control);
 
-			// The shortcut filter is hooked only on the private bar manager, so Ctrl+C is handled
-			// there only while this grid has focus.
-			if (barManager.Form == this)
+			// The shortcut filter is hooked on the bar manager in use, so Ctrl+C is handled
+			// here only while this grid has focus.
+			if (barManager != null)
 			{
 				barManager.ShortcutItemClick += _OnShortcutItemClick;
 			}
@@ -202,6 +201,10 @@ namespace Devart.SytaTor.Debugger
 		{
 			if (disposing)
 			{
+				if (miCopy != null && miCopy.Manager != null)
+				{
+					miCopy.Manager.ShortcutItemClick -= _OnShortcutItemClick;
+				}
 				// Both managers are cleared together, so a second Dispose call does not
 				// unsubscribe again.
 				if (_callStackManager != null && _breakpointManager != null)
@@ -590,9 +593,10 @@ namespace Devart.SytaTor.Debugger
 
 		private void _OnShortcutItemClick(object sender, ShortcutItemClickEventArgs e)
 		{
-			// Cancelling the shortcut leaves Ctrl+C to other handlers unless the grid has focus
-			// and no editor is open.
-			e.Cancel = !(gridControl.IsFocused && gridView.ActiveEditor == null);
+			// Cancelling the Copy shortcut leaves Ctrl+C to other handlers unless the grid has
+			// focus and no editor is open.
+			if (e.Item == miCopy)
+				e.Cancel = !(gridControl.IsFocused && gridView.ActiveEditor == null);
 		}
 
 		/// <summary>
