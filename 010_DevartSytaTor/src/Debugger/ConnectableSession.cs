@@ -55,12 +55,20 @@ namespace Devart.SytaTor.Debugger
 
 		protected virtual void OpenConnection()
 		{
-			// Set before Open so that if Open throws, Disconnect still runs cleanup instead of
-			// treating the session as never connected.
+			// Set before Open; if Open throws, the connection is released and the session is
+			// marked not connected, so a later Connect opens it again.
 			isConnected = true;
-			if (connection.State == ConnectionState.Closed)
+			try
 			{
-				connection.Open();
+				if (connection.State == ConnectionState.Closed)
+				{
+					connection.Open();
+				}
+			}
+			catch
+			{
+				CloseConnection();
+				throw;
 			}
 		}
 
