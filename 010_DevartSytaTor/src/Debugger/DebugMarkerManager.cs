@@ -400,7 +400,10 @@ namespace Devart.SytaTor.Debugger
 
 						ITextEditor editor = FindEditor(b);
 
-						AddBreakpointMarker(editor, b);
+						if (editor != null)
+						{
+							AddBreakpointMarker(editor, b);
+						}
 				});
 			}
 		}
