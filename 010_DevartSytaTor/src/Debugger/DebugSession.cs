@@ -76,7 +76,7 @@ namespace Devart.SytaTor.Debugger
 		public IEnumerable<DebugVariable> GetVariables(int stackDepth)
 		{
 			IEnumerable<DebugVariable> variables = null;
-			if (!objectValueCache.TryGetValues(stackDepth, out variables) ||
+			if (!objectValueCache.TryGetValues(stackDepth, out variables) &&
 			    !objectValueCache.HasStackDepthError(stackDepth))
 			{
 				variables = InternalGetVariables(stackDepth);
