@@ -68,7 +68,8 @@ namespace Devart.SytaTor.Debugger
 			{
 				// Clearing the moniker detaches the finished nested operation from its document
 				// before its frame is dropped.
-				ispec.Moniker = string.Empty;
+				if (!ReferenceEquals(ispec, this.asyncSqlOperation))
+					ispec.Moniker = string.Empty;
 				_stackframe.Remove(sf);
 			}
 
@@ -382,7 +383,7 @@ namespace Devart.SytaTor.Debugger
             var list = new List<DebugVariable>();
             foreach (DbParameter param in ((StackFrame)stackFrame).GetStatement().Parameters)
             {
-                list.Add(new DebugVariable(param.ParameterName, param.Value.ToString(), null, param.Value, false));
+                list.Add(new DebugVariable(param.ParameterName, Convert.ToString(param.Value), null, param.Value, false));
             }
             return list;
         }
