@@ -48,7 +48,7 @@ namespace Devart.SytaTor
 
 		protected override void ClosePopup(PopupCloseMode closeMode)
 		{
-			// A cancel never reaches the base, so the edit value does not change. On other modes
+			// A cancel goes straight to the base, so the edit value does not change. On other modes
 			// the wrapper is turned off during the close and then set back to its earlier state,
 			// even if the close throws.
 			if (closeMode != DevExpress.XtraEditors.PopupCloseMode.Cancel)
@@ -64,6 +64,10 @@ namespace Devart.SytaTor
 				{
 					name.V2B().Active = active;
 				}
+			}
+			else
+			{
+				base.ClosePopup(closeMode);
 			}
 		}
 
