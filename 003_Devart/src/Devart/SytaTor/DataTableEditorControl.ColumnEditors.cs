@@ -394,10 +394,10 @@ namespace Devart.SytaTor
                 {
                     string columnName = fields[j];
                     string valueAsString = row[columnName] as string;
-                    // With three parts the catalog is always treated as missing; with two parts an
+                    // With three parts an empty catalog counts as missing; with two parts an
                     // empty schema counts as missing. Missing leading parts are dropped from the
                     // key rather than making the row unusable.
-                    if ((dbObjectNameFields.Length == 3 && columnName == SchemaTableOptionalColumn.BaseCatalogName) || (dbObjectNameFields.Length == 2 && columnName == SchemaTableColumn.BaseSchemaName && string.IsNullOrEmpty(valueAsString)))
+                    if ((dbObjectNameFields.Length == 3 && columnName == SchemaTableOptionalColumn.BaseCatalogName && string.IsNullOrEmpty(valueAsString)) || (dbObjectNameFields.Length == 2 && columnName == SchemaTableColumn.BaseSchemaName && string.IsNullOrEmpty(valueAsString)))
                         catalogMissing = true;
                     else if ((dbObjectNameFields.Length == 3 && columnName == SchemaTableColumn.BaseSchemaName && string.IsNullOrEmpty(valueAsString)))
                         schemaMissing = true;
