@@ -443,7 +443,7 @@ namespace Devart.SytaTor
       {
         lock (this)
         {
-          return Guid.Empty;
+          return oldConnectionSupportProvider;
         }
       }
     }
