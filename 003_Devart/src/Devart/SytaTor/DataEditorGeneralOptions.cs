@@ -59,9 +59,9 @@ namespace Devart.SytaTor
 			chkBestFitColumns.Checked = options.BestFitColumns;
 			chkShowNumbersInIndicator.Checked = options.ShowNumbersInIndicator;
 
-			// Visibility of rbAsk stands for the ExtendedDataEditor feature check in the
-			// constructor; without it the stored mode is neither shown nor overwritten.
-			if (this.rbAsk.Visible)
+			// Without the ExtendedDataEditor feature the radios are hidden, and the stored mode is
+			// neither shown nor overwritten.
+			if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
 			{
 				if (this.options.InitialEditorMode == DataEditorInitialMode.Ask)
 					rbAsk.Checked = true;
@@ -82,7 +82,7 @@ namespace Devart.SytaTor
 			options.BestFitColumns = chkBestFitColumns.Checked;
 			options.ShowNumbersInIndicator = chkShowNumbersInIndicator.Checked;
 
-			if (this.rbAsk.Visible)
+			if (ServiceManager.Features.IsAvailable("ExtendedDataEditor"))
 			{
 				if (this.rbAsk.Checked)
 					this.options.InitialEditorMode = DataEditorInitialMode.Ask;
