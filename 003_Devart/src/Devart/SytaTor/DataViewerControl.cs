@@ -1217,10 +1217,10 @@ namespace Devart.SytaTor
         command.Enabled = command.Visible = false;
         return;
       }
-      // While edits are pending, Clear is offered only when the edited value is null.
+      // While edits are pending, Clear is offered only when the edited value is not null.
       if (viewModel.Modified)
       {
-        command.Enabled = command.Visible = viewModel.IsNull;
+        command.Enabled = command.Visible = !viewModel.IsNull;
         return;
       }
       command.Enabled = command.Visible = !IsLobDataEmpty(lobData1) && lobData1.Value != DBNull.Value;
@@ -1266,8 +1266,7 @@ namespace Devart.SytaTor
     private void ChangeBinaryButtons(ICommand command, ref CommandStatus status, object instance)
     {
       // Buttons are enabled by whether the current mode (single or comparison) has a model for
-      // that representation. HTML and JSON have no case here, so their enabled state is not
-      // changed.
+      // that representation.
       var representations = lobData2 == null
         ? new List<LobRepresentation>(lobViews.Keys)
         : new List<LobRepresentation>(diffLobViews.Keys);
@@ -1283,6 +1282,12 @@ namespace Devart.SytaTor
           break;
         case "XmlView":
           command.Enabled = representations.Contains(LobRepresentation.Xml);
+          break;
+        case "HtmlView":
+          command.Enabled = representations.Contains(LobRepresentation.Html);
+          break;
+        case "JsonView":
+          command.Enabled = representations.Contains(LobRepresentation.JSON);
           break;
         case "RichTextView":
           command.Enabled = representations.Contains(LobRepresentation.RichText);
