@@ -207,5 +207,42 @@ namespace Devart.SytaTor.Tests
       }
       return result;
     }
+
+    /// <summary>
+    /// A batch whose results are two statements without rows and then a table of three rows, shown in a data view: the
+    /// table's tab is the third, at its result's index, and shows its rows.
+    /// </summary>
+    [Fact]
+    public void DataViewShowsAResultAfterResultsWithoutRowsAtItsIndex()
+    {
+      using var addIn = new AddIn();
+      using var form = new Form();
+      var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
+      IDbDataTable table = connection.CreateDataTable();
+      var rows = (DataTable)table;
+      rows.Columns.Add("Id", typeof(int));
+      rows.Rows.Add(1);
+      rows.Rows.Add(2);
+      rows.Rows.Add(3);
+      rows.AcceptChanges();
+      table.SelectCommand = new Devart.Data.SqlServer.SqlCommand { CommandText = "SELECT Id FROM Customers" };
+      DataTableInfo info = rows.GetInfo();
+      info.StatementType = SqlStatementType.Select;
+      info.DataConnectionSupport = connection;
+      info.Schema = SqlServerSchema(rows, "dbo", "Customers", (SqlDbType.Int, 4));
+      form.Show();
+      var dataView = (DataViewControl)Devart.Shell.ServiceManager.GetService<IDataViewService>().CreateDataView();
+      dataView.Dock = DockStyle.Fill;
+      form.Controls.Add(dataView);
+      Application.DoEvents();
+
+      dataView.ViewData(new DataTable[] { null, null, rows });
+      Application.DoEvents();
+      var tabs = AddIn.Controls(dataView).OfType<DevExpress.XtraTab.XtraTabControl>().Single();
+      Assert.Equal(3, tabs.TabPages.Count);
+      var editor = (DataTableEditorControl)tabs.TabPages[2].Controls["TableEditorControl"];
+      Assert.Same(rows, editor.DataTable);
+      Assert.Equal(3, editor.ActiveView.RowCount);
+    }
   }
 }
