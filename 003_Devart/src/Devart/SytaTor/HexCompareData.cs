@@ -45,18 +45,18 @@ namespace Devart.SytaTor {
     public override TextCompareControlType ActiveEditorType => this.fViewLazy.Value.GetActiveEditor();
 
     /// <summary>
-    /// The sides are crossed here: when the right editor is active it checks Value1, and otherwise
-    /// it checks Value2.
+    /// When the right editor is active it checks Value2, and otherwise
+    /// it checks Value1.
     /// </summary>
-    public override bool IsNull => this.ActiveEditorType != TextCompareControlType.Right ? this.Value2 == null : this.Value1 == null;
+    public override bool IsNull => this.ActiveEditorType != TextCompareControlType.Right ? this.Value1 == null : this.Value2 == null;
 
     public override CompareDataControlBase GetView() => this.fViewLazy.Value;
 
     /// <summary>
-    /// Here too the right editor copies LeftData, and every other editor copies RightData.
+    /// The right editor copies RightData, and every other editor copies LeftData.
     /// </summary>
     public override void CopyToClipboard() =>
-      DbClipboard.UpdateFromBlob(this.ActiveEditorType == TextCompareControlType.Right ? this.LeftData : this.RightData, this.NativeFormat);
+      DbClipboard.UpdateFromBlob(this.ActiveEditorType == TextCompareControlType.Right ? this.RightData : this.LeftData, this.NativeFormat);
 
     #endregion Overrides
 
