@@ -48,7 +48,7 @@ namespace Devart.SytaTor
             try
             {
                 // Writable and publicly visible so GetBuffer works and the view can edit in place.
-                this.stream = new MemoryStream(bytes, 0, bytes.Count(), false, true);
+                this.stream = new MemoryStream(bytes, 0, bytes.Count(), true, true);
                 this.lazyView.Value.VL6(this.stream);
                 base.OnLoadData();
             }
