@@ -185,7 +185,7 @@ namespace Devart.SytaTor {
         // Only curves with an odd point count of 3 or more are read. Each step consumes three
         // points and advances lc twice inside the body, so 5 points give one triple (1,2,3), then
         // the loop stops because point 4 plus two more would pass 5.
-        for(int lc = 1; lPointsC > 1 && lPointsC % 2 != 0 && lc <= lPointsC; ++lc) {
+        for(int lc = 1; lPointsC > 1 && lPointsC % 2 != 0 && lc + 2 <= lPointsC; ++lc) {
           var lFirstPoint = new Point(lSubGeometry.STPointN(lc).STX.Value, lSubGeometry.STPointN(lc).STY.Value);
           var lSecondPoint = new Point(lSubGeometry.STPointN(++lc).STX.Value, lSubGeometry.STPointN(lc).STY.Value);
           var lThirdPoint = new Point(lSubGeometry.STPointN(++lc).STX.Value, lSubGeometry.STPointN(lc).STY.Value);
