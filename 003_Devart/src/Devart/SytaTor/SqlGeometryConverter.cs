@@ -204,7 +204,7 @@ namespace Devart.SytaTor {
         var lCurve = aSqlGeometry.STCurveN(lCurveC);
         int lPointC = lCurve.STNumPoints().Value;
         // Same triple stepping as GetArcPoints: 3 points make one arc, 5 make one, 7 make two.
-        for(int lc = 1; lPointC > 1 && lPointC % 2 != 0 && lc <= lPointC; ++lc) {
+        for(int lc = 1; lPointC > 1 && lPointC % 2 != 0 && lc + 2 <= lPointC; ++lc) {
           var lFirstPoint = new Point(lCurve.STPointN(lc).STX.Value, lCurve.STPointN(lc).STY.Value);
           var lSecondPoint = new Point(lCurve.STPointN(++lc).STX.Value, lCurve.STPointN(lc).STY.Value);
           var lThirdPoint = new Point(lCurve.STPointN(++lc).STX.Value, lCurve.STPointN(lc).STY.Value);
