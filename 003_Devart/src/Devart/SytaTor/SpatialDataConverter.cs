@@ -210,7 +210,7 @@ namespace Devart.SytaTor
 				var pointCount = curve.STNumPoints().Value;
 				// Points are read only when the curve has an odd count of at least 3. Each pass
 				// reads a start, mid and end triple, so a count of 3 yields three dots.
-				for (var pointsInCurve = 1; pointCount > 1 && pointCount % 2 != 0 && pointsInCurve <= pointCount; pointsInCurve++)
+				for (var pointsInCurve = 1; pointCount > 1 && pointCount % 2 != 0 && pointsInCurve + 2 <= pointCount; pointsInCurve++)
 				{
 					System.Windows.Point startPoint = new System.Windows.Point(curve.STPointN(pointsInCurve).STX.Value,
 						curve.STPointN(pointsInCurve).STY.Value);
@@ -244,7 +244,7 @@ namespace Devart.SytaTor
 				var pointsInCurve = 1;
 				// This uses the same odd-count guard as the dot loop, so an even or single-point
 				// curve adds no segments.
-				while (pointCount > 1 && pointCount % 2 != 0 && pointsInCurve <= pointCount)
+				while (pointCount > 1 && pointCount % 2 != 0 && pointsInCurve + 2 <= pointCount)
 				{
 					System.Windows.Point startPoint = new System.Windows.Point(curve.STPointN(pointsInCurve).STX.Value,
 						curve.STPointN(pointsInCurve).STY.Value);
