@@ -66,7 +66,7 @@ namespace Devart.SytaTor
         /// Reading this creates the view if it does not exist yet.
         /// </summary>
         public override TextCompareControlType ActiveEditorType => view.Value.ActiveEditorType;
-        public override bool IsNull => ActiveEditorType != TextCompareControlType.RightEditor ? value2 == null : value1 == null;
+        public override bool IsNull => ActiveEditorType != TextCompareControlType.RightEditor ? value1 == null : value2 == null;
 
         #endregion
 
@@ -79,7 +79,7 @@ namespace Devart.SytaTor
 
         public override void CopyToClipboard()
         {
-            LobUtils.CopyLobDataToClipboard(ActiveEditorType == TextCompareControlType.RightEditor ? LobData : LobDataDiff, NativeFormat);
+            LobUtils.CopyLobDataToClipboard(ActiveEditorType == TextCompareControlType.RightEditor ? LobDataDiff : LobData, NativeFormat);
         }
 
         public override void Clear()
