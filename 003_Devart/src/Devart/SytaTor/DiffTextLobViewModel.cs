@@ -45,7 +45,7 @@ namespace Devart.SytaTor
             }
         }
 
-        public override bool IsNull => ActiveEditorType != TextCompareControlType.RightEditor ? Value2 == null : Value1 == null;
+        public override bool IsNull => ActiveEditorType != TextCompareControlType.RightEditor ? Value1 == null : Value2 == null;
         /// <summary>
         /// Text sizes count characters of the formatted string, not bytes of the stored value.
         /// </summary>
@@ -79,7 +79,7 @@ namespace Devart.SytaTor
 
         public override void CopyToClipboard()
         {
-            LobUtils.CopyLobDataToClipboard(ActiveEditorType == TextCompareControlType.RightEditor ? LobData : LobDataDiff, NativeFormat);
+            LobUtils.CopyLobDataToClipboard(ActiveEditorType == TextCompareControlType.RightEditor ? LobDataDiff : LobData, NativeFormat);
         }
 
         #endregion
