@@ -101,5 +101,21 @@ namespace Devart.SytaTor.Tests
       lob.Value = other.ToString();
       Assert.Equal(other.ToString(), lob.Value);
     }
+
+    /// <summary>
+    /// A text value with characters beyond ASCII, shown in the hex view and applied back from it, keeps its text.
+    /// </summary>
+    [Fact]
+    public void TextAppliedBackFromTheHexViewKeepsItsNonAsciiCharacters()
+    {
+      var lob = new Lob(false);
+      lob.Initialize("Crème brûlée");
+      var hex = new HexLobViewModel();
+      hex.LoadData(lob);
+
+      hex.ApplyChanges();
+
+      Assert.Equal("Crème brûlée", lob.Value);
+    }
   }
 }
