@@ -48,5 +48,21 @@ namespace Devart.SytaTor.SqlServer.Tests
       MessageException error = Assert.Throws<MessageException>(() => data.Value = "<a><b>1</a>");
       Assert.IsType<XmlException>(error.InnerException);
     }
+
+    /// <summary>
+    /// A table without the query's schema (the base adapter then makes it read-only) still gets its editors: its
+    /// date and time column gets the date and time editor with milliseconds.
+    /// </summary>
+    [Fact]
+    public void DateTimeColumnOfATableWithoutSchemaGetsTheMillisecondEditor()
+    {
+      var adapter = new Devart.SytaTor.DataEditor.SqlServer.SqlDataEditorTableAdapter(null);
+      var table = new SqlDataTable();
+      table.Columns.Add("Published", typeof(System.DateTime));
+
+      adapter.SetAdditionalProperties(table);
+
+      Assert.IsType<Devart.Shell.Controls.RepositoryItemDateTimeEdit>(table.Columns["Published"].ExtendedProperties["Editor"]);
+    }
   }
 }
