@@ -119,9 +119,9 @@ namespace Devart.SytaTor
         protected override void OnLoadData()
         {
             // A value that is not an Image, or missing data, leaves Value null and is rejected
-            // below, so the editor reports itself as not loaded.
+            // below, so the editor reports itself as not loaded. A NULL value is shown as null.
             this.Value = (this.LobData?.GetFormattedValue(this.NativeFormat) as Image);
-            if (this.Value == null)
+            if (this.Value == null && (this.LobData == null || (this.LobData.Value != null && !(this.LobData.Value is DBNull))))
             {
                 throw new LobFormatException();
             }
