@@ -286,8 +286,7 @@ namespace Devart.SytaTor.DataExport.Excel2007
                         DataType = new EnumValue<CellValues>(CellValues.SharedString)
                     };
                 }
-
-                if (t == typeof(char) || t == typeof(string) || t == typeof(Guid) || t == typeof(object))
+                else if (t == typeof(char) || t == typeof(string) || t == typeof(Guid) || t == typeof(object))
                 {
                     string s = values[i].ToString();
                     // Text longer than 32536 characters is cut to that length before it is stored.
@@ -579,8 +578,6 @@ namespace Devart.SytaTor.DataExport.Excel2007
 
                     SetNumberType(ExcelCellFormat, formatStyle, this.MetaData[i].DataType);
                     SetCellAlignment(ExcelCellFormat, Options.TableStyle.HorizontalAlignment, Options.TableStyle.VerticalAlignment);
-
-                    ExcelCellFormat.NumberFormatId = (UInt32Value)ExcelBinaryHelpers.GetCellTypeCode(this.MetaData[i].DataType);
 
                     ExcelCellFormat.BorderId = (UInt32Value)xlDoc.Workbook.Styles.Borders.GetBorderIndex(ExcelStrings.TableRightRowBorderKey);
 
