@@ -224,9 +224,9 @@ namespace Devart.SytaTor.DataExport.Dbf
 				}
 			}
 			else if (column.IsDate() ||
-			 column.IsBinary() || colInfo.DataType == typeof(TimeSpan))
+			 column.IsBinary() || colInfo.DataType == typeof(TimeSpan) || colInfo.DataType == typeof(Guid))
 			{
-				// Dates, binaries and time spans use the type's fixed maximum width, not the
+				// Dates, binaries, time spans and Guids use the type's fixed maximum width, not the
 				// source column size.
 				column.Len = DbfTypeMapper.GetDbType(colInfo.DataType).MaxSize;
 			}
