@@ -74,9 +74,10 @@ namespace Devart.SytaTor.DataExport.Excel
 		internal override void Read()
 		{
 			// The whole Data buffer is read as one 16-bit-length string; no base fields are
-			// skipped first.
+			// skipped first. An empty body means no header string was written.
 			BinaryReader reader = new BinaryReader(new MemoryStream(Data));
-			this.header = ReadString(reader, LengthSize.Bit16);
+			this.header = reader.BaseStream.Position < reader.BaseStream.Length
+				? ReadString(reader, LengthSize.Bit16) : null;
 		}
 
 		/// <summary>
