@@ -60,7 +60,7 @@ namespace Devart.SytaTor.DataExport.Pdf
 			{
 				if (widthsCourier == null)
 				{
-					widthsCourier = new int[255];
+					widthsCourier = new int[256];
 					for (int i = 0; i < widthsCourier.Length; i++)
 						widthsCourier[i] = 600;
 				}
@@ -68,10 +68,10 @@ namespace Devart.SytaTor.DataExport.Pdf
 			}
 		}
 
-		// Widths of codes 0..254 in units of 1000 per em, measured from the nearest installed family.
+		// Widths of codes 0..255 in units of 1000 per em, measured from the nearest installed family.
 		private static int[] MeasureWidths(string family)
 		{
-			int[] widths = new int[255];
+			int[] widths = new int[256];
 			using (Font font = new Font(family, 100, GraphicsUnit.Pixel))
 			using (Bitmap bitmap = new Bitmap(1, 1))
 			using (Graphics g = Graphics.FromImage(bitmap))
