@@ -25,8 +25,8 @@ namespace DataImportWizards
 						return Format(double.Parse(strVal, culture), col);
 					if (val is float || val is double || val is float)
 						return Format(Convert.ToDouble(val), col);
-					if (val is decimal)
-						return Format((decimal) val, col);
+					if (val is decimal || (val is ulong && (ulong)val > long.MaxValue))
+						return Format(Convert.ToDecimal(val), col);
 					
 					// Integers and other convertible values land here; a value that cannot convert
 					// to long throws from Convert.
@@ -57,7 +57,7 @@ namespace DataImportWizards
 
 		static string Format(DateTime date)
 		{
-			return date.ToString("yyyyMMdd");
+			return date.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
