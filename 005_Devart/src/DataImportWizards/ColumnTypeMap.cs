@@ -47,8 +47,8 @@ namespace DataImportWizards
             typeDescriptors.Add(typeof(TimeSpan), new DbfFieldType("Time", DbfConstants.CharacterTypeCode, 30));
             typeDescriptors.Add(typeof(byte[]), new DbfFieldType("Binary", DbfConstants.BinaryTypeCode, 10));
             typeDescriptors.Add(typeof(string), new DbfFieldType("Memo", DbfConstants.MemoTypeCode, 10));            
-            // A Guid is stored as a 16-character field.
-            typeDescriptors.Add(typeof(Guid), new DbfFieldType("Char", DbfConstants.CharacterTypeCode, 16));
+            // A Guid is stored as a 36-character field, the length of its text.
+            typeDescriptors.Add(typeof(Guid), new DbfFieldType("Char", DbfConstants.CharacterTypeCode, (byte)Guid.Empty.ToString().Length));
         }
           
         /// <summary>
