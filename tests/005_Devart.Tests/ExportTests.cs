@@ -220,5 +220,32 @@ namespace Devart.SytaTor.DataExportImport.Tests
       if (field.Length > 0 || fields.Count > 0) { fields.Add(field.ToString()); rows.Add(fields.ToArray()); }
       return rows;
     }
+
+    // The PDF's cross-reference table: its subsection count and the trailer's /Size count the free entry 0 with the object
+    // entries, and startxref gives the byte offset of the "xref" keyword; each font's /Widths holds LastChar - FirstChar + 1 values.
+    [Fact]
+    public void PdfCrossReferenceTableAndFontWidthsMatchWhatIsWritten()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      using (new ProgramShell())
+      {
+        string pdf = Encoding.GetEncoding(28591).GetString(File.ReadAllBytes(Export(FileFormats.Pdf, folder)));
+        int xref = int.Parse(System.Text.RegularExpressions.Regex.Match(pdf, @"startxref\s+(\d+)\s+%%EOF\s*$").Groups[1].Value);
+        Assert.StartsWith("xref", pdf.Substring(xref));
+        var table = System.Text.RegularExpressions.Regex.Match(pdf.Substring(xref), @"^xref\r?\n0 (\d+)\r?\n((?:\d{10} \d{5} [fn]\s*\r?\n)*)trailer\s*<< /Size (\d+)");
+        Assert.True(table.Success);
+        int count = int.Parse(table.Groups[1].Value);
+        Assert.Equal(count, System.Text.RegularExpressions.Regex.Matches(table.Groups[2].Value, @"\d{10} \d{5} [fn]").Count);
+        Assert.Equal(count, int.Parse(table.Groups[3].Value));
+        var fonts = System.Text.RegularExpressions.Regex.Matches(pdf, @"/FirstChar (\d+)\s+/LastChar (\d+)\s+/Widths \[([^\]]*)\]");
+        Assert.NotEmpty(fonts);
+        foreach (System.Text.RegularExpressions.Match font in fonts)
+          Assert.Equal(int.Parse(font.Groups[2].Value) - int.Parse(font.Groups[1].Value) + 1,
+            font.Groups[3].Value.Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Length);
+      }
+      Directory.Delete(folder, true);
+    }
+
   }
 }
