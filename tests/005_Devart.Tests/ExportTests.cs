@@ -247,5 +247,26 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Directory.Delete(folder, true);
     }
 
+    // A double that is not a number or is infinite is written as a JSON string, so the file still parses as JSON.
+    [Fact]
+    public void JsonExportOfNaNAndInfinityParsesAsJson()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var table = new DataTable("Items");
+      table.Columns.Add("Value", typeof(double));
+      table.Rows.Add(double.NaN);
+      table.Rows.Add(double.PositiveInfinity);
+      table.Rows.Add(2.5);
+      using (new ProgramShell())
+      {
+        JArray json = JArray.Parse(File.ReadAllText(ImportTests.Export(new DataExport.Text.JsonExport(), table, Path.Combine(folder, "items.json"))));
+        Assert.Equal(JTokenType.String, json[0]["Value"].Type);
+        Assert.Equal(JTokenType.String, json[1]["Value"].Type);
+        Assert.Equal(2.5, (double)json[2]["Value"]);
+      }
+      Directory.Delete(folder, true);
+    }
+
   }
 }
