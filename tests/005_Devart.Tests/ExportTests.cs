@@ -268,5 +268,34 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Directory.Delete(folder, true);
     }
 
+    // DBF under a culture whose calendar is not Gregorian (Thai Buddhist): the date field holds the Gregorian date.
+    [Fact]
+    public void DbfExportWritesGregorianDatesUnderAThaiCalendar()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var table = new DataTable("Items");
+      table.Columns.Add("Created", typeof(DateTime));
+      table.Rows.Add(Created);
+      CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+      var thai = new CultureInfo("th-TH");
+      thai.DateTimeFormat.Calendar = new ThaiBuddhistCalendar();
+      System.Threading.Thread.CurrentThread.CurrentCulture = thai;
+      try
+      {
+        using (new ProgramShell())
+        {
+          byte[] dbf = File.ReadAllBytes(ImportTests.Export(new DataExport.Dbf.DbfExport(), table, Path.Combine(folder, "items.dbf")));
+          int headerLength = BitConverter.ToUInt16(dbf, 8);
+          Assert.Equal("20240305", Encoding.ASCII.GetString(dbf, headerLength + 1, 8));
+        }
+      }
+      finally
+      {
+        System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+      }
+      Directory.Delete(folder, true);
+    }
+
   }
 }
