@@ -297,5 +297,36 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Directory.Delete(folder, true);
     }
 
+    // XLSX: a bit column is written with the true/false texts of the export's options ("true;false" by default), not the
+    // value's own text.
+    [Fact]
+    public void XlsxExportWritesBooleansWithTheOptionsTexts()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var table = new DataTable("Items");
+      table.Columns.Add("Name", typeof(string)).MaxLength = 50;
+      table.Columns.Add("Active", typeof(bool));
+      table.Rows.Add("a", true);
+      table.Rows.Add("b", false);
+      WizardTests.SetServerSchema(table, SqlDbType.NVarChar, SqlDbType.Bit);
+      using (new ProgramShell())
+      {
+        var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
+        var export = new DataExport.Export(ServiceManager.GetContainer(connection.Provider)) { ExportFormat = FileFormats.Excel2007, ConnectionSupport = connection };
+        export.SetDataSource(table, true);
+        string file = Path.Combine(folder, "items.xlsx");
+        export.Execute(file);
+        using (SpreadsheetDocument xlsx = SpreadsheetDocument.Open(file, false))
+        {
+          WorkbookPart book = xlsx.WorkbookPart;
+          var strings = book.SharedStringTablePart.SharedStringTable.Elements<SharedStringItem>().Select(i => i.InnerText).ToList();
+          var texts = book.WorksheetParts.First().Worksheet.Descendants<Cell>().Where(c => c.CellReference.Value.StartsWith("B"))
+            .Select(c => c.DataType?.Value == CellValues.SharedString ? strings[int.Parse(c.CellValue.Text)] : c.CellValue?.Text).ToList();
+          Assert.Equal(new[] { "Active", "true", "false" }, texts.Skip(texts.IndexOf("Active")));
+        }
+      }
+      Directory.Delete(folder, true);
+    }
   }
 }
