@@ -95,8 +95,8 @@ namespace Devart.SytaTor.Wizards
 			// This is the minimum printable width and height. For example, a page 210 wide with
 			// left 100 and right 90 leaves 20, which is under 25, so the left/right message is
 			// added.
-			float minWidth = (isMetric ? 25f : 1f);
-			float minHeight = (isMetric ? 25f : 1f);
+			float minWidth = 25f;
+			float minHeight = 25f;
 			StringBuilder stringBuilder = new StringBuilder();
 			if (pageWidth - (leftMargin + rightMargin) < minWidth)
 			{
@@ -206,16 +206,10 @@ namespace Devart.SytaTor.Wizards
 			options.MarginLeft = pagePreview.LeftMargin;
 			options.MarginRight = pagePreview.RightMargin;
 			options.RepeatTableHeader = chkRepeatHeader.Checked;
-			// An empty editor leaves the existing header or footer text unchanged. Clearing the
-			// field does not clear text that was saved earlier.
-			if (edHeader.Text.Length > 0)
-			{
-				header.Text = edHeader.Text;
-			}
-			if (edFooter.Text.Length > 0)
-			{
-				footer.Text = edFooter.Text;
-			}
+			// The header and footer text always follow the editors. Clearing the field also
+			// clears text that was saved earlier.
+			header.Text = edHeader.Text;
+			footer.Text = edFooter.Text;
 		}
 
 		private void LoadPageOptions<THeader, TSizeUnit, TValue>(PageOptions<THeader, TSizeUnit, TValue> options, BasePageHeader header, BasePageHeader footer) where THeader : IOptionGroup, new()
