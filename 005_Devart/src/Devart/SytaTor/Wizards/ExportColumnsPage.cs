@@ -1062,9 +1062,9 @@ namespace Devart.SytaTor.Wizards
     private void colView_MouseUp(object sender, MouseEventArgs e)
     {
       var view = (GridView)sender;
-      // Skip the custom handling when a modifier key is held and the view is not in its default
+      // Skip the custom handling when a modifier key is held or the view is not in its default
       // state, so that selection gestures work as normal.
-      if (!view.IsDefaultState && (ModifierKeys != Keys.None))
+      if (!view.IsDefaultState || (ModifierKeys != Keys.None))
         return;
 
       var hitInfo = view.CalcHitInfo(e.Location);
