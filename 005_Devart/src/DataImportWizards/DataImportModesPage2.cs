@@ -11,6 +11,8 @@ namespace DataImportWizards
 	{
 		private bool supportsUpsertInBulkInsert;
 
+		private bool supportsAppendUpdate;
+
 		private DataImportOptions options;
 
 		public DataImportModesPage2(IWizard wizard)
@@ -27,7 +29,7 @@ namespace DataImportWizards
 				lbWarning.Appearance.Image = service.GetImage(22);
 			}
 			IServerInformation serverInformation = ((SytaTorWizard)wizard).ConnectionSupport.ServerInformation;
-			rbReplace.Visible = (lbReplace.Visible = ((IPropertyProvider)serverInformation).IsPropertySupported("SupportsAppendUpdate"));
+			rbReplace.Visible = (lbReplace.Visible = (supportsAppendUpdate = ((IPropertyProvider)serverInformation).IsPropertySupported("SupportsAppendUpdate")));
 			if (!((IPropertyProvider)serverInformation).IsPropertySupported("SupportsBulkInsert"))
 			{
 				lbBulkInsert.Visible = (chkUseBulkInsert.Visible = false);
@@ -71,7 +73,11 @@ namespace DataImportWizards
 					rbUpdate.Checked = true;
 					break;
 				case DmlType.UpsertOnDuplicateKeyUpdate:
-					rbReplace.Checked = true;
+					// Without server support Append/Update is hidden, so Append is checked instead.
+					if (supportsAppendUpdate)
+						rbReplace.Checked = true;
+					else
+						rbAppend.Checked = true;
 					break;
 				case DmlType.Delete:
 					rbDelete.Checked = true;
