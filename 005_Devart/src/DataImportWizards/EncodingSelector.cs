@@ -180,6 +180,7 @@ namespace DataImportWizards
             // Detached while items and the default index are set, so filling the list does not
             // write into DataImport.Options or raise the changed event.
             cb.SelectedIndexChanged -= EncodingSelectionChanged;
+            cb.Properties.Items.Clear();
 
             for (int i = 0; i < _encodings.Count; i++)
             {
@@ -190,8 +191,7 @@ namespace DataImportWizards
                 if (ei.CodePage == Encoding.Default.CodePage)
                     defIndex = i;
 
-                // Items are never cleared first, so calling this twice appends duplicates and
-                // breaks the index match with _encodings.
+                // Items are cleared first, so the combo indexes match _encodings.
                 cb.Properties.Items.Add(ei.DisplayName + " - Codepage " + ei.CodePage.ToString(CultureInfo.CurrentCulture));
             }
 
