@@ -70,9 +70,10 @@ namespace DataImportWizards {
             DbfOptions options = (DbfOptions)((DataExportWizard)this.Wizard).Export.FormatOptions;
             // The spin edit is limited to 0 to 18, so the cast to byte cannot overflow.
             options.Scale = (byte)edScale.Value;
-            // Relies on SelectedIndex matching the encodingInfo order; an index of -1 would throw
-            // here.
-            options.Encoding = Encoding.GetEncoding(encodingInfo[cbEncoding.SelectedIndex].CodePage);
+            // Relies on SelectedIndex matching the encodingInfo order; with nothing selected (-1)
+            // the current encoding is kept.
+            if(cbEncoding.SelectedIndex >= 0)
+                options.Encoding = Encoding.GetEncoding(encodingInfo[cbEncoding.SelectedIndex].CodePage);
         }
 
         protected override void LoadStateInternal(bool restore) {
