@@ -32,6 +32,7 @@ namespace DataImportWizards
             this.edPassword.Properties.UseSystemPasswordChar = true;
             this.edPassword.Size = new System.Drawing.Size(209, 20);
             this.edPassword.TabIndex = 2;
+            this.edPassword.TextChanged += new System.EventHandler(this.edPassword_TextChanged);
             // 
             // lbPassword
             // 
