@@ -208,5 +208,25 @@ namespace Devart.SytaTor.DataExportImport.Tests
         Assert.Contains("plain", html);
       });
     }
+
+    // DBF: the DBF options page, saved where the system code page (UTF-8 under Mono) is not among the page's encodings,
+    // so none is selected.
+    [Fact]
+    public async Task ExportWizardWritesDbfThroughItsOptionsPageWhenNoEncodingIsSelected()
+    {
+      bool optionsShown = false;
+      await ExportThroughWizard("DBF", (page, folder) =>
+      {
+        if (page.Id == DataExportPageIds.TableSelectPageId)
+          page.Controls.Find("cbFileName", true).Single().Text = Path.Combine(folder, "Items.dbf");
+        optionsShown |= page.Id == DataExportPageIds.DBFOptionsPageId;
+      }, folder =>
+      {
+        Assert.True(optionsShown);
+        byte[] dbf = File.ReadAllBytes(Path.Combine(folder, "Items.dbf"));
+        // The header's record count (bytes 4 to 7) holds the table's two rows.
+        Assert.Equal(2, BitConverter.ToInt32(dbf, 4));
+      });
+    }
   }
 }
