@@ -228,5 +228,40 @@ namespace Devart.SytaTor.DataExportImport.Tests
         Assert.Equal(2, BitConverter.ToInt32(dbf, 4));
       });
     }
+
+    // Excel: the print options page of a user in the United States, who types a page header, leaves the page (its
+    // state saved as Next saves it), comes back (its state loaded as Back loads it) and clears the header.
+    [Fact]
+    public async Task ExportWizardWritesExcelWithoutThePageHeaderTheUserCleared()
+    {
+      var culture = ServiceManager.OriginalCulture;
+      ServiceManager.OriginalCulture = new System.Globalization.CultureInfo("en-US");
+      try
+      {
+        await ExportThroughWizard("MS Excel", (page, folder) =>
+        {
+          if (page.Id == DataExportPageIds.TableSelectPageId)
+            page.Controls.Find("cbFileName", true).Single().Text = Path.Combine(folder, "Items.xls");
+          if (page.Id == DataExportPageIds.GridPageId)
+          {
+            TextEdit header = (TextEdit)page.Controls.Find("edHeader", true).Single();
+            header.Text = "OldHeader";
+            page.SaveState();
+            page.LoadState();
+            Assert.Equal("OldHeader", header.Text);
+            header.Text = string.Empty;
+          }
+        }, folder =>
+        {
+          string xls = System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(folder, "Items.xls")));
+          Assert.Contains("plain", xls);
+          Assert.DoesNotContain("OldHeader", xls);
+        });
+      }
+      finally
+      {
+        ServiceManager.OriginalCulture = culture;
+      }
+    }
   }
 }
