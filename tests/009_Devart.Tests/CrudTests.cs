@@ -193,5 +193,25 @@ namespace Devart.SytaTor.Crud.Tests
       Assert.Equal("FK_Order_Customer", (string)reference.Attribute("Description"));
       Assert.Equal("dbo", (string)reference.Element("Reference").Attribute("Name"));
     }
+
+    [Fact]
+    public void ASnapshotSavedOverALongerOneReadsBackAsTheNewOne()
+    {
+      string path = Path.Combine(folder, "shop.snap");
+      var connection = new SnapshotObjectSourceConnection(ServiceManager.Container, path, Guid.Empty);
+      var mapper = (ISnapshotMapper)ServiceManager.Container.Resolve<IObjectMapper>("SnapshotMapper", ServiceManager.Container, connection);
+      var info = new SnapshotInfo("local", "16.0", new DateTime(2026, 12, 13, 14, 0, 0), "Shop", 1.0f, Guid.Empty);
+      mapper.Save(path, info, new IDbObjectModel[] { Customer(), Customer("Order") });
+      long first = new FileInfo(path).Length;
+
+      mapper.Save(path, info, new IDbObjectModel[] { Customer() });
+
+      Assert.True(new FileInfo(path).Length < first);
+      XElement snapshot;
+      using (var reader = connection.CreateReader())
+        snapshot = XElement.Load(reader);
+      connection.Close();
+      Assert.Equal(new[] { "Customer" }, snapshot.Element("Repository").Elements("TableModel").Select(t => (string)t.Attribute("Name")));
+    }
   }
 }
