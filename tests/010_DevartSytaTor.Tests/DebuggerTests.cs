@@ -127,5 +127,20 @@ namespace Devart.SytaTor.Debugger.Tests
       callStack.CallStack = new IStackFrame[0];
       Assert.Empty(shown.Rows);
     }
+
+    [Fact]
+    public void ABreakpointMovedInAProcedureThatIsNotOpenIsShownOnItsNewLine()
+    {
+      IBreakpointManager breakpoints = ServiceManager.GetService<IBreakpointManager>();
+      DataTable shown = ShownIn(ToolWindows.Breakpoints);
+      IBreakpoint breakpoint = breakpoints.AddBreakpoint(Line(1), BreakpointKind.General, BreakpointStatus.Bound);
+
+      // The editors' breakpoint markers, which the debugger module keeps in Visual Studio (not in this host).
+      using (new DebugMarkerManager())
+        breakpoint.Location = Line(5);
+
+      Assert.Equal(new Point(0, 5), Assert.Single(breakpoints.GetBreakpoints(Procedure)).Location.EditorSpan.Location);
+      Assert.Equal(new object[] { "6" }, shown.Rows.Cast<DataRow>().Select(r => r["Line"]));
+    }
   }
 }
