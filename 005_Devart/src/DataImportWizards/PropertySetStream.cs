@@ -76,9 +76,9 @@ namespace DataImportWizards
             foreach (KeyValuePair<Guid, uint> offset in sectionOffsets)
             {
                 bw.Write(offset.Key.ToByteArray());
-                // The 20 added bytes are one FMTID/offset entry (16 + 4). With a single section,
-                // the section therefore starts at 28 + 20 = 48.
-                bw.Write(offset.Value + 20);
+                // Each FMTID/offset entry takes 20 bytes (16 + 4), and the whole table is skipped.
+                // With a single section, the section therefore starts at 28 + 20 = 48.
+                bw.Write((uint)(offset.Value + 20 * sectionOffsets.Count));
             }
 
             // Section data goes after the whole offset table, which is why the sections are first
