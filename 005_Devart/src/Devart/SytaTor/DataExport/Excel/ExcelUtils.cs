@@ -57,7 +57,7 @@ namespace Devart.SytaTor.DataExport.Excel
 			bool fnn = ( (grb & 0x04) == 0x04);
 			bool fab = ( (grb & 0x08) == 0x08);
 
-			Encoding encoding = Encoding.ASCII;
+			Encoding encoding = Encoding.GetEncoding("iso-8859-1");
 
 			if(ccomp)
             {
