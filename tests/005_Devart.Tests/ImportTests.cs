@@ -114,5 +114,43 @@ namespace Devart.SytaTor.DataExportImport.Tests
       }
       Directory.Delete(folder, true);
     }
+
+    [Fact]
+    public void XlsBooleanCellsImportAsTheirValues()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var table = new DataTable("Items");
+      table.Columns.Add("Name", typeof(string));
+      table.Columns.Add("Flag", typeof(double));
+      table.Rows.Add("yes", 7.25);
+      table.Rows.Add("no", 9.5);
+      using (new ProgramShell())
+      {
+        string file = Export(new DataExport.Excel.ExcelExport(), table, Path.Combine(folder, "items.xls"));
+        // A workbook whose Flag cells hold TRUE and FALSE, as Excel writes them (BOOLERR: value byte, then error flag 0):
+        // each NUMBER record of the exported file (18 bytes) becomes a BOOLERR record (12 bytes) and a 6-byte record that
+        // readers skip, so the file keeps its length.
+        byte[] bytes = File.ReadAllBytes(file);
+        foreach (var cell in new[] { Tuple.Create(7.25, (byte)1), Tuple.Create(9.5, (byte)0) })
+        {
+          byte[] number = BitConverter.GetBytes(cell.Item1);
+          int at = Enumerable.Range(10, bytes.Length - 18).Single(i => bytes[i - 10] == 0x03 && bytes[i - 9] == 0x02 && bytes[i - 8] == 14 && number.SequenceEqual(bytes.Skip(i).Take(8))) - 10;
+          byte[] record = { 0x05, 0x02, 8, 0, bytes[at + 4], bytes[at + 5], bytes[at + 6], bytes[at + 7], bytes[at + 8], bytes[at + 9], cell.Item2, 0, 0xEF, 0, 2, 0, 0, 0 };
+          Array.Copy(record, 0, bytes, at, record.Length);
+        }
+        File.WriteAllBytes(file, bytes);
+
+        var xls = new Import { Format = FileFormats.Excel };
+        ((ExcelImportOptions)xls.Options).HeaderLocation = HeaderLocation.FirstRowInRange;
+        ((ExcelImportOptions)xls.Options).FileName = file;
+        List<object[]> rows = ReadRows(xls, out string[] columns);
+        Assert.Equal(new[] { "Name", "Flag" }, columns);
+        Assert.Equal(new object[] { "yes", true }, rows[0]);
+        Assert.Equal(new object[] { "no", false }, rows[1]);
+      }
+      Directory.Delete(folder, true);
+    }
+
   }
 }
