@@ -152,5 +152,36 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Directory.Delete(folder, true);
     }
 
+    [Fact]
+    public void MovingATargetColumnOfANewTableKeepsEachSourceOnItsOwnColumn()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var table = new DataTable("Items");
+      table.Columns.Add("Name", typeof(string));
+      table.Columns.Add("Amount", typeof(decimal));
+      table.Columns.Add("Code", typeof(string));
+      table.Rows.Add("plain", 3m, "x1");
+      using (new ProgramShell())
+      {
+        var csv = new Import { Format = FileFormats.Csv };
+        var text = (TextImportOptions)csv.Options;
+        text.FileName = Export(new DataExport.Csv.CsvExport(), table, Path.Combine(folder, "items.csv"));
+        text.DelimiterMode = DelimiterMode.Comma;
+        text.Delimiter = ",";
+        var target = new SqlTable("Items", "Shop") { ConnectionSupport = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=2") };
+        csv.TargetTable = target;
+        csv.InitImportColumns(null);
+        // The mapping page's Move Down on the new table's first column, then Move Up on its last (its column, the mapping and
+        // the ones between shift together).
+        csv.GetColumnMappings().MoveTargetColumn(0, 1);
+        Assert.Equal(new[] { "Amount", "Name", "Code" }, target.Columns.Select(c => c.Name));
+        Assert.Equal(new[] { "0>1:Name", "1>0:Amount", "2>2:Code" }, csv.GetColumnMappings().OrderBy(m => m.SourceColumnIndex).Select(m => m.SourceColumnIndex + ">" + m.TargetColumnIndex + ":" + m.TargetColumn.Name));
+        csv.GetColumnMappings().MoveTargetColumn(2, 0);
+        Assert.Equal(new[] { "Code", "Amount", "Name" }, target.Columns.Select(c => c.Name));
+        Assert.Equal(new[] { "0>2:Name", "1>1:Amount", "2>0:Code" }, csv.GetColumnMappings().OrderBy(m => m.SourceColumnIndex).Select(m => m.SourceColumnIndex + ">" + m.TargetColumnIndex + ":" + m.TargetColumn.Name));
+      }
+      Directory.Delete(folder, true);
+    }
   }
 }
