@@ -183,5 +183,19 @@ namespace Devart.SytaTor.DataExportImport.Tests
       }
       Directory.Delete(folder, true);
     }
+
+    [Fact]
+    public void JsonElementWiderThanTheFirstEndsTheReadWithAnError()
+    {
+      string file = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N") + ".json");
+      File.WriteAllText(file, "[{\"Name\":\"a\"},{\"Name\":\"b\",\"Code\":\"x\"},{\"Name\":\"c\"}]");
+      using (new ProgramShell())
+      {
+        var json = new Import { Format = FileFormats.Json };
+        ((JsonImportOptions)json.Options).FileName = file;
+        Assert.IsType<InvalidDataException>(Record.Exception(() => ReadRows(json, out string[] columns)));
+      }
+      File.Delete(file);
+    }
   }
 }
