@@ -186,13 +186,13 @@ namespace Devart.SytaTor.Excel
 			// record and only the available bytes are read.
 			if (reader.BaseStream.Position + totalSize > reader.BaseStream.Length)
 			{
-				int length = (int)(reader.BaseStream.Position + size - reader.BaseStream.Length);
+				int length = Math.Max(0, (int)(reader.BaseStream.Position + size - reader.BaseStream.Length));
 				if (isUnicode && length > 0)
 				{
 					length = length / 2;
 				}
 				continueInfo = new ContinueInfo(length, hasRichText, hasPhonetic, richTextRuns, phoneticSize);
-				size = (int)(reader.BaseStream.Length - reader.BaseStream.Position);
+				size = Math.Min(size, (int)(reader.BaseStream.Length - reader.BaseStream.Position));
 			}
 			else
 			{
@@ -223,8 +223,8 @@ namespace Devart.SytaTor.Excel
 			{
 				return str;
 			}
-			// Bytes that are not pure ASCII are decoded as UTF-7 instead.
-			return Encoding.UTF7.GetString(numArray);
+			// Bytes that are not pure ASCII are decoded as Latin-1 instead.
+			return Encoding.GetEncoding(28591).GetString(numArray);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
