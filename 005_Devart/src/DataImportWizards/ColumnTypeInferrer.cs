@@ -420,8 +420,8 @@ namespace DataImportWizards
 			string pattern = "^[+-]?[0-9]+$";
 			if (!string.IsNullOrEmpty(column.CultureInfo.NumberFormat.NumberGroupSeparator))
 			{
-				// The separator goes into a character class without escaping.
-				pattern = "^[+-]?[" + column.CultureInfo.NumberFormat.NumberGroupSeparator + "0-9]+$";
+				// The group separator may appear only between groups of three digits.
+				pattern = "^[+-]?([0-9]+|[0-9]{1,3}(" + Regex.Escape(column.CultureInfo.NumberFormat.NumberGroupSeparator) + "[0-9]{3})+)$";
 			}
 			int num;
 			return Regex.IsMatch(value, pattern) && int.TryParse(value, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, column.CultureInfo, out num);
