@@ -8,6 +8,8 @@ using Devart.SytaTor.DataExport;
 using Devart.SytaTor.DataImport;
 using Devart.SytaTor.DbObjects.SqlServer;
 using Devart.SytaTor.SqlServer;
+using Xl = DocumentFormat.OpenXml.Spreadsheet;
+using XlPackaging = DocumentFormat.OpenXml.Packaging;
 using Xunit;
 
 namespace Devart.SytaTor.DataExportImport.Tests
@@ -194,6 +196,139 @@ namespace Devart.SytaTor.DataExportImport.Tests
         var json = new Import { Format = FileFormats.Json };
         ((JsonImportOptions)json.Options).FileName = file;
         Assert.IsType<InvalidDataException>(Record.Exception(() => ReadRows(json, out string[] columns)));
+      }
+      File.Delete(file);
+    }
+
+    // A dBase table as other programs write it: a timestamp field left empty (all zero bytes, Julian day 0) and a numeric
+    // field of 15 digits. The empty timestamp reads as null, and the wide number reads whole and gets a bigint column in a
+    // new table.
+    [Fact]
+    public void DbfWithAnEmptyTimestampAndAWideNumberReadsAndMakesABigintColumn()
+    {
+      string file = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N") + ".dbf");
+      var fields = new[] { Tuple.Create("NAME", 'C', 10, 0), Tuple.Create("STAMP", 'T', 8, 0), Tuple.Create("TOTAL", 'N', 15, 0) };
+      using (var writer = new BinaryWriter(File.Create(file)))
+      {
+        short headerLength = (short)(32 + 32 * fields.Length + 1);
+        short recordLength = (short)(1 + fields.Sum(f => f.Item3));
+        writer.Write((byte)3);
+        writer.Write(new byte[] { 124, 1, 1 });
+        writer.Write(1);
+        writer.Write(headerLength);
+        writer.Write(recordLength);
+        writer.Write(new byte[20]);
+        foreach (var field in fields)
+        {
+          var name = new byte[11];
+          System.Text.Encoding.ASCII.GetBytes(field.Item1).CopyTo(name, 0);
+          writer.Write(name);
+          writer.Write((byte)field.Item2);
+          writer.Write(new byte[4]);
+          writer.Write((byte)field.Item3);
+          writer.Write((byte)field.Item4);
+          writer.Write(new byte[14]);
+        }
+        writer.Write((byte)0x0D);
+        writer.Write((byte)' ');
+        writer.Write(System.Text.Encoding.ASCII.GetBytes("plain     "));
+        writer.Write(new byte[8]);
+        writer.Write(System.Text.Encoding.ASCII.GetBytes("    12345678901"));
+        writer.Write((byte)0x1A);
+      }
+      using (new ProgramShell())
+      {
+        var dbf = new Import { Format = FileFormats.Dbf };
+        ((DbfImportOptions)dbf.Options).FileName = file;
+        List<object[]> rows = ReadRows(dbf, out string[] columns);
+        Assert.Equal(new[] { "NAME", "STAMP", "TOTAL" }, columns);
+        Assert.Single(rows);
+        Assert.Equal(new object[] { "plain", null, 12345678901L }, rows[0]);
+
+        var target = new SqlTable("Items", "Shop") { ConnectionSupport = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=2") };
+        dbf.TargetTable = target;
+        dbf.InitImportColumns(null);
+        Assert.StartsWith("bigint", target.Columns.Single(c => c.Name == "TOTAL").DataType.ToString());
+      }
+      File.Delete(file);
+    }
+
+    // A CSV file with no header row whose first lines hold a blank line: the blank line is skipped like any later one, not
+    // read as an empty row.
+    [Fact]
+    public void CsvWithoutAHeaderSkipsABlankLineAmongItsFirstLines()
+    {
+      string file = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N") + ".csv");
+      File.WriteAllText(file, "a,1\r\n\r\nb,2\r\n\r\nc,3\r\n");
+      using (new ProgramShell())
+      {
+        var csv = new Import { Format = FileFormats.Csv };
+        var text = (TextImportOptions)csv.Options;
+        text.FileName = file;
+        text.DelimiterMode = DelimiterMode.Comma;
+        text.Delimiter = ",";
+        // The user says the file has no header row.
+        text.HeaderPosition = 0;
+        text.SkipLinesCount = 0;
+        List<object[]> rows = ReadRows(csv, out string[] columns);
+        Assert.Equal(2, columns.Length);
+        Assert.Equal(new[] { "a,1", "b,2", "c,3" }, rows.Select(r => string.Join(",", r.Select(Convert.ToString))));
+      }
+      File.Delete(file);
+    }
+
+    // An XML file of root, row and field elements, read with no row tag set (the options page's default): the root's first
+    // child names the rows, and every row is read with its fields.
+    [Fact]
+    public void XmlWithNoRowTagSetTakesTheRootsChildrenAsRows()
+    {
+      string file = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N") + ".xml");
+      File.WriteAllText(file, "<?xml version=\"1.0\"?>\r\n<Items>\r\n  <Item>\r\n    <Name>a</Name>\r\n    <Amount>12.5</Amount>\r\n  </Item>\r\n"
+        + "  <Item>\r\n    <Name><![CDATA[plain <b>]]></Name>\r\n    <Amount>3</Amount>\r\n  </Item>\r\n</Items>\r\n");
+      using (new ProgramShell())
+      {
+        var xml = new Import { Format = FileFormats.Xml };
+        var options = (XmlImportOptions)xml.Options;
+        options.FileName = file;
+        List<object[]> rows = ReadRows(xml, out string[] columns);
+        Assert.Equal("Item", options.TableRowTagName);
+        Assert.Equal(new[] { "Name", "Amount" }, columns);
+        Assert.Equal(new[] { "a|12.5", "plain <b>|3" }, rows.Select(r => string.Join("|", r.Select(Convert.ToString))));
+      }
+      File.Delete(file);
+    }
+
+    // An XLSX workbook whose cells hold TRUE and FALSE (as Excel writes them, t="b") reads them as booleans.
+    [Fact]
+    public void XlsxBooleanCellsReadAsBooleans()
+    {
+      string file = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N") + ".xlsx");
+      using (var document = XlPackaging.SpreadsheetDocument.Create(file, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
+      {
+        XlPackaging.WorkbookPart workbook = document.AddWorkbookPart();
+        workbook.Workbook = new Xl.Workbook();
+        workbook.AddNewPart<XlPackaging.WorkbookStylesPart>().Stylesheet = new Xl.Stylesheet(new Xl.Fonts(new Xl.Font()), new Xl.Fills(new Xl.Fill()), new Xl.Borders(new Xl.Border()),
+          new Xl.CellFormats(new Xl.CellFormat { NumberFormatId = 0 }));
+        workbook.AddNewPart<XlPackaging.SharedStringTablePart>().SharedStringTable = new Xl.SharedStringTable(new Xl.SharedStringItem(new Xl.Text("Name")),
+          new Xl.SharedStringItem(new Xl.Text("Flag")), new Xl.SharedStringItem(new Xl.Text("a")), new Xl.SharedStringItem(new Xl.Text("plain")));
+        Func<string, Xl.CellValues, string, Xl.Cell> cell = (reference, type, value) => new Xl.Cell { CellReference = reference, DataType = type, CellValue = new Xl.CellValue(value) };
+        XlPackaging.WorksheetPart sheet = workbook.AddNewPart<XlPackaging.WorksheetPart>();
+        sheet.Worksheet = new Xl.Worksheet(new Xl.SheetDimension { Reference = "A1:B3" }, new Xl.SheetData(
+          new Xl.Row(cell("A1", Xl.CellValues.SharedString, "0"), cell("B1", Xl.CellValues.SharedString, "1")) { RowIndex = 1 },
+          new Xl.Row(cell("A2", Xl.CellValues.SharedString, "2"), cell("B2", Xl.CellValues.Boolean, "1")) { RowIndex = 2 },
+          new Xl.Row(cell("A3", Xl.CellValues.SharedString, "3"), cell("B3", Xl.CellValues.Boolean, "0")) { RowIndex = 3 }));
+        workbook.Workbook.AppendChild(new Xl.Sheets(new Xl.Sheet { Id = workbook.GetIdOfPart(sheet), SheetId = 1, Name = "Items" }));
+      }
+      using (new ProgramShell())
+      {
+        var xlsx = new Import { Format = FileFormats.Excel2007 };
+        var excel = (ExcelImportOptions)xlsx.Options;
+        excel.HeaderLocation = HeaderLocation.FirstRowInRange;
+        excel.FileName = file;
+        List<object[]> rows = ReadRows(xlsx, out string[] columns);
+        Assert.Equal(new[] { "Name", "Flag" }, columns);
+        Assert.Equal(new object[] { "a", "plain" }, rows.Select(r => r[0]));
+        Assert.Equal(new object[] { true, false }, rows.Select(r => r[1]));
       }
       File.Delete(file);
     }
