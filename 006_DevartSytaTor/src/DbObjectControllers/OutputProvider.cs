@@ -91,7 +91,7 @@ namespace Devart.SytaTor.DbObjectControllers
 		#region Writes to text writer
 		public void Write(char c)
 		{
-			textWriter.Write(c);
+			Write(c.ToString());
 		}
 
 		public void Write(string format, object arg0)
