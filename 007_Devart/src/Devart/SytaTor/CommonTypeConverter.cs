@@ -489,7 +489,7 @@ namespace Devart.SytaTor {
         case OleDbType.Integer: return "int";
         case OleDbType.LongVarBinary: return "image";
         case OleDbType.LongVarChar: return "text";
-        case OleDbType.LongVarWChar: return "text";
+        case OleDbType.LongVarWChar: return "ntext";
         case OleDbType.Numeric: return "numeric";
         case OleDbType.PropVariant: return "varbinary";
         case OleDbType.Single: return "real";
