@@ -183,5 +183,23 @@ namespace Devart.SytaTor.Tests
         Directory.Delete(folder, true);
       }
     }
+
+    /// <summary>
+    /// The insert-or-update procedure that Generate Script As writes for a table whose key is its last column: the key is
+    /// left out of the UPDATE's SET list, and that list ends without a comma.
+    /// </summary>
+    [Fact]
+    public void InsertUpdateProcedureOfATableWhoseKeyIsItsLastColumnEndsItsSetListWithoutAComma()
+    {
+      SqlTable prices = SqlServerModel.OnConnection(new SqlTable("Prices", "Shop") { ObjectId = 6 });
+      prices.AddColumn("Name", new SqlColumnType("nvarchar", 50));
+      prices.AddColumn("Price", new SqlColumnType("money"));
+      prices.AddColumn("Code", new SqlColumnType("int"), nullable: false).IsPrimary = true;
+
+      string script = Container.Resolve<ISqlScriptGenerator>().Generate(new IDbObject[] { prices }, GenerateContentType.InsertUpdateStoredProcedure);
+
+      // The template's own lines and the lists' separators may differ in their line ends.
+      Assert.Contains("    UPDATE dbo.Prices SET\n      Name = @Name,\n      Price = @Price\n    WHERE Code = @Code\n", script.Replace("\r\n", "\n"));
+    }
   }
 }
