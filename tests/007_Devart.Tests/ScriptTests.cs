@@ -201,5 +201,24 @@ namespace Devart.SytaTor.Tests
       // The template's own lines and the lists' separators may differ in their line ends.
       Assert.Contains("    UPDATE dbo.Prices SET\n      Name = @Name,\n      Price = @Price\n    WHERE Code = @Code\n", script.Replace("\r\n", "\n"));
     }
+
+    /// <summary>
+    /// The types that an import from an ODBC source gives its new table's columns, as 005's TargetDataTable sets them
+    /// through the provider's types map: a Unicode text longer than nvarchar's 4000 characters and a Unicode long text
+    /// both become ntext (the server's information here has no max specifier).
+    /// </summary>
+    [Fact]
+    public void OdbcImportGivesLongUnicodeTextsTheUnicodeLongTextType()
+    {
+      IProviderTypesMap typesMap = Container.Resolve<IProviderTypesMap>(new SqlServerInformation("10.00.1600"));
+      SqlColumnType comment = new SqlColumnType("nvarchar", 200);
+      SqlColumnType memo = new SqlColumnType("nvarchar", 200);
+
+      typesMap.SetType(comment, System.Data.Odbc.OdbcType.NVarChar, 5000, 0, 0);
+      typesMap.SetType(memo, System.Data.Odbc.OdbcType.NText, 1073741823, 0, 0);
+
+      Assert.Equal("ntext", comment.GetTypeString());
+      Assert.Equal("ntext", memo.GetTypeString());
+    }
   }
 }
