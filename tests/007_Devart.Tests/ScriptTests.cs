@@ -220,5 +220,23 @@ namespace Devart.SytaTor.Tests
       Assert.Equal("ntext", comment.GetTypeString());
       Assert.Equal("ntext", memo.GetTypeString());
     }
+
+    /// <summary>
+    /// The select that reads a float column with a default for a comparison that rounds float types: its nulls are read
+    /// as the default, and the rounding takes that value.
+    /// </summary>
+    [Fact]
+    public void SelectRoundingFloatTypesRoundsTheColumnWithItsNullsReadAsItsDefault()
+    {
+      IDmlGenerator generator = Container.Resolve<IDmlGenerator>();
+      SimpleOptionGroup options = new SimpleOptionGroup();
+      options.AddOption("RoundFloatTypes", true);
+      options.AddOption("RoundFloatTypesUpTo", 2);
+      generator.Options = options;
+      var weight = new DmlColumnInfo("Weight", "float", "float", new List<object>(), false) { IsSelectable = true, DefaultValue = "(0)" };
+
+      Assert.Equal("SELECT CONVERT(float, ROUND(ISNULL(Weight, (0)), 2)) AS Weight FROM [dbo].[Parcel] WITH (NOLOCK)",
+        generator.GenerateSelect(new DmlParameters("[dbo].[Parcel]") { ObjectColumnsCount = 0 }, new List<DmlColumnInfo> { weight }));
+    }
   }
 }
