@@ -757,6 +757,8 @@ namespace Devart.SytaTor.DbObjectControllers
 
 			if (StatementReady != null)
 				statement = RaiseStatementReady(statement);
+			if (statement == null)
+				return;
 
 			Writer.WriteLine();
 			Writer.Write(statement);
