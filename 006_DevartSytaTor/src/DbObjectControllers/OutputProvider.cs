@@ -224,7 +224,8 @@ namespace Devart.SytaTor.DbObjectControllers
 				valueWriter = new StringWriter(valueBuilder);
 			}
 
-			valueBuilder.Length = 0;
+			if (formattingLevel == 1)
+				valueBuilder.Length = 0;
 		}
 
 		/// <summary>
@@ -238,6 +239,8 @@ namespace Devart.SytaTor.DbObjectControllers
 			// The level must drop before Write(value) below, otherwise the value would be appended
 			// back into valueBuilder instead of the output.
 			formattingLevel--;
+			if (formattingLevel > 0)
+				return;
 			string value = valueBuilder.ToString();
 			if (valuesNewLine && remainValueLength >= 0)
 			{
