@@ -122,6 +122,7 @@ namespace CallStackUI
 			this.InitializeDataTable();
 			base.HelpKeyword = CommonHelpKeywords.CallStackToolWindow;
 			this.InitializeColumnNames();
+			this.SetupGridColumns();
 			ImageCollection imageCollection;
 			BarManager barManager;
 			if ((imageCollection = (ServiceManager.Images.ImageList as ImageCollection)) != null)
@@ -138,7 +139,6 @@ namespace CallStackUI
 				repositoryItemImageComboBox.Items.Add(new ImageComboBoxItem(CallStackControl.RowIndicator.CurrentStatement | CallStackControl.RowIndicator.ErrorBreakpoint, ServiceManager.Images.GetImageIndex(715, 710, SkinColors.Gray)));
 				repositoryItemImageComboBox.Items.Add(new ImageComboBoxItem(CallStackControl.RowIndicator.CurrentStatement | CallStackControl.RowIndicator.DisabledBreakpoint, ServiceManager.Images.GetImageIndex(713, 710, SkinColors.Gray)));
 				this.gridControl.RepositoryItems.Add(repositoryItemImageComboBox);
-				this.SetupGridColumns();
 				this.gridView.Columns["Indicator"].ColumnEdit = repositoryItemImageComboBox;
 			}
 			BarManager barManager2;
@@ -162,12 +162,9 @@ namespace CallStackUI
 			this.miGotoSource.Manager = barManager;
 			this.miGotoSource.ImageIndex = ServiceManager.Images.GetImageIndex(808);
 			this.miCopy.ItemShortcut = new BarShortcut(Keys.Control | Keys.C);
-			// The shortcut handler is hooked only on a bar manager this control owns, so the
-			// filter in barManager_ShortcutItemClick never affects other windows.
-			if (barManager.Form == this)
-			{
-				barManager.ShortcutItemClick += new ShortcutItemClickEventHandler(this.barManager_ShortcutItemClick);
-			}
+			// The shortcut handler is hooked on the bar manager in use; barManager_ShortcutItemClick
+			// filters the Copy item only, so other windows keep their shortcuts.
+			barManager.ShortcutItemClick += new ShortcutItemClickEventHandler(this.barManager_ShortcutItemClick);
 			this.contextMenu.AddItem(this.miGotoSource);
 			this.contextMenu.AddItem(this.miCopy);
 			this.RefreshCallStack();
@@ -200,6 +197,8 @@ namespace CallStackUI
 		{
 			if (disposing)
 			{
+				if (this.miCopy != null && this.miCopy.Manager != null)
+					this.miCopy.Manager.ShortcutItemClick -= new ShortcutItemClickEventHandler(this.barManager_ShortcutItemClick);
 				// Unsubscribing needs both managers, and nulling them makes a second Dispose skip
 				// this step.
 				if (this.callStackManager != null && this.breakpointManager != null)
@@ -580,9 +579,10 @@ namespace CallStackUI
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void barManager_ShortcutItemClick(object sender, ShortcutItemClickEventArgs e)
 		{
-			// The shortcut is cancelled unless the grid has focus and no in-place editor is open,
-			// so Ctrl+C keeps its normal meaning elsewhere.
-			e.Cancel = (!this.gridControl.IsFocused || this.gridView.ActiveEditor != null);
+			// The Copy shortcut is cancelled unless the grid has focus and no in-place editor is
+			// open, so Ctrl+C keeps its normal meaning elsewhere.
+			if (e.Item == this.miCopy)
+				e.Cancel = (!this.gridControl.IsFocused || this.gridView.ActiveEditor != null);
 		}
 	}
 }
