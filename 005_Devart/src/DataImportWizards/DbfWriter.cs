@@ -519,7 +519,7 @@ namespace DataImportWizards
 					field.SetLength((byte)column.ColumnSize);
 				}
 			}
-			else if (field.IsDate() || field.IsBinary() || column.DataType == typeof(System.TimeSpan))
+			else if (field.IsDate() || field.IsBinary() || column.DataType == typeof(System.TimeSpan) || column.DataType == typeof(Guid))
 			{
 				field.SetLength(ColumnTypeMap.GetDescriptor(column.DataType).GetFieldLength());
 			}
