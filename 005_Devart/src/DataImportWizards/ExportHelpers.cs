@@ -178,10 +178,16 @@ namespace DataImportWizards
 				if(strVal != null && decimal.TryParse(strVal, NumberStyles.Number, CultureInfo.InvariantCulture, out num))
 					return num != 0 ? trueValueText : falseValueText;
 				IConvertible iconverbaleValue = arg as IConvertible;
-				// Strings that are neither "true"/"false" nor numeric skip this call and are
-				// written as text below.
+				// Strings that are neither "true"/"false" nor numeric skip this call, and values with no
+				// boolean meaning (a date) fall through it; both are written as text below.
 				if(iconverbaleValue != null && strVal == null && format != "null")
-					return iconverbaleValue.ToBoolean(null) ? trueValueText : falseValueText;
+				{
+					try
+					{
+						return iconverbaleValue.ToBoolean(null) ? trueValueText : falseValueText;
+					}
+					catch (InvalidCastException) { }
+				}
 			}
 			
 			byte[] arr = arg as byte[];
