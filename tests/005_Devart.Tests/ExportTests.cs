@@ -220,5 +220,113 @@ namespace Devart.SytaTor.DataExportImport.Tests
       if (field.Length > 0 || fields.Count > 0) { fields.Add(field.ToString()); rows.Add(fields.ToArray()); }
       return rows;
     }
+
+    // The PDF's cross-reference table: its subsection count and the trailer's /Size count the free entry 0 with the object
+    // entries, and startxref gives the byte offset of the "xref" keyword; each font's /Widths holds LastChar - FirstChar + 1 values.
+    [Fact]
+    public void PdfCrossReferenceTableAndFontWidthsMatchWhatIsWritten()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      using (new ProgramShell())
+      {
+        string pdf = Encoding.GetEncoding(28591).GetString(File.ReadAllBytes(Export(FileFormats.Pdf, folder)));
+        int xref = int.Parse(System.Text.RegularExpressions.Regex.Match(pdf, @"startxref\s+(\d+)\s+%%EOF\s*$").Groups[1].Value);
+        Assert.StartsWith("xref", pdf.Substring(xref));
+        var table = System.Text.RegularExpressions.Regex.Match(pdf.Substring(xref), @"^xref\r?\n0 (\d+)\r?\n((?:\d{10} \d{5} [fn]\s*\r?\n)*)trailer\s*<< /Size (\d+)");
+        Assert.True(table.Success);
+        int count = int.Parse(table.Groups[1].Value);
+        Assert.Equal(count, System.Text.RegularExpressions.Regex.Matches(table.Groups[2].Value, @"\d{10} \d{5} [fn]").Count);
+        Assert.Equal(count, int.Parse(table.Groups[3].Value));
+        var fonts = System.Text.RegularExpressions.Regex.Matches(pdf, @"/FirstChar (\d+)\s+/LastChar (\d+)\s+/Widths \[([^\]]*)\]");
+        Assert.NotEmpty(fonts);
+        foreach (System.Text.RegularExpressions.Match font in fonts)
+          Assert.Equal(int.Parse(font.Groups[2].Value) - int.Parse(font.Groups[1].Value) + 1,
+            font.Groups[3].Value.Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Length);
+      }
+      Directory.Delete(folder, true);
+    }
+
+    // A double that is not a number or is infinite is written as a JSON string, so the file still parses as JSON.
+    [Fact]
+    public void JsonExportOfNaNAndInfinityParsesAsJson()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var table = new DataTable("Items");
+      table.Columns.Add("Value", typeof(double));
+      table.Rows.Add(double.NaN);
+      table.Rows.Add(double.PositiveInfinity);
+      table.Rows.Add(2.5);
+      using (new ProgramShell())
+      {
+        JArray json = JArray.Parse(File.ReadAllText(ImportTests.Export(new DataExport.Text.JsonExport(), table, Path.Combine(folder, "items.json"))));
+        Assert.Equal(JTokenType.String, json[0]["Value"].Type);
+        Assert.Equal(JTokenType.String, json[1]["Value"].Type);
+        Assert.Equal(2.5, (double)json[2]["Value"]);
+      }
+      Directory.Delete(folder, true);
+    }
+
+    // DBF under a culture whose calendar is not Gregorian (Thai Buddhist): the date field holds the Gregorian date.
+    [Fact]
+    public void DbfExportWritesGregorianDatesUnderAThaiCalendar()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var table = new DataTable("Items");
+      table.Columns.Add("Created", typeof(DateTime));
+      table.Rows.Add(Created);
+      CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+      var thai = new CultureInfo("th-TH");
+      thai.DateTimeFormat.Calendar = new ThaiBuddhistCalendar();
+      System.Threading.Thread.CurrentThread.CurrentCulture = thai;
+      try
+      {
+        using (new ProgramShell())
+        {
+          byte[] dbf = File.ReadAllBytes(ImportTests.Export(new DataExport.Dbf.DbfExport(), table, Path.Combine(folder, "items.dbf")));
+          int headerLength = BitConverter.ToUInt16(dbf, 8);
+          Assert.Equal("20240305", Encoding.ASCII.GetString(dbf, headerLength + 1, 8));
+        }
+      }
+      finally
+      {
+        System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+      }
+      Directory.Delete(folder, true);
+    }
+
+    // XLSX: a bit column is written with the true/false texts of the export's options ("true;false" by default), not the
+    // value's own text.
+    [Fact]
+    public void XlsxExportWritesBooleansWithTheOptionsTexts()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var table = new DataTable("Items");
+      table.Columns.Add("Name", typeof(string)).MaxLength = 50;
+      table.Columns.Add("Active", typeof(bool));
+      table.Rows.Add("a", true);
+      table.Rows.Add("b", false);
+      WizardTests.SetServerSchema(table, SqlDbType.NVarChar, SqlDbType.Bit);
+      using (new ProgramShell())
+      {
+        var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
+        var export = new DataExport.Export(ServiceManager.GetContainer(connection.Provider)) { ExportFormat = FileFormats.Excel2007, ConnectionSupport = connection };
+        export.SetDataSource(table, true);
+        string file = Path.Combine(folder, "items.xlsx");
+        export.Execute(file);
+        using (SpreadsheetDocument xlsx = SpreadsheetDocument.Open(file, false))
+        {
+          WorkbookPart book = xlsx.WorkbookPart;
+          var strings = book.SharedStringTablePart.SharedStringTable.Elements<SharedStringItem>().Select(i => i.InnerText).ToList();
+          var texts = book.WorksheetParts.First().Worksheet.Descendants<Cell>().Where(c => c.CellReference.Value.StartsWith("B"))
+            .Select(c => c.DataType?.Value == CellValues.SharedString ? strings[int.Parse(c.CellValue.Text)] : c.CellValue?.Text).ToList();
+          Assert.Equal(new[] { "Active", "true", "false" }, texts.Skip(texts.IndexOf("Active")));
+        }
+      }
+      Directory.Delete(folder, true);
+    }
   }
 }

@@ -183,5 +183,60 @@ namespace Devart.SytaTor.Tests
         Directory.Delete(folder, true);
       }
     }
+
+    /// <summary>
+    /// The insert-or-update procedure that Generate Script As writes for a table whose key is its last column: the key is
+    /// left out of the UPDATE's SET list, and that list ends without a comma.
+    /// </summary>
+    [Fact]
+    public void InsertUpdateProcedureOfATableWhoseKeyIsItsLastColumnEndsItsSetListWithoutAComma()
+    {
+      SqlTable prices = SqlServerModel.OnConnection(new SqlTable("Prices", "Shop") { ObjectId = 6 });
+      prices.AddColumn("Name", new SqlColumnType("nvarchar", 50));
+      prices.AddColumn("Price", new SqlColumnType("money"));
+      prices.AddColumn("Code", new SqlColumnType("int"), nullable: false).IsPrimary = true;
+
+      string script = Container.Resolve<ISqlScriptGenerator>().Generate(new IDbObject[] { prices }, GenerateContentType.InsertUpdateStoredProcedure);
+
+      // The template's own lines and the lists' separators may differ in their line ends.
+      Assert.Contains("    UPDATE dbo.Prices SET\n      Name = @Name,\n      Price = @Price\n    WHERE Code = @Code\n", script.Replace("\r\n", "\n"));
+    }
+
+    /// <summary>
+    /// The types that an import from an ODBC source gives its new table's columns, as 005's TargetDataTable sets them
+    /// through the provider's types map: a Unicode text longer than nvarchar's 4000 characters and a Unicode long text
+    /// both become ntext (the server's information here has no max specifier).
+    /// </summary>
+    [Fact]
+    public void OdbcImportGivesLongUnicodeTextsTheUnicodeLongTextType()
+    {
+      IProviderTypesMap typesMap = Container.Resolve<IProviderTypesMap>(new SqlServerInformation("10.00.1600"));
+      SqlColumnType comment = new SqlColumnType("nvarchar", 200);
+      SqlColumnType memo = new SqlColumnType("nvarchar", 200);
+
+      typesMap.SetType(comment, System.Data.Odbc.OdbcType.NVarChar, 5000, 0, 0);
+      typesMap.SetType(memo, System.Data.Odbc.OdbcType.NText, 1073741823, 0, 0);
+
+      Assert.Equal("ntext", comment.GetTypeString());
+      Assert.Equal("ntext", memo.GetTypeString());
+    }
+
+    /// <summary>
+    /// The select that reads a float column with a default for a comparison that rounds float types: its nulls are read
+    /// as the default, and the rounding takes that value.
+    /// </summary>
+    [Fact]
+    public void SelectRoundingFloatTypesRoundsTheColumnWithItsNullsReadAsItsDefault()
+    {
+      IDmlGenerator generator = Container.Resolve<IDmlGenerator>();
+      SimpleOptionGroup options = new SimpleOptionGroup();
+      options.AddOption("RoundFloatTypes", true);
+      options.AddOption("RoundFloatTypesUpTo", 2);
+      generator.Options = options;
+      var weight = new DmlColumnInfo("Weight", "float", "float", new List<object>(), false) { IsSelectable = true, DefaultValue = "(0)" };
+
+      Assert.Equal("SELECT CONVERT(float, ROUND(ISNULL(Weight, (0)), 2)) AS Weight FROM [dbo].[Parcel] WITH (NOLOCK)",
+        generator.GenerateSelect(new DmlParameters("[dbo].[Parcel]") { ObjectColumnsCount = 0 }, new List<DmlColumnInfo> { weight }));
+    }
   }
 }

@@ -409,7 +409,7 @@ namespace Devart.SytaTor.Wizards
         for (int j = 0; j < tm.Count; j++)
         {
           DataColumnMapping cm = tm[j];
-          dtColumns.Rows.Add(new object[] { i, new ExportCheckableItem(cm.ExportColumn), cm.SourceColumnName,
+          dtColumns.Rows.Add(new object[] { i, new ExportCheckableItem(true) { CheckState = cm.ExportColumn ? CheckState.Checked : CheckState.Unchecked }, cm.SourceColumnName,
             cm.ExportColumnName, cm.FormatStringAlias});
           if (!HasUnicode)
             HasUnicode = cm.FormatStringAlias == "FormatHexString";
@@ -1062,9 +1062,9 @@ namespace Devart.SytaTor.Wizards
     private void colView_MouseUp(object sender, MouseEventArgs e)
     {
       var view = (GridView)sender;
-      // Skip the custom handling when a modifier key is held and the view is not in its default
+      // Skip the custom handling when a modifier key is held or the view is not in its default
       // state, so that selection gestures work as normal.
-      if (!view.IsDefaultState && (ModifierKeys != Keys.None))
+      if (!view.IsDefaultState || (ModifierKeys != Keys.None))
         return;
 
       var hitInfo = view.CalcHitInfo(e.Location);
