@@ -167,8 +167,11 @@ namespace Devart.SytaTor.Debugger
 			IDbObjectDocument document = ServiceManager.Documents.ActiveDocument as IDbObjectDocument;
 			if (document == null || !document.IsRunning || Debugger.IsDebugging())
 			{
-				command.Text = DebuggerSR.DebugStopCmdText;
-				command.ToolTip = DebuggerSR.DebugStopCmdToolTip;
+				if (command.Name == "Stop")
+				{
+					command.Text = DebuggerSR.DebugStopCmdText;
+					command.ToolTip = DebuggerSR.DebugStopCmdToolTip;
+				}
 				// Enabled only during an active session; an Inactive status disables it even when
 				// IsDebugging reports true.
 				command.Visible = command.Enabled = Debugger.IsDebugging() && Debugger.Status != DebugStatus.Inactive;
