@@ -134,15 +134,15 @@ namespace Devart.SytaTor.Debugger
 			// Continue takes precedence when both flags are stored true; when neither is set, Warn
 			// is selected. The three radio buttons share RadioGroupIndex 0, so only one is
 			// checked.
-			if ((bool)this._options.GetValue("DebugContinueWithoutSaving"))
+			if ((bool)group.GetValue("DebugContinueWithoutSaving"))
 				rbAlwaysContinue.Checked = true;
 			else
-				if ((bool)this._options.GetValue("DebugSaveAndRestart"))
+				if ((bool)group.GetValue("DebugSaveAndRestart"))
 				rbAlwaysRestart.Checked = true;
 			else
 				rbWarnChanges.Checked = true;
 			// The stored value is unboxed as int, so it must be stored as int or the cast throws.
-			edTimeout.Value = (int)this._options.GetValue("DebugTimeout");
+			edTimeout.Value = (int)group.GetValue("DebugTimeout");
 		}
 
 		/// <summary>
