@@ -244,7 +244,7 @@ namespace Devart.SytaTor.ExecutionHistory
 			};
 
 			// Dialogs must be shown on the UI thread, while this code can run on a timer thread.
-			if (ServiceManager.SyncInvoke.InvokeRequired) { ServiceManager.SyncInvoke.Invoke(action, null); }
+			if (ServiceManager.SyncInvoke.InvokeRequired) { InvokeWithoutLock(action); }
 			else { action(); }
 
 			if (updatedSuccessfully)
@@ -258,8 +258,17 @@ namespace Devart.SytaTor.ExecutionHistory
 		private void ShowWarningMessage(string message)
 		{
 			Action action = () => ServiceManager.Messages.ShowError(null, message);
-			if (ServiceManager.SyncInvoke.InvokeRequired) { ServiceManager.SyncInvoke.Invoke(action, null); }
+			if (ServiceManager.SyncInvoke.InvokeRequired) { InvokeWithoutLock(action); }
 			else { action(); }
+		}
+
+		private void InvokeWithoutLock(Action action)
+		{
+			// _sync is released while waiting for the UI thread, which may itself need _sync.
+			bool held = Monitor.IsEntered(_sync);
+			if (held) { Monitor.Exit(_sync); }
+			try { ServiceManager.SyncInvoke.Invoke(action, null); }
+			finally { if (held) { Monitor.Enter(_sync); } }
 		}
 
 		#endregion
