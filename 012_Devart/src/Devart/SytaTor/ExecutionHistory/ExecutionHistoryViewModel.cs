@@ -30,6 +30,8 @@ namespace Devart.SytaTor.ExecutionHistory
         private string searchCondition;
         private ExecutedQueryInfoViewModel activeQueryInfo;
         private string queryText;
+        private int queriesRequestVersion;
+        private int queryTextRequestVersion;
 
         public const string StartDatePropertyName = "StartDate";
         public const string EndDatePropertyName = "EndDate";
@@ -103,6 +105,7 @@ namespace Devart.SytaTor.ExecutionHistory
         public void UpdateQueries()
         {
             IEnumerable<IExecutedQueryInfo> queries = null;
+            var requestVersion = ++queriesRequestVersion;
             var tokenSource = new CancellationTokenSource();
             // The fetch runs on the thread pool; only the continuations, scheduled on the captured
             // UI context, touch the bound list. The method must therefore be called from the UI
@@ -114,6 +117,10 @@ namespace Devart.SytaTor.ExecutionHistory
             // EndDataUpdate, so listeners can suspend redrawing for the whole batch.
             var updateTask = task.ContinueWith(t =>
                 {
+                    if (requestVersion != queriesRequestVersion)
+                    {
+                        return;
+                    }
                     OnBeginDataUpdate();
                     try
                     {
@@ -160,6 +167,7 @@ namespace Devart.SytaTor.ExecutionHistory
             // Writes the field directly so the reset raises no change notice of its own; a single
             // notice follows, either at once when nothing is selected or after the fetch.
             queryText = string.Empty;
+            var requestVersion = ++queryTextRequestVersion;
             if (ActiveQueryInfo == null)
             {
                 OnPropertyChanged(QueryTextPropertyName);
@@ -169,11 +177,20 @@ namespace Devart.SytaTor.ExecutionHistory
             // Reads ActiveQueryInfo on the pool thread when the task runs, not when
             // UpdateQueryText was called, so a selection change in between fetches the newer
             // query's text.
-            var task = new Task(() => queryText = service.GetFullQueryText(ActiveQueryInfo.QueryInfo));
+            string text = string.Empty;
+            var task = new Task(() => text = service.GetFullQueryText(ActiveQueryInfo.QueryInfo));
 
             task.ContinueWith(t => TaskUtils.HandleException(t, this), tokenSource.Token, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
             // Raised after success and failure alike; on failure QueryText stays empty.
-            task.ContinueWith((t, state) => OnPropertyChanged(QueryTextPropertyName), tokenSource.Token, TaskScheduler.FromCurrentSynchronizationContext());
+            task.ContinueWith((t, state) =>
+                {
+                    if (requestVersion != queryTextRequestVersion)
+                    {
+                        return;
+                    }
+                    queryText = text;
+                    OnPropertyChanged(QueryTextPropertyName);
+                }, tokenSource.Token, TaskScheduler.FromCurrentSynchronizationContext());
 
             task.Start();
         }
