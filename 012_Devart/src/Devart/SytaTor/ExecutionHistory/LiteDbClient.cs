@@ -172,6 +172,12 @@ namespace Devart.SytaTor.ExecutionHistory
                 throw new RestoreEmbeddedStorageException("File with corrupted data already exists");
             }
 
+            this.database?.Dispose();
+            this.database = null;
+            this.queriesCollection = null;
+            this.fullTextCollection = null;
+            this.metaDataCollection = null;
+            this.metaData = null;
             Action move = () => File.Move(this.databasePath, corruptedPath);
             var attempts = 0;
             // Retries the move up to 10 times, one second apart, since another handle may briefly
