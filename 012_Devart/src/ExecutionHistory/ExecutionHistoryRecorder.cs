@@ -243,7 +243,7 @@ namespace ExecutionHistory
 
 			// Both dialogs must run on the UI thread; timer callbacks arrive on pool threads.
 			if (ServiceManager.SyncInvoke.InvokeRequired)
-                ServiceManager.SyncInvoke.Invoke(act, null);
+                InvokeWithoutLock(act);
 			else
 				act();
 
@@ -262,9 +262,23 @@ namespace ExecutionHistory
 				ServiceManager.Messages.ShowError(null, message);
 			});
 			if (ServiceManager.SyncInvoke.InvokeRequired)
-                ServiceManager.SyncInvoke.Invoke(act, null);
+                InvokeWithoutLock(act);
 			else
 				act();
+		}
+
+		private void InvokeWithoutLock(Action act)
+		{
+			// _lockObject is released while waiting for the UI thread, which may itself need it.
+			bool held = Monitor.IsEntered(_lockObject);
+			if (held)
+				Monitor.Exit(_lockObject);
+			try { ServiceManager.SyncInvoke.Invoke(act, null); }
+			finally
+			{
+				if (held)
+					Monitor.Enter(_lockObject);
+			}
 		}
 		#region Event aggregator
 		public IEventAggregator GetEventAggregator()
