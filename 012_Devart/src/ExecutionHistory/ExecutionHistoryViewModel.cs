@@ -40,6 +40,8 @@ namespace ExecutionHistory
         private string _searchCondition;
         private ExecutedQueryItem _activeQueryInfo;
         private string _queryText;
+        private object _queryTextRequest;
+        private object _executedQueriesRequest;
 
         private readonly BindingList<ExecutedQueryItem> _executedQueries = new BindingList<ExecutedQueryItem>();
 
@@ -121,6 +123,8 @@ namespace ExecutionHistory
             // captured UI context, so this must be called from the UI thread.
             CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
             IEnumerable<IExecutedQueryInfo> _uploadedQueryInfos = null;
+            object request = new object();
+            _executedQueriesRequest = request;
             var task = new Task(() =>
             {
                 _uploadedQueryInfos = executionHistoryService.GetExecutedQueries(StartDate, EndDate, SearchCondition);
@@ -130,6 +134,8 @@ namespace ExecutionHistory
 
             Task t1 = task.ContinueWith(t =>
             {
+                if (!ReferenceEquals(request, _executedQueriesRequest))
+                    return;
                 // Changing and Changed always come in pairs, even when the refill throws, so
                 // listeners can suspend and resume binding around a bulk change.
                 Changing?.Invoke(this, EventArgs.Empty);
@@ -176,6 +182,8 @@ namespace ExecutionHistory
             // The field is written directly so that only one notification is raised, after the
             // text has loaded.
             _queryText = string.Empty;
+            object request = new object();
+            _queryTextRequest = request;
 
             if (ActiveQueryInfo == null)
             {
@@ -184,19 +192,26 @@ namespace ExecutionHistory
             }
 
             CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
+            string text = string.Empty;
 
             Task task = new Task(() =>
             {
                 // ActiveQueryInfo is read on the worker thread, so changing the selection before
                 // this runs fetches the new item's text.
-                _queryText = executionHistoryService.GetScriptText(ActiveQueryInfo.GetQueryInfo());
+                text = executionHistoryService.GetScriptText(ActiveQueryInfo.GetQueryInfo());
             });
 
             task.ContinueWith(t => TaskUtils.HandleException(t, this), cancellationTokenSource.Token,
                 TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
 
             // Notifies on every outcome; after a failure QueryText stays empty.
-            task.ContinueWith((t, o) => OnPropertyChanged(nameof(QueryText)), cancellationTokenSource.Token,
+            task.ContinueWith((t, o) =>
+            {
+                if (!ReferenceEquals(request, _queryTextRequest))
+                    return;
+                _queryText = text;
+                OnPropertyChanged(nameof(QueryText));
+            }, cancellationTokenSource.Token,
                 TaskScheduler.FromCurrentSynchronizationContext());
 
             task.Start();
