@@ -72,7 +72,7 @@ namespace Devart.SytaTor.ExecutionListener.Listeners
 					IDocument doc = ServiceManager.Documents.FindDocument(args.Moniker);
 
 					StringBuilder builder = new StringBuilder();
-					builder.AppendFormat(ExecutionWarningsSR.ExecutionNotificationsTextDocument, doc.Name);
+					builder.AppendFormat(ExecutionWarningsSR.ExecutionNotificationsTextDocument, doc != null ? (object)doc.Name : (object)args.Moniker);
 					builder.AppendLine();
 					builder.AppendFormat(ExecutionWarningsSR.ExecutionNotificationsTextDuration, duration);
 
