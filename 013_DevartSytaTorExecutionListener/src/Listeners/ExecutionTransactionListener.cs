@@ -60,9 +60,9 @@ namespace Devart.SytaTor.ExecutionListener.Listeners
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		private void WorkerOnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			// A failure in the count query is rethrown from the completion handler.
+			// A failure in the count query skips the reminder.
 			if (e.Error != null)
-				throw e.Error;
+				return;
 
 			Tuple<int, QueryExecutedEventArgs> result = (Tuple<int, QueryExecutedEventArgs>)e.Result;
 			// A notice is shown only when at least one transaction is still open.
