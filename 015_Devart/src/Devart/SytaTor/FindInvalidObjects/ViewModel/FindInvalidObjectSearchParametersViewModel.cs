@@ -118,7 +118,7 @@ namespace Devart.SytaTor.FindInvalidObjects.ViewModel
 			foreach (System.Collections.Generic.KeyValuePair<string, System.Collections.Generic.List<string>> category in objectCasteogories)
 			{
 				ObjectTypeViewModelItem categoryItem = new ObjectTypeViewModelItem(category.Key,
-					"display name",
+					SytaTorUtils.GetStringResourceByType(category.Key, true),
 					ServiceManager.Images.GetImageIndex(SytaTorUtils.GetImageByTypeCollection(category.Key + "Folder"), SkinColors.MainColor),
 					CheckState.Unchecked);
 
