@@ -41,10 +41,10 @@ namespace Devart.SytaTor.Integration.SSMS19.Contexts.Grid
 		{
 			get
 			{
-				// True only when the view is at the very top and not every row is shown. For
+				// True when the view is scrolled down or not every row is shown. For
 				// example, with FirstRowIndex 0, LastRowIndex 20 and 100 rows the result is true,
-				// but once the view is scrolled down it is false.
-				return FirstRowIndex == 0L && LastRowIndex < RowsNumber;
+				// and it stays true once the view is scrolled down.
+				return FirstRowIndex != 0L || LastRowIndex < RowsNumber;
 			}
 		}
 		public int FirstColumnIndex
