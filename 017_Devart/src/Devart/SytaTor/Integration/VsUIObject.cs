@@ -9,14 +9,17 @@ namespace Devart.SytaTor.Integration
   class VsUIObject : IVsUIObject
   {
     private object _obj;
+    private string _type;
+    private uint _format;
 
     /// <summary>
-    /// type and format are accepted but not stored; get_Type and get_Format always report
-    /// "VsUI.String" and 0.
+    /// type and format are stored and reported by get_Type and get_Format.
     /// </summary>
     public VsUIObject(object obj, string type, uint format)
     {
       _obj = obj;
+      _type = type;
+      _format = format;
     }
 
     /// <summary>
@@ -40,14 +43,14 @@ namespace Devart.SytaTor.Integration
 
     public int get_Format(out uint pFormat)
     {
-      pFormat = 0;
+      pFormat = _format;
 
       return VSConstants.S_OK;
     }
 
     public int get_Type(out string pbstrType)
     {
-      pbstrType = "VsUI.String";
+      pbstrType = _type;
 
       return VSConstants.S_OK;
     }
