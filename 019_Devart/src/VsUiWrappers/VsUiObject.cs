@@ -8,18 +8,22 @@ using System.Runtime.CompilerServices;
 namespace VsUiWrappers
 {
   /// <summary>
-  /// A COM-visible wrapper that hands a value to the shell UI. Type and format arguments are
-  /// ignored, and the getters always report a string type with format 0.
+  /// A COM-visible wrapper that hands a value to the shell UI. The getters report the type and
+  /// format given at construction.
   /// </summary>
   [ComVisible(true)]
   class VsUiObject : IVsUIObject
   {
     readonly object data;
+    readonly string type;
+    readonly uint format;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public VsUiObject(object value, string type, uint format)
     {
       data = value;
+      this.type = type;
+      this.format = format;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -46,7 +50,7 @@ namespace VsUiWrappers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public int get_Format(out uint pFormat)
     {
-      pFormat = 0;
+      pFormat = format;
 
       return VSConstants.S_OK;
     }
@@ -54,7 +58,7 @@ namespace VsUiWrappers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public int get_Type(out string pType)
     {
-      pType = "VsUI.String";
+      pType = type;
 
       return VSConstants.S_OK;
     }
