@@ -485,8 +485,11 @@ namespace Devart.SytaTor
 			{
 				if (wait)
 				{
-					// Pumps messages until the refresh finishes. The refresh itself is not stopped
-					// on this branch.
+					// Asks the refresh to stop, then pumps messages until it finishes.
+					if (this.hierarchy.IsRefreshing)
+					{
+						this.hierarchy.StopRefresh();
+					}
 					while (this.hierarchy.IsRefreshing)
 					{
 						Application.DoEvents();
