@@ -217,7 +217,10 @@ namespace Devart.SytaTor.SchemaTools
             this.executeAdditionalOperations.Reset();
 
             if (this.additionalOperationsToPerform.Count < 1)
-                this.executeAdditionalOperations.WaitOne();
+            {
+                WaitHandle.WaitAny(new WaitHandle[] { this.executeAdditionalOperations, CancellationToken.WaitHandle });
+                CancellationToken.ThrowIfCancellationRequested();
+            }
 
             return this.additionalOperationsToPerform.Dequeue();
         }
