@@ -34,8 +34,8 @@ namespace Devart.SytaTor.SchemaTools
             }
             private set 
             {
-                // Also throws NullReferenceException when no buffer has been written yet.
-                if (value > this.internalBuffer.Length)
+                // Skipped when no buffer has been written yet.
+                if (this.internalBuffer != null && value > this.internalBuffer.Length)
                     throw new ArgumentException("readPosition exeeds internalBuffer");
                 ThrowPendingException();
                 this.readPosition = value; 
@@ -45,7 +45,8 @@ namespace Devart.SytaTor.SchemaTools
                 {
                     this.lockWrite.Set();
                     ThrowPendingException();
-                    this.lockRead.WaitOne();
+                    if (!this.hasEnded)
+                        this.lockRead.WaitOne();
                 }
             }
         }
@@ -89,7 +90,11 @@ namespace Devart.SytaTor.SchemaTools
         {
             this.WaitWritten();
             if (ReadPosition < WritePosition)
-                return this.internalBuffer[ReadPosition++];
+            {
+                int result = this.internalBuffer[ReadPosition];
+                ReadPosition++;
+                return result;
+            }
             return -1;
         }
 
