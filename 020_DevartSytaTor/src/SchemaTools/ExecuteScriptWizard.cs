@@ -379,6 +379,7 @@ namespace Devart.SytaTor.SchemaTools
 			// Errors from a previous run are cleared, both the message and the file's entries in
 			// the error list, before output starts.
 			error = null;
+			errorCount = 0;
 			ServiceManager.ErrorList.RemoveErrors(FileName);
 			InitProgressMessage();
 			OutputMessage(start: true);
@@ -539,7 +540,7 @@ namespace Devart.SytaTor.SchemaTools
 			{
 				return false;
 			}
-			if (!(pageId == "PageSchemaConnection"))
+			if (!(pageId == "PageSchemaConnection") && !(pageId == "PageExecuteScriptFile"))
 			{
 				return true;
 			}
@@ -547,7 +548,7 @@ namespace Devart.SytaTor.SchemaTools
 			{
 				// ValidatePath takes fileName by ref, so the stored file name may be rewritten
 				// before the existence check and the registry write.
-				if (FileUtils.ValidatePath(ref fileName, null, ValidatePathOptions.ExistingFile, null) != ValidatePathResult.IsExistingPath)
+				if (FileUtils.ValidatePath(ref fileName, null, ValidatePathOptions.ExistingFile, null) != ValidatePathResult.FileExists)
 				{
 					ServiceManager.Messages.ShowWarning(null, string.Format(CultureInfo.CurrentCulture, ErrorsRes.FileNotExists, fileName));
 					return false;
