@@ -499,7 +499,7 @@ namespace Devart.SytaTor.SchemaTools
 					// check for root node - skip it
 					if (nd.ParentNode != null)
 					{
-						IDbObjectCollection parentCollection = parentNode.ParentNode.NodeObject as IDbObjectCollection;
+						IDbObjectCollection parentCollection = nd.ParentNode.NodeObject as IDbObjectCollection;
 						string parentCollType = null;
 						if (parentCollection != null)
 							parentCollType = parentCollection.ItemType;
@@ -644,7 +644,7 @@ namespace Devart.SytaTor.SchemaTools
 			// An uncheck, or an indeterminate state, of a non-root node removes that node. Its
 			// checked siblings in e.CheckedNode are then added back one by one, since the parent
 			// collection is no longer fully selected.
-			if (e.CheckState != CheckState.Checked && e.Node.ParentNode != null)
+			if (e.CheckState != CheckState.Checked && e.Node != null && e.Node.ParentNode != null)
 				RemoveNodeFromDictionary(e.CheckedNode, e.Node);
 			else if (e.Node != null)
 			{
