@@ -899,7 +899,7 @@ namespace Devart.SytaTor.SchemaTools
 				format = "{0} ???????? ????.sql";
 
 			string[] files = Directory.GetFiles(this.SchemaExportTemplate.OutputDirectoryExpanded,
-				string.Format(CultureInfo.InvariantCulture, format, this.SchemaExportTemplate.BaseFileName));
+				string.Format(CultureInfo.InvariantCulture, format, Path.GetFileNameWithoutExtension(this.SchemaExportTemplate.BaseFileName)));
 
 			List<string> result = new List<string>(files);
 			// The file just produced has the same pattern and must never be deleted.
@@ -1546,10 +1546,10 @@ namespace Devart.SytaTor.SchemaTools
 		private void RunSchemaExport()
 		{
 			statements = LockNextBuffer(statements);
-			InitializeConnection();
 
 			try
 			{
+				InitializeConnection();
 				PreSchemaExport();
 				SchemaExportPart(SubTaskTypes.Schema);
 				SchemaExportData();
@@ -1749,7 +1749,7 @@ namespace Devart.SytaTor.SchemaTools
 			TotalProcessedObjects += DescribeSelectedObjects(subTaskTypeInternal, describedObjects, serverScopeDescribedObjects);
 
 			var options = this.SchemaExportTemplate.Options;
-			if (options.IsOptionSupported("DecryptEncryptedObjects") && options.GetValue<bool>("DecryptEncryptedObjects"))
+			if (dbDatabase != null && options.IsOptionSupported("DecryptEncryptedObjects") && options.GetValue<bool>("DecryptEncryptedObjects"))
 			{
 				var decryptor = Container.Resolve<ISourceObjectDecryptor>();
 				decryptor.DecryptObjects(dbDatabase.Name, describedObjects, this.ConnectionSupport);
