@@ -31,9 +31,9 @@ namespace Devart.SytaTor.SchemaTools
 			}
 			if (attributeName == "projectfile")
 			{
-				// The project file is appended as a file attribute, and the base text is then
-				// appended for it too.
+				// The project file is appended as a file attribute only.
 				base.AppendFileAttributeText(sb, attributeName);
+				return;
 			}
 			base.AppendAttributeText(sb, attributeName);
 		}
