@@ -249,8 +249,8 @@ namespace Devart.SytaTor.SchemaTools
                 this.operationDone = true;
                 if (t.IsFaulted || t.IsCanceled)
                 {
-                    // A cancelled task has no exception, so DealErrorText may get null here.
-                    this.DealErrorText(t.Exception?.Flatten().InnerException);
+                    // A cancelled task has no exception, so a cancellation exception is reported instead.
+                    this.DealErrorText(t.Exception?.Flatten().InnerException ?? new OperationCanceledException());
                 }
                 else
                 {
