@@ -335,9 +335,10 @@ namespace Devart.SytaTor.SchemaTools
         dbs = databases.Select(db => db.Name);
       }
       form.SetSourceConnection(sourceConnection.DataConnection, dbs);
-      // A target is set only when exactly one connection differs from the source; SingleOrDefault
-      // throws when there are two or more.
-      var targetConnection = connections.SingleOrDefault(c => c != sourceConnection);
+      // A target is set only when exactly one connection differs from the source; the check
+      // leaves it unset when there are two or more.
+      var otherConnections = connections.Where(c => c != sourceConnection).Take(2).ToList();
+      var targetConnection = otherConnections.Count == 1 ? otherConnections[0] : null;
       if(targetConnection != null)
         form.SetTargetConnection(targetConnection.DataConnection);
     }
