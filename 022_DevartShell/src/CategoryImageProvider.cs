@@ -206,6 +206,8 @@ namespace Devart.Shell {
       var uniqueKey = category.Id.ToString();
       if (categoryCriteria != null && categoryCriteria.Tag != null)
         uniqueKey = uniqueKey + categoryCriteria.Tag.ToString();
+      if (categoryCriteria != null && imageLocationType == ImageLocationType.Overlay)
+        uniqueKey = uniqueKey + imageLocationType.ToString();
 
       var index = categoryImage.IndexOfKey(uniqueKey);
       if (index >= 0)
