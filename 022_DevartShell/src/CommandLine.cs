@@ -97,7 +97,7 @@ namespace Devart.Shell {
           if (!string.IsNullOrEmpty(attr.Name)) {
             result.Append(attr.Name).Append(attributeSign);
           }
-          result.Append(CommandLine.AddQuotes(attr.Value));
+          result.Append(string.IsNullOrEmpty(attr.Value) ? "\"\"" : CommandLine.AddQuotes(attr.Value));
         }
       }
       else if (!string.IsNullOrEmpty(this.Value)) {
@@ -266,6 +266,7 @@ namespace Devart.Shell {
       text = string.Empty;
       executablePath = string.Empty;
       argument = string.Empty;
+      outputRedirect = null;
       arguments.Clear();
       options.Clear();
     }
