@@ -361,15 +361,17 @@ namespace Devart.Shell.Common.AsyncOperation {
 		/// </summary>
 		/// <param name="e">A <see cref="T:System.ComponentModel.CancelEventArgs"></see> that contains the event data.</param>
 		protected virtual void OnStart(CancelEventArgs e) {
-			// Off the target's thread the handlers are posted asynchronously, so an e.Cancel set
-			// by a handler is usually not seen when Start checks it.
+			// Off the target's thread the handlers are invoked synchronously on the target, so an
+			// e.Cancel set by a handler is seen when Start checks it.
 			if ( Target.InvokeRequired) {
-				FireAsync(
-					startEvent,
-					new object[] {
-						this,
-						e
-					});
+				if (startEvent != null) {
+					Target.Invoke(
+						startEvent,
+						new object[] {
+							this,
+							e
+						});
+				}
 			} else {
 				if (startEvent != null) {
 					startEvent(
