@@ -19,14 +19,22 @@ namespace Devart.Shell.Common.Comparer
 
             try
             {
-                // Convert.ToInt32 on non-numeric text throws FormatException, which this catch
-                // does not handle.
+                // Convert.ToInt32 on non-numeric text throws FormatException, which is
+                // traced below.
                 intVal1 = Convert.ToInt32(strObjX);
                 intVal2 = Convert.ToInt32(strObjY);
             }
             catch (InvalidCastException ice)
             {
                 ServiceManager.TraceException(null, ice);
+            }
+            catch (FormatException fe)
+            {
+                ServiceManager.TraceException(null, fe);
+            }
+            catch (OverflowException oe)
+            {
+                ServiceManager.TraceException(null, oe);
             }
 
             // Subtraction is used instead of CompareTo; with extreme values such as int.MinValue
