@@ -295,7 +295,7 @@ namespace Devart.Shell.Common.Document
         foreach (IDocumentView view in Views)
         {
           // Disposed controls are skipped, so views being torn down do not report changes.
-          if (view.Control != null && !((Control)view.Control).IsDisposed && view.Control.Modified)
+          if (view.Control != null && !(view.Control is Control && ((Control)view.Control).IsDisposed) && view.Control.Modified)
             return true;
         }
         return false;
