@@ -409,6 +409,7 @@ namespace Devart.Shell.Common
 		{
 			// Each call replaces the engine that FindNext continues from; Dispose or ReleaseFile
 			// ends it.
+			ReleaseFile();
 			findEngine = new FindTextInFileEngine(this, parameters);
 			return FindNext();
 		}
