@@ -249,10 +249,10 @@ namespace Devart.Shell.Common
 			{
 				// Every existing file is counted, including ones open in an editor.
 				totalCount += 1;
-				// A file open in an editor returns null here, which also ends this round of the
-				// walk.
-				if (FindOpenedDocument(path) != null)
-					return null;
+				// A file open in an editor is searched through that editor's own target.
+				ITextSearchProvider opened = FindOpenedDocument(path);
+				if (opened != null)
+					return opened;
 
 				return new FileItem(path, 0);
 			}
@@ -300,7 +300,7 @@ namespace Devart.Shell.Common
 		void Documents_DocumentClosed(IDocument document)
 		{
 			// When the closed editor was the current target, the walk moves on to the next file.
-			ITextSearchProvider provider = (document.Window.ActiveView != null) ?
+			ITextSearchProvider provider = (document.Window != null && document.Window.ActiveView != null) ?
 				 document.Window.ActiveView.Control as ITextSearchProvider : null;
 
 			if (provider != null && provider.SearchTarget == this.target)
