@@ -203,9 +203,9 @@ namespace Devart.Shell.Common.FindReplace.Engines
             string withstring = this.ReplaceWith;
             string lineText = this.Lines.Replace(withstring, span);
 
-            // Moving the position by the length difference makes the next search resume after the
-            // replacement text, e.g. replacing "ab" with "xyz" moves it by +1.
-            _curPos.X += withstring.Length - this.LastMatch.Length;
+            // For a forward search, moving the position by the length difference makes the next search
+            // resume after the replacement text, e.g. replacing "ab" with "xyz" moves it by +1.
+            if (!_backward) _curPos.X += withstring.Length - this.LastMatch.Length;
 
             return lineText;
         }
@@ -340,9 +340,10 @@ namespace Devart.Shell.Common.FindReplace.Engines
             // -- otherwise something has been found
             else
             {
-                // Only forward results are segment-relative; a backward segment begins at column
-                // 0, so its index already is the column.
+                // Results are segment-relative; a backward segment begins at column 0, or at
+                // Start.X on the start line.
                 if (!_backward) index += x;
+                else if (y == Lines.Start.Y) index += Lines.Start.X;
                 // A backward search continues from the start of the match, a forward one from just
                 // after it.
                 x = _backward ? index : index + result.Length;
