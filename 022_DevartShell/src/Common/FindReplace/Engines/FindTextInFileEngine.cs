@@ -186,7 +186,11 @@ namespace Devart.Shell.Common.FindReplace.Engines
                 }
             }
             catch (IOException)
-            { }
+            {
+                sourceReader?.Dispose();
+                targetWriter?.Dispose();
+                throw;
+            }
             
             return new TextByLinesProvider(sourceReader, targetWriter);
         }
