@@ -53,8 +53,8 @@ namespace Devart.Shell.Common
 			iconIndex = 31;
 			overlayIndex = MissingOverlayIndex;
 			this.isVirtual = isVirtual;
-			// Trailing backslashes are trimmed for the stored path. The raw argument is still used
-			// for the existence check and the name, so "C:\\Data\\" gives an empty name.
+			// Trailing backslashes are trimmed for the stored path and the name. The raw argument is
+			// still used for the existence check.
 			path = folder.TrimEnd('\\');
 			if (isVirtual || Directory.Exists(folder))
 			{
@@ -69,7 +69,7 @@ namespace Devart.Shell.Common
 			objectType = "FolderItem";
 			try
 			{
-				name = System.IO.Path.GetFileName(folder);
+				name = System.IO.Path.GetFileName(path);
 			}
 			catch (ArgumentException)
 			{
