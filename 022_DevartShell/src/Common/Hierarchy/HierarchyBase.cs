@@ -322,6 +322,7 @@ namespace Devart.Shell.Common.Hierarchy
 					if (refreshCanceled)
 					{
 						refreshCanceled = false;
+						isAsynchronous = true;
 						throw new System.OperationCanceledException();
 					}
 				}
@@ -966,7 +967,7 @@ namespace Devart.Shell.Common.Hierarchy
 				}
 			}
 			if (mode == RemoveNodeMode.Remove)
-				RemoveNodeWithReferences(deletedNode); 
+				RemoveNodeWithReferences(node); 
 		}
 		else
 		{
