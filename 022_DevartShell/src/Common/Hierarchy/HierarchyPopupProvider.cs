@@ -271,7 +271,8 @@ namespace Devart.Shell.Common.Hierarchy
 
     protected virtual void OnPropertiesInvoke(ICommand command, ref CommandStatus status, object instance)
     {
-      ServiceManager.PropertyBrowser.Window.Activate();
+      if (ServiceManager.PropertyBrowser != null)
+        ServiceManager.PropertyBrowser.Window.Activate();
     }
 
     /// <summary>
@@ -364,6 +365,12 @@ namespace Devart.Shell.Common.Hierarchy
       INode node = null;
 
       IList<INode> nodes = instance as IList<INode>;
+      if (nodes == null && instance is System.Collections.IList)
+      {
+        nodes = new List<INode>();
+        foreach (object obj in (System.Collections.IList)instance)
+          nodes.Add(obj as INode);
+      }
       if (nodes != null && nodes.Count == 1)
         node = nodes[0];
         
