@@ -510,8 +510,8 @@ namespace Devart.Shell.Common.ImageRepository
     }
 
     /// <summary>
-    /// A theme change invalidates every rendered bitmap. The cache is copied, then the collection
-    /// and cache are cleared, then each old entry is rendered again into its old index so that
+    /// A theme change invalidates every rendered bitmap. The cache is copied, then each old entry is
+    /// rendered again and written over its old index, plain images before composed ones, so that
     /// earlier indices held by callers still point to the same icon.
     /// </summary>
     private void OnStyleChanged(object sender, EventArgs e)
@@ -524,13 +524,14 @@ namespace Devart.Shell.Common.ImageRepository
         oldOverlaysCache.Add(pair.Key, pair.Value);
       }
 
-      imageCollection.Clear();
-      overlayImagesCache.Clear();
-
-      foreach (var pair in oldOverlaysCache)
+      foreach (var pair in oldOverlaysCache.OrderBy(p => p.Key.OverlayId < 0 ? 0 : 1))
       {
         var key = pair.Key;
-        imageCollection[pair.Value] = GetImage(key.Id, key.OverlayId, key.KeyColor);
+        Image image = key.OverlayId < 0
+          ? GetXamlImage(key.Id, ImageSize.Width, ImageSize.Height, key.KeyColor)
+          : ComposeOverlayImage(key.Id, key.OverlayId, key.KeyColor);
+        if (image != null)
+          imageCollection[pair.Value] = image;
       }
     }
 
