@@ -67,7 +67,7 @@ namespace Devart.Shell.Common.ObjectSerializer {
               string str = dva.Value as string;
               defValue = (str == null) ? tc.ConvertFrom(dva.Value) : tc.ConvertFromInvariantString(str);
             }
-            saveMember = !defValue.Equals(value) || force;
+            saveMember = !object.Equals(defValue, value) || force;
             if (!saveMember) {
               object prevValue = storage[name];
               if (prevValue != null)
@@ -76,8 +76,10 @@ namespace Devart.Shell.Common.ObjectSerializer {
           }
           if (saveMember && value != null) {
             // special treat for enums
-            if (value.GetType().IsEnum)
+            if (value.GetType().IsEnum) {
               value = Convert.ToInt32(value);
+              type = typeof(int);
+            }
             if (tc != null)
               value = tc.ConvertToInvariantString(value);
             else if (CanCallToStringForData(value)) {
@@ -141,7 +143,7 @@ namespace Devart.Shell.Common.ObjectSerializer {
           if (storage.Contains(name)) {
             object value = storage[name];
             if (value == null)
-              break;
+              continue;
             object passValue = null;
             if (tc != null)
               passValue = tc.ConvertFromInvariantString(value as string);
