@@ -95,11 +95,9 @@ namespace Devart.Shell.Common.OptionGroup
             // The target must be an OptionGroupsContainer or the cast throws. Clones are appended
             // to any groups it already holds.
             OptionGroupsContainer container = (OptionGroupsContainer)optionGroup;
+            // Each clone is saved and loaded only if its source group is.
             foreach (IOptionGroup group in optionGroups)
-                container.RegisterOptionGroup((IOptionGroup)group.Clone());
-            // This list holds the source's original groups, not the clones, so Contains checks in
-            // the copy's Load and Save never match cloned groups and they are not saved or loaded.
-            container.saveOptionGroups = new List<IOptionGroup>(saveOptionGroups);
+                container.RegisterOptionGroup((IOptionGroup)group.Clone(), saveOptionGroups.Contains(group));
         }
 
         public void Load(RegistryKey key)
