@@ -78,8 +78,8 @@ namespace Devart.Shell.Common
     private static string escapeChars = "bpPwWsSdD";
 
     /// <summary>
-    /// Only tokens that GetPatternSeqIndex can return need an entry here. OpenTag and CloseTag are
-    /// handled directly in the switch.
+    /// Only tokens that GetPatternSeqIndex can return need an entry here. OpenTag, CloseTag and
+    /// OpenSequence are handled directly in the switch.
     /// </summary>
     static PatternBuilder()
     {
@@ -300,6 +300,7 @@ namespace Devart.Shell.Common
       if (expression.StartsWith(strings[QuotedString])) return QuotedString;
       if (expression.StartsWith(strings[SpaceOrTab])) return SpaceOrTab;
       if (expression.StartsWith(strings[ESC])) return ESC;
+      if (expression.StartsWith(strings[OpenSequence])) return OpenSequence;
       if (expression.StartsWith(strings[OpenTag])) return OpenTag;
       if (expression.StartsWith(strings[CloseTag])) return CloseTag;
       return -1;
