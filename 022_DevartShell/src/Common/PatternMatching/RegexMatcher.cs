@@ -37,7 +37,8 @@ namespace Devart.Shell.Common.PatternMatching
 
         public override TextFindResult Find(string text)
         {
-            return Find(text, (_notForward) ? text.Length - 1 : 0);
+            // A right-to-left regex matches only before its start, so a backward search starts at the text end.
+            return Find(text, (_notForward) ? text.Length : 0);
         }
         
         public override TextFindResult Find(string text, int startat)
@@ -62,22 +63,20 @@ namespace Devart.Shell.Common.PatternMatching
             switch (_parameters.PatternType)
             {
                 case FindReplacePattern.Regex:
-                    // The whole-word wrapping applies only to Regex patterns; Wildcard and String
-                    // patterns are not wrapped.
+                    // The whole-word wrapping applies to every pattern type.
                     rawPattern = PatternBuilder.MakeRegexPattern(rawPattern, out tmp);
-                    if ((options & (FindReplaceOptions.WholeWordsOnly)) != 0) rawPattern = PatternBuilder.EncloseByWholeWord(rawPattern);
                     break;
                 
                 case FindReplacePattern.Wildcard:
                     rawPattern = MiscUtils.ConvertWildCardToRegexp(rawPattern, false);
                     break;
             }
+            if ((options & (FindReplaceOptions.WholeWordsOnly)) != 0) rawPattern = PatternBuilder.EncloseByWholeWord(rawPattern);
 
             RegexOptions regOptions = RegexOptions.Multiline;
             if ((options & FindReplaceOptions.CaseSensitive) == 0) regOptions |= RegexOptions.IgnoreCase;
-            // RightToLeft is added only when the backward flag passed in is false while Backward
-            // is set.
-            if (!backward && (options & FindReplaceOptions.Backward) != 0) regOptions |= RegexOptions.RightToLeft;
+            // RightToLeft is added only when the backward flag passed in is true.
+            if (backward) regOptions |= RegexOptions.RightToLeft;
 
             try
             {
