@@ -567,7 +567,7 @@ namespace Devart.Shell.Common.Utils {
       Font font = control.Font;
       int maxWidth = 0;
       using (Graphics g = Graphics.FromHwnd(control.Handle)) {
-        maxWidth = (int)((200 * fullCaption.Length) / g.MeasureString(fullCaption, font).Width);
+        maxWidth = (int)((control.Width * fullCaption.Length) / g.MeasureString(fullCaption, font).Width);
       }
       return GetShortCaption(fullCaption, maxWidth);
     }
@@ -1089,8 +1089,11 @@ namespace Devart.Shell.Common.Utils {
       }
       Bitmap working = Bitmap.FromHbitmap(iconInfo.hbmColor);
       BitmapData data = working.LockBits(new Rectangle(Point.Empty, working.Size), ImageLockMode.ReadOnly, working.PixelFormat);
-      Bitmap ret = new Bitmap(data.Width, data.Height, data.Stride, PixelFormat.Format32bppArgb, data.Scan0);
+      Bitmap ret;
+      using (Bitmap wrapper = new Bitmap(data.Width, data.Height, data.Stride, PixelFormat.Format32bppArgb, data.Scan0))
+        ret = new Bitmap(wrapper);
       working.UnlockBits(data);
+      working.Dispose();
       UnsafeNativeMethods.DeleteObject(iconInfo.hbmColor);
       UnsafeNativeMethods.DeleteObject(iconInfo.hbmMask);
       return ret;
@@ -1436,8 +1439,11 @@ namespace Devart.Shell.Common.Utils {
               if (ct >= ctDelta + maxSymbolsPerLine) {
 
                 // Is this just the first word ?
-                if (idealBreak == -1)
+                if (idealBreak == -1) {
+                    if (line[ct] != ' ')
+                        break;
                     idealBreak = ct;
+                }
 
                 // The "word" was to long. :(
                 line = line.Remove(idealBreak, 1);
