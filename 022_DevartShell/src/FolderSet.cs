@@ -99,9 +99,10 @@ namespace Devart.Shell
 			FolderSet folderObj = obj as FolderSet;
 			if (folderObj == null)
 				return false;
-			// Only whether a name exists is compared, not the name itself, so two named sets with
-			// the same folders count as equal.
+			// Named sets must also have the same name to count as equal.
 			if (folderObj.IsNamed != IsNamed)
+				return false;
+			if (IsNamed && folderObj.Name != Name)
 				return false;
 
 			if (folderObj.Folders != folders)
@@ -117,11 +118,11 @@ namespace Devart.Shell
 		public override int GetHashCode()
 		{
 			// An unnamed set hashes by its folder string, matching the Folders comparison in
-			// Equals; a named set falls back to the per-instance hash.
+			// Equals; a named set hashes by its name and folder string.
 			if (!IsNamed)
 				return folders.GetHashCode();
 
-			return base.GetHashCode();
+			return Name.GetHashCode() ^ folders.GetHashCode();
 		}
 
 		/// <summary>
