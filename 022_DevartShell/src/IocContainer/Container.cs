@@ -381,7 +381,8 @@ namespace Devart.Shell.IocContainer
 
             // An existing child with the same id is replaced without being disposed.
             this.containers[childContainer.Id] = childContainer;
-            childContainer.AssignNativeContainer(this.nativeContainer);
+            if (this.nativeContainer != null)
+                childContainer.AssignNativeContainer(this.nativeContainer);
             childContainer.parent = this;
         }
 
@@ -451,10 +452,12 @@ namespace Devart.Shell.IocContainer
         {
             bool result = false;
 
-            // The native check ignores serviceName, so any registration of T counts here; only the
-            // module check uses the name.
+            // The native check looks up serviceName when one is given; the module check uses the
+            // name as well.
             if (NativeContainer != null)
-                result = IsRoot ? NativeContainer.IsRegistered<T>() : NativeContainer.IsRegisteredWithKey<T>(Id);
+                result = String.IsNullOrEmpty(serviceName)
+                    ? (IsRoot ? NativeContainer.IsRegistered<T>() : NativeContainer.IsRegisteredWithKey<T>(Id))
+                    : NativeContainer.IsRegisteredWithName(serviceName, typeof(T));
 
             if (!result)
             {
