@@ -94,6 +94,9 @@ namespace Devart.Shell.IocContainer
                 else
                     updatingContainers.Add(container, reupdate);
 
+                try
+                {
+
                 // Every component is registered with the container as a parameter and as
                 // externally owned, so the container does not dispose instances it hands out.
                 foreach (ComponentRegistrationInfo registration in registeredComponents)
@@ -103,7 +106,7 @@ namespace Devart.Shell.IocContainer
 
                     // Checked after RegisterType, so once a nested call has flagged this container
                     // the loop ends at the next registration.
-                    if (updatingContainers[container])
+                    if (!reupdate && updatingContainers[container])
                         break;
 
                     Type service = Type.GetType(registration.Service);
@@ -134,6 +137,9 @@ namespace Devart.Shell.IocContainer
                 // meanwhile.
                 if (reupdate || !updatingContainers[container])
                     builder.Update(container.NativeContainer);
+                }
+                finally
+                {
 
                 // A nested call leaves the flag set for the outer call to see; the outermost call
                 // removes the entry when done.
@@ -142,6 +148,7 @@ namespace Devart.Shell.IocContainer
 
                 else
                     updatingContainers.Remove(container);
+                }
             }
         }
 
