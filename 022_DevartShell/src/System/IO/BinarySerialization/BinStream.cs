@@ -140,6 +140,8 @@ namespace System.IO.BinarySerialization {
 
       char[] chars = data.ToCharArray();
       int len = chars.Length;
+      if (len > 0xFFFF)
+        throw new ArgumentOutOfRangeException("data");
       stream.WriteByte((byte) (len));
       stream.WriteByte((byte) (len >> 8));
       foreach (char c in chars) {
