@@ -128,7 +128,9 @@ namespace Devart.Shell.DocumentHistory
 					CreateCurrentSession();
 			} catch( SessionAlreadyLendedException )
 			{
-
+				// The session found is lent by another instance: one is made, unless one is current already.
+				if( CurrentSession == null )
+					CreateCurrentSession();
 			}
 
 		}
