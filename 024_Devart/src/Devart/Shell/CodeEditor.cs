@@ -526,7 +526,10 @@ namespace Devart.Shell {
 
     public override string CurrentWord {
       get {
-        // This throws if no Source has been assigned.
+        // With no Source assigned, the word is empty.
+        if (source == null) {
+          return string.Empty;
+        }
         return source.GetWord(CaretPosition);
       }
     }
