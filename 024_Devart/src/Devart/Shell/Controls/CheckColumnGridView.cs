@@ -658,10 +658,9 @@ namespace Devart.Shell.Controls {
 
       foreach (int row in dataRows) {
         if (!groupRows.Contains(GetParentRowHandle(row))) {
-          // Data rows are toggled in CheckEditFirstCol, not in the controller's column, so the two
-          // must agree for this path to hit the intended cell.
-          object value = ToggleRowCellValue(row, CheckEditFirstCol);
-          SetRowCellValue(row, CheckEditFirstCol, value);
+          // Data rows are toggled in the controller's column.
+          object value = ToggleRowCellValue(row, activeCheck.Column);
+          SetRowCellValue(row, activeCheck.Column, value);
         }
       }
     }
