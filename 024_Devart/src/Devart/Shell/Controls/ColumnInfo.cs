@@ -128,8 +128,8 @@ namespace Devart.Shell.Controls
 
 			if (column.OptionsFilter.AllowFilter)
 			{
-				column.FilterInfo = filterInfo;
-        // The filter is applied only once. Later updates then set a null FilterInfo on the column.
+				if (filterInfo != null) column.FilterInfo = filterInfo;
+        // The filter is applied only once. Later updates keep the column's current FilterInfo.
         filterInfo = null;//so that will not be used on successive update
 				if (column.FilterMode != filterMode) column.FilterMode = filterMode;
 			}
