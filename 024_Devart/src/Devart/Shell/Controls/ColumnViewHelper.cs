@@ -33,6 +33,8 @@ namespace Devart.Shell.Controls
 
 		private BarManager barManager;
 
+		private static PopupMenu lastGridMenu;
+
 		/// <summary>
 		/// Creates a new instance of a ColumnViewHelper class.
 		/// </summary>
@@ -78,8 +80,21 @@ namespace Devart.Shell.Controls
 		/// </summary>
 		public void Dispose()
 		{
-			// The custom-draw handlers attached in the constructor are not detached here. Only the
-			// focus handlers are removed before the view reference is dropped.
+			// The custom-draw and focus handlers attached in the constructor are removed before the
+			// view reference is dropped.
+			CardView card = view as CardView;
+			if (card != null)
+			{
+				card.CustomDrawCardFieldValue -= new RowCellCustomDrawEventHandler(grid_CustomDrawCell);
+			}
+			else
+			{
+				GridView grid = view as GridView;
+				if (grid != null)
+				{
+					grid.CustomDrawCell -= new RowCellCustomDrawEventHandler(grid_CustomDrawCell);
+				}
+			}
 			view.FocusedRowChanged -= new FocusedRowChangedEventHandler(view_FocusedRowChanged);
 			view.FocusedColumnChanged -= new FocusedColumnChangedEventHandler(view_FocusedColumnChanged);
 			this.view = null;
@@ -208,7 +223,16 @@ namespace Devart.Shell.Controls
 			{
 				return null;
 			}
+			if (lastGridMenu != null)
+			{
+				for (int j = lastGridMenu.ItemLinks.Count - 1; j >= 0; j--)
+				{
+					lastGridMenu.ItemLinks[j].Item.Dispose();
+				}
+				lastGridMenu.Dispose();
+			}
 			PopupMenu tempMenu = new PopupMenu(barManager);
+			lastGridMenu = tempMenu;
 			BarButtonItem biTmp;
 			for (int i = 0; i < originalMenu.Items.Count; i++)
 			{
