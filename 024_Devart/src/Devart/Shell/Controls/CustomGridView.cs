@@ -256,7 +256,7 @@ namespace Devart.Shell.Controls {
           // so the first click on a new cell just focuses it.
           if (showMode == ShowButtonModeEnum.ShowAlways && !cells[0].Equals(this.selectedCellWhenMouseDown) ||
             showMode == ShowButtonModeEnum.ShowForFocusedRow && cells[0].RowHandle != this.selectedCellWhenMouseDown.RowHandle ||
-            e.Column.ShowButtonMode == ShowButtonModeEnum.ShowForFocusedCell && cells[0].Column != this.selectedCellWhenMouseDown.Column
+            showMode == ShowButtonModeEnum.ShowForFocusedCell && cells[0].Column != this.selectedCellWhenMouseDown.Column
             ) return;
         }
         finally {
