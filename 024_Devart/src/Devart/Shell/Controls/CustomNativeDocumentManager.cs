@@ -55,10 +55,11 @@ namespace Devart.Shell.Controls {
 				if (base.lockPatchActiveChildren == 0 && value > 0 && uiOperationDelayed != null) {
 					this.uiOperationDelayed(this, EventArgs.Empty);
 				}
-				if (base.lockPatchActiveChildren > 0 && value == 0 && delayedUiOperationProcessed != null) {
+				bool processed = base.lockPatchActiveChildren > 0 && value == 0;
+				base.lockPatchActiveChildren = value;
+				if (processed && delayedUiOperationProcessed != null) {
 					this.delayedUiOperationProcessed(this, EventArgs.Empty);
 				}
-				base.lockPatchActiveChildren = value;
 			}
 		}
 
