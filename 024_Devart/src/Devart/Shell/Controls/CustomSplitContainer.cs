@@ -25,6 +25,7 @@ namespace Devart.Shell.Controls
     {
       if (!skipCalcSplitRatio)
         SplitRatio = 0;
+      base.OnSplitterPositionChanged();
     }
 
     protected override void OnSizeChanged(EventArgs e)
