@@ -24,10 +24,10 @@ namespace Devart.Shell.Controls
         {
             if (!IsValueRepresentable(editValue))
                 return ControlsSR.UnrepresentableValue;
-            // The date part is shown in local time while the "%K" suffix is the value's own
+            // The date part is shown in the value's own clock time, matching the "%K" suffix
             // offset.
             if (editValue is DateTimeOffset)
-                return base.GetDisplayText(format, ((DateTimeOffset)editValue).LocalDateTime) + " " + ((DateTimeOffset)editValue).ToString("%K");
+                return base.GetDisplayText(format, ((DateTimeOffset)editValue).DateTime) + " " + ((DateTimeOffset)editValue).ToString("%K");
             return base.GetDisplayText(format, editValue);
         }
 
