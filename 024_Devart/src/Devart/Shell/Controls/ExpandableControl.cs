@@ -193,7 +193,7 @@ namespace Devart.Shell.Controls
         if (!isExpanded)
           Height = 18;
         else
-          Height = DesiredHeight + 4;
+          Height = (autoHeight) ? DesiredHeight + 4 : DesiredHeight;
       }
       finally
       {
