@@ -562,7 +562,7 @@ namespace Devart.Shell.Controls
     {
       // Reloads the focused folder with the new filter; skipped during setup, before the form is
       // shown.
-      if (this.Visible)
+      if (this.Visible && !this._thread.IsBusy)
         this.RunThreadRefreshTree(this.tvDirectories.FocusedNode);
     }
 
@@ -625,7 +625,7 @@ namespace Devart.Shell.Controls
     {
       timer1.Stop();
       // On a load error the indicator is hidden and the path cleared; e.Result cannot be read
-      // after an error, so the method returns via the exception or a null result.
+      // after an error, so the method returns here.
       if (e.Error != null)
       {
         ShowRefreshControl(false);
@@ -634,6 +634,8 @@ namespace Devart.Shell.Controls
         {
           this.edSelectedFile.Focus();
         }
+        tvDirectories.Enabled = true;
+        return;
       }
 
       LoadedData data = e.Result as LoadedData;
@@ -938,7 +940,7 @@ namespace Devart.Shell.Controls
       foreach (XTreeListNode node in nodes)
       {
         // Matching is case-insensitive and only among already loaded nodes.
-        if (String.Equals(node.GetDisplayText(0), text, StringComparison.InvariantCultureIgnoreCase))
+        if (String.Equals(node.Text, text, StringComparison.InvariantCultureIgnoreCase))
           return node;
       }
       return null;
@@ -1079,7 +1081,7 @@ namespace Devart.Shell.Controls
       List<string> directories = new List<string>(10);
       while (node != null)
       {
-        directories.Add(node.GetDisplayText(0));
+        directories.Add(((XTreeListNode)node).Text);
         node = node.ParentNode;
       }
 
