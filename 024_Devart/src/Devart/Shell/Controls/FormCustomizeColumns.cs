@@ -180,10 +180,11 @@ namespace Devart.Shell.Controls
 			{
 				if (allowReorder)
 				{
-					// Every column is hidden first so that the checked items can be appended in
+					// Every listed column is hidden first so that the checked items can be appended in
 					// list order.
 					foreach (GridColumn col in this.columnView.Columns)
-						col.VisibleIndex = -1;
+						if (chkColumns.Items.IndexOf(col) > -1)
+							col.VisibleIndex = -1;
 
 					for (int i = 0; i < chkColumns.Items.Count; i++)
 					{
