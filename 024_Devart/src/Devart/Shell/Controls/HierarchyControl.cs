@@ -944,7 +944,7 @@ namespace Devart.Shell.Controls {
       if (Locked || ((keyData == Keys.Escape) && CleanEditNodes())) {
         return true;
       }
-      shiftKeyHandled_ = ((keyData & Keys.Delete) > 0);
+      shiftKeyHandled_ = ((keyData & Keys.Shift) > 0);
       if (Nodes.Count > 0) {
         Crownwood.DotNetMagic.Controls.Node lastVisibleNode = Nodes[Nodes.LastVisibleIndex];
         if ((shiftKeyHandled_) && (GetFocusedOrSelectedNode() == lastVisibleNode)) {
@@ -2996,9 +2996,8 @@ namespace Devart.Shell.Controls {
         if (prevNode != null) {
           parentNode = prevNode.Parent;
           // Dropping in the top part of a row places the item before it (after the previous
-          // sibling). This compares against one third of Top+Bottom, which is not a fraction of
-          // the row's own height.
-          if (PointToClient(new Point(e.X, e.Y)).Y <= (prevNode.Bounds.Bottom + prevNode.Bounds.Top) / 3) {
+          // sibling). The top part is the upper third of the row's own height.
+          if (PointToClient(new Point(e.X, e.Y)).Y <= prevNode.Bounds.Top + prevNode.Bounds.Height / 3) {
             if (prevNode.Index == 0) {
               prevNode = null;
             } else {
