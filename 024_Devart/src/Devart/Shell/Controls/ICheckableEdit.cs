@@ -77,6 +77,11 @@ namespace Devart.Shell.Controls
 			// Any state other than Checked, including Indeterminate, toggles to Checked; the value
 			// object is changed in place and then the change event is raised, since EditValue
 			// itself keeps the same reference.
+			if (Value == null)
+			{
+				base.Toggle();
+				return;
+			}
 			if (Value.CheckState == CheckState.Checked)
 			{
 				Value.CheckState = CheckState.Unchecked;
