@@ -69,6 +69,12 @@ namespace Devart.Shell.Controls
 					this.Line1[1] = new System.Drawing.Point(this.PaddedRect.Right, index);
 					this.Line2[0] = this.Line2[1] = System.Drawing.Point.Empty;
 				}
+				else
+				{
+					this.Line1[1] = new System.Drawing.Point(this.Line1[1].X, index);
+					this.Line2[0] = new System.Drawing.Point(this.Line2[0].X, index);
+					this.Line2[1] = new System.Drawing.Point(this.Line2[1].X, index);
+				}
 			}
 		}
 	}
