@@ -42,7 +42,7 @@ namespace Devart.Shell.Controls
         public override object ResultValue
         {
             // The result is the memo's current text, read when the popup is accepted.
-            get { return ((MemoEditPopupContainer)PopupControl).MemoEdit.Text; }
+            get { return ((MemoPopupEdit)OwnerEdit).MemoEdit.Text; }
         }
         
         public override void ShowPopupForm()
