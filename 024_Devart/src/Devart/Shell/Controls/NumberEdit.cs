@@ -64,6 +64,7 @@ namespace Devart.Shell.Controls {
       var src = (RepositoryItemNumberEdit)item;
       FOptionGroupName = src.FOptionGroupName;
       FFormatOptionName = src.FFormatOptionName;
+      FNumberType = src.FNumberType;
       TypeCode = src.TypeCode;
       if(!string.IsNullOrEmpty(FOptionGroupName) && !string.IsNullOrEmpty(FFormatOptionName)) {
         AttachOptions(true);
