@@ -467,8 +467,8 @@ namespace Devart.Shell.Controls
                 CategoryInfoAttribute category = null;
                 if (fCategoriesDictionary.TryGetValue(fDisplayCategory, out category))
                     displayCategory = category.Name;
-                // The category name goes into the filter string between single quotes as it is.
-                gridView.Columns[ColCategory].FilterInfo = new ColumnFilterInfo(string.Format("[{0}] = '{1}'", ColCategory, displayCategory));
+                // The category name goes into the filter string between single quotes, with its quotes doubled.
+                gridView.Columns[ColCategory].FilterInfo = new ColumnFilterInfo(string.Format("[{0}] = '{1}'", ColCategory, displayCategory.Replace("'", "''")));
                 gridView.ClearGrouping();
                 gridView.Columns[ColCategory].Visible = false;
             }
@@ -983,7 +983,8 @@ namespace Devart.Shell.Controls
             if (fController != null && !fController.OnValueChanging(fContext, fOptionGroup, id, valueNew, fChangedOptions))
                 return;
             gridView.SetFocusedRowCellValue(ColValue, valueNew);
-            SetOptionValue(id, valueNew);
+            if (!SetOptionValue(id, valueNew))
+                gridView.SetFocusedRowCellValue(ColValue, valueCurrent);
             gridView.UpdateCurrentRow();
             RefreshChangedOptions();
         }
