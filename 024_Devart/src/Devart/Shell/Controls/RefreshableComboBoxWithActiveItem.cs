@@ -28,6 +28,7 @@ namespace Devart.Shell.Controls {
     private LabelControl labelTextMask;
     private Timer timerTimeout;
     private object FOldValue;
+    private bool FInRefresh;
 
     public RefreshableComboBoxWithActiveItem(string waitMessage) {
       loadingCircle = new LoadingCircle();
@@ -74,12 +75,13 @@ namespace Devart.Shell.Controls {
       Properties.Buttons[0].Kind = itEnabled ? ButtonPredefines.Delete : ButtonPredefines.DropDown;
       loadingCircle.Visible = loadingCircle.Active = itEnabled;
       labelTextMask.Visible = itEnabled;
+      FInRefresh = itEnabled;
     }
 
     internal bool IsInRefresh {
       // True only between ToogleLoadingAnimation(true) and ToogleLoadingAnimation(false), because
-      // it reads the label's visibility.
-      get { return labelTextMask.Visible; }
+      // it reads the flag that ToogleLoadingAnimation sets.
+      get { return FInRefresh; }
     }
 
     protected override EditorClassInfo EditorClassInfo {
