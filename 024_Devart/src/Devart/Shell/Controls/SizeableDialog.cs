@@ -280,6 +280,8 @@ namespace Devart.Shell.Controls {
               this, layout, this.WindowState, ScaleFactor.Height,
               LoadRegistryAdditionalInfo);
       }
+      else
+        base.CreateHandle();
       if (!this.DesignMode) {
         // With ShowIcon off, both the small and big icons are cleared on the native window so none
         // is drawn.
