@@ -67,7 +67,7 @@ namespace Devart.Shell.Controls
 					// Row handles for group or new-item rows are not valid indices into Items, so
 					// only valid handles are looked up.
 					if(gridView.IsValidRowHandle(e.RowHandle))
-		        e.Appearance.Font = Items[e.RowHandle].Font;
+		        e.Appearance.Font = Items[gridView.GetDataSourceRowIndex(e.RowHandle)].Font;
         }
 		/// <summary>
 		/// Gets or sets column menu enable state
@@ -256,7 +256,7 @@ namespace Devart.Shell.Controls
 			if (AfterLabelEdit != null)
 			{
 				DataRowView rowView = e.Row as DataRowView;
-				LabelEditEventArgs args = new LabelEditEventArgs(e.RowHandle, (string)rowView[0]);
+				LabelEditEventArgs args = new LabelEditEventArgs(gridView.GetDataSourceRowIndex(e.RowHandle), (string)rowView[0]);
 				AfterLabelEdit(sender, args);
 			}
 		}
@@ -266,8 +266,9 @@ namespace Devart.Shell.Controls
 				/// </summary>
 				private void OnFocusedRowChanged(object sender, FocusedRowChangedEventArgs e)
 				{
-					if (e.FocusedRowHandle >= 0 && e.FocusedRowHandle < items.Count)
-						SelectedItem = items[e.FocusedRowHandle];
+					int index = ((ColumnView)gridView).GetDataSourceRowIndex(e.FocusedRowHandle);
+					if (index >= 0 && index < items.Count)
+						SelectedItem = items[index];
 					else
 						SelectedItem = null;
 					OnSelectedIndexChanged();
@@ -423,7 +424,16 @@ namespace Devart.Shell.Controls
 		/// <summary>
 		/// Gets or sets name
 		/// </summary>
-		public string Text { get; set; }
+		public string Text
+		{
+			get { return SubItems[0].Text; }
+			set
+			{
+				SubItems[0].Text = value;
+				if (row != null)
+					AssignRow();
+			}
+		}
 		/// <summary>
 		/// Starts item edit.
 		/// </summary>
