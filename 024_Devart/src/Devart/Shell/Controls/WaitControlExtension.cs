@@ -125,7 +125,18 @@ namespace Devart.Shell.Controls
 
       if (container != null)
       {
-        SetControl(container, true);
+        ServiceManager.SyncInvoke.Invoke((Action)(() =>
+          {
+            lock (key)
+            {
+              Timer current;
+              if (waitList.TryGetValue(container, out current) && current == sender)
+              {
+                container.WaitControl.Visible = true;
+                container.Enabled = false;
+              }
+            }
+          }), null);
       }
     }
 
