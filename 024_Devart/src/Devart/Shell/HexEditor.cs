@@ -599,8 +599,7 @@ namespace Devart.Shell {
                     GotoOffset(caretPos.byteOffset);
                     break;
                 case Keys.End:
-                    caretPos.byteOffset += hexFormatter.RowBytesCount - caretPos.byteOffset % hexFormatter.RowBytesCount - 1;
-                    GotoOffset(caretPos.byteOffset);
+                    GotoOffset(caretPos.byteOffset + hexFormatter.RowBytesCount - caretPos.byteOffset % hexFormatter.RowBytesCount - 1);
                     break;
                 case Keys.PageUp:
                 case Keys.PageDown:
