@@ -35,11 +35,11 @@ namespace Devart.Shell.LanguageService
         {
             this.Owner = source.Owner;
 
-            // Works on the members inside this object, so the clone gets its own line list and is
-            // not tied to the source's list.
-            this._eventStringList = (EventStringList)_eventStringList.Clone();
+            // Copies the source's members, so the clone gets its own line list and is not tied to
+            // the source's list.
+            this._eventStringList = (EventStringList)source._eventStringList.Clone();
             this.list.Clear();
-            foreach (IStringItem item in list)
+            foreach (IStringItem item in source.list)
             {
                 IStringItem result = null;
                 EventStringItem _item = item as EventStringItem;
@@ -378,7 +378,7 @@ namespace Devart.Shell.LanguageService
 
         public object Clone()
         {
-            return new CustomTextStrings(Source);
+            return new CustomTextStrings(this);
         }
         #endregion
         #endregion
