@@ -296,7 +296,7 @@ namespace Devart.Shell {
         case TextEditorProperty.VisibleScrollBars:
           return VisibleScrollBars;
         case TextEditorProperty.IsVerticalScrollBarInChars:
-          return syntaxEdit.Scrolling.ScrollByPixels;
+          return !syntaxEdit.Scrolling.ScrollByPixels;
         case TextEditorProperty.IsCaretChangedAfterModifications:
           return false;
         case TextEditorProperty.HasRightBorderLine:
@@ -1197,8 +1197,9 @@ namespace Devart.Shell {
       string result = string.Empty;
       if (span.Start.Y == span.End.Y) {
         string line = syntaxEdit.Lines[span.Start.Y];
-        int count = Math.Min(span.End.X - span.Start.X, line.Length - span.Start.X);
-        result = line.Substring(span.Start.X, count);
+        int startX = Math.Min(span.Start.X, line.Length);
+        int count = Math.Min(span.End.X - startX, line.Length - startX);
+        result = line.Substring(startX, count);
       }
       else {
         StringBuilder sb = new StringBuilder();
@@ -1904,7 +1905,8 @@ namespace Devart.Shell {
         InitSplitEditor(newEditor);
       }
       canSubscribeHorz = false;
-      newEditor.Focus();
+      if (newEditor != null)
+        newEditor.Focus();
     }
     void VertSplitEditor(object sender, EventArgs e) {
       CustomSyntaxEdit newEditor = syntaxEdit.VertSplitEdit as CustomSyntaxEdit;
@@ -1912,7 +1914,8 @@ namespace Devart.Shell {
         InitSplitEditor(newEditor);
       }
       canSubscribeVert = false;
-      newEditor.Focus();
+      if (newEditor != null)
+        newEditor.Focus();
     }
 
     void InitSplitEditor(CustomSyntaxEdit splitEdit) {
