@@ -201,10 +201,10 @@ namespace Devart.Shell.UI.Controls {
             if (allowSelect)
             {
                 skinBackgroundDrawed = (e.State & DrawItemState.Selected) == DrawItemState.Selected;
-                // A hovered item is filled like a selected one, but skinBackgroundDrawed stays
-                // false, so the plain background below paints over that fill.
+                // A hovered item is filled like a selected one.
                 if (skinBackgroundDrawed || (hotTrackItems && mouseOverItem == e.Index))
                 {
+                    skinBackgroundDrawed = true;
                     using (SolidBrush brush = new SolidBrush(HoverItemColor))
                     {
                         e.Graphics.FillRectangle(brush, e.Bounds);
@@ -436,7 +436,7 @@ namespace Devart.Shell.UI.Controls {
                     mouseOverItem = index;
                     // The previously hovered item is redrawn first to clear its highlight, then
                     // the new one is drawn highlighted.
-                    if (prevSelectedIndex >= 0)
+                    if (prevSelectedIndex >= 0 && prevSelectedIndex < this.Items.Count)
                     {
                         this.RepaintItem(prevSelectedIndex);
                     }
@@ -456,7 +456,10 @@ namespace Devart.Shell.UI.Controls {
                 {
                     var prevSelectedIndex = mouseOverItem;
                     mouseOverItem = -1;
-                    this.RepaintItem(prevSelectedIndex);
+                    if (prevSelectedIndex < this.Items.Count)
+                    {
+                        this.RepaintItem(prevSelectedIndex);
+                    }
                 }
             }
         }
