@@ -1107,7 +1107,22 @@ namespace Devart.Shell.Wizards
 
 					if (succeeded)
 					{
+						var previousIndex = currentPageIndex;
 						FinishNavigation();
+
+						// A target that the forward check skips cannot be reached; the wizard stays
+						// on the page it was on before this step.
+						if (currentPageIndex > stepIndex)
+						{
+							if (currentPageIndex < pages.Count)
+								pageHistory.Pop();
+
+							currentPageIndex = previousIndex;
+							UpdateButtonsByStep(Steps);
+							if (CurrentPage != null)
+								CurrentPage.LoadState();
+							return false;
+						}
 					}
 					else
 					{
