@@ -111,6 +111,7 @@ namespace Devart.Shell.Wizards
         {
             BeginUpdate();
             Items.Clear();
+            underlinedIndex = -1;
             foreach (WizardPageInfo info in steps)
             {
                 Items.Add(info);
@@ -156,17 +157,17 @@ namespace Devart.Shell.Wizards
             bool isEnabled = IsItemEnabled(e.Index);
             System.Drawing.Color textColor = this.textColor;
 
-            // True only for a selected item while selected backgrounds are on. Such an item keeps
-            // the selection fill and colour, and a disabled colour never replaces it.
+            // True for a selected item, or with MoveSelection the hovered one, while selected
+            // backgrounds are on. Such an item keeps the selection fill and colour, and a disabled
+            // colour never replaces it.
             bool doNotUsePaintMethods = false;
             if (drawSelectedBackground)
             {
                 doNotUsePaintMethods = (e.State & System.Windows.Forms.DrawItemState.Selected) == System.Windows.Forms.DrawItemState.Selected;
-                // With MoveSelection the hovered item also gets the selected fill. It is not
-                // marked selected, so the plain background below then paints over it and only the
-                // text colour remains.
+                // With MoveSelection the hovered item also gets the selected fill.
                 if (doNotUsePaintMethods || (moveSelection && underlinedIndex == e.Index))
                 {
+                    doNotUsePaintMethods = true;
                     using (SolidBrush b = new SolidBrush(SelectedItemBackgroundColor))
                     {
                         e.Graphics.FillRectangle(b, e.Bounds);
