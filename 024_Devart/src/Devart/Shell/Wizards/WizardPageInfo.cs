@@ -27,13 +27,13 @@ namespace Devart.Shell.Wizards
         }
 
         /// <summary>
-        /// Strings compare by reference, so equal text in two different string instances is not
+        /// Strings compare by value, so equal text in two different string instances is
         /// equal; Step and HelpKeyword are not compared.
         /// </summary>
         public bool Equals(WizardPageInfo other)
         {
-            return PageType == other.PageType && AllowNavigation == other.AllowNavigation && ReferenceEquals(Id, other.Id)
-                   && ReferenceEquals(Caption, other.Caption) && ReferenceEquals(Description, other.Description);
+            return PageType == other.PageType && AllowNavigation == other.AllowNavigation && string.Equals(Id, other.Id)
+                   && string.Equals(Caption, other.Caption) && string.Equals(Description, other.Description);
         }
 
         /// <summary>
