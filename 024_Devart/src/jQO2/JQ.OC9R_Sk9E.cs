@@ -51,7 +51,7 @@ namespace jQO2
 
 			// Now draw content
 			DrawButtonCommandContent(graphics, style, direction, rect, state, showFocus, edge, font,
-				foreFocusColor, foreColor, text, image, attr, showLowlight, alignH, alignV, toggleState);
+				foreFocusColor, foreColor, text, image, attr, showLowlight, alignH, alignV, drawEdge);
 
 			// Now draw edge last so it is ontop of any background and content
 			DrawButtonCommandEdge(graphics, style, direction, rect, state, foreColor, lightColor, shadowColor,
