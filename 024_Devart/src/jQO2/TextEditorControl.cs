@@ -1142,8 +1142,9 @@ namespace jQO2
                 string text = this.syntaxEdit.Lines[span.Start.Y];
                 // This clamps an End.X that runs past the end of the line. For example, with line
                 // "abc" and the span 1..10, the result is "bc".
-                int length = System.Math.Min(span.End.X - span.Start.X, text.Length - span.Start.X);
-                result = text.Substring(span.Start.X, length);
+                int startX = System.Math.Min(span.Start.X, text.Length);
+                int length = System.Math.Min(span.End.X - startX, text.Length - startX);
+                result = text.Substring(startX, length);
             }
             else
             {
@@ -1568,7 +1569,7 @@ namespace jQO2
                 case "VisibleScrollBars":
                     return this.VisibleScrollBars;
                 case "IsVerticalScrollBarInChars":
-                    return this.syntaxEdit.Scrolling.ScrollByPixels;
+                    return !this.syntaxEdit.Scrolling.ScrollByPixels;
                 case "IsCaretChangedAfterModifications":
                     return false;
                 case "HasRightBorderLine":
@@ -2350,7 +2351,10 @@ namespace jQO2
                 AttachSplitEditor(containerForSelectionPoint);
             }
             firstHorzSplit = false;
-            containerForSelectionPoint.Focus();
+            if (containerForSelectionPoint != null)
+            {
+                containerForSelectionPoint.Focus();
+            }
         }
 
         private void OnSplitVert(object sender, System.EventArgs e)
@@ -2361,7 +2365,10 @@ namespace jQO2
                 AttachSplitEditor(containerForSelectionPoint);
             }
             firstVertSplit = false;
-            containerForSelectionPoint.Focus();
+            if (containerForSelectionPoint != null)
+            {
+                containerForSelectionPoint.Focus();
+            }
         }
 
         private void AttachSplitEditor(CustomSyntaxEdit edit)
