@@ -59,6 +59,8 @@ namespace AllocationBitmaps
     {
       int bit;
       int byteIndex = Math.DivRem(bitIndex, 8, out bit);
+      if (byteIndex >= bytesLength)
+        return -1;
       int mask = 1 << bit;
       byte b = getByte(byteIndex);
       // When every bit from the mask upward is clear, the rest of this byte holds nothing, so the
@@ -126,18 +128,13 @@ namespace AllocationBitmaps
         }
         currentOffset++;
       }
-      // While the byte still has bits after currentBit, the bit is returned without being tested,
-      // so clear bits inside a byte are yielded as well.
+      // The scan resumes at the bit after the last one returned, moving on to later bytes as needed.
       currentBit++;
-      if (currentBit >= 8)
+      int next = findNextBit(currentByte * 8 + currentBit);
+      if (next >= 0)
       {
-        currentBit = 0;
-        currentByte++;
-        currentByte = findNextBit(currentByte);
-      }
-      if (currentByte >= 0)
-      {
-        current = GetPageId(currentByte * 8 + currentBit);
+        currentByte = Math.DivRem(next, 8, out currentBit);
+        current = GetPageId(next);
         return true;
       }
       else
