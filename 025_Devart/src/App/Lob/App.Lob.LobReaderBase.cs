@@ -90,7 +90,7 @@ namespace App.Lob
 					switch (rootKind)
 					{
 						case LobRootKind.Synchronous:
-							segmentAddress = bd.ReadInt16(12);
+							segmentAddress = bd.ReadInt32(12);
 							pointers = new[] { new ChunkPointer(segmentAddress, SlotReference.Read(bd, 16)) };
 							break;
 						case LobRootKind.LeafPageArray:
