@@ -674,6 +674,26 @@ namespace Devart.SqlBackupReader
 			var colBaseNamespaceColumn =
 				new DataColumn(SchemaTableOptionalColumn.BaseColumnNamespace, typeof(string));
 
+			schemaTable.Columns.AddRange(new[]
+			{
+				colName, colOrd, colSize, colPrecision, colScale, colType, colTypeName, colLong,
+				colAllowDBNull, colReadOnly, colRowVersion, colUnique, colKey, colAutoIncrement,
+				colBaseSchema, colBaseCatalog, colBaseTable, colBaseColumn, colAutoIncrementBase,
+				colAutoIncrementBaseInc, colDefaultValue, colExpr, colColumnMapping, colBaseNamespace,
+				colBaseNamespaceColumn
+			});
+
+			var columns = this.currentTable.GetColumns();
+			for (int i = 0; i < columns.Count; i++)
+			{
+				var row = schemaTable.NewRow();
+				row[colName] = columns[i].GetColumnName();
+				row[colOrd] = i;
+				row[colType] = columns[i].GetClrType();
+				row[colBaseColumn] = columns[i].GetColumnName();
+				schemaTable.Rows.Add(row);
+			}
+
 			schemaTable.AcceptChanges();
 			return schemaTable;
 		}
@@ -733,7 +753,7 @@ namespace Devart.SqlBackupReader
             // it, every member that calls this check throws until a new reader is built.
             if (this.ShouldBeDisposed)
             {
-                throw new InvalidOperationException(string.Format("DataReader for {0} is invalid.", this.currentTable.GetTableName()));
+                throw new InvalidOperationException(string.Format("DataReader for {0} is invalid.", this.currentTable?.GetTableName()));
             }
         }
 
