@@ -510,8 +510,14 @@ namespace BackupPageMapping
 			}
 			else
 			{
-				// Shallow copy, so the shared inner lists can still change before a fallback.
-				Dictionary<short, SortedList<int, PageService.PageRange>> undoData = fileData == null ? null : new Dictionary<short, SortedList<int, PageService.PageRange>>(fileData);
+				// Copy of the outer dictionary and each inner list, kept for a fallback.
+				Dictionary<short, SortedList<int, PageService.PageRange>> undoData = null;
+				if (fileData != null)
+				{
+					undoData = new Dictionary<short, SortedList<int, PageService.PageRange>>(fileData.Count);
+					foreach (KeyValuePair<short, SortedList<int, PageService.PageRange>> pair in fileData)
+						undoData.Add(pair.Key, new SortedList<int, PageService.PageRange>(pair.Value));
+				}
 				try
 				{	
 					ParseAllocationMap();
