@@ -40,10 +40,10 @@ namespace Buffering {
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public void MoveTo(long target) {
-            int offset = (int)(target - bufferStart);
+            long offset = target - bufferStart;
             // Refills when nothing is loaded, when the target is behind the window, or when fewer
             // than chunkSize bytes of the window lie past the target.
-            if (bufferStart < 0 || offset < 0 || buffer.Length - offset < chunkSize) {
+            if (bufferStart < 0 || offset < 0 || bufferLength - offset < chunkSize) {
                 bufferStart = stream.Seek(target, SeekOrigin.Begin);
                 bufferLength = stream.Read(buffer, 0, buffer.Length);
             }
