@@ -282,7 +282,7 @@ namespace Devart.SqlBackupReader
         protected override void Dispose(bool disposing)
         {
             // Dispose does not call Close and does not check the state; it releases the session
-            // manager and the metadata store directly.
+            // manager, the metadata store and the page service directly.
             if (metadataProvider != null)
             {
                 metadataProvider.Dispose();
@@ -292,6 +292,11 @@ namespace Devart.SqlBackupReader
             {
                 backupMetadataConnection.Dispose();
                 backupMetadataConnection = null;
+            }
+            if (pageService != null)
+            {
+                pageService.Dispose();
+                pageService = null;
             }
 
             base.Dispose(disposing);
