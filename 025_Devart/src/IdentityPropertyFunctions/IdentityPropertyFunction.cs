@@ -75,7 +75,7 @@ namespace IdentityPropertyFunctions
     {
       if (command != null) command.Dispose();
       command = null;
-      base.Dispose();
+      base.Dispose(disposing);
     }
 
     private SQLiteCommand command;
