@@ -47,14 +47,14 @@ namespace ObjectIdFunctions
         case SqlServerVersion.SqlServer2014: dict = sqlServer2014Objects; break;
         case SqlServerVersion.SqlServer2016:
         case SqlServerVersion.SqlServerVNext: dict = sqlServer2016Objects; break;
-        // An unlisted version leaves dict null, and the TryGetValue call below then throws.
+        // An unlisted version leaves dict null, and only the sys.objects lookup below is used.
         default: dict = null; break;
       }
       int versionId;
       // The keys are stored in lower case with the "sys." prefix, so this step matches only names
       // given in the form sys.name, in any letter case. A bare "syspalnames" falls through to the
       // sys.objects query.
-      if (dict.TryGetValue(objectName.ToLowerInvariant(), out versionId))
+      if (dict != null && dict.TryGetValue(objectName.ToLowerInvariant(), out versionId))
       {
         // sys.sysdbfiles has id 76 in the 2005 table and id 20 in the 2012 table. This remap turns
         // 76 into 20 for a 2012 backup.
