@@ -45,8 +45,8 @@ namespace ParticleOccurrence
 		public override bool Equals(object obj)
 		{
 			ElementPlacement other = obj as ElementPlacement;
-			// Equality looks only at the limits and default, not the ids, while GetHashCode stays
-			// per instance, so equal placements can hash apart.
+			// Equality looks only at the limits and default, not the ids, and GetHashCode uses the
+			// same fields.
 			if (other != null && minOccurs == other.minOccurs && maxOccurs == other.maxOccurs)
 			{
 				return defaultValue == other.defaultValue;
@@ -57,7 +57,11 @@ namespace ParticleOccurrence
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int hash = (minOccurs * 31 + maxOccurs) * 31;
+				return hash + (defaultValue != null ? defaultValue.GetHashCode() : 0);
+			}
 		}
 
 		public int XmlComponentId
