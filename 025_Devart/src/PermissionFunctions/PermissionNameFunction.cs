@@ -26,6 +26,10 @@ namespace PermissionFunctions
             string resultValue;
             // TryGetValue throws ArgumentNullException when s2 is null, since Dictionary rejects
             // null keys.
+            if (s2 == null)
+            {
+                return null;
+            }
             PermissionNames.TryGetValue(s2, out resultValue);
             return resultValue;
         }
