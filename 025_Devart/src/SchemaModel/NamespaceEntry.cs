@@ -59,9 +59,10 @@ namespace SchemaModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int GetHashCode()
         {
-            // The hash covers the whole attribute name, so two numbered-prefix entries that
-            // compare equal can still hash differently and miss each other in a hashed set.
-            return AttributeName.GetHashCode() ^ Namespace.GetHashCode() ^ IsImport.GetHashCode() ^ Source.End.GetHashCode();
+            // Numbered-prefix entries leave the attribute name out of the hash, since entries that
+            // compare equal may still differ in it.
+            int nameHash = HasNumberedPrefix ? 0 : AttributeName.GetHashCode();
+            return nameHash ^ Namespace.GetHashCode() ^ IsImport.GetHashCode() ^ Source.End.GetHashCode();
         }
     }
 }
