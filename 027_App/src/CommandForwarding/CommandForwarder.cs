@@ -75,6 +75,7 @@ namespace CommandForwarding
       {
         ((ICommandTarget)commandService).InvokeCommand(pendingCommand.Command, pendingCommand.Argument);
       }
+      this.pendingCommands.Clear();
     }
 
     /// <summary>
