@@ -112,6 +112,15 @@ namespace Devart.SytaTor.Debugger.Tests
     }
 
     [Fact]
+    public void RestartKeepsItsOwnTextWhenTheShellAsksItsState()
+    {
+      Assert.Equal(CommandStatus.Supported, ServiceManager.Commands.UpdateCommand("Restart", "Debugger", null));
+      ICommand restart = ServiceManager.Commands.FindCommand("Restart", "Debugger");
+      Assert.Equal((DebuggerSR.DebugRestartCmdText, DebuggerSR.DebugRestartCmdToolTip), (restart.Text, restart.ToolTip));
+      Assert.False(restart.Enabled);
+    }
+
+    [Fact]
     public void CallStackWindowShowsTheFramesItIsGiven()
     {
       ICallStackManager callStack = ServiceManager.GetService<ICallStackManager>();
