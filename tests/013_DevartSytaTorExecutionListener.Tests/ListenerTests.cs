@@ -51,20 +51,7 @@ namespace Devart.SytaTor.Tests
           IDocument document = ServiceManager.Documents.FindDocument(report);
           Assert.NotSame(document, ServiceManager.Documents.ActiveDocument);
 
-          ServiceManager.Events.GetEvent<QueryExecutedEvent>().Publish(document, new QueryExecutedEventArgs
-          {
-            QueryText = "SELECT * FROM dbo.Orders;", Moniker = report,
-            ConnectionSupport = new SqlDataConnection("Data Source=localhost,1;Initial Catalog=Sales;Connect Timeout=1"),
-            Status = ExecutionStatus.Succeeded, ExecutedOn = DateTime.Now.AddSeconds(-12), Duration = TimeSpan.FromSeconds(12)
-          });
-          Label text = null;
-          for (int i = 0; i < 100 && text == null; i++)
-          {
-            Application.DoEvents();
-            Thread.Sleep(50);
-            text = Application.OpenForms.Cast<Form>().Where(f => f.Visible).SelectMany(AddIn.Controls).OfType<Label>().FirstOrDefault(l => l.Text.Contains("long-report.sql"));
-          }
-          Assert.NotNull(text);
+          Label text = NotifiedLongRun(document, report);
           Assert.Contains(string.Format(ExecutionWarningsSR.ExecutionNotificationsTextDuration, "00:00:12"), text.Text);
 
           // The user clicks the text (a label has no PerformClick).
@@ -77,6 +64,38 @@ namespace Devart.SytaTor.Tests
       {
         Directory.Delete(folder, true);
       }
+    }
+
+    /// <summary>A long run of a document closed since (the documents don't find it) is notified with its file.</summary>
+    [Fact]
+    public void LongRunOfADocumentNoLongerOpenIsNotifiedWithItsFile()
+    {
+      using (new AddIn())
+      {
+        string report = Path.Combine(Path.GetTempPath(), "closed-report.sql");
+        Assert.Null(ServiceManager.Documents.FindDocument(report));
+        NotifiedLongRun(null, report).FindForm().Close();
+      }
+    }
+
+    /// <summary>Publishes a 12-second run of the file's query and gives the notification's text that names the file.</summary>
+    private static Label NotifiedLongRun(IDocument document, string file)
+    {
+      ServiceManager.Events.GetEvent<QueryExecutedEvent>().Publish(document, new QueryExecutedEventArgs
+      {
+        QueryText = "SELECT * FROM dbo.Orders;", Moniker = file,
+        ConnectionSupport = new SqlDataConnection("Data Source=localhost,1;Initial Catalog=Sales;Connect Timeout=1"),
+        Status = ExecutionStatus.Succeeded, ExecutedOn = DateTime.Now.AddSeconds(-12), Duration = TimeSpan.FromSeconds(12)
+      });
+      Label text = null;
+      for (int i = 0; i < 100 && text == null; i++)
+      {
+        Application.DoEvents();
+        Thread.Sleep(50);
+        text = Application.OpenForms.Cast<Form>().Where(f => f.Visible).SelectMany(AddIn.Controls).OfType<Label>().FirstOrDefault(l => l.Text.Contains(Path.GetFileName(file)));
+      }
+      Assert.NotNull(text);
+      return text;
     }
   }
 }
