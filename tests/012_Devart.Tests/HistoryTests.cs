@@ -71,6 +71,36 @@ namespace Devart.SytaTor.Tests
       }
     }
 
+    [Fact]
+    public void HistoryIsAnsweredWhileTheUserIsToldThatACorruptedStoreWasSetAside()
+    {
+      using (var shell = new AddIn())
+      {
+        var history = ServiceManager.Container.Resolve<IExecutionHistoryService>();
+        string folder = Environment.ExpandEnvironmentVariables((string)ServiceManager.Options.GetValue("ExecutionHistoryOptions", "FolderToStore"));
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "ExecutedQueries.db"), string.Concat(Enumerable.Repeat("not a database ", 1000)));
+        Executed("SELECT * FROM dbo.Orders", DateTime.Now);
+        // The recorder sets the store aside and tells the user on the UI thread (this one, busy until it pumps).
+        for (int i = 0; i < 100 && !File.Exists(Path.Combine(folder, "ExecutedQueries.db corrupted")); i++)
+          Thread.Sleep(100);
+        var asked = System.Threading.Tasks.Task.Run(() => history.GetExecutedQueries(DateTime.Today, DateTime.Now));
+        bool answered = asked.Wait(5000);
+
+        // The user reads the message, then closes the options that follow it (or the error of their dialog).
+        shell.Answer("OK");
+        bool closed = false;
+        var closer = new System.Windows.Forms.Timer { Interval = 100 };
+        closer.Tick += (s, e) => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>()
+          .Where(f => f.GetType().Name == "OptionsDialog").ToList().ForEach(f => { closed = true; f.Close(); });
+        closer.Start();
+        for (int i = 0; i < 500 && !closed && (shell.Message == null || shell.Message.StartsWith(ExecutionHistorySR.StorageFileRestoredSuccessfully)); i++)
+          Pump();
+        closer.Dispose();
+        Assert.True(answered);
+      }
+    }
+
     private static ExecutedQueryInfo[] Stored(string folder)
     {
       using (var store = new HistoryStore(folder, "ExecutedQueries.db"))
