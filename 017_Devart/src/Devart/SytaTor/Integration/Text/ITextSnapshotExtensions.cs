@@ -22,7 +22,7 @@ return new SnapshotSpan(snapshot, startPosition, snapshot.Length - startPosition
 }
 // For example, if the Bottom line starts at 40 and Right is 5, the end is 45, capped at the
 // snapshot length.
-var endPosition = (int)(snapshot.GetLineFromLineNumber(rect.Bottom).Start + rect.Right);
+var endPosition = snapshot.GetLineFromLineNumber(rect.Bottom).Start.Position + rect.Right;
 if (endPosition > snapshot.Length){
 endPosition = snapshot.Length;
 }
