@@ -69,9 +69,14 @@ namespace Devart.SytaTor.Integration.Ssms
 		private int HandleQueryStatus(IVsCommand command, OLECMD[] prgCmds, IntPtr pCmdText)
 		{
 			var status = IntegrationCommandStatus.None;
-			// This reads only the leading characters at the struct pointer, not the rgwz text, so
-			// the module sees an unrelated seed value.
-			string commandText = Marshal.PtrToStringAuto(pCmdText);
+			// The current rgwz text, bounded by cwActual and cwBuf, seeds the module's value.
+			string commandText = null;
+			if (pCmdText != IntPtr.Zero)
+			{
+				var cmdText = (OLECMDTEXT) Marshal.PtrToStructure(pCmdText, typeof(OLECMDTEXT));
+				int count = (int) Math.Min(cmdText.cwActual, cmdText.cwBuf);
+				commandText = Marshal.PtrToStringUni(pCmdText + (int) Marshal.OffsetOf(typeof(OLECMDTEXT), "rgwz"), count).TrimEnd('\0');
+			}
 			this.integrationService.UpdateCommand(command, ref status, ref commandText);
 
 			// Only the first OLECMD is filled, even when cCmds is greater than one.
