@@ -55,12 +55,14 @@ namespace Devart.SytaTor.Integration.Ssms
         }
 
         /// <summary>
-        /// Paints matching nodes right away unless an update batch is open. The image enters the
-        /// ImageList later, at EndUpdate or the next root expand.
+        /// Paints matching nodes right away unless an update batch is open. Outside a batch the
+        /// image enters the ImageList at once; inside one, at EndUpdate or the next root expand.
         /// </summary>
         public void AddExtension(INodeExtension ext)
         {
             addedImages.Add(new NodeExtensionInfo(ext));
+            if (BeginUpdateCount == 0)
+                VerifyImages();
             ColorHierarchyNodes();
 
             needInsertImages = true;
@@ -68,9 +70,9 @@ namespace Devart.SytaTor.Integration.Ssms
 
         public void RemoveExtension(INodeExtension ext)
         {
-            // Marks only this extension as removed and clears the flag on every other one. Entries
+            // Marks this extension as removed and keeps the flag on every other one. Entries
             // are removed during the next repaint, after the original icon is restored.
-            addedImages.ForEach(delegate (NodeExtensionInfo nodeExtensionInfo) { nodeExtensionInfo.Removed = nodeExtensionInfo.Extension == ext; });
+            addedImages.ForEach(delegate (NodeExtensionInfo nodeExtensionInfo) { if (nodeExtensionInfo.Extension == ext) nodeExtensionInfo.Removed = true; });
             ColorHierarchyNodes();
 
             needInsertImages = true;
@@ -216,6 +218,10 @@ namespace Devart.SytaTor.Integration.Ssms
 
             foreach (IExplorerHierarchy hierarchy in hierarchies)
                 ColorHierarchyNodes(hierarchy);
+
+            // Removed entries are dropped only after their nodes in every hierarchy got back
+            // their original icon.
+            addedImages.RemoveAll(delegate (NodeExtensionInfo p) { return p.Removed; });
         }
 
         /// <summary>
@@ -229,20 +235,10 @@ namespace Devart.SytaTor.Integration.Ssms
                 GetType("Microsoft.SqlServer.Management.UI.VSIntegration.ObjectExplorer.NotifyHandler"),
                 "ItemChangedHandler");
 
-            bool hasUnsubscribes = false;
-
             foreach (NodeExtensionInfo info in addedImages)
             {
-                if (info.Removed)
-                    hasUnsubscribes = true;
-
                 ColorSnippetNodes(itemChangedHandler, hierarchy.Root, info);
             }
-
-            // Removed entries are dropped only after their nodes got back their original icon in
-            // the loop above.
-            if (hasUnsubscribes)
-                addedImages.RemoveAll(delegate (NodeExtensionInfo p) { return p.Removed; });
         }
 
         /// <summary>
