@@ -48,9 +48,9 @@ namespace ScrollManagers
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				// This is true only when the view is scrolled to the top and the last visible row
+				// This is true when the view is scrolled away from the top or the last visible row
 				// index is below the row count.
-				return this.FirstRowIndex == 0L && this.LastRowIndex < this.RowsNumber;
+				return this.FirstRowIndex > 0L || this.LastRowIndex < this.RowsNumber;
 			}
 		}
 
