@@ -76,7 +76,7 @@ namespace Devart.SytaTor.SchemaTools
 				// True while the tree control has its selection locked, while OnHierarchyRefreshed
 				// runs, or while the hierarchy is loading. Buttons stay disabled during any of
 				// these.
-				return _locked || _hierarchyRefreshing || _structureHierarchy.IsRefreshing;
+				return _locked || _hierarchyRefreshing || (_structureHierarchy != null && _structureHierarchy.IsRefreshing);
 			}
 		}
 
@@ -88,17 +88,17 @@ namespace Devart.SytaTor.SchemaTools
 			this._wizard.ExportAll = chkAllObjects.CheckState == CheckState.Checked;
 			// A refresh still in progress is stopped with rollback before the selection is read,
 			// so a half-loaded tree is not taken as the selection.
-			if (_structureHierarchy.IsRefreshing)
+			if (_structureHierarchy != null && _structureHierarchy.IsRefreshing)
 			{
 				StopRefresh(true);
 			}
 			if (Wizard.IsPropertySupported("SelectedObjects"))
 			{
 				System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>> selectedObjects = (System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>>)Wizard.GetProperty("SelectedObjects");
-				// Writes the tree's selection back only when the shared dictionary is empty, so
-				// pending preselected objects are kept. Each list is copied so later tree changes
-				// do not alter the saved selection.
-				if (selectedObjects.Count == 0)
+				// Writes the tree's selection back when the shared dictionary is empty or the
+				// selection has already been applied to the tree, so pending preselected objects
+				// are kept. Each list is copied so later tree changes do not alter the saved selection.
+				if (selectedObjects.Count == 0 || _selectedObjectsSet)
 				{
 					System.Collections.Generic.Dictionary<string, System.Collections.Generic.IList<string>> selection = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.IList<string>>();
 					foreach (string key in objectSelectControl.SelectedObjects.Keys)
@@ -157,7 +157,7 @@ namespace Devart.SytaTor.SchemaTools
 				// disabled above so the wizard is not left locked.
 				NextTimeReload();
 				Devart.Shell.ServiceManager.HandleException(this, exception);
-				SelectedObjectsChanged();
+				_wizard.SetButtonsState(Devart.Shell.WizardButtons.All, !Updating);
 			}
 		}
 
