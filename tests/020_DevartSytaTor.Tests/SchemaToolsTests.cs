@@ -293,6 +293,43 @@ namespace Devart.SytaTor.SchemaTools.Tests
     }
 
     /// <summary>
+    /// The Execute Script wizard (the ExecuteScript command on a script file) checks its file page's file and connection
+    /// when the user runs it (its action button): no server answers here, so the wizard shows the connection's error and
+    /// stays on the page until cancelled.
+    /// </summary>
+    [Fact]
+    public void ExecuteScriptWizardStaysOnItsFilePageWhileTheServerDoesNotAnswer()
+    {
+      string refused;
+      using (var connection = new System.Data.SqlClient.SqlConnection(NoServer + ";Pooling=false"))
+        refused = Assert.ThrowsAny<Exception>(() => connection.Open()).Message;
+      string script = Path.Combine(Path.GetTempPath(), "execute-" + Guid.NewGuid().ToString("N") + ".sql");
+      File.WriteAllText(script, "SELECT 1");
+      try
+      {
+        using (var addIn = new AddIn())
+        {
+          addIn.Answer("OK");
+          ServiceManager.GetService<IDataConnectionService>().CreateConnection(Constants.SqlProviderId, NoServer, "Shop server", false, true);
+          var seen = new List<string>();
+          RunWizard(script, form =>
+          {
+            seen.Add(All(form).OfType<Devart.Shell.Wizards.WizardPage>().First(p => p.Visible).Id);
+            if (seen.Count == 1)
+              ((Button)All(form).First(c => c.Name == "btFinish")).PerformClick();
+            return seen.Count > 15;
+          }, "ExecuteScript", "ScriptExecution");
+          Assert.All(seen, id => Assert.Equal("PageExecuteScriptFile", id));
+          Assert.Contains(refused.Split('\n')[0].Trim(), addIn.Message);
+        }
+      }
+      finally
+      {
+        File.Delete(script);
+      }
+    }
+
+    /// <summary>
     /// The Execute Script wizard (SqlExecuteScriptModule's ExecuteScript command) in the add-in, which runs in SSMS, offers
     /// no Save Command Line, as the host's own wizard doesn't, though the host's edition has the SchemaExportCmd feature.
     /// </summary>
