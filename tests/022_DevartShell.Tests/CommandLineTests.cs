@@ -38,5 +38,16 @@ namespace Devart.Shell.Tests
         File.Delete(argFile);
       }
     }
+
+    [Fact]
+    public void ParseAgainWithoutRedirectClearsOutputRedirect()
+    {
+      var commandLine = new CommandLine('/', ':');
+      Assert.True(commandLine.Parse("tool.exe /script /quiet >out.txt"));
+      Assert.Equal("out.txt", commandLine.OutputRedirect);
+
+      Assert.True(commandLine.Parse("tool.exe /script /quiet"));
+      Assert.Null(commandLine.OutputRedirect);
+    }
   }
 }
