@@ -49,5 +49,14 @@ namespace Devart.Shell.Tests
       Assert.True(commandLine.Parse("tool.exe /script /quiet"));
       Assert.Null(commandLine.OutputRedirect);
     }
+
+    [Fact]
+    public void ArgumentsLineKeepsAnEmptyAttributeValue()
+    {
+      var commandLine = new CommandLine('/', ':');
+      Assert.True(commandLine.Parse("tool.exe /script /files a.sql \"\""));
+
+      Assert.Equal("/files a.sql \"\"", ((CommandLineOption)commandLine.GetOption("files")).GetArgumentsLine());
+    }
   }
 }
