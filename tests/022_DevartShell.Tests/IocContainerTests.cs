@@ -46,5 +46,17 @@ namespace Devart.Shell.Tests
       root.RegisterSingletone(typeof(ChildGreeter), typeof(IGreeter));
       Assert.Equal("child", ((IGreeter)root.Resolve(typeof(IGreeter))).Greet());
     }
+
+    [Fact]
+    public void AServiceIsRegisteredUnderItsOwnNameOnly()
+    {
+      var root = new Container();
+      root.SetDefaultNativeContainer();
+      root.Register(typeof(Greeter), typeof(IGreeter));
+      root.RegisterSingletone(typeof(ChildGreeter), typeof(IGreeter), "named");
+
+      Assert.True(root.IsRegistered<IGreeter>("named"));
+      Assert.False(root.IsRegistered<IGreeter>("other"));
+    }
   }
 }
