@@ -593,7 +593,11 @@ namespace jQO2
 		{
 			get
 			{
-				// Throws if no Source has been assigned.
+				// With no Source assigned, the word is empty.
+				if (codeSource == null)
+				{
+					return string.Empty;
+				}
 				return codeSource.GetWord(CaretPosition);
 			}
 		}
