@@ -139,7 +139,7 @@ namespace Devart.Shell.Controls
         else
           groupInfoList = GetGroups();
       }
-      ShowGroups(groupInfoList);
+      ShowGroups(groupInfoList ?? GetGroups());
     }
 
     public void ShowGroups(IList<GroupInfo> groups)
