@@ -43,5 +43,20 @@ namespace Devart.Shell.Tests
       string row2 = "10  07".PadRight(4 + 50) + ".";
       Assert.Equal(row1 + row2, text);
     }
+
+    [Fact]
+    public void CodeEditorWithNoCodeSourceHasAnEmptyCurrentWord()
+    {
+      // The shell's service makes the code editor with no code source; the debugger's Add Watch reads its word.
+      using (new ProgramShell())
+      {
+        var editor = (ITextEditor)ServiceManager.TextEditors.CreateEditor(TextEditorType.CodeEditor);
+        using ((Control)editor)
+        {
+          editor.Text = "select name";
+          Assert.Equal(string.Empty, editor.CurrentWord);
+        }
+      }
+    }
   }
 }
