@@ -1125,7 +1125,7 @@ namespace Devart.Shell {
                 // Only a drop with the CF_EXTENDED_QUERY format is taken, and only into an empty
                 // editor or with Ctrl held (key state bit 8). It replaces the selection. The
                 // effect is set to None, so the source does not remove or move anything.
-                if ((isEmptyText || ctrlPressed) && Array.IndexOf(e.Data.GetFormats(), "CF_EXTENDED_QUERY") > 0) {
+                if ((isEmptyText || ctrlPressed) && Array.IndexOf(e.Data.GetFormats(), "CF_EXTENDED_QUERY") >= 0) {
                     string query = (string)e.Data.GetData("CF_EXTENDED_QUERY");
                     if (!string.IsNullOrEmpty(query)) {
                         Selection.Clear();
