@@ -26,6 +26,9 @@ namespace Devart.Shell.Tests
     {
       public int Executed;
 
+      /// <summary>Going forward skips the second page.</summary>
+      public bool SkipSecond;
+
       public void Start() { RegisterPages(); }
 
       public string PageId { get { return ((WizardPage)CurrentPage).Id; } }
@@ -39,7 +42,7 @@ namespace Devart.Shell.Tests
 
       protected override void DoExecuteInternal() { Executed++; }
 
-      protected override bool CanShowPage(bool forward, string currentPageId, string candidateId) { return true; }
+      protected override bool CanShowPage(bool forward, string currentPageId, string candidateId) { return !SkipSecond || !forward || candidateId != "second"; }
     }
 
     [Fact]
@@ -80,6 +83,23 @@ namespace Devart.Shell.Tests
         Assert.NotNull(done);
         Assert.Null(done.Exception);
         Assert.False(wizard.Aborted);
+      }
+    }
+
+    [Fact]
+    public async Task JumpToAPageThatGoingForwardSkipsStaysOnTheCurrentPage()
+    {
+      using (new ProgramShell())
+      {
+        var wizard = new ThreePageWizard { SkipSecond = true };
+        wizard.Start();
+        await wizard.NextPage();
+        Assert.Equal("first", wizard.PageId);
+
+        Task<bool> jump = Task.Run(() => wizard.SetPage("second"));
+        Assert.True(jump.Wait(TimeSpan.FromSeconds(10)), "SetPage did not return");
+        Assert.False(jump.Result);
+        Assert.Equal("first", wizard.PageId);
       }
     }
   }
