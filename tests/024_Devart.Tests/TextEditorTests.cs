@@ -58,5 +58,19 @@ namespace Devart.Shell.Tests
         }
       }
     }
+
+    [Fact]
+    public void SpanStartingPastTheLineEndHasNoText()
+    {
+      using (new ProgramShell())
+      {
+        var editor = (ITextEditor)ServiceManager.TextEditors.CreateEditor(TextEditorType.TextEditor);
+        using ((Control)editor)
+        {
+          editor.Text = "abc\nsecond";
+          Assert.Equal(string.Empty, editor.GetSpanText(new TextSpan(5, 0, 8, 0)));
+        }
+      }
+    }
   }
 }
