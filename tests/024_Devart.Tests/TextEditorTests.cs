@@ -72,5 +72,23 @@ namespace Devart.Shell.Tests
         }
       }
     }
+
+    [Fact]
+    public void HexEditorEndOnThePartlyFilledLastRowLeavesTheCaretOnTheData()
+    {
+      using (new ProgramShell())
+      {
+        var hex = (IHexEditor)ServiceManager.TextEditors.CreateEditor(TextEditorType.Hex);
+        using ((Control)hex)
+        {
+          hex.Data = new byte[17];
+          hex.Offset = 16;
+          // The key as the editor receives it from the keyboard.
+          typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(hex, new object[] { new KeyEventArgs(Keys.End) });
+          Assert.Equal(16, hex.Offset);
+        }
+      }
+    }
   }
 }
