@@ -27,7 +27,7 @@ namespace DateFunctions
                 return null;
             }
 
-            return s2.CompareTo(s3);
+            return s3.CompareTo(s2);
         }
     }
 }
