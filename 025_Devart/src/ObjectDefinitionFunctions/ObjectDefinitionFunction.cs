@@ -121,7 +121,7 @@ namespace ObjectDefinitionFunctions
       objectCommand = null;
       filterCommand = null;
       subObjectCommand = null;
-      base.Dispose();
+      base.Dispose(disposing);
     }
 
     private SQLiteCommand objectCommand;
