@@ -17,11 +17,11 @@ namespace DatabasePropertyFunctions
     #region Execute
     /// <summary>
     /// databaseName is ignored, so every call reports the collation of the database in the backup.
-    /// A null property throws.
+    /// A null property gives NULL.
     /// </summary>
     protected override string Execute(string databaseName, string property, SQLiteConnection sqliteConnection)
     {
-      string lowerProperty = property.ToLowerInvariant();
+      string lowerProperty = property?.ToLowerInvariant();
       switch (lowerProperty)
       {
         case "collation": return GetCollationName(sqliteConnection);
