@@ -17,9 +17,9 @@ namespace ServerPropertyFunctions
     #region Execute
     protected override object Execute(object[] args, SQLiteConnection sqliteConnection)
     {
-      // A null or non-string first argument throws here instead of returning NULL. Property names
-      // are matched case-insensitively.
-      switch ((args[0] as string).ToLowerInvariant())
+      // A null or non-string first argument gives NULL. Property names are matched
+      // case-insensitively.
+      switch ((args[0] as string)?.ToLowerInvariant())
       {
         case "collation":
           return GetCollationName(sqliteConnection);
