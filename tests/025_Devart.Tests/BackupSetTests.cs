@@ -5,11 +5,17 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
+using AllocationBitmaps;
 using BackupFormat;
 using BlockTags;
+using ChannelRecords;
+using DataPages;
 using Devart.SqlBackupReader;
 using ExtendedDescriptors;
+using PageAddresses;
+using ProtocolFrames;
 using SessionRecords;
+using ShortPairs;
 using SqlBackupSetLoading;
 using StreamHeaders;
 using StreamKinds;
@@ -83,6 +89,32 @@ namespace Devart.SqlBackupReader.Tests
         Assert.Equal("Invalid connection parameters.", Assert.Throws<InvalidOperationException>(() => connection.Open()).Message);
         Assert.Equal(System.Data.ConnectionState.Closed, connection.State);
       }
+    }
+
+    /// <summary>
+    /// An IAM page: its slot 0 holds the header with the first page of the range it maps, its slot 1 the bitmap of
+    /// the range's allocated pages; one page is yielded for each set bit.
+    /// </summary>
+    [Fact]
+    public void IamPageYieldsThePagesOfTheSetBitsOfItsBitmap()
+    {
+      byte[] page = new byte[8192];
+      Put(page, typeof(ChannelRecord), "Scale", (short)2);
+      byte[] frame = new byte[Marshal.SizeOf(typeof(ProtocolFrame))];
+      Put(frame, typeof(ProtocolFrame), "Origin.fileId", (short)1);
+      Put(frame, typeof(ProtocolFrame), "Origin.pageId", 16);
+      frame.CopyTo(page, 96);
+      byte[] bitmap = { 0, 0, 0, 0, 0x05, 0x00, 0x80 };
+      Put(bitmap, typeof(ShortPair), "High", (short)bitmap.Length);
+      bitmap.CopyTo(page, 96 + frame.Length);
+      BitConverter.GetBytes((ushort)96).CopyTo(page, 8190);
+      BitConverter.GetBytes((ushort)(96 + frame.Length)).CopyTo(page, 8188);
+
+      var pages = new List<PageAddress>();
+      var allocated = new AllocationBitEnumerator(new DataPage(page));
+      while (allocated.MoveNext())
+        pages.Add(allocated.Current);
+      Assert.Equal(new[] { new PageAddress(1, 16), new PageAddress(1, 18), new PageAddress(1, 39) }, pages);
     }
 
     private string Write(string name, byte[] content)
