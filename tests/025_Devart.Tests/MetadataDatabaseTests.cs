@@ -96,6 +96,25 @@ namespace Devart.SqlBackupReader.Tests
       }
     }
 
+    /// <summary>
+    /// The provider's SQL functions on the metadata connection answer as SQL Server's: DATEDIFF is positive when the end
+    /// date is later, and a NULL argument gives NULL.
+    /// </summary>
+    [Fact]
+    public void BuiltInFunctionsAnswerAsTheServersDo()
+    {
+      var backup = new SqlBackupConnection { BackupSet = new SqlBackupSet { ServerVersion = SqlServerVersion.SqlServer2016 } };
+      using (var connection = new BackupMetadataConnection(backup))
+      {
+        connection.Open();
+        SqlBackupMetadata.MetadataMaintenance.Prepare(connection, false);
+        Assert.Equal(1L, Scalar(connection, "SELECT DATEDIFF('day', '2024-01-01', '2024-01-02')"));
+        Assert.Equal(DBNull.Value, Scalar(connection, "SELECT PERMISSION_NAME(1, NULL)"));
+        Assert.Equal(DBNull.Value, Scalar(connection, "SELECT DATABASEPROPERTYEX('Sales', NULL)"));
+        Assert.Equal(DBNull.Value, Scalar(connection, "SELECT SERVERPROPERTY(NULL)"));
+      }
+    }
+
     private static void Run(SQLiteConnection connection, string sql)
     {
       using (var command = new BackupMetadataCommand(sql, connection))
