@@ -15,7 +15,7 @@ namespace AttributeGroups
 		public override void Write(System.Xml.XmlWriter writer)
 		{
 			writer.WriteStartElement("xsd:attributeGroup");
-			// A reference writes the name unqualified; a declaration asks for the qualified form.
+			// A declaration writes the bare name; a reference asks for the qualified form.
 			writer.WriteAttributeString(GetNameAttributeName(), GetQualifiedName(!this.IsReference(), GetContext()));
 		}
 
