@@ -22,7 +22,7 @@ namespace Devart.Data.SQLite
 
     public void Dispose()
     {
-      // Derived classes call this from their Dispose(bool); the flag ends that round trip.
+      // A second call does nothing.
       if (disposed)
         return;
       disposed = true;
