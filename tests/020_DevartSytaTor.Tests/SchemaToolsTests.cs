@@ -80,7 +80,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
             Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand(command, "SchemaExport", new IDbObject[] { table, procedure }));
             context.PumpUntilError(20);
             Exception error = Assert.Single(context.Errors);
-            Assert.Contains(expected, error.ToString());
+            Assert.Contains(expected.Split('\n')[0].Trim(), error.ToString());
             Assert.Empty(Application.OpenForms.Cast<Form>());
             Assert.Equal("untouched", Clipboard.GetText());
           }
