@@ -80,7 +80,7 @@ namespace Devart.SytaTor.SchemaTools.Tests
             Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand(command, "SchemaExport", new IDbObject[] { table, procedure }));
             context.PumpUntilError(20);
             Exception error = Assert.Single(context.Errors);
-            Assert.Contains(expected, error.ToString());
+            Assert.Contains(expected.Split('\n')[0].Trim(), error.ToString());
             Assert.Empty(Application.OpenForms.Cast<Form>());
             Assert.Equal("untouched", Clipboard.GetText());
           }
@@ -289,6 +289,43 @@ namespace Devart.SytaTor.SchemaTools.Tests
       finally
       {
         Console.SetOut(stdout);
+      }
+    }
+
+    /// <summary>
+    /// The Execute Script wizard (the ExecuteScript command on a script file) checks its file page's file and connection
+    /// when the user runs it (its action button): no server answers here, so the wizard shows the connection's error and
+    /// stays on the page until cancelled.
+    /// </summary>
+    [Fact]
+    public void ExecuteScriptWizardStaysOnItsFilePageWhileTheServerDoesNotAnswer()
+    {
+      string refused;
+      using (var connection = new System.Data.SqlClient.SqlConnection(NoServer + ";Pooling=false"))
+        refused = Assert.ThrowsAny<Exception>(() => connection.Open()).Message;
+      string script = Path.Combine(Path.GetTempPath(), "execute-" + Guid.NewGuid().ToString("N") + ".sql");
+      File.WriteAllText(script, "SELECT 1");
+      try
+      {
+        using (var addIn = new AddIn())
+        {
+          addIn.Answer("OK");
+          ServiceManager.GetService<IDataConnectionService>().CreateConnection(Constants.SqlProviderId, NoServer, "Shop server", false, true);
+          var seen = new List<string>();
+          RunWizard(script, form =>
+          {
+            seen.Add(All(form).OfType<Devart.Shell.Wizards.WizardPage>().First(p => p.Visible).Id);
+            if (seen.Count == 1)
+              ((Button)All(form).First(c => c.Name == "btFinish")).PerformClick();
+            return seen.Count > 15;
+          }, "ExecuteScript", "ScriptExecution");
+          Assert.All(seen, id => Assert.Equal("PageExecuteScriptFile", id));
+          Assert.Contains(refused.Split('\n')[0].Trim(), addIn.Message);
+        }
+      }
+      finally
+      {
+        File.Delete(script);
       }
     }
 

@@ -38,5 +38,25 @@ namespace Devart.Shell.Tests
         File.Delete(argFile);
       }
     }
+
+    [Fact]
+    public void ParseAgainWithoutRedirectClearsOutputRedirect()
+    {
+      var commandLine = new CommandLine('/', ':');
+      Assert.True(commandLine.Parse("tool.exe /script /quiet >out.txt"));
+      Assert.Equal("out.txt", commandLine.OutputRedirect);
+
+      Assert.True(commandLine.Parse("tool.exe /script /quiet"));
+      Assert.Null(commandLine.OutputRedirect);
+    }
+
+    [Fact]
+    public void ArgumentsLineKeepsAnEmptyAttributeValue()
+    {
+      var commandLine = new CommandLine('/', ':');
+      Assert.True(commandLine.Parse("tool.exe /script /files a.sql \"\""));
+
+      Assert.Equal("/files a.sql \"\"", ((CommandLineOption)commandLine.GetOption("files")).GetArgumentsLine());
+    }
   }
 }

@@ -43,5 +43,52 @@ namespace Devart.Shell.Tests
       string row2 = "10  07".PadRight(4 + 50) + ".";
       Assert.Equal(row1 + row2, text);
     }
+
+    [Fact]
+    public void CodeEditorWithNoCodeSourceHasAnEmptyCurrentWord()
+    {
+      // The shell's service makes the code editor with no code source; the debugger's Add Watch reads its word.
+      using (new ProgramShell())
+      {
+        var editor = (ITextEditor)ServiceManager.TextEditors.CreateEditor(TextEditorType.CodeEditor);
+        using ((Control)editor)
+        {
+          editor.Text = "select name";
+          Assert.Equal(string.Empty, editor.CurrentWord);
+        }
+      }
+    }
+
+    [Fact]
+    public void SpanStartingPastTheLineEndHasNoText()
+    {
+      using (new ProgramShell())
+      {
+        var editor = (ITextEditor)ServiceManager.TextEditors.CreateEditor(TextEditorType.TextEditor);
+        using ((Control)editor)
+        {
+          editor.Text = "abc\nsecond";
+          Assert.Equal(string.Empty, editor.GetSpanText(new TextSpan(5, 0, 8, 0)));
+        }
+      }
+    }
+
+    [Fact]
+    public void HexEditorEndOnThePartlyFilledLastRowLeavesTheCaretOnTheData()
+    {
+      using (new ProgramShell())
+      {
+        var hex = (IHexEditor)ServiceManager.TextEditors.CreateEditor(TextEditorType.Hex);
+        using ((Control)hex)
+        {
+          hex.Data = new byte[17];
+          hex.Offset = 16;
+          // The key as the editor receives it from the keyboard.
+          typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(hex, new object[] { new KeyEventArgs(Keys.End) });
+          Assert.Equal(16, hex.Offset);
+        }
+      }
+    }
   }
 }
