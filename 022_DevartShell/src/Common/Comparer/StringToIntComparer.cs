@@ -28,13 +28,9 @@ namespace Devart.Shell.Common.Comparer
             {
                 ServiceManager.TraceException(null, ice);
             }
-            catch (FormatException fe)
+            catch (Exception e) when (e is FormatException || e is OverflowException)
             {
-                ServiceManager.TraceException(null, fe);
-            }
-            catch (OverflowException oe)
-            {
-                ServiceManager.TraceException(null, oe);
+                ServiceManager.TraceException(null, e);
             }
 
             // Subtraction is used instead of CompareTo; with extreme values such as int.MinValue
