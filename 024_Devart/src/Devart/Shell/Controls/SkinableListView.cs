@@ -266,7 +266,7 @@ namespace Devart.Shell.Controls
 				/// </summary>
 				private void OnFocusedRowChanged(object sender, FocusedRowChangedEventArgs e)
 				{
-					int index = ((ColumnView)gridView).GetDataSourceRowIndex(e.FocusedRowHandle);
+					int index = gridView.GetDataSourceRowIndex(e.FocusedRowHandle);
 					if (index >= 0 && index < items.Count)
 						SelectedItem = items[index];
 					else
