@@ -88,19 +88,28 @@ namespace Devart.Shell.DocumentHistory
 				//database file and journal file must be atomic
 				: @lock.WriteLock();
 
-			// Upgrade lets LiteDB convert a database file written in an older file format when it
-			// is opened.
-			var conn = new ConnectionString
+			try
 			{
-				Filename = SessionsDatabase.Connection,
-				Upgrade = true,
-			};
+				// Upgrade lets LiteDB convert a database file written in an older file format when it
+				// is opened.
+				var conn = new ConnectionString
+				{
+					Filename = SessionsDatabase.Connection,
+					Upgrade = true,
+				};
 
-			using (@lock.WriteLock())
+				using (@lock.WriteLock())
+				{
+					// The shell's user folder is not made before something is kept there.
+					Directory.CreateDirectory(Path.GetDirectoryName(Connection));
+					db = new LiteDatabase(conn);
+				}
+			}
+			catch
 			{
-				// The shell's user folder is not made before something is kept there.
-				Directory.CreateDirectory(Path.GetDirectoryName(Connection));
-				db = new LiteDatabase(conn);
+				// A database that fails to open releases the lock it took: no Dispose will.
+				lockToken.Dispose();
+				throw;
 			}
 		}
 

@@ -133,6 +133,10 @@ namespace Devart.Shell.DocumentHistory.Tests
       var error = Assert.Throws<OperationCanceledException>(() => addIn.Restart());
       Assert.Equal("File is not a valid LiteDB database format or contains a invalid password.", error.Message);
       Assert.Equal(error.Message, addIn.Message);
+
+      // The refused file gone, the history opens again from another thread: the failed opening let go of its lock.
+      File.Delete(database);
+      Assert.True(System.Threading.Tasks.Task.Run(() => new SessionsDatabase(DatabaseAccess.Read).Dispose()).Wait(10000));
     }
   }
 }
