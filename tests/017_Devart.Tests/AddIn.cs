@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Devart.Shell;
 using Devart.SytaTor.Integration;
@@ -90,6 +92,10 @@ namespace Devart.SytaTor.Tests
     private void Close()
     {
       Module.BeginClose();
+      // The host closes its windows in between: the document history's backups queued by then (one at a time, in
+      // order) have ended before the add-in's services go.
+      object sessions = ServiceManager.TryGetService(new Guid("456470E2-B493-405E-8B2E-7BD72070C14D"));
+      ((TaskFactory)sessions?.GetType().GetField("factory", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sessions))?.StartNew(() => { }).Wait();
       Module.Close();
     }
 
