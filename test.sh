@@ -18,7 +18,8 @@ if [ -z "${DISPLAY:-}" ]; then
 fi
 passed=0; failed=0
 for dll in tests/*/bin/Release/net48/*.Tests.dll; do
-  out=$(mono "$runner" "$dll" -nologo -noshadow -parallel none 2>&1) || true
+  # An assembly that hangs is stopped and counted as failed (no result) rather than holding up the whole run.
+  out=$(timeout 600 mono "$runner" "$dll" -nologo -noshadow -parallel none 2>&1) || true
   echo "$out"
   line=$(echo "$out" | grep -E 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+' | tail -1)
   if [ -z "$line" ]; then echo "no result from $dll"; failed=$((failed + 1)); continue; fi
