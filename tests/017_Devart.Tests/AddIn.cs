@@ -94,7 +94,8 @@ namespace Devart.SytaTor.Tests
       Module.BeginClose();
       // The host closes its windows in between: the document history's backups queued by then (one at a time, in
       // order) have ended before the add-in's services go.
-      object sessions = ServiceManager.TryGetService(new Guid("456470E2-B493-405E-8B2E-7BD72070C14D"));
+      Type service = Type.GetType("Devart.Shell.DocumentHistory.IDocumentSessionService, Devart.Shell.DocumentHistory", true);
+      object sessions = ServiceManager.TryGetService(service.GUID);
       ((TaskFactory)sessions?.GetType().GetField("factory", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sessions))?.StartNew(() => { }).Wait();
       Module.Close();
     }
