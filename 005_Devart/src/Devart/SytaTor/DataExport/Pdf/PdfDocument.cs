@@ -9,7 +9,7 @@ namespace Devart.SytaTor.DataExport.Pdf
 {
     /// <summary>
     /// Writes one PDF file in a single pass: page content streams go out as rows arrive, and the
-    /// shared objects (outlines, fonts, resources, page tree, pages, info, catalog) are written
+    /// shared objects (outlines, fonts, resources, page tree, pages, catalog, info) are written
     /// only in EndDocument, after every page exists.
     /// </summary>
     internal class PdfDocument
@@ -308,6 +308,9 @@ namespace Devart.SytaTor.DataExport.Pdf
                 _catalog.Pages[i].Write(_writer);
             }
 
+            _catalog.Index = GetNewIndex();
+            _catalog.Write(_writer);
+
             // The info object only gets a number when it is not empty. GetXRef still adds its
             // offset, so an empty info adds an extra entry.
             if (!_docInfo.IsEmpty)
@@ -315,9 +318,6 @@ namespace Devart.SytaTor.DataExport.Pdf
                 _docInfo.Index = GetNewIndex();
                 _docInfo.Write(_writer);
             }
-
-            _catalog.Index = GetNewIndex();
-            _catalog.Write(_writer);
 
             XRef Ref = GetXRef();
             Ref.Write(_writer, _catalog, _docInfo);
