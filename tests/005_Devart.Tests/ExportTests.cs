@@ -247,6 +247,37 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Directory.Delete(folder, true);
     }
 
+    // A PDF of several pages: the cross-reference entry of each page object and of the catalog points into that object, so a
+    // reader goes from /Root to the page tree and its pages.
+    [Fact]
+    public void PdfOfSeveralPagesListsEachPageAndTheCatalogAtItsOwnObject()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var table = new DataTable("Items");
+      table.Columns.Add("Name", typeof(string)).MaxLength = 50;
+      for (int i = 0; i < 200; i++)
+        table.Rows.Add("item " + i);
+      WizardTests.SetServerSchema(table, SqlDbType.NVarChar);
+      using (new ProgramShell())
+      {
+        var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
+        var export = new DataExport.Export(ServiceManager.GetContainer(connection.Provider)) { ExportFormat = FileFormats.Pdf, ConnectionSupport = connection };
+        export.SetDataSource(table, true);
+        string file = Path.Combine(folder, "items.pdf");
+        export.Execute(file);
+        string pdf = Encoding.GetEncoding(28591).GetString(File.ReadAllBytes(file));
+        int xref = int.Parse(System.Text.RegularExpressions.Regex.Match(pdf, @"startxref\s+(\d+)\s+%%EOF\s*$").Groups[1].Value);
+        List<int> offsets = System.Text.RegularExpressions.Regex.Matches(pdf.Substring(xref), @"(\d{10}) \d{5} n")
+          .Cast<System.Text.RegularExpressions.Match>().Select(m => int.Parse(m.Groups[1].Value)).ToList();
+        var objects = System.Text.RegularExpressions.Regex.Matches(pdf, @"(?m)^(\d+) 0 obj\s*<< /Type /(Page|Catalog)\b");
+        Assert.True(objects.Cast<System.Text.RegularExpressions.Match>().Count(o => o.Groups[2].Value == "Page") > 1);
+        foreach (System.Text.RegularExpressions.Match o in objects)
+          Assert.InRange(offsets[int.Parse(o.Groups[1].Value) - 1], o.Index, pdf.IndexOf("endobj", o.Index, StringComparison.Ordinal));
+      }
+      Directory.Delete(folder, true);
+    }
+
     // A double that is not a number or is infinite is written as a JSON string, so the file still parses as JSON.
     [Fact]
     public void JsonExportOfNaNAndInfinityParsesAsJson()

@@ -242,8 +242,8 @@ namespace Devart.SytaTor.DataExport.Pdf
         }
 
         /// <summary>
-        /// Entries are added in object-number order: each page's stream and its length come first,
-        /// then the pages, outlines, fonts, resources, page tree, catalog and info. This order must
+        /// Entries are added in object-number order: each page's stream, its length and the page,
+        /// then the outlines, fonts, resources, page tree, catalog and info. This order must
         /// match the order of GetNewIndex calls in AddPage and EndDocument.
         /// </summary>
         private XRef GetXRef()
@@ -253,10 +253,8 @@ namespace Devart.SytaTor.DataExport.Pdf
             {
                 Ref.AddReference(_catalog.Pages[i].PageContents.Offset);
                 Ref.AddReference(_catalog.Pages[i].PageContents.StreamLength.Offset);
-            }
-
-            for (int i = 0; i < _catalog.Pages.Count; i++)
                 Ref.AddReference(_catalog.Pages[i].Offset);
+            }
 
             Ref.AddReference(_catalog.Outlines.Offset);
 
