@@ -194,6 +194,23 @@ namespace Devart.SytaTor.DataExportImport.Tests
       return cells;
     }
 
+    // An XLS STYLE record of a user-defined style: the name is written as the record reader reads it (a 16-bit character
+    // count, a flags byte, the characters), within the record's declared size.
+    [Fact]
+    public void XlsStyleRecordOfAUserStyleReadsBackWithItsName()
+    {
+      var style = new DataImportWizards.StyleRecord { Index = 21 };
+      style.SetUserDefined(true);
+      style.SetUserString("Totals");
+      var stream = new MemoryStream();
+      style.Save(stream);
+      stream.Position = 0;
+      var read = (DataImportWizards.StyleRecord)DataExport.Excel.BiffRecord.FromStream(stream);
+      Assert.Equal(stream.Length, stream.Position);
+      Assert.True(read.GetUserDefined());
+      Assert.Equal("Totals", read.GetUserString());
+    }
+
     // Splits CSV text into rows of fields: a field in quotes may hold separators, line breaks and doubled quotes.
     private static List<string[]> SplitCsv(string text)
     {

@@ -83,7 +83,7 @@ namespace DataImportWizards
 				using (MemoryStream ms = new MemoryStream())
 				using (BinaryWriter bw = new BinaryWriter(ms, Encoding.Unicode))
 				{
-					bw.Write(userString);
+					WriteString(userString, userString.Length, bw, LengthSize.Bit16, true);
 					bw.Flush();
 					return (ushort)(base.ComputeSize() + 2 + ms.Length);
 				}
@@ -107,7 +107,7 @@ namespace DataImportWizards
 
 			if (userDefined)
 			{
-				w.Write(userString);
+				WriteString(userString, userString.Length, w, LengthSize.Bit16, true);
 			}
 			else
 			{
