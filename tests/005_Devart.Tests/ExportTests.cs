@@ -209,6 +209,14 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Assert.Equal(stream.Length, stream.Position);
       Assert.True(read.GetUserDefined());
       Assert.Equal("Totals", read.GetUserString());
+
+      // The Style record writes the same form.
+      var twin = new DataExport.Excel.Style { Index = 21, UserStyle = true, UserString = "Totals" };
+      stream = new MemoryStream();
+      twin.Save(stream);
+      stream.Position = 0;
+      Assert.Equal("Totals", new DataExport.Excel.Style(DataExport.Excel.BiffRecord.ReadRecord(stream)).UserString);
+      Assert.Equal(stream.Length, stream.Position);
     }
 
     // Splits CSV text into rows of fields: a field in quotes may hold separators, line breaks and doubled quotes.

@@ -74,9 +74,8 @@ namespace Devart.SytaTor.DataExport.Excel
 
 		internal override UInt16 ComputeSize()
 		{
-			// A fixed 4 bytes, which matches only the built-in form; a user-style name makes the
-			// body longer than this.
-			return (UInt16)( base.ComputeSize() + 4 );
+			// 4 bytes for the built-in form; a user style counts the index and its name.
+			return (UInt16)( base.ComputeSize() + (this.userStyle ? 2 + GetStringLength(this.userString, LengthSize.Bit16, true) : 4) );
 		}
 
 		internal override void WriteBody( BinaryWriter writer )
@@ -92,8 +91,8 @@ namespace Devart.SytaTor.DataExport.Excel
 
 		    if (this.userStyle)
             {
-                // Written by BinaryWriter, which prefixes the string with its length.
-                writer.Write(this.userString);
+                // A 16-bit character count, a flags byte and the characters, as Read reads it.
+                WriteString(this.userString, this.userString.Length, writer, LengthSize.Bit16, true);
             }
             else
             {
