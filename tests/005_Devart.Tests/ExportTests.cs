@@ -303,6 +303,31 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Directory.Delete(folder, true);
     }
 
+    // An Access export of a column whose type has no Access type (a colour column whose schema keeps its type, exported
+    // through its type converter) fails with the unknown-type error before the database file is made, so no empty file is
+    // left behind to be taken later for one that already has its password.
+    [Fact]
+    public void AccessExportOfAColumnTypeWithNoAccessTypeFailsBeforeMakingTheFile()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var table = new DataTable("Items");
+      table.Columns.Add("Colour", typeof(System.Drawing.Color));
+      table.Rows.Add(System.Drawing.Color.Red);
+      Devart.SytaTor.Data.DataTableExtensions.GetInfo(table).Schema = new DataTableReader(table).GetSchemaTable();
+      using (new ProgramShell())
+      {
+        var export = new DataExport.Access.AccessExport();
+        export.Options.SetDefaults();
+        export.Options.Path = Path.Combine(folder, "items.mdb");
+        export.DataSource = table;
+        var error = Assert.Throws<ArgumentException>(() => export.Execute("Items"));
+        Assert.Equal(DataExportImportSR.UnknownDataType, error.Message);
+        Assert.False(File.Exists(export.Options.Path));
+      }
+      Directory.Delete(folder, true);
+    }
+
     // A double that is not a number or is infinite is written as a JSON string, so the file still parses as JSON.
     [Fact]
     public void JsonExportOfNaNAndInfinityParsesAsJson()

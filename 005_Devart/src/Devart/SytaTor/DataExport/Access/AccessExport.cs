@@ -55,13 +55,6 @@ namespace Devart.SytaTor.DataExport.Access
 
     protected override void BeginExport()
     {
-      // Checked before anything is created, so the password is set only on a file this export made
-      // itself.
-      this._isNewFile = !AccessFile.Exists(this.Options.Path);
-      if (this._isNewFile)
-      {
-        new AccessFile().Create(this.Options.Path);
-      }
       // All column types are validated before any connection is opened, so an unsupported type
       // fails without touching the database.
       for (int i = 0; i < this.MetaData.Count; i++)
@@ -71,6 +64,13 @@ namespace Devart.SytaTor.DataExport.Access
         {
           throw new ArgumentException(DataExportImportSR.UnknownDataType);
         }
+      }
+      // Checked before anything is created, so the password is set only on a file this export made
+      // itself.
+      this._isNewFile = !AccessFile.Exists(this.Options.Path);
+      if (this._isNewFile)
+      {
+        new AccessFile().Create(this.Options.Path);
       }
       this._connection = new OleDbConnection(BuildConnectionString(
         "Microsoft.Jet.OLEDB.4.0", this.Options.Path, this.Options.Password));
