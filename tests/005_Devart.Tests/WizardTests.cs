@@ -46,6 +46,18 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Devart.SytaTor.Data.DataTableExtensions.GetInfo(table).Schema = schema;
     }
 
+    // The export wizard's command-line editor shows the range's start and length alike: both in bold, as the attributes it
+    // takes as input.
+    [Fact]
+    public void ExportCommandLineEditorShowsTheRangesStartAndLengthAlike()
+    {
+      var parameters = new global::DataExport.ConsoleMode.DataExportCommandLineParameters { Range = RangeType.Range, Start = 1, Length = 10 };
+      var builder = new DataExport.CommadLineSettingsEditor.DataExportCmdEditorBuilder(null, parameters);
+      var range = builder.BuildAttributes().Single(a => a.Key == "range");
+      Assert.Equal(new[] { "start", "length" }, range.Children.Select(c => c.Key));
+      Assert.All(range.Children, c => Assert.True(c.InputState));
+    }
+
     // In the program's shell, opens the wizard as the data editor does, selects the format and walks the pages to the one
     // that is ready to execute (the user filling each page with fill, given a fresh folder); then, as the wizard's form
     // does on Next, enters the progress page and runs the export, pumping the messages that its form's loop would until

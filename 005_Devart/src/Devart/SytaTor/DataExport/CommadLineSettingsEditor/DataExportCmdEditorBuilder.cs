@@ -74,6 +74,7 @@ namespace Devart.SytaTor.DataExport.CommadLineSettingsEditor
 		{
 			if (attributeKey == "templatefile" ||
 			    attributeKey == "outputfile" ||
+			    attributeKey == "start" ||
 			    attributeKey == "length")
 			{
 				return true;
