@@ -694,14 +694,14 @@ namespace Devart.SytaTor
 
 		private void LockNavigatorControls()
 		{
-			this.gridControl.Enabled = true;
-			this.editorHost.Enabled = false;
+			this.gridControl.Enabled = false;
+			this.editorHost.Enabled = true;
 		}
 		
 		private void UnlockNavigatorControls()
 		{
-			this.editorHost.Enabled = true;
-			this.gridControl.Enabled = false;
+			this.editorHost.Enabled = false;
+			this.gridControl.Enabled = true;
 		}
 	}
 }
