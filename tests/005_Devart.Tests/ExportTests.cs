@@ -272,7 +272,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Directory.Delete(folder, true);
     }
 
-    // A PDF of several pages: the cross-reference entry of each page object and of the catalog points into that object, so a
+    // A PDF of several pages: the cross-reference entry of each object gives the offset where that object starts, so a
     // reader goes from /Root to the page tree and its pages.
     [Fact]
     public void PdfOfSeveralPagesListsEachPageAndTheCatalogAtItsOwnObject()
@@ -295,10 +295,11 @@ namespace Devart.SytaTor.DataExportImport.Tests
         int xref = int.Parse(System.Text.RegularExpressions.Regex.Match(pdf, @"startxref\s+(\d+)\s+%%EOF\s*$").Groups[1].Value);
         List<int> offsets = System.Text.RegularExpressions.Regex.Matches(pdf.Substring(xref), @"(\d{10}) \d{5} n")
           .Cast<System.Text.RegularExpressions.Match>().Select(m => int.Parse(m.Groups[1].Value)).ToList();
-        var objects = System.Text.RegularExpressions.Regex.Matches(pdf, @"(?m)^(\d+) 0 obj\s*<< /Type /(Page|Catalog)\b");
-        Assert.True(objects.Cast<System.Text.RegularExpressions.Match>().Count(o => o.Groups[2].Value == "Page") > 1);
+        var objects = System.Text.RegularExpressions.Regex.Matches(pdf, @"(?m)^(\d+) 0 obj\s*(<< /Type /Page\b)?");
+        Assert.True(objects.Cast<System.Text.RegularExpressions.Match>().Count(o => o.Groups[2].Success) > 1);
+        Assert.Equal(objects.Count, offsets.Count);
         foreach (System.Text.RegularExpressions.Match o in objects)
-          Assert.InRange(offsets[int.Parse(o.Groups[1].Value) - 1], o.Index, pdf.IndexOf("endobj", o.Index, StringComparison.Ordinal));
+          Assert.Equal(o.Index, offsets[int.Parse(o.Groups[1].Value) - 1]);
       }
       Directory.Delete(folder, true);
     }

@@ -35,15 +35,15 @@ namespace Devart.SytaTor.DataExport.Pdf
 
 		protected void WriteBegin(StreamWriter writer)
 		{
-			writer.WriteLine( string.Format(CultureInfo.InvariantCulture,
-                "{0} 0 {1}", Index, PdfConfigRes.ObjectBegin) );
-			// The flush is needed so that the base stream length includes the header line just
-			// written.
+			// The flush is needed so that the base stream length includes everything written
+			// before this object.
 			writer.Flush();
 			
-			// The offset is taken from the stream length plus 3, so it is only meaningful when
+			// The offset is where the object's header starts, so it is only meaningful when
 			// writing appends at the end of the stream.
-			Offset = writer.BaseStream.Length + 3;
+			Offset = writer.BaseStream.Length;
+			writer.WriteLine( string.Format(CultureInfo.InvariantCulture,
+                "{0} 0 {1}", Index, PdfConfigRes.ObjectBegin) );
 			if(!string.IsNullOrEmpty(Type))
 				writer.WriteLine( string.Format(CultureInfo.InvariantCulture
                     , "<< {0} {1}", PdfConfigRes.ObjectType, Type) );

@@ -58,8 +58,9 @@ namespace Devart.SytaTor.DataExport.Pdf
 		/// <param name="writer">The stream writer to which the object is written.</param>
 		public void WriteStreamBegin(StreamWriter writer)
 		{
-			// Records the byte position where the object starts, for the cross-reference table;
-			// this assumes the writer has been flushed.
+			// Records the byte position where the object starts, for the cross-reference table,
+			// after flushing what is buffered.
+			writer.Flush();
 			this.Offset = writer.BaseStream.Length;
 			writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} 0 {1}" , this.Index ,PdfConfigRes.ObjectBegin));
 			// The length is an indirect reference because the size is not known until the content
