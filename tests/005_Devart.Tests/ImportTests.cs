@@ -277,6 +277,29 @@ namespace Devart.SytaTor.DataExportImport.Tests
       File.Delete(file);
     }
 
+    // A text file split at the markers the user placed (custom splitting): after the data source is reset, as a wizard page
+    // does when the user leaves it while it still loads, the file is read again at the same markers.
+    [Fact]
+    public void TextSplitAtCustomMarkersIsReadAtTheSameMarkersAfterTheDataSourceIsReset()
+    {
+      string file = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N") + ".txt");
+      File.WriteAllText(file, "ab12\r\ncd34\r\n");
+      using (new ProgramShell())
+      {
+        var txt = new Import { Format = FileFormats.Text };
+        var text = (TextImportOptions)txt.Options;
+        text.FileName = file;
+        text.HeaderPosition = 0;
+        text.SkipLinesCount = 0;
+        text.ColumnSplittingType = TextImportColumnSplitting.Custom;
+        text.Markers = new[] { 0, 2, 4 };
+        Assert.Equal(new[] { "ab|12", "cd|34" }, ReadRows(txt, out _).Select(r => string.Join("|", r.Select(Convert.ToString))));
+        txt.GetDataSource().Reset();
+        Assert.Equal(new[] { "ab|12", "cd|34" }, ReadRows(txt, out _).Select(r => string.Join("|", r.Select(Convert.ToString))));
+      }
+      File.Delete(file);
+    }
+
     // An XML file of root, row and field elements, read with no row tag set (the options page's default): the root's first
     // child names the rows, and every row is read with its fields.
     [Fact]

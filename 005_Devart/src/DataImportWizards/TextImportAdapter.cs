@@ -22,8 +22,10 @@ namespace DataImportWizards
 
         public void Reset()
         {
-            // Clears the stored markers so they are worked out again on the next read.
-            options.Markers = null;
+            // Clears the markers placed from the width or the delimiter so they are worked out again
+            // on the next read; markers the user placed for custom splitting are the columns and stay.
+            if (options.ColumnSplittingType != TextImportColumnSplitting.Custom)
+                options.Markers = null;
         }
 
         public bool HasRealColumnNames

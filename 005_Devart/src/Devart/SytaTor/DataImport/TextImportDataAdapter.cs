@@ -54,9 +54,11 @@ namespace Devart.SytaTor.DataImport
 
 		public void Reset()
 		{
-			// Clearing the markers makes the next reader start from the options without markers
-			// left over from an earlier pass.
-			_options.Markers = null;
+			// Clearing the markers placed from the width or the delimiter makes the next reader start
+			// without markers left over from an earlier pass; markers the user placed for custom
+			// splitting are the columns and stay.
+			if (_options.ColumnSplittingType != TextImportColumnSplitting.Custom)
+				_options.Markers = null;
 		}
 	}
 }
