@@ -20,24 +20,24 @@ namespace Devart.SytaTor.Wizards
 			{
 				// The three output modes share one SynchronizeType; each setter acts only on true,
 				// so setting false never clears the mode and one of them always stays selected.
-				return dataImportOptions.SynchronizeType == SynchronizeType.File;
-			}
-			set
-			{
-				if (value)
-					dataImportOptions.SynchronizeType = SynchronizeType.File;
-			}
-		}
-		public bool SaveToFile
-		{
-			get
-			{
 				return dataImportOptions.SynchronizeType == SynchronizeType.Script;
 			}
 			set
 			{
 				if (value)
 					dataImportOptions.SynchronizeType = SynchronizeType.Script;
+			}
+		}
+		public bool SaveToFile
+		{
+			get
+			{
+				return dataImportOptions.SynchronizeType == SynchronizeType.File;
+			}
+			set
+			{
+				if (value)
+					dataImportOptions.SynchronizeType = SynchronizeType.File;
 			}
 		}
 		public bool AddTimestampToFileName
