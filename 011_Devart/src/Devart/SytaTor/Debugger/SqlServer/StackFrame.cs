@@ -88,7 +88,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 
 		public override bool IsDynamic
 		{
-			get { return false; }
+			get { return true; }
 		}
 
 		public uint BlockId
@@ -123,7 +123,7 @@ namespace Devart.SytaTor.Debugger.SqlServer
 
 		public override bool IsDynamic
 		{
-			get { return true; }
+			get { return false; }
 		}
 	}
 }
