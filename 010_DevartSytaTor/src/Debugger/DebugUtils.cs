@@ -79,7 +79,7 @@ namespace Devart.SytaTor.Debugger
 		/// <summary>
 		/// Returns a non-null placeholder per DbType, except Object, which yields null. Unsigned
 		/// types all return a ushort zero and signed ones an int zero, whatever the width. Any
-		/// DbType not listed, for example Decimal, throws.
+		/// DbType not listed, for example VarNumeric, throws.
 		/// </summary>
 		protected object GetDefaultValue(DbType type)
 		{
@@ -104,6 +104,7 @@ namespace Devart.SytaTor.Debugger
 				case DbType.Boolean:
 					return false;
 				case DbType.Currency:
+				case DbType.Decimal:
 					return decimal.Zero;
 				case DbType.Double:
 					return 0.0;
