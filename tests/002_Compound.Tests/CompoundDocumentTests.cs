@@ -32,4 +32,35 @@ public class CompoundDocumentTests
 			Assert.Equal(small.Concat(new byte[4096 - 100]).ToArray(), reader.GetDirectoryData("Small"));
 		}
 	}
+
+	[Fact]
+	public void StreamsAreFoundBySearchingTheSiblingTreeByName()
+	{
+		string[] names = { "Workbook", "\x5SummaryInformation", "\x5DocumentSummaryInformation" };
+		var file = new MemoryStream();
+		var writer = new CompoundDocument();
+		writer.CreateDocfile(file);
+		foreach (string name in names)
+			writer.CreateStream(name).Write(new byte[10]);
+		writer.WriteDocFile();
+
+		// Searches the root's children as readers do: shorter names, then upper-cased names, go left.
+		byte[] bytes = file.ToArray();
+		int directory = (BitConverter.ToInt32(bytes, 0x30) + 1) * 512;
+		foreach (string name in names)
+		{
+			int id = BitConverter.ToInt32(bytes, directory + 76);
+			while (id >= 0)
+			{
+				int entry = directory + id * 128;
+				string entryName = System.Text.Encoding.Unicode.GetString(bytes, entry, BitConverter.ToUInt16(bytes, entry + 64) - 2);
+				int order = name.Length != entryName.Length ? name.Length - entryName.Length
+					: string.CompareOrdinal(name.ToUpperInvariant(), entryName.ToUpperInvariant());
+				if (order == 0)
+					break;
+				id = BitConverter.ToInt32(bytes, entry + (order < 0 ? 68 : 72));
+			}
+			Assert.True(id >= 0, name.Substring(1));
+		}
+	}
 }

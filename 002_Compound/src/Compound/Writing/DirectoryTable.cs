@@ -60,19 +60,25 @@ namespace Compound.Writing
 			_entries.Add(0, root);
         }
 
-        private DirectoryEntry FindEntryWithFreeSibling()
+        // Siblings form a search tree ordered by name length, then by upper-cased name, so the
+        // new entry goes under the entry whose free side its name leads to.
+        private DirectoryEntry FindEntryWithFreeSibling(string name)
         {
-			for (int i = 0; i < _entries.Count; i++)
+			for (int i = 1; i < _entries.Count; )
 			{
-				if (_entries[i].GetEntryType() != 5)
+				int next = CompareNames(name, _entries[i].GetName()) < 0 ? _entries[i].GetLeftSibling() : _entries[i].GetRightSibling();
+				if (next == CfConstants.FreeSector)
 				{
-					if (_entries[i].GetLeftSibling() == CfConstants.FreeSector || _entries[i].GetRightSibling() == CfConstants.FreeSector)
-					{
-						return _entries[i];
-					}
+					return _entries[i];
 				}
+				i = next;
 			}
             return null;
+        }
+
+        private static int CompareNames(string x, string y)
+        {
+            return x.Length != y.Length ? x.Length - y.Length : string.CompareOrdinal(x.ToUpperInvariant(), y.ToUpperInvariant());
         }
 
         public Devart.SytaTor.CompoundFile.OleStream CreateStream(string name)
@@ -81,13 +87,13 @@ namespace Compound.Writing
             entry.SetName(name);
             entry.SetEntryType((byte)CfConstants.EntryKind.Stream);
 
-            DirectoryEntry parent = FindEntryWithFreeSibling();
+            DirectoryEntry parent = FindEntryWithFreeSibling(name);
 
             if (parent != null)
             {
                 int all = _entries.Count;
 
-                if (parent.GetLeftSibling() == CfConstants.FreeSector)
+                if (CompareNames(name, parent.GetName()) < 0)
                 {
                     parent.SetLeftSibling(all);
                 }
