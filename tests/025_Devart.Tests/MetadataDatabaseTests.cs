@@ -115,6 +115,37 @@ namespace Devart.SqlBackupReader.Tests
       }
     }
 
+    /// <summary>
+    /// XML_SCHEMA_NAMESPACE writes a named model group of a collection with its compositor inside it; the component
+    /// tables, which the scripts don't make, are made here with the columns the schema cache reads.
+    /// </summary>
+    [Fact]
+    public void NamedGroupIsWrittenWithItsCompositorInside()
+    {
+      var backup = new SqlBackupConnection { BackupSet = new SqlBackupSet { ServerVersion = SqlServerVersion.SqlServer2016 } };
+      using (var connection = new BackupMetadataConnection(backup))
+      {
+        connection.Open();
+        SqlBackupMetadata.MetadataMaintenance.Prepare(connection, false);
+        foreach (string script in new[] { ScriptResources.SysTables2014Script(), ScriptResources.SysTables2016Script(), ScriptResources.SysViews2012Part0CopyScript() })
+          using (var command = new SQLiteScript(BackupMetadataCommand.PreprocessSql(script), connection))
+            command.Execute();
+        Run(connection, "INSERT INTO sys.sysclsobjs (class, id, name) VALUES (50, 1, 'dbo')");
+        Run(connection, "INSERT INTO xml_schema_collections VALUES (65537, 1, 1, 'Orders')");
+        Run(connection, "INSERT INTO xml_schema_namespaces VALUES (65537, 'urn:orders', 1)");
+        Run(connection, @"CREATE TABLE xml_schema_components (xml_component_id INTEGER, xml_collection_id INTEGER, xml_namespace_id INTEGER,
+          is_qualified BIGINT, name TEXT, symbol_space TEXT, status INTEGER, base_xml_component_id INTEGER, scoping_xml_component_id INTEGER, defval TEXT)");
+        Run(connection, "CREATE TABLE xml_schema_model_groups (xml_component_id INTEGER, compositor TEXT)");
+        Run(connection, "CREATE TABLE xml_schema_component_placements (xml_component_id INTEGER, placed_xml_component_id INTEGER)");
+        Run(connection, "CREATE TABLE xml_schema_facets (xml_component_id INTEGER)");
+        Run(connection, "INSERT INTO xml_schema_components VALUES (65536, 65537, 1, 1, 'Lines', 'M', 0, NULL, NULL, NULL)");
+        Run(connection, "INSERT INTO xml_schema_model_groups VALUES (65536, 'S')");
+        SqlBackupMetadata.MetadataMaintenance.LoadAttachedResources(connection);
+        Assert.Equal("<xsd:schema xmlns:t=\"urn:orders\" targetNamespace=\"urn:orders\"><xsd:group name=\"Lines\"><xsd:sequence /></xsd:group></xsd:schema>",
+          Scalar(connection, "SELECT XML_SCHEMA_NAMESPACE('dbo', 'Orders')"));
+      }
+    }
+
     private static void Run(SQLiteConnection connection, string sql)
     {
       using (var command = new BackupMetadataCommand(sql, connection))

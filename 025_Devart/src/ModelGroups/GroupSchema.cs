@@ -55,11 +55,9 @@ namespace ModelGroups
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void Write(System.Xml.XmlWriter writer)
 		{
-			bool bCloseTag = false;
 			if (!String.IsNullOrEmpty(this.GetName()))
 			{
 				writer.WriteStartElement("xsd:group");
-				bCloseTag = true;
 				writer.WriteAttributeString(GetNameAttributeName(), GetQualifiedName(!this.IsReference(), GetContext()));
 				// A group reference writes only its occurrence and no compositor or particles.
 				if (this.IsReference())
@@ -90,12 +88,8 @@ namespace ModelGroups
 			}
 			if (szCompositor != null)
 			{
-				// The named xsd:group is closed before the compositor, so the compositor is
-				// written as its sibling, not its child.
-				if (bCloseTag)
-				{
-					writer.WriteEndElement();
-				}
+				// The compositor is written inside a named xsd:group; the caller closes both
+				// after the particles.
 				writer.WriteStartElement(szCompositor);
 				if (this.GetOwner() != null)
 				{
