@@ -112,6 +112,11 @@ namespace Devart.Shell.Common.FindReplace.Providers
         /// </summary>
         public void Dispose()
         {
+            // Lines that the search has not reached, the one read ahead among them, are copied
+            // as they are, so a search stopped early still writes the whole text.
+            while (_writer != null && !_IsLastLine())
+                _currentLine = this[_curLine + 1];
+
             if (_source != null)
                 _source.Dispose();
 
