@@ -90,5 +90,23 @@ namespace Devart.Shell.Tests
         }
       }
     }
+
+    [Fact]
+    public void HexEditorPassesItsControlsTextChangeToItsSubscribers()
+    {
+      using (new ProgramShell())
+      {
+        var hex = (IHexEditor)ServiceManager.TextEditors.CreateEditor(TextEditorType.Hex);
+        using ((Control)hex)
+        {
+          int changes = 0;
+          hex.TextChanged += (s, e) => changes++;
+          // The change as the editor control reports it when its text is set.
+          typeof(Control).GetMethod("OnTextChanged", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(hex, new object[] { System.EventArgs.Empty });
+          Assert.Equal(1, changes);
+        }
+      }
+    }
   }
 }

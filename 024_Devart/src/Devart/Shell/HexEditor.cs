@@ -47,7 +47,7 @@ namespace Devart.Shell {
 
             hexFormatter.DataFormatDone += new EventHandler(DataFormatted);
             hexFormatter.PageFormatDone += new EventHandler(PageFormatted);
-            TextChanged += new EventHandler<TextChangedEventArgs>(HexEditor_TextChanged);
+            base.TextChanged += new EventHandler(HexEditor_TextChanged);
         }
 
         #region [ ILangEditor ]
@@ -453,7 +453,7 @@ namespace Devart.Shell {
                 this.KeyDown -= this.editor_KeyDown;
                 SelectionChanged -= HexEditor_SelectionChanged;
                 VisibleChanged -= HexEditor_VisibleChanged;
-                TextChanged -= HexEditor_TextChanged;
+                base.TextChanged -= HexEditor_TextChanged;
                 hexFormatter.DataFormatDone -= DataFormatted;
                 hexFormatter.PageFormatDone -= PageFormatted;
                 hexFormatter.Dispose();
@@ -660,9 +660,11 @@ namespace Devart.Shell {
             Text = hexFormatter.FormattedText;
         }
 
-        private void HexEditor_TextChanged(object sender, TextChangedEventArgs args) {
+        private void HexEditor_TextChanged(object sender, EventArgs args) {
+            // The view's text is set whole, so the change carries no span: every position is -1,
+            // as the text editor reports a change it has no details of.
             if (this.TextChanged != null)
-                this.TextChanged(sender, args);
+                this.TextChanged(sender, new TextChangedEventArgs(-1, -1, -1, -1, -1, -1, TextChangedReason));
         }
 
         private static byte[] GetBinaryData(string input) {
