@@ -70,11 +70,11 @@ namespace Devart.Shell.UI.XtraEditors
             get => this.image;
             set
             {
-                // Assigning an equal descriptor changes nothing; unlike DSimpleButton, no image is
-                // loaded here.
+                // Assigning an equal descriptor changes nothing, so the image is not loaded again.
                 if (!ImageDescriptor.Equals(this.image, value))
                 {
                     this.image = value;
+                    this.UpdateImage();
                 }
             }
         }
@@ -88,6 +88,10 @@ namespace Devart.Shell.UI.XtraEditors
         protected override void OnLookAndFeelChanged(object sender, EventArgs e)
         {
             base.OnLookAndFeelChanged(sender, e);
+            // The image is loaded again after a skin or scale change, because its size and back
+            // colour depend on them.
+            if (this.image.HasValue)
+                this.UpdateImage();
         }
 
         /// <summary>
@@ -95,5 +99,10 @@ namespace Devart.Shell.UI.XtraEditors
         /// </summary>
         /// <returns>DLabelControlViewInfo object.</returns>
         protected override BaseStyleControlViewInfo CreateViewInfo() => new DLabelControlViewInfo(this);
+
+        private void UpdateImage()
+        {
+            this.Appearance.Image = this.image.HasValue ? ServiceManager.Images.GetImage(this.image.Value.ID, this.ScaleInteger(this.image.Value.Size.Width), this.ScaleInteger(this.image.Value.Size.Height), this.image.Value.BackColor) : null;
+        }
     }
 }
