@@ -67,17 +67,17 @@ namespace Devart.Shell
 
 		private void InsertLineBreak(ISyntaxNode node)
 		{
+			// Children are processed last to first, and before the node's own break, so inserting
+			// breaks never shifts text that has not been processed yet.
+			if (node.HasChildren)
+				for (int i = node.ChildCount - 1; i >= 0; i--)
+					InsertLineBreak(node.ChildList[i]);
+
 			if (NeedToInsertLineBreak(node))
 			{
 				syntaxEdit.Position = node.Position;
 				syntaxEdit.Source.NewLine();
 			}
-
-			// Children are processed last to first, so inserting breaks never shifts siblings that
-			// have not been processed yet.
-			if (node.HasChildren)
-				for (int i = node.ChildCount - 1; i >= 0; i--)
-					InsertLineBreak(node.ChildList[i]);
 		}
 
 		private bool NeedToInsertLineBreak(ISyntaxNode node)
