@@ -55,20 +55,20 @@ namespace Devart.Shell.EditorCore
 
 		private void AddNewLine(QWhale.Syntax.ISyntaxNode node)
 		{
-			if (AllowNewLine(node))
-			{
-				edit.Position = node.Position;
-				edit.Source.NewLine();
-			}
-
 			if (node.HasChildren)
 			{
-				// Children are visited last to first so inserting a break never moves the
-				// positions of siblings not yet handled.
+				// Children are visited last to first, and before the node's own break, so
+				// inserting a break never moves the positions of nodes not yet handled.
 				for (int i = node.ChildCount - 1; i >= 0; i--)
 				{
 					AddNewLine(node.ChildList[i]);
 				}
+			}
+
+			if (AllowNewLine(node))
+			{
+				edit.Position = node.Position;
+				edit.Source.NewLine();
 			}
 		}
 
