@@ -25,26 +25,28 @@ namespace Devart.SytaTor.DataExportImport.Tests
     private const string Name = "a, \"quoted\"\nline";
     private static readonly DateTime Created = new DateTime(2024, 3, 5, 14, 30, 0);
 
-    // One row: text with a comma, a quote and a line break; a number; a date; a null (which each format writes as "null").
-    private static DataTable MakeTable()
+    // One row (or that row as often as asked): text with a comma, a quote and a line break; a number; a date; a null (which
+    // each format writes as "null").
+    private static DataTable MakeTable(int rows = 1)
     {
       var table = new DataTable("Items");
       table.Columns.Add("Name", typeof(string)).MaxLength = 50;
       table.Columns.Add("Amount", typeof(decimal));
       table.Columns.Add("Created", typeof(DateTime));
       table.Columns.Add("Note", typeof(string));
-      table.Rows.Add(Name, 12.5m, Created, DBNull.Value);
+      for (int i = 0; i < rows; i++)
+        table.Rows.Add(Name, 12.5m, Created, DBNull.Value);
       WizardTests.SetServerSchema(table, SqlDbType.NVarChar, SqlDbType.Decimal, SqlDbType.DateTime, SqlDbType.NVarChar);
       return table;
     }
 
     // Runs an export of the table to a file as the wizard and the command line run one (Export on the connection's provider,
     // in the given format), with the options at their defaults; no server answers on that port: the export reads only the table.
-    private static string Export(FileFormats format, string folder)
+    private static string Export(FileFormats format, string folder, int rows = 1)
     {
       var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
       var export = new DataExport.Export(ServiceManager.GetContainer(connection.Provider)) { ExportFormat = format, ConnectionSupport = connection };
-      export.SetDataSource(MakeTable(), true);
+      export.SetDataSource(MakeTable(rows), true);
       string file = Path.Combine(folder, format.ToString());
       export.Execute(file);
       return file;
@@ -246,8 +248,9 @@ namespace Devart.SytaTor.DataExportImport.Tests
       return rows;
     }
 
-    // The PDF's cross-reference table: its subsection count and the trailer's /Size count the free entry 0 with the object
-    // entries, and startxref gives the byte offset of the "xref" keyword; each font's /Widths holds LastChar - FirstChar + 1 values.
+    // The PDF's cross-reference table, in a file of several pages: its subsection count and the trailer's /Size count the free
+    // entry 0 with the object entries, each entry gives the offset where its object starts, and startxref gives the byte offset
+    // of the "xref" keyword; each font's /Widths holds LastChar - FirstChar + 1 values.
     [Fact]
     public void PdfCrossReferenceTableAndFontWidthsMatchWhatIsWritten()
     {
@@ -255,7 +258,7 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Directory.CreateDirectory(folder);
       using (new ProgramShell())
       {
-        string pdf = Encoding.GetEncoding(28591).GetString(File.ReadAllBytes(Export(FileFormats.Pdf, folder)));
+        string pdf = Encoding.GetEncoding(28591).GetString(File.ReadAllBytes(Export(FileFormats.Pdf, folder, 100)));
         int xref = int.Parse(System.Text.RegularExpressions.Regex.Match(pdf, @"startxref\s+(\d+)\s+%%EOF\s*$").Groups[1].Value);
         Assert.StartsWith("xref", pdf.Substring(xref));
         var table = System.Text.RegularExpressions.Regex.Match(pdf.Substring(xref), @"^xref\r?\n0 (\d+)\r?\n((?:\d{10} \d{5} [fn]\s*\r?\n)*)trailer\s*<< /Size (\d+)");
@@ -263,43 +266,18 @@ namespace Devart.SytaTor.DataExportImport.Tests
         int count = int.Parse(table.Groups[1].Value);
         Assert.Equal(count, System.Text.RegularExpressions.Regex.Matches(table.Groups[2].Value, @"\d{10} \d{5} [fn]").Count);
         Assert.Equal(count, int.Parse(table.Groups[3].Value));
-        var fonts = System.Text.RegularExpressions.Regex.Matches(pdf, @"/FirstChar (\d+)\s+/LastChar (\d+)\s+/Widths \[([^\]]*)\]");
-        Assert.NotEmpty(fonts);
-        foreach (System.Text.RegularExpressions.Match font in fonts)
-          Assert.Equal(int.Parse(font.Groups[2].Value) - int.Parse(font.Groups[1].Value) + 1,
-            font.Groups[3].Value.Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Length);
-      }
-      Directory.Delete(folder, true);
-    }
-
-    // A PDF of several pages: the cross-reference entry of each object gives the offset where that object starts, so a
-    // reader goes from /Root to the page tree and its pages.
-    [Fact]
-    public void PdfOfSeveralPagesListsEachPageAndTheCatalogAtItsOwnObject()
-    {
-      string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
-      Directory.CreateDirectory(folder);
-      var table = new DataTable("Items");
-      table.Columns.Add("Name", typeof(string)).MaxLength = 50;
-      for (int i = 0; i < 200; i++)
-        table.Rows.Add("item " + i);
-      WizardTests.SetServerSchema(table, SqlDbType.NVarChar);
-      using (new ProgramShell())
-      {
-        var connection = new SqlDataConnection("Data Source=127.0.0.1,1;Initial Catalog=Shop;Connect Timeout=1");
-        var export = new DataExport.Export(ServiceManager.GetContainer(connection.Provider)) { ExportFormat = FileFormats.Pdf, ConnectionSupport = connection };
-        export.SetDataSource(table, true);
-        string file = Path.Combine(folder, "items.pdf");
-        export.Execute(file);
-        string pdf = Encoding.GetEncoding(28591).GetString(File.ReadAllBytes(file));
-        int xref = int.Parse(System.Text.RegularExpressions.Regex.Match(pdf, @"startxref\s+(\d+)\s+%%EOF\s*$").Groups[1].Value);
-        List<int> offsets = System.Text.RegularExpressions.Regex.Matches(pdf.Substring(xref), @"(\d{10}) \d{5} n")
+        List<int> offsets = System.Text.RegularExpressions.Regex.Matches(table.Groups[2].Value, @"(\d{10}) \d{5} n")
           .Cast<System.Text.RegularExpressions.Match>().Select(m => int.Parse(m.Groups[1].Value)).ToList();
         var objects = System.Text.RegularExpressions.Regex.Matches(pdf, @"(?m)^(\d+) 0 obj\s*(<< /Type /Page\b)?");
         Assert.True(objects.Cast<System.Text.RegularExpressions.Match>().Count(o => o.Groups[2].Success) > 1);
         Assert.Equal(objects.Count, offsets.Count);
         foreach (System.Text.RegularExpressions.Match o in objects)
           Assert.Equal(o.Index, offsets[int.Parse(o.Groups[1].Value) - 1]);
+        var fonts = System.Text.RegularExpressions.Regex.Matches(pdf, @"/FirstChar (\d+)\s+/LastChar (\d+)\s+/Widths \[([^\]]*)\]");
+        Assert.NotEmpty(fonts);
+        foreach (System.Text.RegularExpressions.Match font in fonts)
+          Assert.Equal(int.Parse(font.Groups[2].Value) - int.Parse(font.Groups[1].Value) + 1,
+            font.Groups[3].Value.Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Length);
       }
       Directory.Delete(folder, true);
     }
