@@ -80,13 +80,7 @@ namespace DataImportWizards
 			// name as written.
 			if (userDefined)
 			{
-				using (MemoryStream ms = new MemoryStream())
-				using (BinaryWriter bw = new BinaryWriter(ms, Encoding.Unicode))
-				{
-					WriteString(userString, userString.Length, bw, LengthSize.Bit16, true);
-					bw.Flush();
-					return (ushort)(base.ComputeSize() + 2 + ms.Length);
-				}
+				return (ushort)(base.ComputeSize() + 2 + GetStringLength(userString, LengthSize.Bit16, true));
 			}
 			return (ushort)(base.ComputeSize() + 4);
 		}
