@@ -221,6 +221,17 @@ namespace Devart.SytaTor.DataExportImport.Tests
       Assert.Equal(stream.Length, stream.Position);
     }
 
+    // An XLS SELECTION record of two ranges, read and written again, gives the same bytes: its declared size counts both.
+    [Fact]
+    public void XlsSelectionRecordOfTwoRangesIsWrittenAsItWasRead()
+    {
+      byte[] record = { 0x1D, 0x00, 21, 0x00, 3, 1, 0, 2, 0, 0, 0, 2, 0, 1, 0, 1, 0, 2, 2, 4, 0, 6, 0, 0, 3 };
+      var selection = DataExport.Excel.BiffRecord.FromStream(new MemoryStream(record));
+      var written = new MemoryStream();
+      selection.Save(written);
+      Assert.Equal(record, written.ToArray());
+    }
+
     // Splits CSV text into rows of fields: a field in quotes may hold separators, line breaks and doubled quotes.
     private static List<string[]> SplitCsv(string text)
     {

@@ -58,9 +58,8 @@ namespace Devart.SytaTor.DataExport.Excel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal override ushort ComputeSize()
 		{
-			// 1+2+2+2+2 header bytes plus one 6-byte range make 15; this holds only while refs has
-			// exactly one entry.
-			return (ushort)(base.ComputeSize() + 15);
+			// 1+2+2+2+2 header bytes plus a 6-byte entry for each range; one range makes 15.
+			return (ushort)(base.ComputeSize() + 9 + 6 * this.refs.Count);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
