@@ -355,5 +355,35 @@ namespace Devart.SytaTor.DataExportImport.Tests
       }
       File.Delete(file);
     }
+
+    // An Access database read through OLE DB: its driver gives the quoted identifier pattern as a regular expression,
+    // \[(([^\]]|\]\])*)\] (the form .NET builds from the quotes [ and ]), and the table's name is quoted in brackets.
+    [Fact]
+    public void OleDbTableNameIsQuotedWithTheQuotesOfTheDriversPattern()
+    {
+      using (var adapter = new AccessSchema("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=shop.mdb"))
+        Assert.Equal(new[] { "[Order Lines]" }, adapter.Tables.Keys);
+    }
+
+    // Answers the schema requests as the Jet driver does for a database of one table; no OLE DB driver runs here.
+    private class AccessSchema : OleDbProviderAdapter
+    {
+      public AccessSchema(string connectionString) : base(connectionString) { }
+
+      protected override DataTable GetSchema(string collectionName)
+      {
+        var table = new DataTable(collectionName);
+        if (collectionName == System.Data.Common.DbMetaDataCollectionNames.DataSourceInformation)
+        {
+          table.Columns.Add(System.Data.Common.DbMetaDataColumnNames.QuotedIdentifierPattern);
+          table.Rows.Add(@"\[(([^\]]|\]\])*)\]");
+          return table;
+        }
+        foreach (string column in new[] { "TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME", "TABLE_TYPE" })
+          table.Columns.Add(column);
+        table.Rows.Add(DBNull.Value, DBNull.Value, "Order Lines", "TABLE");
+        return table;
+      }
+    }
   }
 }

@@ -308,10 +308,12 @@ namespace Devart.SytaTor
         protected virtual void GetQuotes(out char left, out char right)
         {
             object pattern = GetSchema(DbMetaDataCollectionNames.DataSourceInformation).Rows[0][DbMetaDataColumnNames.QuotedIdentifierPattern];
-            // Without a pattern, a double quote is used on both sides. The first and last
-            // characters of the pattern are taken as the left and right quotes.
+            // Without a pattern, a double quote is used on both sides. The pattern is a regular
+            // expression that opens with the left quote and ends with the right one, such as
+            // \[(([^\]]|\]\])*)\] or "(([^"]|"")*)"; a left quote escaped with a backslash is
+            // taken without it.
             var quotes = pattern == DBNull.Value ? "\"\"" : (string)pattern;
-            left = quotes[0];
+            left = quotes[0] == '\\' ? quotes[1] : quotes[0];
             right = quotes[quotes.Length - 1];
         }
 
