@@ -16,6 +16,9 @@ namespace Devart.Shell.DocumentHistory
 		TaskFactory factory;
 		IdeInfo currentIde;
 		Storage storage;
+		// The lend that the first document deleted from a session takes, released when IncludeDocuments brings the
+		// documents back; a document closed in its tab is excluded with no lend, so bringing it back releases none.
+		readonly Dictionary<DocumentSession, IDisposable> exclusionLends = new Dictionary<DocumentSession, IDisposable>();
 
 		public event EventHandler<PropertyChangedArgs<DocumentSession>> CurrentSessionChanged;
 		public event EventHandler<SessionEventArgs> SessionBackuped;
@@ -236,8 +239,8 @@ namespace Devart.Shell.DocumentHistory
 
 		public void ExcludeDocument( DocumentSession session, DocumentInfo documentInfo )
 		{
-			// This lend stays open until IncludeDocuments releases it.
-			session.Lend();
+			if( !exclusionLends.ContainsKey( session ) )
+				exclusionLends[ session ] = session.Lend();
 			session.ExcludeDocument( documentInfo.DocumentId );
 			BackupSession( session );
 
@@ -263,7 +266,9 @@ namespace Devart.Shell.DocumentHistory
 			RaiseEvent( DocumentsIncluded, new DocumentSessionEventArgs( session, documents ) );
 
 			BackupSession( session );
-			session.Release();
+			IDisposable lend;
+			if( exclusionLends.TryGetValue( session, out lend ) && exclusionLends.Remove( session ) )
+				lend.Dispose();
 		}
 
 		public void Load()

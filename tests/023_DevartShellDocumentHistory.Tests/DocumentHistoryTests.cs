@@ -76,6 +76,32 @@ namespace Devart.Shell.DocumentHistory.Tests
       Assert.False(first.HasDeletedFiles);
     }
 
+    // Two deleted documents and one closed in its tab, brought back together, leave the session lent by no one; so does a
+    // deletion brought back after that.
+    [Fact]
+    public void SessionWhoseDeletedAndClosedDocumentsAreBroughtBackIsNoLongerLent()
+    {
+      string[] files = new[] { "a.sql", "b.sql", "c.sql" }.Select(f => Path.Combine(folder, f)).ToArray();
+      foreach (string file in files)
+      {
+        File.WriteAllText(file, "select 1");
+        ServiceManager.Documents.CreateDocument(file, null, Guid.Empty, false, null, null, null);
+      }
+      ServiceManager.GetService<IDocumentHistoryService>().Backup();
+      ServiceManager.Documents.CloseDocument(ServiceManager.Documents.FindDocument(files[2]), SaveOptions.NoSave);
+      ServiceManager.GetService<IDocumentSessionService>().CreateCurrentSession();
+
+      SessionViewModel first = new SessionServiceViewModel().Sessions.Single(s => !s.IsCurrentSession);
+      foreach (DocumentViewModel file in first.Files.ToList())
+        first.DeleteDocument.Execute(file);
+      first.CancelDeleteDocuments.Execute(null);
+      Assert.Equal(3, first.Files.Count());
+      Assert.False(first.SessionInfo.IsLended);
+      first.DeleteDocument.Execute(first.Files.First());
+      first.CancelDeleteDocuments.Execute(null);
+      Assert.False(first.SessionInfo.IsLended);
+    }
+
     [Fact]
     public void SessionKeptAtCloseIsListedWithItsDocumentOpenAgainWhenTheAddInStartsAgain()
     {
