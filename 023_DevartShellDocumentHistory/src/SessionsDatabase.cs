@@ -438,10 +438,10 @@ namespace Devart.Shell.DocumentHistory
 				}
 			}
 
-			// An unmodified, saved document is restored from its file on disk, so the stored copy
-			// is dropped. Its size is read from the file, and an IO error or bad path leaves
-			// DataSize unchanged.
-			if (!doc.IsModified && doc.IsSaved)
+			// An unmodified, saved document whose file is on disk is restored from that file, so the
+			// stored copy is dropped. Its size is read from the file, and an IO error or bad path
+			// leaves DataSize unchanged.
+			if (!doc.IsModified && doc.IsSaved && File.Exists(doc.FileName))
 			{
 				try
 				{

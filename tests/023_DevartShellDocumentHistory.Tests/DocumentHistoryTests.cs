@@ -103,6 +103,29 @@ namespace Devart.Shell.DocumentHistory.Tests
     }
 
     [Fact]
+    public void StoredContentOfASavedDocumentWhoseFileIsGoneIsKept()
+    {
+      string a = Path.Combine(folder, "a.sql");
+      File.WriteAllText(a, "select 1");
+      // Its state read while the file was there: unmodified and saved; then the file goes.
+      var info = new DocumentInfo(ObjectId.NewObjectId())
+      {
+        Restorable = (QueryDocument)ServiceManager.Documents.CreateDocument(a, null, Guid.Empty, false, null, null, null)
+      };
+      File.Delete(a);
+
+      using (var history = new SessionsDatabase(DatabaseAccess.ReadWrite))
+      {
+        history.SaveContent(info);
+        using (Stream stored = history.OpenFile(info.DocumentId))
+        {
+          Assert.NotNull(stored);
+          Assert.Equal("select 1", new StreamReader(stored).ReadToEnd());
+        }
+      }
+    }
+
+    [Fact]
     public void SessionKeptAtCloseIsListedWithItsDocumentOpenAgainWhenTheAddInStartsAgain()
     {
       string report = Path.Combine(folder, "report.sql"), cleanup = Path.Combine(folder, "cleanup.sql");
