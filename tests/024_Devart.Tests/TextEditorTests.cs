@@ -74,6 +74,30 @@ namespace Devart.Shell.Tests
     }
 
     [Fact]
+    public void FileLoadedWithAnEncodingIsReadInThatEncoding()
+    {
+      using (new ProgramShell())
+      {
+        var editor = (ITextEditor)ServiceManager.TextEditors.CreateEditor(TextEditorType.TextEditor);
+        using ((Control)editor)
+        {
+          string file = System.IO.Path.GetTempFileName();
+          try
+          {
+            System.Text.Encoding latin1 = System.Text.Encoding.GetEncoding(28591);
+            System.IO.File.WriteAllText(file, "select 'caf\u00e9'", latin1);
+            Assert.True(editor.LoadFromFile(file, latin1));
+            Assert.Equal("select 'caf\u00e9'", editor.Text);
+          }
+          finally
+          {
+            System.IO.File.Delete(file);
+          }
+        }
+      }
+    }
+
+    [Fact]
     public void HexEditorEndOnThePartlyFilledLastRowLeavesTheCaretOnTheData()
     {
       using (new ProgramShell())

@@ -133,8 +133,7 @@ namespace Devart.Shell.LanguageService
 
         public override bool LoadFile(string fileName)
         {
-            // Finds the file's encoding first, although the overload below passes only the file
-            // name to the shared list.
+            // Finds the file's encoding first and passes it to the overload below.
             return LoadFile(fileName, FileUtils.GetFileEncoding(fileName));
         }
 
@@ -143,7 +142,7 @@ namespace Devart.Shell.LanguageService
             BeginUpdate();
             try
             {
-                _eventStringList.LoadFile(fileName);
+                _eventStringList.LoadFile(fileName, encoding);
                 // The base list is rebuilt with one index item per loaded line, so both lists have
                 // the same count.
                 base.Clear();
