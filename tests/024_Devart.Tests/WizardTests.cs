@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using Devart.Shell.Wizards;
 using Xunit;
 
@@ -83,6 +84,27 @@ namespace Devart.Shell.Tests
         Assert.NotNull(done);
         Assert.Null(done.Exception);
         Assert.False(wizard.Aborted);
+      }
+    }
+
+    [Fact]
+    public void EnterInTheStepListClicksOnlyAnEnabledSelectedStep()
+    {
+      using (var list = new WizardListBox())
+      {
+        list.Update(new[] { new WizardPageInfo("First", null, null, null, "first", 0) { AllowNavigation = true },
+          new WizardPageInfo("Second", null, null, null, "second", 1) });
+        var clicked = new System.Collections.Generic.List<int>();
+        list.ItemClick += (sender, index) => clicked.Add(index);
+        var onKeyPress = typeof(ListBox).GetMethod("OnKeyPress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
+        // The key as the list receives it: with no step selected, with the disabled one, with the enabled one.
+        foreach (int selected in new[] { -1, 1, 0 })
+        {
+          list.SelectedIndex = selected;
+          onKeyPress.Invoke(list, new object[] { new KeyPressEventArgs('\r') });
+        }
+        Assert.Equal(new[] { 0 }, clicked);
       }
     }
 

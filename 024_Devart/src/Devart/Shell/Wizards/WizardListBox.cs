@@ -285,9 +285,8 @@ namespace Devart.Shell.Wizards
         protected override void OnKeyPress(System.Windows.Forms.KeyPressEventArgs e)
         {
             base.OnKeyPress(e);
-            // Enter raises ItemClick for the selected index even when that item is disabled, or is
-            // -1 when nothing is selected.
-            if (e.KeyChar == '\r')
+            // Enter raises ItemClick for the selected item only when it is enabled, as a click does.
+            if (e.KeyChar == '\r' && SelectedIndex >= 0 && IsItemEnabled(SelectedIndex))
                 OnItemClicked(SelectedIndex);
         }
         #endregion
