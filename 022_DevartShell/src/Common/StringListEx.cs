@@ -403,6 +403,8 @@ namespace Devart.Shell.Common
 								// starts after the '\n'.
 								if (lineBreak == '\r' && buffer[i] == '\n')
 								{
+									if (LineBreakWinLnx == "\r\n")
+										(this.FLineBreaks ?? (this.FLineBreaks = new List<int>())).Add(this.FLines.Count - 1);
 									curPos += line.Length + 2;
 									lineStart = i + 1;
 									lineBreak = '\0';
@@ -410,7 +412,8 @@ namespace Devart.Shell.Common
 								}
 								else
 								{
-									(this.FLineBreaks ?? (this.FLineBreaks = new List<int>())).Add(this.FLines.Count - 1);
+									if (LineBreakWinLnx == "\n")
+										(this.FLineBreaks ?? (this.FLineBreaks = new List<int>())).Add(this.FLines.Count - 1);
 									curPos += line.Length + 1;
 									lineStart = i;
 									lineBreak = '\0';
@@ -437,7 +440,8 @@ namespace Devart.Shell.Common
 				// A break as the very last character ends the text with a line that is empty.
 				if (skipLinebreak)
 				{
-					(this.FLineBreaks ?? (this.FLineBreaks = new List<int>())).Add(this.FLines.Count - 1);
+					if (LineBreakWinLnx == "\n")
+						(this.FLineBreaks ?? (this.FLineBreaks = new List<int>())).Add(this.FLines.Count - 1);
 					this.Add(string.Empty);
 				}
 				return true;

@@ -1,0 +1,18 @@
+using Devart.Shell.Common;
+using Xunit;
+
+namespace Devart.Shell.Tests
+{
+  public class StringListExTests
+  {
+    [Fact]
+    public void MixedLineBreaksKeepTheirTextAndOffsets()
+    {
+      // Text with both kinds of break, one of them the platform's own whichever it is.
+      const string text = "a\r\nbb\nccc";
+      var list = new StringListEx { Text = text };
+      Assert.Equal(text, list.Text);
+      Assert.Equal(text.Length, list.TextLength);
+    }
+  }
+}
