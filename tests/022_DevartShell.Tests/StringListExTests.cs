@@ -13,6 +13,12 @@ namespace Devart.Shell.Tests
       var list = new StringListEx { Text = text };
       Assert.Equal(text, list.Text);
       Assert.Equal(text.Length, list.TextLength);
+
+      // A line put in above the listed break and taken out again leaves each break on its own line.
+      list.Insert(0, "z");
+      Assert.Equal("z" + System.Environment.NewLine + text, list.Text);
+      list.RemoveAt(0);
+      Assert.Equal(text, list.Text);
     }
   }
 }

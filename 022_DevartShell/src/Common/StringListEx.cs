@@ -150,6 +150,8 @@ namespace Devart.Shell.Common
 			this.FInThreadSafeSetter(() =>
 			{
 				FLines.Insert(index, new LineInfo(item, 0));
+				if (FLineBreaks != null)
+					FLineBreaks = FLineBreaks.Select(b => b >= index ? b + 1 : b).ToList();
 				this.UpdateOffsetsAfterChange(index);
 				OnLineAdd(index);
 				return true;
@@ -177,6 +179,8 @@ namespace Devart.Shell.Common
 			this.FInThreadSafeSetter(() =>
 			{
 				FLines.RemoveAt(index);
+				if (FLineBreaks != null)
+					FLineBreaks = FLineBreaks.Where(b => b != index).Select(b => b > index ? b - 1 : b).ToList();
 				// Recomputing from index - 1 also covers removal of the first line, where index -
 				// 1 is -1 and the early return leaves the list as it is.
 				this.UpdateOffsetsAfterChange(index - 1);
