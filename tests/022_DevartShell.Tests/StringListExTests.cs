@@ -19,6 +19,7 @@ namespace Devart.Shell.Tests
       Assert.Equal("z" + System.Environment.NewLine + text, list.Text);
       list.RemoveAt(0);
       Assert.Equal(text, list.Text);
+      Assert.Equal(text.Length, list.TextLength);
     }
   }
 }

@@ -181,9 +181,11 @@ namespace Devart.Shell.Common
 				FLines.RemoveAt(index);
 				if (FLineBreaks != null)
 					FLineBreaks = FLineBreaks.Where(b => b != index).Select(b => b > index ? b - 1 : b).ToList();
-				// Recomputing from index - 1 also covers removal of the first line, where index -
-				// 1 is -1 and the early return leaves the list as it is.
-				this.UpdateOffsetsAfterChange(index - 1);
+				// The line that becomes the first one starts the text at offset 0; the lines after
+				// it are recomputed from there.
+				if (index == 0 && FLines.Count > 0)
+					FLines[0] = new LineInfo(FLines[0].Line, 0);
+				this.UpdateOffsetsAfterChange(Math.Max(0, index - 1));
 				OnLineRemove(index);
 				return true;
 			});
