@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Devart.Shell.Common;
 using Xunit;
 
@@ -20,6 +21,19 @@ namespace Devart.Shell.Tests
       list.RemoveAt(0);
       Assert.Equal(text, list.Text);
       Assert.Equal(text.Length, list.TextLength);
+    }
+
+    [Fact]
+    public void AnAddFromAnotherThreadWaitsForEndUpdate()
+    {
+      var list = new StringListEx();
+      list.BeginUpdate();
+      var add = Task.Run(() => list.Add("a"));
+      bool addedDuringUpdate = add.Wait(300);
+      list.EndUpdate();
+      Assert.False(addedDuringUpdate);
+      Assert.True(add.Wait(5000));
+      Assert.Equal(new[] { "a" }, list);
     }
   }
 }

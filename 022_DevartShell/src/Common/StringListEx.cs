@@ -593,13 +593,13 @@ namespace Devart.Shell.Common
 		}
 
 		/// <summary>
-		/// When BeginUpdate already holds the write lock, FUpdateCount is nonzero and the lock is
-		/// not taken again. Otherwise this spins with a zero timeout until the write lock is free.
-		/// Every setter raises Version, even when it ends up changing nothing.
+		/// When this thread already holds the write lock (BeginUpdate), the lock is not taken again.
+		/// Otherwise this spins with a zero timeout until the write lock is free, so another thread
+		/// waits for EndUpdate. Every setter raises Version, even when it ends up changing nothing.
 		/// </summary>
 		private FResult FInThreadSafeSetter<FResult>(Func<FResult> action)
 		{
-			var locked = this.FUpdateCount == 0;
+			var locked = !this.FlReaderWriter.IsWriteLockHeld;
 
 			if (locked)
 				while (!this.FlReaderWriter.TryEnterWriteLock(0)) ;
