@@ -391,6 +391,10 @@ namespace Devart.Shell.Common
 				opRes = new BitSet(op2.fValue);
 				minWordsOp = op1;
 			}
+			// The copy drops high zero words, which an inverted operand may have, so it is padded
+			// back to cover every word of the other operand.
+			if (opRes.fValue.Length < minWordsOp.fValue.Length)
+				Array.Resize(ref opRes.fValue, minWordsOp.fValue.Length);
 
 			for (int i = 0; i < minWordsOp.fValue.Length; i++)
 			{
