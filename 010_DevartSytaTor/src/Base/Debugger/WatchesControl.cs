@@ -785,7 +785,7 @@ namespace Devart.SytaTor.Base.Debugger
     private string GetValueString(IWatch watch)
     {
       if (!watch.IsCorrect)
-        return string.Format(System.Globalization.CultureInfo.CurrentCulture, DebuggerSR.NotEvaluated, watch.Expression.ExpressionText);
+        return string.Format(System.Globalization.CultureInfo.CurrentCulture, DebuggerSR.NotEvaluated, watch.WatchText);
 
       return watch.Value;
     }

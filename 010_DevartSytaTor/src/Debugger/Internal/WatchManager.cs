@@ -216,7 +216,11 @@ namespace Devart.SytaTor.Debugger.Internal
             List<IWatchExpression> list = new List<IWatchExpression>(watchList.Count);
             for (int i = 0; i < watchList.Count; i++)
             {
-                list.Add(watchList[i].Expression);
+                // A watch whose text has not parsed has no expression to evaluate.
+                if (watchList[i].Expression != null)
+                {
+                    list.Add(watchList[i].Expression);
+                }
             }
             // cancel is checked before the batch evaluation and again after each watch, so a
             // cancelled run can stop partway and leave the remaining watches without ValueUpdated.
@@ -228,10 +232,10 @@ namespace Devart.SytaTor.Debugger.Internal
                     WatchItem watch = watchList[i];
                     string value = watch.Value;
                     bool isCorrect = watch.IsCorrect;
-                    string text;
-                    // The assignment is intended: the watch is correct only if the batch returned
-                    // a value for its expression, and on a miss the old Value is kept.
-                    if (watch.IsCorrect = dictionary.TryGetValue(watch.Expression, out text))
+                    string text = null;
+                    // The assignment is intended: the watch is correct only if it has an expression
+                    // and the batch returned a value for it, and on a miss the old Value is kept.
+                    if (watch.IsCorrect = watch.Expression != null && dictionary.TryGetValue(watch.Expression, out text))
                     {
                         watch.Value = text;
                     }
