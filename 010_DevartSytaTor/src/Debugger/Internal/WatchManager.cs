@@ -166,12 +166,14 @@ namespace Devart.SytaTor.Debugger.Internal
         {
             try
             {
-                // Any exception from the provider marks the watch incorrect and leaves the
-                // expression as it was; ExpressionChanged fires in both cases.
+                // Any exception from the provider marks the watch incorrect and clears its
+                // expression, so an earlier text is not evaluated in place of this one;
+                // ExpressionChanged fires in both cases.
                 watch.Expression = expressionProvider.GenerateExpression(watch.WatchText);
             }
             catch
             {
+                watch.Expression = null;
                 watch.IsCorrect = false;
             }
             EventUtils.FireSync(ExpressionChanged, this, new EventArgs<IWatch>(watch));
