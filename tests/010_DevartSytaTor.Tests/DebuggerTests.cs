@@ -112,6 +112,24 @@ namespace Devart.SytaTor.Debugger.Tests
     }
 
     [Fact]
+    public void EscapeWhileEditingAWatchNotYetParsedRestoresItsText()
+    {
+      ServiceManager.GetService<IWatchManager>().AddWatch("@total");
+      Control watches = ServiceManager.Windows.FindToolWindow(ToolWindows.Watches).HostedControl;
+      var view = (DevExpress.XtraGrid.Views.Grid.GridView)watches.Controls.Cast<Control>().Concat(watches.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()))
+        .OfType<DevExpress.XtraGrid.GridControl>().First().MainView;
+      view.FocusedRowHandle = 0;
+      view.FocusedColumn = view.Columns["Expression"];
+      view.ShowEditor();
+
+      // The user presses Esc in the cell's editor.
+      object[] key = { Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero) };
+      Assert.True((bool)typeof(Control).GetMethod("ProcessKeyPreview", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(watches, key));
+      Assert.False(view.IsEditing);
+      Assert.Equal("@total", ShownIn(ToolWindows.Watches).Rows[0]["Expression"]);
+    }
+
+    [Fact]
     public void RestartKeepsItsOwnTextWhenTheShellAsksItsState()
     {
       Assert.Equal(CommandStatus.Supported, ServiceManager.Commands.UpdateCommand("Restart", "Debugger", null));

@@ -702,7 +702,7 @@ namespace Devart.SytaTor.Base.Debugger
       IWatch watch = row["Watch"] as IWatch;
 
       row["Value"] = watch != null ? watch.Value : null;
-      row["Expression"] = watch != null ? watch.Expression.ExpressionText : null;
+      row["Expression"] = watch != null ? watch.WatchText : null;
       blockEvents = true;
       gridView.RefreshRow(rowHandle);
       blockEvents = false;
