@@ -37,7 +37,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
           "USE Sales;", "GO", "",
           "--", "-- Alter View: dbo.vOrders", "--",
           "-- Critical Error: Invalid object name 'dbo.Orders2'", "",
-          "ALTER VIEW dbo.vOrders AS SELECT * FROM dbo.Orders2", "GO", "", "",
+          "-- Created by CREATE VIEW", "ALTER VIEW dbo.vOrders AS SELECT * FROM dbo.Orders2", "GO", "", "",
           "USE Stock;", "GO", "",
           "--", "-- Alter Procedure: [order].pMove", "--",
           "-- Critical Error: Invalid object name 'dbo.Items'",
@@ -203,7 +203,8 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
     /// </summary>
     private static List<InvalidObjectModel> BuildResults()
     {
-      string viewSource = "CREATE VIEW dbo.vOrders AS SELECT * FROM dbo.Orders2";
+      // Its header comment names the statement that created it.
+      string viewSource = "-- Created by CREATE VIEW\nCREATE VIEW dbo.vOrders AS SELECT * FROM dbo.Orders2";
       var view = new InvalidObjectModel { Id = 1, FullName = "[Sales].[dbo].[vOrders]", Type = "View", SourceText = viewSource };
       AddParts(view, "Sales", "dbo", "vOrders");
       view.Errors.Add(Error("Invalid object name 'dbo.Orders2'", "dbo.Orders2", viewSource, ErrorType.Critical));

@@ -253,11 +253,11 @@ namespace Devart.SytaTor.FindInvalidObjects.SqlServer.Actions
                 var sql = model.SourceText.Trim(new[] { '\r', '\n' });
                 if (!string.Equals(model.Type, nameof(DbObjectType.Synonym), System.StringComparison.Ordinal))
                 {
-                    // Only the first whole word CREATE, in any case, becomes ALTER. A CREATE that
-                    // appears earlier, for example in a leading comment, would be replaced instead
-                    // of the statement keyword.
-                    Regex regex = new Regex(@"\bCREATE\b", RegexOptions.IgnoreCase);
-                    sql = regex.Replace(sql, "ALTER", 1);
+                    // Only the statement's CREATE, in any case, becomes ALTER: the word after the
+                    // leading white space and comments, so a CREATE inside a header comment is
+                    // left as it is.
+                    Regex regex = new Regex(@"^((?>\s|--[^\r\n]*|/\*[\s\S]*?\*/)*)CREATE\b", RegexOptions.IgnoreCase);
+                    sql = regex.Replace(sql, "${1}ALTER", 1);
                 }
                 else
                     AppendDropSqlWith(model);
