@@ -54,10 +54,10 @@ namespace Devart.SytaTor.Tests
     [Fact]
     public void ViewGivesItsDefinitionAsCreateWithAlterForCreateAndItsDropText()
     {
-      SqlView view = new SqlView("Recent Orders", "Shop") { Source = "create view [dbo].[Recent Orders] as select Id from [dbo].[Orders] -- created today" };
+      SqlView view = new SqlView("Recent Orders", "Shop") { Source = "-- create date: today\r\ncreate view [dbo].[Recent Orders] as select Id from [dbo].[Orders]" };
 
       Assert.Equal(view.Source, view.GetDdlText());
-      Assert.Equal("ALTER view [dbo].[Recent Orders] as select Id from [dbo].[Orders] -- created today", view.GetAlterText());
+      Assert.Equal("-- create date: today\r\nALTER view [dbo].[Recent Orders] as select Id from [dbo].[Orders]", view.GetAlterText());
       Assert.Equal("DROP VIEW [dbo].[Recent Orders]", view.GetDropText());
     }
 

@@ -10,7 +10,8 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   /// </summary>
   public class SqlView : DbObject, IDbView
   {
-    private static readonly Regex CreateKeyword = new Regex(@"\bCREATE\b", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+    /// <summary>The statement's CREATE, after the leading white space and comments (kept in group 1).</summary>
+    private static readonly Regex CreateKeyword = new Regex(@"^((?>\s|--[^\r\n]*|/\*[\s\S]*?\*/)*)CREATE\b", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
     private DbObjectCollection statistics;
 
@@ -51,7 +52,7 @@ namespace Devart.SytaTor.DbObjects.SqlServer
 
     public override string GetAlterText(IDbObject existing, IOptionGroup options)
     {
-      return Source == null ? null : CreateKeyword.Replace(Source, "ALTER", 1);
+      return Source == null ? null : CreateKeyword.Replace(Source, "${1}ALTER", 1);
     }
   }
 }
