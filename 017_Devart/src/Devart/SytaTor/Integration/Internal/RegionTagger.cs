@@ -257,9 +257,9 @@ namespace Devart.SytaTor.Integration.Internal
 
 		private void OnDocumentActivated(IDocument document)
 		{
-			// Only the first add-in document activated binds this tagger; later activations are
-			// ignored.
-			if (editor == null && document is AddInDocument)
+			// Only the first add-in document activated whose editor shows this tagger's buffer
+			// binds this tagger; later activations are ignored.
+			if (editor == null && document is AddInDocument && ((document as AddInDocument).ActiveTextEditor as Dev10AddInEditor)?.TextView.TextBuffer == Buffer)
 			{
 				editor = (ICodeEditor)(document as AddInDocument).ActiveTextEditor;
 				editor.Source.Parsed += OnSourceParsed;

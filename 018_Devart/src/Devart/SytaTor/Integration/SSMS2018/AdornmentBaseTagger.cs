@@ -272,9 +272,11 @@ namespace Devart.SytaTor.Integration.SSMS2018 {
 
         private void Documents_DocumentActivated(IDocument sender) {
 
-            // Only the first activated add-in document is bound, and only then does this tagger
-            // start hearing parse events; before that currentRegions stays empty.
-            if (this.currentCodeEditor == null && sender is Devart.SytaTor.Integration.AddInDocument) {
+            // Only the first activated add-in document whose editor shows this tagger's buffer is
+            // bound, and only then does this tagger start hearing parse events; before that
+            // currentRegions stays empty.
+            if (this.currentCodeEditor == null && sender is Devart.SytaTor.Integration.AddInDocument
+                && (((AddInDocument)sender).ActiveTextEditor as Dev10AddInEditor)?.TextView.TextBuffer == Buffer) {
                 this.currentCodeEditor = (ICodeEditor)((AddInDocument)sender).ActiveTextEditor;
                 this.currentCodeEditor.Source.Parsed += new EventHandler(Source_Parsed);
             }

@@ -268,12 +268,12 @@ namespace Devart.SytaTor.SqlComplete.Integration.Text.Tagging
 
 		private void OnDocumentActivated(IDocument document)
 		{
-			// Only the first AddInDocument activated is attached; later activations never switch
-			// the editor.
+			// Only the first AddInDocument activated whose editor shows this tagger's buffer is
+			// attached; later activations never switch the editor.
 			if (this.codeEditor == null)
 			{
 				AddInDocument addInDocument = document as AddInDocument;
-				if (addInDocument != null)
+				if (addInDocument != null && (addInDocument.ActiveTextEditor as Dev10AddInEditor)?.TextView.TextBuffer == this.Buffer)
 				{
 					this.codeEditor = addInDocument.ActiveTextEditor;
 					this.codeEditor.Source.Parsed += this.OnSourceParsed;
