@@ -59,6 +59,7 @@ namespace Devart.SytaTor.Tests
       Assert.Equal(view.Source, view.GetDdlText());
       Assert.Equal("-- create date: today\r\nALTER view [dbo].[Recent Orders] as select Id from [dbo].[Orders]", view.GetAlterText());
       Assert.Equal("DROP VIEW [dbo].[Recent Orders]", view.GetDropText());
+      Assert.Equal("ALTER VIEW v AS SELECT 1", new SqlView("v", "Shop") { Source = "CREATE OR ALTER VIEW v AS SELECT 1" }.GetAlterText());
     }
 
     private static List<DmlColumnInfo> Columns(params object[] row)

@@ -209,7 +209,7 @@ namespace Devart.SytaTor.FindInvalidObjects.Tests
       AddParts(view, "Sales", "dbo", "vOrders");
       view.Errors.Add(Error("Invalid object name 'dbo.Orders2'", "dbo.Orders2", viewSource, ErrorType.Critical));
 
-      string procedureSource = "\r\nCREATE PROCEDURE [order].pMove AS\nBEGIN\n  SELECT * FROM dbo.Items\n  EXEC dbo.pLog\nEND\r\n";
+      string procedureSource = "\r\nCREATE OR ALTER PROCEDURE [order].pMove AS\nBEGIN\n  SELECT * FROM dbo.Items\n  EXEC dbo.pLog\nEND\r\n";
       var procedure = new InvalidObjectModel { Id = 2, FullName = "[Stock].[order].[pMove]", Type = "Procedure", SourceText = procedureSource };
       AddParts(procedure, "Stock", "order", "pMove");
       string trimmed = procedureSource.Trim('\r', '\n');

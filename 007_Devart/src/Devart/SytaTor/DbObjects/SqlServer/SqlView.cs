@@ -10,8 +10,8 @@ namespace Devart.SytaTor.DbObjects.SqlServer
   /// </summary>
   public class SqlView : DbObject, IDbView
   {
-    /// <summary>The statement's CREATE, after the leading white space and comments (kept in group 1).</summary>
-    private static readonly Regex CreateKeyword = new Regex(@"^((?>\s|--[^\r\n]*|/\*[\s\S]*?\*/)*)CREATE\b", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+    /// <summary>The statement's CREATE (or CREATE OR ALTER), after the leading white space and comments (kept in group 1).</summary>
+    private static readonly Regex CreateKeyword = new Regex(@"^((?>\s|--[^\r\n]*|/\*[\s\S]*?\*/)*)CREATE(?:\s+OR\s+ALTER)?\b", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
     private DbObjectCollection statistics;
 

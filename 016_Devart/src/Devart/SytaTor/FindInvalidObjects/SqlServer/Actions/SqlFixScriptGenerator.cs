@@ -253,10 +253,10 @@ namespace Devart.SytaTor.FindInvalidObjects.SqlServer.Actions
                 var sql = model.SourceText.Trim(new[] { '\r', '\n' });
                 if (!string.Equals(model.Type, nameof(DbObjectType.Synonym), System.StringComparison.Ordinal))
                 {
-                    // Only the statement's CREATE, in any case, becomes ALTER: the word after the
+                    // Only the statement's CREATE (or CREATE OR ALTER), in any case, becomes ALTER: the word after the
                     // leading white space and comments, so a CREATE inside a header comment is
                     // left as it is.
-                    Regex regex = new Regex(@"^((?>\s|--[^\r\n]*|/\*[\s\S]*?\*/)*)CREATE\b", RegexOptions.IgnoreCase);
+                    Regex regex = new Regex(@"^((?>\s|--[^\r\n]*|/\*[\s\S]*?\*/)*)CREATE(?:\s+OR\s+ALTER)?\b", RegexOptions.IgnoreCase);
                     sql = regex.Replace(sql, "${1}ALTER", 1);
                 }
                 else
